@@ -1,0 +1,7 @@
+namespace Communicator.Core.Commands
+{
+    public class ChangeCoordinateSystemCommand
+    {
+        public RectangleSubstitute Rectangle { get; set; }
+    }
+}

@@ -1,0 +1,5 @@
+namespace Communicator.Core.Commands
+{
+    public class GetUserInfoCommand
+    {}
+}

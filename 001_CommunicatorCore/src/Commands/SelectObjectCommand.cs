@@ -1,0 +1,7 @@
+namespace Communicator.Core.Commands
+{
+    public class SelectObjectCommand
+    {
+        public NodeSelector Selector { get; set; }
+    }
+}

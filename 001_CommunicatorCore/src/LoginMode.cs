@@ -1,0 +1,9 @@
+namespace Communicator.Core
+{
+    public enum LoginMode
+    {
+        None,
+        Standalone,
+        Facebook
+    }
+}

@@ -1,0 +1,13 @@
+namespace Evtero.AudioPlayers
+{
+    public enum PlayerState
+    {
+        /// <summary>
+        /// Disposed is terminal; a player in this state is not used again.
+        /// </summary>
+        Stopped,
+        Playing,
+        Paused,
+        Disposed
+    }
+}

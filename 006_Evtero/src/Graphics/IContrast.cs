@@ -1,0 +1,10 @@
+namespace Evtero.Graphics
+{
+    public interface IContrast
+    {
+        /// <summary>
+        /// Scale factor for contrast.
+        /// </summary>
+        float ContrastScale { get; set; }
+    }
+}

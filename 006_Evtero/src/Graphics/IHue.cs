@@ -1,0 +1,10 @@
+namespace Evtero.Graphics
+{
+    public interface IHue
+    {
+        /// <summary>
+        /// Hue rotation angle.
+        /// </summary>
+        float HueAngle { get; set; }
+    }
+}

@@ -1,0 +1,10 @@
+namespace Evtero.Graphics
+{
+    public interface ILightMapProgram
+    {
+        /// <summary>
+        /// Passed by ref.
+        /// </summary>
+        void SetParameters(ref LightMapParameters parameters);
+    }
+}

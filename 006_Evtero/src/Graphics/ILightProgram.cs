@@ -1,0 +1,10 @@
+namespace Evtero.Graphics
+{
+    public interface ILightProgram
+    {
+        /// <summary>
+        /// Passed by ref.
+        /// </summary>
+        void SetParameters(ref LightParameters parameters);
+    }
+}

@@ -1,0 +1,12 @@
+namespace Evtero.Graphics
+{
+    public enum MaskMode
+    {
+        /// <summary>
+        /// How multiple masks combine.
+        /// </summary>
+        Add,
+        Multiply,
+        Xor
+    }
+}

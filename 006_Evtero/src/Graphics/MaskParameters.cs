@@ -1,0 +1,15 @@
+namespace Evtero.Graphics
+{
+    public struct MaskParameters
+    {
+        /// <summary>
+        /// Coordinate and scale used to sample the mask texture.
+        /// </summary>
+        public Vector2D MaskTexCoord;
+        public Vector2D MaskTexCoordScale;
+
+        public Vector2D MaskPosition;
+        public Vector2D MaskOrigin;
+        public Matrix2D MaskMatrix;
+    }
+}

@@ -1,0 +1,11 @@
+namespace Evtero.Graphics
+{
+    public struct MeshVertex
+    {
+        /// <summary>
+        /// Vertex position and texture coordinate.
+        /// </summary>
+        public Vector2D Position;
+        public Vector2D Uv;
+    }
+}

@@ -1,0 +1,14 @@
+namespace Evtero.Graphics
+{
+    public enum TextureFunction
+    {
+        Add,
+        Modulate,
+        Blend,
+        Replace,
+        /// <summary>
+        /// Keep leaves the current colour unchanged.
+        /// </summary>
+        Keep
+    }
+}

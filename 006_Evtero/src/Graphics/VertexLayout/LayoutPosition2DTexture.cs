@@ -1,0 +1,24 @@
+using System.Runtime.InteropServices;
+
+namespace Evtero.Graphics.VertexLayout
+{
+    /// <summary>
+    /// Position then texture coordinate, each a Vector2D, so the stride is twice the Vector2D size.
+    /// </summary>
+    public class LayoutPosition2DTexture
+    {
+        public static LayoutDescription CreateDescription(int intType)
+        {
+            int sizeof2 = Marshal.SizeOf(typeof (Vector2D));
+            return new LayoutDescription(
+                intType,
+                new[] { sizeof2 * 2 },
+                new VertexElement(0, VertexFormat.Vector2D, VertexUsage.Position),
+                new VertexElement(sizeof2, VertexFormat.Vector2D, VertexUsage.TextureCoordinate)
+                );
+        }
+
+        public static readonly int IntType = LayoutIntTypes.Type2Int.RegisterType<LayoutPosition2DTexture>();
+        public static readonly LayoutDescription Description = CreateDescription(IntType);
+    }
+}

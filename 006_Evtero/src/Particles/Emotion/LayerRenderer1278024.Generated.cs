@@ -1,0 +1,109 @@
+using Evtero.Graphics;
+using Evtero.Graphics.Batching;
+using Evtero.Utils;
+
+namespace Evtero.Particles.Emotion
+{
+    /// <summary>
+    /// Renderer for particles with <see cref="Particle1278024"/>.
+    /// </summary>
+    public class LayerRenderer1278024 : LayerRenderer
+    {
+        /// <summary>
+        /// Draws each particle as a square quad from frame 0, tinting green, blue and alpha per
+        /// particle. No rotation is applied.
+        /// </summary>
+        public override void Render(Layer particleLayer, Vector2D position, Vector2D scale, Color color, BatchStateManager batchStateManager)
+        {
+            var frameSheet = particleLayer.SpriteFrameSheet;
+            if (frameSheet == null)
+                return;
+            var texture = frameSheet.Texture;
+            var particlesCount = particleLayer.ParticlesCount;
+            var colorF = new ColorF(color);
+            var transientColor = ColorF.White;
+            var buffer = batchStateManager.UseQuadRenderBuffer(VertexLayout.LayoutPosition2DColorFTexture.IntType);
+            unsafe
+            {
+                fixed (byte* ptrFirst = particleLayer.ParticlesData)
+                {
+                    // The pinned bytes are read as Particle1278024 structs, so ParticlesCount must
+                    // not exceed the number of whole structs they hold.
+                    var ptrCurr = (Particle1278024*)ptrFirst;
+                    var index = 0;
+                    while (particlesCount > 0)
+                    {
+                        // A batch holds at most 10922 particles, so 25000 particles go out as
+                        // 10922, 10922 and 3156. With no particles, no buffer is prepared.
+                        var count = particlesCount > 10922 ? 10922 : particlesCount;
+                        particlesCount -= count;
+                        buffer.PrepareBuffer(texture, count);
+                        var vertices = (VertexPosition2DColorFTexture*)buffer.AllocBuffer(count);
+                        // index is never reset, so each batch resumes where the previous one
+                        // stopped.
+                        for (var last = index + count; index < last; index++) 
+                        {
+                            var particle = ptrCurr[index];
+                            // Frame is not read, so every particle uses frame 0 and the sheet must
+                            // hold at least one frame.
+                            var frame = frameSheet.FrameArray[0];
+                            // R keeps its ColorF.White value, so the layer red never reaches the
+                            // vertices.
+                            transientColor.G = colorF.G * particle.ColorG;
+                            transientColor.B = colorF.B * particle.ColorB;
+                            transientColor.A = colorF.A * particle.ColorA;
+                            // Both scales use SizeX, so the quad is square. SizeX 32, InverseWidth
+                            // 1/64, Offset.X 8 and SourceWidth 48 give left -12 and right 12.
+                            var wScale = particle.SizeX * frame.InverseWidth;
+                            var hScale = particle.SizeX * frame.InverseHeight;
+                            var wHalf = particle.SizeX * 0.5f;
+                            var hHalf = wHalf;
+                            var left = -wHalf + frame.Offset.X * wScale;
+                            var top = -hHalf + frame.Offset.Y * hScale;
+                            var right = -wHalf + frame.SourceWidth * wScale + frame.Offset.X * wScale;
+                            var bottom = -hHalf + frame.SourceHeight * hScale + frame.Offset.Y * hScale;
+                            var posX = position.X + particle.EmitPosition.X + particle.Position.X;
+                            var posY = position.Y + particle.EmitPosition.Y + particle.Position.Y;
+                            // These coefficients are an identity rotation with the layer scale,
+                            // which affects the corner offsets only, not posX or posY.
+                            var cosAngle = 1.0f * scale.X;
+                            var sinAngle = -0.0f * scale.Y;
+                            var cosFin = 0.0f * scale.X;
+                            var sinFin = 1.0f * scale.Y;
+                            var u1 = frame.U1;
+                            var v1 = frame.V1;
+                            var u2 = frame.U2;
+                            var v2 = frame.V2;
+                            // Corners are written left-bottom, left-top, right-top, right-bottom.
+                            // Bottom has the larger y and takes v2.
+                            vertices->Position.X = posX + (cosAngle * left + sinAngle * bottom);
+                            vertices->Position.Y = posY + (cosFin * left + sinFin * bottom);
+                            vertices->TextureCoordinates.X = u1;
+                            vertices->TextureCoordinates.Y = v2;
+                            vertices->Color = transientColor;
+                            vertices++;
+                            vertices->Position.X = posX + (cosAngle * left + sinAngle * top);
+                            vertices->Position.Y = posY + (cosFin * left + sinFin * top);
+                            vertices->TextureCoordinates.X = u1;
+                            vertices->TextureCoordinates.Y = v1;
+                            vertices->Color = transientColor;
+                            vertices++;
+                            vertices->Position.X = posX + (cosAngle * right + sinAngle * top);
+                            vertices->Position.Y = posY + (cosFin * right + sinFin * top);
+                            vertices->TextureCoordinates.X = u2;
+                            vertices->TextureCoordinates.Y = v1;
+                            vertices->Color = transientColor;
+                            vertices++;
+                            vertices->Position.X = posX + (cosAngle * right + sinAngle * bottom);
+                            vertices->Position.Y = posY + (cosFin * right + sinFin * bottom);
+                            vertices->TextureCoordinates.X = u2;
+                            vertices->TextureCoordinates.Y = v2;
+                            vertices->Color = transientColor;
+                            vertices++;
+                        }
+                    }
+                }
+            }
+        }
+    }
+}

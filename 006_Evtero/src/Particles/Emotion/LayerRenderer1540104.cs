@@ -1,0 +1,139 @@
+using System;
+
+using Evtero.Graphics;
+using Evtero.Graphics.Batching;
+using Evtero.Utils;
+
+namespace Evtero.Particles.Emotion
+{
+	/// <summary>
+	/// Renders Particle1540104 records as square quads from the sheet's first frame, each rotated
+	/// by its own Rotate and tinted in green, blue and alpha.
+	/// </summary>
+	public class LayerRenderer1540104 : LayerRenderer
+	{
+		public override unsafe void Render ( Layer particleLayer, Vector2D position, Vector2D scale
+            , Color color, BatchStateManager batchStateManager )
+        {
+			var spriteFrameSheet = particleLayer.SpriteFrameSheet;
+
+			// A layer with no sprite sheet draws nothing. This is the only early exit, so the
+			// buffer is still selected when there are no particles.
+			if ( spriteFrameSheet == null ) return;
+
+			var spriteTexture = spriteFrameSheet.Texture;
+
+			int remainQuadCount = particleLayer.ParticlesCount;
+
+			var colorLayer = new ColorF ( color );
+			// Starts white and is reused for every particle. G, B and A are rewritten, but R stays
+			// at 1, so the layer's red never applies.
+			var renderColor = ColorF.White;
+
+			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
+
+			// Pinning stops the garbage collector from moving the array while pointers into it are
+			// live. The array must hold ParticlesCount records in the Particle1540104 layout.
+			fixed ( byte * particlesPtr = particleLayer.ParticlesData )
+			{
+				var particlesF = ( Particle1540104 * ) particlesPtr;
+
+				int particlesIndex = 0;
+
+				while ( remainQuadCount > 0 )
+				{
+					// Caps each batch at 10922 quads, so 25000 particles go out as 10922, 10922
+					// and 3156. particlesIndex is not reset between batches.
+					int quadCount = remainQuadCount > 10922 ? 10922 : remainQuadCount;
+					remainQuadCount -= quadCount;
+
+					quadRenderBuffer.PrepareBuffer ( spriteTexture, quadCount );
+
+					var buffer = ( VertexPosition2DColorFTexture * ) ( IntPtr ) quadRenderBuffer.AllocBuffer ( quadCount );
+
+                    for (int particleCountEnd = particlesIndex + quadCount; particlesIndex < particleCountEnd; particlesIndex++ )
+                    {
+						var particle = particlesF [ particlesIndex ];
+						// Always frame 0; this kind has no animation.
+						var spriteFrame = spriteFrameSheet.FrameArray [ 0 ];
+
+						renderColor.G = colorLayer.G * particle.ColorG;
+						renderColor.B = colorLayer.B * particle.ColorB;
+						renderColor.A = colorLayer.A * particle.ColorA;
+
+						// Both scales come from SizeX, so the frame is fitted to a SizeX square.
+						// For example, SizeX 32, InverseWidth 1/64, Offset.X 4 and SourceWidth 48
+						// give frameScaleX 0.5, x1 -14 and x2 10.
+						float frameScaleX = particle.SizeX * spriteFrame.InverseWidth;
+						float frameScaleY = particle.SizeX * spriteFrame.InverseHeight;
+
+						float halfWidth =  particle.SizeX * 0.5f;
+						float halfHeight = halfWidth;
+
+						float x1 = -( halfWidth ) + spriteFrame.Offset.X * frameScaleX;
+						float y1 = -( halfHeight ) + spriteFrame.Offset.Y * frameScaleY;
+						float x2 = -( halfWidth ) + spriteFrame.SourceWidth * frameScaleX + spriteFrame.Offset.X * frameScaleX;
+						float y2 = -( halfHeight ) + spriteFrame.SourceHeight * frameScaleY + spriteFrame.Offset.Y * frameScaleY;
+
+						// Scale is not applied to this sum. It only reaches the corner offsets
+						// through the matrix.
+						float particlePositionX = position.X + particle.EmitPosition.X + particle.Position.X;
+						float particlePositionY = position.Y + particle.EmitPosition.Y + particle.Position.Y;
+
+                       float rotationRadian = particle.Rotate.ToRadians ();
+
+						float cosRotation = rotationRadian.Cos ();
+						float sinRotation = rotationRadian.Sin ();
+
+						// Scale acts along the sprite's own axes before rotation. With a
+						// quarter-turn and scale.X 2, the local corner (1, 0) lands at (0, 2).
+						float rotationMatrix00 = cosRotation * scale.X;
+						float rotationMatrix01 = -sinRotation * scale.Y;
+						float rotationMatrix10 = sinRotation * scale.X;
+						float rotationMatrix11 = cosRotation * scale.Y;
+
+						#region Vertex
+
+						float u1 = spriteFrame.U1;
+						float v1 = spriteFrame.V1;
+						float u2 = spriteFrame.U2;
+						float v2 = spriteFrame.V2;
+
+						// The corners go round the rectangle, each with the matching texture
+						// corner. That is four vertices per particle and 4 * quadCount per batch.
+						buffer->Position.X = particlePositionX + ( rotationMatrix00 * x1 + rotationMatrix01 * y2 );
+						buffer->Position.Y = particlePositionY + ( rotationMatrix10 * x1 + rotationMatrix11 * y2 );
+						buffer->TextureCoordinates.X = u1;
+						buffer->TextureCoordinates.Y = v2;
+						buffer->Color = renderColor;
+						buffer++;
+
+						buffer->Position.X = particlePositionX + ( rotationMatrix00 * x1 + rotationMatrix01 * y1 );
+						buffer->Position.Y = particlePositionY + ( rotationMatrix10 * x1 + rotationMatrix11 * y1 );
+						buffer->TextureCoordinates.X = u1;
+						buffer->TextureCoordinates.Y = v1;
+						buffer->Color = renderColor;
+						buffer++;
+
+						buffer->Position.X = particlePositionX + ( rotationMatrix00 * x2 + rotationMatrix01 * y1 );
+						buffer->Position.Y = particlePositionY + ( rotationMatrix10 * x2 + rotationMatrix11 * y1 );
+						buffer->TextureCoordinates.X = u2;
+						buffer->TextureCoordinates.Y = v1;
+						buffer->Color = renderColor;
+						buffer++;
+
+						buffer->Position.X = particlePositionX + ( rotationMatrix00 * x2 + rotationMatrix01 * y2 );
+						buffer->Position.Y = particlePositionY + ( rotationMatrix10 * x2 + rotationMatrix11 * y2 );
+						buffer->TextureCoordinates.X = u2;
+						buffer->TextureCoordinates.Y = v2;
+						buffer->Color = renderColor;
+						buffer++;
+
+						#endregion
+					}
+				}
+
+			}
+		}
+	}
+}

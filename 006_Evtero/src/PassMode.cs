@@ -1,0 +1,8 @@
+namespace Evtero
+{
+    public enum PassMode
+    {
+        Once,
+        Repeat
+    }
+}

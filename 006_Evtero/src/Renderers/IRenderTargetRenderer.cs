@@ -1,0 +1,18 @@
+namespace Evtero.Renderers
+{
+  /// <summary>
+  /// Kept apart from RenderTargetRendererMode even though both have the same members and values.
+  /// </summary>
+  public enum ClearMode
+  {
+    EveryFrame,
+    OneFrame
+  }
+
+  public enum RenderTargetRendererMode { EveryFrame, OneFrame }
+
+  public interface IRenderTargetRenderer
+  {
+    void Render(GameTime time);
+  }
+}

@@ -1,0 +1,8 @@
+namespace Evtero.Resource.TextureSheet
+{
+    public struct TextureFrameResource
+    {
+        public string TextureName;
+        public Rectangle SourceFrame;
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evtero.Scene
+{
+    public enum ComponentLifeMode
+    {
+        Auto,
+        Manual
+    }
+}

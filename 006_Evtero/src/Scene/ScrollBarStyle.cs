@@ -1,0 +1,10 @@
+namespace Evtero.Scene
+{
+	public enum ScrollBarStyle
+	{
+		Auto,
+		DependsContent,
+		AlwaysVisible,
+		Hidden
+	}
+}

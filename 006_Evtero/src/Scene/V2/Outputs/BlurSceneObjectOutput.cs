@@ -1,0 +1,26 @@
+using Evtero.Graphics;
+using Evtero.Scene;
+using Evtero.Scene.Outputs;
+using Evtero.Utils;
+
+
+namespace Evtero.Scene.V2.Outputs
+{
+    /// <summary>
+    /// Adapter that hands every texture pushed to it to the blur object's renderer.
+    /// </summary>
+    public class BlurSceneObjectOutput : IOutput<Texture2D>
+    {
+        public BlurSceneObjectOutput(Blur2SceneObject obj)
+        {
+            _obj = obj;
+        }
+
+        public void SetData(Texture2D data)
+        {
+            _obj.Renderer.Texture = data;
+        }
+
+        private readonly Blur2SceneObject _obj;
+    }
+}

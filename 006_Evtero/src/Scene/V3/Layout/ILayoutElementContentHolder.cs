@@ -1,0 +1,7 @@
+namespace Evtero.Scene.V3.Layout
+{
+    public interface ILayoutElementContentHolder
+    {
+        void SetContent(AbstractNode node);
+    }
+}

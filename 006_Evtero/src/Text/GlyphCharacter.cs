@@ -1,0 +1,8 @@
+namespace Evtero.Text
+{
+    public struct GlyphCharacter
+    {
+        public Glyph Glyph;
+        public float Advance;
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evtero.Text
+{
+    public interface IGlyphBlockCreator
+    {
+        GlyphBlock CreateGlyphBlock(Markup markup, int offset, int count);
+    }
+}

@@ -1,0 +1,11 @@
+using System.Collections.Generic;
+using Evtero.Extensions;
+
+namespace Evtero.Text
+{
+    public struct Markup
+    {
+        public List<List<int>> Map;
+        public GlyphLine[] Tokens;
+    }
+}

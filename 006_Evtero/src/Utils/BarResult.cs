@@ -1,0 +1,8 @@
+namespace Evtero.Utils
+{
+	public struct BarResult
+	{
+		public float VirtPos;
+		public int VirtPageSize;
+	}
+}

@@ -1,0 +1,8 @@
+namespace Evtero.Utils
+{
+	public enum EditedLineMode
+	{
+		Text,
+		Watermark
+	}
+}

@@ -1,0 +1,7 @@
+namespace Evtero.Utils
+{
+    public interface IArrayHolder<out T>
+    {
+        T[] Array { get; }
+    }
+}

@@ -1,0 +1,9 @@
+using System.Collections.Generic;
+
+namespace Evtero.Utils
+{
+    public interface IEqualityComparersFactory
+    {
+        IEqualityComparer<T> GetComparer<T>();
+    }
+}

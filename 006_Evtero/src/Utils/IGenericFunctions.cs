@@ -1,0 +1,9 @@
+namespace Evtero.Utils
+{
+    public interface IGenericFunctions<in TContext, out TResult>
+    {
+        TResult Function(TContext context);
+
+        TResult Function<T>(TContext context);
+    }
+}

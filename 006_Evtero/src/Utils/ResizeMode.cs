@@ -1,0 +1,8 @@
+namespace Evtero.Utils
+{
+	public enum ResizeMode
+	{
+		Fixed,
+		Content
+	}
+}

@@ -1,0 +1,62 @@
+namespace Evtero.Utils {
+    /// <summary>
+    /// Gives each registered type its own bit so type sets fit into one mask.
+    /// </summary>
+    public class Type2Bit {
+        public static readonly Type2Bit Default = new Type2Bit();
+        private readonly System.Collections.Generic.Dictionary<System.Type, ulong> _dictionary = new System.Collections.Generic.Dictionary<System.Type, ulong>();
+        private int _currentBit;
+
+        /// <summary>
+        /// The count of bits handed out, which is also the next bit index.
+        /// </summary>
+        public int LastFreeBit
+        {
+            get
+            {
+                return _currentBit;
+            }
+        }
+
+        public ulong GetBitType<T>()
+        {
+            return this.GetBitType(typeof(T));
+        }
+
+        public ulong GetBitType(System.Type type)
+        {
+            ulong result;
+            lock (this._dictionary)
+            {
+                if (!this._dictionary.TryGetValue(type, out result))
+                {
+                    // Lookups never register; a type must be registered first or this throws.
+                    throw new System.InvalidOperationException("bit type not registered");
+                }
+            }
+            return result;
+        }
+
+        public ulong RegisterType<T>()
+        {
+            return this.RegisterType(typeof(T));
+        }
+
+        public ulong RegisterType(System.Type type)
+        {
+            ulong num;
+            lock (this._dictionary)
+            {
+                if (!this._dictionary.TryGetValue(type, out num))
+                {
+                    // The shift count of a ulong is taken mod 64, so the 65th type gets bit 0
+                    // again and shares it with the first.
+                    num = 1uL << this._currentBit;
+                    this._dictionary.Add(type, num);
+                    this._currentBit++;
+                }
+            }
+            return num;
+        }
+    }
+}

@@ -1,0 +1,8 @@
+namespace Evtero.Video
+{
+    public enum VideoFrameFormat
+    {
+        Rgb,
+        Yuv
+    }
+}

@@ -1,0 +1,7 @@
+namespace Evtero.Zip
+{
+    public interface IZipEntryTest
+    {
+        bool CheckEntry(ZipArchiveEntry entry);
+    }
+}

@@ -1,0 +1,14 @@
+namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
+{
+    /// <summary>
+    /// Backed by int; NotCollected is zero and therefore the default state.
+    /// </summary>
+    public enum FriendGiftCollectState : int
+    {
+        NotCollected,
+
+        Collected,
+
+        Rejected
+    }
+}

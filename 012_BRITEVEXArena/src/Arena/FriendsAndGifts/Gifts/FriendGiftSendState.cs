@@ -1,0 +1,20 @@
+using BRITEVEX.Shared.Gifting;
+
+namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
+{
+    /// <summary>
+    /// NotSent is zero, so a new friend entry starts unsent.
+    /// </summary>
+    public enum FriendGiftSendState : int
+    {
+        NotSent,
+
+        SentToday,
+
+        SentNow,
+
+        SendingFailed,
+
+        LimitIsReached,
+    }
+}

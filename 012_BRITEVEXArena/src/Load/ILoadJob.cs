@@ -1,0 +1,18 @@
+using System.Threading.Tasks;
+using System.Threading;
+using SF.Common.Info;
+
+namespace BRITEVEX.Arena.Load
+{
+    public interface ILoadJob
+    {
+        /// <summary>
+        /// Discard lets a caller drop a job that will not be loaded.
+        /// </summary>
+        Task Load();
+
+        Task Load(CancellationToken cancellation);
+
+        void Discard();
+    }
+}

@@ -1,0 +1,16 @@
+namespace BRITEVEX.Machines.Networking.Model
+{
+	/// <summary>
+	/// Values are explicit numbers, so reordering members keeps their meaning.
+	/// </summary>
+	public enum WinType
+	{
+		Normal = 0,
+
+		BigWin = 1,
+
+		BigWinAndDust = 2,
+
+		MegaWin = 3,
+	}
+}

@@ -1,0 +1,21 @@
+using ReelsEngine.BaseGame.ReelNetAPI;
+using BRITEVEX.Machines.Networking.Model;
+using BRITEVEX.Shared.API.Model.Game;
+
+namespace BRITEVEX.Machines.Networking.Providers
+{
+    internal class OreMultiplyWinNextProvider : IProvider<DonNextResponse, MultiplyWinResponse>
+    {
+        public MultiplyWinResponse ConvertObject(DonNextResponse obj)
+        {
+            // A next step carries no multipliers or game type. Start and Restored are both false.
+            return new MultiplyWinResponse()
+            {
+                CardsArray = obj.cards_array,
+                Balance = obj.don_balance,
+                Start = false,
+                Restored = false
+            };
+        }
+    }
+}

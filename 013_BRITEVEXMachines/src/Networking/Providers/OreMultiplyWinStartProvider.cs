@@ -1,0 +1,29 @@
+using ReelsEngine.BaseGame.ReelNetAPI;
+using BRITEVEX.Machines.Networking.Model;
+using BRITEVEX.Shared.API.Model.Game;
+
+namespace BRITEVEX.Machines.Networking.Providers
+{
+    internal class OreMultiplyWinStartProvider : IProvider<DonStartResponse, MultiplyWinResponse>
+    {
+        public MultiplyWinResponse ConvertObject(DonStartResponse obj)
+        {
+            // Start is set after the shared DonObject conversion, which leaves that flag unset.
+            var ret = ConvertObject(obj.don_object);
+            ret.Start = true;
+            ret.Restored = false;
+            return ret;
+        }
+
+        public MultiplyWinResponse ConvertObject(DonObject obj)
+        {
+            return new MultiplyWinResponse
+            {
+                CardsArray = obj.cards_array,
+                Balance = obj.don_balance,
+                Multipliers = obj.don_game_multiplayers,
+                GameType = obj.don_game_type
+            };
+        }
+    }
+}

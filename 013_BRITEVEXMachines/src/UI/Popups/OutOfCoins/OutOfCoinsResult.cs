@@ -1,0 +1,11 @@
+namespace BRITEVEX.Machines.UI.Popups.OutOfCoins
+{
+	/// <summary>
+	/// Close is the zero value and so the default.
+	/// </summary>
+	public enum OutOfCoinsResult
+	{
+        Close,
+        BuyCoins
+    }
+}

@@ -1,0 +1,11 @@
+namespace BRITEVEX.Shared.API
+{
+    /// <summary>
+    /// Selects which server API variant to use.
+    /// </summary>
+    public enum ApiType
+    {
+        Ore,
+        Nre,
+    }
+}

@@ -1,0 +1,17 @@
+namespace BRITEVEX.Shared.API.Bonus
+{
+    /// <summary>
+    /// Undefined is the last member.
+    /// </summary>
+    public enum BonusType
+    {
+        SpecialBonus,
+        MegaBonus,
+        RespinMegaBonus,
+        GoldenBonus,
+        LottoBonus,
+        Compensation,
+        Promotional,
+        Undefined
+    }
+}

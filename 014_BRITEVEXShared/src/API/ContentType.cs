@@ -1,0 +1,8 @@
+namespace BRITEVEX.Shared.API
+{
+    public enum ContentType
+    {
+        Image,
+        Video,
+    }
+}

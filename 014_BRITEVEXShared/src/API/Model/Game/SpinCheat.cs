@@ -1,0 +1,13 @@
+namespace BRITEVEX.Shared.API.Model.Game
+{
+    public enum SpinCheat
+    {
+        None,
+        Bonus,
+        FreeSpins,
+        Config,
+        Scatter,
+        RandomFreeSpins,
+        ConfigFromDevice
+    }
+}

@@ -1,0 +1,14 @@
+namespace BRITEVEX.Shared.API.Model.Lobby
+{
+    /// <summary>
+    /// Never is the default value 0.
+    /// </summary>
+    public enum RateUsStatusStatus
+    {
+        Never,
+        WaitingForUpdate,
+        CollectIntervalNotExpired,
+        NotAvailable,
+        Ready
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.API.Model.Lobby
+{
+    public enum RewardForUpdateStatus
+    {
+        NotAvailable,
+        WaitingForUpdate,
+        Ready
+    }
+}

@@ -1,0 +1,21 @@
+namespace BRITEVEX.Shared.API.Model.PersonalOffers
+{
+    /// <summary>
+    /// Unknown is -1, so the default 0 is not a named trigger.
+    /// </summary>
+    public enum TriggerType
+    {
+        Unknown = -1,
+        UserClosePaymentPage = 1,
+        RunOutOfMoney = 2,
+        UserLogin = 3,
+        UserCloseLevelUpDialog = 4,
+        TimeFromLogin = 5,
+        RunOutOfCoins = 6,
+        After5ThSpin = 7,
+        SpecialBonus = 8,
+        ReturnToLobby = 9,
+        BeforeTournamentEnds = 10,
+        BeforeLevelUp = 11
+    }
+}

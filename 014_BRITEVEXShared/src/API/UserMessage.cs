@@ -1,0 +1,119 @@
+using System;
+
+namespace BRITEVEX.Shared.API
+{
+    public enum ContentType
+    {
+        Image,
+        Video
+    }
+
+    /// <summary>
+    /// A lobby message whose media type is worked out from the file extension of message_url.
+    /// </summary>
+    public class UserMessage
+    {
+        public enum MessageType
+        {
+            Notification = 1,
+            Promotional = 2,
+            Forced = 3,
+            LobbyBanner = 4,
+            CasinoBanner = 50
+        }
+
+        public enum MessageAction
+        {
+            None = 1,
+            CollectCoupon = 2,
+            OpenLink = 3,
+            VdsOpenPp = 4, //открыть страницу покупки монет
+            VdsOpenSendGifts = 5, //открыть страницу отправки подарков
+            VdsOpenCollectGifts = 6, //открыть страницу доступных подарков
+            VdsOpenInvite = 7, //открыть страницу приглашения друзей
+            VdsOpenMachine = 10,
+            OpenTournaments = 14,
+            VdsOpenTrsWidget = 15,
+            OpenBoosters = 16,
+            VdsOpenPiggyBank = 17,
+            VdsOpenTrsBenefit = 18,
+            UpdateRenvatraVersion = 20,
+            VdsOpenTrsFaq = 21,
+            StoreBonusOpenBuyCoins = 22,
+            OpenCollectiblesAlbum = 24,
+            FacebookConnect = 25,
+            OpenAdventuresMap = 26,
+            GetUserInfoDetails = 27,
+            VdsOpenActiveOffer = 100,
+            VdsOpenInApp = 101,
+            VdsMoveToMachine = 102,
+            VdsMoveToCasino = 103,
+            VdsBuyNextTier = 104
+        }
+
+        public long message_id { get; set; }
+        public int message_priority { get; set; }
+        public string message_url { get; set; }
+        public string act_data { get; set; }
+        public MessageAction message_act_id { get; set; }
+        public MessageType message_type_id { get; set; }
+        public long created_ts { get; set; }
+        public int rotation_time;
+
+        /// <summary>
+        /// The only extension treated as video; every other path counts as an image.
+        /// </summary>
+        const string SupportedVideoExtension = ".bik";
+
+        ContentType? _contentType;
+
+        /// <summary>
+        /// Computed once and cached. new Uri throws on a null or relative message_url, and in that
+        /// case nothing is cached.
+        /// </summary>
+        public ContentType ContentType
+        {
+            get
+            {
+                if (_contentType == null)
+                {
+                    // The check uses the URL path only, so "/a/b.BIK?x=1" is still classed as
+                    // video.
+                    _contentType = new Uri(message_url).AbsolutePath.EndsWith(SupportedVideoExtension, StringComparison.OrdinalIgnoreCase)
+                        ? ContentType.Video
+                        : ContentType.Image;
+                }
+
+                return _contentType.Value;
+            }
+        }
+
+        /// <summary>
+        /// Video is always supported; an image is supported only when its path ends in .jpg or
+        /// .png, compared without regard to case.
+        /// </summary>
+        public bool IsSupported
+        {
+            get
+            {
+                var contentType = ContentType;
+                // Reading ContentType above has already filled the cache or thrown, so this branch
+                // cannot return false.
+                if (_contentType == null)
+                {
+                    return false;
+                }
+
+                switch (contentType)
+                {
+                    case ContentType.Image:
+                        var uri = new Uri(message_url);
+                        return uri.AbsolutePath.EndsWith(".jpg", StringComparison.OrdinalIgnoreCase) ||
+                               uri.AbsolutePath.EndsWith(".png", StringComparison.OrdinalIgnoreCase);
+                    default:
+                        return true;
+                }
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+using System.Threading.Tasks;
+
+namespace BRITEVEX.Shared.Analytics.AppsFlyer
+{
+    public interface IAppsFlyer
+    {
+        Task Initialize();
+        string AppsFlyerId { get; }
+    }
+}

@@ -1,0 +1,14 @@
+namespace BRITEVEX.Shared.Analytics.EventStreaming
+{
+    public enum EventStreaminLogLevel
+    {
+        Emergency,
+        Alert,
+        Critical,
+        Error,
+        Warning,
+        Notice,
+        Info,
+        Debug
+    }
+}

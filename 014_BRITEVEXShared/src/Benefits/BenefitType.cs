@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Benefits
+{
+    public enum BenefitType
+    {
+        ThreeHrPower,
+        CollectAll,
+        TRSocialStatusSoints,
+    }
+}

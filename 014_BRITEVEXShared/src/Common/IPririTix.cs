@@ -1,0 +1,10 @@
+namespace BRITEVEX.Shared.Common
+{
+    /// <summary>
+    /// Reports whether a slot for the given game id can be built.
+    /// </summary>
+    public interface IPririTix
+    {
+        bool IsSupported(int gameId);
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Common
+{
+    public enum LinkType
+    {
+        None,
+        DeepLink,
+        DeferredDeeplink,
+    }
+}

@@ -1,0 +1,11 @@
+using SF.Common.Sound;
+
+namespace BRITEVEX.Shared.Common.Model
+{
+	/// <summary>
+	/// Marker type with no members, used only as a sound category.
+	/// </summary>
+	public class LobbySound : ICustomSoundType
+	{
+	}
+}

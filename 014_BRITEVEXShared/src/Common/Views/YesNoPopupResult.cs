@@ -1,0 +1,8 @@
+namespace BRITEVEX.Shared.Common.Views
+{
+    public enum YesNoPopupResult
+    {
+        Yes,
+        No
+    }
+}

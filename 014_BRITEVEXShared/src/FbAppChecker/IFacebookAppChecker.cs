@@ -1,0 +1,9 @@
+using System.Threading.Tasks;
+
+namespace BRITEVEX.Shared.FbAppChecker
+{
+    public interface IFacebookAppChecker
+    {
+        Task<bool> IsAppInstalled();
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Friends
+{
+	public enum AquireFrindPermissionResult
+	{
+		Cancel,
+		Accept,
+		Denied
+	}
+}

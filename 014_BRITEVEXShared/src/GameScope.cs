@@ -1,0 +1,15 @@
+using SF.Common.Cameras;
+using SF.Common.DeviceOrientation;
+
+namespace BRITEVEX.Shared
+{
+    /// <summary>
+    /// Nesting levels for lifetime scopes, from Root down to Game.
+    /// </summary>
+    public enum GameScope
+    {
+        Root,
+        Authenticated,
+        Game
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Gifts.Facade
+{
+    public enum OgSharingResult
+    {
+        Success,
+        SuccessViaDialog,
+        FailedDialogUnavailable
+    }
+}

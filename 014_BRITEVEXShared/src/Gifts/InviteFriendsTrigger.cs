@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Gifts
+{
+    public enum InviteFriendsTrigger
+    {
+        CloseGiftCollectPopup,
+        CloseTournamaniaEndedPopup,
+        CollectSpecialBonus
+    }
+}

@@ -1,0 +1,19 @@
+using BRITEVEX.Shared.API.Model.Gifts;
+
+namespace BRITEVEX.Shared.Gifts.Model
+{
+    /// <summary>
+    /// Holds the collected coupons and the reward total; both are set once in the constructor.
+    /// </summary>
+    public class CollectAllModel
+    {
+        public readonly CouponData<Coupon[]> Coupons;
+        public readonly double CollectedRewards;
+
+        public CollectAllModel(CouponData<Coupon[]> coupons, double collectedRewards)
+        {
+            Coupons = coupons;
+            CollectedRewards = collectedRewards;
+        }
+    }
+}

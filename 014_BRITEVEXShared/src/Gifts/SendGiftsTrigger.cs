@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Gifts
+{
+    public enum SendGiftsTrigger
+    {
+        CollectCoupon,
+        BackToLobby,
+        BigWin
+    }
+}

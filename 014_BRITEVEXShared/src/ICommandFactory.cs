@@ -1,0 +1,10 @@
+namespace BRITEVEX.Shared
+{
+    /// <summary>
+    /// Resolves a command instance by type.
+    /// </summary>
+    public interface ICommandFactory
+    {
+        T Get<T>();
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRITEVEX.Shared
+{
+    public interface ICommandFactoryAware
+    {
+        ICommandFactory CommandFactory { get; }
+    }
+}

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.InfoPanel
+{
+    public enum InfoPanelPriority
+    {
+        Default,
+        Tournament,
+        Extra
+    }
+}

@@ -1,0 +1,8 @@
+namespace BRITEVEX.Shared.InfoPanel
+{
+    public enum InfoPanelState
+    {
+        Default,
+        Tournament
+    }
+}

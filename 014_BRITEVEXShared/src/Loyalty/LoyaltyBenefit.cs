@@ -1,0 +1,22 @@
+namespace BRITEVEX.Shared.Loyalty
+{
+    /// <summary>
+    /// Numbering has a gap: 11 to 14 are unused. TRSMegaBonusMultiplier takes 16 because it follows
+    /// 15 implicitly.
+    /// </summary>
+    public enum LoyaltyBenefit
+    {
+        FreeSpinsBet = 1,
+        LucyDailyGift = 2,
+        FreeCoinGift = 3,
+        FanPageGifts = 4,
+        GiftsShares = 5,
+        CoinPackages = 6,
+        SrPoints = 7,
+        InviteFriends = 8,
+        PlayingFriends = 9,
+        VipLoungeGames = 10,
+        WelcomeBonusMultiplier = 15,
+        TRSMegaBonusMultiplier,
+    }
+}

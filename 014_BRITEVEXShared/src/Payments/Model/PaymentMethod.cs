@@ -1,0 +1,28 @@
+namespace BRITEVEX.Shared.Payments.Model
+{
+    /// <summary>
+    /// Numeric ids for payment channels. The values are fixed rather than ordinal, so never
+    /// renumber them.
+    /// </summary>
+    public enum PaymentMethod
+    {
+        Facebook = 1,
+        PayPal = 2,
+        FbCreditGift = 3,
+        Offer = 4,
+        Apple = 5,
+        AppleIPad = 6,
+        GooglePlus = 7,
+        Android = 8,
+        Mobage = 9,
+        Odnoklassniki = 10,
+        Flurry = 11,
+        AmazonAppStore = 12,
+        Spil = 13,
+        MM = 14,
+        Votes = 15,
+        YahooGames = 16,
+        TrialPay = 17,
+        MicrosoftAppStore = 18,
+    }
+}

@@ -1,0 +1,50 @@
+namespace BRITEVEX.Shared.Payments.Model
+{
+	/// <summary>
+	/// Where a purchase started. The values are fixed and sparse, so a new source needs an unused
+	/// number, never the next free slot.
+	/// </summary>
+	public enum TransactionSourceType
+	{
+		InApp = 1,
+		NotEnoughCoinsDialog = 2,
+		DirectTab = 3,
+		GiftCardRedeemDialog = 4,
+		PersonalizedOffer = 5,
+		DealSpot = 6,
+		Raffle = 7,
+		IngamePromotion = 8,
+		BuyCoinsButton = 9,
+		Powerups = 10,
+		BonusCompletionDialog = 11,
+		ReplayBonusDialog = 12,
+		BuyMachineUnlockDialog = 14,
+        QuickBuy = 15,
+        NotEnoughMoneyDialog = 17,
+        RespinMegaBonusDialog = 18,
+        LobbyBackground = 23,
+        PiggyBankDialog = 25,
+        GoldenSpinMegaBonus = 27,
+        Mca = 28,
+        LobbyBanner = 29,
+        BottomBanner = 30,
+		BalanceArea = 31,
+        MiniGameAfterPurchase = 32,
+        CollectAll = 33,
+        HourlyBonus = 34,
+		MiniGameAfterPurchaseIntro = 35,
+		/// <summary>
+		/// Values jump from 35 to 75. Do not fill the gap without checking that the number is
+		/// unused.
+		/// </summary>
+		SpinOfFortune = 75,
+        SpinOfFortuneAreYouSure = 76,
+        PiggyBankXMoreDialog = 79,
+        ViaDeepLinking = 80,
+        BuyYourNextTier = 81,
+        DailySpecialOffer = 82,
+        SettingsPopup = 85,
+        PiggyBreakTooltip = 87,
+        ThreePOOffer = 88
+    }
+}

@@ -1,0 +1,11 @@
+using Core.Settings;
+
+namespace BRITEVEX.Shared.Settings
+{
+	public class ApplicationSettingsProvider : PropertyProvider
+	{
+		public ApplicationSettingsProvider(IKeyValueStorage storage) : base(storage)
+		{
+		}
+	}
+}

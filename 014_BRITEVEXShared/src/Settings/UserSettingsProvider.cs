@@ -1,0 +1,11 @@
+using Core.Settings;
+
+namespace BRITEVEX.Shared.Settings
+{
+	public class UserSettingsProvider : PropertyProvider
+	{
+		public UserSettingsProvider(IKeyValueStorage storage) : base(storage)
+		{
+		}
+	}
+}

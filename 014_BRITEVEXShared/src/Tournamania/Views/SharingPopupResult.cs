@@ -1,0 +1,11 @@
+namespace BRITEVEX.Shared.Tournamania.Views
+{
+    /// <summary>
+    /// Close is 0 and is the default.
+    /// </summary>
+    public enum SharingPopupResult
+    {
+        Close = 0,
+        CloseAndShare
+    }
+}

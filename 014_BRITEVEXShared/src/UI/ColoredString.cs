@@ -1,0 +1,21 @@
+using SF.Common.UI.Text;
+using Localization = SF.Common.Strings.Localization;
+
+namespace BRITEVEX.Shared.UI
+{
+    /// <summary>
+    /// A piece of text paired with the colour it is shown in.
+    /// </summary>
+    public class ColoredString
+    {
+        public ColoredString(string text, TextColor color)
+        {
+            Text = text;
+            Color = color;
+        }
+
+        public string Text { get; set; }
+
+        public TextColor Color { get; set; }
+    }
+}

@@ -1,0 +1,25 @@
+using Evtero;
+using SF.Common.Controllers.Infra;
+using SF.Common.UI;
+using BRITEVEX.Shared.API.Model.Lobby;
+using BRITEVEX.Shared.Assets.Model;
+using BRITEVEX.Shared.Common;
+using BRITEVEX.Shared.GiftPage.Views;
+
+namespace BRITEVEX.Shared.UI
+{
+    /// <summary>
+    /// Builds the gift-collection error popups. Most take a text descriptor so the message comes
+    /// from the caller.
+    /// </summary>
+    public interface IGiftsPopupControllerUIFactory
+    {
+        Popup<Unit> GenericErrorPopup(PopupTextDescriptor descriptor);
+        Popup<Unit> CreateMaintanancePopup(string text);
+        Popup<Unit> CreateCouponExpired(PopupTextDescriptor descriptor);
+        Popup<Unit> CreateGiftCouldNotBeCollectedPopup(PopupTextDescriptor descriptor);
+        Popup<Unit> CreateErrorPopup();
+        Popup<Unit> CreateAlreadyCollectedPopup();        
+        Popup<Unit> CreateCollectLimitPopup();
+    }
+}

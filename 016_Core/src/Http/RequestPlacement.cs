@@ -1,0 +1,11 @@
+namespace Core.Http
+{
+	/// <summary>
+	/// Where request parameters go: in the form body or the query string.
+	/// </summary>
+	public enum RequestPlacement
+	{
+		WebForms,
+		QueryString
+	}
+}

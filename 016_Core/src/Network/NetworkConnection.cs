@@ -1,0 +1,12 @@
+namespace Core.Network
+{
+	/// <summary>
+	/// Kind of connection: none, metered or non-metered.
+	/// </summary>
+	public enum NetworkConnection
+	{
+		None,
+		Metered,
+		NonMetered,
+	}
+}

@@ -1,0 +1,45 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+
+namespace Core.Utils.TasksGraph
+{
+    public class TasksGraph
+    {
+        public TasksGraph(IReadOnlyList<TaskNode> nodes)
+        {
+            Nodes = nodes;
+        }
+
+        protected IReadOnlyList<TaskNode> Nodes { get; private set; }
+
+        public virtual Task RunAllTasks()
+        {
+            // Completes only when every node's task has finished; if any fault, the returned task
+            // faults with their exceptions combined.
+            return Task.WhenAll(Nodes.Select(n => n.Task).ToList());
+        }
+
+        /// <summary>
+        /// Collects the inner exceptions of every faulted node; returns an empty aggregate when
+        /// none faulted.
+        /// </summary>
+        public System.AggregateException GetAggregateException()
+        {
+            List<System.Exception> exceptions = new List<System.Exception>();
+            foreach (TaskNode taskNode in Nodes)
+            {
+                try
+                {
+                    Task faulted = taskNode.Task;
+                    if (faulted.IsFaulted) exceptions.AddRange(faulted.Exception.InnerExceptions);
+                }
+                catch (System.Exception e)
+                {
+                    exceptions.Add(e);
+                }
+            }
+            return new System.AggregateException(exceptions);
+        }
+    }
+}

@@ -1,0 +1,25 @@
+using System;
+using Evtero.Content.Description;
+
+namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons
+{
+	/// <summary>
+	/// Describes a symbol that spans more than one cell: its icon index, height in cells and gap
+	/// settings.
+	/// </summary>
+	public class ClassicLongIcon
+	{
+		public int Index { get; private set; }
+		public int SpecialGap { get; private set; }
+		public int Height { get; private set; }
+		public bool Gaps { get; private set; }
+
+		public ClassicLongIcon(int index, int specialGap, int height, bool gaps)
+		{
+			Index = index;
+			Height = height;
+			Gaps = gaps;
+			SpecialGap = specialGap;
+		}
+	}
+}

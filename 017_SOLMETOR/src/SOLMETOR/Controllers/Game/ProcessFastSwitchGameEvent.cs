@@ -1,0 +1,44 @@
+using Core.Settings;
+using Core.Controllers.Infra.Events;
+using Core.Datasets;
+using Core.Utils;
+using SOLMETOR.Settings;
+using SOLMETOR.Utils;
+using SOLMETOR.Views.UI.Web;
+using SOLMETOR.Context;
+ 
+using SOLMETOR.Controllers.Application;
+using BRITEVEX.Shared.Common.Attributes;
+using SOLMETOR.Controllers.Lobby;
+using SM.Client.UI.ViewModels;
+using SM.Core;
+using BRITEVEX.Shared.Common;
+using SM.AutoExploration;
+
+namespace SOLMETOR.Controllers.Game {
+	/// <summary>
+	/// Asks to switch quickly to another game; SwitchTypeVal selects next, previous or next room.
+	/// </summary>
+	public class ProcessFastSwitchGameEvent:IEvent {
+		#region Nested type: SwitchType
+
+		/// <summary>
+		/// NextRoom moves to another room rather than stepping through games.
+		/// </summary>
+		public enum SwitchType {
+			Next,
+			Prev,
+		 
+			NextRoom
+		}
+
+		#endregion
+
+		public int SelectGameParameter { get; set; }
+		public SwitchType SwitchTypeVal { get; set; }
+		 
+		public long ContestId { get; set; }
+
+	 
+	}
+}

@@ -1,0 +1,59 @@
+using System.Threading.Tasks;
+using SOLMETOR.Areas.Machine.Components;
+using SOLMETOR.Areas.Machine.Components.Bonus;
+using SOLMETOR.Slots.Game1030.Bonus;
+using SOLMETOR.Slots.Game1030.Interfaces;
+using Evtero.Scene.V2;
+using Evtero.Scene.V2.Widgets;
+using SF.Common;
+using SF.Common.Controllers.Infra;
+using SF.Common.UI;
+using BRITEVEX.Machines;
+using BRITEVEX.Machines.Networking.API;
+using BRITEVEX.Machines.Networking.Models.API;
+using BRITEVEX.Shared;
+using BRITEVEX.Shared.Common;
+using BRITEVEX.Shared.Common.Views.Overlays;
+using BRITEVEX.Shared.UI.Controllers;
+using Core;
+using Evtero.Actions.Infra;
+using Evtero.Action;
+using Evtero.Actions.Interval;
+using Evtero.Actions.Instant;
+using Evtero.Actions;
+using Evtero.Modifiers.Ease;
+using VDS.Areas.MachineScreen;
+
+namespace SOLMETOR.Slots.Game1030
+{
+    class SparkleGlitterGleamStartBonusGameComponent : StartBonusGameComponent
+    {
+        private readonly ControllerFactory _controllerContext;
+        private readonly IOverlayFactory _loadingOverlayFactory;
+
+        public SparkleGlitterGleamStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager)
+            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+        {
+            _controllerContext = controllerContext;
+            _loadingOverlayFactory = loadingOverlayFactory;
+        }
+
+        /// <summary>
+        /// Shows the BonusGame1030 controller with a loading overlay. The result is the bonus win
+        /// as a double.
+        /// </summary>
+        protected override Task<OperationResult<double>> CreateShowTask()
+        {
+            return this.CreateAndAddController<BonusGame1030Controller, double>(
+                _controllerContext,
+                _loadingOverlayFactory,
+                controller =>
+                {                    controller.GameId = GameId;
+                    controller.IsRestored = IsRestore;
+                    controller.SetCanvas(Canvas);
+                    controller.SetViewContext(ViewContext);
+                    controller.Sounds = GameEnvironment.Sounds;
+                });
+        }
+    }
+}

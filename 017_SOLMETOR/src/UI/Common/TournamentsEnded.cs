@@ -1,0 +1,91 @@
+#pragma warning disable
+
+using System;
+using Evtero;
+using Evtero.Events;
+using Evtero.Content;
+using Evtero.Geometry;
+using Evtero.Scene.V2;
+using Evtero.Scene.V2.Widgets;
+using Evtero.Scene.V2.Fonts;
+using SF.Common;
+using SF.Common.UI;
+
+namespace UI.Common
+{
+    using Defines = GlobalDefines;
+
+    /// <summary>
+    /// Notice with close and OK buttons and no data model.
+    /// </summary>
+    [SceneResource("UI/Common/sceneTournamentsEnded@.object")]
+    public class TournamentsEnded: UIControl
+    {
+        Button _closeBtn;
+        public System.Action CloseCommand;
+        Button _okBtn;
+        public System.Action OkCommand;
+        NinePatchSceneObject _titleBg;
+        BitmapTextSceneObject _titleTxt;
+        NinePatchSceneObject _btnBg;
+
+        public TournamentsEnded(SceneObject rootSceneObject, IHierarchicContentManager contentManager): base(rootSceneObject, contentManager)
+        {
+        }
+
+        protected override void InitializeComponents()
+        {
+            _closeBtn = _sceneObject.FindById<Button>("CloseBtn");
+            _closeBtn.Clicked += () => {
+                if (CloseCommand != null)
+                    CloseCommand();
+            };
+            _okBtn = _sceneObject.FindById<Button>("OkBtn");
+            _okBtn.Clicked += () => {
+                if (OkCommand != null)
+                    OkCommand();
+            };
+            _titleBg = _sceneObject.FindById<NinePatchSceneObject>("TitleBg");
+            _titleTxt = _sceneObject.FindById<BitmapTextSceneObject>("TitleTxt");
+            // BtnBg is looked up inside OkBtn, so it must stay a child of that button in the
+            // scene.
+            _btnBg = _okBtn.FindById<NinePatchSceneObject>("BtnBg");
+
+            base.InitializeComponents();
+        }
+
+        public void CloseBtn_Up()
+        {
+            _closeBtn.StateMachine.SendEvent(new ParamEvent<string>("up"));
+        }
+
+        public void CloseBtn_Dis()
+        {
+            _closeBtn.StateMachine.SendEvent(new ParamEvent<string>("dis"));
+        }
+
+        public void OkBtn_Up()
+        {
+            _okBtn.StateMachine.SendEvent(new ParamEvent<string>("up"));
+        }
+
+        /// <summary>
+        /// The up_reload, up_lobby and up_great states are variants of the OK button's up state;
+        /// their strings must match the scene's state machine.
+        /// </summary>
+        public void OkBtn_UpReload()
+        {
+            _okBtn.StateMachine.SendEvent(new ParamEvent<string>("up_reload"));
+        }
+
+        public void OkBtn_UpLobby()
+        {
+            _okBtn.StateMachine.SendEvent(new ParamEvent<string>("up_lobby"));
+        }
+
+        public void OkBtn_UpGreat()
+        {
+            _okBtn.StateMachine.SendEvent(new ParamEvent<string>("up_great"));
+        }
+   }
+}

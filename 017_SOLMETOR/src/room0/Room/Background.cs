@@ -1,0 +1,47 @@
+using Evtero;
+using Evtero.Scene;
+using Evtero.Scene.V2;
+using SF.Common;
+using SF.Common.UI;
+using SF.Common.Commands;
+using SF.Common.Resources;
+using SOLMETOR.Resources.Core;
+
+using SF.CoreCommands.Common;
+using SF.CoreCommands.Social;
+using SF.CoreCommands.DataFlow;
+using SF.CoreCommands.UI;
+using SF.CoreCommands.Sound;
+using SF.CoreCommands.Preloader;
+using SF.CoreCommands.Animation;
+using SF.CoreCommands.Popup;
+using SF.Common.UI.Widgets;
+using Evtero.Scene.V2.Widgets;
+using SF.Common.Extensions;
+using SF.CoreCommands.Gifting;
+using SF.CoreCommands.Native;
+using ReelsEngine;
+
+using Common.Reels;
+using ReelsEngine.Core;
+using SF.CoreCommands.Audio;
+
+namespace room0.Room {
+	/// <summary>
+	/// Room background bound to its scene file. The RoomParallax node is looked up as a
+	/// ProgressBar, so the scene node must be of that type.
+	/// </summary>
+	[SceneResourceAttribute("room0/Room/sceneBackground.object", ScreenConstructor.Default)]
+	public class Background : UIControl {
+		private ProgressBar _roomParallax;
+		
+		public Background(SceneObject rootSceneObject, Evtero.Content.IHierarchicContentManager contentManager) : base(rootSceneObject, contentManager) {
+		}
+		
+		protected override void InitializeComponents() {
+			// This lookup runs before the base initialization call.
+			_roomParallax = _sceneObject.FindById<ProgressBar>("RoomParallax");
+			base.InitializeComponents();
+		}
+	}
+}

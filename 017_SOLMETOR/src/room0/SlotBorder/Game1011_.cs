@@ -1,0 +1,40 @@
+using Evtero.Content;
+using Evtero.Exceptions;
+using Evtero.Scene.V2;
+using SF.Common.UI;
+
+using SF.Common;
+using SF.Common.Settings;
+using SF.Common.Settings.Resolvers;
+using SF.Common.Settings.Resolvers.Standard;
+using VDS.Common.Data;
+using Evtero.Graphics;
+
+
+namespace room0.SlotBorder
+{
+	/// <summary>
+	/// Generated scene control
+	/// </summary>
+	[SceneResource("room0/SlotBorder/sceneGame1011_@.object", ScreenConstructor.UI)]
+	public class Game1011_ : UIControl
+	{
+		public Game1011_(SceneObject rootSceneObject, IHierarchicContentManager contentManager)
+			: base(rootSceneObject, contentManager)
+		{
+		}
+		
+		/// <summary>
+		/// Only runs the base initialisation, because this border control keeps no fields and looks
+		/// up no children in its scene.
+		/// </summary>
+		protected override void InitializeComponents()
+		{
+			base.InitializeComponents();
+		}
+
+		#region UIControl overrides
+		#endregion
+
+	}
+}
