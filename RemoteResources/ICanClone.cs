@@ -1,0 +1,7 @@
+namespace RemoteResources
+{
+    public interface ICanClone<T>
+    {
+        T Clone();
+    }
+}
