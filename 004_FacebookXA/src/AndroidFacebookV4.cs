@@ -7,6 +7,7 @@ using Facebook.XA.Callbacks;
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Facebook;
 using Xamarin.Facebook.AppLinks;
@@ -26,7 +27,7 @@ namespace Facebook.XA
 
 			// Initialize must have completed first. Otherwise construction fails at once.
 			if (!FacebookSdk.IsInitialized)
-				throw new FacebookException("You should call AndroidFacebookV4.Initialize before");
+				throw new Facebook.Common.Exceptions.FacebookException("You should call AndroidFacebookV4.Initialize before");
 
 			_activity = activity;
 			_lifecycle = lifecycle;
@@ -222,7 +223,7 @@ namespace Facebook.XA
 		{
 			CheckSessionAndPermission();
 
-			var me = await _facebookApi.GetMe(AccessToken.CurrentAccessToken.Token);
+			var me = await _facebookApi.GetMe(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
 
 			// The server's list replaces the locally cached rights, so GrantedPermissions reflects
 			// what the server reported last.
@@ -237,24 +238,24 @@ namespace Facebook.XA
 			// The right is checked twice: first locally against the token, then remotely, because
 			// the cached token list can disagree with the server.
 			CheckSessionAndPermission("user_friends");
-			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends");
+			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends", CancellationToken.None);
 
-			return await _facebookApi.GetFriends(AccessToken.CurrentAccessToken.Token);
+			return await _facebookApi.GetFriends(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
 		}
 
 		public async Task<IEnumerable<FacebookFriend>> GetInvitableFriends(IEnumerable<string> excludedIds)
 		{
 			CheckSessionAndPermission("user_friends");
-			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends");
+			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends", CancellationToken.None);
 
-			return await _facebookApi.GetInvitableFriends(AccessToken.CurrentAccessToken.Token, excludedIds);
+			return await _facebookApi.GetInvitableFriends(AccessToken.CurrentAccessToken.Token, excludedIds, CancellationToken.None);
 		}
 
 		public Task<IEnumerable<string>> GetCurrentPermissionsAsync()
 		{
 			CheckSessionAndPermission();
 
-			return _facebookApi.GetCurrentPermissions(AccessToken.CurrentAccessToken.Token);
+			return _facebookApi.GetCurrentPermissions(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
 		}
 
 		public Task PostToWall(string title, string caption, string description, string imageUrl, string objectUrl, string actionLink)
@@ -267,7 +268,7 @@ namespace Facebook.XA
 				                          description, 
 				                          imageUrl, 
 				                          objectUrl, 
-				                          actionLink);
+				                          actionLink, CancellationToken.None);
 		}
 
 		public async Task<bool> PostToWallViaDialog(string userId, string title, string caption, string description, string imageUrl, string objectUrl, string actionLink)
@@ -291,7 +292,7 @@ namespace Facebook.XA
 		{
 			CheckSessionAndPermission("publish_actions");
 
-			return _facebookApi.PostOg(AccessToken.CurrentAccessToken.Token, ogAction, ogStoryParams, previewProperty);
+			return _facebookApi.PostOg(AccessToken.CurrentAccessToken.Token, ogAction, ogStoryParams, previewProperty, CancellationToken.None);
 		}
 		
 		public async Task<bool> PostOgViaDialog(string ogAction, Dictionary<string, string> ogStoryParams, string previewProperty)

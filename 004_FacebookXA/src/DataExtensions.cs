@@ -95,7 +95,7 @@ namespace Facebook.XA
 		/// Returns the names whose status is exactly "granted". Declined or expired entries are
 		/// skipped, and the order of the data array is kept.
 		/// </summary>
-		public static List<string> GetPermissions(JSONObject map)
+		public static List<string> GetPermissions(this JSONObject map)
 		{
 			var permissions = new List<string>();
 			var permissionJsonArray = map.GetJSONArray("data");

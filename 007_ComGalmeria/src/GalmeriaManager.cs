@@ -67,7 +67,7 @@ namespace Com.Galmeria {
 				if (GetType () != typeof (GalmeriaManager)) {
 					SetHandle (
 							JNIEnv.StartCreateInstance (GetType (), "()V", new JValue[0]),
-							containerOwns:true);
+							JniHandleOwnership.TransferLocalRef);
 					JNIEnv.FinishCreateInstance (Handle, "()V", new JValue[0]);
 					return;
 				}
@@ -78,7 +78,7 @@ namespace Com.Galmeria {
 					id_ctor = JNIEnv.GetMethodID (class_ref, "<init>", "()V");
 				SetHandle (
 						JNIEnv.StartCreateInstance (class_ref, id_ctor),
-						containerOwns:true);
+						JniHandleOwnership.TransferLocalRef);
 				// StartCreateInstance allocates the Java object and FinishCreateInstance runs its
 				// constructor. SetHandle must come between the two so the managed peer is
 				// registered before any Java code in the constructor calls back into it.

@@ -164,6 +164,18 @@ namespace Com.Galmeria.Activities {
 				} finally {
 				}
 			}
+			[Register ("setMessageNull", "(Z)V", "GetSetMessageNull_ZHandler")]
+			set {
+				if (id_setMessageNull_Z == IntPtr.Zero)
+					id_setMessageNull_Z = JNIEnv.GetMethodID (class_ref, "setMessageNull", "(Z)V");
+				try {
+					if (GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (Handle, id_setMessageNull_Z, new JValue (value));
+					else
+						JNIEnv.CallNonvirtualVoidMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setMessageNull", "(Z)V"), new JValue (value));
+				} finally {
+				}
+			}
 		}
 
 		static Delegate cb_close_Landroid_view_View_;
@@ -189,6 +201,22 @@ namespace Com.Galmeria.Activities {
 
 		static IntPtr id_close_Landroid_view_View_;
 
+		[Register ("close", "(Landroid/view/View;)V", "GetClose_Landroid_view_View_Handler")]
+		public virtual unsafe void Close (global::Android.Views.View p0)
+		{
+			if (id_close_Landroid_view_View_ == IntPtr.Zero)
+				id_close_Landroid_view_View_ = JNIEnv.GetMethodID (class_ref, "close", "(Landroid/view/View;)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_close_Landroid_view_View_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "close", "(Landroid/view/View;)V"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate cb_getJson_Ljava_lang_String_;
 #pragma warning disable 0169
 		static Delegate GetGetJson_Ljava_lang_String_Handler ()
@@ -212,6 +240,24 @@ namespace Com.Galmeria.Activities {
 #pragma warning restore 0169
 
 		static IntPtr id_getJson_Ljava_lang_String_;
+
+		[Register ("getJson", "(Ljava/lang/String;)Lorg/json/JSONObject;", "GetGetJson_Ljava_lang_String_Handler")]
+		public virtual unsafe global::Org.Json.JSONObject GetJson (string p0)
+		{
+			if (id_getJson_Ljava_lang_String_ == IntPtr.Zero)
+				id_getJson_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getJson", "(Ljava/lang/String;)Lorg/json/JSONObject;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getJson_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getJson", "(Ljava/lang/String;)Lorg/json/JSONObject;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
 
 		static Delegate cb_onPause;
 #pragma warning disable 0169
@@ -394,6 +440,24 @@ namespace Com.Galmeria.Activities {
 
 			static IntPtr id_doInBackground_arrayLjava_lang_Object_;
 
+			[Register ("doInBackground", "([Ljava/lang/Object;)Ljava/lang/Object;", "GetDoInBackground_arrayLjava_lang_Object_Handler")]
+			protected override unsafe global::Java.Lang.Object DoInBackground (params global::Java.Lang.Object[] p0)
+			{
+				if (id_doInBackground_arrayLjava_lang_Object_ == IntPtr.Zero)
+					id_doInBackground_arrayLjava_lang_Object_ = JNIEnv.GetMethodID (class_ref, "doInBackground", "([Ljava/lang/Object;)Ljava/lang/Object;");
+				IntPtr native_p0 = JNIEnv.NewArray (p0);
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (native_p0);
+					if (((object) this).GetType () == ThresholdType)
+						return global::Java.Lang.Object.GetObject<global::Java.Lang.Object> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_doInBackground_arrayLjava_lang_Object_, __args), JniHandleOwnership.TransferLocalRef);
+					else
+						return global::Java.Lang.Object.GetObject<global::Java.Lang.Object> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "doInBackground", "([Ljava/lang/Object;)Ljava/lang/Object;"), __args), JniHandleOwnership.TransferLocalRef);
+				} finally {
+					JNIEnv.DeleteLocalRef (native_p0);
+				}
+			}
+
 			static Delegate cb_doInBackground_arrayLjava_lang_Void_;
 #pragma warning disable 0169
 			static Delegate GetDoInBackground_arrayLjava_lang_Void_Handler ()
@@ -420,6 +484,24 @@ namespace Com.Galmeria.Activities {
 
 			static IntPtr id_doInBackground_arrayLjava_lang_Void_;
 
+			[Register ("doInBackground", "([Ljava/lang/Void;)Ljava/lang/Void;", "GetDoInBackground_arrayLjava_lang_Void_Handler")]
+			protected virtual unsafe global::Java.Lang.Void DoInBackground (params global::Java.Lang.Void[] p0)
+			{
+				if (id_doInBackground_arrayLjava_lang_Void_ == IntPtr.Zero)
+					id_doInBackground_arrayLjava_lang_Void_ = JNIEnv.GetMethodID (class_ref, "doInBackground", "([Ljava/lang/Void;)Ljava/lang/Void;");
+				IntPtr native_p0 = JNIEnv.NewArray (p0);
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (native_p0);
+					if (((object) this).GetType () == ThresholdType)
+						return global::Java.Lang.Object.GetObject<global::Java.Lang.Void> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_doInBackground_arrayLjava_lang_Void_, __args), JniHandleOwnership.TransferLocalRef);
+					else
+						return global::Java.Lang.Object.GetObject<global::Java.Lang.Void> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "doInBackground", "([Ljava/lang/Void;)Ljava/lang/Void;"), __args), JniHandleOwnership.TransferLocalRef);
+				} finally {
+					JNIEnv.DeleteLocalRef (native_p0);
+				}
+			}
+
 			static Delegate cb_onPostExecute_Ljava_lang_Void_;
 #pragma warning disable 0169
 			static Delegate GetOnPostExecute_Ljava_lang_Void_Handler ()
@@ -442,6 +524,22 @@ namespace Com.Galmeria.Activities {
 #pragma warning restore 0169
 
 			static IntPtr id_onPostExecute_Ljava_lang_Void_;
+
+			[Register ("onPostExecute", "(Ljava/lang/Void;)V", "GetOnPostExecute_Ljava_lang_Void_Handler")]
+			protected virtual unsafe void OnPostExecute (global::Java.Lang.Void p0)
+			{
+				if (id_onPostExecute_Ljava_lang_Void_ == IntPtr.Zero)
+					id_onPostExecute_Ljava_lang_Void_ = JNIEnv.GetMethodID (class_ref, "onPostExecute", "(Ljava/lang/Void;)V");
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (p0);
+					if (((object) this).GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onPostExecute_Ljava_lang_Void_, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onPostExecute", "(Ljava/lang/Void;)V"), __args);
+				} finally {
+				}
+			}
 		}
 
 	}

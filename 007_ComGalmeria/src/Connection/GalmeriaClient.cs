@@ -245,6 +245,25 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("OptOut_SQS", "(Ljava/lang/String;Z)Z", "GetOptOut_SQS_Ljava_lang_String_ZHandler")]
+		public virtual unsafe bool OptOut_SQS (string p0, bool p1)
+		{
+			if (id_OptOut_SQS_Ljava_lang_String_Z == IntPtr.Zero)
+				id_OptOut_SQS_Ljava_lang_String_Z = JNIEnv.GetMethodID (class_ref, "OptOut_SQS", "(Ljava/lang/String;Z)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (p1);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_OptOut_SQS_Ljava_lang_String_Z, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "OptOut_SQS", "(Ljava/lang/String;Z)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		/// <summary>
 		/// This handler is for the V3 quiet-time method. The non-V3 setQuietTime further down has
 		/// its own delegate and must not share this one.
@@ -264,6 +283,30 @@ namespace Com.Galmeria.Connection {
 			string p2 = JNIEnv.GetString (native_p2, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.SetQuietTime_V3 (p0, p1, p2);
 			return __ret;
+		}
+
+		[Register ("SetQuietTime_V3", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z", "GetSetQuietTime_V3_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_Handler")]
+		public virtual unsafe bool SetQuietTime_V3 (string p0, string p1, string p2)
+		{
+			if (id_SetQuietTime_V3_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ == IntPtr.Zero)
+				id_SetQuietTime_V3_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "SetQuietTime_V3", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			IntPtr native_p2 = JNIEnv.NewString (p2);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (native_p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_SetQuietTime_V3_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "SetQuietTime_V3", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+				JNIEnv.DeleteLocalRef (native_p2);
+			}
 		}
 
 		/// <summary>
@@ -290,6 +333,28 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;F)Z", "GetAssignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_FHandler")]
+		public virtual unsafe bool AssignAttribute_V3 (string p0, global::System.Collections.Generic.IList<string> p1, float p2)
+		{
+			if (id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_F == IntPtr.Zero)
+				id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_F = JNIEnv.GetMethodID (class_ref, "assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;F)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p1);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_F, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;F)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
+		}
+
 		static Delegate GetAssignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_Handler ()
 		{
 			if (cb_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_ == null)
@@ -309,6 +374,28 @@ namespace Com.Galmeria.Connection {
 			global::Java.Lang.Object p2 = global::Java.Lang.Object.GetObject<global::Java.Lang.Object> (native_p2, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.AssignAttribute_V3 (p0, p1, p2);
 			return __ret;
+		}
+
+		[Register ("assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/lang/Object;)Z", "GetAssignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_Handler")]
+		public virtual unsafe bool AssignAttribute_V3 (string p0, global::System.Collections.Generic.IList<string> p1, global::Java.Lang.Object p2)
+		{
+			if (id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_ == IntPtr.Zero)
+				id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_ = JNIEnv.GetMethodID (class_ref, "assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/lang/Object;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p1);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_assignAttribute_V3_Ljava_lang_String_Ljava_util_ArrayList_Ljava_lang_Object_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "assignAttribute_V3", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/lang/Object;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
 		}
 
 		static Delegate GetGetArrayResult_Lorg_json_JSONObject_Handler ()
@@ -332,6 +419,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("getArrayResult", "(Lorg/json/JSONObject;)Ljava/util/ArrayList;", "GetGetArrayResult_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe global::System.Collections.Generic.IList<string> GetArrayResult (global::Org.Json.JSONObject p0)
+		{
+			if (id_getArrayResult_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_getArrayResult_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "getArrayResult", "(Lorg/json/JSONObject;)Ljava/util/ArrayList;");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getArrayResult_Lorg_json_JSONObject_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getArrayResult", "(Lorg/json/JSONObject;)Ljava/util/ArrayList;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+			}
+		}
+
 		static Delegate GetGetArrayResult_V3_Lorg_json_JSONArray_Handler ()
 		{
 			if (cb_getArrayResult_V3_Lorg_json_JSONArray_ == null)
@@ -345,6 +448,22 @@ namespace Com.Galmeria.Connection {
 			global::Org.Json.JSONArray p0 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONArray> (native_p0, JniHandleOwnership.DoNotTransfer);
 			IntPtr __ret = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (__this.GetArrayResult_V3 (p0));
 			return __ret;
+		}
+
+		[Register ("getArrayResult_V3", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;", "GetGetArrayResult_V3_Lorg_json_JSONArray_Handler")]
+		public virtual unsafe global::System.Collections.Generic.IList<string> GetArrayResult_V3 (global::Org.Json.JSONArray p0)
+		{
+			if (id_getArrayResult_V3_Lorg_json_JSONArray_ == IntPtr.Zero)
+				id_getArrayResult_V3_Lorg_json_JSONArray_ = JNIEnv.GetMethodID (class_ref, "getArrayResult_V3", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getArrayResult_V3_Lorg_json_JSONArray_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getArrayResult_V3", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+			}
 		}
 
 		static Delegate GetGetAttributes_V3_Ljava_util_ArrayList_Handler ()
@@ -366,6 +485,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("getAttributes_V3", "(Ljava/util/ArrayList;)Lorg/json/JSONObject;", "GetGetAttributes_V3_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe global::Org.Json.JSONObject GetAttributes_V3 (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_getAttributes_V3_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_getAttributes_V3_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "getAttributes_V3", "(Ljava/util/ArrayList;)Lorg/json/JSONObject;");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getAttributes_V3_Ljava_util_ArrayList_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getAttributes_V3", "(Ljava/util/ArrayList;)Lorg/json/JSONObject;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetGetBooleanResult_Lorg_json_JSONObject_Handler ()
 		{
 			if (cb_getBooleanResult_Lorg_json_JSONObject_ == null)
@@ -379,6 +516,22 @@ namespace Com.Galmeria.Connection {
 			global::Org.Json.JSONObject p0 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.GetBooleanResult (p0);
 			return __ret;
+		}
+
+		[Register ("getBooleanResult", "(Lorg/json/JSONObject;)Z", "GetGetBooleanResult_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe bool GetBooleanResult (global::Org.Json.JSONObject p0)
+		{
+			if (id_getBooleanResult_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_getBooleanResult_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "getBooleanResult", "(Lorg/json/JSONObject;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_getBooleanResult_Lorg_json_JSONObject_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getBooleanResult", "(Lorg/json/JSONObject;)Z"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate GetGetDeviceMessages_V3_Ljava_lang_String_Handler ()
@@ -401,6 +554,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("getDeviceMessages_V3", "(Ljava/lang/String;)Ljava/util/HashMap;", "GetGetDeviceMessages_V3_Ljava_lang_String_Handler")]
+		public virtual unsafe global::System.Collections.Generic.IDictionary<global::Java.Lang.Long, global::Com.Galmeria.Inbox.Message> GetDeviceMessages_V3 (string p0)
+		{
+			if (id_getDeviceMessages_V3_Ljava_lang_String_ == IntPtr.Zero)
+				id_getDeviceMessages_V3_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getDeviceMessages_V3", "(Ljava/lang/String;)Ljava/util/HashMap;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaDictionary<global::Java.Lang.Long, global::Com.Galmeria.Inbox.Message>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getDeviceMessages_V3_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaDictionary<global::Java.Lang.Long, global::Com.Galmeria.Inbox.Message>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getDeviceMessages_V3", "(Ljava/lang/String;)Ljava/util/HashMap;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetGetInterstital_Ljava_lang_String_Handler ()
 		{
 			if (cb_getInterstital_Ljava_lang_String_ == null)
@@ -420,6 +591,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("getInterstital", "(Ljava/lang/String;)Lorg/json/JSONObject;", "GetGetInterstital_Ljava_lang_String_Handler")]
+		public virtual unsafe global::Org.Json.JSONObject GetInterstital (string p0)
+		{
+			if (id_getInterstital_Ljava_lang_String_ == IntPtr.Zero)
+				id_getInterstital_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "getInterstital", "(Ljava/lang/String;)Lorg/json/JSONObject;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getInterstital_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getInterstital", "(Ljava/lang/String;)Lorg/json/JSONObject;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetGetStringAttribute_V3_Ljava_util_ArrayList_Handler ()
 		{
 			if (cb_getStringAttribute_V3_Ljava_util_ArrayList_ == null)
@@ -433,6 +622,24 @@ namespace Com.Galmeria.Connection {
 			global::System.Collections.Generic.IList<string> p0 = global::Android.Runtime.JavaList<string>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
 			IntPtr __ret = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (__this.GetStringAttribute_V3 (p0));
 			return __ret;
+		}
+
+		[Register ("getStringAttribute_V3", "(Ljava/util/ArrayList;)Ljava/util/ArrayList;", "GetGetStringAttribute_V3_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe global::System.Collections.Generic.IList<string> GetStringAttribute_V3 (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_getStringAttribute_V3_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_getStringAttribute_V3_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "getStringAttribute_V3", "(Ljava/util/ArrayList;)Ljava/util/ArrayList;");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getStringAttribute_V3_Ljava_util_ArrayList_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getStringAttribute_V3", "(Ljava/util/ArrayList;)Ljava/util/ArrayList;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate GetGetStringResult_Lorg_json_JSONObject_Handler ()
@@ -454,6 +661,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("getStringResult", "(Lorg/json/JSONObject;)Ljava/lang/String;", "GetGetStringResult_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe string GetStringResult (global::Org.Json.JSONObject p0)
+		{
+			if (id_getStringResult_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_getStringResult_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "getStringResult", "(Lorg/json/JSONObject;)Ljava/lang/String;");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.GetString (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_getStringResult_Lorg_json_JSONObject_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return JNIEnv.GetString (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getStringResult", "(Lorg/json/JSONObject;)Ljava/lang/String;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+			}
+		}
+
 		static Delegate GetIncAttributes_V3_Ljava_util_HashMap_Handler ()
 		{
 			if (cb_incAttributes_V3_Ljava_util_HashMap_ == null)
@@ -473,6 +696,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("incAttributes_V3", "(Ljava/util/HashMap;)Z", "GetIncAttributes_V3_Ljava_util_HashMap_Handler")]
+		public virtual unsafe bool IncAttributes_V3 (global::System.Collections.Generic.IDictionary<string, global::Java.Lang.Object> p0)
+		{
+			if (id_incAttributes_V3_Ljava_util_HashMap_ == IntPtr.Zero)
+				id_incAttributes_V3_Ljava_util_HashMap_ = JNIEnv.GetMethodID (class_ref, "incAttributes_V3", "(Ljava/util/HashMap;)Z");
+			IntPtr native_p0 = global::Android.Runtime.JavaDictionary<string, global::Java.Lang.Object>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_incAttributes_V3_Ljava_util_HashMap_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "incAttributes_V3", "(Ljava/util/HashMap;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetIncreaseInAppPayment_SQS_Ljava_lang_String_Handler ()
 		{
 			if (cb_increaseInAppPayment_SQS_Ljava_lang_String_ == null)
@@ -488,6 +729,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("increaseInAppPayment_SQS", "(Ljava/lang/String;)Z", "GetIncreaseInAppPayment_SQS_Ljava_lang_String_Handler")]
+		public virtual unsafe bool IncreaseInAppPayment_SQS (string p0)
+		{
+			if (id_increaseInAppPayment_SQS_Ljava_lang_String_ == IntPtr.Zero)
+				id_increaseInAppPayment_SQS_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "increaseInAppPayment_SQS", "(Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_increaseInAppPayment_SQS_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "increaseInAppPayment_SQS", "(Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetIncreaseNumProductPurchased_SQS_Ljava_lang_String_Handler ()
 		{
 			if (cb_increaseNumProductPurchased_SQS_Ljava_lang_String_ == null)
@@ -501,6 +760,24 @@ namespace Com.Galmeria.Connection {
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.IncreaseNumProductPurchased_SQS (p0);
 			return __ret;
+		}
+
+		[Register ("increaseNumProductPurchased_SQS", "(Ljava/lang/String;)Z", "GetIncreaseNumProductPurchased_SQS_Ljava_lang_String_Handler")]
+		public virtual unsafe bool IncreaseNumProductPurchased_SQS (string p0)
+		{
+			if (id_increaseNumProductPurchased_SQS_Ljava_lang_String_ == IntPtr.Zero)
+				id_increaseNumProductPurchased_SQS_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "increaseNumProductPurchased_SQS", "(Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_increaseNumProductPurchased_SQS_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "increaseNumProductPurchased_SQS", "(Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate GetIncreaseNumericCustomField_Ljava_lang_String_Ljava_lang_Object_Handler ()
@@ -519,6 +796,25 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("increaseNumericCustomField", "(Ljava/lang/String;Ljava/lang/Object;)Z", "GetIncreaseNumericCustomField_Ljava_lang_String_Ljava_lang_Object_Handler")]
+		public virtual unsafe bool IncreaseNumericCustomField (string p0, global::Java.Lang.Object p1)
+		{
+			if (id_increaseNumericCustomField_Ljava_lang_String_Ljava_lang_Object_ == IntPtr.Zero)
+				id_increaseNumericCustomField_Ljava_lang_String_Ljava_lang_Object_ = JNIEnv.GetMethodID (class_ref, "increaseNumericCustomField", "(Ljava/lang/String;Ljava/lang/Object;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (p1);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_increaseNumericCustomField_Ljava_lang_String_Ljava_lang_Object_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "increaseNumericCustomField", "(Ljava/lang/String;Ljava/lang/Object;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetRegisterDevice_V3_Ljava_lang_String_Handler ()
 		{
 			if (cb_registerDevice_V3_Ljava_lang_String_ == null)
@@ -532,6 +828,24 @@ namespace Com.Galmeria.Connection {
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.RegisterDevice_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("registerDevice_V3", "(Ljava/lang/String;)Z", "GetRegisterDevice_V3_Ljava_lang_String_Handler")]
+		public virtual unsafe bool RegisterDevice_V3 (string p0)
+		{
+			if (id_registerDevice_V3_Ljava_lang_String_ == IntPtr.Zero)
+				id_registerDevice_V3_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "registerDevice_V3", "(Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_registerDevice_V3_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "registerDevice_V3", "(Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate GetReportApplicationActive_V3_JHandler ()
@@ -550,6 +864,22 @@ namespace Com.Galmeria.Connection {
 			global::Com.Galmeria.Connection.GalmeriaClient __this = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Connection.GalmeriaClient> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ReportApplicationActive_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("reportApplicationActive_V3", "(J)Z", "GetReportApplicationActive_V3_JHandler")]
+		public virtual unsafe bool ReportApplicationActive_V3 (long p0)
+		{
+			if (id_reportApplicationActive_V3_J == IntPtr.Zero)
+				id_reportApplicationActive_V3_J = JNIEnv.GetMethodID (class_ref, "reportApplicationActive_V3", "(J)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_reportApplicationActive_V3_J, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportApplicationActive_V3", "(J)Z"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate GetReportApplicationToBGHandler ()
@@ -610,6 +940,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("reportApplicationToBG_V3", "(J)Z", "GetReportApplicationToBG_V3_JHandler")]
+		public virtual unsafe bool ReportApplicationToBG_V3 (long p0)
+		{
+			if (id_reportApplicationToBG_V3_J == IntPtr.Zero)
+				id_reportApplicationToBG_V3_J = JNIEnv.GetMethodID (class_ref, "reportApplicationToBG_V3", "(J)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_reportApplicationToBG_V3_J, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportApplicationToBG_V3", "(J)Z"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate GetReportDeviceMessageActionOpen_V3_JHandler ()
 		{
 			if (cb_reportDeviceMessageActionOpen_V3_J == null)
@@ -622,6 +968,22 @@ namespace Com.Galmeria.Connection {
 			global::Com.Galmeria.Connection.GalmeriaClient __this = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Connection.GalmeriaClient> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ReportDeviceMessageActionOpen_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("reportDeviceMessageActionOpen_V3", "(J)Z", "GetReportDeviceMessageActionOpen_V3_JHandler")]
+		public virtual unsafe bool ReportDeviceMessageActionOpen_V3 (long p0)
+		{
+			if (id_reportDeviceMessageActionOpen_V3_J == IntPtr.Zero)
+				id_reportDeviceMessageActionOpen_V3_J = JNIEnv.GetMethodID (class_ref, "reportDeviceMessageActionOpen_V3", "(J)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_reportDeviceMessageActionOpen_V3_J, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportDeviceMessageActionOpen_V3", "(J)Z"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate GetReportDevicePushOpenFromButton_JLjava_lang_String_Handler ()
@@ -642,6 +1004,25 @@ namespace Com.Galmeria.Connection {
 			__this.ReportDevicePushOpenFromButton (p0, p1);
 		}
 
+		[Register ("reportDevicePushOpenFromButton", "(JLjava/lang/String;)V", "GetReportDevicePushOpenFromButton_JLjava_lang_String_Handler")]
+		public virtual unsafe void ReportDevicePushOpenFromButton (long p0, string p1)
+		{
+			if (id_reportDevicePushOpenFromButton_JLjava_lang_String_ == IntPtr.Zero)
+				id_reportDevicePushOpenFromButton_JLjava_lang_String_ = JNIEnv.GetMethodID (class_ref, "reportDevicePushOpenFromButton", "(JLjava/lang/String;)V");
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (p0);
+				__args [1] = new JValue (native_p1);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_reportDevicePushOpenFromButton_JLjava_lang_String_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportDevicePushOpenFromButton", "(JLjava/lang/String;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
+		}
+
 		static Delegate GetReportDevicePushOpenWithAction_V3_JLjava_lang_String_Handler ()
 		{
 			if (cb_reportDevicePushOpenWithAction_V3_JLjava_lang_String_ == null)
@@ -657,6 +1038,25 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("reportDevicePushOpenWithAction_V3", "(JLjava/lang/String;)Z", "GetReportDevicePushOpenWithAction_V3_JLjava_lang_String_Handler")]
+		public virtual unsafe bool ReportDevicePushOpenWithAction_V3 (long p0, string p1)
+		{
+			if (id_reportDevicePushOpenWithAction_V3_JLjava_lang_String_ == IntPtr.Zero)
+				id_reportDevicePushOpenWithAction_V3_JLjava_lang_String_ = JNIEnv.GetMethodID (class_ref, "reportDevicePushOpenWithAction_V3", "(JLjava/lang/String;)Z");
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (p0);
+				__args [1] = new JValue (native_p1);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_reportDevicePushOpenWithAction_V3_JLjava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportDevicePushOpenWithAction_V3", "(JLjava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
+		}
+
 		static Delegate GetReportDevicePushOpen_V3_JHandler ()
 		{
 			if (cb_reportDevicePushOpen_V3_J == null)
@@ -669,6 +1069,22 @@ namespace Com.Galmeria.Connection {
 			global::Com.Galmeria.Connection.GalmeriaClient __this = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Connection.GalmeriaClient> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.ReportDevicePushOpen_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("reportDevicePushOpen_V3", "(J)Z", "GetReportDevicePushOpen_V3_JHandler")]
+		public virtual unsafe bool ReportDevicePushOpen_V3 (long p0)
+		{
+			if (id_reportDevicePushOpen_V3_J == IntPtr.Zero)
+				id_reportDevicePushOpen_V3_J = JNIEnv.GetMethodID (class_ref, "reportDevicePushOpen_V3", "(J)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_reportDevicePushOpen_V3_J, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "reportDevicePushOpen_V3", "(J)Z"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate GetSetAmazon_Ljava_lang_String_Ljava_lang_String_Handler ()
@@ -687,6 +1103,27 @@ namespace Com.Galmeria.Connection {
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			string p1 = JNIEnv.GetString (native_p1, JniHandleOwnership.DoNotTransfer);
 			__this.SetAmazon (p0, p1);
+		}
+
+		[Register ("setAmazon", "(Ljava/lang/String;Ljava/lang/String;)V", "GetSetAmazon_Ljava_lang_String_Ljava_lang_String_Handler")]
+		public virtual unsafe void SetAmazon (string p0, string p1)
+		{
+			if (id_setAmazon_Ljava_lang_String_Ljava_lang_String_ == IntPtr.Zero)
+				id_setAmazon_Ljava_lang_String_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setAmazon", "(Ljava/lang/String;Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setAmazon_Ljava_lang_String_Ljava_lang_String_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setAmazon", "(Ljava/lang/String;Ljava/lang/String;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
 		}
 
 		/// <summary>
@@ -708,6 +1145,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("setAttributesJSON", "(Lorg/json/JSONObject;)Z", "GetSetAttributesJSON_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe bool SetAttributesJSON (global::Org.Json.JSONObject p0)
+		{
+			if (id_setAttributesJSON_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_setAttributesJSON_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "setAttributesJSON", "(Lorg/json/JSONObject;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setAttributesJSON_Lorg_json_JSONObject_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setAttributesJSON", "(Lorg/json/JSONObject;)Z"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate GetSetAttributesJSON_V3_Lorg_json_JSONObject_Handler ()
 		{
 			if (cb_setAttributesJSON_V3_Lorg_json_JSONObject_ == null)
@@ -723,6 +1176,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("setAttributesJSON_V3", "(Lorg/json/JSONObject;)Z", "GetSetAttributesJSON_V3_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe bool SetAttributesJSON_V3 (global::Org.Json.JSONObject p0)
+		{
+			if (id_setAttributesJSON_V3_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_setAttributesJSON_V3_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "setAttributesJSON_V3", "(Lorg/json/JSONObject;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setAttributesJSON_V3_Lorg_json_JSONObject_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setAttributesJSON_V3", "(Lorg/json/JSONObject;)Z"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate GetSetAttributes_V3_Ljava_util_HashMap_Handler ()
 		{
 			if (cb_setAttributes_V3_Ljava_util_HashMap_ == null)
@@ -736,6 +1205,24 @@ namespace Com.Galmeria.Connection {
 			global::System.Collections.Generic.IDictionary<string, global::Java.Lang.Object> p0 = global::Android.Runtime.JavaDictionary<string, global::Java.Lang.Object>.FromJniHandle (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.SetAttributes_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("setAttributes_V3", "(Ljava/util/HashMap;)Z", "GetSetAttributes_V3_Ljava_util_HashMap_Handler")]
+		public virtual unsafe bool SetAttributes_V3 (global::System.Collections.Generic.IDictionary<string, global::Java.Lang.Object> p0)
+		{
+			if (id_setAttributes_V3_Ljava_util_HashMap_ == IntPtr.Zero)
+				id_setAttributes_V3_Ljava_util_HashMap_ = JNIEnv.GetMethodID (class_ref, "setAttributes_V3", "(Ljava/util/HashMap;)Z");
+			IntPtr native_p0 = global::Android.Runtime.JavaDictionary<string, global::Java.Lang.Object>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setAttributes_V3_Ljava_util_HashMap_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setAttributes_V3", "(Ljava/util/HashMap;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		/// <summary>
@@ -759,6 +1246,30 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("setQuietTime", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z", "GetSetQuietTime_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_Handler")]
+		public virtual unsafe bool SetQuietTime (string p0, string p1, string p2)
+		{
+			if (id_setQuietTime_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ == IntPtr.Zero)
+				id_setQuietTime_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setQuietTime", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			IntPtr native_p2 = JNIEnv.NewString (p2);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (native_p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setQuietTime_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setQuietTime", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+				JNIEnv.DeleteLocalRef (native_p2);
+			}
+		}
+
 		static Delegate GetSetTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_Handler ()
 		{
 			if (cb_setTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_ == null)
@@ -777,6 +1288,27 @@ namespace Com.Galmeria.Connection {
 			global::System.Collections.Generic.IList<string> p1 = global::Android.Runtime.JavaList<string>.FromJniHandle (native_p1, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.SetTags_V3 (p0, p1);
 			return __ret;
+		}
+
+		[Register ("setTags_V3", "(Ljava/util/ArrayList;Ljava/util/ArrayList;)Z", "GetSetTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe bool SetTags_V3 (global::System.Collections.Generic.IList<string> p0, global::System.Collections.Generic.IList<string> p1)
+		{
+			if (id_setTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_setTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "setTags_V3", "(Ljava/util/ArrayList;Ljava/util/ArrayList;)Z");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			IntPtr native_p1 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p1);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setTags_V3_Ljava_util_ArrayList_Ljava_util_ArrayList_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setTags_V3", "(Ljava/util/ArrayList;Ljava/util/ArrayList;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
 		}
 
 		static Delegate GetTag_V3_Ljava_lang_String_Handler ()
@@ -798,6 +1330,24 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("tag_V3", "(Ljava/lang/String;)Lorg/json/JSONObject;", "GetTag_V3_Ljava_lang_String_Handler")]
+		public virtual unsafe global::Org.Json.JSONObject Tag_V3 (string p0)
+		{
+			if (id_tag_V3_Ljava_lang_String_ == IntPtr.Zero)
+				id_tag_V3_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "tag_V3", "(Ljava/lang/String;)Lorg/json/JSONObject;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_tag_V3_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "tag_V3", "(Ljava/lang/String;)Lorg/json/JSONObject;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate GetTag_V3_Ljava_lang_String_Ljava_util_ArrayList_Handler ()
 		{
 			if (cb_tag_V3_Ljava_lang_String_Ljava_util_ArrayList_ == null)
@@ -812,6 +1362,27 @@ namespace Com.Galmeria.Connection {
 			global::System.Collections.Generic.IList<string> p1 = global::Android.Runtime.JavaList<string>.FromJniHandle (native_p1, JniHandleOwnership.DoNotTransfer);
 			IntPtr __ret = JNIEnv.ToLocalJniHandle (__this.Tag_V3 (p0, p1));
 			return __ret;
+		}
+
+		[Register ("tag_V3", "(Ljava/lang/String;Ljava/util/ArrayList;)Lorg/json/JSONObject;", "GetTag_V3_Ljava_lang_String_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe global::Org.Json.JSONObject Tag_V3 (string p0, global::System.Collections.Generic.IList<string> p1)
+		{
+			if (id_tag_V3_Ljava_lang_String_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_tag_V3_Ljava_lang_String_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "tag_V3", "(Ljava/lang/String;Ljava/util/ArrayList;)Lorg/json/JSONObject;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p1);
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_tag_V3_Ljava_lang_String_Ljava_util_ArrayList_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "tag_V3", "(Ljava/lang/String;Ljava/util/ArrayList;)Lorg/json/JSONObject;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+			}
 		}
 
 		static Delegate GetToArray_Lorg_json_JSONArray_Handler ()
@@ -833,6 +1404,22 @@ namespace Com.Galmeria.Connection {
 			return __ret;
 		}
 
+		[Register ("toArray", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;", "GetToArray_Lorg_json_JSONArray_Handler")]
+		public virtual unsafe global::System.Collections.Generic.IList<global::Java.Lang.Object> ToArray (global::Org.Json.JSONArray p0)
+		{
+			if (id_toArray_Lorg_json_JSONArray_ == IntPtr.Zero)
+				id_toArray_Lorg_json_JSONArray_ = JNIEnv.GetMethodID (class_ref, "toArray", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaList<global::Java.Lang.Object>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_toArray_Lorg_json_JSONArray_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaList<global::Java.Lang.Object>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "toArray", "(Lorg/json/JSONArray;)Ljava/util/ArrayList;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+			}
+		}
+
 		static Delegate GetUnsetAttributesJSON_V3_Lorg_json_JSONObject_Handler ()
 		{
 			if (cb_unsetAttributesJSON_V3_Lorg_json_JSONObject_ == null)
@@ -846,6 +1433,22 @@ namespace Com.Galmeria.Connection {
 			global::Org.Json.JSONObject p0 = global::Java.Lang.Object.GetObject<global::Org.Json.JSONObject> (native_p0, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.UnsetAttributesJSON_V3 (p0);
 			return __ret;
+		}
+
+		[Register ("unsetAttributesJSON_V3", "(Lorg/json/JSONObject;)Z", "GetUnsetAttributesJSON_V3_Lorg_json_JSONObject_Handler")]
+		public virtual unsafe bool UnsetAttributesJSON_V3 (global::Org.Json.JSONObject p0)
+		{
+			if (id_unsetAttributesJSON_V3_Lorg_json_JSONObject_ == IntPtr.Zero)
+				id_unsetAttributesJSON_V3_Lorg_json_JSONObject_ = JNIEnv.GetMethodID (class_ref, "unsetAttributesJSON_V3", "(Lorg/json/JSONObject;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_unsetAttributesJSON_V3_Lorg_json_JSONObject_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "unsetAttributesJSON_V3", "(Lorg/json/JSONObject;)Z"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate GetUpdateDeviceFields_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_Handler ()
@@ -863,6 +1466,30 @@ namespace Com.Galmeria.Connection {
 			string p2 = JNIEnv.GetString (native_p2, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.UpdateDeviceFields (p0, p1, p2);
 			return __ret;
+		}
+
+		[Register ("updateDeviceFields", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z", "GetUpdateDeviceFields_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_Handler")]
+		public virtual unsafe bool UpdateDeviceFields (string p0, string p1, string p2)
+		{
+			if (id_updateDeviceFields_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ == IntPtr.Zero)
+				id_updateDeviceFields_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "updateDeviceFields", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = JNIEnv.NewString (p1);
+			IntPtr native_p2 = JNIEnv.NewString (p2);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (native_p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_updateDeviceFields_Ljava_lang_String_Ljava_lang_String_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "updateDeviceFields", "(Ljava/lang/String;Ljava/lang/String;Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+				JNIEnv.DeleteLocalRef (native_p2);
+			}
 		}
 
 		static Delegate GetUpdateDeviceFieldsViaArrays_Ljava_lang_String_Ljava_util_ArrayList_Ljava_util_ArrayList_Handler ()
@@ -884,6 +1511,30 @@ namespace Com.Galmeria.Connection {
 			global::System.Collections.Generic.IList<string> p2 = global::Android.Runtime.JavaList<string>.FromJniHandle (native_p2, JniHandleOwnership.DoNotTransfer);
 			bool __ret = __this.UpdateDeviceFieldsViaArrays (p0, p1, p2);
 			return __ret;
+		}
+
+		[Register ("updateDeviceFieldsViaArrays", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/util/ArrayList;)Z", "GetUpdateDeviceFieldsViaArrays_Ljava_lang_String_Ljava_util_ArrayList_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe bool UpdateDeviceFieldsViaArrays (string p0, global::System.Collections.Generic.IList<string> p1, global::System.Collections.Generic.IList<string> p2)
+		{
+			if (id_updateDeviceFieldsViaArrays_Ljava_lang_String_Ljava_util_ArrayList_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_updateDeviceFieldsViaArrays_Ljava_lang_String_Ljava_util_ArrayList_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "updateDeviceFieldsViaArrays", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/util/ArrayList;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			IntPtr native_p1 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p1);
+			IntPtr native_p2 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p2);
+			try {
+				JValue* __args = stackalloc JValue [3];
+				__args [0] = new JValue (native_p0);
+				__args [1] = new JValue (native_p1);
+				__args [2] = new JValue (native_p2);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_updateDeviceFieldsViaArrays_Ljava_lang_String_Ljava_util_ArrayList_Ljava_util_ArrayList_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "updateDeviceFieldsViaArrays", "(Ljava/lang/String;Ljava/util/ArrayList;Ljava/util/ArrayList;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+				JNIEnv.DeleteLocalRef (native_p1);
+				JNIEnv.DeleteLocalRef (native_p2);
+			}
 		}
 
 	}

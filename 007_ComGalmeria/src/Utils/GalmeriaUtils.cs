@@ -1,14 +1,12 @@
 using System;
 using Android.Runtime;
 using Android.Util;
-using Java.Security;
 using Android.Net;
 using Java.Util;
 using Android.Content;
 using Java.Text;
 using Android.Graphics;
 using Android.Graphics.Drawables;
-using JniIntArray = Android.Runtime.JavaArray<int>;
 
 namespace Com.Galmeria.Utils
 {
@@ -154,6 +152,81 @@ namespace Com.Galmeria.Utils
 			try {
 				JNIEnv.CallStaticVoidMethod (class_ref, id_setupLogger);
 			} finally {
+			}
+		}
+
+		[Register ("Debug", "(Ljava/lang/String;)V", "")]
+		public static unsafe void Debug (string p0)
+		{
+			if (id_Debug_Ljava_lang_String_ == IntPtr.Zero)
+				id_Debug_Ljava_lang_String_ = JNIEnv.GetStaticMethodID (class_ref, "Debug", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				JNIEnv.CallStaticVoidMethod (class_ref, id_Debug_Ljava_lang_String_, __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
+		[Register ("Error", "(Ljava/lang/String;)V", "")]
+		public static unsafe void Error (string p0)
+		{
+			if (id_Error_Ljava_lang_String_ == IntPtr.Zero)
+				id_Error_Ljava_lang_String_ = JNIEnv.GetStaticMethodID (class_ref, "Error", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				JNIEnv.CallStaticVoidMethod (class_ref, id_Error_Ljava_lang_String_, __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
+		[Register ("Log", "(Ljava/lang/String;)V", "")]
+		public static unsafe void Log (string p0)
+		{
+			if (id_Log_Ljava_lang_String_ == IntPtr.Zero)
+				id_Log_Ljava_lang_String_ = JNIEnv.GetStaticMethodID (class_ref, "Log", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				JNIEnv.CallStaticVoidMethod (class_ref, id_Log_Ljava_lang_String_, __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
+		[Register ("Warn", "(Ljava/lang/String;)V", "")]
+		public static unsafe void Warn (string p0)
+		{
+			if (id_Warn_Ljava_lang_String_ == IntPtr.Zero)
+				id_Warn_Ljava_lang_String_ = JNIEnv.GetStaticMethodID (class_ref, "Warn", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				JNIEnv.CallStaticVoidMethod (class_ref, id_Warn_Ljava_lang_String_, __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
+		[Register ("checkForDynamicText", "(Ljava/lang/String;)Ljava/lang/String;", "")]
+		public static unsafe string CheckForDynamicText (string p0)
+		{
+			if (id_checkForDynamicText_Ljava_lang_String_ == IntPtr.Zero)
+				id_checkForDynamicText_Ljava_lang_String_ = JNIEnv.GetStaticMethodID (class_ref, "checkForDynamicText", "(Ljava/lang/String;)Ljava/lang/String;");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				return JNIEnv.GetString (JNIEnv.CallStaticObjectMethod (class_ref, id_checkForDynamicText_Ljava_lang_String_, __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
 			}
 		}
 	}

@@ -161,6 +161,22 @@ namespace Com.Galmeria.Widgets
 			__this.SetLastUpdatedDateFormat (p0);
 		}
 
+		[Register ("setLastUpdatedDateFormat", "(Ljava/text/SimpleDateFormat;)V", "GetSetLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_Handler")]
+		public virtual unsafe void SetLastUpdatedDateFormat (global::Java.Text.SimpleDateFormat p0)
+		{
+			if (id_setLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_ == IntPtr.Zero)
+				id_setLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_ = JNIEnv.GetMethodID (class_ref, "setLastUpdatedDateFormat", "(Ljava/text/SimpleDateFormat;)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setLastUpdatedDateFormat", "(Ljava/text/SimpleDateFormat;)V"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate cb_setLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_;
 
 		static IntPtr id_setLastUpdatedDateFormat_Ljava_text_SimpleDateFormat_;
@@ -176,6 +192,22 @@ namespace Com.Galmeria.Widgets
 		{
 			global::Com.Galmeria.Widgets.PullToRefreshListView __this = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Widgets.PullToRefreshListView> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 			__this.SetLockScrollWhileRefreshing (p0);
+		}
+
+		[Register ("setLockScrollWhileRefreshing", "(Z)V", "GetSetLockScrollWhileRefreshing_ZHandler")]
+		public virtual unsafe void SetLockScrollWhileRefreshing (bool p0)
+		{
+			if (id_setLockScrollWhileRefreshing_Z == IntPtr.Zero)
+				id_setLockScrollWhileRefreshing_Z = JNIEnv.GetMethodID (class_ref, "setLockScrollWhileRefreshing", "(Z)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setLockScrollWhileRefreshing_Z, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setLockScrollWhileRefreshing", "(Z)V"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate cb_setLockScrollWhileRefreshing_Z;
@@ -196,6 +228,22 @@ namespace Com.Galmeria.Widgets
 			// an IOnRefreshListenerInvoker around a Java-side listener.
 			global::Com.Galmeria.Widgets.PullToRefreshListView.IOnRefreshListener p0 = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Widgets.PullToRefreshListView.IOnRefreshListener> (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.SetOnRefreshListener (p0);
+		}
+
+		[Register ("setOnRefreshListener", "(Lcom/galmeria/widgets/PullToRefreshListView$OnRefreshListener;)V", "GetSetOnRefreshListener_Lcom_galmeria_widgets_PullToRefreshListView_OnRefreshListener_Handler")]
+		public virtual unsafe void SetOnRefreshListener (global::Com.Galmeria.Widgets.PullToRefreshListView.IOnRefreshListener p0)
+		{
+			if (id_setOnRefreshListener_Lcom_galmeria_widgets_PullToRefreshListView_OnRefreshListener_ == IntPtr.Zero)
+				id_setOnRefreshListener_Lcom_galmeria_widgets_PullToRefreshListView_OnRefreshListener_ = JNIEnv.GetMethodID (class_ref, "setOnRefreshListener", "(Lcom/galmeria/widgets/PullToRefreshListView$OnRefreshListener;)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setOnRefreshListener_Lcom_galmeria_widgets_PullToRefreshListView_OnRefreshListener_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setOnRefreshListener", "(Lcom/galmeria/widgets/PullToRefreshListView$OnRefreshListener;)V"), __args);
+			} finally {
+			}
 		}
 
 		static Delegate cb_setOnRefreshListener_Lcom_galmeria_widgets_PullToRefreshListView_OnRefreshListener_;
@@ -258,6 +306,22 @@ namespace Com.Galmeria.Widgets
 			__this.SetShowLastUpdatedText (p0);
 		}
 
+		[Register ("setShowLastUpdatedText", "(Z)V", "GetSetShowLastUpdatedText_ZHandler")]
+		public virtual unsafe void SetShowLastUpdatedText (bool p0)
+		{
+			if (id_setShowLastUpdatedText_Z == IntPtr.Zero)
+				id_setShowLastUpdatedText_Z = JNIEnv.GetMethodID (class_ref, "setShowLastUpdatedText", "(Z)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setShowLastUpdatedText_Z, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setShowLastUpdatedText", "(Z)V"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate cb_setShowLastUpdatedText_Z;
 
 		static IntPtr id_setShowLastUpdatedText_Z;
@@ -276,6 +340,24 @@ namespace Com.Galmeria.Widgets
 			// Java caller.
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.SetTextPullToRefresh (p0);
+		}
+
+		[Register ("setTextPullToRefresh", "(Ljava/lang/String;)V", "GetSetTextPullToRefresh_Ljava_lang_String_Handler")]
+		public virtual unsafe void SetTextPullToRefresh (string p0)
+		{
+			if (id_setTextPullToRefresh_Ljava_lang_String_ == IntPtr.Zero)
+				id_setTextPullToRefresh_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setTextPullToRefresh", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setTextPullToRefresh_Ljava_lang_String_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setTextPullToRefresh", "(Ljava/lang/String;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate cb_setTextPullToRefresh_Ljava_lang_String_;
@@ -298,6 +380,24 @@ namespace Com.Galmeria.Widgets
 			__this.SetTextRefreshing (p0);
 		}
 
+		[Register ("setTextRefreshing", "(Ljava/lang/String;)V", "GetSetTextRefreshing_Ljava_lang_String_Handler")]
+		public virtual unsafe void SetTextRefreshing (string p0)
+		{
+			if (id_setTextRefreshing_Ljava_lang_String_ == IntPtr.Zero)
+				id_setTextRefreshing_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setTextRefreshing", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setTextRefreshing_Ljava_lang_String_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setTextRefreshing", "(Ljava/lang/String;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate cb_setTextRefreshing_Ljava_lang_String_;
 
 		static IntPtr id_setTextRefreshing_Ljava_lang_String_;
@@ -316,6 +416,24 @@ namespace Com.Galmeria.Widgets
 			// Java caller.
 			string p0 = JNIEnv.GetString (native_p0, JniHandleOwnership.DoNotTransfer);
 			__this.SetTextReleaseToRefresh (p0);
+		}
+
+		[Register ("setTextReleaseToRefresh", "(Ljava/lang/String;)V", "GetSetTextReleaseToRefresh_Ljava_lang_String_Handler")]
+		public virtual unsafe void SetTextReleaseToRefresh (string p0)
+		{
+			if (id_setTextReleaseToRefresh_Ljava_lang_String_ == IntPtr.Zero)
+				id_setTextReleaseToRefresh_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setTextReleaseToRefresh", "(Ljava/lang/String;)V");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_setTextReleaseToRefresh_Ljava_lang_String_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setTextReleaseToRefresh", "(Ljava/lang/String;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
 		}
 
 		static Delegate cb_setTextReleaseToRefresh_Ljava_lang_String_;
@@ -438,6 +556,22 @@ namespace Com.Galmeria.Widgets
 				__this.OnAnimationEnd (p0);
 			}
 
+			[Register ("onAnimationEnd", "(Landroid/view/animation/Animation;)V", "GetOnAnimationEnd_Landroid_view_animation_Animation_Handler")]
+			public virtual unsafe void OnAnimationEnd (global::Android.Views.Animations.Animation p0)
+			{
+				if (id_onAnimationEnd_Landroid_view_animation_Animation_ == IntPtr.Zero)
+					id_onAnimationEnd_Landroid_view_animation_Animation_ = JNIEnv.GetMethodID (class_ref, "onAnimationEnd", "(Landroid/view/animation/Animation;)V");
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (p0);
+					if (((object) this).GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onAnimationEnd_Landroid_view_animation_Animation_, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onAnimationEnd", "(Landroid/view/animation/Animation;)V"), __args);
+				} finally {
+				}
+			}
+
 			static Delegate cb_onAnimationEnd_Landroid_view_animation_Animation_;
 
 			static IntPtr id_onAnimationEnd_Landroid_view_animation_Animation_;
@@ -460,6 +594,22 @@ namespace Com.Galmeria.Widgets
 				__this.OnAnimationRepeat (p0);
 			}
 
+			[Register ("onAnimationRepeat", "(Landroid/view/animation/Animation;)V", "GetOnAnimationRepeat_Landroid_view_animation_Animation_Handler")]
+			public virtual unsafe void OnAnimationRepeat (global::Android.Views.Animations.Animation p0)
+			{
+				if (id_onAnimationRepeat_Landroid_view_animation_Animation_ == IntPtr.Zero)
+					id_onAnimationRepeat_Landroid_view_animation_Animation_ = JNIEnv.GetMethodID (class_ref, "onAnimationRepeat", "(Landroid/view/animation/Animation;)V");
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (p0);
+					if (((object) this).GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onAnimationRepeat_Landroid_view_animation_Animation_, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onAnimationRepeat", "(Landroid/view/animation/Animation;)V"), __args);
+				} finally {
+				}
+			}
+
 			static Delegate cb_onAnimationRepeat_Landroid_view_animation_Animation_;
 
 			static IntPtr id_onAnimationRepeat_Landroid_view_animation_Animation_;
@@ -480,6 +630,22 @@ namespace Com.Galmeria.Widgets
 				global::Com.Galmeria.Widgets.PullToRefreshListView.HeaderAnimationListener __this = global::Java.Lang.Object.GetObject<global::Com.Galmeria.Widgets.PullToRefreshListView.HeaderAnimationListener> (jnienv, native__this, JniHandleOwnership.DoNotTransfer);
 				global::Android.Views.Animations.Animation p0 = global::Java.Lang.Object.GetObject<global::Android.Views.Animations.Animation> (native_p0, JniHandleOwnership.DoNotTransfer);
 				__this.OnAnimationStart (p0);
+			}
+
+			[Register ("onAnimationStart", "(Landroid/view/animation/Animation;)V", "GetOnAnimationStart_Landroid_view_animation_Animation_Handler")]
+			public virtual unsafe void OnAnimationStart (global::Android.Views.Animations.Animation p0)
+			{
+				if (id_onAnimationStart_Landroid_view_animation_Animation_ == IntPtr.Zero)
+					id_onAnimationStart_Landroid_view_animation_Animation_ = JNIEnv.GetMethodID (class_ref, "onAnimationStart", "(Landroid/view/animation/Animation;)V");
+				try {
+					JValue* __args = stackalloc JValue [1];
+					__args [0] = new JValue (p0);
+					if (((object) this).GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onAnimationStart_Landroid_view_animation_Animation_, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onAnimationStart", "(Landroid/view/animation/Animation;)V"), __args);
+				} finally {
+				}
 			}
 
 			static Delegate cb_onAnimationStart_Landroid_view_animation_Animation_;
@@ -599,6 +765,25 @@ namespace Com.Galmeria.Widgets
 				__this.OnItemClick (p0, p1, p2, p3);
 			}
 
+			[Register ("onItemClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)V", "GetOnItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJHandler")]
+			public virtual unsafe void OnItemClick (global::Android.Widget.AdapterView p0, global::Android.Views.View p1, int p2, long p3)
+			{
+				if (id_onItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJ == IntPtr.Zero)
+					id_onItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJ = JNIEnv.GetMethodID (class_ref, "onItemClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)V");
+				try {
+					JValue* __args = stackalloc JValue [4];
+					__args [0] = new JValue (p0);
+					__args [1] = new JValue (p1);
+					__args [2] = new JValue (p2);
+					__args [3] = new JValue (p3);
+					if (((object) this).GetType () == ThresholdType)
+						JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJ, __args);
+					else
+						JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onItemClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)V"), __args);
+				} finally {
+				}
+			}
+
 			static Delegate cb_onItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJ;
 
 			static IntPtr id_onItemClick_Landroid_widget_AdapterView_Landroid_view_View_IJ;
@@ -644,6 +829,25 @@ namespace Com.Galmeria.Widgets
 				// The returned bool is passed straight back to Java as the long-click result.
 				bool __ret =  __this.OnItemLongClick (p0, p1, p2, p3);
 				return __ret;
+			}
+
+			[Register ("onItemLongClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)Z", "GetOnItemLongClick_Landroid_widget_AdapterView_Landroid_view_View_IJHandler")]
+			public virtual unsafe bool OnItemLongClick (global::Android.Widget.AdapterView p0, global::Android.Views.View p1, int p2, long p3)
+			{
+				if (id_onItemLongClick_Landroid_widget_AdapterView_Landroid_view_View_IJ == IntPtr.Zero)
+					id_onItemLongClick_Landroid_widget_AdapterView_Landroid_view_View_IJ = JNIEnv.GetMethodID (class_ref, "onItemLongClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)Z");
+				try {
+					JValue* __args = stackalloc JValue [4];
+					__args [0] = new JValue (p0);
+					__args [1] = new JValue (p1);
+					__args [2] = new JValue (p2);
+					__args [3] = new JValue (p3);
+					if (((object) this).GetType () == ThresholdType)
+						return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_onItemLongClick_Landroid_widget_AdapterView_Landroid_view_View_IJ, __args);
+					else
+						return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onItemLongClick", "(Landroid/widget/AdapterView;Landroid/view/View;IJ)Z"), __args);
+				} finally {
+				}
 			}
 
 			static Delegate cb_onItemLongClick_Landroid_widget_AdapterView_Landroid_view_View_IJ;

@@ -173,6 +173,24 @@ namespace Com.Galmeria.Api.Alias {
 		}
 #pragma warning restore 0169
 
+		[Register ("setDeviceAlias", "(Ljava/lang/String;)Z", "GetSetDeviceAlias_Ljava_lang_String_Handler")]
+		public virtual unsafe bool SetDeviceAlias (string p0)
+		{
+			if (id_setDeviceAlias_Ljava_lang_String_ == IntPtr.Zero)
+				id_setDeviceAlias_Ljava_lang_String_ = JNIEnv.GetMethodID (class_ref, "setDeviceAlias", "(Ljava/lang/String;)Z");
+			IntPtr native_p0 = JNIEnv.NewString (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_setDeviceAlias_Ljava_lang_String_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "setDeviceAlias", "(Ljava/lang/String;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		/// <summary>
 		/// No managed SetDeviceAlias wrapper is defined alongside this ID, so the callback above
 		/// depends on one existing elsewhere in the partial class.

@@ -515,6 +515,22 @@ namespace Com.Galmeria.Api.Attributes
         }
 #pragma warning restore 0169
 
+        [Register ("increaseInAppPayment", "(F)Z", "GetIncreaseInAppPayment_FHandler")]
+        public virtual unsafe bool IncreaseInAppPayment (float p0)
+        {
+            if (id_increaseInAppPayment_F == IntPtr.Zero)
+                id_increaseInAppPayment_F = JNIEnv.GetMethodID (class_ref, "increaseInAppPayment", "(F)Z");
+            try {
+                JValue* __args = stackalloc JValue [1];
+                __args [0] = new JValue (p0);
+                if (((object) this).GetType () == ThresholdType)
+                    return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_increaseInAppPayment_F, __args);
+                else
+                    return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "increaseInAppPayment", "(F)Z"), __args);
+            } finally {
+            }
+        }
+
         /// <summary>
         /// Method ID slot for increaseInAppPayment(F)Z; no lookup uses it in this class.
         /// </summary>
@@ -542,6 +558,22 @@ namespace Com.Galmeria.Api.Attributes
             return __this.IncreaseNumProductPurchased (p0);
         }
 #pragma warning restore 0169
+
+        [Register ("increaseNumProductPurchased", "(I)Z", "GetIncreaseNumProductPurchased_IHandler")]
+        public virtual unsafe bool IncreaseNumProductPurchased (int p0)
+        {
+            if (id_increaseNumProductPurchased_I == IntPtr.Zero)
+                id_increaseNumProductPurchased_I = JNIEnv.GetMethodID (class_ref, "increaseNumProductPurchased", "(I)Z");
+            try {
+                JValue* __args = stackalloc JValue [1];
+                __args [0] = new JValue (p0);
+                if (((object) this).GetType () == ThresholdType)
+                    return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_increaseNumProductPurchased_I, __args);
+                else
+                    return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "increaseNumProductPurchased", "(I)Z"), __args);
+            } finally {
+            }
+        }
 
         /// <summary>
         /// Method ID slot for increaseNumProductPurchased(I)Z; no lookup uses it in this class.

@@ -153,6 +153,24 @@ namespace Com.Galmeria.Api.Tags {
 		}
 #pragma warning restore 0169
 
+		[Register ("addTagsToDevice", "(Ljava/util/ArrayList;)Z", "GetAddTagsToDevice_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe bool AddTagsToDevice (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_addTagsToDevice_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_addTagsToDevice_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "addTagsToDevice", "(Ljava/util/ArrayList;)Z");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_addTagsToDevice_Ljava_util_ArrayList_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "addTagsToDevice", "(Ljava/util/ArrayList;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		/// <summary>
 		/// Method ID slot for addTagsToDevice, declared beside its callback, though no managed call
 		/// here looks it up.
@@ -215,6 +233,24 @@ namespace Com.Galmeria.Api.Tags {
 			return __ret;
 		}
 #pragma warning restore 0169
+
+		[Register ("removeTagsFromDevice", "(Ljava/util/ArrayList;)Z", "GetRemoveTagsFromDevice_Ljava_util_ArrayList_Handler")]
+		public virtual unsafe bool RemoveTagsFromDevice (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_removeTagsFromDevice_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_removeTagsFromDevice_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "removeTagsFromDevice", "(Ljava/util/ArrayList;)Z");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_removeTagsFromDevice_Ljava_util_ArrayList_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "removeTagsFromDevice", "(Ljava/util/ArrayList;)Z"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
 
 		/// <summary>
 		/// Method ID slot for removeTagsFromDevice, declared beside its callback, though no managed

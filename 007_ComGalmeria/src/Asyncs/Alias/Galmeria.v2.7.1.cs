@@ -526,6 +526,17 @@ namespace Com.Galmeria.Asyncs.Customfields {
 
 		IntPtr id_GetCustomFielsCallback_Ljava_util_ArrayList_;
 
+		public unsafe void GetCustomFielsCallback (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_GetCustomFielsCallback_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_GetCustomFielsCallback_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "GetCustomFielsCallback", "(Ljava/util/ArrayList;)V");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (native_p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_GetCustomFielsCallback_Ljava_util_ArrayList_, __args);
+			JNIEnv.DeleteLocalRef (native_p0);
+		}
+
 		static Delegate cb_SetCustomFieldCallback_Z;
 #pragma warning disable 0169
 		static Delegate GetSetCustomFieldCallback_ZHandler ()
@@ -547,6 +558,15 @@ namespace Com.Galmeria.Asyncs.Customfields {
 #pragma warning restore 0169
 
 		IntPtr id_SetCustomFieldCallback_Z;
+
+		public unsafe void SetCustomFieldCallback (bool p0)
+		{
+			if (id_SetCustomFieldCallback_Z == IntPtr.Zero)
+				id_SetCustomFieldCallback_Z = JNIEnv.GetMethodID (class_ref, "SetCustomFieldCallback", "(Z)V");
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_SetCustomFieldCallback_Z, __args);
+		}
 
 	}
 
@@ -620,6 +640,16 @@ namespace Com.Galmeria.Asyncs.Optout {
 #pragma warning restore 0169
 
 		IntPtr id_GetOptOutResult_Lcom_galmeria_Galmeria_OptOutValues_Ljava_lang_Boolean_;
+
+		public unsafe void GetOptOutResult (global::Com.Galmeria.GalmeriaService.OptOutValues p0, global::Java.Lang.Boolean p1)
+		{
+			if (id_GetOptOutResult_Lcom_galmeria_Galmeria_OptOutValues_Ljava_lang_Boolean_ == IntPtr.Zero)
+				id_GetOptOutResult_Lcom_galmeria_Galmeria_OptOutValues_Ljava_lang_Boolean_ = JNIEnv.GetMethodID (class_ref, "GetOptOutResult", "(Lcom/galmeria/Galmeria$OptOutValues;Ljava/lang/Boolean;)V");
+			JValue* __args = stackalloc JValue [2];
+			__args [0] = new JValue (p0);
+			__args [1] = new JValue (p1);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_GetOptOutResult_Lcom_galmeria_Galmeria_OptOutValues_Ljava_lang_Boolean_, __args);
+		}
 
 	}
 

@@ -112,6 +112,24 @@ namespace Com.Galmeria.Asyncs.Tags {
 
 		static IntPtr id_doInBackground_arrayLjava_lang_Void_;
 
+		[Register ("doInBackground", "([Ljava/lang/Void;)Ljava/lang/Boolean;", "GetDoInBackground_arrayLjava_lang_Void_Handler")]
+		protected virtual unsafe global::Java.Lang.Boolean DoInBackground (params global::Java.Lang.Void[] p0)
+		{
+			if (id_doInBackground_arrayLjava_lang_Void_ == IntPtr.Zero)
+				id_doInBackground_arrayLjava_lang_Void_ = JNIEnv.GetMethodID (class_ref, "doInBackground", "([Ljava/lang/Void;)Ljava/lang/Boolean;");
+			IntPtr native_p0 = JNIEnv.NewArray (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Java.Lang.Object.GetObject<global::Java.Lang.Boolean> (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_doInBackground_arrayLjava_lang_Void_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Java.Lang.Object.GetObject<global::Java.Lang.Boolean> (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "doInBackground", "([Ljava/lang/Void;)Ljava/lang/Boolean;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate cb_onPostExecute_Ljava_lang_Boolean_;
 #pragma warning disable 0169
 		static Delegate GetOnPostExecute_Ljava_lang_Boolean_Handler ()
@@ -133,6 +151,22 @@ namespace Com.Galmeria.Asyncs.Tags {
 #pragma warning restore 0169
 
 		static IntPtr id_onPostExecute_Ljava_lang_Boolean_;
+
+		[Register ("onPostExecute", "(Ljava/lang/Boolean;)V", "GetOnPostExecute_Ljava_lang_Boolean_Handler")]
+		protected virtual unsafe void OnPostExecute (global::Java.Lang.Boolean p0)
+		{
+			if (id_onPostExecute_Ljava_lang_Boolean_ == IntPtr.Zero)
+				id_onPostExecute_Ljava_lang_Boolean_ = JNIEnv.GetMethodID (class_ref, "onPostExecute", "(Ljava/lang/Boolean;)V");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onPostExecute_Ljava_lang_Boolean_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onPostExecute", "(Ljava/lang/Boolean;)V"), __args);
+			} finally {
+			}
+		}
 
 	}
 }

@@ -72,6 +72,24 @@ namespace Com.Galmeria.Asyncs.Tags {
 
 		static IntPtr id_doInBackground_arrayLjava_lang_Void_;
 
+		[Register ("doInBackground", "([Ljava/lang/Void;)Ljava/util/ArrayList;", "GetDoInBackground_arrayLjava_lang_Void_Handler")]
+		protected virtual unsafe global::System.Collections.Generic.IList<string> DoInBackground (params global::Java.Lang.Void[] p0)
+		{
+			if (id_doInBackground_arrayLjava_lang_Void_ == IntPtr.Zero)
+				id_doInBackground_arrayLjava_lang_Void_ = JNIEnv.GetMethodID (class_ref, "doInBackground", "([Ljava/lang/Void;)Ljava/util/ArrayList;");
+			IntPtr native_p0 = JNIEnv.NewArray (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallObjectMethod (((global::Java.Lang.Object) this).Handle, id_doInBackground_arrayLjava_lang_Void_, __args), JniHandleOwnership.TransferLocalRef);
+				else
+					return global::Android.Runtime.JavaList<string>.FromJniHandle (JNIEnv.CallNonvirtualObjectMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "doInBackground", "([Ljava/lang/Void;)Ljava/util/ArrayList;"), __args), JniHandleOwnership.TransferLocalRef);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
+
 		static Delegate cb_getAppTags;
 #pragma warning disable 0169
 		static Delegate GetGetAppTagsHandler ()
@@ -134,6 +152,24 @@ namespace Com.Galmeria.Asyncs.Tags {
 #pragma warning restore 0169
 
 		static IntPtr id_onPostExecute_Ljava_util_ArrayList_;
+
+		[Register ("onPostExecute", "(Ljava/util/ArrayList;)V", "GetOnPostExecute_Ljava_util_ArrayList_Handler")]
+		protected virtual unsafe void OnPostExecute (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_onPostExecute_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_onPostExecute_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "onPostExecute", "(Ljava/util/ArrayList;)V");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (native_p0);
+				if (((object) this).GetType () == ThresholdType)
+					JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_onPostExecute_Ljava_util_ArrayList_, __args);
+				else
+					JNIEnv.CallNonvirtualVoidMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "onPostExecute", "(Ljava/util/ArrayList;)V"), __args);
+			} finally {
+				JNIEnv.DeleteLocalRef (native_p0);
+			}
+		}
 
 	}
 }

@@ -93,6 +93,15 @@ namespace Com.Galmeria.Asyncs.Tags {
 
 		IntPtr id_ClearTagsCacheCallback_Z;
 
+		public unsafe void ClearTagsCacheCallback (bool p0)
+		{
+			if (id_ClearTagsCacheCallback_Z == IntPtr.Zero)
+				id_ClearTagsCacheCallback_Z = JNIEnv.GetMethodID (class_ref, "ClearTagsCacheCallback", "(Z)V");
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_ClearTagsCacheCallback_Z, __args);
+		}
+
 #pragma warning disable 0169
 		static Delegate cb_GetAppTagsCallback_Ljava_util_ArrayList_;
 		static Delegate GetGetAppTagsCallback_Ljava_util_ArrayList_Handler ()
@@ -115,6 +124,17 @@ namespace Com.Galmeria.Asyncs.Tags {
 #pragma warning restore 0169
 
 		IntPtr id_GetAppTagsCallback_Ljava_util_ArrayList_;
+
+		public unsafe void GetAppTagsCallback (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_GetAppTagsCallback_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_GetAppTagsCallback_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "GetAppTagsCallback", "(Ljava/util/ArrayList;)V");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (native_p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_GetAppTagsCallback_Ljava_util_ArrayList_, __args);
+			JNIEnv.DeleteLocalRef (native_p0);
+		}
 
 #pragma warning disable 0169
 		static Delegate cb_GetDeviceTagsCallback_Ljava_util_ArrayList_;
@@ -139,6 +159,17 @@ namespace Com.Galmeria.Asyncs.Tags {
 
 		IntPtr id_GetDeviceTagsCallback_Ljava_util_ArrayList_;
 
+		public unsafe void GetDeviceTagsCallback (global::System.Collections.Generic.IList<string> p0)
+		{
+			if (id_GetDeviceTagsCallback_Ljava_util_ArrayList_ == IntPtr.Zero)
+				id_GetDeviceTagsCallback_Ljava_util_ArrayList_ = JNIEnv.GetMethodID (class_ref, "GetDeviceTagsCallback", "(Ljava/util/ArrayList;)V");
+			IntPtr native_p0 = global::Android.Runtime.JavaList<string>.ToLocalJniHandle (p0);
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (native_p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_GetDeviceTagsCallback_Ljava_util_ArrayList_, __args);
+			JNIEnv.DeleteLocalRef (native_p0);
+		}
+
 #pragma warning disable 0169
 		static Delegate cb_RemoveDeviceTagsCallback_Z;
 		static Delegate GetRemoveDeviceTagsCallback_ZHandler ()
@@ -160,6 +191,15 @@ namespace Com.Galmeria.Asyncs.Tags {
 
 		IntPtr id_RemoveDeviceTagsCallback_Z;
 
+		public unsafe void RemoveDeviceTagsCallback (bool p0)
+		{
+			if (id_RemoveDeviceTagsCallback_Z == IntPtr.Zero)
+				id_RemoveDeviceTagsCallback_Z = JNIEnv.GetMethodID (class_ref, "RemoveDeviceTagsCallback", "(Z)V");
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_RemoveDeviceTagsCallback_Z, __args);
+		}
+
 #pragma warning disable 0169
 		static Delegate cb_SetDeviceTagsCallback_Z;
 		static Delegate GetSetDeviceTagsCallback_ZHandler ()
@@ -180,6 +220,15 @@ namespace Com.Galmeria.Asyncs.Tags {
 #pragma warning restore 0169
 
 		IntPtr id_SetDeviceTagsCallback_Z;
+
+		public unsafe void SetDeviceTagsCallback (bool p0)
+		{
+			if (id_SetDeviceTagsCallback_Z == IntPtr.Zero)
+				id_SetDeviceTagsCallback_Z = JNIEnv.GetMethodID (class_ref, "SetDeviceTagsCallback", "(Z)V");
+			JValue* __args = stackalloc JValue [1];
+			__args [0] = new JValue (p0);
+			JNIEnv.CallVoidMethod (((global::Java.Lang.Object) this).Handle, id_SetDeviceTagsCallback_Z, __args);
+		}
 
 	}
 }

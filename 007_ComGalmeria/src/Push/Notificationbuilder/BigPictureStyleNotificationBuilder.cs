@@ -126,6 +126,21 @@ namespace Com.Galmeria.Push.Notificationbuilder
                 else
                     return Java.Lang.Object.GetObject<ICharSequence> (JNIEnv.CallNonvirtualObjectMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getBigContentTitle", "()Ljava/lang/CharSequence;")), JniHandleOwnership.TransferLocalRef);
             }
+            [Register("setBigContentTitle", "(Ljava/lang/CharSequence;)V", "GetSetBigContentTitle_Ljava_lang_CharSequence_Handler")]
+            set
+            {
+                if (id_setBigContentTitle_Ljava_lang_CharSequence_ == IntPtr.Zero)
+                    id_setBigContentTitle_Ljava_lang_CharSequence_ = JNIEnv.GetMethodID(class_ref, "setBigContentTitle", "(Ljava/lang/CharSequence;)V");
+                IntPtr native_value = CharSequence.ToLocalJniHandle(value);
+                try {
+                    if (GetType() == ThresholdType)
+                        JNIEnv.CallVoidMethod(Handle, id_setBigContentTitle_Ljava_lang_CharSequence_, new JValue(native_value));
+                    else
+                        JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "setBigContentTitle", "(Ljava/lang/CharSequence;)V"), new JValue(native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
+            }
         }
 
         public virtual Bitmap BigPicture
@@ -140,6 +155,16 @@ namespace Com.Galmeria.Push.Notificationbuilder
                     return Java.Lang.Object.GetObject<Bitmap>(JNIEnv.CallObjectMethod(Handle, id_getBigPicture), JniHandleOwnership.TransferLocalRef);
                 else
                     return Java.Lang.Object.GetObject<Bitmap>(JNIEnv.CallNonvirtualObjectMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "getBigPicture", "()Landroid/graphics/Bitmap;")), JniHandleOwnership.TransferLocalRef);
+            }
+            [Register("setBigPicture", "(Landroid/graphics/Bitmap;)V", "GetSetBigPicture_Landroid_graphics_Bitmap_Handler")]
+            set
+            {
+                if (id_setBigPicture_Landroid_graphics_Bitmap_ == IntPtr.Zero)
+                    id_setBigPicture_Landroid_graphics_Bitmap_ = JNIEnv.GetMethodID(class_ref, "setBigPicture", "(Landroid/graphics/Bitmap;)V");
+                if (GetType() == ThresholdType)
+                    JNIEnv.CallVoidMethod(Handle, id_setBigPicture_Landroid_graphics_Bitmap_, new JValue(value));
+                else
+                    JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "setBigPicture", "(Landroid/graphics/Bitmap;)V"), new JValue(value));
             }
         }
 
@@ -156,6 +181,16 @@ namespace Com.Galmeria.Push.Notificationbuilder
                 else
                     return Java.Lang.Object.GetObject<Bitmap>(JNIEnv.CallNonvirtualObjectMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "getBigLargeIcon", "()Landroid/graphics/Bitmap;")), JniHandleOwnership.TransferLocalRef);
             }
+            [Register("setBigLargeIcon", "(Landroid/graphics/Bitmap;)V", "GetSetBigLargeIcon_Landroid_graphics_Bitmap_Handler")]
+            set
+            {
+                if (id_setBigLargeIcon_Landroid_graphics_Bitmap_ == IntPtr.Zero)
+                    id_setBigLargeIcon_Landroid_graphics_Bitmap_ = JNIEnv.GetMethodID(class_ref, "setBigLargeIcon", "(Landroid/graphics/Bitmap;)V");
+                if (GetType() == ThresholdType)
+                    JNIEnv.CallVoidMethod(Handle, id_setBigLargeIcon_Landroid_graphics_Bitmap_, new JValue(value));
+                else
+                    JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "setBigLargeIcon", "(Landroid/graphics/Bitmap;)V"), new JValue(value));
+            }
         }
 
         public virtual ICharSequence SummaryTextFormatted
@@ -170,6 +205,21 @@ namespace Com.Galmeria.Push.Notificationbuilder
                     return Java.Lang.Object.GetObject<ICharSequence> (JNIEnv.CallObjectMethod (Handle, id_getSummaryText), JniHandleOwnership.TransferLocalRef);
                 else
                     return Java.Lang.Object.GetObject<ICharSequence> (JNIEnv.CallNonvirtualObjectMethod (Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "getSummaryText", "()Ljava/lang/CharSequence;")), JniHandleOwnership.TransferLocalRef);
+            }
+            [Register("setSummaryText", "(Ljava/lang/CharSequence;)V", "GetSetSummaryText_Ljava_lang_CharSequence_Handler")]
+            set
+            {
+                if (id_setSummaryText_Ljava_lang_CharSequence_ == IntPtr.Zero)
+                    id_setSummaryText_Ljava_lang_CharSequence_ = JNIEnv.GetMethodID(class_ref, "setSummaryText", "(Ljava/lang/CharSequence;)V");
+                IntPtr native_value = CharSequence.ToLocalJniHandle(value);
+                try {
+                    if (GetType() == ThresholdType)
+                        JNIEnv.CallVoidMethod(Handle, id_setSummaryText_Ljava_lang_CharSequence_, new JValue(native_value));
+                    else
+                        JNIEnv.CallNonvirtualVoidMethod(Handle, ThresholdClass, JNIEnv.GetMethodID(ThresholdClass, "setSummaryText", "(Ljava/lang/CharSequence;)V"), new JValue(native_value));
+                } finally {
+                    JNIEnv.DeleteLocalRef(native_value);
+                }
             }
         }
 

@@ -159,6 +159,22 @@ namespace Com.Galmeria.Push.Notificationqueue
 		}
 #pragma warning restore 0169
 
+		[Register ("addNotificationToQueue", "(Ljava/lang/Long;)Z", "GetAddNotificationToQueue_Ljava_lang_Long_Handler")]
+		public virtual unsafe bool AddNotificationToQueue (global::Java.Lang.Long p0)
+		{
+			if (id_addNotificationToQueue_Ljava_lang_Long_ == IntPtr.Zero)
+				id_addNotificationToQueue_Ljava_lang_Long_ = JNIEnv.GetMethodID (class_ref, "addNotificationToQueue", "(Ljava/lang/Long;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_addNotificationToQueue_Ljava_lang_Long_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "addNotificationToQueue", "(Ljava/lang/Long;)Z"), __args);
+			} finally {
+			}
+		}
+
 		/// <summary>
 		/// Declared for binding but never assigned in this class, so no managed call path uses this
 		/// ID.
@@ -184,6 +200,22 @@ namespace Com.Galmeria.Push.Notificationqueue
 #pragma warning restore 0169
 
 		static IntPtr id_containsNotification_Ljava_lang_Long_;
+
+		[Register ("containsNotification", "(Ljava/lang/Long;)Z", "GetContainsNotification_Ljava_lang_Long_Handler")]
+		public virtual unsafe bool ContainsNotification (global::Java.Lang.Long p0)
+		{
+			if (id_containsNotification_Ljava_lang_Long_ == IntPtr.Zero)
+				id_containsNotification_Ljava_lang_Long_ = JNIEnv.GetMethodID (class_ref, "containsNotification", "(Ljava/lang/Long;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_containsNotification_Ljava_lang_Long_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "containsNotification", "(Ljava/lang/Long;)Z"), __args);
+			} finally {
+			}
+		}
 
 		static Delegate cb_notificationQueueSize;
 #pragma warning disable 0169
@@ -276,6 +308,22 @@ namespace Com.Galmeria.Push.Notificationqueue
 
 		static IntPtr id_removeBottomOfQueue_Landroid_app_NotificationManager_;
 
+		[Register ("removeBottomOfQueue", "(Landroid/app/NotificationManager;)Z", "GetRemoveBottomOfQueue_Landroid_app_NotificationManager_Handler")]
+		public virtual unsafe bool RemoveBottomOfQueue (global::Android.App.NotificationManager p0)
+		{
+			if (id_removeBottomOfQueue_Landroid_app_NotificationManager_ == IntPtr.Zero)
+				id_removeBottomOfQueue_Landroid_app_NotificationManager_ = JNIEnv.GetMethodID (class_ref, "removeBottomOfQueue", "(Landroid/app/NotificationManager;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_removeBottomOfQueue_Landroid_app_NotificationManager_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "removeBottomOfQueue", "(Landroid/app/NotificationManager;)Z"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate cb_removeMessageFromNotificationManager_Landroid_app_NotificationManager_J;
 #pragma warning disable 0169
 		static Delegate GetRemoveMessageFromNotificationManager_Landroid_app_NotificationManager_JHandler ()
@@ -300,6 +348,23 @@ namespace Com.Galmeria.Push.Notificationqueue
 
 		static IntPtr id_removeMessageFromNotificationManager_Landroid_app_NotificationManager_J;
 
+		[Register ("removeMessageFromNotificationManager", "(Landroid/app/NotificationManager;J)Z", "GetRemoveMessageFromNotificationManager_Landroid_app_NotificationManager_JHandler")]
+		public virtual unsafe bool RemoveMessageFromNotificationManager (global::Android.App.NotificationManager p0, long p1)
+		{
+			if (id_removeMessageFromNotificationManager_Landroid_app_NotificationManager_J == IntPtr.Zero)
+				id_removeMessageFromNotificationManager_Landroid_app_NotificationManager_J = JNIEnv.GetMethodID (class_ref, "removeMessageFromNotificationManager", "(Landroid/app/NotificationManager;J)Z");
+			try {
+				JValue* __args = stackalloc JValue [2];
+				__args [0] = new JValue (p0);
+				__args [1] = new JValue (p1);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_removeMessageFromNotificationManager_Landroid_app_NotificationManager_J, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "removeMessageFromNotificationManager", "(Landroid/app/NotificationManager;J)Z"), __args);
+			} finally {
+			}
+		}
+
 		static Delegate cb_removeNotificationFromQueue_Ljava_lang_Long_;
 #pragma warning disable 0169
 		static Delegate GetRemoveNotificationFromQueue_Ljava_lang_Long_Handler ()
@@ -319,6 +384,22 @@ namespace Com.Galmeria.Push.Notificationqueue
 #pragma warning restore 0169
 
 		static IntPtr id_removeNotificationFromQueue_Ljava_lang_Long_;
+
+		[Register ("removeNotificationFromQueue", "(Ljava/lang/Long;)Z", "GetRemoveNotificationFromQueue_Ljava_lang_Long_Handler")]
+		public virtual unsafe bool RemoveNotificationFromQueue (global::Java.Lang.Long p0)
+		{
+			if (id_removeNotificationFromQueue_Ljava_lang_Long_ == IntPtr.Zero)
+				id_removeNotificationFromQueue_Ljava_lang_Long_ = JNIEnv.GetMethodID (class_ref, "removeNotificationFromQueue", "(Ljava/lang/Long;)Z");
+			try {
+				JValue* __args = stackalloc JValue [1];
+				__args [0] = new JValue (p0);
+				if (((object) this).GetType () == ThresholdType)
+					return JNIEnv.CallBooleanMethod (((global::Java.Lang.Object) this).Handle, id_removeNotificationFromQueue_Ljava_lang_Long_, __args);
+				else
+					return JNIEnv.CallNonvirtualBooleanMethod (((global::Java.Lang.Object) this).Handle, ThresholdClass, JNIEnv.GetMethodID (ThresholdClass, "removeNotificationFromQueue", "(Ljava/lang/Long;)Z"), __args);
+			} finally {
+			}
+		}
 
 		/// <summary>
 		/// Used by the runtime to wrap an existing Java object; ownership of javaReference follows

@@ -1,0 +1,9 @@
+namespace InAppPurchases.Android.Common
+{
+    public enum ServiceBindState
+    {
+        Disconnected,
+        Connecting,
+        Connected,
+    }
+}

@@ -1,0 +1,10 @@
+namespace InAppPurchases
+{
+    public enum PurchaseError
+    {
+        None,
+        PurchaseNotAllowed,
+        ProductAlreadyOwned,
+        PaymentInvalid,
+    }
+}

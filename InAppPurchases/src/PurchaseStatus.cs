@@ -1,0 +1,10 @@
+namespace InAppPurchases
+{
+    public enum PurchaseStatus
+    {
+        Failed,
+        Canceled,
+        Succeeded,
+        Verified,
+    }
+}

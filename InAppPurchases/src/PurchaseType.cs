@@ -1,0 +1,8 @@
+namespace InAppPurchases
+{
+    public enum PurchaseType
+    {
+        NonConsumable,
+        GooglePlay,
+    }
+}
