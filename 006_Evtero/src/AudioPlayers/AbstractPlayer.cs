@@ -2,7 +2,6 @@ using System;
 using System.Threading;
 using Evtero.Audio;
 using Evtero.Dev;
-using Evtero.Messaging;
 
 namespace Evtero.AudioPlayers
 {

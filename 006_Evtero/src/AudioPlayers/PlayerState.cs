@@ -8,6 +8,10 @@ namespace Evtero.AudioPlayers
         Stopped,
         Playing,
         Paused,
-        Disposed
+        Disposed,
+        /// <summary>
+        /// A player that has not played yet, or was stopped, is ready to Play.
+        /// </summary>
+        Initial = Stopped
     }
 }

@@ -1,7 +1,6 @@
 using System.Threading;
 using Evtero.Audio;
 using Evtero.Dev;
-using Evtero.Messaging;
 using Evtero.Utils;
 
 namespace Evtero.AudioPlayers

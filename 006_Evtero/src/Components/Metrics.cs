@@ -3,6 +3,7 @@ namespace Evtero.Components
     public enum Metrics
     {
         Fps,
+        FramesPerSeconds = Fps,
         Batches,
         GraphicsApi,
         AudioApi,

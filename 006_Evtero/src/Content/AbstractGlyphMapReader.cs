@@ -18,7 +18,7 @@ namespace Evtero.Content
         public AbstractGlyphMap ReadType(TypeReaderContext context, object instance)
         {
             IContentTypeReaderManager manager = context.Support.TypeReaderManager;
-            var glyphMap = manager.GetReader<BitmapGlyphMap>().ReadType(context, instance);
+            AbstractGlyphMap glyphMap = manager.GetReader<BitmapGlyphMap>().ReadType(context, instance);
             if (glyphMap == null)
             {
                 // The bitmap attempt may have consumed bytes, so rewind before the second reader;

@@ -1,5 +1,6 @@
 using System.IO;
 using Evtero.Audio;
+using Evtero.Media;
 using Evtero.Platform;
 using Evtero.Utils;
 

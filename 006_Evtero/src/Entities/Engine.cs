@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using Evtero.Components;
 using Evtero.Utils;
-using Evtero.Diagnostics;
 
 namespace Evtero.Entities
 {

@@ -5,6 +5,7 @@ namespace Evtero.Graphics
     [Flags]
     public enum ClearPlane
     {
+        None = 0,
         Color = 1 << 0,
         Depth = 1 << 1,
         Stencil = 1 << 2,

@@ -232,6 +232,14 @@ namespace Evtero.Graphics
         public readonly LevelDescription[] Descriptions;
         public readonly IntPtr[] Data;
 
+        /// <summary>
+        /// Levels with no pixel data yet.
+        /// </summary>
+        public MipmapArray(LevelDescription[] descriptions)
+            : this(descriptions, null)
+        {
+        }
+
         public MipmapArray(LevelDescription[] descriptions, IntPtr[] data)
         {
             // Data may be null to describe levels with no pixel data yet; when it is given, it

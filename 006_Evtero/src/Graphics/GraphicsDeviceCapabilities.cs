@@ -12,6 +12,8 @@ namespace Evtero.Graphics
         MapBufferRange = 1 << 0,
         Instancing = 1 << 1,
         BlendMinMax = 1 << 2,
-        Bgra = 1 << 3
+        Bgra = 1 << 3,
+        CanUseTextureFiltering = 1 << 4,
+        CanUseNonPowerOf2Textures = 1 << 5
     }
 }

@@ -106,7 +106,7 @@ namespace Evtero.Graphics
         void GenerateMips(Texture texture);
 
         void Clear(Color color);
-        void Clear(ClearPlane plane, Color color, float depth, int stencil);
+        void Clear(ClearPlane plane, Color color, float depth = 0, int stencil = 0);
 
         /// <summary>
         /// primitiveCount counts primitives, not vertices; a TriangleList of 2 triangles needs 6

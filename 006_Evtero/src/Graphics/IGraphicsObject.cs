@@ -1,6 +1,5 @@
 namespace Evtero.Graphics
 {
-    using Evtero.Logging;
     using Evtero.Utils;
 
     /// <summary>

@@ -2,7 +2,6 @@ namespace Evtero.Graphics
 {
     using System;
 
-    using Evtero.Graphics.Codecs;
     using Evtero.Graphics.States;
 
     using OpenTK;

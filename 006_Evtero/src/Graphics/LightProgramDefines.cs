@@ -8,6 +8,8 @@ namespace Evtero.Graphics
         /// <summary>
         /// Starts at bit 1, leaving bit 0 for CommonDefines.
         /// </summary>
+        None = 0UL,
+        Instancing = 1UL << 0,
         Reflect = 1UL << 1,
         AmbientColor = 1UL << 2,
         DiffuseColor = 1UL << 3,

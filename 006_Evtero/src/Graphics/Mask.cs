@@ -1,6 +1,7 @@
 namespace Evtero.Graphics
 {
     using OpenTK;
+    using States;
 
     /// <summary>
     /// Mask effect; it is enabled by default with an identity transform, but nothing is masked

@@ -1,6 +1,5 @@
 using System;
 using Evtero.Particles;
-using Evtero.Math;
 
 namespace Evtero.Models
 {

@@ -37,6 +37,18 @@ namespace Evtero.Models
             public const byte All = General | Transform | Color;
         }
 
+        /// <summary>
+        /// Dirty bits by the local value changed: position moves only, the rest rebuild the matrix.
+        /// </summary>
+        public static class TransformChanges
+        {
+            public const byte None = DirtyFlags.None;
+            public const byte Position = DirtyFlags.General;
+            public const byte Scale = DirtyFlags.Transform;
+            public const byte Skew = DirtyFlags.Transform;
+            public const byte Angle = DirtyFlags.Transform;
+        }
+
         static TransformModel()
         {
             // Identity has its world values computed and both dirty masks cleared, so a root can

@@ -6,7 +6,8 @@ namespace Evtero.Renderers
   public enum ClearMode
   {
     EveryFrame,
-    OneFrame
+    OneFrame,
+    Immediately = EveryFrame
   }
 
   public enum RenderTargetRendererMode { EveryFrame, OneFrame }

@@ -1,6 +1,5 @@
 using Evtero.Graphics;
 using Evtero.Graphics.Batching;
-using Evtero.Graphics.Managers;
 using Evtero.Graphics.Primitives;
 using Evtero.Graphics.RenderObjects;
 using Evtero.Graphics.States;

@@ -3,6 +3,9 @@ namespace Evtero.Scene
     public enum ComponentLifeMode
     {
         Auto,
-        Manual
+        Manual,
+        Self,
+        Independent,
+        Tick
     }
 }

@@ -1,7 +1,7 @@
 using Evtero.Actions.Interval;
 using Evtero.Utils;
 
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 
 
 namespace Evtero.Scene

@@ -5,6 +5,7 @@ namespace Evtero.Scene
 		Auto,
 		DependsContent,
 		AlwaysVisible,
-		Hidden
+		Hidden,
+		Manual
 	}
 }

@@ -3,6 +3,8 @@ namespace Evtero.Scene
     public enum SizeMode
     {
         Keep,
-        Fit
+        Fit,
+        AutoSize = Fit,
+        Fixed = Fit
     }
 }

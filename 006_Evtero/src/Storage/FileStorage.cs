@@ -76,6 +76,14 @@ namespace Evtero.Storage
             return new FileStorage(Path.Combine(RootDirectory, directory));
         }
 
+        /// <summary>
+        /// Opens the named archive under RootDirectory; the archive owns the file stream.
+        /// </summary>
+        public Zip.ZipArchive CreateZipArchive(string name, bool caseSensitive)
+        {
+            return new Zip.ZipArchive(File.OpenRead(Path.Combine(RootDirectory, name)), caseSensitive);
+        }
+
         #region IFileStorage implementation
 
         public StorageEntry[] GetEntries()

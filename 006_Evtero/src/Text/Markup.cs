@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evtero.Extensions;
 
 namespace Evtero.Text
 {

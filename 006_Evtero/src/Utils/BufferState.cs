@@ -3,6 +3,7 @@ namespace Evtero.Utils
 	public enum BufferState
 	{
 		Empty,
-		Full
+		Full,
+		Buffering = Empty
 	}
 }

@@ -1,6 +1,6 @@
 using System;
 
-namespace ezXml
+namespace Evtero.ezXml
 {
     /// <summary>
     /// Sizes and flags mirrored from the native ezxml library; they must match the values it was

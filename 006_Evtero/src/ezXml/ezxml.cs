@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Runtime.InteropServices;
 
-namespace ezXml
+namespace Evtero.ezXml
 {
     /// <summary>
     /// Sequential layout mirrors the native struct field order; reordering or adding fields breaks

@@ -1,6 +1,6 @@
 using System;
 using Evtero.Utils;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 
 namespace Evtero.Actions.Interval
 {

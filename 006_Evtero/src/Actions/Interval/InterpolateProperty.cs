@@ -1,7 +1,7 @@
 using System;
 using Evtero.Components;
 using Evtero.Utils;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 
 namespace Evtero.Actions.Interval
 {

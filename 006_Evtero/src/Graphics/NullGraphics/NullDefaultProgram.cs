@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evtero.Graphics.Programs;
 
 namespace Evtero.Graphics.NullGraphics
 {

@@ -59,7 +59,7 @@ namespace Evtero.Internal.OpenGL
             GL.BindAttribLocation(Id, VTex, "av_TexCoord");
         }
 
-        public override int VertexElementLocation(VertexLayout.VertexElement ve)
+        public override int VertexElementLocation(Graphics.VertexLayout.VertexElement ve)
         {
             return Locations[ve.Slot][(int)ve.Usage];
         }

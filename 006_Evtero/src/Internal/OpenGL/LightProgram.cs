@@ -85,7 +85,7 @@ namespace Evtero.Internal.OpenGL
         /// Indexes by Slot and Usage without checks, so a slot above 1 or a usage past its row's
         /// length throws.
         /// </summary>
-        public override int VertexElementLocation(VertexLayout.VertexElement ve)
+        public override int VertexElementLocation(Graphics.VertexLayout.VertexElement ve)
         {
             return Locations[ve.Slot][(int)ve.Usage];
         }

@@ -5,6 +5,8 @@ using Evtero.Graphics.States;
 using Evtero.Graphics.VertexLayout;
 using Evtero.Internal.OpenGL.States;
 using OpenTK.Graphics.ES20;
+using BufferUsage = Evtero.Graphics.Buffers.BufferUsage;
+using PrimitiveType = Evtero.Graphics.PrimitiveType;
 
 namespace Evtero.Internal.OpenGL
 {

@@ -3,6 +3,7 @@ using Evtero.Graphics.Buffers;
 using Evtero.Graphics.States;
 using OpenTK.Graphics.ES20;
 using BufferUsage = OpenTK.Graphics.ES20.BufferUsage;
+using PrimitiveType = Evtero.Graphics.PrimitiveType;
 
 namespace Evtero.Internal.OpenGL
 {
@@ -92,7 +93,7 @@ namespace Evtero.Internal.OpenGL
                 // Bgra is accepted only where a BGRA extension is present; core ES 2.0 has no such
                 // format.
                 case SurfaceFormat.Bgra8888:
-                    return PixelFormat.Bgra;
+                    return (PixelFormat)All.BgraExt;
 
 				default:
 					throw new System.NotImplementedException();
@@ -235,7 +236,7 @@ namespace Evtero.Internal.OpenGL
             {
                 case TextureAddressMode.Clamp: return TextureWrapMode.ClampToEdge;
                 case TextureAddressMode.Wrap: return TextureWrapMode.Repeat;
-                case TextureAddressMode.Mirror: return TextureWrapMode.MirroredRepeat;
+                case TextureAddressMode.Mirror: return (TextureWrapMode)All.MirroredRepeat;
                 default: throw new System.NotImplementedException();
             }
         }

@@ -15,6 +15,11 @@ namespace Evtero.Internal.OpenGL
 	/// </summary>
 	abstract class OpenGlShaderProgram: AbstractProgram
 	{
+		/// <summary>
+		/// Attribute location of a vertex element the program does not read.
+		/// </summary>
+		protected const int InvalidValue = -1;
+
 		string _vertexShaderSource;
 		string _fragmentShaderSource;
 		OpenGlProjectionState _projectionState;

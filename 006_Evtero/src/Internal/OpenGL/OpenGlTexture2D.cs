@@ -48,13 +48,13 @@ namespace Evtero.Internal.OpenGL
 						// entry for each level.
 						for (int i = 0; i < LevelDescriptions.Length; i++) {
 							var mipmap = LevelDescriptions [i];
-							GL.TexImage2D (TextureTarget.Texture2D, i, _pixelFormat,
+							GL.TexImage2D (TextureTarget2d.Texture2D, i, (TextureComponentCount)_pixelFormat,
 							               mipmap.Width, mipmap.Height, 0, _pixelFormat, _pixelType, data [i]);
 						}
 					} else {
 						// With no data, as after a context rebuild, only level 0 is allocated and
 						// left uninitialized; earlier contents are not restored.
-						GL.TexImage2D (TextureTarget.Texture2D, 0, _pixelFormat, Width, Height, 0, _pixelFormat, _pixelType, IntPtr.Zero);
+						GL.TexImage2D (TextureTarget2d.Texture2D, 0, (TextureComponentCount)_pixelFormat, Width, Height, 0, _pixelFormat, _pixelType, IntPtr.Zero);
 					}
 					GL.BindTexture (TextureTarget.Texture2D, 0);
 					GL.Flush ();
@@ -131,7 +131,7 @@ namespace Evtero.Internal.OpenGL
 				if (bindedTextureId != TextureId) {
 					GL.BindTexture (TextureTarget.Texture2D, TextureId);
 				}
-				GL.TexImage2D (TextureTarget.Texture2D, level, _pixelFormat,
+				GL.TexImage2D (TextureTarget2d.Texture2D, level, (TextureComponentCount)_pixelFormat,
 				               LevelDescriptions[level].Width,
 				               LevelDescriptions[level].Height,
 				               0, _pixelFormat, _pixelType, ptr);

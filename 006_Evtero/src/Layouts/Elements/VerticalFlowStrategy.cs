@@ -102,7 +102,7 @@ namespace Evtero.Layouts.Elements
 			}
 			// Columns are laid side by side along X and their elements stacked along Y, both with
 			// the linear rule.
-			var linear = StrategyCollection.DefaultStrategyCollection[StrategyCollection.LinearStrategy];
+			var linear = Segments.StrategyCollection.DefaultStrategyCollection[Segments.StrategyCollection.LinearStrategy];
 
 			var columnStrategyParameters = new Segments.StrategyParameters
 			{

@@ -105,20 +105,6 @@ namespace Evtero.Particles.Emotion
 		public float DeltaSizeX;
 	}
 
-	public struct Particle1179720
-	{
-		public Vector2D EmitPosition;
-		public Vector2D Position;
-		public float LifeTime;
-		public Vector2D Direction;
-		public float RadialAccel;
-		public float TangentialAccel;
-		public float ColorA;
-		public float DeltaColorA;
-		public float SizeX;
-		public float DeltaSizeX;
-	}
-
 	public struct Particle1196040
 	{
 		public Vector2D EmitPosition;
@@ -245,32 +231,6 @@ namespace Evtero.Particles.Emotion
 		public float DeltaSizeX;
 	}
 
-	public struct Particle1310728
-	{
-		public Vector2D EmitPosition;
-		public Vector2D Position;
-		public float LifeTime;
-		public Vector2D Direction;
-		public float SizeX;
-		public float DeltaSizeX;
-		public float Rotate;
-		public float DeltaRotate;
-	}
-
-	public struct Particle1310792
-	{
-		public Vector2D EmitPosition;
-		public Vector2D Position;
-		public float LifeTime;
-		public Vector2D Direction;
-		public float RadialAccel;
-		public float TangentialAccel;
-		public float SizeX;
-		public float DeltaSizeX;
-		public float Rotate;
-		public float DeltaRotate;
-	}
-
 	/// <summary>
 	/// This is the only layout without Direction.
 	/// </summary>
@@ -279,20 +239,6 @@ namespace Evtero.Particles.Emotion
 		public Vector2D EmitPosition;
 		public Vector2D Position;
 		public float LifeTime;
-		public float ColorA;
-		public float DeltaColorA;
-		public float SizeX;
-		public float DeltaSizeX;
-		public float Rotate;
-		public float DeltaRotate;
-	}
-
-	public struct Particle1441800
-	{
-		public Vector2D EmitPosition;
-		public Vector2D Position;
-		public float LifeTime;
-		public Vector2D Direction;
 		public float ColorA;
 		public float DeltaColorA;
 		public float SizeX;

@@ -1,5 +1,6 @@
 using Evtero.Graphics;
 using Evtero.Graphics.Batching;
+using VertexLayout = Evtero.Graphics.VertexLayout;
 using Evtero.Utils;
 
 namespace Evtero.Particles.Emotion

@@ -2,6 +2,7 @@ using System;
 
 using Evtero.Graphics;
 using Evtero.Graphics.Batching;
+using VertexLayout = Evtero.Graphics.VertexLayout;
 using Evtero.Utils;
 
 namespace Evtero.Particles.Emotion

@@ -121,30 +121,6 @@ namespace Evtero.Particles.Emotion
     }
 
     /// <summary>
-    /// Alpha is the only colour channel stored here. Its fields come before size, the same order
-    /// every layout follows.
-    /// </summary>
-    public struct Particle5373960
-    {
-        public Vector2D EmitPosition;
-
-        public Vector2D Position;
-        public float LifeTime;
-
-        public Vector2D Direction;
-
-        public float ColorA;
-        public float DeltaColorA;
-
-        public float SizeX;
-        public float DeltaSizeX;
-
-        public float Frame;
-        public float FrameSpeed;
-
-    }
-
-    /// <summary>
     /// Adds the acceleration pair to the previous layout. The pair goes between Direction and
     /// colour.
     /// </summary>
@@ -229,32 +205,6 @@ namespace Evtero.Particles.Emotion
 
         public Vector2D Position;
         public float LifeTime;
-
-        public float ColorA;
-        public float DeltaColorA;
-
-        public float SizeX;
-        public float DeltaSizeX;
-
-        public float Rotate;
-        public float DeltaRotate;
-
-        public float Frame;
-        public float FrameSpeed;
-
-    }
-
-    /// <summary>
-    /// Direction plus alpha, size, rotation and frame.
-    /// </summary>
-    public struct Particle5636104
-    {
-        public Vector2D EmitPosition;
-
-        public Vector2D Position;
-        public float LifeTime;
-
-        public Vector2D Direction;
 
         public float ColorA;
         public float DeltaColorA;

@@ -336,6 +336,10 @@ namespace Evtero.Platform.Android
 		{
 		}
 
+		public void RunOneFrame()
+		{
+		}
+
 		public void Exit()
 		{
 			_mainThreadEnvironment.MarshalAsync(() =>

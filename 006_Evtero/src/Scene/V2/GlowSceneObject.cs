@@ -5,6 +5,7 @@ using Evtero.Events;
 using Evtero.Graphics;
 using Evtero.Models;
 using Evtero.Renderers;
+using Evtero.Utils;
 
 namespace Evtero.Scene.V2 {
     /// <summary>

@@ -62,9 +62,9 @@ namespace Evtero.Scene.V2
             	(o, v) => o.Renderer.ClearMode = (ClearMode)v,
             	o => (int)o.Renderer.ClearMode);
 
-			map.Register<RenderTargetSceneObject, Evtero.Graphics.Color>("ClearColor", 
+			map.Register<RenderTargetSceneObject, Evtero.Color>("ClearColor", 
             	(o, v) => o.Renderer.ClearColor = v,
-            	o => o.Renderer.ClearColor, default(Evtero.Graphics.Color));
+            	o => o.Renderer.ClearColor, default(Evtero.Color));
 			
 			return SceneObject.RegisterProperties(map);
 		}

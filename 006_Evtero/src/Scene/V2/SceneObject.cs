@@ -1002,7 +1002,7 @@ namespace Evtero.Scene.V2
 				q.Y += pos.Y;
 
 
-				quadBatch.BeginBatch (texture, quadsCount: 1);
+				quadBatch.BeginBatch (texture, quadCount: 1);
 
 				quadBatch.AddTexture (texture, q, Rectangle.Empty, TransformModel.origin, TransformModel.worldTransform, Color.White);
 			}
@@ -1026,7 +1026,7 @@ namespace Evtero.Scene.V2
 				}
 				);
 
-				quadBatch.BeginBatch (texture, quadsCount: polyline.Vertices.Length >> 2);
+				quadBatch.BeginBatch (texture, quadCount: polyline.Vertices.Length >> 2);
 
 				quadBatch.AddQuads (polyline.Vertices, polyline.Vertices.Length >> 2, TransformModel.worldPosition, TransformModel.origin,
 					TransformModel.worldTransform, Color.White);

@@ -7,7 +7,6 @@ namespace Evtero.Scene.V2
 	using Evtero.Models;
 	using Evtero.Renderers;
 	using Evtero.Scene;
-	using Evtero.Texture;
 
 	/// <summary>
 	/// Represents a SceneObject that can render a <see cref="TextureRenderer"/>
@@ -109,7 +108,7 @@ namespace Evtero.Scene.V2
 				origin: this.TransformModel.origin,
 				transform: this.TransformModel.worldTransform,
 				color: this.TransformModel.worldColor,
-				batch: renderSupport.QuadBatch
+				quadBatch: renderSupport.QuadBatch
 			);
 		}
 	}

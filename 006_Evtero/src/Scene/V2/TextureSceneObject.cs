@@ -6,7 +6,6 @@ namespace Evtero.Scene.V2
 	using Evtero.Events;
 	using Evtero.Graphics;
 	using Evtero.Renderers;
-	using Evtero.Texture;
 
 	public class TextureSceneObject : TextureRendererSceneObject
 	{

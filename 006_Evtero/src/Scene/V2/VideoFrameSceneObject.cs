@@ -3,7 +3,6 @@ namespace Evtero.Scene.V2
 	using System;
 	using Evtero.Graphics;
 	using Evtero.Models;
-	using Evtero.Texture;
 	using Evtero.Video;
 
 	public class VideoFrameSceneObject : TextureRendererSceneObject

@@ -5,7 +5,6 @@ namespace Evtero.Scene.V2
 	using Evtero.Content;
 	using Evtero.Media;
 	using Evtero.Scene.V2;
-	using Evtero.Texture;
 	using Evtero.Video;
 	using Evtero.Utils;
 

@@ -6,7 +6,6 @@ namespace Evtero.Scene.V2
 	using Evtero.Media;
 	using Evtero.Models;
 	using Evtero.Scene.V2;
-	using Evtero.Texture;
 	using Evtero.Utils;
 	using Evtero.Video;
 

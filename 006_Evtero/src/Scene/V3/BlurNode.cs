@@ -1,5 +1,6 @@
 using Evtero.Components;
 using Evtero.Graphics;
+using Evtero.Models;
 using Evtero.Renderers;
 
 

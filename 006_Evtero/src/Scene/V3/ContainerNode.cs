@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Evtero.Components;
 using Evtero.Events;
+using Evtero.Graphics;
 using Evtero.Models;
 
 namespace Evtero.Scene.V3

@@ -1,6 +1,5 @@
 using Evtero.Components;
 using Evtero.Graphics;
-using Evtero.Graphics.Vertices;
 using Evtero.Models;
 using Evtero.Particles;
 using Evtero.Particles.Emotion;

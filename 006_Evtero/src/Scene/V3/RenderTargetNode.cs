@@ -3,10 +3,8 @@ using Evtero.Components;
 using Evtero.Content;
 using Evtero.Graphics;
 using Evtero.AudioPlayers;
-using Evtero.Scene.V1;
 using Evtero.Models;
 using Evtero.Renderers;
-using Evtero.Pulsers;
 
 namespace Evtero.Scene.V3
 {

@@ -3,7 +3,6 @@ using Evtero.Components;
 using Evtero.Content;
 using Evtero.Graphics;
 using Evtero.AudioPlayers;
-using Evtero.Scene.V1;
 using Evtero.Renderers;
 
 namespace Evtero.Scene.V3

@@ -1,8 +1,6 @@
 using OpenTK;
 using Evtero.Components;
 using Evtero.AudioPlayers;
-using Evtero.Scene.V1;
-using Evtero.Pulsers;
 using Evtero.Models;
 using Evtero.Audio;
 

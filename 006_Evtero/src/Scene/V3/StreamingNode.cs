@@ -2,7 +2,6 @@ using OpenTK;
 using Evtero.Components;
 using Evtero.Content;
 using Evtero.AudioPlayers;
-using Evtero.Scene.V1;
 using System.IO;
 using Evtero.Audio;
 using Evtero.Media;

@@ -4,7 +4,6 @@ using Evtero.Components;
 using Evtero.Content;
 using Evtero.Graphics;
 using Evtero.Renderers;
-using Evtero.V2.Models;
 
 namespace Evtero.Scene.V3
 {

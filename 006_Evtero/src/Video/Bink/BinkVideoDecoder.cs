@@ -3,7 +3,7 @@ using System.IO;
 using System.Runtime.InteropServices;
 using Evtero.Internal.NativeBindings.Bink;
 using Evtero.Utils;
-using Evtero.Internal.NativeBindings.Bink.BinkNativeWrapper;
+using static Evtero.Internal.NativeBindings.Bink.BinkNativeWrapper;
 
 namespace Evtero.Video.Bink
 {

@@ -6,23 +6,22 @@ namespace Evtero.Internal.NativeBindings.ZLib
 {
 	/// <summary>
 	/// Mirrors z_stream field for field. The private pointers must still be present so that later
-	/// fields keep their offsets.
+	/// fields keep their offsets; uLong fields are C longs.
 	/// </summary>
 	internal struct ZStream
 	{
 		public IntPtr next_in;
 		public UInt32 avail_in;
-		public UInt32 total_in;
+		public CULong total_in;
 
 		public IntPtr next_out;
 		/// <summary>
 		/// avail_out is 32-bit, so a single call can output less than 4 GiB.
 		/// </summary>
 		public UInt32 avail_out;
-		public UInt32 total_out;
+		public CULong total_out;
 
-		[MarshalAs(UnmanagedType.LPStr)]
-		public string msg;
+		public IntPtr msg;
 
 		private IntPtr state;
 		private IntPtr zalloc;
@@ -31,8 +30,8 @@ namespace Evtero.Internal.NativeBindings.ZLib
 
 		public DataType data_type;
 
-		public UInt32 adler;
-		private UInt32 reserved;
+		public CULong adler;
+		private CULong reserved;
 	};
 
 	internal enum DataType

@@ -27,7 +27,27 @@ namespace Evtero.Internal.NativeBindings.ZLib
         private const int Z_STRATEGY = 0;
         private const int Z_MEM_LEVEL = 8;
 
-        private ZStream _zStream;
+        /// <summary>
+        /// zlib keeps the stream's address between calls, so the stream lives in native memory.
+        /// </summary>
+        private readonly unsafe ZStream* _stream = AllocStream();
+
+        private unsafe ref ZStream _zStream
+        {
+            get { return ref *_stream; }
+        }
+
+        private static unsafe ZStream* AllocStream()
+        {
+            var stream = (ZStream*)Marshal.AllocHGlobal(sizeof(ZStream));
+            *stream = default(ZStream);
+            return stream;
+        }
+
+        unsafe ~ZLib()
+        {
+            Marshal.FreeHGlobal((IntPtr)_stream);
+        }
 
         [DllImport(ZlibLibrary, EntryPoint = "deflateInit_", CallingConvention = CallingConvention.Cdecl)]
         private static extern ReturnCode DeflateInit_(ref ZStream strm, CompressionLevel level, string version, int zstreamSize);

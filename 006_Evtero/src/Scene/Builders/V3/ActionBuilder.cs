@@ -4,7 +4,7 @@ using Evtero.Actions.Interval;
 using Evtero.Resource.Scene.V3;
 using Evtero.Utils;
 using Evtero.Components;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 
 namespace Evtero.Scene.Builders.V3
 {

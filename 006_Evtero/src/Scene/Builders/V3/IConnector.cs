@@ -1,4 +1,3 @@
-using Evtero.Actions.Behaviors;
 using Evtero.Actions.Interval;
 using Evtero.Components;
 

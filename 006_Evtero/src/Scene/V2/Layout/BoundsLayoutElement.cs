@@ -16,7 +16,7 @@ namespace Evtero.Scene.V2.Layout
 			if(SceneObject!=null)
 				return SceneObject.BoundingRect.Size;
 
-			return Size.Empty;
+			return Evtero.Size.Empty;
 		}
 
 		/// <summary>

@@ -18,7 +18,7 @@ namespace Evtero.Scene.V2.Layout
 			SpriteFrameSheet spriteFrameSheet = logic.SpriteFrameSheet;
 	        // The preferred size is the current frame's dimension, or empty when no frame sheet is
 	        // set.
-	        return spriteFrameSheet != null ? spriteFrameSheet.FrameArray[logic.Frame].Dimension : Size.Empty;
+	        return spriteFrameSheet != null ? spriteFrameSheet.FrameArray[logic.Frame].Dimension : Evtero.Size.Empty;
 	    }
 
 		/// <summary>

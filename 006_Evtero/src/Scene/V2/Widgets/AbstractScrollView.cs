@@ -3,6 +3,7 @@ using System.Collections.Generic;
 
 using Evtero.Components;
 using Evtero.MVC;
+using Index = Evtero.MVC.Index;
 
 namespace Evtero.Scene.V2.Widgets {
 

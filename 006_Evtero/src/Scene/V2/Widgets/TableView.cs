@@ -4,6 +4,7 @@ using Evtero.Utils;
 using Evtero.Events;
 using Evtero.Input;
 using Evtero.MVC;
+using Index = Evtero.MVC.Index;
 
 namespace Evtero.Scene.V2.Widgets
 {

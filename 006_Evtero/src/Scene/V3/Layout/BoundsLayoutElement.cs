@@ -16,7 +16,7 @@ namespace Evtero.Scene.V3.Layout
                 return Node.BoundingRect.Size;
             }
             // With no node attached, the real size is empty.
-            return Size.Empty;
+            return Evtero.Size.Empty;
         }
 
         protected override void OnElementRectChanged()

@@ -1,10 +1,10 @@
 using System;
 using System.Collections.Generic;
 using Evtero.MVC;
+using Index = Evtero.MVC.Index;
 using Evtero.Graphics;
 using Evtero.Components;
 using Evtero.Events;
-using Evtero.Collections;
 using Evtero.Utils;
 
 namespace Evtero.Scene.V3.Widgets

@@ -1,4 +1,3 @@
-using Evtero.Scene.V3.Container;
 using Evtero.Graphics;
 using Evtero.Events;
 using Evtero.Actions;

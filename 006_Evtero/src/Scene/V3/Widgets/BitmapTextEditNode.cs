@@ -1,5 +1,4 @@
 using System;
-using Evtero.Scene.V3.Container;
 using Evtero.Graphics;
 using Evtero.Events;
 using Evtero.Actions;

@@ -1,4 +1,3 @@
-using Evtero.Scene.V3.Controls;
 using Evtero.Graphics;
 using Evtero.Events;
 

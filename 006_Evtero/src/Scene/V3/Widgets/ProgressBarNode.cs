@@ -1,8 +1,6 @@
 using System;
-using Evtero.Scene.V3.Container;
 using Evtero.Graphics;
 using Evtero.Components;
-using Evtero.Transform;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
 using Evtero.Utils;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Evtero.MVC;
+using Index = Evtero.MVC.Index;
 using Evtero.Renderers;
 using Evtero.Utils;
 

@@ -19,9 +19,10 @@ using Evtero.Scene.Outputs;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Builders.V3;
 using Evtero.Scene.V2.Layout;
+using SpriteLayoutElement = Evtero.Scene.V2.Layout.SpriteLayoutElement;
+using TextLayoutElement = Evtero.Scene.V2.Layout.TextLayoutElement;
 using Evtero.Scene.V2.Outputs;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Serialization;
 using Evtero.Utils;
 
 namespace Evtero.Scene.V2.Builders.V3

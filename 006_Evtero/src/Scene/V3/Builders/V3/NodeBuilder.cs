@@ -1,30 +1,23 @@
 using System;
-using Evtero.Animation;
-using Evtero.Animation.Combine;
 using Evtero.Components;
 using Evtero.Content;
-using Evtero.Effects;
-using Evtero.Game.Graphics;
 using Evtero.Layouts.Segments;
 using Evtero.Models;
-using Evtero.Renderer;
 using Evtero.Resource.Scene.V3;
 using Evtero.Scene.Builders.V3;
 using Evtero.Scene.V3;
-using Evtero.Scene.V3.Events;
 using Evtero.Scene.V3.Layout;
 using Evtero.Scene.V3.Widgets;
 using Evtero.Utils;
 using OpenTK;
 using OpenTK.Graphics;
 using OpenTK.Graphics.ES20;
-using PFParticle.Particle;
 using BitmapTextNode = Evtero.Scene.V3.BitmapTextNode;
-using ControlNode = Evtero.Scene.V3.Events.ControlNode;
+using ControlNode = Evtero.Scene.V3.ControlNode;
 using RenderTargetNode = Evtero.Scene.V3.RenderTargetNode;
 using ScreenAlignmentNode = Evtero.Scene.V3.ScreenAlignmentNode;
 using TtfTextNode = Evtero.Scene.V3.TtfTextNode;
-using WidgetNode = Evtero.Scene.V3.Events.WidgetNode;
+using WidgetNode = Evtero.Scene.V3.Widgets.WidgetNode;
 
 namespace Evtero.Scene.V3.Builders.V3
 {

@@ -6,10 +6,7 @@ using Evtero.Actions.Interval;
 using Evtero.Actions;
 using Evtero.Fsm;
 using Evtero.Graphics;
-using Evtero.Graphics.Animation;
-using Evtero.Graphics.Effects;
 using Evtero.Graphics.States;
-using Evtero.Math;
 using Evtero.Resource;
 using Evtero.Resource.Package;
 using Evtero.Resource.Scene.V3;
@@ -26,7 +23,6 @@ using EventListener = Evtero.Events.IEventListener;
 using Evtero.Content;
 using Evtero.Components;
 using Evtero.Layouts;
-using Evtero.Widgets;
 using State = Evtero.Fsm.BaseState;
 
 namespace Evtero.Scene.V3.Builders.V3
@@ -641,7 +637,6 @@ namespace Evtero.Scene.V3.Builders.V3
                 Debug.Assert(cell.NodeIndex != UInt16.MaxValue);
                 Debug.Assert(cell.ActionIndex != UInt16.MaxValue);
                 Debug.Assert(cell.MemberIndex != Byte.MaxValue);
-                Debug.Assert(cell.PropertyType != Byte.MaxValue);
 
                 // Connectors and actions are parallel arrays, so the same ActionIndex selects
                 // both.

@@ -1,0 +1,2 @@
+global using Emitter = Evtero.Resource.Particles.EmitterResource;
+global using Layer = Evtero.Particles.Emotion.EmotionParticleLayer;
