@@ -1,25 +1,9 @@
-using System;
-using System.Collections.Generic;
-
 namespace Evtero
 {
 	/// <summary>
-	/// Game-wide services keyed by type.
+	/// The game's container of shared services (Game.Services).
 	/// </summary>
-	public class ServiceContainer : IServiceProvider
+	public class ServiceContainer
 	{
-		private readonly Dictionary<Type, object> _services = new Dictionary<Type, object> ();
-
-		public void AddService (Type serviceType, object service)
-		{
-			_services [serviceType] = service;
-		}
-
-		public object GetService (Type serviceType)
-		{
-			object service;
-			_services.TryGetValue (serviceType, out service);
-			return service;
-		}
 	}
 }

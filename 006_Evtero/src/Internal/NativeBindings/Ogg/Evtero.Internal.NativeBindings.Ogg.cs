@@ -21,7 +21,7 @@ namespace Evtero.Internal.NativeBindings.Ogg
 	/// while native code may call it, or the GC can collect it.
 	/// </summary>
 	[UnmanagedFunctionPointer (CallingConvention.Cdecl)]
-	internal delegate uint ReadFunctionDelegate (IntPtr ptr, uint size, uint nmemb, IntPtr instancePtr);
+	internal delegate nuint ReadFunctionDelegate (IntPtr ptr, nuint size, nuint nmemb, IntPtr instancePtr);
 	/// <summary>
 	/// Managed-facing counterparts without the instance pointer; the native-facing versions above
 	/// carry it for dispatch.
@@ -33,7 +33,7 @@ namespace Evtero.Internal.NativeBindings.Ogg
 	public delegate int SeekCallback (long offset, NativeSeekMode whence);
 
 	[UnmanagedFunctionPointer (CallingConvention.Cdecl)]
-	internal delegate int TellFunctionDelegate (IntPtr instancePtr);
+	internal delegate CLong TellFunctionDelegate (IntPtr instancePtr);
 	public delegate long TellCallback ();
 
 	[UnmanagedFunctionPointer (CallingConvention.Cdecl)]

@@ -135,9 +135,9 @@ namespace Evtero.Internal.NativeBindings.Ogg
 			return ov_pcm_seek (_file, pcmOffset);
 		}
 
-		private static uint Read (IntPtr ptr, uint size, uint nmemb, IntPtr instancePtr)
+		private static nuint Read (IntPtr ptr, nuint size, nuint nmemb, IntPtr instancePtr)
 		{
-			return (uint)NativeObject.Cast<OggIoSystem> (instancePtr).RawStreamRead (ptr, (int)size, (int)nmemb);
+			return (nuint)NativeObject.Cast<OggIoSystem> (instancePtr).RawStreamRead (ptr, (int)size, (int)nmemb);
 		}
 
 		private static int Seek (IntPtr instancePtr, long offset, int whence)
@@ -150,9 +150,9 @@ namespace Evtero.Internal.NativeBindings.Ogg
 			return 0;
 		}
 
-		private static int Tell (IntPtr instancePtr)
+		private static CLong Tell (IntPtr instancePtr)
 		{
-			return (int)NativeObject.Cast<OggIoSystem> (instancePtr).RawStreamTell ();
+			return new CLong ((nint)NativeObject.Cast<OggIoSystem> (instancePtr).RawStreamTell ());
 		}
 	}
 }

@@ -1,0 +1,42 @@
+using System.Collections.Generic;
+using Evtero;
+using Evtero.Actions;
+using Evtero.Actions.Interval;
+using Evtero.Utils;
+using Xunit;
+
+namespace Game.Tests.Evtero
+{
+    public class ActionTests
+    {
+        [Fact]
+        public void IntervalSequenceRunsOverFramePulsesAndCarriesLeftoverTime()
+        {
+            var fades = new List<float>();
+            var move = new InterpolateIntervalAction<Vector2D>().WithParameters(100, Vector2D.Zero, new Vector2D(10, 20), Vector2D.LinearInterpolationDelegate);
+            var fade = new InterpolateIntervalAction<float>().WithParameters(200, 1f, 0f, MathHelper.LinearInterpolation, fades.Add);
+            var sequence = new SequenceInterval(move, fade);
+            var done = 0;
+            sequence.Done += () => done++;
+            var pulse = new ManualFramePulse();
+            var activator = new ActionActivator(pulse, sequence);
+
+            activator.Start();
+            pulse.Pulsate(1, 50);
+            Assert.Equal(new Vector2D(5, 10), move.Value);
+
+            // 130 ms in: the move ends and the 30 ms beyond it go to the fade.
+            pulse.Pulsate(2, 80);
+            Assert.Equal(new Vector2D(10, 20), move.Value);
+            Assert.Equal(0.85f, fade.Value, 3);
+
+            pulse.Pulsate(2, 500);
+            Assert.Equal(0, done);
+            pulse.Pulsate(3, 200);
+            Assert.Equal(1, done);
+            Assert.True(sequence.IsDone);
+            Assert.Equal(0f, fades[fades.Count - 1]);
+            Assert.False(activator.Started);
+        }
+    }
+}

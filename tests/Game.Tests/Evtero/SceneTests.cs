@@ -1,0 +1,52 @@
+using System.Collections.Generic;
+using System.IO;
+using System.Text;
+using Evtero;
+using Evtero.Json;
+using Evtero.Resource.Scene.V2;
+using Evtero.Scene.V2;
+using Evtero.Scene.V2.Builders.V2;
+using Xunit;
+
+namespace Game.Tests.Evtero
+{
+    public class SceneTests
+    {
+        private const string Scene = @"{
+            ""base"": { ""type"": ""sceneObject"", ""properties"": { ""Scale"": {""x"": 2, ""y"": 2}, ""Position"": {""x"": 1, ""y"": 1} } },
+            ""root"": { ""type"": ""scene"",
+                ""properties"": { ""Id"": ""root"", ""Position"": {""x"": 100, ""y"": 50}, ""Bounds"": {""x"": 0, ""y"": 0, ""w"": 200, ""h"": 100} },
+                ""children"": [
+                    { ""type"": ""sceneObject"", ""properties"": { ""Id"": ""child"", ""Position"": {""x"": 10.5, ""y"": 5} } },
+                    ""item"" ] },
+            ""item"": { ""template"": ""base"", ""properties"": { ""Id"": ""item"", ""Position"": {""x"": 3, ""y"": 4} } }
+        }";
+
+        [Fact]
+        public void JsonSceneBuildsTheTreeWithPropertiesAndTemplates()
+        {
+            var dict = (Dictionary<string, object>)new JsonReader().Read(new MemoryStream(Encoding.UTF8.GetBytes(Scene)));
+            var resource = new JsonSceneProvider().GetSceneResource(dict);
+
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var root = new SceneBuilder(game).BuildSceneObject<SceneObject>("root", resource);
+                game.AddComponent(root);
+                platform.GameView.RunOneFrame();
+
+                Assert.Equal(new Rectangle(0, 0, 200, 100), root.BoundingRect);
+                Assert.Equal(2, root.Children.Count);
+                var child = root.FindById<SceneObject>("child");
+                Assert.Same(root, child.Parent);
+                Assert.Equal(new Vector2D(110.5f, 55), child.TransformModel.WorldPosition);
+
+                // The template gives the scale; the instance's own position wins over the template's.
+                var item = root.FindById<SceneObject>("item");
+                Assert.Equal(new Vector2D(2, 2), item.TransformModel.Scale);
+                Assert.Equal(new Vector2D(103, 54), item.TransformModel.WorldPosition);
+                Assert.Null(root.FindById<SceneObject>("base"));
+            }
+        }
+    }
+}
