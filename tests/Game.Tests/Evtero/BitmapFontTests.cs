@@ -2,6 +2,7 @@ using System.IO;
 using System.Text;
 using Evtero;
 using Evtero.BitmapFont;
+using Evtero.Media;
 using Xunit;
 
 namespace Game.Tests.Evtero
@@ -40,6 +41,26 @@ namespace Game.Tests.Evtero
             Assert.Equal(26, font.BaseLine);
             Assert.Equal(2, font.Glyphs.Length);
             Assert.Equal(86, font.Glyphs[1].Id);
+            Assert.Equal(new Rectangle(12, 2, 9, 20), font.Glyphs[1].SourceRectangle);
+            Assert.Equal(new Point(-1, 3), font.Glyphs[1].Offset);
+            Assert.Equal(-2, font.Kernings[(65u << 16) | 86u]);
+        }
+
+        [Fact]
+        public void XmlFontGivesGlyphsKerningsAndPage()
+        {
+            const string xml = "<?xml version=\"1.0\"?>\n<!-- Arial -->\n<font>\n  <info face=\"Arial\" size=\"32\"/>\n" +
+                "  <common lineHeight=\"32\" base=\"26\" pages=\"1\"/>\n  <pages><page id=\"0\" file=\"font.png\"/></pages>\n" +
+                "  <chars count=\"2\">\n    <char id=\"65\" x=\"1\" y=\"2\" width=\"10\" height=\"20\" xoffset=\"0\" yoffset=\"3\" xadvance=\"11\"/>\n" +
+                "    <char id='86' x='12' y='2' width='9' height='20' xoffset='-1' yoffset='3' xadvance='10'/>\n  </chars>\n" +
+                "  <kernings count=\"1\"><kerning first=\"65\" second=\"86\" amount=\"-2\"/></kernings>\n</font>\n";
+
+            var font = new DefaultFontProvider().GetBitmapFontResource(new MemoryStream(Encoding.UTF8.GetBytes(xml)));
+
+            Assert.Equal("font.png", font.TextureName);
+            Assert.Equal(32, font.LineHeight);
+            Assert.Equal(26, font.BaseLine);
+            Assert.Equal(new[] { 65, 86 }, new[] { font.Glyphs[0].Id, font.Glyphs[1].Id });
             Assert.Equal(new Rectangle(12, 2, 9, 20), font.Glyphs[1].SourceRectangle);
             Assert.Equal(new Point(-1, 3), font.Glyphs[1].Offset);
             Assert.Equal(-2, font.Kernings[(65u << 16) | 86u]);

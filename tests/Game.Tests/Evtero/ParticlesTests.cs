@@ -4,6 +4,7 @@ using Evtero.Content;
 using Evtero.Particles;
 using Evtero.Particles.Emotion;
 using Evtero.Resource.Particles;
+using Evtero.Scene.V3;
 using Xunit;
 
 namespace Game.Tests.Evtero
@@ -12,11 +13,16 @@ namespace Game.Tests.Evtero
     {
         private const ParticlesFlags AlphaSizeFlags = ParticlesFlags.Direction | ParticlesFlags.Angle | ParticlesFlags.Speed | ParticlesFlags.ColorA | ParticlesFlags.SizeX;
 
-        private static EmotionParticleSystem Start(EmitterResource emitter, uint capacity)
+        private static EmotionParticleLayer Layer(EmitterResource emitter, uint capacity)
         {
             var resource = new ParticlesResource(new[] { new ParticleLayerResource(emitter, capacity, AlphaSizeFlags, null, null, -1, -1) });
+            return ParticleLayerBuilder.BuildLayers(ParticlesReader.BuildType(resource, null), 1u);
+        }
+
+        private static EmotionParticleSystem Start(EmitterResource emitter, uint capacity)
+        {
             var system = new EmotionParticleSystem(new Random(1));
-            system.RootLayer = ParticleLayerBuilder.BuildLayers(ParticlesReader.BuildType(resource, null), 1u);
+            system.RootLayer = Layer(emitter, capacity);
             system.Begin();
             return system;
         }
@@ -82,6 +88,19 @@ namespace Game.Tests.Evtero
             system.Begin();
             system.Update(Vector2D.Zero, Vector2D.Zero, Matrix2D.Identity, 100);
             Assert.Equal(1, system.RootLayer.ParticlesCount);
+        }
+
+        [Fact]
+        public void NodePropertyEditsReachTheLoadedLayer()
+        {
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var node = new ParticleRendererNode(game) { RootLayer = Layer(Emitter(-1), 10) };
+                node.GetPropertyMap().GetPropertyHolder<float>("EmissionRate").Set(node, 0.5f);
+                Assert.Equal(0.5f, node.RootLayer.Emitter.EmissionRate);
+                Assert.Equal(0.5f, node.RootEmitter.EmissionRate);
+            }
         }
 
         [Fact]

@@ -6,6 +6,7 @@ using Evtero.Device.NullDevice;
 using Evtero.Graphics;
 using Evtero.Graphics.NullGraphics;
 using Evtero.Input;
+using Evtero.Media;
 using Evtero.Storage;
 
 namespace Evtero.Platform.Null
@@ -24,6 +25,7 @@ namespace Evtero.Platform.Null
 		private readonly NullKeyboard _keyboard = new NullKeyboard ();
 		private readonly NullSoftInput _softInput = new NullSoftInput ();
 		private readonly NullInclenometr _inclenometr;
+		private readonly IVideoDecoderProvider _videoDecoderProvider = new DefaultVideoDecoderProvider (5 * 1024);
 
 		public NullPlatform (PlatformOptions options, string root, DisplayMode displayMode)
 		{
@@ -55,10 +57,13 @@ namespace Evtero.Platform.Null
 		public IAccelerometer Accelerometer { get; private set; }
 
 		/// <summary>
-		/// No platform decoders: the engine's own providers are used.
+		/// The engine's own video decoders, as callers ask the platform for them; for the other
+		/// media the engine's default providers are used.
 		/// </summary>
 		public object GetMediaProvider (Type type)
 		{
+			if (type == typeof (IVideoDecoderProvider))
+				return _videoDecoderProvider;
 			return null;
 		}
 

@@ -19,11 +19,20 @@ namespace Evtero.Scene.V3
 		public static readonly PropertyMap PropertyMap = RegisterProperties(new PropertyMap());
 		public static readonly MethodMap MethodMap = RegisterMethods(new MethodMap());
 
+		private Emitter _emitter;
+
 		/// <summary>
-		/// Replaced whenever RootLayer is set, so property edits go to the loaded layer's emitter
-		/// rather than the default one made in the constructor.
+		/// The loaded layer's own emitter once RootLayer is set, otherwise the default one made in
+		/// the constructor, so property edits go to the emitter the particle system uses.
 		/// </summary>
-		protected Emitter Emitter;
+		protected ref Emitter Emitter
+		{
+			get
+			{
+				Layer layer = _particleSystem?.RootLayer;
+				return ref layer != null ? ref layer.Emitter : ref _emitter;
+			}
+		}
 
 		private readonly EmotionParticleSystem _particleSystem;
 		private Vector2D _referencePosition = Vector2D.Zero;
@@ -41,9 +50,6 @@ namespace Evtero.Scene.V3
 			set
 			{
 				_particleSystem.RootLayer = value;
-				// Rebinding keeps every registered property pointing at the emitter the particle
-				// system actually uses.
-				Emitter = value.Emitter;
 			}
 		}
 
