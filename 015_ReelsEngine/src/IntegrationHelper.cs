@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using ReelsEngine.Components;
 
-namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
+namespace ReelsEngine
 {
     /// <summary>
     /// Cache key; Equals and GetHashCode both use the interpolator and the step.
@@ -36,14 +36,14 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         }
     }
 
-    public class RumbleReelsIntegrationHelper
+    public class IntegrationHelper
     {
         /// <summary>
         /// Keyed by interpolator and step, so repeated requests skip the stepping loop.
         /// </summary>
         Dictionary<InterpolationPair, float> integrationCache;
 
-        public RumbleReelsIntegrationHelper()
+        public IntegrationHelper()
         {
             integrationCache = new Dictionary<InterpolationPair, float>();
         }

@@ -4,7 +4,6 @@ using Evtero;
 using Evtero.Scene.V2;
 using Evtero.Models;
 using Evtero.Graphics;
-using Evtero.Scene.V2.Animations;
 
 namespace ReelsEngine.ReelsSceneObjects
 {

@@ -3,7 +3,6 @@ using Evtero;
 using Evtero.Entities;
 using ReelsEngine.Components;
 using Evtero.Utils;
-using Evtero.Extensions;
 
 namespace ReelsEngine.Systems
 {

@@ -6,7 +6,6 @@ using Evtero.Actions.Interval;
 using ReelsEngine.Components;
 using Evtero.Utils;
 using Evtero.Scene.V2;
-using Evtero.Extensions;
 
 namespace ReelsEngine.Systems
 {

@@ -4,7 +4,6 @@ using Evtero;
 using Evtero.Entities;
 using ReelsEngine.Components;
 using Evtero.Utils;
-using Easing = Evtero.Actions.Interval.Easing;
 
 namespace ReelsEngine.Systems
 {

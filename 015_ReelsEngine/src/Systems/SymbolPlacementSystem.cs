@@ -2,7 +2,6 @@ using System;
 using Evtero;
 using Evtero.Entities;
 using ReelsEngine.Components;
-using ReelsEngine.ReelsView;
 using Evtero.Utils;
 
 namespace ReelsEngine.Systems

@@ -3,7 +3,6 @@ using Evtero;
 using Evtero.Entities;
 using Evtero.Utils;
 using ReelsEngine.Components;
-using ReelsEngine.ReelsModel;
 using Evtero.Actions.Interval;
 
 namespace ReelsEngine.Systems

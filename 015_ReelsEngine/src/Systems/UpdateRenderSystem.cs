@@ -4,7 +4,6 @@ using Evtero.Entities;
 using Evtero.Scene.V2;
 using Evtero.Utils;
 using ReelsEngine.Components;
-using ReelsEngine.ReelsModel;
 using ReelsEngine.ReelsSceneObjects;
 
 namespace ReelsEngine.Systems

@@ -1,0 +1,18 @@
+namespace ReelsEngine
+{
+    public class ReelActivatorParameters : IReelActivatorParameters
+    {
+        public ReelActivatorParameters(int reelNumber, int iconPosition, int iconIndex, int animationNumber)
+        {
+            ReelNumber = reelNumber;
+            IconPosition = iconPosition;
+            IconIndex = iconIndex;
+            AnimationNumber = animationNumber;
+        }
+
+        public int ReelNumber { get; private set; }
+        public int IconPosition { get; private set; }
+        public int IconIndex { get; private set; }
+        public int AnimationNumber { get; private set; }
+    }
+}
