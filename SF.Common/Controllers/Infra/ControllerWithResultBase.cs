@@ -1,0 +1,24 @@
+using System.Threading.Tasks;
+
+namespace SF.Common.Controllers.Infra
+{
+    /// <summary>
+    /// A controller that ends with a value: Result completes on the first Complete; later calls are
+    /// ignored.
+    /// </summary>
+    public abstract class ControllerWithResultBase<T> : ControllerBase
+    {
+        private readonly TaskCompletionSource<T> _result = new TaskCompletionSource<T>();
+
+        public Task<T> Result => _result.Task;
+
+        protected void Complete(T result)
+        {
+            _result.TrySetResult(result);
+        }
+    }
+
+    public abstract class ControllerWithResultBase : ControllerWithResultBase<Evtero.Unit>
+    {
+    }
+}

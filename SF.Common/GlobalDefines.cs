@@ -1,0 +1,6 @@
+namespace SF.Common
+{
+    public static class GlobalDefines
+    {
+    }
+}

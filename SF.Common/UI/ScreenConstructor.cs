@@ -1,0 +1,52 @@
+namespace SF.Common.UI
+{
+    /// <summary>
+    /// How a scene-bound control is built; the names are the ones the controls declare.
+    /// </summary>
+    public enum ScreenConstructor
+    {
+        Default,
+        AdditionalScreens,
+        Anchored,
+        Auto,
+        ByResource,
+        Constructor2,
+        Create,
+        DefaultNoNavBar,
+        DesignerVersion,
+        Direct,
+        EUnlimited,
+        GlobalScene,
+        Hierarchical,
+        IUI,
+        InScene,
+        Landscape,
+        Manual,
+        ManualOnly,
+        Method0,
+        ModalTop,
+        Object,
+        OnInit,
+        Pattern2,
+        PerLocalization,
+        Persistent,
+        Popup,
+        ReflectionNew,
+        RootAndContentManager,
+        SCENE,
+        SYNCHRONOUS,
+        SceneControl,
+        SceneObjectAndContentManager,
+        Screen,
+        Shared,
+        Size1920x1080,
+        UI,
+        UIControl,
+        UIViewIsGameObject,
+        UpdateUI,
+        Variant2,
+        ViewModel,
+        WithContentManager,
+        _X1280x720,
+    }
+}
