@@ -63,7 +63,7 @@ namespace Communicator.Core
                 }
             }
 
-            ret.State = stateMachine.Status;
+            ret.State = (StateMachineStatus)stateMachine.Status;
             // Each active state is reported as its index among the children; a state not among
             // them gives -1.
             ret.ActiveStates = stateMachine.GetActiveStates().Select(s => stateMachine.Children.ToList().IndexOf(s)).ToArray();

@@ -13,6 +13,7 @@ namespace Communicator.Core
         Properties = 0x1,
         StateMachine = 0x2,
         Children = 0x4,
+        OnlyPath = 0x8,
         All = Properties | StateMachine | Children
     }
 

@@ -19,7 +19,6 @@ using Evtero.Scene.V2.Builders.V2;
 using Evtero.Storage;
 using Evtero.Zip;
 using Evtero.Input;
-using Evtero.Util.Extension;
 
 namespace Communicator.Listener
 {
@@ -118,7 +117,7 @@ namespace Communicator.Listener
                 {
                     switch (cmd.Operation)
                     {
-                        case Communicator.Core.Responses.InjectionOperation.Build:
+                        case Communicator.Core.Responses.InjectionOperation.Repeat:
                             for (int i = 0; i < injection.Scenes.Length; i++)
                             {
                                 WeakReference<SceneObject> sceneRef = injection.Scenes[i];
@@ -135,7 +134,7 @@ namespace Communicator.Listener
 
                                 if (sceneRef.TryGetTarget(out toRemove))
                                 {
-                                    parent.RemoveChild(toRemove, ComponentRemoveMode.WithDeinit);
+                                    parent.RemoveChild(toRemove, ComponentRemoveMode.Deinitialize);
                                 }
 
                                 parent.AddChild(scene);
@@ -143,14 +142,14 @@ namespace Communicator.Listener
                                 injection.Scenes[i] = new WeakReference<SceneObject>(scene);
                             }
                             break;
-                        case Communicator.Core.Responses.InjectionOperation.Remove:
+                        case Communicator.Core.Responses.InjectionOperation.Cancel:
                             foreach (WeakReference<SceneObject> sceneRef in injection.Scenes)
                             {
                                 SceneObject scene;
 
                                 if (sceneRef.TryGetTarget(out scene))
                                 {
-                                    parent.RemoveChild(scene, ComponentRemoveMode.WithDeinit);
+                                    parent.RemoveChild(scene, ComponentRemoveMode.Deinitialize);
                                 }
                             }
                             break;
@@ -196,13 +195,13 @@ namespace Communicator.Listener
                     SceneObject parent = component.Parent;
                     if (parent != null)
                     {
-                        parent.RemoveChild(component, ComponentRemoveMode.WithDeinit);
+                        parent.RemoveChild(component, ComponentRemoveMode.Deinitialize);
                         return TaskFromAckResponse();
                     }
                 }
                 else
                 {
-                    component.RemoveAllChildren(ComponentRemoveMode.WithDeinit);
+                    component.RemoveAllChildren(ComponentRemoveMode.Deinitialize);
                     return TaskFromAckResponse();
                 }
             }

@@ -14,6 +14,7 @@ using Communicator.Core.Responses;
 using Evtero.Input;
 using Evtero.Fsm;
 using XLog;
+using Direction = Communicator.Core.Direction;
 
 namespace Communicator.Listener
 {
@@ -50,7 +51,7 @@ namespace Communicator.Listener
             // VisibleUiElements filtering of top-level children applies only when the filter is
             // not All. This holds even if All includes that flag.
             var includeUiDefault = cmd.Filter != IncludeFilter.All &&
-                                   cmd.Filter.Is(IncludeFilter.VisibleUiElements);
+                                   cmd.Filter.Is(IncludeFilter.VisibilityActual);
 
             for (int i = 0; i < _game.Children.Count; i++)
             {
@@ -414,7 +415,7 @@ namespace Communicator.Listener
         protected async Task<object> HandleCommand(FindElementCommand cmd)
         {
             NodePath foundRelativePath = null;
-            var ui = cmd.Filter.Is(IncludeFilter.VisibleUiElements);
+            var ui = cmd.Filter.Is(IncludeFilter.VisibilityActual);
             Evtero.Components.GameComponent fromGc = null;
             // A missing or empty From searches from the top-level children. The first child that
             // yields a match wins.
@@ -585,14 +586,14 @@ namespace Communicator.Listener
 
         private SceneNode ParseElementFiltered(Evtero.Components.GameComponent gc, NodePath withStep, IncludeFilter filter)
         {
-            var uiFilter = filter.Is(IncludeFilter.VisibleUiElements);
+            var uiFilter = filter.Is(IncludeFilter.VisibilityActual);
             if (uiFilter && !CheckUiVisible(gc))
                 return null;
 
             // AllProperties dumps every mapped property. Otherwise only the fixed basic UI list is
             // included.
             Func<GameComponent, Dictionary<string, object>> filterFunction =
-                filter.Is(IncludeFilter.AllProperties) ?
+                filter.Is(IncludeFilter.PropertyAll) ?
                 (c =>
                     c.GetPropertyMap().PropertyList
                     .ToDictionary(k => k, k => (object)CommunicatorHelper.ConvertFromEvteroType(c.GetPropertyMap().GetPropertyHolder(k).GetObject(c)))
@@ -610,7 +611,7 @@ namespace Communicator.Listener
                 Children = new List<SceneNode>()
             };
 
-            var includeStateMachines = filter.Is(IncludeFilter.FSMStructure);
+            var includeStateMachines = filter.Is(IncludeFilter.States);
             var so = gc as SceneObject;
             if (includeStateMachines && so != null)
             {
@@ -621,7 +622,7 @@ namespace Communicator.Listener
             }
 
             var sceneObject = gc as SceneObject;
-            if (sceneObject != null && filter.Is(IncludeFilter.Children))
+            if (sceneObject != null && filter.Is(IncludeFilter.Recursive))
             {
                 for (int i = 0; i < sceneObject.Children.Count; i++)
                 {
@@ -649,10 +650,10 @@ namespace Communicator.Listener
         {
             var result = new StateMachineNode
             {
-                Id = stateMachine.FsmHandler.Id ?? string.Empty
+                Id = stateMachine.Id ?? string.Empty
             };
 
-            if (filter.Is(IncludeFilter.FSMActions))
+            if (filter.Is(IncludeFilter.Actions))
             {
                 if (stateMachine.EnterAction != null)
                 {
@@ -669,7 +670,7 @@ namespace Communicator.Listener
                 }
             }
 
-            result.State = stateMachine.FsmHandler.Status;
+            result.State = (StateMachineStatus)stateMachine.Status;
             // Active states are reported as indices into Children. A state not found there gives
             // -1.
             result.ActiveStates = stateMachine
@@ -682,7 +683,7 @@ namespace Communicator.Listener
         {
             if (path == null)
                 return null;
-            var ui = filter.Is(IncludeFilter.VisibleUiElements);
+            var ui = filter.Is(IncludeFilter.VisibilityActual);
             
             try
             {
@@ -984,7 +985,7 @@ namespace Communicator.Listener
             var relativePath = path;
 
             
-            var ui = filter.Is(IncludeFilter.VisibleUiElements);
+            var ui = filter.Is(IncludeFilter.VisibilityActual);
             
             if (ui)
             {

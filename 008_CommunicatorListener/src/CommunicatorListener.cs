@@ -68,7 +68,7 @@ namespace Communicator.Listener
                 {
                     Connected();
                     Socket remoteSocket = _socketListenner.Accept();
-                    NetworkStream ns = new NetworkStream(remoteSocket, FileAccess.ReadWrite);
+                    NetworkStream ns = new NetworkStream(remoteSocket, FileAccess.ReadWrite, true);
                     try
                     {
                         while (true)
@@ -98,9 +98,16 @@ namespace Communicator.Listener
             }
         }
 
-        private Task<object> ProcessCmd(object cmd)
+        private async Task<object> ProcessCmd(object cmd)
         {
-            return _processor.Process(cmd);
+            try
+            {
+                return await _processor.Process(cmd);
+            }
+            finally
+            {
+                await SwitchContext.To(TaskScheduler.Default);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -6,6 +6,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Communicator.Core;
 using Communicator.Core.Responses;
+using Evtero;
 using Polenter.Serialization;
 
 namespace Communicator.Listener
@@ -127,7 +128,7 @@ namespace Communicator.Listener
                     _socket = _socketListener.Accept(); //BLOCKING!!!!
                     Log.Info($"After soket accepted, Connected={_socket.Connected}");
 
-                    _stream = new NetworkStream(_socket, FileAccess.ReadWrite);
+                    _stream = new NetworkStream(_socket, FileAccess.ReadWrite, true);
 
                     try
                     {
@@ -168,9 +169,16 @@ namespace Communicator.Listener
             }
         }
 
-        private Task<object> ProcessCmd(object cmd)
+        private async Task<object> ProcessCmd(object cmd)
         {
-            return _processor.Process(cmd);
+            try
+            {
+                return await _processor.Process(cmd);
+            }
+            finally
+            {
+                await SwitchContext.To(TaskScheduler.Default);
+            }
         }
 
         protected override void Dispose(bool disposing)

@@ -1,0 +1,20 @@
+using System;
+
+namespace Communicator.Core.Serialization
+{
+    /// <summary>
+    /// Where a request field is sent: in the request's payload or in its query string.
+    /// </summary>
+    [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
+    public sealed class DataMemberAttribute : Attribute
+    {
+        private readonly SerializationFlags _flags;
+
+        public SerializationFlags Flags { get { return _flags; } }
+
+        public DataMemberAttribute(SerializationFlags flags)
+        {
+            _flags = flags;
+        }
+    }
+}

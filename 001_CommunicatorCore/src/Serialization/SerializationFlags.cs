@@ -1,0 +1,11 @@
+using System;
+
+namespace Communicator.Core.Serialization
+{
+    [Flags]
+    public enum SerializationFlags
+    {
+        Payload = 1,
+        QueryParameter = 2
+    }
+}

@@ -1,0 +1,184 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Threading;
+using Communicator.Core;
+using Communicator.Core.Commands;
+using Communicator.Core.Responses;
+using Communicator.Core.Selectors;
+using Communicator.Core.Selectors.Predicates;
+using Communicator.Listener;
+using Evtero;
+using Evtero.Events;
+using Evtero.Graphics;
+using Evtero.Graphics.States;
+using Evtero.Input;
+using Evtero.Platform;
+using Evtero.Platform.Null;
+using Evtero.Scene.V2;
+using Newtonsoft.Json.Linq;
+using Polenter.Serialization;
+using Xunit;
+
+namespace Game.Tests.Communicator
+{
+    public class CommunicatorListenerTests : IClassFixture<CommunicatorListenerTests.RunningGame>
+    {
+        public class UnknownCommand
+        {
+        }
+
+        private class TestGame : global::Evtero.Game
+        {
+            public TestGame(IPlatform platform) : base(platform) { }
+            protected override void OnInitialize() { }
+        }
+
+        /// <summary>
+        /// A game on the null platform with root(label, button), touches fed to the root as the
+        /// game's translator does, and the listener on its port.
+        /// </summary>
+        public sealed class RunningGame : IDisposable
+        {
+            private readonly NullPlatform _platform;
+            private readonly TestGame _game;
+            private readonly Thread _gameThread;
+            private readonly CommunicatorListenerMTap _listener;
+            public int ButtonPresses;
+            public int Frames { get { return _game.TotalFrames; } }
+
+            public RunningGame()
+            {
+                _platform = new NullPlatform(new PlatformOptions(), Path.GetTempPath(), new DisplayMode(800, 600, ScreenOrientation.LandscapeSensor, 8));
+                _game = new TestGame(_platform);
+                _platform.GraphicsDevice.ProjectionState = _platform.GraphicsDevice.CreateState<ProjectionState>(ProjectionDescription.TwoDimensional(0, 0, 800, 600));
+
+                var root = new SceneObject(_game) { Id = "root" };
+                var button = new SceneObject(_game) { Id = "button", IsTouchable = true, TouchableArea = new Rectangle(0, 0, 100, 50) };
+                button.TransformModel.Position = new Vector2D(200, 100);
+                button.TouchEvent += (o, e) => { if (e is UpEvent) ButtonPresses++; };
+                root.AddChild(new SceneObject(_game) { Id = "label" });
+                root.AddChild(button);
+                _game.AddComponent(root);
+                new TouchTranslator(_platform.TouchPanel, new RectangleF(0, 0, 800, 600), new ViewPort(0, 0, 800, 600)).Translated += root.SendEvent;
+
+                _gameThread = new Thread(() =>
+                {
+                    using (_platform)
+                    using (_game)
+                        _game.Run();
+                });
+                _gameThread.Start();
+                _listener = new CommunicatorListenerMTap(new CommandProcessorMTap(_game, null));
+                _listener.Run();
+            }
+
+            public object Send(object command)
+            {
+                using (var client = new TcpClient { ReceiveTimeout = 5000 })
+                {
+                    for (var i = 0; !client.Connected; i++)
+                    {
+                        try
+                        {
+                            client.Connect("127.0.0.1", Networking.TcpPort);
+                        }
+                        catch (SocketException) when (i < 50)
+                        {
+                            Thread.Sleep(100);
+                        }
+                    }
+                    var stream = client.GetStream();
+                    var serializer = new SharpSerializer(true);
+                    serializer.Serialize(command, stream);
+                    return serializer.Deserialize(stream);
+                }
+            }
+
+            public void Dispose()
+            {
+                _listener.Dispose();
+                _game.Terminate();
+                _gameThread.Join();
+            }
+        }
+
+        private readonly RunningGame _running;
+
+        public CommunicatorListenerTests(RunningGame running)
+        {
+            _running = running;
+        }
+
+        [Fact]
+        public void SceneHierarchyComesBackAndTheGameRunsOn()
+        {
+            var hierarchy = Assert.IsType<SceneHierarchy>(_running.Send(new GetSceneHierarchyCommand()));
+            var frames = _running.Frames;
+            Thread.Sleep(200);
+            Assert.True(_running.Frames > frames);
+
+            var button = hierarchy.GetNode(new NodePath { Steps = new byte[] { 0, 1 } });
+            Assert.Equal("button", button.Properties["Id"]);
+            Assert.Equal(new byte[] { 0, 1 }, button.Path.Steps);
+            Assert.Equal(200f, Assert.IsType<Vector2DSubstitute>(button.Properties["Position"]).X);
+            Assert.Equal("label", hierarchy.Root.Children[0].Children[0].Properties["Id"]);
+        }
+
+        [Fact]
+        public void TapOnAPathPressesTheNode()
+        {
+            var response = Assert.IsType<AckResponse>(_running.Send(new TapEventCommand { Path = new NodePath { Steps = new byte[] { 0, 1 } }, Duration = 100 }));
+
+            Assert.True(response.IsOk);
+            Assert.Equal(1, _running.ButtonPresses);
+            Assert.False(Assert.IsType<AckResponse>(_running.Send(new TapEventCommand { Path = new NodePath { Steps = new byte[] { 0, 7 } } })).IsOk);
+        }
+
+        [Fact]
+        public void AnUnknownCommandEndsTheConnectionAndTheNextIsServed()
+        {
+            Assert.Throws<EndOfStreamException>(() => _running.Send(new UnknownCommand()));
+
+            Assert.IsType<SceneHierarchy>(_running.Send(new GetSceneHierarchyCommand()));
+        }
+
+        [Fact]
+        public void SelectorsByPathAndByPredicateFindTheirNodes()
+        {
+            var byPath = new GetMultipleObjectsCommand
+            {
+                Selector = new NodeSelectorByPath(new NodePath { Steps = new byte[] { 0, 1 } }),
+                State = ObjectState.Properties,
+                MaxObjects = 10
+            };
+            var notLabel = new GetMultipleObjectsCommand
+            {
+                Selector = new NodeSelectorByPredicate(new NodePredicateByType { Type = "SceneObject" }.And(new NodePredicateById { NodeId = "label" }.Not())),
+                State = ObjectState.Properties,
+                MaxObjects = 10
+            };
+
+            var found = Assert.IsType<SceneNode[]>(_running.Send(byPath));
+            Assert.Equal("button", Assert.Single(found).Properties["Id"]);
+            found = Assert.IsType<SceneNode[]>(_running.Send(notLabel));
+            Assert.Equal(new[] { "root", "button" }, found.Select(n => (string)n.Properties["Id"]));
+            Assert.Equal(new byte[] { 0, 1 }, found[1].Path.Steps);
+        }
+
+        [Fact]
+        public void TheHttpFormAnswersWithARestResponse()
+        {
+            using (var http = new HttpClient())
+            {
+                var json = JObject.Parse(http.GetStringAsync("http://127.0.0.1:8090/GetSceneHierarchyCommand").Result);
+
+                Assert.Equal(0, (int)json["Result"]);
+                Assert.Equal("button", (string)json["Root"]["Children"][0]["Children"][1]["Properties"]["Id"]);
+                Assert.Equal(-1, (int)JObject.Parse(http.GetStringAsync("http://127.0.0.1:8090/NoSuchCommand").Result)["Result"]);
+            }
+        }
+    }
+}
