@@ -43,6 +43,14 @@ namespace Evtero
 			Height = size.Height;
 		}
 
+		public Rectangle (Vector2D position, Size size)
+		{
+			X = (int)position.X;
+			Y = (int)position.Y;
+			Width = size.Width;
+			Height = size.Height;
+		}
+
 		public int Left {
 			get { return X; }
 		}
@@ -98,6 +106,11 @@ namespace Evtero
 		public bool Contains (int x, int y)
 		{
 			return x >= X && x < X + Width && y >= Y && y < Y + Height;
+		}
+
+		public bool Contains (Point point)
+		{
+			return Contains (point.X, point.Y);
 		}
 
 		public bool Equals (Rectangle other)

@@ -81,6 +81,10 @@ namespace Evtero.Utils {
             return value1 + (value2 - value1) * amount;
         }
 
+        public static double LinearInterpolation(double value1, double value2, float amount) {
+            return value1 + (value2 - value1) * amount;
+        }
+
         /// <summary>
         /// Keeps the first value until the interpolation completes.
         /// </summary>

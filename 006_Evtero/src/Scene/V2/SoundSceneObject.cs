@@ -28,6 +28,9 @@ namespace Evtero.Scene.V2 {
 			ContentManager = contentManager;
 		}
 
+		public SoundSceneObject(Game game, IContentManager contentManager) : this(game, contentManager, ComponentLifeMode.Auto) {
+		}
+
 
 		///<summary>Sound player.</summary>
 		public SoundPlayer SoundPlayer {
