@@ -70,14 +70,14 @@ namespace SF.Common.Utils
             var touch = e as TouchEvent;
             if (touch == null || !_isAdded)
             {
-                return true;
+                return false;
             }
             if (_allowed.Concat(_added).Any(o => o != null && o.IsInPoint(touch.Touch.Location)))
             {
-                return true;
+                return false;
             }
             Cancel();
-            return !_ignoreHitTest;
+            return _ignoreHitTest;
         }
 
         public override string ToString()

@@ -3,7 +3,7 @@ namespace Evtero.Events
     public interface IEventFilter
     {
         /// <summary>
-        /// True means the event passes to the listener.
+        /// True stops the event at the listener: it goes no further.
         /// </summary>
         bool FilterEvent(IEventListener listener, Event e);
     }
