@@ -21,6 +21,11 @@ namespace Evtero.Ext
             return Task.Run(function, cancellationToken);
         }
 
+        public static Task Run(Action action, CancellationToken cancellationToken = default(CancellationToken))
+        {
+            return Task.Run(action, cancellationToken);
+        }
+
         /// <summary>
         /// Runs the work on a thread of its own instead of the pool, for long jobs.
         /// </summary>
@@ -115,7 +120,7 @@ namespace Evtero.Ext
         /// <summary>
         /// Starts tasks on the environment's thread.
         /// </summary>
-        public static TaskFactory GetFactory(IThreadEnvironment environment)
+        public static TaskFactory GetFactory(this IThreadEnvironment environment)
         {
             return new TaskFactory(CancellationToken.None, TaskCreationOptions.DenyChildAttach, TaskContinuationOptions.None, environment.TaskScheduler);
         }

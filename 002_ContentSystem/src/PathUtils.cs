@@ -2,7 +2,7 @@ using System.IO;
 
 namespace ContentSystem
 {
-	internal static class PathUtils
+	public static class PathUtils
 	{
 		public static string GetSubPath(string childPath, string parentPath)
 		{

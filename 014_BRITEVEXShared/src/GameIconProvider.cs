@@ -12,6 +12,7 @@ using SF.Common.Network;
 using SF.Common.Resources;
 using BRITEVEX.Shared.Common.Model;
 using Core.Settings;
+using Core.Utils;
 using SF.Common.Utils;
 using BRITEVEX.Shared.Machines.Logic;
 

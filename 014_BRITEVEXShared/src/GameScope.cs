@@ -1,5 +1,3 @@
-using SF.Common.Cameras;
-using SF.Common.DeviceOrientation;
 
 namespace BRITEVEX.Shared
 {

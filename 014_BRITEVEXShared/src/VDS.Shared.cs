@@ -6,6 +6,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
+using ContentSystem;
 using Core;
 using DynamicConfig;
 using Evtero;

@@ -9,7 +9,7 @@ namespace ReelsEngine
     public interface IIconModel
     {
         int IconCount(int reelIndex);
-        SceneObject Icon(int reelIndex, int iconIndex, bool animated);
+        SceneObject Icon(int reelIndex, int iconIndex, bool animated = true);
         SoundPlayerSceneObject GetIconSound(int iconIndex);
 
         Dictionary<int, int> StaticIconsMapping { get; }

@@ -11,7 +11,7 @@ namespace ReelsEngine
         SoundPlayerSceneObject GetStopReelSound(int reel);
         SoundPlayerSceneObject GetStartSpinSound();
         SoundPlayerSceneObject GetWinSound();
-        SoundPlayerSceneObject GetAnticipatorSound(int reel, int anticipator);
+        SoundPlayerSceneObject GetAnticipatorSound(int reel, int anticipator = 0);
         SoundPlayerSceneObject GetReelAccelerationSound();
     }
 }

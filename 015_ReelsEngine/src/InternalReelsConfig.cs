@@ -50,7 +50,7 @@ namespace ReelsEngine
             return _config.GetStartTimeFunction(reelIndex);
         }
 
-        public virtual Func<float, float, float, float> GetStopTimeFunction(int reelIndex)
+        public virtual Func<float, float, float, float> GetStopTimeFunction(int reelIndex = 0)
         {
             return _config.GetStopTimeFunction(reelIndex);
         }

@@ -23,7 +23,7 @@ namespace SF.Common.Network
             _client = new HttpClient();
         }
 
-        public async Task<Stream> Load(string url, CancellationToken token, bool useCache = true)
+        public async Task<Stream> Load(string url, CancellationToken token = default, bool useCache = true)
         {
             byte[] data;
             if (useCache && _cache.TryGetValue(url, out data))

@@ -89,6 +89,13 @@ namespace SF.Common.SocialNetwork
 
     public delegate string UserAvatarUriDelegate(string userId, int width, int height);
 
+    public enum Gender
+    {
+        Male,
+        Female,
+        Other
+    }
+
     public class SocialNetworkUserInfo
     {
         public string Id;
@@ -98,7 +105,7 @@ namespace SF.Common.SocialNetwork
         public string AccessToken;
         public string City;
         public string Country;
-        public string Gender;
+        public Gender Gender;
         public int GameFriendsCount;
         public string[] LikedPages;
         public UserAvatarUriDelegate AvatarUri;

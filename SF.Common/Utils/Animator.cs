@@ -45,6 +45,17 @@ namespace SF.Common.Utils
             _activator.Start();
         }
 
+        public void LinearInterpolation(float duration, double from, double to, Action<double> onValueChange, Func<double, double, float, double> interpolationFunction = null, Action done = null)
+        {
+            var action = new InterpolateIntervalAction<double>().WithParameters(duration, from, to, interpolationFunction ?? ((a, b, amount) => a + (b - a) * amount), onValueChange);
+            if (done != null)
+            {
+                action.Done += done;
+            }
+            _activator.Action = action;
+            _activator.Start();
+        }
+
         /// <summary>
         /// Stops the running animation where it is, without reaching its end.
         /// </summary>

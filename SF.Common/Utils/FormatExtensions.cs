@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 
 namespace SF.Common.Utils
 {
@@ -33,9 +34,22 @@ namespace SF.Common.Utils
             return ((double)value).ToShortenedString(digits, format, shortForm, decimals);
         }
 
+        public static string ToShortenedString(this int value, int digits = 3, string format = null, bool shortForm = false, bool decimals = false)
+        {
+            return ((double)value).ToShortenedString(digits, format, shortForm, decimals);
+        }
+
         public static string ToShortenedString(this float value, int digits = 3, string format = null, bool shortForm = false, bool decimals = false)
         {
             return ((double)value).ToShortenedString(digits, format, shortForm, decimals);
+        }
+
+        /// <summary>
+        /// Seconds as minutes and seconds, e.g. 75 gives "01:15".
+        /// </summary>
+        public static string ToTimeShortString(this int seconds)
+        {
+            return TimeSpan.FromSeconds(seconds).ToString(@"mm\:ss", CultureInfo.InvariantCulture);
         }
 
         private static int Length(string text, bool shortForm)
@@ -59,6 +73,22 @@ namespace SF.Common.Utils
         public static IEnumerable<string> Break(this string text)
         {
             return text.Replace("\r\n", "\n").Split('\n');
+        }
+
+        /// <summary>
+        /// Line breaks written as "\n" in config text, or as "\r\n", become plain newlines.
+        /// </summary>
+        public static string NormalizeMultiline(this string text)
+        {
+            return text.Replace("\\n", "\n").Replace("\r\n", "\n");
+        }
+
+        /// <summary>
+        /// A space before each capital that follows a small letter or digit, e.g. "RoyalDiamond" gives "Royal Diamond".
+        /// </summary>
+        public static string SplitCamelCase(this string text)
+        {
+            return Regex.Replace(text, "(?<=[a-z0-9])(?=[A-Z])", " ");
         }
 
         /// <summary>

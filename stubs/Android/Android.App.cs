@@ -21,6 +21,12 @@ namespace Android.App
 	public sealed class ActivityAttribute : Attribute
 	{
 		public bool MainLauncher { get; set; }
+		public LaunchMode LaunchMode { get; set; }
+	}
+
+	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
+	public sealed class ApplicationAttribute : Attribute
+	{
 	}
 
 	[AttributeUsage (AttributeTargets.Class, AllowMultiple = false, Inherited = false)]
@@ -39,6 +45,7 @@ namespace Android.App
 
 		public string[] Actions { get; }
 		public string[] Categories { get; set; }
+		public string DataScheme { get; set; }
 		public int Priority { get; set; }
 	}
 
@@ -149,6 +156,14 @@ namespace Android.App
 
 		public void TakeKeyEvents (bool get)
 		{
+		}
+
+		/// <summary>
+		/// The stand-in has no UI thread of its own: the action runs on the caller's thread.
+		/// </summary>
+		public void RunOnUiThread (Action action)
+		{
+			action ();
 		}
 
 		public virtual void Finish ()
@@ -421,6 +436,21 @@ namespace Android.App
 			}
 
 			public Builder SetPositiveButton (string text, EventHandler<DialogClickEventArgs> handler)
+			{
+				return this;
+			}
+
+			public Builder SetPositiveButton (string text, IDialogInterfaceOnClickListener listener)
+			{
+				return this;
+			}
+
+			public Builder SetNegativeButton (string text, IDialogInterfaceOnClickListener listener)
+			{
+				return this;
+			}
+
+			public Builder SetOnCancelListener (IDialogInterfaceOnCancelListener listener)
 			{
 				return this;
 			}

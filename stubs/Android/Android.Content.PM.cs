@@ -20,6 +20,14 @@ namespace Android.Content.PM
 		ReversePortrait = 9,
 	}
 
+	public enum LaunchMode
+	{
+		Multiple = 0,
+		SingleTop = 1,
+		SingleTask = 2,
+		SingleInstance = 3,
+	}
+
 	[Flags]
 	public enum PackageInfoFlags
 	{
@@ -36,6 +44,7 @@ namespace Android.Content.PM
 	public class PackageInfo : Java.Lang.Object
 	{
 		public ApplicationInfo ApplicationInfo;
+		public string VersionName;
 	}
 
 	public class PackageManager : Java.Lang.Object
@@ -58,9 +67,13 @@ namespace Android.Content.PM
 			return new ApplicationInfo { Enabled = true, SourceDir = Path.Combine (AppContext.BaseDirectory, packageName + ".apk") };
 		}
 
+		/// <summary>
+		/// The app's version name is its assembly's version.
+		/// </summary>
 		public PackageInfo GetPackageInfo (string packageName, PackageInfoFlags flags)
 		{
-			return new PackageInfo { ApplicationInfo = GetApplicationInfo (packageName, flags) };
+			var version = (Assembly.GetEntryAssembly () ?? typeof (PackageManager).Assembly).GetName ().Version;
+			return new PackageInfo { ApplicationInfo = GetApplicationInfo (packageName, flags), VersionName = version.ToString (3) };
 		}
 
 		/// <summary>

@@ -96,6 +96,10 @@ namespace Android.Content
 			get { return Path.Combine (System.Environment.GetFolderPath (System.Environment.SpecialFolder.ApplicationData), PackageName); }
 		}
 
+		public virtual Java.IO.File FilesDir {
+			get { return MakeDir (Path.Combine (DataDir, "files")); }
+		}
+
 		public virtual Java.IO.File CacheDir {
 			get { return MakeDir (Path.Combine (DataDir, "cache")); }
 		}
@@ -262,7 +266,9 @@ namespace Android.Content
 
 	public class Intent : Java.Lang.Object, IParcelable
 	{
-		internal const string ActionMain = "android.intent.action.MAIN";
+		public const string ActionMain = "android.intent.action.MAIN";
+		public const string CategoryBrowsable = "android.intent.category.BROWSABLE";
+		public const string CategoryDefault = "android.intent.category.DEFAULT";
 		public const string ActionSend = "android.intent.action.SEND";
 		public const string ActionView = "android.intent.action.VIEW";
 		public const string ExtraSubject = "android.intent.extra.SUBJECT";
@@ -279,12 +285,24 @@ namespace Android.Content
 			Action = action;
 		}
 
+		public Intent (string action, Android.Net.Uri uri)
+		{
+			Action = action;
+			Data = uri;
+		}
+
 		public Intent (Context packageContext, Type type)
 		{
 			SetClass (packageContext, type);
 		}
 
 		public string Action { get; set; }
+
+		public Android.Net.Uri Data { get; set; }
+
+		public string DataString {
+			get { return Data == null ? null : Data.ToString (); }
+		}
 
 		string _type;
 		string _package;

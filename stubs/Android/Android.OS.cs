@@ -43,6 +43,10 @@ namespace Android.OS
 
 		public static class VERSION
 		{
+			public static string Release {
+				get { return "5.0"; }
+			}
+
 			public static BuildVersionCodes SdkInt {
 				get { return BuildVersionCodes.Lollipop; }
 			}

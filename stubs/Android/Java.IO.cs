@@ -20,6 +20,10 @@ namespace Java.IO
 		{
 		}
 
+		public virtual string AbsolutePath {
+			get { return Path.GetFullPath (_path); }
+		}
+
 		public virtual string Name {
 			get { return Path.GetFileName (_path); }
 		}

@@ -289,6 +289,14 @@ namespace Java.Lang
 		{
 			return DateTimeOffset.UtcNow.ToUnixTimeMilliseconds ();
 		}
+
+		/// <summary>
+		/// No system property is set on the stand-in device.
+		/// </summary>
+		public static string GetProperty (string key)
+		{
+			return null;
+		}
 	}
 
 	public class Throwable : System.Exception, IJavaObject

@@ -12,3 +12,15 @@ const char *BinkGetError(void)
 {
 	return "no Bink video decoder on this machine";
 }
+
+/* There is no sound system to route movie audio through: opening it fails, and setting it is
+ * accepted with nothing to set. */
+int BinkOpenRADSS2(int param1, int param2)
+{
+	return 0;
+}
+
+int BinkSetSoundSystem2(void *open_function, int param1, int param2)
+{
+	return 0;
+}

@@ -3,6 +3,7 @@ using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Networking.Providers;
 using BRITEVEX.Shared.API.Model.Game;
 using BRITEVEX.Shared.API.Model.GameNRE;
+using SpinResponse = BRITEVEX.Shared.API.Model.Game.SpinResponse;
 
 namespace BRITEVEX.Machines.Networking
 {

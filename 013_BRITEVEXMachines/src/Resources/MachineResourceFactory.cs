@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evtero.Content;
-using SYDENOR.Common.Resources;
+using SF.Common.Resources;
 
 namespace BRITEVEX.Machines.Resources
 {

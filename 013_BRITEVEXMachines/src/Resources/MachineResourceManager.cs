@@ -4,8 +4,8 @@ using System.IO;
 using System.Linq;
 using Evtero.Content;
 using Evtero.Components;
-using SYDENOR.Common.Logging;
-using SYDENOR.Common.Resources;
+using SF.Common.Logging;
+using SF.Common.Resources;
 using XLog;
 
 namespace BRITEVEX.Machines.Resources

@@ -2,7 +2,7 @@ using System.Threading;
 using Core.UI;
 using Evtero.Scene.V2;
 using SF.Common.UI;
-using BRITEVEX.Shared.Common.Utils;
+using Core;
 using System;
 using System.Threading.Tasks;
 

@@ -3,6 +3,7 @@ using Core.Http;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Game;
 using BRITEVEX.Shared.Server.Model;
+using Communicators = BRITEVEX.Shared.API.Infra.Communicators;
 
 namespace BRITEVEX.Shared.API
 {
@@ -16,7 +17,7 @@ namespace BRITEVEX.Shared.API
 		/// payload is placed in the query.
 		/// </summary>
 		public static readonly RpcAddress GameRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Main, "Game", RequestPlacement.Query);
+			new RpcAddress(Communicators.ServerCommunicator.Main, "Game", RequestPlacement.QueryString);
 
 		public GameApi(ApiRequestManager apiRequestManager)
 			: base(apiRequestManager)

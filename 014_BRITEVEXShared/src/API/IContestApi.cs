@@ -18,7 +18,7 @@ namespace BRITEVEX.Shared.API
         /// Returns the contests together with a DateTime.
         /// </summary>
         Task<Tuple<ContestResult[], DateTime>> GetContestsList();
-        Task<ContestInfoResponse> GetContestsInfo(long instanceId, int gameSubTypeId, int nextUsersLimit, int highScoresLimit, bool withPrizes, bool withHighscores);
+        Task<ContestInfoResponse> GetContestsInfo(long instanceId, int gameSubTypeId, int nextUsersLimit, int highScoresLimit = 3, bool withPrizes = true, bool withHighscores = true);
 
         Task<ContestWinningsResponse> GetWinningsHistory();
         /// <summary>

@@ -1,4 +1,5 @@
 using System.Threading.Tasks;
+using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 

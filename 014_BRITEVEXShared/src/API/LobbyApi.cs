@@ -16,9 +16,7 @@ using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.API.Model.PersonalOffers;
 using BRITEVEX.Shared.API.Model.PiggyBank;
-using BRITEVEX.Shared.API.Model.Users;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Components.ContestGame.Server;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Payments.DeviceData;
@@ -54,7 +52,7 @@ namespace BRITEVEX.Shared.API
 
         private static readonly RpcAddress MarkPiggyBankPopupShownRpc = new RpcAddress(ServerCommunicator.Main, "piggybank/markPiggyBankPopupShown.do").WithExpectNullData();
 
-        protected static readonly RpcAddress PromotionsRpc = new RpcAddress(ServerCommunicator.Main, "api/promotions", RequestPlacement.Query, HttpMethod.GET);
+        protected static readonly RpcAddress PromotionsRpc = new RpcAddress(ServerCommunicator.Main, "api/promotions", RequestPlacement.QueryString, HttpMethod.Get);
 
         protected static readonly RpcAddress CreateTransactionRpc = new RpcAddress(ServerCommunicator.Infrastructure, "public/paymentservice/transaction/createTransaction.do");
         protected static readonly RpcAddress GetTransactionStatusRpc = new RpcAddress(ServerCommunicator.Infrastructure, "public/paymentservice/transaction/getTransactionStatus.do");
@@ -473,7 +471,7 @@ namespace BRITEVEX.Shared.API
                 {"userId", _gameSession.Session.UserId},
                 {"sessionId", _gameSession.Session.SessionId},
                 {"paymentMethodId", ((int) GetPaymentMethod(_gameSession.Session.ClientType)).ToString() },
-                {"statusReasonId", ((byte) Status.Canceled).ToString()}
+                {"statusReasonId", ((byte) TransactionStatusReason.CanceledByUser).ToString()}
             }, true, false).ConfigureAwait(false);
 
             return response;
@@ -732,7 +730,7 @@ namespace BRITEVEX.Shared.API
                 platform_type_id = (int)PlatformType.Default,
                 device_id = (int)DeviceId.Default,
                 udid = _deviceInfo.DeviceUniqueIdentifier,
-                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId
+                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId
             }, true).ConfigureAwait(false);
 
             return response;
@@ -745,14 +743,14 @@ namespace BRITEVEX.Shared.API
                 user_id = _gameSession.Session.UserId,
                 session_id = _gameSession.Session.SessionId,
                 trigger_type = triggerType,
-                sn_type = _gameSession.LoginMode == LoginMode.SocialNetwork ? CredentialType.Facebook : CredentialType.Unknown,
+                sn_type = _gameSession.LoginMode == LoginMode.Facebook ? CredentialType.SocialNetwork : CredentialType.Standalone,
                 game_type = (int)GameTypes.VegasSlots,
                 offer_ids = String.Join(",", offerIds),
                 client_type_id = _gameSession.Session.ClientType,
                 platform_type_id = (int)PlatformType.Default,
                 deviceId = (int)DeviceId.Default,
                 udid = _deviceInfo.DeviceUniqueIdentifier,
-                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
             }, true).ConfigureAwait(false);
 
             return response;
@@ -770,7 +768,7 @@ namespace BRITEVEX.Shared.API
                 session_id = _gameSession.Session.SessionId,
                 purchase_type = (int)PurchaseType.FireApi,
                 transaction_token = string.Format("{0}_{1}",
-                _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
                 DateTime.Now.ToString("yyMMddHHmmssf")),
                 receipt_data = null, // receipt is unknown here
                 product_id = mobileProductName,
@@ -786,7 +784,7 @@ namespace BRITEVEX.Shared.API
                 ver = null, // client send 0
                 carrier = null, // client send 0
                 client_type_id = _gameSession.Session.ClientType,
-                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
                 guid = null
             }, false).ConfigureAwait(false);
 
@@ -895,7 +893,7 @@ namespace BRITEVEX.Shared.API
                 {
                     firstName = "Me",
                     rank = -1,
-                    saImageIndex = (_gameSession.LoginMode != LoginMode.Anonymous) ? (int?)ImageIndex.SocialNetwork : null,
+                    saImageIndex = (_gameSession.LoginMode != LoginMode.Standalone) ? (int?)ImageIndex.SocialNetwork : null,
                     userSnId = _gameSession.Session.UserSnId
                 };
             }

@@ -1,5 +1,5 @@
-using SYDENOR.Common.EventStreaming;
-using SYDENOR.Common.Utils;
+using SF.Common.EventStreaming;
+using SF.Common.Utils;
 using BRITEVEX.Shared.Analytics.EventStreaming;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using System.Collections.Generic;

@@ -1,5 +1,5 @@
 using System.Collections.Generic;
-using SYDENOR.Common.Utils;
+using SF.Common.Utils;
 using XLog;
 
 namespace BRITEVEX.Shared.Analytics

@@ -4,14 +4,13 @@ using System.Linq;
 using Core;
 
 using Evtero;
-using Evtero.Common;
 using Evtero.Scene.V2;
 
 using RemoteResources;
 
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Assets.Logic;

@@ -6,7 +6,6 @@ using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Assets.Model;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.LobbyRemoteAssets.Logic;
 
 namespace BRITEVEX.Shared.Assets
 {

@@ -8,6 +8,7 @@ using SF.Common.Resources;
 using SF.Common.UI;
 using SF.Common.Utils;
 
+using ContentSystem;
 using Core;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;

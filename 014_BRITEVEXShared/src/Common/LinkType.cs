@@ -5,5 +5,7 @@ namespace BRITEVEX.Shared.Common
         None,
         DeepLink,
         DeferredDeeplink,
+        Coupon,
+        Active,
     }
 }

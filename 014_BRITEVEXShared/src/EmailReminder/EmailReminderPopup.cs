@@ -2,7 +2,6 @@ using SF.Common.UI;
 using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Scene.V2.PostProcessEffects;
 using Evtero;
 using DynamicConfig;
 

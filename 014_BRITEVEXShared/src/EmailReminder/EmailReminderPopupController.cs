@@ -5,7 +5,7 @@ using BRITEVEX.Shared.Analytics;
 using SF.Common.UI;
 using Core;
 using Evtero;
-using SF.Common.Utils;
+using Core.Utils;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.Analytics.EventStreaming;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;

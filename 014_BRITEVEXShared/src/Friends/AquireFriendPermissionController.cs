@@ -3,7 +3,7 @@ using SF.Common.Controllers.Infra;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using Core;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.Common.Model;

@@ -7,7 +7,6 @@ using SF.Common.Controllers.Infra;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Events;
 using BRITEVEX.Shared.Gifts.Controller;
 
 namespace BRITEVEX.Shared.Gifts

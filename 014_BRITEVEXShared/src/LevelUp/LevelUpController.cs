@@ -2,9 +2,8 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
+using Communicator.Core;
 using Core;
-using Core.Controllers.Context;
-using Core.Controllers.Context.Attributes;
 using Core.Controllers.Infra;
 using Core.Controllers.Infra.Events;
 using Evtero;
@@ -30,9 +29,8 @@ using SF.Common.Controllers;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.Tournamania.Views;
-using BRITEVEX.Shared.UI.Views;
 using RemoteResources;
 
 namespace BRITEVEX.Shared.LevelUp

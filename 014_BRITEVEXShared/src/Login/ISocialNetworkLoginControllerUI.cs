@@ -1,4 +1,3 @@
-using SF.Common.Controllers.UI;
 using SF.Common.UI;
 using Evtero;
 

@@ -20,6 +20,8 @@ namespace BRITEVEX.Shared.Login
     /// </summary>
     public class MaintenanceModeController : ControllerWithResultBase
     {
+        private static readonly Logger Log = LogManager.Default.GetLogger("MaintenanceModeController");
+
         private readonly IUnderMaintanancePopupControllerUIFactory _uiFactory;
         private readonly DynamicConfig.IDynamicConfig _dynamicConfig;
         private readonly HttpService _httpService;

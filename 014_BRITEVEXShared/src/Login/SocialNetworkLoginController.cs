@@ -1,21 +1,20 @@
 using System;
 using System.Threading.Tasks;
+using Communicator.Core;
 using Core;
-using Core.Analytics;
 using Evtero;
 using SF.Common.Controllers.Infra;
 using SF.Common.Logging;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Auth;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Utils;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Server.Model;
 using BRITEVEX.Shared.Settings;
@@ -115,7 +114,7 @@ namespace BRITEVEX.Shared.Login
                             if (response.ErrorCode == 1)
                             {
                                 _appSettings.IsJustMerged.Value = true;
-                                _eventAggregator.UserRegistered.OnNext(LoginMode.FacebookCode);
+                                _eventAggregator.UserRegistered.OnNext(LoginMode.Facebook);
                             }
 
                             Log.Info("Associating SA with SN {0}", socialNetworkUser.Id);

@@ -10,7 +10,6 @@ using API.Model.Lobby;
 using Analytics;
 using Analytics.EventStreaming.Events;
 using Common.Model;
-using SF.Common.Async;
 using SF.Common.Logging;
 using XLog;
 

@@ -1,4 +1,4 @@
-using SYDENOR.Common.Utils;
+using SF.Common.Utils;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Loyalty;
 

@@ -1,10 +1,9 @@
 using System;
-using SYDENOR.Common.Utils;
+using SF.Common.Utils;
 using Evtero;
 using Evtero.Events;
 using Evtero.Scene;
 using Evtero.Scene.V2;
-using Evtero.X360;
 
 namespace BRITEVEX.Shared.Panels
 {

@@ -61,8 +61,8 @@ namespace BRITEVEX.Shared.Settings
         private SettingProperty<string> GetGuid(ApplicationSettingsProvider provider,
             ApplicationSecureSettingsProvider applicationSecureProvider)
         {
-            var localValue = provider.GetProperty<string>("Guid");
-            var securedValue = applicationSecureProvider.GetProperty<string>("Guid");
+            var localValue = provider.GetProperty<string>("Guid", null);
+            var securedValue = applicationSecureProvider.GetProperty<string>("Guid", null);
 
             Log.Info(string.Format("Values fetched: localGuid={0}, securedGuid={1}", localValue.Value, securedValue.Value));
 

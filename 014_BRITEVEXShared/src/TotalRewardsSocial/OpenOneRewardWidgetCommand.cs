@@ -4,7 +4,7 @@ using Evtero;
 using SF.Common;
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Common;

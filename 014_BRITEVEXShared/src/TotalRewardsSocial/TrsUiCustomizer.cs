@@ -3,8 +3,6 @@ using BRITEVEX.Shared.Payments.View;
 using BRITEVEX.Shared.PersonalOffers.View;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using BRITEVEX.Shared.Loyalty;
-using BRITEVEX.Shared.Ux;
-using BRITEVEX.Shared.Ux.Common.Views.Popups;
 using BRITEVEX.Shared.PiggyBank.View;
 
 namespace BRITEVEX.Shared.TotalRewardsSocial

@@ -17,6 +17,7 @@ using BRITEVEX.Shared.Tournamania.Model;
 using BRITEVEX.Shared.Tournamania.Views;
 using XLog;
 using Core;
+using Core.Utils;
 using Evtero.Src.Utils;
 using DynamicConfig;
 

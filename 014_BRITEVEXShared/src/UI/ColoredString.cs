@@ -1,5 +1,3 @@
-using SF.Common.UI.Text;
-using Localization = SF.Common.Strings.Localization;
 
 namespace BRITEVEX.Shared.UI
 {
@@ -8,6 +6,10 @@ namespace BRITEVEX.Shared.UI
     /// </summary>
     public class ColoredString
     {
+        public ColoredString(string text) : this(text, TextColor.Green)
+        {
+        }
+
         public ColoredString(string text, TextColor color)
         {
             Text = text;

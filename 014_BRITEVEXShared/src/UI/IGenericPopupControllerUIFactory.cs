@@ -6,7 +6,6 @@ using BRITEVEX.Shared.Assets.Model;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views;
-using BRITEVEX.Shared.GiftPage.Views;
 using BRITEVEX.Shared.RegistrationReminders;
 
 namespace BRITEVEX.Shared.UI

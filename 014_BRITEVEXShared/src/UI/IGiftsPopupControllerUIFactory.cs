@@ -4,7 +4,6 @@ using SF.Common.UI;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Assets.Model;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.GiftPage.Views;
 
 namespace BRITEVEX.Shared.UI
 {
@@ -18,6 +17,7 @@ namespace BRITEVEX.Shared.UI
         Popup<Unit> CreateMaintanancePopup(string text);
         Popup<Unit> CreateCouponExpired(PopupTextDescriptor descriptor);
         Popup<Unit> CreateGiftCouldNotBeCollectedPopup(PopupTextDescriptor descriptor);
+        Popup<Unit> CreateAllGiftsAreSend(PopupTextDescriptor descriptor);
         Popup<Unit> CreateErrorPopup();
         Popup<Unit> CreateAlreadyCollectedPopup();        
         Popup<Unit> CreateCollectLimitPopup();

@@ -4,7 +4,6 @@ using SF.Common.UI;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Assets.Model;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.GiftPage.Views;
 
 namespace BRITEVEX.Shared.UI
 {
@@ -13,6 +12,6 @@ namespace BRITEVEX.Shared.UI
     /// </summary>
     public interface IUnderMaintanancePopupControllerUIFactory
     {
-        Popup<Unit> CreateMaintanancePopup(string text);
+        Popup<Unit> CreateMaintanancePopup(string text = null);
     }
 }

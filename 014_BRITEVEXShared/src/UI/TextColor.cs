@@ -7,6 +7,7 @@ namespace BRITEVEX.Shared.UI
     {
         Red,
         Green,
-        White
+        White,
+        Yellow
     }
 }

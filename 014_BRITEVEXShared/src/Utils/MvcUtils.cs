@@ -3,13 +3,11 @@ using SF.Common.UI;
 using System.Threading.Tasks;
 using Evtero;
 using Evtero.MVC;
-using Evtero.Render;
 using Evtero.Renderers;
 using Evtero.Scene.V2.Widgets;
-using Evtero.UI;
 using System;
 using SF.Common.UI.ModelView;
-using BRITEVEX.Shared.Common.Misc;
+using ContentSystem.Scenes;
 using Evtero.Content;
 using Scene = Evtero.Scene;
 using UIElem = Evtero.Scene.V2;
@@ -18,9 +16,6 @@ using System.Collections.Generic;
 
 namespace BRITEVEX.Shared.Utils
 {
-    using Evtero.Render;
-    using Evtero.UI;
-    using SF.Common.Strings;
     using dict = Dictionary<string, object>;
 
     public static class MvcUtils
@@ -49,7 +44,7 @@ namespace BRITEVEX.Shared.Utils
             var sliderContainer = uiFactory.CreateAndInitialize<TSliderContainer>();
             sliderContainer.Size = size;
             sliderContainer.SpriteSceneObject.Size = size;
-            sliderContainer.SpriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Stretch;
+            sliderContainer.SpriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Fill;
 
             var slider = uiFactory.CreateAndInitialize<TSlider>();
             // The container takes ownership of the slider, so disposing the container also
@@ -62,7 +57,7 @@ namespace BRITEVEX.Shared.Utils
             var scrollBar = new FixedScrollBar(game, contentManager, sprite, Direction.Vertical)
             {
                 Size = sprite.SpriteFrameSheet.FrameArray[sprite.Frame].Dimension,
-                Style = Scene.ScrollBarStyle.Scrollbar
+                Style = Scene.ScrollBarStyle.DependsContent
             };
             // Keeps the container in step when the bar shows or hides itself, for example when the
             // content fits and no scrolling is needed.
@@ -91,7 +86,7 @@ namespace BRITEVEX.Shared.Utils
             IContentManager contentManager,
             Action onAdd = null,
             int columns = 1)
-                where TViewItem : IDataView<TModelItem>, IDisposableOwner
+                where TViewItem : IDataView<TModelItem>, IScrollItem, IDisposableOwner
         {
             var viewFactory = new DataViewBindingEx();
             viewFactory.Bind<TModelItem, TViewItem>();
@@ -117,7 +112,7 @@ namespace BRITEVEX.Shared.Utils
             else
             {
                 // Replaces any placeholder content with the new table.
-                scrollContainer.RemoveAllChildren(Evtero.Components.ComponentRemoveMode.View);
+                scrollContainer.RemoveAllChildren(Evtero.Components.ComponentRemoveMode.Deinitialize);
                 scrollContainer.AddChild(scroll);
                 sliderContainer.AddChild(slider);
                 if (onAdd != null)
@@ -139,7 +134,7 @@ namespace BRITEVEX.Shared.Utils
             UIElem.SceneObject sliderContainer,
             IContentManager contentManager,
             int columns = 1)
-                where TViewItem : IDataView<TModelItem>, IDisposableOwner
+                where TViewItem : IDataView<TModelItem>, IScrollItem, IDisposableOwner
         {
             var viewFactory = new DataViewBindingEx();
             viewFactory.Bind<TModelItem, TViewItem>();
@@ -161,7 +156,7 @@ namespace BRITEVEX.Shared.Utils
             UIFactory uiFactory,
             UIElem.SceneObject scrollContainer,
             int columns = 1)
-                where TViewItem : IDataView<TModelItem>, IDisposableOwner
+                where TViewItem : IDataView<TModelItem>, IScrollItem, IDisposableOwner
         {
             var viewFactory = new DataViewBindingEx();
             viewFactory.Bind<TModelItem, TViewItem>();
@@ -180,7 +175,7 @@ namespace BRITEVEX.Shared.Utils
             UIFactory uiFactory,
             UIElem.SceneObject scrollContainer,
             int columns = 1)
-                where TViewItem : IDataView<TModelItem>, IDisposableOwner
+                where TViewItem : IDataView<TModelItem>, IScrollItem, IDisposableOwner
         {
             var viewFactory = new DataViewBindingEx();
             viewFactory.Bind<TModelItem, TViewItem>();
@@ -202,7 +197,7 @@ namespace BRITEVEX.Shared.Utils
             texEffect.ThirdTexture = cm.Load<Texture2D>("texture border glow.png");
             // The second texture masks the base image, and the third one modulates (multiplies) it
             // to add the glow border.
-            texEffect.SecondTextureFunction = TextureFunction.Mask;
+            texEffect.SecondTextureFunction = TextureFunction.Modulate;
             texEffect.ThirdTextureFunction = TextureFunction.Modulate;
             return (Effect)texEffect;
         }

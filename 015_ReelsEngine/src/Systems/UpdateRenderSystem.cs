@@ -148,7 +148,7 @@ namespace ReelsEngine.Systems
             return iconInfo;
         }
 
-        protected virtual SceneObject GetIcon(Entity entity, int reel, int drawableId, bool animated)
+        protected virtual SceneObject GetIcon(Entity entity, int reel, int drawableId, bool animated = false)
         {
             return _iconModel.Icon(reel, drawableId, animated);
         }

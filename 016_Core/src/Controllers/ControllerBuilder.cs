@@ -27,6 +27,16 @@ namespace Core.Controllers
             return this;
         }
 
+        /// <summary>
+        /// Set with the controller seen as TController, a type it derives from or implements.
+        /// </summary>
+        public ControllerBuilder<T, TCanvas, TViewContext> Set<TController>(Action<TController> modifier) where TController : class
+        {
+            modifier(_controller as TController);
+
+            return this;
+        }
+
         public ControllerBuilder<T, TCanvas, TViewContext> WithCanvas(TCanvas canvas)
         {
             _controller.SetCanvas(canvas);

@@ -1,5 +1,6 @@
 using Evtero.Scene.V2;
 using SF.Common.UI;
+using XLog;
 
 namespace SF.Common.Controllers.Infra
 {
@@ -8,6 +9,8 @@ namespace SF.Common.Controllers.Infra
     /// </summary>
     public abstract class ControllerBase : Core.Controllers.Infra.ControllerBase<SceneObject, IViewContext>
     {
+        protected static Logger Log = LogManager.Default.GetLogger("ControllerBase");
+
         public new SceneObject Canvas => base.Canvas;
 
         public new ControllerBase Parent

@@ -10,5 +10,6 @@ namespace BRITEVEX.Machines.Controllers.Events
 		Tournamania,
 		TournamaniaHistory,
 		TournamaniaInfoAvatars,
+		BackToLobbyTrigger,
 	}
 }

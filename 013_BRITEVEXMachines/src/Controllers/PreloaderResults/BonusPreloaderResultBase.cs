@@ -1,7 +1,5 @@
 using BRITEVEX.Machines.Networking.Model;
-using BRITEVEX.Machines.Params;
 using BRITEVEX.Machines.Resources;
-using BRITEVEX.Machines.UI.Popups.Elements;
 using BRITEVEX.Shared.API.Model.GameNRE;
 
 namespace BRITEVEX.Machines.Controllers.PreloaderResults

@@ -6,7 +6,7 @@ namespace BRITEVEX.Machines.Controllers.PreloaderStrategy
 {
 	using System;
 	using System.Threading;
-	using SYDENOR.Common.UI;
+	using SF.Common.UI;
 	using Evtero;
 	using Core;
 

@@ -12,5 +12,7 @@ namespace BRITEVEX.Machines.Networking.Model
 		BigWinAndDust = 2,
 
 		MegaWin = 3,
+
+		Jackpot = 4,
 	}
 }

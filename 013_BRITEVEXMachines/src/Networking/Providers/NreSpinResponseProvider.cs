@@ -115,7 +115,7 @@ namespace BRITEVEX.Machines.Networking.Providers
                 IsGift = isGiftSpin
             };
 
-            resp.Bet = new Bet
+            resp.Bet = new Model.Bet
             {
                 Lines = result.linesCount,
                 BetId = result.bet.id,

@@ -3,6 +3,7 @@ using System.Linq;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared.API.Model.Game;
+using SpinResponse = BRITEVEX.Shared.API.Model.Game.SpinResponse;
 
 namespace BRITEVEX.Machines.Networking.Providers
 {
@@ -92,7 +93,7 @@ namespace BRITEVEX.Machines.Networking.Providers
                 IsGift = isGift
             };
 
-            result.Bet = new Bet
+            result.Bet = new Model.Bet
             {
                 Lines = userBet.lines_count,
                 BetId = userBet.bet.id,

@@ -5,7 +5,6 @@ using System.Linq;
 namespace BRITEVEX.Machines.Networking.Providers
 {
     using ReelsEngine.BaseGame.ReelNetAPI;
-    using BRITEVEX.Machines.Networking.Model.BonusGames;
 
     /// <summary>
     /// Converts an ORE start-game reply into the shared StartGameResponseEx, filling the spin

@@ -1,5 +1,5 @@
 using ReelsEngine.BaseGame.Config;
-using SYDENOR.Common.Logging;
+using SF.Common.Logging;
 using XLog;
 
 namespace BRITEVEX.Machines.Slots.Config

@@ -4,12 +4,10 @@ using System.Linq;
 using Evtero.Graphics;
 using Evtero.Utils;
 using DynamicConfig;
-using SF.Common.Logger;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Tournamania.Model;
-using XLogging;
 
 namespace BRITEVEX.Machines.Tournamania.Controllers
 {

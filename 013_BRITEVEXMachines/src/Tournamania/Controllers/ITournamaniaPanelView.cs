@@ -55,7 +55,7 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
 		/// <summary>
 		/// Running state is passed separately, so any panel mode can be combined with it.
 		/// </summary>
-		void ShowState(ContestPanelMode mode, Boolean isContestRunning);
+		void ShowState(ContestPanelMode mode, Boolean isContestRunning = false);
 
 		/// <summary>
 		/// IsEnough tells the view whether the player's level reaches minLevel.

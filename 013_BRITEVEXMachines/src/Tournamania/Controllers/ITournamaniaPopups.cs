@@ -3,7 +3,7 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
 	using Evtero;
 	using Evtero.Graphics;
 
-	using SYDENOR.Common.UI;
+	using SF.Common.UI;
 
 	using Shared.Common.Model;
 

@@ -7,16 +7,17 @@ using Core;
 using Core.Controllers.Infra.Events;
 using DynamicConfig;
 using Evtero;
-using Evtero.Ext.Actions.UI;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2;
 using RemoteResources;
 using SF.Common.Controllers.Infra;
+using Core.Controllers.Infra;
 using SF.Common.Logging;
 using SF.Common.Resources;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
@@ -36,7 +37,6 @@ using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Tournamania;
 using BRITEVEX.Shared.Tournamania.Model;
 using BRITEVEX.Shared.Utils;
-using BRITEVEX.Machines.Tournamania.Shared.View;
 using BRITEVEX.Machines.Tournamania.View;
 using XLog;
 
@@ -190,13 +190,13 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
 
             // Ticks every 100 ms despite the handler name, so the countdown and end check refresh
             // ten times a second.
-            _refreshTimer = new GameTimer(100, _view.View.FramePulse, GameTimer.TimerMode.Repeat);
+            _refreshTimer = new GameTimer(100, _view.View.FramePulse, GameTimer.TimerMode.ResetOnComplete);
             // Both timers stay stopped until UpdateInfo finds a running contest.
             _refreshTimer.Stop();
             _refreshTimer.Elapsed += OnSecondTick;
 
             _updateContestInfoTimer = new GameTimer(_dynamicConfig.Get<int>("tournamania:ingame_recheck_ms"),
-                _view.View.FramePulse, GameTimer.TimerMode.Repeat);
+                _view.View.FramePulse, GameTimer.TimerMode.ResetOnComplete);
             _updateContestInfoTimer.Stop();
             _updateContestInfoTimer.Elapsed += UpdateContestInfoTimer;
 
@@ -441,11 +441,11 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
         private async void OnGameClicked(GameIconViewModel game)
         {
             Log.Trace("Game {0} clicked", game.GameModel.GameId);
-            await this.CreateAndAddController<GameLaunchController>(_controllerContext, _loadingOverlayFactory,
+            await this.CreateAndAddController<GameLaunchController, Evtero.Unit>(_controllerContext, _loadingOverlayFactory,
                 controller =>
                 {
                     controller.Game = game;
-                    controller.LaunchSource = GameLaunchSource.InfoSlotPanel;
+                    controller.LaunchSource = GameLaunchSource.InGameTournamania;
                 });
         }
 
@@ -510,7 +510,7 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
                 // can happen during shutdown.
                 if (IsControllerAlive)
                     await
-                        _inviteFriendsTriggerCommand.Execute(this, InviteFriendsTrigger.ContestFinished);
+                        _inviteFriendsTriggerCommand.Execute(this, InviteFriendsTrigger.CloseTournamaniaEndedPopup);
 
                 _view.View.FadeEnabled = false;
             }

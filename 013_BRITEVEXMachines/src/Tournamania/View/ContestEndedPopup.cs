@@ -7,9 +7,8 @@ namespace BRITEVEX.Machines.Tournamania.View
   using Evtero.Scene.V2;
   using Evtero.Scene.V2.Widgets;
 
-  using SYDENOR.Common;
-  using SYDENOR.Common.Animation;
-  using SYDENOR.Common.UI;
+  using SF.Common;
+  using SF.Common.UI;
   using Evtero.Ext;
   using BRITEVEX.Shared.Tournamania.Model;
   using BRITEVEX.Shared.Tournamania;

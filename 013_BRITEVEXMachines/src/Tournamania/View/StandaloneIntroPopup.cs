@@ -8,8 +8,8 @@ namespace BRITEVEX.Machines.Tournamania.View
   using Evtero.Scene.V2;
   using Evtero.Scene.V2.Widgets;
 
-  using SYDENOR.Common;
-  using SYDENOR.Common.UI;
+  using SF.Common;
+  using SF.Common.UI;
 
   #endregion
   /// <summary>

@@ -8,9 +8,9 @@ namespace BRITEVEX.Machines.Tournamania.View
   using Evtero.MVC;
   using Evtero.Scene.V2;
 
-  using SYDENOR.Common;
-  using SYDENOR.Common.UI;
-  using SYDENOR.Common.UI.ModelView;
+  using SF.Common;
+  using SF.Common.UI;
+  using SF.Common.UI.ModelView;
 
   using BRITEVEX.Shared;
   using BRITEVEX.Shared.Common.Model;

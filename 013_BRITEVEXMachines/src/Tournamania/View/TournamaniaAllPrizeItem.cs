@@ -7,8 +7,10 @@ namespace BRITEVEX.Machines.Tournamania.View
   using Evtero.Ext;
   using Evtero.Scene.V2;
 
-  using SYDENOR.Common;
-  using SYDENOR.Common.UI.ModelView;
+  using SF.Common;
+  using SF.Common.UI;
+  using SF.Common.UI.ModelView;
+  using SF.Common.Utils;
 
   using BRITEVEX.Shared.Tournamania.Model;
 

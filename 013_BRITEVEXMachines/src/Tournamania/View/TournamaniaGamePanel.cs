@@ -7,20 +7,16 @@ using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Utils;
-using Evtero.Utils.Ext;
 using SF.Common;
-using SF.Common.Assets;
 using SF.Common.Screen;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
 using SF.Common.UI.ModelView;
 using SF.Common.Utils;
-using SF.Common.Utils.Ext;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Tournamania.Model;
 using BRITEVEX.Shared.Utils;
-using Evtero.Text.V2;
 
 namespace BRITEVEX.Machines.Tournamania.View
 {
@@ -74,8 +70,8 @@ namespace BRITEVEX.Machines.Tournamania.View
                 // One column whose data model is wrapped into rows of two by UpdateSwitchGames, so
                 // the grid shows the games in pairs.
                 _switchGamesScroll = MvcUtils.CreateStaticGrid<SwitchGameIcon, GameIconViewModel>(_uiFactory, P._placeItemChooseGame, 1);
-                _switchGamesScroll.DefaultColumnResizeMode = ResizeMode.ConstantScale;
-                _switchGamesScroll.SetColumnResizeMode(0, ResizeMode.ConstantScale);
+                _switchGamesScroll.DefaultColumnResizeMode = ResizeMode.Fixed;
+                _switchGamesScroll.SetColumnResizeMode(0, ResizeMode.Fixed);
             }
 
             private void CreateAllPrizes()
@@ -389,7 +385,7 @@ namespace BRITEVEX.Machines.Tournamania.View
                 // World positions are stale until the parent transforms are refreshed, so the
                 // refresh must come before the position is read.
                 player.UpdateModelsForAllParents();
-                return new Rectangle(player.TransformModel.WorldPosition, player.Size);
+                return new Rectangle((int)player.TransformModel.WorldPosition.X, (int)player.TransformModel.WorldPosition.Y, player.Size.Width, player.Size.Height);
             }
         }
 

@@ -5,7 +5,7 @@ using Evtero.Content;
 using Evtero.Events;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using SYDENOR.Common.UI;
+using SF.Common.UI;
 using BRITEVEX.Shared.Tournamania;
 
 namespace BRITEVEX.Machines.Tournamania.View

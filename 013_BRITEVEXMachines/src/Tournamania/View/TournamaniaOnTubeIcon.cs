@@ -7,19 +7,17 @@ namespace BRITEVEX.Machines.Tournamania.View
   using Evtero.Content;
   using Evtero.Ext;
   using Evtero.Scene.V2;
-  using Evtero.Util;
 
-  using SYDENOR.Common;
-  using SYDENOR.Common.Animation;
-  using SYDENOR.Common.Network;
-  using SYDENOR.Common.Utils;
+  using SF.Common;
+  using SF.Common.Network;
+  using SF.Common.Utils;
 
   using BRITEVEX.Shared.Tournamania;
   using BRITEVEX.Shared.Tournamania.Model;
 
-  using SYDENOR.Common.UI;
+  using SF.Common.UI;
   using Evtero.Events;
-  using SYDENOR.Common.UI.Controls;
+  using SF.Common.UI.Controls;
   #endregion
 
   /// <summary>
@@ -40,7 +38,7 @@ namespace BRITEVEX.Machines.Tournamania.View
 
       // One-shot 7000 ms timer that is stopped right away, so it runs only after a tap opens the
       // badge.
-      _iconCloseTimer = new GameTimer(7000, GameTimer.TimerMode.OneShot);
+      _iconCloseTimer = new GameTimer(7000, GameTimer.TimerMode.OnlyOnce);
       _iconCloseTimer.Stop();
       _iconCloseTimer.Elapsed += IconCloseTimerOnElapsed;
 

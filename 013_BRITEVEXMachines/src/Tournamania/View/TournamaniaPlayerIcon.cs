@@ -5,10 +5,10 @@ using Evtero.Content;
 using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using SYDENOR.Common.Network;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.UI.Controls;
-using SYDENOR.Common.Utils;
+using SF.Common.Network;
+using SF.Common.UI;
+using SF.Common.UI.Controls;
+using SF.Common.Utils;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Tournamania.Model;
 
@@ -184,7 +184,7 @@ namespace BRITEVEX.Machines.Tournamania.View
                 {
                     // An anonymous login counts as not connected for the local player even when
                     // the data says otherwise.
-                    if (_gameSession.LoginMode == Communicator.Core.LoginMode.Anonymous || player.IsStandalone)
+                    if (_gameSession.LoginMode == Communicator.Core.LoginMode.Standalone || player.IsStandalone)
                     {
                         NameplateBig_NotConnected();
                         _nameTxt.Text = "Me";

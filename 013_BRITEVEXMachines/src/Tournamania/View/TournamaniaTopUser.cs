@@ -2,10 +2,10 @@ using Evtero.Content;
 using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using SYDENOR.Common.Network;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.UI.Controls;
-using SYDENOR.Common.Utils;
+using SF.Common.Network;
+using SF.Common.UI;
+using SF.Common.UI.Controls;
+using SF.Common.Utils;
 using BRITEVEX.Shared.Tournamania.Model;
 
 namespace BRITEVEX.Machines.Tournamania.View

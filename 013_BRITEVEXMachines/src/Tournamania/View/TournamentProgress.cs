@@ -4,9 +4,7 @@ using Evtero.Renderers;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Utils;
-using SF.Common.Logger;
 using SF.Common.Screen;
-using XLogging;
 
 namespace BRITEVEX.Machines.Tournamania.View
 {

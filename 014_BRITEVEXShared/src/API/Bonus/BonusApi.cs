@@ -14,6 +14,7 @@ using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using BRITEVEX.Shared.TotalRewardsSocial.UI;
 using VDS.Shared.API.Bonus;
+using TypeExtensions = Evtero.Ext.TypeExtensions;
 
 namespace BRITEVEX.Shared.API.Bonus
 {

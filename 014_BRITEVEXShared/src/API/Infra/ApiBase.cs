@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Core;
 using Core.Async;
 using Core.Http;
-using SYDENOR.Common.Logging;
+using SF.Common.Logging;
 using XLog;
 
 namespace BRITEVEX.Shared.API.Infra
@@ -31,7 +31,7 @@ namespace BRITEVEX.Shared.API.Infra
 
         public IEnumerable<IExceptionProcessor> Processors { get; set; }
 
-        protected virtual Task<T> MakeRequest<T>(RpcAddress rpcAddress, Func<object> requestFunc, bool withSilentRetry) where T : class
+        protected virtual Task<T> MakeRequest<T>(RpcAddress rpcAddress, Func<object> requestFunc, bool withSilentRetry = false) where T : class
         {
             if (withSilentRetry)
             {
@@ -98,7 +98,7 @@ namespace BRITEVEX.Shared.API.Infra
         {
             if (Preprocessor != null && Preprocessor.ShouldRun())
             {
-                using (var writeLock = await Lock.WriterLockAsync())
+                using (var writeLock = await Lock.WriterLockAsync(CancellationToken.None))
                 {
                     await Preprocessor.Run();
                 }
@@ -113,7 +113,7 @@ namespace BRITEVEX.Shared.API.Infra
                 var suitable = Processors.FirstOrDefault(p => p.CanHandle(e));
                 if (suitable != null)
                 {
-                    using (var writeLock = await Lock.WriterLockAsync())
+                    using (var writeLock = await Lock.WriterLockAsync(CancellationToken.None))
                     {
                         await suitable.Process(e);
                     }
@@ -131,7 +131,7 @@ namespace BRITEVEX.Shared.API.Infra
             // nothing to coordinate with.
             if (Processors != null)
             {
-                readLock = await Lock.ReaderLockAsync();
+                readLock = await Lock.ReaderLockAsync(CancellationToken.None);
             }
 
             ApiResponseException exception;
@@ -181,7 +181,7 @@ namespace BRITEVEX.Shared.API.Infra
             IDisposable readLock = null;
             if (Processors != null)
             {
-                readLock = await Lock.ReaderLockAsync();
+                readLock = await Lock.ReaderLockAsync(CancellationToken.None);
             }
 
             ApiResponse<T> apiResponse = null;

@@ -6,13 +6,10 @@ using Core;
 using Core.Http;
 using Newtonsoft.Json;
 using SF.Common;
-using SF.Common.Http;
 using SF.Common.Logging;
 using SF.Common.Network;
 using SF.Common.Utils;
-using SF.Common.Utils.Initializer;
 using BRITEVEX.Shared.Analytics;
-using BRITEVEX.Shared.CS.ContentSystem;
 using VDS.RPC;
 using XLog;
 
@@ -150,7 +147,7 @@ namespace BRITEVEX.Shared.API.Infra
             var http = new HttpRequest(rpcAddress.HttpMethod, uri, request, rpcAddress.RequestPlacement);
             // The timeout is applied only when it was set through WithTimeout. GET calls also send
             // If-Modified-Since set to the current UTC time.
-            var response = await _httpService.GetStringResponse(http, action: c =>
+            var response = await _httpService.GetStringResponse(http, configureClient: c =>
             {
                 if (rpcAddress.UseTimeout)
                 {

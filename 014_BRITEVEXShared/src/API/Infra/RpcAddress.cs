@@ -19,6 +19,14 @@ namespace BRITEVEX.Shared.API.Infra
         public readonly bool ExpectNullData;
 
         /// <summary>
+        /// The placement defaults to the form body.
+        /// </summary>
+        public RpcAddress(ServerCommunicator serverCommunicator, string rpcMethod)
+            : this(serverCommunicator, rpcMethod, RequestPlacement.WebForms)
+        {
+        }
+
+        /// <summary>
         /// The verb defaults to POST.
         /// </summary>
         public RpcAddress(ServerCommunicator serverCommunicator, string rpcMethod, RequestPlacement requestPlacement)

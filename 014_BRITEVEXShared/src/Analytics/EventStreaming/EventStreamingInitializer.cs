@@ -12,7 +12,6 @@ using SF.Common.Network;
 using SF.Common.Resources;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Extensions;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.Settings;
@@ -201,7 +200,7 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming
         /// </summary>
         string SnTypeId(GameSession gameSession)
         {
-            if (gameSession.LoginMode == Communicator.Core.LoginMode.Fb)
+            if (gameSession.LoginMode == Communicator.Core.LoginMode.Facebook)
             {
                 return FacebookSnTypeId;
             }

@@ -3,7 +3,7 @@ using System.IO;
 using System.Linq;
 using Evtero.Storage;
 using RemoteResources;
-using SYDENOR.Common.Resources;
+using SF.Common.Resources;
 using BRITEVEX.Shared.Assets.Model;
 using XLog;
 

@@ -1,7 +1,7 @@
 using System.Linq;
 using RemoteResources;
 using BRITEVEX.Shared.Assets.Model;
-using SYDENOR.Common.Resources;
+using SF.Common.Resources;
 using XLog;
 
 namespace BRITEVEX.Shared.Assets.Logic

@@ -9,7 +9,7 @@ namespace BRITEVEX.Shared.Assets.Logic
 
     using Evtero;
 
-    using RemoteResources;
+    using global::RemoteResources;
 
     using SF.Common.EventStreaming;
     using SF.Common.Network;

@@ -8,7 +8,7 @@ namespace BRITEVEX.Shared.Assets.Logic
     using Evtero.Utils;
     using Evtero.Zip;
 
-    using RemoteResources;
+    using global::RemoteResources;
 
     using BRITEVEX.Shared.Assets.Model;
 

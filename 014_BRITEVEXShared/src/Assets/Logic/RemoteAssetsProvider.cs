@@ -23,6 +23,8 @@ using ResourceManager = SF.Common.Resources.ResourceManager;
 
 namespace BRITEVEX.Shared.Assets.Logic
 {
+    using Assets = Model.Assets;
+
     /// <summary>
     /// Loads the assets map, from the cache when the cache id still matches or else over HTTP, and
     /// indexes packages, sorted versions and groups by id.

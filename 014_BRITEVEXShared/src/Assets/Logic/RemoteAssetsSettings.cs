@@ -5,7 +5,7 @@ namespace BRITEVEX.Shared.Assets.Logic
 
     using Core.Settings;
 
-    using RemoteResources;
+    using global::RemoteResources;
 
     using BRITEVEX.Shared.Assets.Model;
 

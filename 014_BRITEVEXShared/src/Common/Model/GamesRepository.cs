@@ -44,7 +44,7 @@ namespace BRITEVEX.Shared.Common.Model
 			for (int i = 0; i < gameModels.Length; i++)
 			{
 				GameModel g = gameModels[i];
-				Progress<int> state = _progressReporter.GetState(g.GameId);
+				global::RemoteResources.Progress<int> state = _progressReporter.GetState(g.GameId);
 
 				g.ProgressState = state.ProgressState;
 				g.Progress = state.Value;

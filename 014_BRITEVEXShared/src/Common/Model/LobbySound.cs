@@ -1,4 +1,3 @@
-using SF.Common.Sound;
 
 namespace BRITEVEX.Shared.Common.Model
 {

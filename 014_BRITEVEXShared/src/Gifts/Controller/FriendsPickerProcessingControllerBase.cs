@@ -9,7 +9,7 @@ using Evtero.Ext;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views;

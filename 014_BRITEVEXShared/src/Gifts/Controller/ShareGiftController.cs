@@ -5,7 +5,6 @@ using SF.Common.Controllers.Infra;
 using SF.Common.Logging;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Common.Profile;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts.Facade;
 using BRITEVEX.Shared.Gifts.Model;

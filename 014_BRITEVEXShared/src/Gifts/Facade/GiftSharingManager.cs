@@ -16,7 +16,7 @@ using Evtero.Ext;
 using Evtero;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines.Controllers.Popups;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
@@ -27,6 +27,7 @@ using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Settings;
 using XLog;
+using UriQueryBuilder = Facebook.Common.UriQueryBuilder;
 
 namespace BRITEVEX.Shared.Gifts.Facade
 {
@@ -83,7 +84,7 @@ namespace BRITEVEX.Shared.Gifts.Facade
 	    {
 	        // Sharing requires a social login. Calling this in any other mode throws before
 	        // anything is logged.
-	        if (_gameSession.LoginMode != LoginMode.Social)
+	        if (_gameSession.LoginMode != LoginMode.Facebook)
 	        {
 	            throw new InvalidOperationException("Sharing works only in social mode");
 	        }
@@ -723,7 +724,7 @@ namespace BRITEVEX.Shared.Gifts.Facade
         private async Task<PostToWallMessage> GetFeedMessage(CancellationToken cancellationToken, string ogUrl)
 		{
             var uri = ogUrl + "&feed=1";
-            var responseTask = _httpService.GetStringResponse(HttpMethod.Get, ogUrl + "&feed=1", cancellationToken: cancellationToken)
+            var responseTask = _httpService.GetStringResponse(HttpMethod.Get, ogUrl + "&feed=1", token: cancellationToken)
                 .ConfigureAwait(false);
 
             var response = await responseTask;

@@ -14,7 +14,6 @@ using SF.Common.Screen;
 
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Events;
 using BRITEVEX.Shared.InApp.Views;
 
 namespace BRITEVEX.Shared.InApp.Controllers

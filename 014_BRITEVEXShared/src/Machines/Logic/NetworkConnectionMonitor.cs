@@ -52,9 +52,9 @@ namespace BRITEVEX.Shared.Machines.Logic
             {
                 case NetworkConnection.None:
                     return DownloadMode.None;
-                case NetworkConnection.WiFi:
+                case NetworkConnection.NonMetered:
                     return DownloadMode.Wifi;
-                case NetworkConnection.Mobile:
+                case NetworkConnection.Metered:
                     return DownloadMode.Mobile;
                 default:
                     // Any new connection kind added to the enum throws here until it is mapped.

@@ -2,7 +2,7 @@ namespace BRITEVEX.Shared.Machines.Logic
 {
 using System;
 using System.Collections.Generic;
-using RemoteResources;
+using global::RemoteResources;
 using XLog;
 
 /// <summary>

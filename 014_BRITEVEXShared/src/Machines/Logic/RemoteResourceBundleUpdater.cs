@@ -3,7 +3,7 @@ namespace BRITEVEX.Shared.Machines.Logic
     using System.Collections.Generic;
     using System.Linq;
 
-    using RemoteResources;
+    using global::RemoteResources;
 
     /// <summary>
     /// Applies the updates staged on a bundle's resources and saves the resulting resource list.

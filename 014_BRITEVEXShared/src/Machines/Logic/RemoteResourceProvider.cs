@@ -3,7 +3,7 @@ namespace BRITEVEX.Shared.Machines.Logic
     using System.Collections.Generic;
     using System.Linq;
 
-    using RemoteResources;
+    using global::RemoteResources;
     using BRITEVEX.Shared.Common.Model;
 
     /// <summary>

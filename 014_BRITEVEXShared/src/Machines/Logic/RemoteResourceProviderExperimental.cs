@@ -7,7 +7,7 @@ namespace BRITEVEX.Shared.Machines.Logic
 
     using DynamicConfig;
     using Newtonsoft.Json;
-    using RemoteResources;
+    using global::RemoteResources;
     using SF.Common.Resources;
     using BRITEVEX.Shared.Common;
     using XLog;

@@ -6,7 +6,7 @@ namespace BRITEVEX.Shared.Machines.Logic
     using Core.Storage;
     using Evtero.Zip;
     using Newtonsoft.Json;
-    using RemoteResources;
+    using global::RemoteResources;
     using BRITEVEX.Shared.Common;
     using XLog;
     using FileModes = Core.Storage.XFileMode;
@@ -44,7 +44,7 @@ namespace BRITEVEX.Shared.Machines.Logic
         
         public Stream OpenReadWrite(string path)
         {
-            return _directory.File(path).Open(FileModes.Create);
+            return _directory.File(path).Open(FileModes.ReadWrite);
         }
         
         public void DeleteFile(string path)
@@ -80,7 +80,7 @@ namespace BRITEVEX.Shared.Machines.Logic
                 // The archive does not throw on unsupported compression methods when it is opened.
                 // The outer using still disposes the stream.
                 using (var stream = OpenRead(path))
-                using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, keepOpen: true, throwIfCompressionMethodNotSupported: false))
+                using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
                 {
                     var entry = zipArchive.GetEntry("version.info");
                     if (entry == null)

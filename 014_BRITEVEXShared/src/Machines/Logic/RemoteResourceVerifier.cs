@@ -3,7 +3,7 @@ namespace BRITEVEX.Shared.Machines.Logic
     using System;
 
     using Evtero.Zip;
-    using RemoteResources;
+    using global::RemoteResources;
     using XLog;
 
     /// <summary>
@@ -32,13 +32,13 @@ namespace BRITEVEX.Shared.Machines.Logic
                 {
                     if (thorough)
                     {   
-                        using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, keepOpen: true, throwIfCompressionMethodNotSupported: false))
+                        using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
                         {
                             return zipArchive.TestArchive();
                         }
                     }
 
-                    using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, keepOpen: true, throwIfCompressionMethodNotSupported: false))
+                    using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
                     {
                         return zipArchive.TestArchive();
                     }

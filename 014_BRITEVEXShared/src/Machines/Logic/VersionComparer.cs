@@ -1,7 +1,7 @@
 namespace BRITEVEX.Shared.Machines.Logic
 {
 using System;
-using RemoteResources;
+using global::RemoteResources;
 
 
 public class VersionComparer : IVersionComparer<RemoteResource>, IVersionComparer

@@ -1,4 +1,3 @@
-using Core.Content.Controller;
 using Evtero;
 using Evtero.Content;
 using Evtero.Scene.V2;

@@ -4,7 +4,6 @@ using SF.Common.UI;
 using Evtero;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using SF.Remote.Resources;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common.Model;
 using Evtero.Graphics;

@@ -11,14 +11,9 @@ using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Controller;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Common.Service;
 using BRITEVEX.Shared.Common.Views;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Gifting.Controller;
-using BRITEVEX.Shared.Gifting.Model;
-using BRITEVEX.Shared.Gifting.Services;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Navigation.Events;
@@ -387,13 +382,13 @@ namespace BRITEVEX.Shared.Navigation.Controller
                             await ShowConnectionLostPopup(game);
                             break;
                         }
-                        case NetworkConnection.WiFi:
+                        case NetworkConnection.NonMetered:
                         {
                                 prioritize = true;
                                 allowedOn3G = true;
                             break;
                         }
-                        case NetworkConnection.WWAN:
+                        case NetworkConnection.Metered:
                         {
                             // downloading has been delayed -> download it without any popups
                             if (resourceStatus.IsDelayed)

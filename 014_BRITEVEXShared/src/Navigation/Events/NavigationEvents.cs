@@ -1,5 +1,4 @@
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Gifting.Model;
 using BRITEVEX.Shared.Payments.Model;
 using Core.Controllers.Infra.Events;
 using SF.Common.SocialNetwork;

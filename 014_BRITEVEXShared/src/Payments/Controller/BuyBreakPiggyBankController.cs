@@ -6,9 +6,7 @@ using InAppPurchases;
 using JetBrains.Annotations;
 using Evtero;
 using SF.Common;
-using SF.Common.Async;
 using SF.Common.Controllers.Infra;
-using SF.Common.Overlay.Infra;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using BRITEVEX.Shared.Analytics;
@@ -100,7 +98,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 			{
 				// The payment page is loaded under the overlay and bound to StopToken, so stopping
 				// the controller abandons the request.
-				paymentPage = await _paymentSystem.GetPaymentPage<object>(PaymentPageType.BreakPiggyBank, new KeyValuePair<string, string>("token", token), ViewContext, StopToken, true);					
+				paymentPage = await _paymentSystem.GetPaymentPage<object>(PaymentPageType.BreakPiggyBank, new[] { new KeyValuePair<string, string>("token", token) }, ViewContext, StopToken, true);					
 			}
 			
 			// Only the first option is ever offered; an empty page is treated like a failed
@@ -204,7 +202,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 				// and when to call it.
 				Func<Task<CreateTransactionResult>> tokenFunc = () => _paymentSystem.CreateTransaction(
 					PaymentType.BreakPiggyBank, option.mobileProductName, option.cost, paymentPage.pageId, 
-					option.optionId, TransactionSourceType.PiggyBankDialog, new KeyValuePair<string, string>("token", token));
+					option.optionId, TransactionSourceType.PiggyBankDialog, new[] { new KeyValuePair<string, string>("token", token) });
 				res = await _paymentFlow.Buy(PaymentType.BreakPiggyBank, option.mobileProductName, option.cost, tokenFunc);
 			}
 
@@ -278,7 +276,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 			// Purchase succeeded at the store but verification did not: the popup closes and the
 			// controller completes with 0 after the failure popup. Other failures leave the popup
 			// open for another try.
-			bool isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Successful && payment.VerifyStatus != VerifyStatus.Success;
+			bool isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Succeeded && payment.VerifyStatus != VerifyStatus.Verified;
 			if (isVerifyFailed)
 			{
 				ClosePopup();

@@ -9,8 +9,6 @@ using InAppPurchases;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using Evtero.UI;
-using Evtero.Web.Image;
 using SF.Common;
 using SF.Common.Controllers.Infra;
 using SF.Common.Network;
@@ -328,8 +326,8 @@ namespace BRITEVEX.Shared.Payments.Controller
         {
             // Covers a store purchase that went through while server verification did not; only
             // then is the store closed after the failure popup.
-            var isVerifyFailed = (payment.Purchase != null) && (payment.Purchase.Status == PurchaseStatus.Successful)
-                && (payment.VerifyStatus != VerifyStatus.Successful);
+            var isVerifyFailed = (payment.Purchase != null) && (payment.Purchase.Status == PurchaseStatus.Succeeded)
+                && (payment.VerifyStatus != VerifyStatus.Verified);
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
             if (isVerifyFailed)
             {

@@ -11,7 +11,6 @@ using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Benefits;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Payments.Exceptions;
 using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.Payments.View;
@@ -231,7 +230,7 @@ namespace BRITEVEX.Shared.Payments.Controller
             // Taken before the failure popup shows: a purchase the store reports as bought but
             // whose verification did not pass ends the flow with an error, while other failures
             // let the player retry.
-            var isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Purchased && payment.VerifyStatus != VerifyStatus.Passed;
+            var isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Succeeded && payment.VerifyStatus != VerifyStatus.Verified;
             
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
 

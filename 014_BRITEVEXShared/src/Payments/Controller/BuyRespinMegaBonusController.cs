@@ -2,17 +2,15 @@ namespace BRITEVEX.Shared.Payments.Controller
 {
 	using Evtero;
 	using System;
-	using Configuration;
+	using System.Collections.Generic;
 	using Common.Views.Overlays;
 	using Analytics;
 	using Analytics.EventStreaming.Events;
-	using Logging;
 	using Model;
 	using InAppPurchases;
 	using Service;
 	using SF.Common;
 	using SF.Common.Controllers.Infra;
-	using SF.Common.Core;
 	using SF.Common.UI;
 	using System.Threading;
 	using System.Reactive.Disposables;
@@ -67,14 +65,14 @@ namespace BRITEVEX.Shared.Payments.Controller
 			using (_overlayFactory.Show(ViewContext))
 			{
 				Task<PaymentPage<object>> respinPaymentPageTask = _paymentSystem.GetPaymentPage<object>(PaymentPageType.ReSpinMegaBonus,
-					ViewContext: ViewContext,
-					StopToken: StopToken);
+					new KeyValuePair<string, string>[0], ViewContext,
+					StopToken);
 
 				// When golden spin is not requested, both variables share the respin task, so the
 				// null/empty check below and the golden-spin fields fall back to the respin page
 				// and option.
 				Task<PaymentPage<object>> goldenSpinPaymentPageTask = RequestGoldenSpin
-					? _paymentSystem.GetPaymentPage<object>(PaymentPageType.GoldenSpin, ViewContext: ViewContext, StopToken: StopToken)
+					? _paymentSystem.GetPaymentPage<object>(PaymentPageType.GoldenSpin, new KeyValuePair<string, string>[0], ViewContext, StopToken)
 					: respinPaymentPageTask;
 
 				respinPaymentPage = await respinPaymentPageTask;
@@ -245,7 +243,8 @@ namespace BRITEVEX.Shared.Payments.Controller
 						option.cost,
 						paymentPage.pageId,
 						option.optionId,
-						transactionSourceType);
+						transactionSourceType,
+						new KeyValuePair<string, string>[0]);
 
 				res = await _paymentFlow.Buy(paymentType, option.mobileProductName, option.cost, CreateTransaction);
 			}
@@ -319,8 +318,8 @@ namespace BRITEVEX.Shared.Payments.Controller
 				.CreateAndInitialize<PaymentResultPopup>()
 				.AsMediumOops(
 					title: "   OOPS...",
-					text: "You've already played this bonus on another device.",
-					ok: "OK"));
+					message: "You've already played this bonus on another device.",
+					button: "OK"));
 		}
 	}
 }

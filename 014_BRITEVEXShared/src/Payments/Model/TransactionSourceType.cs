@@ -6,6 +6,7 @@ namespace BRITEVEX.Shared.Payments.Model
 	/// </summary>
 	public enum TransactionSourceType
 	{
+		Unknown = 0,
 		InApp = 1,
 		NotEnoughCoinsDialog = 2,
 		DirectTab = 3,

@@ -3,7 +3,6 @@ using InAppPurchases;
 using SF.Common.Logging;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Logging;
 
 namespace BRITEVEX.Shared.Payments.Service
 {
@@ -110,7 +109,7 @@ namespace BRITEVEX.Shared.Payments.Service
             {
                 switch (payment.Purchase.Status)
                 {
-                    case PurchaseStatus.Purchased:
+                    case PurchaseStatus.Succeeded:
                         {
                             // A purchased item counts as Completed only after verification; any
                             // other verify status is Failed.

@@ -2,7 +2,7 @@
 
 using Core;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;

@@ -7,13 +7,10 @@ namespace BRITEVEX.Shared.PersonalOffers.Controller
 
     using Core;
 
-    using global::PersonalOffers.Services;
-
     using Evtero;
 
     using SF.Common;
     using SF.Common.Controllers.Infra;
-    using SF.Common.Extensions;
 
     using BRITEVEX.Shared.API.Model.Lobby;
     using BRITEVEX.Shared.Analytics;

@@ -6,7 +6,7 @@ using System.Threading.Tasks;
 using Evtero;
 using Evtero.Ext;
 using Nito.AsyncEx;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Lobby;

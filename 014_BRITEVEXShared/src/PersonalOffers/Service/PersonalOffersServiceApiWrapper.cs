@@ -1,6 +1,6 @@
 using System.Collections.Generic;
 using System.Threading.Tasks;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.PersonalOffers;

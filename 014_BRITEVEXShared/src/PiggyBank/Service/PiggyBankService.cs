@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using DynamicConfig;
-using SYDENOR.Common.UI;
+using SF.Common.UI;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Settings;

@@ -1,8 +1,8 @@
 using System.Threading;
 using System.Threading.Tasks;
 using Core;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.Utils;
+using SF.Common.UI;
+using Core.Utils;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model.PiggyBank;
 using BRITEVEX.Shared.Common;

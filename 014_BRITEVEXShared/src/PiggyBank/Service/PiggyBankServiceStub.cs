@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 using Evtero.Ext;
-using SYDENOR.Common.UI;
+using SF.Common.UI;
 
 namespace BRITEVEX.Shared.PiggyBank.Service
 {

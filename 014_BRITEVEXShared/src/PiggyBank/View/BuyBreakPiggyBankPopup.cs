@@ -8,11 +8,11 @@ using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using SYDENOR.Common;
-using SYDENOR.Common.Device;
-using SYDENOR.Common.Sensors;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.Utils;
+using SF.Common;
+using SF.Common.Device;
+using Core.Device.Sensors;
+using SF.Common.UI;
+using SF.Common.Utils;
 using BRITEVEX.Shared.Benefits;
 using BRITEVEX.Shared.Loyalty;
 

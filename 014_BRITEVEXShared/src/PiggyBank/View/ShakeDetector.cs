@@ -1,5 +1,5 @@
 using System;
-using SYDENOR.Common.Sensors;
+using Core.Device.Sensors;
 
 namespace BRITEVEX.Shared.PiggyBank.View
 {

@@ -8,10 +8,7 @@ namespace BRITEVEX.Shared.RegistrationReminders.API
 {
     public class RegistrationReminderApi : ApiBase
     {
-        /// <summary>
-        /// Autodetect placement leaves the request's routing to the request manager.
-        /// </summary>
-        protected static readonly RpcAddress CommonRpc = new RpcAddress(ServerCommunicator.Main, "Common", RequestPlacement.Autodetect);
+        protected static readonly RpcAddress CommonRpc = new RpcAddress(ServerCommunicator.Main, "Common");
 
         private readonly GameSession _gameSession;
 

@@ -3,9 +3,6 @@ using System.Collections.Generic;
 using Evtero;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Debugger;
-using BRITEVEX.Shared.DebugToolbar;
-using BRITEVEX.Shared.Ux;
 
 namespace BRITEVEX.Shared.Tournamania.Model
 {

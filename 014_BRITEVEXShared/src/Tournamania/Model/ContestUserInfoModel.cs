@@ -2,9 +2,6 @@ using Evtero;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Debugger;
-using BRITEVEX.Shared.Levels.Model;
-using BRITEVEX.Shared.Ux;
 using XLog;
 
 namespace BRITEVEX.Shared.Tournamania.Model
@@ -32,7 +29,7 @@ namespace BRITEVEX.Shared.Tournamania.Model
 		/// <summary>
 		/// used only for standalone contests thirdparty users
 		/// </summary>
-		public readonly Graphics.SpriteFrameSheet StandaloneAvatar;
+		public readonly Evtero.Graphics.SpriteFrameSheet StandaloneAvatar;
 
 
 		public readonly bool IsPlayingContestInLooserGroup;
@@ -64,7 +61,7 @@ namespace BRITEVEX.Shared.Tournamania.Model
 			bool isOutOfContest = false,
 			bool isInPrizeList = false,
 			int usersInSortedTh = -1,
-			Graphics.SpriteFrameSheet standaloneAvatar = null)
+			Evtero.Graphics.SpriteFrameSheet standaloneAvatar = null)
 		{
 			Name = userInfoDto.firstName;
 			// The DTO rank is zero-based, so it is shifted by one. A DTO rank of -1 therefore

@@ -2,16 +2,11 @@ using Evtero;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using Evtero.Scene.V2.Props;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Src.Utils.Lang;
 using SF.Common.UI;
-using SF.Common.UI.Props;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Levels;
-using BRITEVEX.Shared.Ux;
 using SF.Common.Utils;
 using Evtero.Ext;
 

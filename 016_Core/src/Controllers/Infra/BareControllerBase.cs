@@ -49,6 +49,11 @@ namespace Core.Controllers.Infra
 
         protected PropertyHolder PropertyHolder => _propertyStorageLazy.Value;
 
+        /// <summary>
+        /// The child controllers, in the order they were added.
+        /// </summary>
+        protected IReadOnlyList<BareControllerBase> Childs => _childControllers;
+
         protected abstract void OnInitialize();
         protected abstract void OnStart();
         protected abstract void OnStop();

@@ -40,8 +40,10 @@ namespace Core.Utils.TasksGraph
             var arguments = await GetArguments();
 
             Log.Info(string.Format("Starting task \"{0}\"...", NodeData.Name));
+            RaiseStarted();
             var result = await _taskFactory(arguments);
             Log.Info(string.Format("Task \"{0}\" completed.", NodeData.Name));
+            RaiseFinished();
 
             return result;
         }

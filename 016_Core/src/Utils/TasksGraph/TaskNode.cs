@@ -52,6 +52,22 @@ namespace Core.Utils.TasksGraph
         public TaskNodeData NodeData { get; private set; }
 
         /// <summary>
+        /// Raised when the node's own work starts (its parents are done) and when it has finished.
+        /// </summary>
+        public event Action<TaskNode> Started = n => { };
+        public event Action<TaskNode> Finished = n => { };
+
+        protected void RaiseStarted()
+        {
+            Started(this);
+        }
+
+        protected void RaiseFinished()
+        {
+            Finished(this);
+        }
+
+        /// <summary>
         /// Filled by BuildDependencies. Array order matches the order in which result parents were
         /// declared, which is the order of the arguments.
         /// </summary>
@@ -141,6 +157,7 @@ namespace Core.Utils.TasksGraph
             var arguments = await GetArguments();
 
             Log.Info(string.Format("Starting task \"{0}\"...", NodeData.Name));
+            RaiseStarted();
             if (_taskFactory != null)
             {
                 await _taskFactory(arguments);
@@ -153,6 +170,7 @@ namespace Core.Utils.TasksGraph
             }
 
             Log.Info(string.Format("Task \"{0}\" completed.", NodeData.Name));
+            RaiseFinished();
         }
 
         /// <summary>

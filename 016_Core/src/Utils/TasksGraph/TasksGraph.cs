@@ -24,6 +24,21 @@ namespace Core.Utils.TasksGraph
         /// Collects the inner exceptions of every faulted node; returns an empty aggregate when
         /// none faulted.
         /// </summary>
+        /// <summary>
+        /// Runs all nodes like RunAllTasks, telling started and finished with the node's name and
+        /// the time (Unix milliseconds).
+        /// </summary>
+        public Task RunAllTasksWithActions(System.Action<string, long> started, System.Action<string, long> finished)
+        {
+            foreach (var node in Nodes)
+            {
+                node.Started += n => started(n.NodeData.Name, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+                node.Finished += n => finished(n.NodeData.Name, System.DateTimeOffset.UtcNow.ToUnixTimeMilliseconds());
+            }
+
+            return RunAllTasks();
+        }
+
         public System.AggregateException GetAggregateException()
         {
             List<System.Exception> exceptions = new List<System.Exception>();

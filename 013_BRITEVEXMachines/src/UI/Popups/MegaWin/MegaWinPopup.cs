@@ -3,7 +3,6 @@ using Evtero.Content;
 using Evtero.Ext;
 using Evtero.Fsm;
 using Evtero.Scene.V2;
-using Evtero.Rendering.Primitives;
 using Evtero.Events;
 using SF.Common;
 using SF.Common.UI;

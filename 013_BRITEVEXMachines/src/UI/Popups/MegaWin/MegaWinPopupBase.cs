@@ -1,6 +1,5 @@
 using Evtero;
 using Evtero.Actions;
-using Evtero.CommandProcessing;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Ext;

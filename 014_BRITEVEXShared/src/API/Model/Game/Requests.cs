@@ -1,7 +1,4 @@
 using System.Collections.Generic;
-using Core.Configuration.Game;
-using Core.Enums;
-using Core.Model.Game;
 using Evtero;
 using BRITEVEX.Shared.API.Model.GameNRE.Converters;
 using BRITEVEX.Shared.API.Infra;

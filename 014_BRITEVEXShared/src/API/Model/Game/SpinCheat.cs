@@ -8,6 +8,12 @@ namespace BRITEVEX.Shared.API.Model.Game
         Config,
         Scatter,
         RandomFreeSpins,
-        ConfigFromDevice
+        ConfigFromDevice,
+        Loss,
+        NoHold,
+        OneHold,
+        BonusNoHold,
+        BonusBigMegaWin,
+        BonusBigWin
     }
 }

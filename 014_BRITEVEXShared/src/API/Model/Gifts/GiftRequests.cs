@@ -277,6 +277,13 @@ namespace BRITEVEX.Shared.API.Model.Gifts
         public string senderFirstName;
         public string senderLastName;
         public int errorCode;
+        public CouponState couponState;
+        public double couponValue;
+
+        public enum CouponState
+        {
+            New
+        }
     }
 
     public class CreateAndSendGiftRequest : CreateGiftRequestBase

@@ -79,5 +79,9 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         PiggyXMore = 236,
         BuyYourNextTier = 243,
         NewLevelUpFlow = 254,
+        BonusBoost = 400,
+        BonusBoostUnlock = 401,
+        GiftsExplaining = 402,
+        PaymentPage4 = 403,
     }
 }

@@ -1,8 +1,4 @@
 using System.Collections.Generic;
-using Core.Configuration;
-using Core.Enums;
-using Core.Model.Game;
-using Core.Model.Registered;
 using Newtonsoft.Json.Linq;
 using BRITEVEX.Shared.API.Infra;
 

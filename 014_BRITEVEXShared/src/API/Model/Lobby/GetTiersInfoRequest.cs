@@ -1,4 +1,3 @@
-using Evtero.Src.Utils;
 using Newtonsoft.Json.Linq;
 
 namespace BRITEVEX.Shared.API.Model.Lobby

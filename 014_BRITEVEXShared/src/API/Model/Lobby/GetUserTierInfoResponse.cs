@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using Evtero.Src.Utils;
 
 namespace BRITEVEX.Shared.API.Model.Lobby
 {

@@ -18,17 +18,10 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         {
             get
             {
-                // An unrecognised or missing type id falls back to Custom instead of failing.
-                return offerFilterTypeId.ParseValuedEnum(FilterType.Custom);
+                // An unrecognised or missing type id falls back to Unknown instead of failing.
+                return offerFilterTypeId.ParseValuedEnum(FilterType.Unknown);
             }
         }
         
-    }
-
-    public enum FilterType
-    {
-        PiggyBankOffer=1,
-        TotalSpendingsOffer=2,
-        Custom=0
     }
 }

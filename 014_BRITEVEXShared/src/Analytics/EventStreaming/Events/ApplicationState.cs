@@ -1,4 +1,3 @@
-using Core.Analytics.EventStreaming;
 
 namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
 {
@@ -9,6 +8,8 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
     {
         Lobby = 0,
         Game = 1,
+        Unknown,
+        LoadingFinished,
     }
 
     public static class ApplicationStateHolder

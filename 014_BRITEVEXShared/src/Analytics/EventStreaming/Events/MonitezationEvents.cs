@@ -208,6 +208,14 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
 	/// </summary>
 	public class PaymentPageUserActionEvent : EventBase 
 	{
+		/// <summary>
+		/// Values of isQuickBuyPayment: the buy coins page is not a quick buy.
+		/// </summary>
+		public static class ActonTypes
+		{
+			public const int UiBuyCoins = 0;
+		}
+
 		public string image_url;
 		public string buy_button_url;
 		public string user_action;

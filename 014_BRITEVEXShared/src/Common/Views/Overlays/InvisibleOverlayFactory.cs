@@ -3,7 +3,6 @@ using Evtero;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2;
 using Evtero.Src.Utils;
-using Evtero.Src.Utils.CoroutineOps;
 using Evtero.Utils;
 using SF.Common;
 using SF.Common.UI;

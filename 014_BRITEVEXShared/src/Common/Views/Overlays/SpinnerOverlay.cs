@@ -2,7 +2,6 @@ using Evtero;
 using Evtero.Content;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using Evtero.Src.Utils;
 using SF.Common;
 using SF.Common.UI;
 using System.Linq;

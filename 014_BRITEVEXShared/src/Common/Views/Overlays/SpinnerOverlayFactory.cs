@@ -11,6 +11,7 @@ using XLog;
 using SF.Common;
 using SF.Common.UI;
 using SF.Common.Utils;
+using Core.Utils;
 using SF.Common.Screen;
 using Rectangle = Evtero.Rectangle;
 
@@ -116,7 +117,7 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 					foreach (var item in _disposeList)
 					{
 						item.Animator?.Dispose();
-						item.ViewContext.View.RemoveChild(item.TouchHook, ComponentRemoveMode.DelayRemove);
+						item.ViewContext.View.RemoveChild(item.TouchHook, Evtero.Components.ComponentRemoveMode.Remove);
 						_pool.Return(item.Overlay);
 						_navigationStack.Unregister(item.Overlay);
 					}

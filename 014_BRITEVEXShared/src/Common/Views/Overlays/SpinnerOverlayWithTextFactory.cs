@@ -71,7 +71,7 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 					// thread.
 					_game.Platform.GameThreadEnvironment.Marshal(() =>
 					{
-						viewContext.View.RemoveChild(touchHook, ComponentRemoveMode.DelayRemove);
+						viewContext.View.RemoveChild(touchHook, Evtero.Components.ComponentRemoveMode.Remove);
 						animator.Dispose();
 						_navigationStack.Unregister(cancelHandler);
 					});

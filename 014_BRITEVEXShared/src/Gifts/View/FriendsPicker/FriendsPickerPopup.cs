@@ -6,20 +6,15 @@ using Evtero;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Graphics;
-using Evtero.Graphics.Animations;
 using Evtero.MVC;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Utils;
-using Evtero.Scene.V2.Utils;
-using Evtero.Scene.V2.Layouts;
 using BRITEVEX.Shared.Utils;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
 using SF.Common.UI.ModelView;
 using BRITEVEX.Shared.Gifts.Model;
-using Fnt = SF.Common.UI.Fonts;
-using SF.Common.UI.View;
 
 namespace BRITEVEX.Shared.Gifts.View.FriendsPicker
 {

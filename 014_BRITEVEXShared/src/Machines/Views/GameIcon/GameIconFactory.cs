@@ -1,4 +1,3 @@
-using SF.Remote.Resources;
 using BRITEVEX.Shared.Common.Model;
 
 namespace BRITEVEX.Shared.Machines.Views.GameIcon

@@ -2,7 +2,7 @@ using System;
 using System.Threading.Tasks;
 using Evtero;
 using Evtero.MVC;
-using SF.Remote.Resources;
+using Index = Evtero.MVC.Index;
 using BRITEVEX.Shared.Common.Model;
 
 namespace BRITEVEX.Shared.Machines.Views.GameIcon
@@ -89,7 +89,7 @@ namespace BRITEVEX.Shared.Machines.Views.GameIcon
     private async void LoadAsync(Index idx)
     {
       var game = GameForIndex(idx);
-      var icon = await _iconProvider.Get(game.GameModel);
+      var icon = await _iconProvider.Get(game.GameModel, System.Threading.CancellationToken.None);
       if (icon != null)
       {
         await _readyTask.Task;

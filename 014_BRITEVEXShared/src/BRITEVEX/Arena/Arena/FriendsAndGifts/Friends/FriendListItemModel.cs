@@ -1,8 +1,6 @@
 using System;
 using Evtero;
 using SF.Common.SocialNetwork;
-using SF.Common.Social;
-using BRITEVEX.Arena.Social;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 {

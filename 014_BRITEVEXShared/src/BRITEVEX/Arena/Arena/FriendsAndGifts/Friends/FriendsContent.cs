@@ -10,31 +10,12 @@ using Evtero.Scene.V2.Widgets;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
 using SF.Common.UI.ModelView;
-using SF.Common.UI.SceneStates;
+using ContentSystem.Scenes;
 using SF.Common.Network;
-using BRITEVEX.Arena.Core.Components;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.Localization;
-using BRITEVEX.Shared.Resources;
-using BRITEVEX.Shared.Scene;
 using BRITEVEX.Shared.Utils;
-using BRITEVEX.Arena.Shared.Analytics;
 using BRITEVEX.Shared.Analytics;
 using System.Collections.Generic;
-using BRITEVEX.Shared.Text;
-using BRITEVEX.Arena.Player;
-using BRITEVEX.Shared.Neptune;
-using SF.Common.Economy;
-using BRITEVEX.Arena.Models.DynamicConfig;
-using BRITEVEX.Arena.ViewModels;
-using BRITEVEX.Shared.Alert;
-using BRITEVEX.Arena.ModelView.PlayerStats;
-using BRITEVEX.Arena.ModelView.Widgets;
-using BRITEVEX.Arena.ModelView;
-using SF.Common.Social;
-using BRITEVEX.Arena.Social;
-using BRITEVEX.Shared.ModelView;
-using BRITEVEX.Arena.ModelView.Social;
 using Evtero.Ext;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
@@ -110,7 +91,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 		/// shows the no-friends state. Being async void, failures in list creation are not returned
 		/// to the caller.
 		/// </summary>
-		public async void SetData<T, K>(T[] friends) where K : IDataView<T>, IDisposableOwner {
+		public async void SetData<T, K>(T[] friends) where K : IDataView<T>, IScrollItem, IDisposableOwner {
 			if (friends != null && friends.Length > 0) {
 				// The scroll bar state is sent through the callback once the list exists, not
 				// before.

@@ -7,30 +7,10 @@ using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.UI.Controls;
-using SF.Common.UI.ModelView;
-using BRITEVEX.Arena.Core.Components;
-using BRITEVEX.Arena.Models.DynamicConfig;
-using BRITEVEX.Arena.Player;
-using BRITEVEX.Arena.ViewModels;
-using BRITEVEX.Arena.Arena.Popups;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.Alert;
-using BRITEVEX.Shared.Scene;
-using BRITEVEX.Shared.Text;
-using BRITEVEX.Shared.Localization;
-using BRITEVEX.Shared.Localization.Ext;
-using BRITEVEX.Shared.Resources;
 using BRITEVEX.Shared.Utils;
-using BRITEVEX.Arena.Shared.Analytics;
 using BRITEVEX.Shared.Analytics;
-using BRITEVEX.Arena.Arena.Components;
 using Evtero.MVC;
-using BRITEVEX.Arena.ModelView.Widgets;
-using SF.Common.Social;
-using BRITEVEX.Arena.Social;
-using BRITEVEX.Shared.ModelView;
-using BRITEVEX.Arena.ModelView.Social;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 {

@@ -1,6 +1,7 @@
 using Evtero;
 using Evtero.Components;
 using Evtero.Content;
+using Evtero.Events;
 using Evtero.Ext;
 using Evtero.MVC;
 using Evtero.Scene;
@@ -10,15 +11,6 @@ using SF.Common.Network;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
 using SF.Common.UI.ModelView;
-using SF.Common.UI.SceneStates;
-using BRITEVEX.Arena.Core.Components;
-using BRITEVEX.Arena.Models.DynamicConfig;
-using BRITEVEX.Arena.ModelView.Widgets;
-using BRITEVEX.Arena.Player;
-using BRITEVEX.Arena.ViewModels;
-using BRITEVEX.Shared.Localization;
-using BRITEVEX.Shared.Resources;
-using BRITEVEX.Shared.Text;
 using BRITEVEX.Shared.Utils;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends

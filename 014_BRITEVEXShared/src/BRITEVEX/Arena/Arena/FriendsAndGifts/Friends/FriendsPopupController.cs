@@ -6,13 +6,12 @@ using System.Linq;
 using System.Threading.Tasks;
 using Communicator.Core;
 using Core;
-using Core.Controllers.Infra.Attributes;
 using Core.Controllers.Infra.Events;
 using Evtero;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model.Gifts;
@@ -26,11 +25,7 @@ using BRITEVEX.Shared.Friends.UI;
 using BRITEVEX.Shared.Gifts.Controller;
 using BRITEVEX.Shared.Gifts.Facade;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.Login.Controllers;
-using BRITEVEX.Shared.Login.Events;
 using BRITEVEX.Shared.Navigation.Events;
-using BRITEVEX.Shared.Services.Listeners;
-using BRITEVEX.Shared.UI.Popup.HighScores;
 
 #endregion
 
@@ -188,7 +183,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                     });
 
                 if (result.IsCompleted) {
-                    // Any other result, such as NoInternet, leaves the popup open without
+                    // Any other result, such as Cancel, leaves the popup open without
                     // reloading.
                     switch (result.Result) {
                         case AquireFrindPermissionResult.Accept:
@@ -202,9 +197,9 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                             break;
                     }
 
-                    // The permission click is logged for Accept, Denied and any other
-                    // non-NoInternet result, so a failed connection is not counted as a choice.
-                    if (result.Result != AquireFrindPermissionResult.NoInternet) {
+                    // The permission click is logged for Accept and Denied, not for Cancel, so a
+                    // popup closed without a choice is not counted as one.
+                    if (result.Result != AquireFrindPermissionResult.Cancel) {
                         LogProvidePermissionsClick();
                     }
                 }
@@ -222,7 +217,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
         protected override async void OnStart() {
             // Only token logins have a social profile to load friends for; other modes show the
             // standalone view and do not load data.
-            if (this._session.LoginMode == LoginMode.Token) {
+            if (this._session.LoginMode == LoginMode.Facebook) {
                 this.LoadDataAsync();
             }
             else {
@@ -375,7 +370,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                 FirstName = friend.FirstName ?? score.first_name,
                 Level = score.level,
                 Balance = score.balance,
-                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.RecievedFreeBonus : FriendListItemModel.GiftState.Default,
+                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.SentGiftEarlier : FriendListItemModel.GiftState.None,
                 IsMe = score.sn_id == this._session.SocialNetworkProfile.Id
             };
 

@@ -1,7 +1,5 @@
 using Evtero;
 using SF.Common.SocialNetwork;
-using SF.Common.Social;
-using BRITEVEX.Arena.Social;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 {

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using BRITEVEX.Shared;
+using Core.Utils;
 
-namespace BRITEVEX.Android
+namespace Core.Http
 {
 	public static class UriUtil
 	{
@@ -85,6 +85,26 @@ namespace BRITEVEX.Android
 			}
 
 			return dictionary;
+		}
+
+		public static bool IsValidUrl(string url)
+		{
+			Uri uri;
+			return Uri.TryCreate(url, UriKind.Absolute, out uri);
+		}
+
+		/// <summary>
+		/// The scheme followed by the parameters as a query, e.g. "app://?ch=push&amp;src=mail";
+		/// the link itself when there are no parameters.
+		/// </summary>
+		public static string LinkWithSchemaFromDict(Dictionary<string, string> parameters, string link, string schema)
+		{
+			if (parameters.Count == 0)
+			{
+				return link;
+			}
+
+			return schema + "?" + string.Join("&", parameters.Select(p => Encode(p.Key) + "=" + Encode(p.Value)));
 		}
 	}
 }

@@ -1,0 +1,9 @@
+namespace BRITEVEX.Shared.Common.Model
+{
+    /// <summary>
+    /// A category of custom sound; ICustomSoundModel is typed by it.
+    /// </summary>
+    public interface ICustomSoundType
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace BRITEVEX.Shared.Payments.DeviceData
+{
+    public enum PlatformType
+    {
+        Default
+    }
+}

@@ -1,0 +1,8 @@
+using BRITEVEX.Shared.API.Model;
+
+namespace VDS.Common
+{
+    public class AmazonPushTextRequest : AuthenticatedRequestBase
+    {
+    }
+}

@@ -1,0 +1,7 @@
+namespace VDS.Common
+{
+    public enum ImageIndex
+    {
+        SocialNetwork
+    }
+}

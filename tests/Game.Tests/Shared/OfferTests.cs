@@ -1,0 +1,88 @@
+using System.Collections.Generic;
+using System.Linq;
+using System.Threading.Tasks;
+using BRITEVEX.Shared.API.Model;
+using BRITEVEX.Shared.API.Model.Lobby;
+using BRITEVEX.Shared.API.Model.PersonalOffers;
+using BRITEVEX.Shared.Common;
+using BRITEVEX.Shared.PersonalOffers.Service;
+using BRITEVEX.Shared.PiggyBank.Service;
+using BRITEVEX.Shared.Settings;
+using SF.Common;
+using Xunit;
+
+namespace Game.Tests.Shared
+{
+    public class OfferTests
+    {
+        private static ExecutionStrategies Strategies()
+        {
+            return new ExecutionStrategies(null, new AppEventAggregator(), null);
+        }
+
+        [Fact]
+        public async Task PiggyBankTakesTheServersBalanceAndRaisesEachGoalOnceTheBalanceReachesIt()
+        {
+            using (var server = new LocalServer((call, f) => SharedKit.Main("{\"balance\":600,\"piggyCap\":2000,\"goal\":1000,\"isPiggyBankPopupShown\":false}")))
+            {
+                var session = SharedKit.Session();
+                var api = SharedKit.Lobby(SharedKit.Requests(SharedKit.Config(server)), session);
+                var piggy = new PiggyBankService(new PiggyBankServiceApiWrapper(api, Strategies()), session,
+                    SharedKit.Config(server, "piggy_bank:\n  goals: [100, 50]"), new GamerSettings(new UserSettingsProvider(new Storage())));
+                var reached = new List<double>();
+                piggy.GoalReached += reached.Add;
+
+                piggy.Initialize();
+                await piggy.CompleteInitialize();
+                Assert.Equal(600, session.PiggyBankBalance);
+                Assert.Equal(2000, session.PiggyBankCap);
+                Assert.False(piggy.IsPiggyBankPopupShown);
+
+                session.PiggyBankBalance = 900;
+                session.PiggyBankBalance = 1000;
+                session.PiggyBankBalance = 1200;
+                Assert.Equal(new[] { 1000.0 }, reached);
+                Assert.Equal("getPiggyBank.do", server.Calls.Single().Key);
+            }
+        }
+
+        [Fact]
+        public async Task AnOfferIsAskedForOnlyWhenItsTriggerAndLevelFilterMatchAndTheServersAnswerBecomesActive()
+        {
+            const string offers = "{\"userInitalData\":[" +
+                "{\"offerId\":11,\"maxTransactionNumber\":1,\"offerTriggersTypeId\":[{\"triggerType\":{\"triggerType\":3}}],\"filters\":[{\"offerFilterTypeId\":\"LEVEL\",\"minValue\":5,\"maxValue\":10}]}," +
+                "{\"offerId\":12,\"maxTransactionNumber\":1,\"offerTriggersTypeId\":[{\"triggerType\":{\"triggerType\":3}}],\"filters\":[{\"offerFilterTypeId\":\"LEVEL\",\"minValue\":20,\"maxValue\":30}]}," +
+                "{\"offerId\":13,\"maxTransactionNumber\":1,\"offerTriggersTypeId\":[{\"triggerType\":{\"triggerType\":9}}],\"filters\":[{\"offerFilterTypeId\":\"TOTAL_PAYMENTS\"}]}]}";
+            using (var server = new LocalServer((call, f) =>
+            {
+                switch (call)
+                {
+                    case "get_po_initial_data.do":
+                        return SharedKit.ClientApi(offers);
+                    case "handle_triggered_event.do":
+                        return SharedKit.ClientApi("{\"offerId\":" + f["offer_ids"].Split(',')[0] + ",\"timeToFinishInSeconds\":600}");
+                    default:
+                        return SharedKit.ClientApi("{\"offerId\":0}");
+                }
+            }))
+            {
+                var session = SharedKit.Session(level: 7);
+                session.SetFeatures(new[] { new FeatureDto { featureId = (int)GameFeature.PersonalOffers } });
+                var api = SharedKit.Lobby(SharedKit.Requests(SharedKit.Config(server)), session);
+                var service = new PersonalOffersService(new PersonalOffersServiceApiWrapper(api, Strategies()), new UserOfferFilter(session), session, null);
+
+                service.Initialize();
+                await service.CompleteInitialize();
+                Assert.False(await service.TriggerOffer(TriggerType.RunOutOfCoins));
+                Assert.True(await service.TriggerOffer(TriggerType.UserLogin));
+
+                var triggered = server.Calls.Single(c => c.Key == "handle_triggered_event.do").Value;
+                Assert.Equal("11", triggered["offer_ids"]);
+                Assert.Equal(11, service.ActiveOffer.Offer.offerId);
+
+                service.CompletePurchaseOffer(true);
+                Assert.Null(service.ActiveOffer);
+            }
+        }
+    }
+}
