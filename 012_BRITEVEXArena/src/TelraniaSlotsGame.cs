@@ -10,7 +10,6 @@ using Evtero;
 using Evtero.Components;
 using Evtero.Ext;
 using Evtero.Platform;
-using Evtero.Scene.Primitives;
 using Evtero.Scene.V2;
 using Evtero.Utils;
 using RemoteResources;
@@ -25,6 +24,7 @@ using BRITEVEX.Shared.Deeplinking;
 using BRITEVEX.Shared.Settings;
 using XLog;
 using Game = Evtero.Game;
+using Unit = Evtero.Unit;
 
 namespace BRITEVEX.Arena
 {
@@ -193,7 +193,7 @@ namespace BRITEVEX.Arena
 
                 foreach (var splash in _splash)
                 {
-                    RemoveComponent(splash, ComponentRemoveMode.DisposeAndResources);
+                    RemoveComponent(splash, ComponentRemoveMode.Dispose);
                 }
 
                 _splash.Clear();
@@ -342,7 +342,7 @@ namespace BRITEVEX.Arena
 	            return;
 	        }
 
-	        _deeplinkingService.AppendLink(deeplink, LinkType.Queued);
+	        _deeplinkingService.AppendLink(deeplink, LinkType.DeepLink);
             _pendingDeeplink = null;
 	    }
     }

@@ -1,26 +1,20 @@
 using SOLMETOR.Resources.Core;
 using SF.Common.UI;
-using BRITEVEX.Shared.Reels;
 using System;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Components;
 using Evtero.Graphics;
 using Evtero.Renderers;
-using Evtero.Screens;
-using Evtero.General;
 using Evtero.Input;
 using Evtero.Scene;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Animation;
-using Evtero.Tweening;
-using Evtero.Sound;
 using Evtero.Media;
 using Evtero.Utils;
 using Evtero.Ext;
 using Evtero;
-using Evtero.Util;namespace UI.Common
+namespace UI.Common
 {
     /// <summary>
     /// Binds this control to the scene file named in the attribute; every element looked up in

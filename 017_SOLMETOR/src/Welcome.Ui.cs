@@ -3,32 +3,24 @@ using SF.Common.Network;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
 using BRITEVEX.Shared.Loyalty;
-using BRITEVEX.Shared.Reels;
 using BRITEVEX.Shared.TotalRewardsSocial.UI;
 using System;
 using System.Collections.Generic;
 using System.Globalization;
 using Evtero.Content;
-using Evtero.Encoding;
 using Evtero.Events;
 using Evtero.Components;
 using Evtero.Graphics;
-using Evtero.Net;
 using Evtero.Renderers;
-using Evtero.Screens;
-using Evtero.General;
 using Evtero.Input;
 using Evtero.Scene;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Animation;
-using Evtero.Tweening;
-using Evtero.Sound;
 using Evtero.Media;
 using Evtero.Utils;
 using Evtero.Ext;
 using Evtero;
-using Evtero.Util;namespace UI.Common
+namespace UI.Common
 {
     /// <summary>
     /// Scene resource for the welcome popup; element ids below must match that scene.
@@ -83,11 +75,11 @@ using Evtero.Util;namespace UI.Common
             // the prize is still scaled by the multiplier below.
             if (userState == "NEW_TELRANIA_USER") {
                 Modes_Default();
-            } else if (isTrsEnabled && loyaltyStatus != LoyaltyStatus.Initial) {
+            } else if (isTrsEnabled && loyaltyStatus != LoyaltyStatus.Bronze) {
                 // Tier visuals are shown unless the player is VIP with a positive boost sum; in
                 // that case, and when the loyalty feature is off or the status is Initial, no mode
                 // event is sent here.
-                if (loyaltyStatus != LoyaltyStatus.Vip || loyaltyService.StatusBoostFactorSum <= 0) {
+                if (loyaltyStatus != LoyaltyStatus.BlackDiamond || loyaltyService.StatusBoostFactorSum <= 0) {
                     Modes_Trs();
                     // The tier is passed to the TRS element as its state-machine state name, so
                     // ToSolmetorState must produce a name the scene defines.

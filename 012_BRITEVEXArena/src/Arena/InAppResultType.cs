@@ -11,6 +11,10 @@ namespace BRITEVEX.Arena.Arena
 
         OpenTournamania,
 
-        OpenMachine
+        OpenMachine,
+
+        FbInvite,
+
+        FreeSpinAward
     }
 }

@@ -17,8 +17,8 @@ using DynamicConfig;
 namespace BRITEVEX.Arena.BootstrapperModules {
 	/// <summary>
 	/// Registers the download, storage, verification and update services for remote resource
-	/// bundles. Most are shared per Arena lifetime scope, so resolving them outside a scope tagged
-	/// GameScope.Arena fails in Autofac.
+	/// bundles. Most are shared per Authenticated lifetime scope, so resolving them outside a scope tagged
+	/// GameScope.Authenticated fails in Autofac.
 	/// </summary>
 	public class RemoteResourcesModule : Module {
 		/// <summary>
@@ -104,58 +104,58 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 					.WithParameter(ResolvedParameter.ForNamed<ThreadWithContext>("RemoteResourceManagerSync"))
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceManager<int, RemoteResource>>("RemoteResourceManager"))
 					.As<IRemoteResourceManager<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Base remote resource manager
 			builder.RegisterType<RemoteResourceManager<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.AsSelf()
 					.Named<IRemoteResourceManager<int, RemoteResource>>("RemoteResourceManager")
-					.InstancePerMatchingLifetimeScope(GameScope.Arena).ExternallyOwned();
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated).ExternallyOwned();
 
 			// ExternallyOwned means ending the Arena scope does not dispose the queue. Whoever
 			// holds it must release it. It uses the same sync thread as the manager decorator.
 			builder.RegisterType<RemoteResourceDownloadQueue<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<ThreadWithContext>("RemoteResourceManagerSync"))
-					.InstancePerMatchingLifetimeScope(GameScope.Arena).ExternallyOwned();
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated).ExternallyOwned();
 
 			// Progress reporter
 			builder.RegisterType<ProgressReporter<int>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Downloader
 			builder.RegisterType<RemoteResourceDownloader<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Resources provider
-			if(SYDENOR.Common.RemoteResourcesMode.IsExperimental)
+			if(SF.Common.RemoteResourcesMode.IsExperimental)
 				builder.RegisterType<RemoteResourceProviderExperimental>()
 						.AsSelf()
 						.As<IRemoteResourceProvider<int, RemoteResource>>()
-						.InstancePerMatchingLifetimeScope(GameScope.Arena);
+						.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 			else
 				builder.RegisterType<RemoteResourceProvider>()
 						.AsSelf()
 						.As<IRemoteResourceProvider<int, RemoteResource>>()
-						.InstancePerMatchingLifetimeScope(GameScope.Arena);
+						.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Bundle initializer
 			builder.RegisterType<RemoteResourceBundleInitializer>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.AsSelf()
 					.As<IRemoteResourceBundleInitializer<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Bundle updater
 			builder.RegisterType<RemoteResourceBundleUpdater>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.As<IRemoteResourceBundleUpdater<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Bundle repository
 			builder.RegisterType<RemoteResourceBundleRepository<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Exposed both as the typed interface and under the name "RemoteResourceStorage".
 			// Several registrations above resolve it by that name, so the name must stay in step
@@ -164,7 +164,7 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 					.WithParameter(ResolvedParameter.ForNamed<IDirectory>("RemoteResourcesDirectory"))
 					.As<IRemoteResourceStorage<ResourceFileDescription>>()
 					.Named<IRemoteResourceStorage>("RemoteResourceStorage")
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Remote resources settings
 			builder.RegisterType<RemoteResourceSettings>()
@@ -172,17 +172,17 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 						(pi, ctx) => (ctx.Resolve<Core.Settings.IKeyValueStorage>(new TypedParameter(typeof(IDirectory),
 							ctx.ResolveNamed<IDirectory>("RemoteResourcesSettingsDirectory")))))
 					.As<IRemoteResourceSettings<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Resource verifier
 			builder.RegisterType<RemoteResourceVerifier>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.As<IRemoteResourceVerifier>()
-					.InstancePerMatchingLifetimeScope(GameScope.Arena);
+					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Kept as a single instance for the whole container, unlike the Arena-scoped services
 			// that use it.
-			builder.RegisterType<VersionComparer>()
+			builder.RegisterType<BRITEVEX.Shared.Machines.Logic.VersionComparer>()
 					.As<IVersionComparer<RemoteResource>>()
 					.SingleInstance();
 		}

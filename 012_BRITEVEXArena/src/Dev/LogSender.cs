@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Net.Http;
 using System.Threading.Tasks;
-using SYDENOR.Common.Logging;
+using SF.Common.Logging;
 using XLog;
 
 namespace BRITEVEX.Arena.Dev

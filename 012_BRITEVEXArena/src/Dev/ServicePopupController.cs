@@ -8,12 +8,11 @@ using Core.Http.Dev;
 using Facebook.Common;
 using Evtero;
 using Evtero.Ext;
-using SYDENOR.Common.Controllers.Infra;
-using SYDENOR.Common.DebugInfo;
-using SYDENOR.Common.Logging;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.UI.ModelView;
-using SYDENOR.Common.UI.ModelView.Behaviors;
+using SF.Common.Controllers.Infra;
+using SF.Common.DebugInfo;
+using SF.Common.Logging;
+using SF.Common.UI;
+using SF.Common.UI.ModelView;
 using BRITEVEX.Arena.Dev.UI;
 using BRITEVEX.Arena.Load;
 using BRITEVEX.Shared;
@@ -24,6 +23,7 @@ using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.UI;
 using XLog;
+using Unit = Evtero.Unit;
 
 namespace BRITEVEX.Arena.Dev
 {
@@ -34,7 +34,7 @@ namespace BRITEVEX.Arena.Dev
     public class ServicePopupController : SendLogsController
     {
         private readonly UIFactory _uiFactory;
-        private readonly Game _game;
+        private readonly Evtero.Game _game;
         private readonly IDebugDisplay _debugDisplay;
         private readonly IDeviceInfo _deviceInfo;
         private readonly IOverlayFactory _overlayFactory;
@@ -47,7 +47,7 @@ namespace BRITEVEX.Arena.Dev
 
         public ServicePopupController(
             UIFactory uiFactory,
-            Game game,
+            Evtero.Game game,
             IDebugDisplay debugDisplay,
             IDeviceInfo deviceInfo,
             IOverlayFactory overlayFactory,

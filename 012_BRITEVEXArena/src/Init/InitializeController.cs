@@ -1,14 +1,11 @@
 using System;
 using Evtero;
 using SF.Common.Controllers.Infra;
-using SF.Common.IO.AssetStorage.Bundle;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Assets;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Game;
 using BRITEVEX.Shared.Machines;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.Social;
 
 namespace BRITEVEX.Arena.Init
 {

@@ -5,23 +5,16 @@ using Evtero;
 using Evtero.Input;
 using Evtero.Scene.V2;
 using SF.Common.Controllers.Infra;
-using SF.Common.Controllers.Infra.Openable;
-using SF.Common.Dialogs;
 using SF.Common.SocialNetwork;
-using SF.Common.SocialTypes;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
-using SF.Common.UI.ViewContext.Builder;
 using BRITEVEX.Arena.Arena.AgeGate;
-using BRITEVEX.Arena.Arena.Common.Popups;
 using BRITEVEX.Arena.Load;
 using BRITEVEX.Arena.Login;
-using BRITEVEX.Arena.Settings;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Economy.Inventory;
 using BRITEVEX.Shared.Settings;
 using XLog;
 
@@ -33,7 +26,7 @@ namespace BRITEVEX.Arena.Init
   /// </summary>
   public abstract class RootController : ControllerBase
   {
-    private static readonly Logger Log = LogManager.Default.GetLogger(typeof(RootController).Name);
+    protected static readonly Logger Log = LogManager.Default.GetLogger(typeof(RootController).Name);
 
     protected readonly ControllerFactory _controllerContext;
     protected readonly IOverlayFactory _loadingOverlayFactory;
@@ -129,16 +122,13 @@ namespace BRITEVEX.Arena.Init
 
     /// <summary>
     /// Game scopes are children of the auth scope, and the others are children of the root scope.
-    /// The new scope registers itself so that resolved components get this scope rather than the
-    /// parent.
+    /// Components resolved in the new scope get this scope rather than the parent as their
+    /// ILifetimeScope.
     /// </summary>
     protected ILifetimeScope StartNewScope(GameScope scope)
     {
       var parentScope = scope == GameScope.Game ? _authScope : _rootScope;
       var currentScope = parentScope.BeginLifetimeScope(scope);
-      var builder = new ContainerBuilder();
-      builder.RegisterInstance(currentScope).As<ILifetimeScope>().As<IComponentContext>();
-      builder.Update(currentScope.ComponentRegistry);
 
       return currentScope;
     }
@@ -169,7 +159,7 @@ namespace BRITEVEX.Arena.Init
     {
       await RunSafe(async () =>
       {
-        _authScope = StartNewScope(GameScope.Auth);
+        _authScope = StartNewScope(GameScope.Authenticated);
         AgeGateResult ageGateResult = AgeGateResult.AccessDenied;
 
         var ageGateController = result.Controller;
@@ -206,7 +196,7 @@ namespace BRITEVEX.Arena.Init
 
     protected async Task OpenLoginAfterLoading(LoadResult result)
     {
-      var newAuthScope = StartNewScope(GameScope.Auth);
+      var newAuthScope = StartNewScope(GameScope.Authenticated);
       var prevScope = _authScope;
       LoginController login;
 

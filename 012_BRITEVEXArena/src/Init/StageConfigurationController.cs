@@ -11,7 +11,6 @@ using SF.Common.Logging;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using BRITEVEX.Arena.Dev.UI;
-using BRITEVEX.Arena.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Notifications;

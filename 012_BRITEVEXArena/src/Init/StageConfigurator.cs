@@ -88,7 +88,7 @@ namespace BRITEVEX.Arena.Init
 
 		private async Task<Stream> GetConfigBytes(string url, CancellationToken stopToken)
 		{
-			var builder = new UriQueryBuilder(url);
+			var builder = new Facebook.Common.UriQueryBuilder(url);
 			// A random query argument defeats intermediate caches, together with the no-cache
 			// headers.
 			builder.AppendArgument("rnd", new Random().Next(int.MaxValue));

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using System.Threading;
-using SF.Common.Info;
 
 namespace BRITEVEX.Arena.Load
 {

@@ -2,7 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using AdxService;
+using static BRITEVEX.Arena.Load.AdxService;
 using Communicator.Core;
 using Core;
 using InAppPurchases;
@@ -20,7 +20,8 @@ using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using SF.Common.Utils;
-using SF.Common.Utils.TasksGraph;
+using Core.Utils;
+using Core.Utils.TasksGraph;
 using BRITEVEX.Arena.Game;
 using BRITEVEX.Arena.Login;
 using BRITEVEX.Arena.Login.UI;
@@ -46,12 +47,15 @@ using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.PersonalOffers.Service;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
+using XLog;
 
 namespace BRITEVEX.Arena.Load
 {
     public class LoadController : ControllerWithResultBase<LoadResult>
     {
         internal class InitPersonalOffersServiceResult { }
+
+        private static readonly Logger Log = LogManager.Default.GetLogger(typeof(LoadController).Name);
 
         private const string RenvatraPageId = "YOUR_FACEBOOK_PAGE_ID";
 
@@ -71,7 +75,7 @@ namespace BRITEVEX.Arena.Load
         readonly ViewContext.Factory _viewContextFactory;
         readonly LocalNotificationsScheduler _localNotificationsScheduler;
         readonly Lazy<Session> _adxServiceLazy;
-        readonly Lazy<global::AdxService.Root> _adxServiceRootLazy;
+        readonly Lazy<AdxService.Root> _adxServiceRootLazy;
         readonly PersonalOffersService _personalOffersService;
         readonly TrsService _trsService;
         readonly WelcomeScreenSettings _welcomeScreenSettings;
@@ -118,7 +122,7 @@ namespace BRITEVEX.Arena.Load
             TrsService trsService,
             WelcomeScreenSettings welcomeScreenSettings,
             Lazy<Session> adxServiceLazy,
-            Lazy<global::AdxService.Root> adxServiceRootLazy,
+            Lazy<AdxService.Root> adxServiceRootLazy,
             PersonalOffersService personalOffersService,
             Lazy<INotificationService> notificationServiceLazy,
             LoyaltyService loyaltyService,
@@ -377,7 +381,7 @@ namespace BRITEVEX.Arena.Load
             loadingTasksGraph.Node("Get MegaBonus Info")
                 .Result(() =>
                 {
-                    return _bonusApi.GetMegaBonus(BonusType.SpinMuchBonus);
+                    return _bonusApi.GetMegaBonus(BonusType.MegaBonus);
                 });
 
             // Waits on the user info even though the lambda does not use it, so features are
@@ -539,8 +543,8 @@ namespace BRITEVEX.Arena.Load
                 .Result((features, fullGamesInfo, userInfo) =>
                 {
                     // In maintenance the service is only flagged and Initialize is skipped.
-                    if (_gameSession.IsFeatureEnabled(GameFeature.TrsMaintenance) ||
-                        _gameSession.IsFeatureEnabled(GameFeature.RewardsMaintenance))
+                    if (_gameSession.IsFeatureEnabled(GameFeature.TrsInMaintenance) ||
+                        _gameSession.IsFeatureEnabled(GameFeature.TrsProxyInMaintenance))
                     {
                         _trsService.IsMaintenance = true;
                         {

@@ -1,5 +1,4 @@
 using SF.Common.Controllers.Infra;
-using BRITEVEX.Arena.Login.Controllers;
 
 namespace BRITEVEX.Arena.Load
 {

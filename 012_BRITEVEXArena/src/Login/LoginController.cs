@@ -2,6 +2,8 @@ using Communicator.Core;
 using Core;
 using Evtero;
 using Evtero.Scene.V2;
+using Facebook.Common;
+using Unit = Evtero.Unit;
 using System;
 using System.Threading.Tasks;
 using XLog;
@@ -9,7 +11,7 @@ using SF.Common.Controllers.Infra;
 using SF.Common.Env;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using SF.Common.UI.ViewContext;
 using SF.Common.Logging;
 using BRITEVEX.Shared.Login;
@@ -56,6 +58,7 @@ namespace BRITEVEX.Arena.Login
         private readonly DeeplinkingService _deeplinkingService;
         private readonly IGenericPopupControllerUIFactory _genericPopupUiFactory;
         private readonly SoftUpdateReminderService _softUpdateReminderService;
+        private readonly IFacebook _facebook;
         private readonly IOverlayFactory _overlayFactory;
         private readonly ExecutionStrategies _executionStrategies;
 
@@ -102,7 +105,8 @@ namespace BRITEVEX.Arena.Login
                                 SessionTrackingService sessionTrackingService,
                                 DeeplinkingService deeplinkingService,
                                 IGenericPopupControllerUIFactory genericPopupUiFactory,
-                                SoftUpdateReminderService softUpdateReminderService)
+                                SoftUpdateReminderService softUpdateReminderService,
+                                IFacebook facebook)
         {
             _socialNetwork = socialNetwork;
             _applicationMarketplace = applicationMarketplace;
@@ -122,6 +126,7 @@ namespace BRITEVEX.Arena.Login
             _deeplinkingService = deeplinkingService;
             _genericPopupUiFactory = genericPopupUiFactory;
             _softUpdateReminderService = softUpdateReminderService;
+            _facebook = facebook;
         }
 
         public override bool HasFastInitialization { get { return true; } }
@@ -239,7 +244,7 @@ namespace BRITEVEX.Arena.Login
 
             ShowLoginScreen();
 
-            await Task.FromResult(GenericPopupResult.Yes);
+            await Task.FromResult(GenericPopupResult.FirstButton);
         }
 
         #endregion
@@ -265,6 +270,18 @@ namespace BRITEVEX.Arena.Login
         #endregion
 
         #region Process deferred deep link
+
+        /// <summary>
+        /// Hands the link the app was installed through to the deep-link queue.
+        /// </summary>
+        private async Task ProcessDeferredDeepLink()
+        {
+            var link = await ReturnOnRecoverableException(() => _facebook.FetchDeferredAppLinkData());
+            if (!string.IsNullOrEmpty(link))
+            {
+                _deeplinkingService.AppendLink(link, LinkType.DeferredDeeplink);
+            }
+        }
 
         /// <summary>
         /// An empty string stands for a failed lookup, so recoverable errors here do not stop the

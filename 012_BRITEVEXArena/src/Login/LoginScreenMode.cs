@@ -16,5 +16,14 @@ namespace BRITEVEX.Arena.Login
         ForceSocialLogin,
 
         RemoteRsourceDownloadLowSpaceError,
+
+        /// <summary>
+        /// The modes the login is reopened in after a failed load.
+        /// </summary>
+        Standard = Normal,
+
+        ErrorStrict = LetUserChooseAfterError,
+
+        InitiatingGame = RemoteRsourceDownloadLowSpaceError,
     }
 }

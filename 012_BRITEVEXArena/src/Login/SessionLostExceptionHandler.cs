@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using SF.Common.SocialNetwork;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.Login;

@@ -1,5 +1,6 @@
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Settings;
+using BRITEVEX.Shared.TotalRewardsSocial.Service;
 
 namespace BRITEVEX.Arena.Login
 {
@@ -16,9 +17,9 @@ namespace BRITEVEX.Arena.Login
 
         public bool WelcomeScreenShouldBeShown
         {
-            // && binds tighter than ||, so a Reopen session shows the screen whether or not it was
+            // && binds tighter than ||, so a Welcome session shows the screen whether or not it was
             // seen or this is a first login.
-            get { return !_gamerSettings.HasSeenWelcomeScreen.Value && _gameSession.IsFirstLogin || _gameSession.SessionType == SessionManagment.SessionType.Reopen; }
+            get { return !_gamerSettings.HasSeenWelcomeScreen.Value && _gameSession.IsFirstLogin || _gameSession.SessionType == SessionTypes.Welcome; }
         }
     }
 }

@@ -14,7 +14,6 @@ namespace SOLMETOR
     using SF.Common;
     using SF.Common.Controllers.Infra;
     using SF.Common.Resources;
-    using SF.Common.Settings;
     using BRITEVEX.Arena;
     using BRITEVEX.Arena.Init;
     using BRITEVEX.Shared;

@@ -12,18 +12,18 @@ using SOLMETOR.Areas.MachineScreen.LevelUp;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
 using SOLMETOR.Areas.PaymentPage;
 using SOLMETOR.Areas.RateUs;
-using SOLMETOR.Areas.Social.SocialEvents;
+using static SOLMETOR.Areas.Social.SocialEvents;
 using SOLMETOR.Controllers.Events;
 using SOLMETOR.Controllers.Game;
 using SOLMETOR.Controllers.Machine;
 using SOLMETOR.LobbyScreen;
 using DynamicConfig;
 using Evtero;
+using Evtero.Components;
 using Evtero.Ext;
 using Evtero.Ext.Scene;
 using Evtero.Scene;
 using Evtero.Scene.V2;
-using Evtero.Scene.XmlParser;
 using RemoteResources;
 using SF.Common;
 using SF.Common.Controllers.Infra;
@@ -35,17 +35,14 @@ using BRITEVEX.Arena.Arena.Arena;
 using BRITEVEX.Arena.Init;
 using BRITEVEX.Arena.Load;
 using BRITEVEX.Arena.Login;
-using BRITEVEX.Arena.ReturnToLogin;
 using BRITEVEX.Machines.Tournamania.Controllers;
-using BRITEVEX.Machines.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.API.Model.PersonalOffers;
-using BRITEVEX.Shared.Channels;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers.Events;
+using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Shared.Deeplinking;
 using BRITEVEX.Shared.Friends;
 using BRITEVEX.Shared.LikeUs;
@@ -53,7 +50,6 @@ using BRITEVEX.Shared.Machines.Logic;
 using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.RateUs;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.Social.Model;
 using BRITEVEX.Shared.Utils;
 using UI.Common;
 using VDS.Core.Cooldown;
@@ -203,7 +199,7 @@ namespace SOLMETOR
         private readonly DeeplinkingService _deeplinkingService;
         private readonly RootEventAggregator _rootEventAggregator;
         private readonly InvisibleOverlayFactory _invisibleOverlayFactory;
-        private readonly EventStreaming.IEventStreaming _eventStreaming;
+        private readonly SF.Common.EventStreaming.IEventStreaming _eventStreaming;
         private bool _isResumed = false;
         private IDisposable _appResumeWeakSubscribe;
         private GameTimer _pushNotificationTimer;
@@ -237,7 +233,7 @@ namespace SOLMETOR
             DeeplinkingService deeplinkingService,
             BRITEVEX.Arena.Load.InitConfigurator initialization, RootEventAggregator rootEventAggregator,
             InvisibleOverlayFactory invisibleOverlayFactory,
-            EventStreaming.IEventStreaming eventStreaming)
+            SF.Common.EventStreaming.IEventStreaming eventStreaming)
             : base(game, rootScope, controllerContext, loadingOverlayFactory, appSettings, viewContextFactory,
                 applicationSettingsProvider)
         {
@@ -504,7 +500,7 @@ namespace SOLMETOR
 
                 // An active room tutorial, or a received update reward, forces the lobby to show
                 // instead of auto-opening a machine.
-                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Received)
+                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Ready)
                 {
                     gameIdToStart = -1;
                 }
@@ -569,7 +565,7 @@ namespace SOLMETOR
 
                         if (_bottomPanel.Parent != null)
                         {
-                            Canvas.RemoveChild(_bottomPanel, ComponentRemoveMode.WithoutDispose);
+                            Canvas.RemoveChild(_bottomPanel, ComponentRemoveMode.Remove);
                         }
 
                         _arenaController.GameIdToStart = gameIdToStart;
@@ -593,7 +589,7 @@ namespace SOLMETOR
 
                         if (!goToCasinoOnLogin)
                         {
-                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.Default, destination);
+                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.ReturnToLobby, destination);
                             await offerShowTask;
 
                             await _arenaController.ShowGoldenSpinRecovery();
@@ -637,7 +633,7 @@ namespace SOLMETOR
                                         await CooldownHelper.Call(btLobbyDestinationTrigger,
                                             VDS.Core.Cooldown.TriggerType.BackToLobby,
                                             cooldownSettings[VDS.Core.Cooldown.TriggerType.BackToLobby],
-                                            () => _arenaController.ProcessEmailReminder(LobbyController.Source.EnterToLobby));
+                                            () => _arenaController.ProcessEmailReminder(ArenaController.Source.EnterToLobby));
                                 }
 
                                 if (isLikeUsShown)
@@ -663,7 +659,7 @@ namespace SOLMETOR
                         if (tutorialRoomPosition != -1)
                         {
                             await _arenaController.ShowRoomTutorial(
-                                gameSession.IsFeatureEnabled(GameFeature.ShowRoomTutorialOnlyOnce),
+                                gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRoomForExisting),
                                 tutorialRoomPosition);
 
                             tutorialRoomPosition = -1;
@@ -682,7 +678,7 @@ namespace SOLMETOR
                         // The loop waits here until the user picks a machine in the lobby.
                         GameSelectResult select = await _arenaController.GameSelected;
 
-                        if (select.Type == GameSelectResult.ActionType.GoToHellClub)
+                        if (select.Type == GameSelectResult.ActionType.Logout)
                         {
                             break;
                         }
@@ -832,7 +828,7 @@ namespace SOLMETOR
                     IDisposable appResumeSubscription = _rootEventAggregator.AppResumed.WeakSubscribe(this, (o, v) =>
                     {
                         _pushNotificationTimer?.Stop();
-                        _pushNotificationTimer = new GameTimer(PushNotificationWaitTime, GameTimer.TimerMode.Once);
+                        _pushNotificationTimer = new GameTimer(PushNotificationWaitTime, GameTimer.TimerMode.OnlyOnce);
                         _pushNotificationTimer.Elapsed += () =>
                         {
                             _isPushNotificationsActive = false;
@@ -894,7 +890,7 @@ namespace SOLMETOR
                         // coupon.
                         RateUsReason reason = await rateUsService.BackToLobby();
 
-                        if (RateUsReason.RateUsOpenedWithCoupon != reason)
+                        if (RateUsReason.None == reason)
                         {
                             await likeUsService.BackToLobby();
                         }
@@ -1051,7 +1047,7 @@ namespace SOLMETOR
             else if (result.Type == DeeplinkResultType.OpenPaymentPage)
             {
                 await _authScope.Resolve<OpenPaymentPageCommand>().Execute(this,
-                    TransactionSourceType.BackToAppDeeplink,
+                    TransactionSourceType.ViaDeepLinking,
                     StopToken);
             }
 
@@ -1106,7 +1102,7 @@ namespace SOLMETOR
             else if (result.Type == DeeplinkResultType.OpenPaymentPage)
             {
                 await _authScope.Resolve<OpenPaymentPageCommand>().Execute(this,
-                    TransactionSourceType.BackToAppDeeplink,
+                    TransactionSourceType.ViaDeepLinking,
                     StopToken);
             }
 
@@ -1168,7 +1164,7 @@ namespace SOLMETOR
                 // The new auth scope is built and the login controller created first. Only then
                 // are the old controllers removed and the old scope disposed, so that nothing
                 // keeps using a disposed scope.
-                ILifetimeScope scope = StartNewScope(GameScope.Auth);
+                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
                 ILifetimeScope prevScope = _authScope;
 
                 LoginController controller = await _controllerContext.CreateEx<LoginController>(scope)
@@ -1199,14 +1195,14 @@ namespace SOLMETOR
             {
                 // Only a previous social login triggers a server logout. The last login type is
                 // switched to Guest before that logout.
-                var wasLogined = ((LoginMode)_appSettings.LastLoginType == LoginMode.FBLogin);
+                var wasLogined = ((LoginMode)_appSettings.LastLoginType == LoginMode.Facebook);
 
-                ILifetimeScope scope = StartNewScope(GameScope.Auth);
+                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
                 ILifetimeScope prevScope = _authScope;
 
                 if (wasLogined)
                 {
-                    _appSettings.LastLoginType.Value = LoginMode.Guest;
+                    _appSettings.LastLoginType.Value = LoginMode.Standalone;
                     await Logout();
                 }
 
@@ -1262,7 +1258,7 @@ namespace SOLMETOR
 
             using (IDisposable overlay = _loadingOverlayFactory.Show(ViewContext))
             {
-                ILifetimeScope scope = StartNewScope(GameScope.Auth);
+                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
                 ILifetimeScope prevScope = _authScope;
 
                 var controller = await _controllerContext.CreateEx<SOLMETOR.Areas.MachineScreen.Login.SettingsLoginController>(scope)

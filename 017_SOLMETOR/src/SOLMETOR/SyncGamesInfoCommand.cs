@@ -8,7 +8,7 @@ namespace SOLMETOR
     using Newtonsoft.Json;
     using SF.Common;
     using SF.Common.UI;
-    using SF.Common.Utils;
+    using global::Core.Utils;
     using BRITEVEX.Shared.API;
     using BRITEVEX.Shared.API.Model.Lobby;
     using BRITEVEX.Shared.Common;

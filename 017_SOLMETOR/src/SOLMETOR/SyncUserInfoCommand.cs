@@ -3,7 +3,7 @@ namespace SOLMETOR
     using System;
     using System.Threading.Tasks;
     using SF.Common;
-    using SF.Common.Utils;
+    using global::Core.Utils;
     using BRITEVEX.Shared.API;
     using BRITEVEX.Shared.Common;
     using BRITEVEX.Shared.Common.Model;

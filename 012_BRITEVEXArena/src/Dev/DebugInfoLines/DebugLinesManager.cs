@@ -1,7 +1,6 @@
 using System;
 using System.Linq;
 using SF.Common.DebugInfo;
-using Evtero.Services;
 
 namespace BRITEVEX.Arena.Dev.DebugInfoLines
 {

@@ -12,7 +12,7 @@ namespace BRITEVEX.Arena.Dev.DebugInfoLines
 	{
 		private const string Format = "Batches: {0} FPS: {1:N1} OD:{2:F1}";
 
-		public FpsDebugLine(int priority, Game game) : base(priority, updateAfter: 10)
+		public FpsDebugLine(int priority, Evtero.Game game) : base(priority, updateAfter: 10)
 		{
 			_game = game;
 			_samplesPassed = 0;
@@ -57,7 +57,7 @@ namespace BRITEVEX.Arena.Dev.DebugInfoLines
 			_samplesPassed = 0;
 		}
 
-		private readonly Game _game;
+		private readonly Evtero.Game _game;
 		private readonly DoubleTimingsCounter _doubleTimingsCounter;
 		private int _samplesPassed;
 		private TimeSpan _previousSpan;

@@ -2,7 +2,6 @@ using System;
 using SF.Common.DebugInfo;
 using BRITEVEX.Shared.Common;
 using Evtero;
-using Evtero.Services;
 using Evtero.Utils;
 
 namespace BRITEVEX.Arena.Dev.DebugInfoLines

@@ -3,7 +3,6 @@ using BRITEVEX.Shared.Common;
 using Evtero;
 using Evtero.Graphics;
 using Evtero.Platform;
-using Evtero.Services;
 using Evtero.Utils;
 
 namespace BRITEVEX.Arena.Dev.DebugInfoLines

@@ -1,12 +1,9 @@
 using Evtero;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.UI.ComponentModel;
-using SYDENOR.Common.UI.ModelView;
-using SYDENOR.Common.UI.ModelView.DataSelection;
+using SF.Common.UI;
+using SF.Common.UI.ModelView;
 using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using BRITEVEX.Arena.ViewModel;
 
 
 namespace BRITEVEX.Arena.Dev.UI

@@ -1,7 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
-using SYDENOR.Common.UI;
-using SYDENOR.Common.UI.ModelView;
+using SF.Common.UI;
+using SF.Common.UI.ModelView;
 using Evtero;
 using Evtero.Content;
 using Evtero.MVC;

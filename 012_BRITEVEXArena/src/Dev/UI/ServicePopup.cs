@@ -7,7 +7,6 @@ using Evtero.Content;
 using Evtero.Events;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using SF.Common.Attributes;
 using SF.Common.UI;
 using BRITEVEX.Shared.Gifts.View;
 using BRITEVEX.Shared.Utils;

@@ -3,7 +3,6 @@ using Evtero.Components;
 using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using SF.Common.Attributes;
 using SF.Common.UI;
 using BRITEVEX.Shared.Payments.Service;
 

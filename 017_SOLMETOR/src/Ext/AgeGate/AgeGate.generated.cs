@@ -4,7 +4,6 @@ using SOLMETOR.Resources.Core;
 using Evtero;
 using Evtero.Content;
 using Evtero.Events;
-using Evtero.Scene.StateMachine;
 using SF.Common.Resources;
 
 using SF.Common.UI;

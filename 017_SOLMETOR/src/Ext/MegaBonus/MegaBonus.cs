@@ -5,7 +5,6 @@ using SOLMETOR.Core.RotatingSectors;
 using SOLMETOR.Resources.Core;
 using Evtero;
 using Evtero.Actions;
-using Evtero.Actions.Library;
 using Evtero.Components;
 using Evtero.Content;
 using Evtero.Events;
@@ -340,7 +339,7 @@ namespace Ext.MegaBonus
             {
               Mode_TRS_TextMode_Option2();
 
-              if (socialStatus != LoyaltyStatus.Vip)
+              if (socialStatus != LoyaltyStatus.BlackDiamond)
               {
                 Mode_TRS_StatusSymbol_ShowSymbol();
                 BlackDiamondValueText.Visible = false;
@@ -360,14 +359,14 @@ namespace Ext.MegaBonus
           
           
 
-           var bronze = loyaltyService.GetBenefitRealValue(LoyaltyStatus.Free, LoyaltyBenefit.Luck);
+           var bronze = loyaltyService.GetBenefitRealValue(LoyaltyStatus.Bronze, LoyaltyBenefit.TRSMegaBonusMultiplier);
            var benefitBronzeText = GetBenefitText(bronze);
-           var benefitSilverText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Silver, LoyaltyBenefit.Luck));
-           var benefitGoldText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Gold, LoyaltyBenefit.Luck));
-           var benefitPlatinumText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Platinum, LoyaltyBenefit.Luck));
-           var benefitDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Diamond, LoyaltyBenefit.Luck));
-           var benefitRoyalDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.RoyalDiamond, LoyaltyBenefit.Luck));
-           var benefitBlackDiamond = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Vip, LoyaltyBenefit.Luck));
+           var benefitSilverText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Silver, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitGoldText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Gold, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitPlatinumText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Platinum, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Diamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitRoyalDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.RoyalDiamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitBlackDiamond = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.BlackDiamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
 
           // A zero Free-tier luck value is replaced by a fixed "10%", which, unlike the other
           // texts, has no plus sign.
@@ -385,7 +384,7 @@ namespace Ext.MegaBonus
            // Current player's luck as a bare percentage number without a sign or "%", for example
            // 0.15 gives "15". Double formatting may show many digits for values like 0.07.
            StatusBonus.EditedLine.Text =
-                    (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.Luck) * 100).ToString();
+                    (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.TRSMegaBonusMultiplier) * 100).ToString();
            }
         }
 

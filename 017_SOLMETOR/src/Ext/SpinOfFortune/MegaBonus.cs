@@ -582,7 +582,7 @@ namespace Ext.SpinOfFortune
 		public void Start()
 		{
 			_isStarted = true;
-			_rLightBegin.Stop();
+			_rLightBegin.Stop(0);
 			_rLightEnd.Start();
 
 			(_mode.StateMachine.FindStateById("disappearance").EnterAction).Done += () => Disappeared();
@@ -619,7 +619,7 @@ namespace Ext.SpinOfFortune
 		/// </summary>
 		public void Stop(int sector)
 		{
-			_rLightEnd.Stop();
+			_rLightEnd.Stop(0);
 			_rotating.Stop((sector - _offset + SectorsCount) % SectorsCount);
 		}
 
@@ -702,7 +702,7 @@ namespace Ext.SpinOfFortune
 				_socialStatus = loyaltyService.SocialStatus;
 				var verticalOffset = loyaltyStatusList.IndexOf(_socialStatus);
 				// Offset for Diamond because statuses is not enum
-				if (_socialStatus >= LoyaltyStatus.DiamondCard)
+				if (_socialStatus >= LoyaltyStatus.Diamond)
 					verticalOffset++;
 
 				/* This code snippet is necessary if we want to hide the status of higher levels by VIP and Diamond.
@@ -719,7 +719,7 @@ namespace Ext.SpinOfFortune
 				for (var i = 0; i < 5; i++)
 				{
 					var loyalty = trsCurrentState[i];
-					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.SocialBoostSpin);
+					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.TRSMegaBonusMultiplier);
 					var svg = loyalty.ToSolmetorState();
 					var trsStatus = _tRS.FindById<SceneObject>(string.Format("TrsStatus{0}", i));
 					if (_socialStatus == loyalty)
@@ -788,7 +788,7 @@ namespace Ext.SpinOfFortune
 		{
 			_infoPanelMode.PostTrsEvent(new ParamEvent<string>(loyaltyService.SocialStatus.ToSolmetorState()));
 			// The benefit fraction is scaled to percent, for example 0.3 becomes 30.
-			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.SocialBoostSpin) * 100).ToCommaSeparatedString();
+			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.TRSMegaBonusMultiplier) * 100).ToCommaSeparatedString();
 			if (isTrsBoosted)
 			{
 				Mode_InfoPanel_Mode_BoostedLabel0_Boosted();

@@ -1,6 +1,4 @@
 using System;
-using SOLMETOR.Arena.Models.Messages;
-using SOLMETOR.Core.Component;
 
 namespace SOLMETOR.Arena {
     public class DeeplinkResult {

@@ -165,7 +165,7 @@ namespace SOLMETOR.Arena
             }
             else if (!StopToken.IsCancellationRequested && commandResult.Result == CollectCouponCommand.Result.NotCollectable)
             {
-                await _commandFactory.Get<SendGiftsTriggerCommand>().Execute(this, SendGiftsTrigger.Other);
+                await _commandFactory.Get<SendGiftsTriggerCommand>().Execute(this, SendGiftsTrigger.CollectCoupon);
             }
             return true;
         }
@@ -184,7 +184,7 @@ namespace SOLMETOR.Arena
 
             // Loading failures count as "no gifts": recoverable exceptions make the block return
             // null, and that case falls through to the already-collected popup.
-            var coupons = await SF.Common.Utils.Exec.AsyncBlock(LoadGiftsUnsafe)
+            var coupons = await global::Core.Utils.Exec.AsyncBlock(LoadGiftsUnsafe)
                 .With(CatchExceptionsAsync)
                 .Build()
                 .ConfigureAwait(false);
@@ -214,10 +214,10 @@ namespace SOLMETOR.Arena
         {
             switch (deeplink.DeeplinkType)
             {
-                case OpenThroughDeeplinkType.ShortProfile:
+                case OpenThroughDeeplinkType.GiftsCollectPage:
                     Complete(new DeeplinkResult { Type = DeeplinkResultType.OpenGifts });
                     break;
-                case OpenThroughDeeplinkType.OpenPaymentPage:
+                case OpenThroughDeeplinkType.PaymentPage:
                     Complete(new DeeplinkResult { Type = DeeplinkResultType.OpenPaymentPage });
                     break;
                 case OpenThroughDeeplinkType.OpenMachine:
@@ -245,7 +245,7 @@ namespace SOLMETOR.Arena
         /// </summary>
         private async Task<bool> CheckIfConnected()
         {
-            if (_gameSession.LoginMode != LoginMode.Anonymous)
+            if (_gameSession.LoginMode != LoginMode.Standalone)
                 return true;
 
             var registrationResult =
@@ -264,7 +264,7 @@ namespace SOLMETOR.Arena
                 {
                     // "Why connect" first shows the details popup. Login is offered only if that
                     // popup completes rather than being cancelled.
-                    if (operationResult.Result == RegistrationInfoPopupResult.WhyConnectClick)
+                    if (operationResult.Result == RegistrationInfoPopupResult.OpenDetails)
                     {
                         var popupOpeningResult =
                             await this.CreateAndShowPopup(_loadingOverlayFactory, GetRegistrationInfoDetailsPopup);

@@ -2,26 +2,21 @@ using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 using Communicator.Core;
-using Communicator.UI;
 using Core.UI;
 using SOLMETOR.Areas.EarthQuake;
 using Ext.piggy.BreakScreen;
-using InAppPurchases.Services.CodesOne;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using Evtero.Utils.Tweeners;
-using SF.Chooser;
+using static Evtero.Utils.Tweeners;
 using SF.Common;
 using SF.Common.Controllers.Infra;
 using BRITEVEX.Machines.Tournamania.Controllers;
-using BRITEVEX.Machines.Tournamania.UI;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using SF.Common.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics.FbEvent;
-using BRITEVEX.Shared.Common.Assets;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Login;
@@ -31,7 +26,6 @@ using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.PiggyBank.Service;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
-using BRITEVEX.Common.SimpleLocalization;
 using InAppPurchases;
 
 
@@ -169,11 +163,11 @@ namespace SOLMETOR.LobbyScreen
                 // with it.
                 _fbEventLogger.InitiatedCheckout(option.cost, "USD", "");
                 paymentResult = await _paymentFlow.Buy(
-                    PaymentType.WalletPiggyBank,
+                    PaymentType.BreakPiggyBank,
                     option.mobileProductName,
                     option.cost,
                     () => _paymentSystem.CreateTransaction(
-                        PaymentType.WalletPiggyBank,
+                        PaymentType.BreakPiggyBank,
                         option.mobileProductName,
                         option.cost,
                         PaymentPage.pageId,
@@ -184,26 +178,26 @@ namespace SOLMETOR.LobbyScreen
 
             switch (paymentResult.Status)
             {
-                case PaymentFlowStatus.UserIdNotAuthorized:
+                case PaymentFlowStatus.RestrictedByClient:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
-                case PaymentFlowStatus.PaymentOutOfDate:
+                case PaymentFlowStatus.RestrictedByServer:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.TransactionProcessStartFailed:
+                case PaymentFlowStatus.CreateTransactionFailed:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.PaymentFlowSuccessedAndVerified:
+                case PaymentFlowStatus.Completed:
                     // The purchase is reported with the cost the server verified, not the
                     // configured option cost.
                     _fbEventLogger.Purchase(paymentResult.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(paymentResult.Payment, paymentResult.Payment.Extra.TransactionStatusResponse));
                     await OnPurchaseCompleted();
                     break;
-                case PaymentFlowStatus.PurchaseNotFoundOnVerify:
+                case PaymentFlowStatus.Failed:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await OnPurchaseFailed(paymentResult.Payment);
                     break;
@@ -339,14 +333,14 @@ namespace SOLMETOR.LobbyScreen
             BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData dataMore;
             BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData dataSeed;
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoinsPromo))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins))
             {
                 if (_isFull)
                     _piggyBank.Mode_Billboard_PiggyCapDiscount();
                 else
                     _piggyBank.Mode_Billboard_RegularBillboardDiscount();
 
-                dataMore = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoinsPromo);
+                dataMore = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins);
 
                 _piggyBank.DataModel.Percent = dataMore.coinsPercentage.ToCommaSeparatedString();
                 _piggyBank.DataModel.OldOffer = _piggy.balance.ToCommaSeparatedString();
@@ -355,14 +349,14 @@ namespace SOLMETOR.LobbyScreen
                 // type, the division truncates and any value below 100 adds nothing.
                 Coins = _piggy.balance * (1 + dataMore.coinsPercentage / 100);
             }
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggySeedPromo))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggySeed))
             {
                 if (_isFull)
                     _piggyBank.Mode_Billboard_PiggyCapDoubleSeed();
                 else
                     _piggyBank.Mode_Billboard_RegularBillboardDoubleSeed();
 
-                dataSeed = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData>(GamePromotion.PiggySeedPromo);
+                dataSeed = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData>(GamePromotion.PiggySeed);
 
                 _piggyBank.DataModel.Seed = dataSeed.multiplier.ToCommaSeparatedString();
                 // The seed multiplier is only displayed; the credited coins stay equal to the
@@ -409,7 +403,7 @@ namespace SOLMETOR.LobbyScreen
                 // apply.
                 c.A = (byte)v;
                 _popup.TransformModel.Color = c;
-            }, t => Sine.EaseIn(t, 0, 1), () =>
+            }, (a, b, t) => Sine.EaseIn(t, a, b - a), () =>
             {
                 fadeAnimation.Dispose();
                 tcs.TrySetResult(Unit.Nothing);

@@ -5,6 +5,8 @@ using SOLMETOR.Areas.Trs;
 using Ext.Popups.BuyNextPR;
 using InAppPurchases;
 using Evtero;
+using Evtero.Events;
+using Evtero.Ext;
 using Evtero.Scene.V2.Widgets;
 using SF.Common;
 using SF.Common.Controllers.Infra;
@@ -12,7 +14,6 @@ using SF.Common.UI;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics.FbEvent;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Common.Resources;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.Payments.Controller;
@@ -90,7 +91,7 @@ namespace SOLMETOR.LobbyScreen
             // A status with no case here leaves the content in its default mode.
             switch (_loyaltyService.SocialStatus)
             {
-                case LoyaltyStatus.BronzeSilver:
+                case LoyaltyStatus.Bronze:
                     _content.Mode_Bronze();
                     break;
                 case LoyaltyStatus.Silver:
@@ -99,7 +100,7 @@ namespace SOLMETOR.LobbyScreen
                 case LoyaltyStatus.Gold:
                     _content.Mode_Gold();
                     break;
-                case LoyaltyStatus.Platnum:
+                case LoyaltyStatus.Platinum:
                     _content.Mode_Platinum();
                     break;
                 case LoyaltyStatus.Diamond:
@@ -159,20 +160,20 @@ namespace SOLMETOR.LobbyScreen
 
             try
             {
-                _fbEventLogger.InitiatedCheckout(PaymentOption.cost, "USD");
+                _fbEventLogger.InitiatedCheckout(PaymentOption.cost, "USD", "");
 
                 // This is a factory, not a call. Buy decides if and when the transaction is
                 // created. No extra key/value parameters are sent.
                 Func<Task<CreateTransactionResult>> createAndStartTransactionFunc = () => _paymentSystem.CreateTransaction(
-                                                                 PaymentType.IabAmazon,
+                                                                 PaymentType.BuyYourNextTier,
                                                                  PaymentOption.mobileProductName,
                                                                  PaymentOption.cost,
                                                                  PaymentPage.pageId,
                                                                  PaymentOption.optionId,
-                                                                 TransactionSourceType.BuyYourNextBlitzStatus,
+                                                                 TransactionSourceType.BuyYourNextTier,
                                                                  new KeyValuePair<string, string>[0]);
                 paymentFlowResult = await _paymentFlow.Buy(
-                                    PaymentType.IabAmazon,
+                                    PaymentType.BuyYourNextTier,
                                     PaymentOption.mobileProductName,
                                     PaymentOption.cost,
                                     createAndStartTransactionFunc);
@@ -185,42 +186,42 @@ namespace SOLMETOR.LobbyScreen
 
             switch (paymentFlowResult.Status)
             {
-                case PaymentFlowStatus.Success:
+                case PaymentFlowStatus.Completed:
 
                     // Logs the cost reported by the transaction status response, while the failure
                     // branches log PaymentOption.cost.
-                    _fbEventLogger.Purchase(paymentFlowResult.Payment.Extra.TransactionStatusResponse.cost, "USD");
+                    _fbEventLogger.Purchase(paymentFlowResult.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(paymentFlowResult.Payment, paymentFlowResult.Payment.Extra.TransactionStatusResponse));
 
                     await OnPurchaseCompleted();
                     break;
 
                 case PaymentFlowStatus.Failed:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     // Payment is passed through so the popup can be chosen from the purchase and
                     // verify state.
                     await OnPurchaseFailed(paymentFlowResult.Payment);
                     break;
 
-                case PaymentFlowStatus.Unverified:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
+                case PaymentFlowStatus.RestrictedByServer:
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
-                case PaymentFlowStatus.Restricted:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
+                case PaymentFlowStatus.RestrictedByClient:
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
-                // A duplicate purchase shows the generic failed popup and credits nothing here.
-                case PaymentFlowStatus.Duplicate:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
+                // A failed transaction start shows the generic failed popup and credits nothing here.
+                case PaymentFlowStatus.CreateTransactionFailed:
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
                 // No popup is shown on cancel, and this popup stays open.
                 case PaymentFlowStatus.Canceled:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     break;
             }
         }
@@ -231,8 +232,8 @@ namespace SOLMETOR.LobbyScreen
             // but failed verification closes this popup with false. Other failures leave it open
             // so the player can retry.
             bool isVerifyFailed = (payment.Purchase != null
-                && payment.Purchase.Status == PurchaseStatus.Completed
-                && payment.VerifyStatus != VerifyStatus.Success);
+                && payment.Purchase.Status == PurchaseStatus.Succeeded
+                && payment.VerifyStatus != VerifyStatus.Verified);
 
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
 

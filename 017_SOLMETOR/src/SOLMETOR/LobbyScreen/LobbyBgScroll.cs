@@ -8,7 +8,6 @@ using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using System;
 using System.Collections.Generic;
-using Color = Evtero.Graphics.Color;
 
 namespace SOLMETOR.LobbyScreen
 {

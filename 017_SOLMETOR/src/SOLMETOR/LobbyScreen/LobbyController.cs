@@ -13,13 +13,14 @@ using SOLMETOR.Areas.EarthQuake;
 using SOLMETOR.Areas.EventTheme;
 using SOLMETOR.Areas.Generic;
 using SOLMETOR.Areas.LobbyScreen;
+using SOLMETOR.Areas.LobbyScreen.Room;
 using SOLMETOR.Areas.MachineScreen.Events;
 using SOLMETOR.Areas.MachineScreen.LevelUp;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
 using SOLMETOR.Areas.PaymentPage;
 using SOLMETOR.Areas.RateUs;
 using SOLMETOR.Areas.Settings;
-using SOLMETOR.Areas.Social.SocialEvents;
+using static SOLMETOR.Areas.Social.SocialEvents;
 using SOLMETOR.Areas.TopPanel.FeatureWidget;
 using SOLMETOR.Areas.Trs;
 using SOLMETOR.Arena;
@@ -34,7 +35,7 @@ using Evtero.AudioPlayers;
 using Evtero.Components;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 using RemoteResources;
 using SF.Common;
 using SF.Common.Controllers.Infra;
@@ -42,7 +43,8 @@ using SF.Common.EventStreaming;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using SF.Common.Utils;
-using SF.Common.Utils.TasksGraph;
+using Core.Utils;
+using Core.Utils.TasksGraph;
 using BRITEVEX.Arena.Login;
 using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Shared;
@@ -85,6 +87,8 @@ using UI.Tutorial;
 using VDS.Areas.LobbyScreen;
 using VDS.Areas.MachineScreen;
 
+using XLog;
+
 #endregion
 
 namespace SOLMETOR.LobbyScreen
@@ -96,8 +100,10 @@ namespace SOLMETOR.LobbyScreen
     /// </summary>
     public class LobbyController : ControllerWithResultBase<ChangeControllerToGame<LobbyController>>
     {
+        private static readonly Logger Log = LogManager.Default.GetLogger(nameof(LobbyController));
+
         private readonly List<GameFeature> _cristmasFeatures = new List<GameFeature>
-            { GameFeature.Ani303, GameFeature.Ani304, GameFeature.Ani305 };
+            { GameFeature.ChristmasThemePhase0, GameFeature.ChristmasThemePhase1, GameFeature.ChristmasThemePhase2 };
 
         private readonly LobbyApi _lobbyApi;
         private readonly BonusApi _bonusApi;
@@ -185,7 +191,7 @@ namespace SOLMETOR.LobbyScreen
         private static readonly IEnumerable<ColoredString> Description = new[]
         {
             new ColoredString("REMOVE {0}?"),
-            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Lightgreen)
+            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Green)
         };
 
         public const int DailyGiftCollected = 1;
@@ -403,7 +409,7 @@ namespace SOLMETOR.LobbyScreen
         {
             // The timer fires every 5 * 1 * 60 * 1000 ms, which is five minutes, and refreshes the
             // payment page on each cycle.
-            _updatePPTimer = new GameTimer(5 * 1 * 60 * 1000, GameTimer.TimerMode.Circle);
+            _updatePPTimer = new GameTimer(5 * 1 * 60 * 1000, GameTimer.TimerMode.ResetOnComplete);
             _updatePPTimer.Elapsed += UpdatePaymentPage;
             _updatePPTimer.Start();
         }
@@ -486,7 +492,7 @@ namespace SOLMETOR.LobbyScreen
                 this.CreateAndAddController<GameLaunchController, Unit>(_controllerFactory, _overlayFactory, controller =>
                 {
                     controller.Game = new GameIconViewModel { GameModel = game };
-                    controller.LaunchSource = GameLaunchSource.FromLobby;
+                    controller.LaunchSource = GameLaunchSource.Lobby;
                 });
 
             // The short delay lets the launch controller's state settle before the icon refreshes.
@@ -567,7 +573,7 @@ namespace SOLMETOR.LobbyScreen
                 _downloadCancellationSource = new CancellationTokenSource();
                 _downloadCancellationSource.Cancel();
                 game.GameSelectionTokenSource?.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.Game, GameId = id });
+                    { Type = GameSelectResult.ActionType.StartGame, GameId = id });
             }
 
             await Task.Delay(100);
@@ -606,7 +612,7 @@ namespace SOLMETOR.LobbyScreen
             if (e is Logout)
             {
                 _gameSelected.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.NavigateBackToLogin });
+                    { Type = GameSelectResult.ActionType.Logout });
             }
             else if (e is OpenInAppEvent && int.TryParse((e as OpenInAppEvent).PopupParameter, out var index))
             {
@@ -632,7 +638,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 var switchGameEvent = (SwitchGameEvent) e;
                 _gameSelected.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.Game, GameId = switchGameEvent.GameId.GameId });
+                    { Type = GameSelectResult.ActionType.StartGame, GameId = switchGameEvent.GameId.GameId });
 
                 return true;
             }
@@ -898,7 +904,7 @@ namespace SOLMETOR.LobbyScreen
             }
 
             var response =
-                await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Lobby,
+                await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins,
                     new List<KeyValuePair<string, string>>(), ViewContext, StopToken);
 
             // A changed rangeId replaces the stored page and raises the new-page badge. The first
@@ -956,7 +962,7 @@ namespace SOLMETOR.LobbyScreen
                         (NeedRecoveryResponse) null))
                 .Build();
 
-            _gameSession.NeedRecovery |= response != null && response.BonusType == BonusType.VipDrop &&
+            _gameSession.NeedRecovery |= response != null && response.BonusType == BonusType.GoldenBonus &&
                                          response.needRecover;
         }
 
@@ -988,8 +994,8 @@ namespace SOLMETOR.LobbyScreen
             {
                 await _personalOffersService.CompleteInitialize();
                 await _personalOffersService.TriggerOffer(IsLoginStart
-                    ? TriggerType.Login
-                    : TriggerType.RoomChange);
+                    ? TriggerType.UserLogin
+                    : TriggerType.ReturnToLobby);
             }
         }
 
@@ -1021,7 +1027,7 @@ namespace SOLMETOR.LobbyScreen
 
             _remoteResourceDownloadQueue.DownloadFailed += OnRemoteResourceDownloadQueueDownloadFailed;
 
-            Show(TriggerType.Login);
+            Show(TriggerType.UserLogin);
 
             _notificationService.ShowPendingRichMessage();
             CheckWelcomeBonusSharedData();
@@ -1031,7 +1037,7 @@ namespace SOLMETOR.LobbyScreen
             // only on a first session with TRS and loyalty enabled, or when the welcome bonus has
             // not been collected yet.
             if (Math.Abs(_gameSession.UserInfo.experience) < 0.01 &&
-                (_trsService.IsTrsAndLoyaltyEnabled && _gameSession.SessionType == GameSession.Type.First ||
+                (_trsService.IsTrsAndLoyaltyEnabled && _gameSession.SessionType == SessionTypes.Welcome ||
                  !_classicAppSettings.IsWelcomeBonusCollected))
             {
                 // Show passes this task to the earthquake setup, so that setup can wait until the
@@ -1052,7 +1058,7 @@ namespace SOLMETOR.LobbyScreen
 
             await ProcessRewardForUpdatePopup();
 
-            var trigger = _personalOffersService.GeTrigger(TriggerType.LowLevelPlayer);
+            var trigger = _personalOffersService.GeTrigger(TriggerType.BeforeTournamentEnds);
             _tournamentEndedWeakSubscribe = _sessionEventAggregator.TournamentEnded.WeakSubscribe(this,
                 async (o, v) =>
                 {
@@ -1063,7 +1069,7 @@ namespace SOLMETOR.LobbyScreen
                     var limit = trigger != null && trigger.value > 0 ? trigger.value : 120;
                     if (v <= limit && v > limit - 3)
                     {
-                        await _personalOffersService.TriggerOffer(TriggerType.LowLevelPlayer);
+                        await _personalOffersService.TriggerOffer(TriggerType.BeforeTournamentEnds);
                     }
                 });
             BeginCristmasThemeAnimation(GameIdToStart);
@@ -1197,7 +1203,7 @@ namespace SOLMETOR.LobbyScreen
                 // gift arrow appears only when the bonus arrow is not eligible.
                 if (!_gamerSettings.IsBonusCollected &&
                     (_gamerSettings.HasSeenTutorial & HourlyBonusCollected) != HourlyBonusCollected &&
-                    _hourlyBonusWidgetController.LocationState == HourlyBonusWidgetController.HbLocationState.Bonus)
+                    _hourlyBonusWidgetController.LocationState == HourlyBonusWidgetController.HbLocationState.Lobby)
                 {
                     ShowBonusTurorialArrow();
                     _gamerSettings.IsBonusCollected.ValueChanged += TutorialBonusFlagValueChanged;
@@ -1311,7 +1317,7 @@ namespace SOLMETOR.LobbyScreen
 
         private async Task ProcessRewardForUpdatePopup()
         {
-            if (_gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.ShowPopupAndGift &&
+            if (_gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Ready &&
                 !_gameSession.NeedRecovery)
             {
                 await
@@ -1319,7 +1325,7 @@ namespace SOLMETOR.LobbyScreen
 
                 if (!StopToken.IsCancellationRequested)
                 {
-                    _giftsWidgetController.ShowGiftsPage(GiftPageType.RewardFromUpdate);
+                    _giftsWidgetController.ShowGiftsPage(GiftPageType.Collect);
                 }
             }
         }
@@ -1444,13 +1450,13 @@ namespace SOLMETOR.LobbyScreen
                 _topPanelController.RoomSelectorController.BannerClicked -= OnBannerClick;
             }
 
-            // The root view is removed with ComponentRemoveMode.None, so the next Show can add the
+            // The root view is removed with ComponentRemoveMode.Remove, so the next Show can add the
             // same view back.
-            Canvas?.RemoveChild(_rootArenaView, ComponentRemoveMode.None);
+            Canvas?.RemoveChild(_rootArenaView, ComponentRemoveMode.Remove);
             HideTutorial();
         }
 
-        public async void Show(TriggerType enterType = TriggerType.RoomChange,
+        public async void Show(TriggerType enterType = TriggerType.ReturnToLobby,
             ArenaDestination backToLobbyDestination = ArenaDestination.Default)
         {
             // A fresh selection source is created on every show, so each visit to the lobby
@@ -1499,13 +1505,13 @@ namespace SOLMETOR.LobbyScreen
 
             CheckCristmasTheme(enterType);
 
-            if (enterType == TriggerType.RoomChange &&
+            if (enterType == TriggerType.ReturnToLobby &&
                 backToLobbyDestination == ArenaDestination.BackToLobbyTrigger)
             {
                 _gamerSettings.BackToLobbyCounter.Value++;
                 using (_overlayFactory.Show(ViewContext))
                 {
-                    await _personalOffersService.TriggerOffer(TriggerType.RoomChange);
+                    await _personalOffersService.TriggerOffer(TriggerType.ReturnToLobby);
                 }
             }
 
@@ -1548,7 +1554,7 @@ namespace SOLMETOR.LobbyScreen
 
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X, 
                 _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), index),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)));
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)));
         }
 
         private async void CheckCristmasTheme(TriggerType enterType)
@@ -1570,7 +1576,7 @@ namespace SOLMETOR.LobbyScreen
                 themeChanged = true;
                 _lastCristmasTheme = maxFeature;
             }
-            if (enterType == TriggerType.RoomChange)
+            if (enterType == TriggerType.ReturnToLobby)
             {
                 if (themeChanged || !_isCristmasRun)
                 {
@@ -1602,7 +1608,7 @@ namespace SOLMETOR.LobbyScreen
         {
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), 0),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)));
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)));
         }
 
         public Task<bool> ShowTrsTutorial()
@@ -1787,7 +1793,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), 0),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
             }
             else
             {
@@ -1801,14 +1807,14 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoEnd(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
 
                 // The scroll runs in two steps: to the end of the room, then a pause under an
                 // invisible overlay, then a slower move back to the start of the room.
                 await LockedWait(200);
                 await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoBegin(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
             }
             else
             {
@@ -1829,12 +1835,12 @@ namespace SOLMETOR.LobbyScreen
 
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetCasinoEnd(roomSelectorController.TutorialRoomId),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
 
             await LockedWait(200);
             await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetCasinoBegin(roomSelectorController.TutorialRoomId),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
 
             roomSelectorController.RoomSelector.RoomSelected += OnRoomSelected;
         }
@@ -1863,8 +1869,8 @@ namespace SOLMETOR.LobbyScreen
         public async Task<int> GetTutorialRoomId()
         {
             if (_gamerSettings.HasTutorial == false &&
-                (_gameSession.IsFeatureEnabled(GameFeature.ClassicRoomTutorial1) ||
-                 _gameSession.IsFeatureEnabled(GameFeature.ClassicRoomTutorial2)))
+                (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRoomForExisting) ||
+                 _gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGameForExisting)))
             {
                 var t = _userSettingsProvider.GetProperty<int>("IsTutorialShown");
 
@@ -1940,7 +1946,7 @@ namespace SOLMETOR.LobbyScreen
                     // 400 / 10 / 0.5 = 80. A smaller multiplier makes the scroll slower.
                     var time = (float) Math.Abs((fromPosition - toPosition) / Speed) / timeMultiplyer;
                     _animator.LinearInterpolationWithDone(time, fromPosition, toPosition, action,
-                        (float t) => Sine.EaseIn(t), () =>
+                        (a, b, t) => Sine.EaseIn(t, a, b - a), () =>
                         {
                             if (withPostTween)
                             {
@@ -1952,7 +1958,7 @@ namespace SOLMETOR.LobbyScreen
                                 _finalTween.LinearInterpolationWithDone(time / 3, toPosition,
                                     toPosition + Math.Min((float) Speed, Math.Abs(fromPosition - toPosition) / 2) *
                                     Math.Sign(fromPosition - toPosition), action,
-                                    (float t) => (float) (0 - Math.Sin(2 * Math.PI * t) * 1),
+                                    (a, b, t) => a + (b - a) * (float) (0 - Math.Sin(2 * Math.PI * t) * 1),
                                     () => tcs.SetResult(true));
                             }
                             else
@@ -1975,7 +1981,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetMachinePosition(gameId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
             }
             else
             {
@@ -1989,17 +1995,25 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoEnd(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
 
                 await LockedWait(200);
                 await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoBegin(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
             }
             else
             {
                 _lobbyScrollController.NavigateToMachineByRoomId(roomId, withAnimation);
             }
+        }
+
+        /// <summary>
+        /// Fetches the games list again; the session keeps the old one when that fails.
+        /// </summary>
+        public Task<bool> SyncGamesInfo()
+        {
+            return _commandFactory.Get<SyncGamesInfoCommand>().Execute(ViewContext, StopToken);
         }
 
         public async Task ShowGoldenSpinRecovery()

@@ -7,7 +7,6 @@ using SOLMETOR.Arena;
 using SOLMETOR.Areas.LobbyScreen;
 using SOLMETOR.Areas.LobbyScreen.GameIcon;
 using SOLMETOR.Areas.LobbyScreen.Gifts;
-using SOLMETOR.Empires;
 using Evtero;
 using SF.Common.Controllers.Infra;
 using SF.Common.Env;
@@ -21,7 +20,6 @@ using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Common.Model;
 using SelectMachineIcon = room0.Room.Icon;
 using BRITEVEX.Shared.API;
-using BRITEVEX.Shared.Machines.Logic.Themes.Abstraction;
 using RemoteResources;
 using Evtero.Components;
 using Evtero.Scene;
@@ -34,12 +32,13 @@ using BRITEVEX.Shared.Navigation.Events;
 using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.UI;
 using UI.Common;
-using DateTimeSpan = BRITEVEX.Shared.Utils.DateTimeSpan;
+using XLog;
 
 namespace SOLMETOR.LobbyScreen
 {
 	public class LobbyScrollController : ControllerBase
 	{
+		private static readonly Logger Log = LogManager.Default.GetLogger(nameof(LobbyScrollController));
 
 		private readonly TaskCompletionSource<bool> _loadCompleteSource = new TaskCompletionSource<bool>();
 		private int _currentRoomIndex = -1;
@@ -226,40 +225,40 @@ namespace SOLMETOR.LobbyScreen
 		{
 			switch (data.message_act_id)
 			{
-				case UserMessage.MessageAction.PaymentPage:
-					DispatchBubblingEvent(new OpenPaymentPageEvent(TransactionSourceType.BannerMessage));
+				case UserMessage.MessageAction.VdsOpenPp:
+					DispatchBubblingEvent(new OpenPaymentPageEvent(TransactionSourceType.LobbyBanner));
 					break;
 
-				case UserMessage.MessageAction.CollectRegularGiftsPage:
-					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Regular));
+				case UserMessage.MessageAction.VdsOpenCollectGifts:
+					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Collect));
 					break;
 
-				case UserMessage.MessageAction.CollectSocialGiftsPage:
-					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Social));
+				case UserMessage.MessageAction.VdsOpenSendGifts:
+					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Send));
 					break;
 
-				case UserMessage.MessageAction.PiggyPage:
+				case UserMessage.MessageAction.VdsOpenPiggyBank:
 					DispatchBubblingEvent(new OpenPiggyEvent());
 					break;
-				case UserMessage.MessageAction.FriendPage:
+				case UserMessage.MessageAction.VdsOpenInvite:
 					DispatchBubblingEvent(new OpenInviteEvent());
 					break;
-				case UserMessage.MessageAction.BridePage:
+				case UserMessage.MessageAction.VdsOpenTrsWidget:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
 					break;
-				case UserMessage.MessageAction.BenefitsPage:
+				case UserMessage.MessageAction.VdsOpenTrsBenefit:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
 					break;
-				case UserMessage.MessageAction.Kickstarter:
+				case UserMessage.MessageAction.VdsOpenTrsFaq:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
 				    break;
-				case UserMessage.MessageAction.InApp:
+				case UserMessage.MessageAction.VdsOpenInApp:
 					DispatchBubblingEvent(new OpenInAppEvent(data.act_data));
 					break;
-				case UserMessage.MessageAction.ActiveOfferPage:
+				case UserMessage.MessageAction.VdsOpenActiveOffer:
 					DispatchBubblingEvent(new OpenActiveOfferEvent());
 					break;
-				case UserMessage.MessageAction.OpenMachine:
+				case UserMessage.MessageAction.VdsMoveToMachine:
 					int machineId;
 					// An act_data value that is not an integer is ignored silently.
 					if (int.TryParse(data.act_data, out machineId))
@@ -267,25 +266,25 @@ namespace SOLMETOR.LobbyScreen
 						NavigateToMachineByGameId(machineId, true);
 					}
 					break;
-				case UserMessage.MessageAction.OpenRoom:
+				case UserMessage.MessageAction.VdsMoveToCasino:
 					int roomId;
 					if (int.TryParse(data.act_data, out roomId))
 					{
 						NavigateToMachineByRoomId(roomId, true);
 					}
 					break;
-				case UserMessage.MessageAction.Popup:
+				case UserMessage.MessageAction.VdsOpenMachine:
 					await _authAliveController.CreateAndAddController<OpenMachineMessageController, int>(
 							_controllerFactory, _overlayFactory,
 						controller => controller.Message = data);
 					break;
-				case UserMessage.MessageAction.OpenUrl:
+				case UserMessage.MessageAction.OpenLink:
 					_browser.BrowseUri(data.act_data);
 					break;
-				case UserMessage.MessageAction.MailGift:
+				case UserMessage.MessageAction.CollectCoupon:
 					await _collectCouponMessageCommand.Execute(data, this, StopToken);
 					break;
-				case UserMessage.MessageAction.PostRoyalClubBuyNextTierPopup:
+				case UserMessage.MessageAction.VdsBuyNextTier:
 					DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
 					break;
 			}
@@ -295,7 +294,7 @@ namespace SOLMETOR.LobbyScreen
 		{
 			// Moves onto the game's environment before touching scene objects, since callers may
 			// resume on another context.
-			await _game.ToSelfEnvironment();
+			await SwitchContext.To(_game);
 
 			ClearScrolls();
 
@@ -714,7 +713,7 @@ namespace SOLMETOR.LobbyScreen
 
 		private async void ScrollOnScroll(Vector2D vector2D)
 		{
-			await _game.ToSelfEnvironment();
+			await SwitchContext.To(_game);
 			var currentCasinoIndex = GetCasinoRoomSelectorIndex();
 			// Room change notifications are suppressed while SetCurrentPosition is moving the
 			// scroll, so restoring a position does not report a room change.

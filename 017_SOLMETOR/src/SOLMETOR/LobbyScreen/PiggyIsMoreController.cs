@@ -1,16 +1,10 @@
 using System;
-using SOLMETOR.PaymentPage;
 using Core;
 using Ext.piggy.Popups;
-using Ext.PopupsComponents;
 using Evtero.Ext;
 using SF.Common.Controllers.Infra;
-using SM.Core;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.API.Authorization;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
-using BRITEVEX.Shared.API.Model.Payments;
-using BRITEVEX.Shared.API.Payments;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Payments.Model;
@@ -84,8 +78,8 @@ namespace SOLMETOR.LobbyScreen
             // layout then varies by which promotion is on.
             var random = RandomValue < 0.5;
 
-            var moreCoins = _gameSession.Promotions.IsEnabled(GamePromotion.MorePiggyCoins);
-            var seedMultiplier = _gameSession.Promotions.IsEnabled(GamePromotion.MorePiggySeedCoins);
+            var moreCoins = _gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins);
+            var seedMultiplier = _gameSession.Promotions.IsEnabled(GamePromotion.PiggySeed);
 
             if (random)
             {
@@ -125,13 +119,13 @@ namespace SOLMETOR.LobbyScreen
 
             if (seedMultiplier)
             {
-                var seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.MorePiggySeedCoins);
+                var seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.PiggySeed);
                 _xMore.DataModel.Seed = seed.multiplier.ToCommaSeparatedString();
             }
 
             if (moreCoins)
             {
-                var coinsAmount = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.MorePiggyCoins);
+                var coinsAmount = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins);
                 // coinsPercentage is a whole-number percent: 20 gives a factor of 1.2, so 1000
                 // coins display as 1200.
                 Multiplyer = 1 + coinsAmount.coinsPercentage / 100d;

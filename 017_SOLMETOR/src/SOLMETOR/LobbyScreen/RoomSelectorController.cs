@@ -3,11 +3,10 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Reactive.Linq;
 using System.Threading.Tasks;
-using SOLMETOR.Areas.LobbyScreen.CasinoScreen;
+using SOLMETOR.Areas.LobbyScreen;
 using SOLMETOR.Areas.LobbyScreen.Room;
 using SOLMETOR.Areas.MachineScreen.Events;
 using SOLMETOR.Areas.MachineScreen.UnlockedNewRoom;
-using SOLMETOR.Shared;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
@@ -29,9 +28,7 @@ using SF.Common.UI.Controls;
 using SF.Common.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
-using BRITEVEX.Shared.API.Lobby;
 using BRITEVEX.Shared.API.Model.Lobby;
-using BRITEVEX.Shared.API.Model.PromoEvents;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Machines.Logic;
@@ -39,7 +36,6 @@ using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Utils;
 using UI.Common;
 using UI.Lobby;
-using UI.Machine.CommonElements;
 using UI.Tutorial;
 
 namespace SOLMETOR.LobbyScreen
@@ -285,7 +281,7 @@ namespace SOLMETOR.LobbyScreen
             BannerClicked?.Invoke(data);
             // A select-lobby action leaves the selector open. Any other banner action closes it
             // after BannerClicked has been raised.
-            if (data.message_act_id != UserMessage.MessageAction.ACTION_SELECT_LOBBY)
+            if (data.message_act_id != UserMessage.MessageAction.VdsMoveToCasino)
             {
                 HideRoomSelector();
             }
@@ -354,7 +350,7 @@ namespace SOLMETOR.LobbyScreen
                 {
                     spr.Size = container.Size;
                     if (spr.SpriteRenderer is SpriteRenderer renderer)
-                        renderer.StretchMode = StretchMode.Uniform;
+                        renderer.StretchMode = StretchMode.Fit;
                     spr.SpriteRenderer.HorizontalAlignment = HAlignment.Center;
                 }
 
@@ -364,7 +360,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 container.AddChild(image);
                 image.Size = container.Size;
-                image.NormalSpriteRenderer.StretchMode = StretchMode.Uniform;
+                image.NormalSpriteRenderer.StretchMode = StretchMode.Fit;
                 image.NormalSpriteRenderer.HorizontalAlignment = HAlignment.Center;
             }
 
@@ -376,7 +372,7 @@ namespace SOLMETOR.LobbyScreen
             var videoStream = await _webImageLoader.Load(message.message_url);
             var video = VideoSceneObjectHelper.CreateVideoSceneObjectFromBinkStream(_game, videoStream);
             video.Size = container.Size;
-            video.TextureRenderer.StretchMode = StretchMode.Uniform;
+            video.TextureRenderer.StretchMode = StretchMode.Fit;
             video.TextureRenderer.HorizontalAlignment = HAlignment.Center;
             container.AddChild(video);
             return true;
@@ -887,9 +883,9 @@ namespace SOLMETOR.LobbyScreen
                     {
                         var gameModel = newUnlockedGamesValue.First();
 
-                        // Floor takes precedence over GiveStatus. With neither feature enabled, no
-                        // popup is shown.
-                        if (_gameSession.IsFeatureEnabled(GameFeature.Floor))
+                        // OpenCasinoRooms24 takes precedence over OpenNextCasinoRoomGame24. With neither
+                        // feature enabled, no popup is shown.
+                        if (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24))
                         {
                             await this.CreateAndAddController<HandleRoomUnlockedController, NewRoomUnlockedPopupDestination>(_controllerContext, _overlayFactory,
                                 c =>
@@ -899,7 +895,7 @@ namespace SOLMETOR.LobbyScreen
                                     c.OpenInRoomRemainTime = gameModel.OpenInRoomRemainTime;
                                 });
                         }
-                        else if (_gameSession.IsFeatureEnabled(GameFeature.GiveStatus))
+                        else if (_gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24))
                         {
                             await this.CreateAndAddController<HandleRoomUnlockedController, NewRoomUnlockedPopupDestination>(_controllerContext, _overlayFactory,
                                 c =>

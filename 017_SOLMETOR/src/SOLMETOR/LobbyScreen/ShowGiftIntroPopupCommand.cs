@@ -10,6 +10,7 @@ using SF.Common.UI;
 using BRITEVEX.Machines.Tournamania.Controllers;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Login;
 
 namespace SOLMETOR.LobbyScreen
 {
@@ -43,13 +44,13 @@ namespace SOLMETOR.LobbyScreen
                 return;
 
             var userInfo = _gameSession.SocialNetworkProfile;
-            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Guest;
+            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Standalone;
             // Guests have no social id or name, so the avatar lookup gets null and the name shown
             // is "Player".
             string id = isGuest ? null : userInfo.Id;
             string userName = isGuest ? "Player" : userInfo.FirstName;
 
-            var giftIntro = _uiFactory.CreateAndInitialize<UI.Common.HouseGiftIntro>();
+            var giftIntro = _uiFactory.CreateAndInitialize<global::UI.Common.HouseGiftIntro>();
 
             var popup = new PopupContract<Unit>(giftIntro);
 

@@ -11,6 +11,7 @@ using BRITEVEX.Machines;
 using BRITEVEX.Machines.Tournamania.Controllers;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using UI.Common;
@@ -55,7 +56,7 @@ namespace SOLMETOR.LobbyScreen
                 return;
 
             var userInfo = _gameSession.SocialNetworkProfile;
-            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Guest;
+            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Standalone;
             string id = isGuest ? null : userInfo.Id;
             string userName = isGuest ? "Player" : userInfo.FirstName;
             double welcomeBonus = _gameSession.WelcomeBonus;
@@ -63,7 +64,7 @@ namespace SOLMETOR.LobbyScreen
             var welcome = _uiFactory.CreateAndInitialize<Welcome>();
             var popup = new PopupContract<Unit>(welcome);
 
-            double loyaltyBonus = _loyaltyService.GetBenefitRealValue(LoyaltyBenefit.WelcomeGift);
+            double loyaltyBonus = _loyaltyService.GetBenefitRealValue(LoyaltyBenefit.WelcomeBonusMultiplier);
             // When both bonuses are positive, the multiplier is status over welcome, for example
             // 2000 / 1000 = 2. Otherwise the loyalty welcome-gift value is used, which also avoids
             // dividing by zero.

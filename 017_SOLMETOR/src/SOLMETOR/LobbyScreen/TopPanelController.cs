@@ -15,20 +15,17 @@ namespace SOLMETOR.LobbyScreen
     using SF.Common.Env;
     using SF.Common.UI;
     using SF.Common.Utils;
-    using SF.UI.Common;
     using SOLMETOR.Areas.Settings;
     using SOLMETOR.Areas.Share;
     using SOLMETOR.Arena;
     using SOLMETOR.Controllers.Game;
     using BRITEVEX.Shared;
-    using BRITEVEX.Shared.Api.Model.Home;
     using BRITEVEX.Shared.API.Model.Lobby;
     using BRITEVEX.Shared.API.Model.Lobby.Promotions;
     using BRITEVEX.Shared.Common;
     using BRITEVEX.Shared.Common.Model;
     using BRITEVEX.Shared.Common.Views.Overlays;
     using BRITEVEX.Shared.Gifts.Model.Sharings;
-    using BRITEVEX.Shared.MachineScreen.UI;
     using BRITEVEX.Shared.Notifications;
     using BRITEVEX.Shared.Payments.Model;
     using BRITEVEX.Shared.Payments.Service;
@@ -44,11 +41,8 @@ namespace SOLMETOR.LobbyScreen
     using BRITEVEX.Shared.Loyalty;
     using Evtero.Components;
     using Evtero.Graphics;
-    using VDS.Areas.Offers.BuyOffer;
     using BRITEVEX.Shared.Analytics;
     using BRITEVEX.Shared.Analytics.EventStreaming.Events;
-    using BRITEVEX.Shared.Api.Model.Offers;
-    using BRITEVEX.Shared.Api.Model.Offers.OffersV2;
     using CommandFactory = BRITEVEX.Shared.CommandFactory;
     using ControllerExtensions = BRITEVEX.Shared.ControllerExtensions;
     using SOLMETOR.Areas.LobbyScreen;
@@ -56,7 +50,7 @@ namespace SOLMETOR.LobbyScreen
     using SOLMETOR.Areas.PaymentPage;
     using SOLMETOR.Areas.TopPanel.FeatureWidget;
     using SOLMETOR.Areas.Trs;
-    using UI.Common;
+    using global::UI.Common;
 
     /// <summary>
     /// Lobby top bar controller. It wires the panel's buttons, keeps the coin and experience
@@ -188,7 +182,7 @@ namespace SOLMETOR.LobbyScreen
                         case SettingsResultType.PaymentPpagePopup:
                         {
                             _appEventAggregator.UISound.OnNext("spin_click");
-                            await _openPaymentPageCommand.Execute(this, TransactionSourceType.SETTINGS, StopToken);
+                            await _openPaymentPageCommand.Execute(this, TransactionSourceType.SettingsPopup, StopToken);
                             break;
                         }
                     }
@@ -234,7 +228,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 HideMenu(true);
                 _appEventAggregator.UISound.OnNext("spin_click");
-                await _commandFactory.Get<OpenPaymentPageCommand>().Execute(this, TransactionSourceType.LOBBY_STORE, StopToken);
+                await _commandFactory.Get<OpenPaymentPageCommand>().Execute(this, TransactionSourceType.BuyCoinsButton, StopToken);
             };
 
             InitMenu();
@@ -285,11 +279,11 @@ namespace SOLMETOR.LobbyScreen
         {
             DispatchBubblingEvent(new LobbyTutorialEvent(false));
             _appEventAggregator.UISound.OnNext("spin_click");
-            var source = type ?? TransactionSourceType.LOBBY_STORE;
+            var source = type ?? TransactionSourceType.BuyCoinsButton;
             await _openPaymentPageCommand.Execute(this, source, StopToken);
         }
 
-        protected override bool HandleEvent(Core.Controllers.Infra.Events.IEvent e)
+        protected override bool HandleEvent(global::Core.Controllers.Infra.Events.IEvent e)
         {
             if (e is HideTooltipEvent)
             {
@@ -405,7 +399,7 @@ namespace SOLMETOR.LobbyScreen
                         // when it is bought, so a non-forced call will not reopen it.
                         personalOffer.Shown = true;
 
-                        c.PopupLocation = ApplicationState.lobby;
+                        c.PopupLocation = ApplicationState.Lobby;
 
                     });
 
@@ -431,28 +425,28 @@ namespace SOLMETOR.LobbyScreen
         {
             var types = new List<TooltipRightLabelState>();
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
             {
-                var data = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.xp);
-                data.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.multiplier_xp_enabled_5_5);
+                var data = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.MultiplyXp);
+                data.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.NewMultiplierXp);
                 SetText(nameof(_tooltip.DoubleText), data.Label);
                 _tooltip.SetMultiplyXpData(data);
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp) &&
-                _gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) &&
+                _gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
             {
                 _tooltip.DataModel.TrsPanelVisibility = false;
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
             {
                 types.Add(TooltipRightLabelState.DoubleXp);
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
             {
-                var levelBlast = _gameSession.Promotions.Get(GamePromotion.smallMachines).data as LevelBlastData;
+                var levelBlast = _gameSession.Promotions.Get(GamePromotion.LevelBlast).data as LevelBlastData;
                 if (levelBlast != null)
                 {
                     _tooltip.DataModel.Multiplier = levelBlast.multiplier.ToString();
@@ -462,9 +456,9 @@ namespace SOLMETOR.LobbyScreen
 
             // Max bet kick is offered only when its feature flag and promotion are both on and
             // double XP is off, so the two never show together in the tooltip.
-            var enableMaxBetKick = _gameSession.IsFeatureEnabled(GameFeature.maxBetkick)
-                                   && _gameSession.Promotions.IsEnabled(GamePromotion.maxBetKick) &&
-                                   !_gameSession.Promotions.IsEnabled(GamePromotion.xp);
+            var enableMaxBetKick = _gameSession.IsFeatureEnabled(GameFeature.MaxBetKick)
+                                   && _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
+                                   !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
 
             if (enableMaxBetKick)
             {
@@ -681,7 +675,7 @@ namespace SOLMETOR.LobbyScreen
             _updateNewPPBadgeWeakSubscribe = _sessionEventAggregator.UpdateNewPPBadge.WeakSubscribe(this, (o, v) =>{
                 // The "new payment page" badge is shown only when the event says so and the
                 // feature is enabled. Otherwise the badge and the stored setting are both cleared.
-                if (v && _gameSession.IsFeatureEnabled(GameFeature.new_payment_page))
+                if (v && _gameSession.IsFeatureEnabled(GameFeature.PaymentPage4))
                 {
                     _gamerSettings.PaymentPageChanged = true;
                     _panel.Modes_BuyBtn_NewPPBage_Show();
@@ -712,7 +706,7 @@ namespace SOLMETOR.LobbyScreen
         {
             _paymentSystem.PaymentPageUpdated += OnPaymentPageUpdated;
 
-            var pp = await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.poker_4_4, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+            var pp = await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string, string>[0], ViewContext, StopToken);
             if (pp != null)
             {
                 _gamerSettings.PaymentPage = pp;
@@ -789,7 +783,7 @@ namespace SOLMETOR.LobbyScreen
 
         public async void ShowPiggy(bool useLockedContext = true)
         {
-            await _piggyTopController.ProcessBuyPiggyBank(false, TransactionSourceType.EMPTY_PIGGY_BANK, useLockedContext);
+            await _piggyTopController.ProcessBuyPiggyBank(false, TransactionSourceType.PiggyBankDialog, useLockedContext);
         }
    
         private void LoyaltyServiceOnUpdated()
@@ -868,8 +862,8 @@ namespace SOLMETOR.LobbyScreen
             var nextReward = _gameSession.UserInfo.next_level_reward;
             // Both branches return the same base reward, so the level blast condition does not
             // change the value shown.
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST") &&
-                _gameSession.Promotions.Get(GamePromotion.smallMachines).IsLevelBlastCondition(_gameSession.UserInfo.level + 1))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST") &&
+                _gameSession.Promotions.Get(GamePromotion.LevelBlast).IsLevelBlastCondition(_gameSession.UserInfo.level + 1))
             {
                 return nextReward;
             }
@@ -879,25 +873,25 @@ namespace SOLMETOR.LobbyScreen
 
         private void ShowPanel()
         {
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
             {
-                var xp = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.xp);
-                xp.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.multiplier_xp_enabled_5_5);
+                var xp = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.MultiplyXp);
+                xp.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.NewMultiplierXp);
                 SetText(nameof(_panel.MultiplierXpText), xp.Description);
             }
 
             // The tooltip layout depends on the promotions: double XP with level blast, double XP
             // only, level blast only, or plain info. The first matching case wins.
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp) &&
-                _gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) &&
+                _gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
             {
                 _tooltip.Modes_InfoContainer_Info_X10thLevelDoubleXp();
                 SetLevelBlastTooltipData();
             }
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
                 _tooltip.Modes_InfoContainer_Info_DoubleXp();
 
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
             {
                 _tooltip.Modes_InfoContainer_Info_X10thLevel();
                 SetLevelBlastTooltipData();
@@ -915,7 +909,7 @@ namespace SOLMETOR.LobbyScreen
 
         private void SetLevelBlastTooltipData()
         {
-            var levelBlast = _gameSession.Promotions.Get(GamePromotion.smallMachines).data as LevelBlastData;
+            var levelBlast = _gameSession.Promotions.Get(GamePromotion.LevelBlast).data as LevelBlastData;
             if (levelBlast != null)
             {
                 _tooltip.DataModel.Multiplier = levelBlast.multiplier.ToString();
@@ -1030,7 +1024,7 @@ namespace SOLMETOR.LobbyScreen
             return _trsTooltipController.ShowTrsInfo();
         }
 
-        public async void ShowBuyNextTierPopup(bool useLockedContext)
+        public async void ShowBuyNextTierPopup(bool useLockedContext = true)
         {
             try
             {

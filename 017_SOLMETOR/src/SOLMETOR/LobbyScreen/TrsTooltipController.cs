@@ -1,15 +1,13 @@
 using Core;
 using SF.Common;
 using SF.Common.Controllers.Infra;
-using SF.Common.DataBinding;
 using SF.Common.UI;
 using SF.Common.Utils;
+using Core.Utils;
 using SF.Common.Utils.Polling;
 using SF.Common.Utils.Polling.Implementation;
 using SOLMETOR.Areas.MachineScreen.Events;
-using SOLMETOR.Areas.MachineScreen.Model;
 using SOLMETOR.Areas.Trs;
-using SOLMETOR.LobbyScreen.Buttons.WidgetsTooltips;
 using Evtero;
 using Evtero.Events;
 using Evtero.Scene.V2;
@@ -18,11 +16,8 @@ using BRITEVEX.Arena.Load;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.HostResources;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Common.Views.Overlays.ViewContexts;
-using BRITEVEX.Shared.Events;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.Payments.Service;
@@ -30,17 +25,13 @@ using BRITEVEX.Shared.PiggyBank.Service;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.TotalRewardsSocial.Communicator;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
-using SF.Common.UI.DataBinding.Listener;
 using UI.Common;
-using UI.Common.Lobby2;
-using UI.Common.Lobby2.WidgetButtons;
 using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using VDS.Core.Cooldown;
-using VDS.RS2.Dynamic;
 
 #pragma warning disable 1591
 namespace SOLMETOR.LobbyScreen
@@ -70,8 +61,8 @@ namespace SOLMETOR.LobbyScreen
 		/// active, a qualifying package exists, and the status differs from the one at the last
 		/// completed purchase.
 		/// </summary>
-		private bool IsUserEligible => _gameSession.IsFeatureEnabled(GameFeature.LoyaltyVipLevel) &&
-									   _loyaltyService.SocialStatus != LoyaltyStatus.MAX &&
+		private bool IsUserEligible => _gameSession.IsFeatureEnabled(GameFeature.BuyYourNextTier) &&
+									   _loyaltyService.SocialStatus != LoyaltyStatus.BlackDiamond &&
 									   _loyaltyService.SocialStatus != _prevStatus &&
 									   !_loyaltyService.IsBoostActive &&
 									   _bestPaymentOption != null;
@@ -219,7 +210,7 @@ namespace SOLMETOR.LobbyScreen
 
 		private async Task<PaymentPage<string>> UpdatePaymentsTask()
 		{
-			var page = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.Loyalty, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+			var page = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.BuyYourNextTier, new KeyValuePair<string, string>[0], ViewContext, StopToken);
 			return page;
 		}
 
@@ -266,10 +257,10 @@ namespace SOLMETOR.LobbyScreen
 			var nextTier = GetNextTier(_loyaltyService.SocialStatus);
 			var info = new VipInfo
 			{
-				PurchasePercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonusPercentage) - 1) * 100,
-				BonanzaPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonanzaPercentage) * 100,
-				SofPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonanzaPercentage) * 100,
-				DailyPercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipDailyPercentage) - 1) * 100,
+				PurchasePercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.CoinPackages) - 1) * 100,
+				BonanzaPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
+				SofPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
+				DailyPercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.LucyDailyGift) - 1) * 100,
 			};
 			return info;
 		}
@@ -340,22 +331,22 @@ namespace SOLMETOR.LobbyScreen
 			{
 				switch (_loyaltyService.SocialStatus)
 				{
-					case LoyaltyStatus.BRONZE:
+					case LoyaltyStatus.Bronze:
 						Tooltip.Modes_BYNTtooltip_Bronze();
 						break;
-					case LoyaltyStatus.SILVER:
+					case LoyaltyStatus.Silver:
 						Tooltip.Modes_BYNTtooltip_Silver();
 						break;
-					case LoyaltyStatus.GOLD:
+					case LoyaltyStatus.Gold:
 						Tooltip.Modes_BYNTtooltip_Gold();
 						break;
-					case LoyaltyStatus.PLATINUM:
+					case LoyaltyStatus.Platinum:
 						Tooltip.Modes_BYNTtooltip_Platinum();
 						break;
-					case LoyaltyStatus.DIAMOND:
+					case LoyaltyStatus.Diamond:
 						Tooltip.Modes_BYNTtooltip_Diamond();
 						break;
-					case LoyaltyStatus.ROYAL_DIAMOND:
+					case LoyaltyStatus.RoyalDiamond:
 						Tooltip.Modes_BYNTtooltip_RoyalDiamond();
 						break;
 				}
@@ -418,7 +409,7 @@ namespace SOLMETOR.LobbyScreen
 
 		public async Task<bool> Execute()
 		{
-			if (!_gameSession.IsFeatureEnabled(GameFeature.PiggyBankV3Tooltip))
+			if (!_gameSession.IsFeatureEnabled(GameFeature.PiggyBank))
 			{
 				return false;
 			}

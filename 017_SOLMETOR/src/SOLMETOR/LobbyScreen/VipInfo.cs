@@ -1,4 +1,3 @@
-using Core.Base;
 
 namespace SOLMETOR.LobbyScreen
 {

@@ -1,6 +1,5 @@
 using Autofac;
 using SOLMETOR.Areas.LobbyScreen;
-using SOLMETOR.Areas.MenuPopupManager;
 using SOLMETOR.Areas.Settings;
 using SOLMETOR.Areas.TopPanel.FeatureWidget;
 using SOLMETOR.Controllers.Game;

@@ -5,14 +5,8 @@ using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Loyalty;
-using BRITEVEX.Shared.SearchBonus.DataModel;
-using BRITEVEX.Shared.SearchBonus.View;
-using BRITEVEX.Shared.TotalRewardsLogin;
-using BRITEVEX.Shared.TotalRewardsLogin.DataModel;
 using BRITEVEX.Shared.TotalRewardsSocial;
-using BRITEVEX.Shared.TotalRewardsSocial.Model;
 using BRITEVEX.Shared.TotalRewardsSocial.UI;
-using BRITEVEX.Shared.TotalRewardsSocial.View;
 using System;
 using System.Linq;
 using BRITEVEX.Arena.Arena;
@@ -69,7 +63,7 @@ namespace SOLMETOR.UI
             });
 
             // The close action passed in cancels the contract, the same as the OK button.
-            generic.WithData(new GenericPopupConstructionParemeterInfo(caption, generics, new SceneObject[] { okButton }, (Action) contract.Cancel));
+            generic.WithData(new GenericPopupConstructionParemeterInfo(caption, generics, new SceneObject[] { okButton }, (Action) contract.Cancel, true, true));
 
             return contract;
         }

@@ -1,6 +1,5 @@
 using UI.Common;
 using SF.Common.UI;
-using BRITEVEX.Shared.Gifts.Service;
 using BRITEVEX.Shared.Common;
 using SOLMETOR.Areas.Generic;
 using BRITEVEX.Shared.UI;
@@ -61,6 +60,11 @@ namespace SOLMETOR.UI
 		}
 
 		public Popup<Unit> CreateGiftCouldNotBeCollectedPopup(PopupTextDescriptor descriptor)
+		{
+			return CreateGenericPopup(descriptor);
+		}
+
+		public Popup<Unit> CreateAllGiftsAreSend(PopupTextDescriptor descriptor)
 		{
 			return CreateGenericPopup(descriptor);
 		}

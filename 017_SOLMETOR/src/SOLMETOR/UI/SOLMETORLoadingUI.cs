@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 using UI.Common;
 using SF.Common.UI;
 using BRITEVEX.Arena.Game;
-using BRITEVEX.Machines.Executor;
 using BRITEVEX.Arena.Login;
 using SOLMETOR.Areas.EventTheme;
 using BRITEVEX.Arena;

@@ -5,6 +5,7 @@ using UI.Start;
 using UI.Common;
 using SF.Common.UI;
 using SOLMETOR.Areas.Generic;
+using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.UI;
 using BRITEVEX.Shared.Common.Views;
 using BRITEVEX.Shared.Common;
@@ -105,7 +106,7 @@ namespace SOLMETOR.UI
 		{
 			var popup = _uiFactory.CreateAndInitialize<Generic>();
 			var popupContract = new PopupContract<GenericPopupResult>(popup);
-			var parameters = _commandFactory.Get<ShowGenericPopupCommand<GenericPopupResult>>().GenerateConstructionParemeterInfo(popupContract, "Oops!", new[] { "Something went wrong during login.", "Please try again!" }, new[] { new GenericButtonResult<GenericPopupResult>("OK", GenericPopupResult.Ok) });
+			var parameters = _commandFactory.Get<ShowGenericPopupCommand<GenericPopupResult>>().GenerateConstructionParemeterInfo(popupContract, "Oops!", new[] { "Something went wrong during login.", "Please try again!" }, new[] { new GenericButtonResult<GenericPopupResult>("OK", GenericPopupResult.FirstButton) });
 			popup.WithData(parameters);
 			return popupContract;
 		}

@@ -6,16 +6,12 @@ using Evtero.Scene.V2;
 using Evtero.Content;
 using Evtero.Scene.V2.Widgets;
 using BRITEVEX.Shared.Tournamania.Views;
-using BRITEVEX.Shared.API.Interop.WebSockets;
 using BRITEVEX.Shared.API.Model;
-using VDS.Common.Entities.WSMessages;
 using SF.Common;
 using Evtero.Ext;
 using SF.Common.Utils;
 using Evtero.Events;
 using BRITEVEX.Shared.Tournamania.Model;
-using SF.Common.UI.Assets;
-using UI.Gameplay;
 
 namespace UI.Common {
     /// <summary>

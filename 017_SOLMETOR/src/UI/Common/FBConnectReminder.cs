@@ -6,8 +6,6 @@ using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Events;
-using Evtero.Scene.V2.States;
-using SceneModel = VDS.UI.ScreensModel.FBConnectReminderModel;
 using Evtero;
 using XLog;
 namespace UI.Common

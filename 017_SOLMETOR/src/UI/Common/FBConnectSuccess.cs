@@ -9,7 +9,6 @@ using Evtero.Events;
 using Evtero;
 using Evtero.Utils;
 using Button = Evtero.Scene.V2.Widgets.Button;
-using Evtero.Spine.V1;
 
 namespace UI.Common 
 {

@@ -6,7 +6,6 @@ using System.Threading.Tasks;
 
 using Evtero;
 using Evtero.Components;
-using Evtero.Cores;
 using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Graphics;
@@ -132,7 +131,7 @@ namespace UI.Common
         {
             _watermarkBehavior.HideKeyboard();
             _popup.FindName.EditedLine.Text = String.Empty;
-            _popup.FindName.EditedLine.Mode = EditedLineMode.Captionate;
+            _popup.FindName.EditedLine.Mode = EditedLineMode.Watermark;
             ApplyFilter();
         }
 
@@ -427,7 +426,7 @@ namespace UI.Common
             binding.RegisterViewFactory<FriendsPickerItemWrapper>(CreateFriendsPickerItem);
 
             var scroll = ModelViewUtils.CreateTable(_popup.PlaceItems.Game, binding, _popup.PlaceItems.Size, 1);
-            var sliderForScroll = _uiFactory.CreateSliderForScroll(scroll, _popup.ScrollBarContainer);
+            var sliderForScroll = SolmetorMvcUtils.CreateSliderForScroll(_uiFactory, scroll, _popup.ScrollBarContainer);
             _popup.ScrollBarContainer.AddChild(sliderForScroll);
             scroll.DataModel = dataModel;
             scroll.Initialize();

@@ -6,9 +6,7 @@ using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Events;
-using Evtero.Scene.V2.States;
 using SOLMETOR.Resources.Core;
-using SceneModel = VDS.UI.ScreensModel.GeneralErrorPopupModel;
 using Evtero;
 using XLog;
 namespace UI.Common

@@ -62,7 +62,7 @@ namespace UI.Common
 
 		private void PrimaryButtonClicked()
 		{
-			_giftModel.FireProcess(GiftButtonRole.Primary);
+			_giftModel.FireProcess(GiftButtonRole.CollectAndGiftBack);
 		}
 
 		public void SetData(FriendGiftItemModel model, int tag)
@@ -182,7 +182,7 @@ namespace UI.Common
 
 			// Sender name and avatar style come from the bonus info when present, with a default
 			// that depends on the bonus type.
-			if (model.BonusType == BonusType.BountyBountyPrize)
+			if (model.BonusType == BonusType.Promotional)
 			{
 				this._view.NameText.EditedLine.Text = model.BonusInfo?.senderName
 					?? "Promotion Reward";
@@ -242,19 +242,19 @@ namespace UI.Common
 			// any other status only leaves the no-op commands.
 			switch (model.Status)
 			{
-				case RewardForUpdateStatus.Awaiting:
+				case RewardForUpdateStatus.WaitingForUpdate:
 					this._view.CollectBtn_UprewardForUpdate();
 					this._view.CollectCommand = RewardForUpdateUpdateBtnOnClicked;
 					this._view.LevelText.Text = string.Format("Get {0} coins after updating to the latest version", _rewardModel.CoinsAmount.ToCommaSeparatedString());
 					this._view.NameText.Text = "Update Available";
 					break;
-				case RewardForUpdateStatus.Installed:
+				case RewardForUpdateStatus.Ready:
 					this._view.CollectBtn_Up2();
 					this._view.CollectCommand = RewardForUpdateCollectBtnOnClicked;
 					this._view.LevelText.Text = string.Format("Get {0} update reward coins", _rewardModel.CoinsAmount.ToCommaSeparatedString());
 					this._view.NameText.Text = "Thanks for updating!";
 					break;
-				case RewardForUpdateStatus.Collected:
+				case RewardForUpdateStatus.NotAvailable:
 					this._view.CollectBtn_Collected();
 					break;
 			}

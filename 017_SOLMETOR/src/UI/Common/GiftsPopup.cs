@@ -7,17 +7,16 @@ using System.Threading.Tasks;
 using Communicator.Core;
 using SOLMETOR.UI.Controls;
 using Evtero;
+using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Tweens;
 using Evtero.Utils;
 using SF.Common;
 using SF.Common.Network;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.UI.ModelView;
-using SF.Common.UI.Screens.Components;
 using SF.Common.Utils;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Shared;
@@ -265,7 +264,7 @@ namespace UI.Common
             {
                 _lucy.Collected = null;
                 _lucy = null;
-                var showCollectTab = _gameSession.LoginMode == LoginMode.Login;
+                var showCollectTab = _gameSession.LoginMode == LoginMode.Facebook;
 
                 if (showCollectTab)
                 {
@@ -332,10 +331,10 @@ namespace UI.Common
             SetGiftsNumber(_giftsToCollectCount);
             // Players who are not logged in still go through CreateSendGiftsScroll, which switches
             // them to the connect page and returns early.
-            if (_view.GameSession.LoginMode == LoginMode.NotLogin || HasFriendsPermission)
+            if (_view.GameSession.LoginMode == LoginMode.Standalone || HasFriendsPermission)
             {
                 await CreateSendGiftsScroll();
-                if (_view.GameSession.LoginMode == LoginMode.NotLogin)
+                if (_view.GameSession.LoginMode == LoginMode.Standalone)
                 {
                     _view.Pages_TRSMode_NoTrs();
                 }
@@ -524,7 +523,7 @@ namespace UI.Common
 
             // Without a social login there are no friends to show, so the connect page is shown
             // and no scroll is built.
-            if (LoginMode != LoginMode.Login)
+            if (LoginMode != LoginMode.Facebook)
             {
                 _view.Pages_ConnectToFacebook();
                 return;
@@ -653,7 +652,7 @@ namespace UI.Common
             // The initial send request is used up once, and later loads open the collect tab.
             if (_initialPageType == GiftPageType.Send)
             {
-                _initialPageType = GiftPageType.Regular;
+                _initialPageType = GiftPageType.Collect;
                 OpenSendTab();
 
             }
@@ -749,7 +748,7 @@ namespace UI.Common
             // nothing to collect. Passing true suppresses the click sound.
             if (_initialPageType == GiftPageType.Send || (HasFriendsPermission && (gifts == null || gifts.Length == 0) && lucy == null && !_gameSession.UserInfo.IsRewardForUpdateReady))
             {
-                _initialPageType = GiftPageType.Regular;
+                _initialPageType = GiftPageType.Collect;
                 OpenSendTab(true);
             }
             else

@@ -1,22 +1,14 @@
 using System;
 using Evtero;
-using Evtero.Common;
 using Evtero.Content;
 using Evtero.Scene;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Audio;
-using Evtero.Common.MathF;
-using SF.Common.Core;
-using SF.Common.Core.Value;
 using SF.Common.UI;
 using SOLMETOR.Resources.Core;
 using Evtero.Events;
-using Evtero.Serialization;
 using Newtonsoft.Json;
-using Evtero.Scene.V2.Animation;
-using Evtero.Scene.V2.Animation.Tasks;
-using Evtero.Scene.V2.FSM;
 
 namespace UI.Common
 {

@@ -1,29 +1,18 @@
 using System;
-using SOLMETOR.Areas.Social.SocialEvents;
-using SOLMETOR.InstantReplay;
+using static SOLMETOR.Areas.Social.SocialEvents;
 using Core;
-using Core.Extentions;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Evtero;
-using Evtero.Draw.V2;
 using Evtero.Scene.V2;
 using SF.Common.Controllers.Infra;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
-using BRITEVEX.Shared.Common.Logging;
-using BRITEVEX.Shared.Common.Managers.Social.Constants;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.RegistrationReminders;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.MultiDevices.Facade;
 using BRITEVEX.Shared.Gifts.Model;
-using BRITEVEX.Shared.Common.Services.Social;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
-using BRITEVEX.Shared.API.Model.Bonanza;
-using BRITEVEX.Shared.UI.Facebook;
 using SF.Common.UI;
 
 namespace UI.Common
@@ -76,7 +65,7 @@ namespace UI.Common
             {
                 // Whyconnect opens a details popup first; the connect flow starts only if that
                 // popup completes.
-                if (result.Result == RegistrationInfoPopupResult.Whyconnect)
+                if (result.Result == RegistrationInfoPopupResult.OpenDetails)
                 {
                     var connectResult = await this.CreateAndShowPopup(_loadingOverlayFactory, ()=>GetRegistrationInfoDetailsPopup());
                     if (connectResult.IsCompleted)

@@ -1,29 +1,17 @@
 using System;
-using SOLMETOR.Areas.Achievements.Bonanza;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
-using SOLMETOR.Areas.Shared.Command;
 using SOLMETOR.Arena;
-using SOLMETOR.InstantReplay;
 using Communicator.Core;
 using Core;
 using Core.Controllers.Infra;
-using Core.Extentions;
-using Microsoft.Xna.Framework.Graphics;
-using Microsoft.Xna.Framework.Input;
 using Evtero;
-using Evtero.Draw.V2;
 using Evtero.Scene.V2;
-using Package.SOLMETORCommon.Settings;
 using RemoteResources;
-using RemoteResources.Common;
 using SF.Common.Controllers.Infra;
 using SOLMETOR.Sharing;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.API.Model.Gifts;
-using BRITEVEX.Shared.Common.Logging;
-using BRITEVEX.Shared.Common.Managers.Gifts;
-using BRITEVEX.Shared.Common.Managers.Social.Constants;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts.Controller;
@@ -31,12 +19,8 @@ using BRITEVEX.Shared.Gifts.Facade;
 using BRITEVEX.Shared.Gifts.Model;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.Machines.Assets;
 using BRITEVEX.Shared.Machines.Logic;
-using BRITEVEX.Shared.Machines.Logic.Utility;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.UI.Facebook;
-using UI.Shared;
 using SF.Common.UI;
 using BRITEVEX.Shared.RegistrationReminders;
 
@@ -79,7 +63,7 @@ namespace UI.Common
         {
             try
             {
-                if (_gameSession.LoginMode != LoginMode.FacebookLogin)
+                if (_gameSession.LoginMode != LoginMode.Facebook)
                 {
                     // The reminder controller needs both the popup and the sharing; the sharing is
                     // used to check for duplicate reminders.
@@ -87,7 +71,7 @@ namespace UI.Common
                         {
                             c.Popup = GenerateRegistrationInfoPopup(this.Sharing);
                             c.Sharing = this.Sharing;
-                        }, showGameUI: true);
+                        }, useLockedContext: true);
 
                     // If the player did not connect and the sharing carries a lobby animation,
                     // that animation still runs in the lobby.
@@ -121,7 +105,7 @@ namespace UI.Common
             var popup = new PopupContract<RegistrationInfoPopupResult>(control);
             control.WhyconnectCommand = () =>
             {
-                popup.DoClose(RegistrationInfoPopupResult.Whyconnect);
+                popup.DoClose(RegistrationInfoPopupResult.OpenDetails);
             };
             control.ConnectCommand = () =>
             {

@@ -4,17 +4,10 @@ namespace UI.Common
 	using Evtero;
 	using Evtero.Ext;
 	using Evtero.Graphics;
-	using SF.Common.Interfaces.FeedReader;
 	using SF.Common.Network;
 	using SF.Common.UI.ModelView;
 	using SF.Common.UI.Controls;
-	using SF.Common.Interfaces;
 	using BRITEVEX.Shared.Utils;
-	using BRITEVEX.Shared.Graphics;
-	using BRITEVEX.Arena.Network;
-	using BRITEVEX.Shared.Network.Core;
-	using BRITEVEX.Arena.Person;
-	using BRITEVEX.Shared.API.Model.Person;
 	using BRITEVEX.Shared.Gifts.Model;
 	using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 

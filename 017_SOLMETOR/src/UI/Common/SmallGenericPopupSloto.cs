@@ -4,10 +4,8 @@ using System;
 using Evtero;
 using Evtero.Events;
 using Evtero.Content;
-using Evtero.Geometry;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Scene.V2.Fonts;
 using SF.Common;
 using SF.Common.UI;
 

@@ -5,7 +5,6 @@ using Evtero.Scene.V2;
 using Evtero.Content;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Events;
-using VDS.Common.Vouchers;
 
 namespace UI.Common {
     [SceneResource("UI/Common/sceneTRSGeneric@.object", ScreenConstructor.Direct)]

@@ -7,7 +7,6 @@ using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Scene.V2.Animation;
 using SF.Common.Utils;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using SOLMETOR.Resources.Core;
@@ -41,7 +40,21 @@ namespace UI.Common
             private static readonly string CoinsKey = "{Coins}";
             private static readonly string WasCoinsKey = "{WasCoins}";
 
-            public TooltipModel(Tooltip sceneObject) : base(sceneObject) {}
+            private readonly Tooltip _tooltip;
+
+            public TooltipModel(Tooltip sceneObject) : base(sceneObject)
+            {
+                _tooltip = sceneObject;
+            }
+
+            /// <summary>
+            /// Shows or hides the TRS info panel of the tooltip.
+            /// </summary>
+            public bool TrsPanelVisibility
+            {
+                get { return _tooltip.InfoTrs.Visible; }
+                set { _tooltip.InfoTrs.Visible = value; }
+            }
 
             
             public string LevelBonusLabel
@@ -404,6 +417,13 @@ namespace UI.Common
                 return _rightLabel;
             }
         }
+        public BitmapTextSceneObject DoubleText
+        {
+            get
+            {
+                return _label0DoubleText;
+            }
+        }
         public SceneObject RightLabel0
         {
             get
@@ -649,7 +669,7 @@ namespace UI.Common
 
             // A new one-shot timer is made on each tap, so a repeated tap restarts the full 3000
             // ms instead of adding to it.
-            _maxBetKickTimer = new GameTimer(MaxBetKickTooltipTime, GameTimer.TimerMode.OneShot);
+            _maxBetKickTimer = new GameTimer(MaxBetKickTooltipTime, GameTimer.TimerMode.OnlyOnce);
             _maxBetKickTimer.Elapsed += () =>
             {
                 Modes_RightLabelContainer_MaxBet_Disappearance();
@@ -707,7 +727,7 @@ namespace UI.Common
 
             // ShowAnimatedPromotionTime is 3000 ms, so each promotion stays for 3 seconds plus its
             // animation.
-            _promotionTimer = new GameTimer(ShowAnimatedPromotionTime, GameTimer.TimerMode.OneShot);
+            _promotionTimer = new GameTimer(ShowAnimatedPromotionTime, GameTimer.TimerMode.OnlyOnce);
             _promotionTimer.Elapsed += ShowAnimatedPromotions;
             _promotionTimer.Start();
         }

@@ -155,6 +155,8 @@ namespace UI.Common
 
 		public SceneObject TopTrsMode => _tRSMode;
 
+		public TextRendererSceneObject MultiplierXpText => _sceneObject.FindById<TextRendererSceneObject>("MultiplierXpText");
+
 		public TopPanel(SceneObject rootSceneObject, Evtero.Content.IHierarchicContentManager contentManager) : base(rootSceneObject, contentManager)
 		{
 		}

@@ -1,8 +1,6 @@
 using SF.Common.UI;
 using BRITEVEX.Shared.Tournamania.Views;
-using BRITEVEX.Shared.API.Interop.WebSockets;
 using BRITEVEX.Shared.API.Model;
-using VDS.Common.Entities.WSMessages;
 using SF.Common;
 using Evtero.Ext;
 using Evtero.Content;
@@ -12,7 +10,7 @@ namespace UI.Common {
 		public TournamentsWinPopup(TournamentsWin rootSceneObject, IHierarchicContentManager contentManager) : base(rootSceneObject, contentManager) {
 			// OK closes with ShareAndClose only while the share checkbox is ticked; otherwise, and
 			// for the close button, the result is plain Close.
-			rootSceneObject.OkCommand = () => DoClose( rootSceneObject.IsSharingSelected ? SharingPopupResult.ShareAndClose : SharingPopupResult.Close);
+			rootSceneObject.OkCommand = () => DoClose( rootSceneObject.IsSharingSelected ? SharingPopupResult.CloseAndShare : SharingPopupResult.Close);
 	        rootSceneObject.CloseCommand = () => DoClose(SharingPopupResult.Close);
 	    }
 	}

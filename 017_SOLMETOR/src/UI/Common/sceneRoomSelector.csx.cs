@@ -3,8 +3,8 @@ using SF.Common.UI;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Scene.V2;
 using Evtero.Events;
-using UI.Slots;
 using Evtero.Content;
+using SOLMETOR.Areas.LobbyScreen.Room;
 using SF.Common;
 
 namespace UI.Common

@@ -5,40 +5,26 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Evtero;
-using Evtero.Animation;
-using Evtero.Animation.Extensions;
 using Evtero.Components;
 using Evtero.Content;
-using Evtero.Effects;
 using Evtero.Events;
-using Evtero.Geometry;
 using Evtero.Graphics;
-using Evtero.Graphics.Extensions;
 using Evtero.Input;
 using Evtero.Scene.V2;
-using Evtero.Scene.V2.Controls;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Managers;
-using SF.Common.Events;
 using SF.Common.UI;
 using SF.Common.Utils;
-using SF.Common.Storage;
 using SF.Common.Network;
 using SF.Common.UI.Controls;
-using SF.Common.UI.Extension;
 using BRITEVEX.Shared.API;
-using BRITEVEX.Machines.Arena;
 using SF.Common;
 using SOLMETOR.Areas.LobbyScreen.GameIcon;
 using UI.Common;
-using Evtero.LightEngine;
-using Evtero.Shader;
 using Color = Evtero.Color;
 using RemoteResources;
-using RemoteResources.PCL;
-using SOLMETOR.Areas.LobbyScreen.GameIcon.GameBadge;
+using Nito.AsyncEx;
 
 namespace UI.Lobby
 {
@@ -205,7 +191,7 @@ namespace UI.Lobby
             if (bannersRepository.Banners.Count > 0)
             {
                 // The scene objects below must be created on the game thread.
-                await _sceneObject.Game.To();
+                await SwitchContext.To(_sceneObject.Game);
 
                 var bannerDefault = _uiFactory.CreateAndInitialize<BannerDefault>();
                 // The placeholder and preloader sit above the posters (draw order 9 and 10) while
@@ -231,7 +217,7 @@ namespace UI.Lobby
 
                     bannerContainer.AddChild(webUrl);
 
-                    if (poster.message_act_id == UserMessage.MessageAction.ENTER_GAME)
+                    if (poster.message_act_id == UserMessage.MessageAction.VdsOpenMachine)
                     {
                         int gameId;
                         if (int.TryParse(poster.act_data, out gameId))
@@ -268,7 +254,7 @@ namespace UI.Lobby
                             _posters.AddLast(new PosterModel(sceneObject, poster, PosterType.FeaturedGame, index++));
                         }
                     }
-                    else if (poster.message_act_id == UserMessage.MessageAction.FEATURED_GAME)
+                    else if (poster.message_act_id == UserMessage.MessageAction.VdsMoveToMachine)
                     {
                         GameModel game = null;
 
@@ -296,8 +282,8 @@ namespace UI.Lobby
                         bannerContainer.AddChild(defaultPoster);
                     }
                 }
-                _p2.RemoveChild(bannerDefault, ComponentRemoveMode.MakeDisposed);
-                _p2.RemoveChild(_preloader, ComponentRemoveMode.MakeInvisible);
+                _p2.RemoveChild(bannerDefault, ComponentRemoveMode.Dispose);
+                _p2.RemoveChild(_preloader, ComponentRemoveMode.Remove);
                 bannerDefault = null; 
             }
 

@@ -1,6 +1,5 @@
 using Evtero.Scene.V2;
 using SF.Common.UI;
-using VDS.Common.UI;
 
 namespace UI.Lobby {
 	/// <summary>

@@ -5,7 +5,6 @@ using Evtero.Scene.V2.Widgets;
 
 using SF.Common.UI;
 
-using VDS.Common;
 
 namespace UI.Lobby
 {

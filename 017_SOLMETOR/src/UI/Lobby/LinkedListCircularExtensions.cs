@@ -1,6 +1,6 @@
 using System;
 using System.Collections.Generic;
-using Banner;
+using static UI.Lobby.Banner;
 
 namespace UI.Lobby
 {

@@ -1,11 +1,9 @@
 using SOLMETOR.Resources.Core;
-using Evtero.Extensions;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using SF.Common.UI;
 using System;
 using System.Collections.Generic;
-using VDS.Common.UI;
 
 namespace UI.Lobby {
 	/// <summary>

@@ -1,16 +1,9 @@
 using SOLMETOR.Resources.Core;
 using Evtero.Content;
-using Evtero.Draw.V2;
 using Evtero.Events;
-using Evtero.Math;
 using Evtero.Scene.V2;
-using Evtero.Reactive;
 using SF.Common.UI;
 using Evtero;
-using SOLMETOR.Common.UI.Behaviors;
-using SOLMETOR.Common.UI.Behaviors.Animations;
-using Microsoft.Xna.Framework.Input;
-using Evtero.Sounds;
 
 namespace UI.Lobby
 {

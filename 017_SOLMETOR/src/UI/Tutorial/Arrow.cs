@@ -17,6 +17,14 @@ namespace UI.Tutorial
         private BitmapTextSceneObject _titleText;
         private TileSceneObject _background;
         private NinePatchSceneObject _frame;
+        /// <summary>
+        /// The lobby button the arrow points at; the value picks the earthquake arrow it hides.
+        /// </summary>
+        public enum ArrowType
+        {
+            Gift,
+            Bbox
+        }
         #region Constructors
         public Arrow(SceneObject rootSceneObject, IHierarchicContentManager contentManager)
             : base(rootSceneObject, contentManager)

@@ -1,13 +1,8 @@
 using Evtero.Content;
-using Evtero.Exceptions;
 using Evtero.Scene.V2;
 using SF.Common.UI;
 
 using SF.Common;
-using SF.Common.Settings;
-using SF.Common.Settings.Resolvers;
-using SF.Common.Settings.Resolvers.Standard;
-using VDS.Common.Data;
 using Evtero.Graphics;
 
 

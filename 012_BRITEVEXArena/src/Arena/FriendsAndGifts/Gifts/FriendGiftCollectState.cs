@@ -9,6 +9,10 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 
         Collected,
 
-        Rejected
+        Rejected,
+
+        UnderCollect,
+
+        Uncollected = NotCollected
     }
 }

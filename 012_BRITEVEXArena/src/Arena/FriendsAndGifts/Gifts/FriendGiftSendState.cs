@@ -1,5 +1,3 @@
-using BRITEVEX.Shared.Gifting;
-
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 {
     /// <summary>
@@ -16,5 +14,9 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         SendingFailed,
 
         LimitIsReached,
+
+        NotSentToday = NotSent,
+
+        Send = SentNow
     }
 }

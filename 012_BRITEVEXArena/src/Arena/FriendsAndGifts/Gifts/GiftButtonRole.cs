@@ -18,5 +18,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         /// Equals 3, both Collect and GiftBack bits set.
         /// </summary>
         CollectAndGiftBack = Collect | GiftBack,
+
+        Update = 8,
     }
 }

@@ -10,6 +10,7 @@ using Core;
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
 
+using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Navigation.Events;
@@ -41,7 +42,7 @@ namespace BRITEVEX.Arena.Arena
 			{
 				// A pending destination other than None or BackToLobbyTrigger takes priority, so
 				// the deeplink result is dropped.
-				if (backToLobbyDestination != ArenaDestination.None && backToLobbyDestination != ArenaDestination.BackToLobbyTrigger)
+				if (backToLobbyDestination != ArenaDestination.Default && backToLobbyDestination != ArenaDestination.BackToLobbyTrigger)
 				{
 					return DeeplinkResult.Default;
 				}
@@ -50,7 +51,7 @@ namespace BRITEVEX.Arena.Arena
 				// passed back, carrying the amount to collect.
 				if (res.Result.Type == DeeplinkResultType.OpenGifts)
 				{
-					OpenGiftPageCommand.OpenGiftPageResult gifts = await _commandFactory.Get<OpenGiftPageCommand>().Execute(controller, GiftPageType.Regular);
+					OpenGiftPageCommand.OpenGiftPageResult gifts = await _commandFactory.Get<OpenGiftPageCommand>().Execute(controller, GiftPageType.Collect);
 					if (gifts.Result == OpenGiftPageCommand.Result.OpenFreeSpins)
 					{
 						return new DeeplinkResult

@@ -1,13 +1,7 @@
 using System.Threading.Tasks;
 using Evtero.Events;
-using Evtero.Reels.Events;
-using SF.Common.Infrastructure.Logging;
-using SF.Common.Logic;
-using SF.Common.UI.Levels;
 using Evtero.Scene;
-using VDS.RPC.Events.Actions;
 using SF.Common;
-using SF.Common.UI.Buttons;
 using Evtero.Scene.V2;
 using Evtero.Content;
 using SF.Common.Utils;

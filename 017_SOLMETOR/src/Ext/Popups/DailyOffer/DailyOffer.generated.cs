@@ -5,7 +5,6 @@ using Evtero;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Ext;
-using Evtero.Scene.StateMachine;
 using SF.Common.Resources;
 
 using SF.Common.UI;
@@ -172,7 +171,7 @@ namespace Ext.Popups.DailyOffer
 			/// </summary>
 			public void SetCoins(int index, float value)
 			{
-				this.Set("{Coins" + index + "}", SF.Common.Utils.TypeExtensions.ToCommaSeparatedString(value));
+				this.Set("{Coins" + index + "}", Evtero.Ext.TypeExtensions.ToCommaSeparatedString(value));
 			}
 			/// <summary>
 			/// Prices keep their fraction, so 4.99 stays "4.99" and is not rounded to a whole

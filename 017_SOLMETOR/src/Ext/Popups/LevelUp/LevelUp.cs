@@ -9,7 +9,6 @@ namespace Ext.Popups.LevelUp
     using Evtero;
     using Evtero.Events;
     using Evtero.Content;
-    using Evtero.Drawing;
     using Evtero.Scene.V2;
     using Evtero.Scene.V2.Widgets;
 

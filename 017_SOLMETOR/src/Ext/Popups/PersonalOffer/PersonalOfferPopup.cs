@@ -8,7 +8,6 @@ using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Models;
 using Evtero.Renderers;
-using Evtero.Renderers.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using SF.Common.Network;
@@ -27,6 +26,8 @@ using SOLMETOR.Areas.LobbyScreen;
 
 namespace Ext.Popups.PersonalOffer
 {
+	using PersonalOffer = BRITEVEX.Shared.PersonalOffers.Model.PersonalOffer;
+
 	[SceneResource("Ext/Popups/PersonalOffer/scenePersonalOfferPopup@.object", ScreenConstructor.Popup)]
 	public partial class PersonalOfferPopup : IBuyPersonalOfferPopup
 	{
@@ -108,11 +109,11 @@ namespace Ext.Popups.PersonalOffer
                 if (po.Offer.discountPercentImageUrl != null)
 				{
 					loadTask.Add(TrySetCustomVideo(_webImageLoader, po.Offer.discountPercentImageUrl,
-						(videoSceneObject) => SetCustomImage(_contSale, _defaultSale, videoSceneObject, StretchMode.Stretch),
+						(videoSceneObject) => SetCustomImage(_contSale, _defaultSale, videoSceneObject, StretchMode.Fill),
 						() => TrySetCustomImage(new WebImageSceneObject(Game, _webImageLoader, true),
 							po.Offer.discountPercentImageUrl,
 							(customPercentBackground) => SetCustomImage(_contSale, _defaultSale, customPercentBackground,
-								StretchMode.Stretch))));
+								StretchMode.Fill))));
 				}
 				else
 				{
@@ -187,7 +188,7 @@ namespace Ext.Popups.PersonalOffer
             {
                 // Only the default node is removed (non-recursive), and a default that was removed
                 // earlier is skipped through the null checks.
-                itemToRemove?.Parent?.RemoveChild(itemToRemove, ComponentRemoveMode.NonRecursively);
+                itemToRemove?.Parent?.RemoveChild(itemToRemove, ComponentRemoveMode.Remove);
 				item.AddChild(itemToAdd);
                 var sprite = itemToAdd as WebImageSceneObject;
                 if (sprite != null)

@@ -3,7 +3,6 @@ using Evtero.Content;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using SF.Common.UI;
-using SF.Common.UI.Controls;
 using SF.Common.Utils;
 
 namespace Ext.Popups.PersonalOffer

@@ -6,12 +6,7 @@ using SF.Common.UI;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using Evtero.Scene.V2.Primitives;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Scene.V2.Engine;
-using Evtero.Scene.V2.Layaouts;
-using Evtero.Scene.V2.Engine.Renderers;
-using Evtero.StateMachine;
 
 namespace Ext.Popups.RateUs
 {

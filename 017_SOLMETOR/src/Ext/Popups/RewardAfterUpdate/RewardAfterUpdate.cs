@@ -7,10 +7,7 @@ using Evtero.Content;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Events;
 using SOLMETOR.Resources.Core;
-using Evtero.Arena;
-using Evtero.Serialization;
 using SF.Common.UI;
-using Evtero.Reactive;
 
 namespace Ext.Popups.RewardAfterUpdate
 {

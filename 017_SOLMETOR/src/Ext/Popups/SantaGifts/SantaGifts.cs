@@ -1,24 +1,14 @@
 using System;
 using System.Threading.Tasks;
 using Evtero.Events;
-using Evtero.Reels.Events;
-using SF.Common.Infrastructure.Logging;
-using SF.Common.Logic;
-using SF.Common.UI.Levels;
 using Evtero.Scene;
-using VDS.RPC.Events.Actions;
 using SF.Common;
-using SF.Common.UI.Buttons;
 using Evtero.Scene.V2.Widgets;
 using SOLMETOR.Resources.Core;
-using SOLMETOR.Resources.Core.WinToolProtocol.Messages;
-using Evtero.Scene.Graphics;
 using Evtero.Graphics;
-using SOLMETOR.Resources.Camelot.Slots.Screens.CamelotBase;
 using Evtero.Scene.V2;
 using Evtero.Content;
 using SF.Common.Utils;
-using SOLMETOR.Resources.Core.Scene;
 
 namespace Ext.Popups.SantaGifts
 {

@@ -2,10 +2,8 @@ using System;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Content;
-using Evtero.Scene.V2.Filters;
 using Evtero.Events;
 using SOLMETOR.Resources.Core;
-using SF.Common.Suppliers;
 using SF.Common.UI;
 
 namespace Ext.piggy.Popups

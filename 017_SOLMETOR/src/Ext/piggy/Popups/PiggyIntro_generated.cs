@@ -1,13 +1,10 @@
 using Evtero;
 using Evtero.Content;
 using Evtero.Events;
-using Evtero.Events.Args;
 using Evtero.Scene.V2;
-using Evtero.Scene.V2.Filters;
 using Evtero.Scene.V2.Widgets;
 using System.Linq.Expressions;
 using SOLMETOR.Resources.Core;
-using SF.Common.Data.Scene;
 
 namespace Ext.piggy.Popups
 {

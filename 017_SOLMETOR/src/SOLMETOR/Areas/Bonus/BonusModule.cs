@@ -1,8 +1,6 @@
 using Autofac;
 using SOLMETOR.Areas.Bonus;
-using SOLMETOR.Work.Pushes.Promocodes;
 using BRITEVEX.Shared.API.Bonus;
-using BRITEVEX.Shared.Common.Notifications;
 
 namespace SOLMETOR.Areas.Bonus
 {

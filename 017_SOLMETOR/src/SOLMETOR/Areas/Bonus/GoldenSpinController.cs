@@ -5,7 +5,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using SOLMETOR.Areas.EarthQuake;
 using SOLMETOR.Areas.Generic;
-using SOLMETOR.Areas.Social.SocialEvents;
+using static SOLMETOR.Areas.Social.SocialEvents;
 using Communicator.Core;
 using Core;
 using Core.Controllers.Infra;
@@ -19,6 +19,7 @@ using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.Utils;
+using Core.Utils;
 using Ext.SpinOfFortune;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
@@ -189,7 +190,7 @@ namespace SOLMETOR.Areas.Bonus
             try
             {
                 // An empty parameter array is passed. The screen's stop token cancels the request.
-                paymentPage = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.SpinOfFortune, new KeyValuePair<string, string>[0], ViewContext, StopToken, true);
+                paymentPage = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.GoldenSpin, new KeyValuePair<string, string>[0], ViewContext, StopToken, true);
                 if(paymentPage == null)
                 {
                     _eventStreaming.SendEvent(new SofImpressionFailEvent(new Exception("Error on loading GetPaymentPage")));
@@ -478,7 +479,7 @@ namespace SOLMETOR.Areas.Bonus
                 var result = await ReinitCancellation();
                 if (!result) return;
 
-                if(_gameSession.LoginMode == LoginMode.Guest)
+                if(_gameSession.LoginMode == LoginMode.Standalone)
                     _ui.InfoPanelMode.PostTrsEvent(new ParamEvent<string>("connect_bonus"));
                 else
                     _ui.InfoPanelMode.PostTrsEvent(new ParamEvent<string>("firends_bonus"));
@@ -510,9 +511,9 @@ namespace SOLMETOR.Areas.Bonus
             if (result.megaBonusAmount >= averageBet)
             {
                 var reason = await _rateUsService.SpinOfFortuneWin();
-                // The like prompt is offered only when the rate prompt did not report Ignored, so
+                // The like prompt is offered only when the rate prompt reported None, so
                 // at most one chain of prompts follows a win.
-                if (RateUsReason.Ignored != reason)
+                if (RateUsReason.None == reason)
                 {
                     await _likeUsService.SpinOfFortuneWin();
                 }
@@ -554,7 +555,7 @@ namespace SOLMETOR.Areas.Bonus
                 _appEventAggregator.UISound.OnNext("spin_click");
                 _ui.DisableCollectButton();
 
-                var collectResponse = await Exec.AsyncBlock(() => _bonusApi.CollectMegaBonus(false, result.bonusId, BonusType.SpinOfFortune))
+                var collectResponse = await Exec.AsyncBlock(() => _bonusApi.CollectMegaBonus(false, result.bonusId, BonusType.GoldenBonus))
                     .With(Retry)
                     .With(DisaplayIfConnectionLost)
                     .With(IgnoreConnectionLost)
@@ -622,12 +623,12 @@ namespace SOLMETOR.Areas.Bonus
             // Users who are not logged in through the external social network get a button that
             // logs them out. Social users who lack the friends permission get a button that asks
             // for it. Social users who already have it get no special button.
-            if (_gameSession.LoginMode != LoginMode.ExternalSocial)
+            if (_gameSession.LoginMode != LoginMode.Facebook)
             {
                 bonus.Mode_SpecialBtn_Up2();
                 bonus.SpecialCommand = () => DispatchBubblingEvent(new Logout());
             }
-            else if (_gameSession.LoginMode == LoginMode.ExternalSocial && !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
+            else if (_gameSession.LoginMode == LoginMode.Facebook && !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
             {
                 bonus.Mode_SpecialBtn_Up();
                 bonus.SpecialCommand = async () =>
@@ -710,11 +711,11 @@ namespace SOLMETOR.Areas.Bonus
         private async Task<PaymentFlowSelectionResult> PaymentFlowInitiate(PaymentPage<string> paymentPage, bool buyOnClose)
         {
             var option = paymentPage.options.First();
-            var result = await BuyGoldenSpin(paymentPage, option, buyOnClose ? TransactionSourceType.SpinOfFortuneBuyOnClose : TransactionSourceType.SpinOfFortuneMainBuy);
+            var result = await BuyGoldenSpin(paymentPage, option, buyOnClose ? TransactionSourceType.SpinOfFortuneAreYouSure : TransactionSourceType.SpinOfFortune);
 
             switch (result)
             {
-                case PaymentFlowStatus.Success:
+                case PaymentFlowStatus.Completed:
                     return PaymentFlowSelectionResult.Success;
 
                 default:
@@ -761,7 +762,7 @@ namespace SOLMETOR.Areas.Bonus
         /// Analytics events go to the Main variant until the player has pressed close once, and to
         /// the Rus variant after that. The flag never resets during a screen.
         /// </summary>
-        private async Task<PaymentFlowStatus> BuyGoldenSpin(PaymentPage<string> paymentPage, Option<string> option, TransactionSourceType transactionSourceType = TransactionSourceType.SpinOfFortuneMainBuy)
+        private async Task<PaymentFlowStatus> BuyGoldenSpin(PaymentPage<string> paymentPage, Option<string> option, TransactionSourceType transactionSourceType = TransactionSourceType.SpinOfFortune)
         {
             IDisposable spin;
             PaymentFlowResult result;
@@ -784,9 +785,9 @@ namespace SOLMETOR.Areas.Bonus
                 // The transaction is created only through this factory, which the payment flow
                 // calls itself. The spinner covers only the store call, and the result popups
                 // below show after it is gone.
-                result = await _paymentFlow.Buy(PaymentType.InApp, option.mobileProductName, option.cost, () =>
+                result = await _paymentFlow.Buy(PaymentType.GoldenSpin, option.mobileProductName, option.cost, () =>
                     _paymentSystem.CreateTransaction(
-                        PaymentType.SpinOfFortune,
+                        PaymentType.GoldenSpin,
                         option.mobileProductName,
                         option.cost,
                         paymentPage.pageId,
@@ -802,17 +803,17 @@ namespace SOLMETOR.Areas.Bonus
             spin = null;
             switch (result.Status)
             {
-                case PaymentFlowStatus.Cheated:
+                case PaymentFlowStatus.RestrictedByClient:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
-                case PaymentFlowStatus.Restricted:
+                case PaymentFlowStatus.RestrictedByServer:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
-                case PaymentFlowStatus.Declined:
+                case PaymentFlowStatus.CreateTransactionFailed:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     if(!_isAreYouSureShown)
                         _eventStreaming.SendEvent(new SofActionPurchaseFailMainEvent(result.CreateTransactionResult?.TransactionId ?? "-1"));
@@ -836,7 +837,7 @@ namespace SOLMETOR.Areas.Bonus
                     }
                     break;
 
-                case PaymentFlowStatus.Success:
+                case PaymentFlowStatus.Completed:
                     // The purchase is logged with the server-confirmed cost, not the option price.
                     _fbEventLogger.Purchase(result.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(result.Payment, result.Payment.Extra.TransactionStatusResponse));
@@ -847,7 +848,7 @@ namespace SOLMETOR.Areas.Bonus
                         _eventStreaming.SendEvent(new SofTransactionCreatedRusEvent(result.CreateTransactionResult?.TransactionId ?? "-1"));
                     break;
 
-                case PaymentFlowStatus.PaymentInvalid:
+                case PaymentFlowStatus.Failed:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                    
                     if(!_isAreYouSureShown)
@@ -858,7 +859,7 @@ namespace SOLMETOR.Areas.Bonus
                     await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, result.Payment);
                     break;
 
-                case PaymentFlowStatus.Cancelled:
+                case PaymentFlowStatus.Canceled:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     
                     if(!_isAreYouSureShown)
@@ -936,7 +937,7 @@ namespace SOLMETOR.Areas.Bonus
         private async Task<UserBonus> GetActiveBonus()
         {
             var bonusFlag = await _userBonusApi.GetUserBonuses();
-            return bonusFlag.FirstOrDefault(item => item.bonusType == BonusType.SpinOfFortune);
+            return bonusFlag.FirstOrDefault(item => item.bonusType == BonusType.GoldenBonus);
         }
 
         private Task<UserBonus> Retry(Func<Task<UserBonus>> func)
@@ -956,7 +957,7 @@ namespace SOLMETOR.Areas.Bonus
         /// </summary>
         private async Task<MegaBonusValuesResponse> GetSpinOfFortune()
         {
-            var response = await _bonusApi.GetMegaBonus(BonusType.SpinOfFortune);
+            var response = await _bonusApi.GetMegaBonus(BonusType.GoldenBonus);
             if (response?.segments == null)
             {
                 await DisaplayErrorMessage("Can't start Spin Of Fortune").Invoke();
@@ -988,7 +989,7 @@ namespace SOLMETOR.Areas.Bonus
 
         private Task<SpinMegaBonusResponse> SpinOfFortune()
         {
-            return _bonusApi.SpinMegaBonus(BonusType.SpinOfFortune);
+            return _bonusApi.SpinMegaBonus(BonusType.GoldenBonus);
         }
 
         private Task<SpinMegaBonusResponse> Retry(Func<Task<SpinMegaBonusResponse>> func)

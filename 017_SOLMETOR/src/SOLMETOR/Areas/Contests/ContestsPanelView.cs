@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using SOLMETOR.Areas.EarthQuake;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.API.Helpers;
 using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.API.Model.Lobby;
@@ -19,8 +18,6 @@ using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Utils;
 using SF.Common;
-using SF.Common.Momentum;
-using SF.Common.Notifications;
 using SF.Common.Screen;
 using SF.Common.UI.Controls;
 using SF.Common.UI.ModelView;
@@ -28,9 +25,6 @@ using SF.Common.Utils;
 using UI.Common;
 using SOLMETOR.Areas.MachineScreen.Events;
 using SOLMETOR.UI.Controls;
-using SOLMETOR.Work;
-using SOLMETOR.Work.Machines;
-using SOLMETOR.Work.UI;
 using SF.Common.Network;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Tournamania;
@@ -261,14 +255,14 @@ namespace SOLMETOR.Areas.Contests
         {
             switch(mode)
             {
-                case ContestPanelMode.Running:
+                case ContestPanelMode.Normal:
                     _panel.Tournaments_Contest();
                     break;
-                case ContestPanelMode.Announce:
-                case ContestPanelMode.Idle:
-                case ContestPanelMode.Finished:
-                case ContestPanelMode.Closed:
-                case ContestPanelMode.NoTierAvailable:
+                case ContestPanelMode.SaIsForbidden:
+                case ContestPanelMode.NoContest:
+                case ContestPanelMode.ContestIsFull:
+                case ContestPanelMode.Maintenance:
+                case ContestPanelMode.LevelIsNotEnough:
                     // A running contest keeps its view even when a non-running mode arrives.
                     if(!IsContestRunning)
                     {
@@ -333,7 +327,7 @@ namespace SOLMETOR.Areas.Contests
                 _panel.DataModel.Prize = prevWin.amount.ToCommaSeparatedString();
                 // The timer only changes to the rank transition when the PromoScreen feature is
                 // off.
-                if(!_gameSession.IsFeatureEnabled(GameFeature.PromoScreen))
+                if(!_gameSession.IsFeatureEnabled(GameFeature.PromoTournamania))
                 {
                     _panel.Tournaments_TimerTransitionRank();
                 }
@@ -503,7 +497,7 @@ namespace SOLMETOR.Areas.Contests
 
         public void Reset()
         {
-            ShowState(ContestPanelMode.Idle, false);
+            ShowState(ContestPanelMode.NoContest, false);
             prevWin = null;
         }
 

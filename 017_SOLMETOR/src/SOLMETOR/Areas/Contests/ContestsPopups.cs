@@ -1,10 +1,5 @@
-using BRITEVEX.Machines.SlotSage.Model;
-using BRITEVEX.Machines.SlotSage.Services.Rewards;
 using BRITEVEX.Machines.Tournamania.Controllers;
-using BRITEVEX.Machines.Tournamania.Model.Data;
-using BRITEVEX.Machines.Tournamania.Services.Default;
 using BRITEVEX.Machines.Tournamania.View;
-using BRITEVEX.Machines.Trueskill.Services;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
 using Evtero;
@@ -12,8 +7,6 @@ using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Payments.Model;
 using SF.Common.UI;
-using SF.Common.UI.Controls;
-using SF.Common.UI.ScreenControls;
 using UI.Common;
 using System.Linq;
 using Evtero.Scene.V2;
@@ -85,7 +78,7 @@ namespace SOLMETOR.Areas.Contests
             var u = _uiFactory.CreateAndInitialize<TournamentsEnded>();
             var c = new PopupContract<ContestEndedPopup.ContestEndedPopupResult>(u);
             // OK is the only result this popup produces.
-            u.OkCommand = () => c.DoClose(ContestEndedPopup.ContestEndedPopupResult.Ok);
+            u.OkCommand = () => c.DoClose(ContestEndedPopup.ContestEndedPopupResult.Close);
             return c;
         }
 

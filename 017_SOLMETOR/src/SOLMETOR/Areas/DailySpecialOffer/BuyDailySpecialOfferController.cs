@@ -78,14 +78,14 @@ namespace SOLMETOR.Areas.DailySpecialOffer
                 // Analytics amounts are always reported in USD with an empty content id.
                 _fbEventLogger.InitiatedCheckout(option.cost, "USD", "");
                 result = await _paymentFlow.Buy(
-                    PaymentType.Store,
+                    PaymentType.DailySpecialOffer,
                     option.mobileProductName,
                     option.cost,
                     () =>
                         _paymentSystem.CreateTransaction(
-                            PaymentType.Store, option.mobileProductName, option.cost,
+                            PaymentType.DailySpecialOffer, option.mobileProductName, option.cost,
                             PaymentPage.pageId,
-                            option.optionId));
+                            option.optionId, TransactionSourceType.DailySpecialOffer, new System.Collections.Generic.KeyValuePair<string, string>[0]));
             }
             finally
             {
@@ -96,7 +96,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
 
             switch (result.Status)
             {
-                case PaymentFlowStatus.RestrictedByPaymentSystem:
+                case PaymentFlowStatus.RestrictedByClient:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
@@ -104,18 +104,18 @@ namespace SOLMETOR.Areas.DailySpecialOffer
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.StatusDeclined:
+                case PaymentFlowStatus.RestrictedByServer:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.Success:
+                case PaymentFlowStatus.Completed:
                     // On success, the logged amount comes from the server transaction response
                     // rather than from the option cost.
                     _fbEventLogger.Purchase(result.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(Tuple.Create(result.Payment, result.Payment.Extra.TransactionStatusResponse));
                     await OnPurchaseCompleted(option);
                     break;
-                case PaymentFlowStatus.Cancelled:
+                case PaymentFlowStatus.Canceled:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await OnPurchaseFailed(result.Payment);
                     break;

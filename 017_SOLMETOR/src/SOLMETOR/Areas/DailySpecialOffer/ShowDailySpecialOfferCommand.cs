@@ -4,20 +4,15 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using DynamicConfig;
-using Ext.DailySpecialOffer;
 using Facebook.Common;
 using Ext.Popups.DailyOffer;
 using Evtero;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using SM.Lobby;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
-using BRITEVEX.Shared.Avatars.Model;
-using BRITEVEX.Shared.Avatars.Service;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Common.Popups;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Payments.Model;
@@ -27,9 +22,8 @@ using SF.Common.Controllers;
 using SF.Common.Controllers.Infra;
 using SF.Common.Network;
 using SF.Common.UI.Controls;
-using SF.Common.UI.ScreenControls;
 using SF.Common.Utils;
-using SF.Common.ViewModels;
+using Core.Utils;
 using BRITEVEX.Shared.Loyalty;
 using BRITEVEX.Shared.Payments;
 using BRITEVEX.Shared.PersonalOffers.Service;
@@ -82,7 +76,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
         {
             // Both the feature flag and the cooldown state are read again on every access, so the
             // value can change between reads.
-            get { return _gameSession.IsFeatureEnabled(GameFeature.DailySpecialOfferPopup) && _cooldown.IsReady;}
+            get { return _gameSession.IsFeatureEnabled(GameFeature.DailySpecialOffer) && _cooldown.IsReady;}
         }
 
         public ShowDailySpecialOfferCommand(
@@ -212,7 +206,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
 
                 // These HR values are fixed numbers that depend only on the feature flag, not on
                 // the option.
-                var is350StubActive = _gameSession.IsFeatureEnabled(GameFeature.HRConversionsDisable);
+                var is350StubActive = _gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi);
                 var hrConversionRate = is350StubActive ? 3 : 4;
                 var hrConversionComplete = is350StubActive ? 2 : 3;
 

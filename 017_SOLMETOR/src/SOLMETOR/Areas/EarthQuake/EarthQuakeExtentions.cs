@@ -33,14 +33,14 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void WithEarthQuake(this global::UI.Lobby.Banner banner, GameSession gameSession)
         {
-            var styleName = gameSession.IsFeatureEnabled(GameFeature.EQ2) ? "gold" : "default";
+            var styleName = gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi) ? "gold" : "default";
             var border = banner.FindById<SceneObject>("Border");
             border?.PostStateMachineEvent(styleName);
         }
 
         public static void WithEarthQuake(this global::UI.Common.Tournaments tournaments, GameSession gameSession, bool won, Action defaultAction)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 if (won)
                 {
@@ -75,7 +75,7 @@ namespace SOLMETOR.Areas.EarthQuake
 
         public static void WithEarthQuake(this Ext.piggy.BreakScreen.PiggyBank piggyBank, GameSession gameSession, bool isPayment)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 // Hourly bonus labels shown on the piggy bank screen: with EQ2 the pair is 3 and
                 // 2, otherwise 4 and 3.
@@ -100,7 +100,7 @@ namespace SOLMETOR.Areas.EarthQuake
             var eqTt = megaBonus.FindById<Button>("EQ2ToolTip");
             if (eqTt == null)
                 return;
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2) && showEq)
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi) && showEq)
             {
                 eqTt.PostStateMachineEventAsync("start_anim");
                 var startBtn = megaBonus.FindById<Button>(btnName);
@@ -124,7 +124,7 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void HideEqArrows(this global::UI.Lobby.Lobby lobby, SF.Common.UI.UIControl tutorialArrows, int buttonType, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 // Without the EQ2 object in the lobby, the arrows are left untouched, including
                 // their position.
@@ -151,7 +151,7 @@ namespace SOLMETOR.Areas.EarthQuake
 
         public static void ShowEqStyle(this global::UI.Tutorial.Arrow arrow, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 arrow.Modes_Style_Eq2();
             }
@@ -166,7 +166,7 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void ShowEqArrows(this global::UI.Lobby.Lobby lobby, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 if (lobby.FindById<SceneObject>("EQ2") == null)
                     return;
@@ -175,10 +175,10 @@ namespace SOLMETOR.Areas.EarthQuake
             }
         }
 
-        public static void WithEarthQuake(this global::UI.Lobby.Lobby lobby, LobbyScreen.LobbyController controller, ControllerFactory controllerFactory, GameSession gameSession, GamerSettings gamerSettings, DynamicConfig.IDynamicConfig dynamicConfig, 
+        public static void WithEarthQuake(this global::UI.Lobby.Lobby lobby, SOLMETOR.LobbyScreen.LobbyController controller, ControllerFactory controllerFactory, GameSession gameSession, GamerSettings gamerSettings, DynamicConfig.IDynamicConfig dynamicConfig, 
             TriggerType enterType, Task<bool> welcomeReadyTask, CancellationToken stopToken)
         {
-            var isEq2Enabled = gameSession.IsFeatureEnabled(GameFeature.EQ2);
+            var isEq2Enabled = gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi);
             // Falls back to 3 when the dynamic config has no integer hourly bonus value.
             if (!dynamicConfig.TryGet<int>("hourly_bonus:value", out var hrValue))
                 hrValue = 3;
@@ -203,7 +203,7 @@ namespace SOLMETOR.Areas.EarthQuake
                 eq2.PostStateMachineEvent("show");
                 // The tooltip shows only when returning to the lobby on an even, nonzero
                 // back-to-lobby count, for example on the 2nd, 4th and 6th return.
-                if (enterType == TriggerType.Lobby && gamerSettings.BackToLobbyCounter > 0 && gamerSettings.BackToLobbyCounter % 2 == 0)
+                if (enterType == TriggerType.ReturnToLobby && gamerSettings.BackToLobbyCounter > 0 && gamerSettings.BackToLobbyCounter % 2 == 0)
                     ShowToolTip(lobby, stopToken);
                 if (null != _eqBenefitsController)
                     controller.RemoveController(_eqBenefitsController);
@@ -263,7 +263,7 @@ namespace SOLMETOR.Areas.EarthQuake
                 cancelationSource = new CancellationTokenSource();
                 ShowTooltip(eq2Btn, popup.Game, navigator, navigationStack, cancelationSource);
             };
-            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
+            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
             {
                 eq2Btn?.PostStateMachineEvent("up");
                 ShowTooltip(eq2Btn, popup.Game, navigator, navigationStack, cancelationSource);

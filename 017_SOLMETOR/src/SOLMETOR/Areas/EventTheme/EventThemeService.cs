@@ -35,15 +35,15 @@ namespace SOLMETOR.Areas.EventTheme
                     typeof(Lobby), new Dictionary<GameFeature, string>
                     {
                         {
-                            GameFeature.ChristmasLobby0,
+                            GameFeature.ChristmasThemePhase0,
                             typeof (Ext.events.christmas.Lobby0.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         },
                         {
-                            GameFeature.ChristmasLobby1,
+                            GameFeature.ChristmasThemePhase1,
                             typeof (Ext.events.christmas.Lobby1.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         },
                         {
-                            GameFeature.ChristmasLobby2,
+                            GameFeature.ChristmasThemePhase2,
                             typeof (Ext.events.christmas.Lobby2.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         }
                     }
@@ -52,7 +52,7 @@ namespace SOLMETOR.Areas.EventTheme
                     typeof(StartScreen), new Dictionary<GameFeature, string>
                     {
                         {
-                            GameFeature.ChristmasLobby0,
+                            GameFeature.ChristmasThemePhase0,
                             typeof (Ext.events.OneYearAnniversary.Start.StartScreen).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         }
                     }

@@ -17,7 +17,6 @@ using SF.Common.Utils;
 
 using BRITEVEX.Shared.Common.Model;
 
-using ButtonGroup = Evtero.Scene.V2.Collections.ButtonGroup;
 
 namespace SOLMETOR.Areas.EventTheme
 {
@@ -90,7 +89,7 @@ namespace SOLMETOR.Areas.EventTheme
                                     // Removal is marshalled to the game thread and happens later.
                                     // The new child is added right away, so both coexist until the
                                     // marshalled removal runs.
-                                    sceneObject.Game.Platform.GameThreadEnvironment.MarshalAsync(() => original.RemoveChild(prevObject, ComponentRemoveMode.KeepAlive));
+                                    sceneObject.Game.Platform.GameThreadEnvironment.MarshalAsync(() => original.RemoveChild(prevObject, ComponentRemoveMode.Remove));
                                 }
 
                                 var sounds = original.FindByType<StreamingSceneObject>();
@@ -106,7 +105,7 @@ namespace SOLMETOR.Areas.EventTheme
                                     {
                                         if (sound.StreamingPlayer.Decoder != null)
                                             sceneObject.Game.Platform.GameThreadEnvironment
-                                            .MarshalAsync(() => original.RemoveChild(sound, ComponentRemoveMode.StopStreaming));
+                                            .MarshalAsync(() => original.RemoveChild(sound, ComponentRemoveMode.Deinitialize));
                                     }
                                 }
 
@@ -142,7 +141,7 @@ namespace SOLMETOR.Areas.EventTheme
                 {
                     customBackground.Size = sceneObject.Size;
                     customBackground.TransformModel.Position = Vector2D.Zero;
-                    customBackground.NormalSpriteRenderer.StretchMode = StretchMode.Stretch;
+                    customBackground.NormalSpriteRenderer.StretchMode = StretchMode.Fill;
                     sceneObject.AddChild(customBackground);
                 });
             }
@@ -176,7 +175,7 @@ namespace SOLMETOR.Areas.EventTheme
                         if (sound == null) continue;
 
                         sceneObject.Game.Platform.GameThreadEnvironment
-                        .MarshalAsync(() => soundContainerOrg.RemoveChild(sound, ComponentRemoveMode.KeepAlive));
+                        .MarshalAsync(() => soundContainerOrg.RemoveChild(sound, ComponentRemoveMode.Remove));
                     }
                 }
                 

@@ -59,7 +59,7 @@ namespace SOLMETOR.Areas.FacebookConnect
             // and stop with its StopToken.
             _controller = controller;
 
-            if (_gameSession.LoginMode == LoginMode.Network)
+            if (_gameSession.LoginMode == LoginMode.Facebook)
             {
                 switch (type)
                 {
@@ -92,7 +92,7 @@ namespace SOLMETOR.Areas.FacebookConnect
                 {
                     // Features opens the explainer first, which can itself lead to the login; any
                     // other completed result goes straight to login.
-                    if (view.Result == RegistrationInfoPopupResult.Features)
+                    if (view.Result == RegistrationInfoPopupResult.OpenDetails)
                     {
                         await OpenWhyConnectPopup();
                     }

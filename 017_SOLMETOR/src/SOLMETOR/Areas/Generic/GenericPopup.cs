@@ -7,9 +7,9 @@ namespace SOLMETOR.Areas.Generic
     using SF.Common.Utils;
     using SF.Common;
     using SF.Common.UI;
-    using Core;
+    using global::Core;
     using Evtero.Scene.V2;
-    using UI.Common;
+    using global::UI.Common;
     using BRITEVEX.Shared;
     using BRITEVEX.Shared.Login;
     using BRITEVEX.Shared.UI;

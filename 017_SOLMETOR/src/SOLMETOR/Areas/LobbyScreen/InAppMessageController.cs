@@ -129,18 +129,18 @@ namespace SOLMETOR.Areas.LobbyScreen
             {
 
                 await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                     m => m.message_type_id == UserMessage.MessageType.EXPIRIENCE_BAR  &&
+                                                                     m => m.message_type_id == UserMessage.MessageType.Notification  &&
                                                                      !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
 
 
                 if (IsFirstRun)
                 {
                     await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                         m => m.message_type_id == UserMessage.MessageType.FIRST_LOGIN &&
+                                                                         m => m.message_type_id == UserMessage.MessageType.Forced &&
                                                                              !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
                 }
                 await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                     m => m.message_type_id == UserMessage.MessageType.INTERNAL_MESSAGE_ID &&
+                                                                     m => m.message_type_id == UserMessage.MessageType.Promotional &&
                                                                      !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
 
                 // This runs only once all groups are done, so the server gets the highest id among
@@ -249,7 +249,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                 {
                     continue;
                 }
-                var operationResult = await this.CreateAndShowPopup(
+                var operationResult = await this.CreateAndShowPopup<InAppPopupResult>(
                                                                     _overlayFactory,
                                                                     () =>
                                                                     {
@@ -258,7 +258,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                                                                             return new InAppVideoPopup(_game, _uiFactory, _screenManager)
                                                                             {
                                                                                 StreamVideoSceneObject = videoSceneObject,
-                                                                                CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.LIVE_OPS,
+                                                                                CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.None,
                                                                                 OnShowAction = () => _analytics.LogEvent(() => new InAppImpressionSuccessEvent(msg))
                                                                             };
                                                                         }
@@ -266,7 +266,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                                                                         return new InAppPopup(_game, _uiFactory, _webImageLoader, _screenManager)
                                                                         {
                                                                             StreamImageData = stream,
-                                                                            CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.LIVE_OPS,
+                                                                            CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.None,
                                                                             OnShowAction = () => _analytics.LogEvent(() => new InAppImpressionSuccessEvent(msg))
                                                                         };
                                                                     });
@@ -314,22 +314,22 @@ namespace SOLMETOR.Areas.LobbyScreen
             switch (msg.message_act_id)
             {
 
-                case UserMessage.MessageAction.OPEN_BUY_GC_PAGE:
+                case UserMessage.MessageAction.VdsOpenPp:
                 {
-                    await _inAppUserAction.OpenBuyCoins(this, TransactionSourceType.Free, StopToken);
+                    await _inAppUserAction.OpenBuyCoins(this, TransactionSourceType.InApp, StopToken);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_COLLECT_ALL_GIFTS_PAGE:
+                case UserMessage.MessageAction.VdsOpenCollectGifts:
                 {
-                    await _openGiftPageCommand.Execute(this, GiftPageType.SuperassGift);
+                    await _openGiftPageCommand.Execute(this, GiftPageType.Collect);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_ALL_GIFTS_PAGE:
+                case UserMessage.MessageAction.VdsOpenSendGifts:
                 {
-                    await _openGiftPageCommand.Execute(this, GiftPageType.Gift);
+                    await _openGiftPageCommand.Execute(this, GiftPageType.Send);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_GIFTS_PAGE_COLLECT_ALL:
+                case UserMessage.MessageAction.VdsOpenPiggyBank:
                 {
                     // Waits 100 ms before opening the piggy bank purchase. If the controller is
                     // stopped during the wait, the cancellation is swallowed, and the purchase
@@ -343,37 +343,37 @@ namespace SOLMETOR.Areas.LobbyScreen
                     {
 
                     }
-                    await _piggyTopPanelController.ProcessBuyPiggyBank(false, TransactionSourceType.Gift);
+                    await _piggyTopPanelController.ProcessBuyPiggyBank(false, TransactionSourceType.InApp);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_INVITE:
+                case UserMessage.MessageAction.VdsOpenInvite:
                 {
                     await _openInvitePageCommand.Execute(this);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_SUPERASS_WIDGET:
+                case UserMessage.MessageAction.VdsOpenTrsWidget:
                 {
                     // An empty string opens the widget at its default section. The other cases
                     // pass a named section instead.
                     DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_SUPERASS_INFO:
+                case UserMessage.MessageAction.VdsOpenTrsBenefit:
                 {
                     DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_KICKSTARTER_INFO:
+                case UserMessage.MessageAction.VdsOpenTrsFaq:
                 {
                     DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_ACTIVE_OFFER:
+                case UserMessage.MessageAction.VdsOpenActiveOffer:
                 {
                     DispatchBubblingEvent(new OpenActiveOfferEvent());
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_GAME_BY_ID:
+                case UserMessage.MessageAction.VdsMoveToMachine:
                 {
 
                     int gameId;
@@ -385,7 +385,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_ROOM_BY_ID:
+                case UserMessage.MessageAction.VdsMoveToCasino:
                 {
 
                     int roomId;
@@ -401,16 +401,16 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_BROWSER_WITH_URL:
+                case UserMessage.MessageAction.OpenLink:
                 {
                     _browser.BrowseUri(msg.act_data);
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_MACHINE:
+                case UserMessage.MessageAction.VdsOpenMachine:
                 {
                     var openMachineResult = await
-                        this.CreateAndAddController<OpenMachineMessageController, int>(
-                                                                                       _authAliveController, _controllerFactory,
+                        _authAliveController.CreateAndAddController<OpenMachineMessageController, int>(
+                                                                                       _controllerFactory,
                                                                                        _overlayFactory,
                                                                                        c => c.Message = msg);
                     // Only a completed machine selection finishes this controller with the chosen
@@ -426,12 +426,12 @@ namespace SOLMETOR.Areas.LobbyScreen
                     break;
                 }
 
-                case UserMessage.MessageAction.OPEN_MY_SLOT_FRIENDS:
+                case UserMessage.MessageAction.FacebookConnect:
                 {
                     Complete(new InAppResult() {Type = InAppResultType.FbInvite});
                     break;
                 }
-                case UserMessage.MessageAction.COLLECT_COUPON:
+                case UserMessage.MessageAction.CollectCoupon:
                 {
                     var collectСouponResult = await _collectCouponMessageCommand.Execute(msg, this, StopToken);
                     // Only a successful coupon collection ends the controller with the free spin
@@ -447,7 +447,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.OPEN_SHOP_KS_OPTIMUM_LEVEL:
+                case UserMessage.MessageAction.VdsBuyNextTier:
                 {
                     DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
                     break;

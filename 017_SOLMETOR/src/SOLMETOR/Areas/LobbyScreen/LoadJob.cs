@@ -1,7 +1,6 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
-using BP.SOLMETOR.Connector.Handlers;
 using SOLMETOR.LobbyScreen;
 using Evtero;
 using Evtero.Ext;
@@ -36,7 +35,7 @@ namespace SOLMETOR.Areas.LobbyScreen
             return TaskUtils.RunLong(() =>
             {
                 Log.Info("Running job...");
-                var topPanel = _uiFactory.CreateAndInitialize<TopPanel>();
+                var topPanel = _uiFactory.CreateAndInitialize<global::UI.Common.TopPanel>();
                 Top = _controllerFactory.CreateEx<TopPanelController>().Set(c => c.TopPanel = topPanel).Build();
                 Log.Info("Complete!");
                 
@@ -50,7 +49,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                 Log.Info("Running job...");
                 try
                 {
-                    var topPanel = _uiFactory.CreateAndInitialize<TopPanel>();
+                    var topPanel = _uiFactory.CreateAndInitialize<global::UI.Common.TopPanel>();
                     // The controller is built on the game thread, after the panel is created.
                     await SwitchContext.To(topPanel.Game);
                     Top = _controllerFactory.CreateEx<TopPanelController>().Set(c => c.TopPanel = topPanel).Build();

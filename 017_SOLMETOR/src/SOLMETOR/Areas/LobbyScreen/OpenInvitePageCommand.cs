@@ -2,7 +2,6 @@ using System.Threading.Tasks;
 using SOLMETOR.Areas.FacebookConnect;
 using SOLMETOR.Areas.MachineScreen.LevelUp;
 using SOLMETOR.LobbyScreen.Gifts;
-using Evtero.OperationContract;
 using SF.Common;
 using SF.Common.Controllers;
 using SF.Common.Controllers.Infra;
@@ -59,7 +58,7 @@ namespace SOLMETOR.Areas.LobbyScreen
             // the dialog completed.
             var op = controller.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(_controllerFactory, _overlayFactory, c => c.PopupMode = AquireFriendPermissionPopupMode.LevelUp);
             var result = await op;
-            if (result.IsCompleted && result.Result == AquireFrindPermissionResult.Confirm)
+            if (result.IsCompleted && result.Result == AquireFrindPermissionResult.Accept)
             {
                 await OpenInviteFriendsPopup(controller, viewContext);
             }

@@ -1,8 +1,6 @@
 using System;
 using System.Threading.Tasks;
-using BP.SOLMETOR.Connector.Handlers;
 using SOLMETOR.Arena;
-using Evtero.OperationContract;
 using RemoteResources;
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
@@ -93,7 +91,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                         await controller.CreateAndAddController<GameLaunchController, Evtero.Unit>(_controllerFactory, _overlayFactory, c =>
                         {
                             c.Game = new GameIconViewModel { GameModel = game };
-                                c.LaunchSource = GameLaunchSource.OpenMachineMessages;
+                                c.LaunchSource = GameLaunchSource.InAppMessage;
                         }, null, null, false);
                     }
                 }

@@ -92,6 +92,16 @@ namespace SOLMETOR.Areas.Machine
 		}
 
 		/// <summary>
+		/// Replaces the item at index with a random icon below iconCount other than the one it holds.
+		/// </summary>
+		public static List<int> ReplaceWithRandom(this IEnumerable<int> line, int index, int iconCount)
+		{
+			var lineList = new List<int>(line);
+			lineList[index] = GenerateItem(false, iconCount, new List<int>(), new[] { lineList[index] });
+			return lineList;
+		}
+
+		/// <summary>
 		/// Generate reel item
 		/// </summary>
 		/// <param name="canRndBonus">Can round "bonus icon"</param>

@@ -4,10 +4,9 @@ namespace SOLMETOR.Areas.MegaWin
     using System.Threading;
     using System.Threading.Tasks;
 
-    using SOLMETOR.Core.Controllers.Popups;
     using SOLMETOR.Core.Extensions;
 
-    using Core;
+    using global::Core;
 
     using Ext.Popups.BigWin;
     using Ext.Popups.BonanzaWin;
@@ -17,7 +16,6 @@ namespace SOLMETOR.Areas.MegaWin
     using Evtero.Utils;
 
     using SF.Common;
-    using SF.Common.DependentPlatform.Event.Control.Infra;
     using SF.Common.SocialNetwork;
     using SF.Common.UI;
     using SF.Common.UI.ViewContext;
@@ -106,8 +104,8 @@ namespace SOLMETOR.Areas.MegaWin
                 var autoCloseTimer = popup.StartAutoClose(
                     canUseAutoClose && (slotState.IsAutospins || slotState.IsFreespins),
                     b => b
-                             ? MegaWinResult.Shared
-                             : MegaWinResult.Continued,
+                             ? MegaWinResult.CloseAndShare
+                             : MegaWinResult.Close,
                     content, _gameSession, _socialNetwork, autoCloseTokenSource.Token);
 
                 var result = await viewContext.Show(
@@ -131,7 +129,7 @@ namespace SOLMETOR.Areas.MegaWin
             {
                     // The share choice is read before hiding, so the saved setting and the result
                     // both match what was ticked at the moment of the click.
-                    var selectRes = content.IsSharingSelected ? MegaWinResult.Shared : MegaWinResult.Continued;
+                    var selectRes = content.IsSharingSelected ? MegaWinResult.CloseAndShare : MegaWinResult.Close;
                     _shareSettings.SetSharingEnabled(content.IsSharingSelected);
                 // A cancelled hide animation is ignored so the popup still closes with the chosen
                 // result.

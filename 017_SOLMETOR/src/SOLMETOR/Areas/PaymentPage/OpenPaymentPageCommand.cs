@@ -5,13 +5,10 @@ namespace SOLMETOR.Areas.PaymentPage
     using System.Threading.Tasks;
 
     using SOLMETOR.Areas.MachineScreen.Events;
-    using SOLMETOR.Core.Base;
-    using SOLMETOR.Core.Controllers.Popups;
 
+    using Evtero.Ext;
     using SF.Common;
     using SF.Common.Controllers.Infra;
-    using SF.Common.DependentPlatform.Event.Control.Infra;
-    using SF.Common.DependentPlatform.UI;
     using SF.Common.UI;
 
     using BRITEVEX.Shared;
@@ -181,7 +178,7 @@ namespace SOLMETOR.Areas.PaymentPage
                 // once it returns or throws.
                 using (_overlayFactory.Show(controller.ViewContext))
                 {
-                    await _personalOffers.TriggerOffer(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.NoMoney);
+                    await _personalOffers.TriggerOffer(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.UserClosePaymentPage);
                 }
             }
 

@@ -4,7 +4,6 @@ using Core.Controllers.Infra.Events;
 using SF.Common.Controllers.Infra;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
-using BRITEVEX.Shared.Payments.Controllers;
 using BRITEVEX.Shared.Payments.Model;
 using System.Threading.Tasks;
 using BRITEVEX.Shared.Common.Views;
@@ -33,7 +32,7 @@ namespace SOLMETOR.Areas.PaymentPage
 
 			// The page opens in the LoadingFinished state, and the task's bool result is the one
 			// OpenPaymentPageCommand returns.
-			return _openPaymentPageCommand.Execute(controller, transactionSourceType, token, applicationState: ApplicationState.LoadingFinished);
+			return _openPaymentPageCommand.Execute(controller, transactionSourceType, token, location: ApplicationState.LoadingFinished);
 		}
 	}
 }

@@ -21,18 +21,16 @@ using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.Gifts;
-using BRITEVEX.Shared.Api.Model;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Di;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.RateUs;
 using BRITEVEX.Shared.LikeUs;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.Components;
 using BRITEVEX.Shared.FbAppChecker;
-using VDS.Machines.Model.Identification;
 using Ext;
+using BRITEVEX.Shared.Server.Model;
+using UriQueryBuilder = Facebook.Common.UriQueryBuilder;
 
 namespace SOLMETOR.Areas.RateUs
 {
@@ -112,7 +110,7 @@ namespace SOLMETOR.Areas.RateUs
 
 				if (mode != 0)
 				{
-					_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
+					_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
 					return LikeUsResult.None;
 				}
 			}
@@ -129,7 +127,7 @@ namespace SOLMETOR.Areas.RateUs
 				{
 					case LikeUsResult.Like:
 						// Like us popup was closed because Facebook Like clicked
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
 
 						bool isExistFacebookApp = await _facebookAppChecker.IsAppInstalled();
 
@@ -160,7 +158,7 @@ namespace SOLMETOR.Areas.RateUs
 						}
 						break;
 					case LikeUsResult.AlreadyLiked:
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
 
 						try
 						{
@@ -174,7 +172,7 @@ namespace SOLMETOR.Areas.RateUs
 						}
 						break;
 					case LikeUsResult.Close:
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ButRateUs); // "No" pressed!
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForNewDate); // "No" pressed!
 						break;
 				}
 
@@ -182,7 +180,7 @@ namespace SOLMETOR.Areas.RateUs
 			}
 			else
 			{
-				_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ButRateUs); // failed to show popup, wait
+				_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForNewDate); // failed to show popup, wait
 				return LikeUsResult.Close;
 			}
 		}
@@ -197,7 +195,7 @@ namespace SOLMETOR.Areas.RateUs
 			{
 				// The rate service is queried only when the server marks rate-us as available for
 				// this user.
-				RateUsReason reason = _gameSession.UserInfo.RateUsStatus == RateUsStatusStatus.Available
+				RateUsReason reason = _gameSession.UserInfo.RateUsStatus == RateUsStatusStatus.Ready
 					                      ? await _rateUsService.CanShowRateUs()
 					                      : RateUsReason.None;
 
@@ -238,7 +236,7 @@ namespace SOLMETOR.Areas.RateUs
 					// is expected to sort after HighMark.
 					if (result.Result <= RateUsResult.HighMark)
 					{
-						if (_gameSession.IsFeatureEnabled(GameFeature.Gifts))
+						if (_gameSession.IsFeatureEnabled(GameFeature.RateUsReward))
 						{
 							try
 							{
@@ -264,7 +262,7 @@ namespace SOLMETOR.Areas.RateUs
 					{
 						// A low rating ends the prompt but allows a later retry. It also leads to
 						// the coins/contact popup.
-						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButRetryLater);
+						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewVersion);
 
 						var along = _uiFactory.CreateAndInitialize<HereCoins>();
 						if (collectResponse != null)
@@ -307,16 +305,16 @@ namespace SOLMETOR.Areas.RateUs
 						var along = _uiFactory.CreateAndInitialize<KindFeedback>();
 						// For these standalone client types a high rating ends the prompt
 						// permanently. Other clients may be asked again later.
-						if (_gameSession.Session.ClientType == ClientType.AndroidSA ||
-							_gameSession.Session.ClientType == ClientType.AndroidAmazonSA ||
-							_gameSession.Session.ClientType == ClientType.IOSSA ||
-							_gameSession.Session.ClientType == ClientType.IOSAppStoreSA)
+						if (_gameSession.Session.ClientType == ClientType.AndroidGoogleStandalone ||
+							_gameSession.Session.ClientType == ClientType.AndroidAmazonStandalone ||
+							_gameSession.Session.ClientType == ClientType.iPhoneStandalone ||
+							_gameSession.Session.ClientType == ClientType.iPadStandalone)
 						{
-							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End);
+							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForEver);
 						}
 						else
 						{
-							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButRetryLater);
+							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewVersion);
 						}
 						// Takes the last two characters of the user id as a bucket. For example,
 						// "123457" gives "57". Ids of two characters or fewer give an empty string
@@ -377,7 +375,7 @@ namespace SOLMETOR.Areas.RateUs
 					}
 					else if (result.Result == RateUsResult.Close)
 					{
-						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
+						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
 						_eventStreaming.SendEvent(new RuUserActionCloseMainEvent());
 					}
 
@@ -392,7 +390,7 @@ namespace SOLMETOR.Areas.RateUs
 				}
 				else
 				{
-					_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
+					_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
 					Complete(RateUsResult.Close);
 				}
 			}
@@ -400,7 +398,7 @@ namespace SOLMETOR.Areas.RateUs
 			{
 				Log.Warn("Failed to handle rate us", e);
 				_eventStreaming.SendEvent(new RuAfterRateImpressionFailEvent());
-				_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
+				_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
 				Complete(RateUsResult.Close);
 			}
 		}
@@ -415,7 +413,7 @@ namespace SOLMETOR.Areas.RateUs
 		/// </summary>
 		private string CreateSupportUrl(string baseUrl)
 		{
-			var sn = _gameSession.LoginMode == LoginMode.SocialNetwork;
+			var sn = _gameSession.LoginMode == LoginMode.Facebook;
 			SocialNetworkUserInfo profile = _gameSession.SocialNetworkProfile;
 
 			var builder = new UriQueryBuilder(baseUrl);

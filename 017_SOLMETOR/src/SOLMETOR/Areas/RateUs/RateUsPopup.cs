@@ -100,12 +100,12 @@ namespace SOLMETOR.Areas.RateUs
 			_dynamicConfig = dynamicConfig;
 		}
 
-		public async Task<Core.OperationResult<RateUsResult>> Execute(IViewContext viewContext, CancellationToken cancellationToken)
+		public async Task<global::Core.OperationResult<RateUsResult>> Execute(IViewContext viewContext, CancellationToken cancellationToken)
 		{
 			// A token that is already cancelled returns Close without creating any UI.
 			if (cancellationToken.IsCancellationRequested)
 			{
-				return new Core.OperationResult<RateUsResult>(RateUsResult.Close);
+				return new global::Core.OperationResult<RateUsResult>(RateUsResult.Close);
 			}
 
 			var _popup = _uiFactory.CreateAndInitialize<Ext.Popups.RateUs.RateUs>();

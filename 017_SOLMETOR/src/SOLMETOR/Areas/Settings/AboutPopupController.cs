@@ -2,7 +2,6 @@ using System;
 using System.Globalization;
 using System.Text.RegularExpressions;
 using Communicator.Core;
-using Core.Controllers.Infra.Lifetime;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Events;
@@ -13,6 +12,7 @@ using SF.Common;
 using SF.Common.Controllers.Infra;
 using SF.Common.Env;
 using SF.Common.SocialNetwork;
+using SF.Common.UI;
 using SF.Common.Utils;
 using BRITEVEX.Arena.Dev;
 using BRITEVEX.Shared;
@@ -20,14 +20,12 @@ using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.Properties;
 using BRITEVEX.Shared.Settings;
 using UI;
 using UI.Common;
-using UI.DevArena;
-using UI.Login.Classic;
 using UI.Tutorial;
 using Unit = Evtero.Unit;
+using UriQueryBuilder = Facebook.Common.UriQueryBuilder;
 
 namespace SOLMETOR.Areas.Settings
 {
@@ -183,7 +181,7 @@ namespace SOLMETOR.Areas.Settings
         /// </summary>
         string CreateSupportUrl(string baseUrl)
         {
-            var isSn = _gameSession.LoginMode == LoginMode.FB;
+            var isSn = _gameSession.LoginMode == LoginMode.Facebook;
             var sn = _gameSession.SocialNetworkProfile;
 
             var bob = new UriQueryBuilder(baseUrl);

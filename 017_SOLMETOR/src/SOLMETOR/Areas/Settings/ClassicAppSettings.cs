@@ -1,4 +1,3 @@
-using SF.Common.Settings;
 using BRITEVEX.Shared.Settings;
 
 namespace SOLMETOR.Areas.Settings

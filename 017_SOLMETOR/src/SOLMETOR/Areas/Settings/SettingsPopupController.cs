@@ -11,18 +11,14 @@ using SF.Common.Env;
 using SF.Common.Network;
 using SF.Common.UI;
 using SF.Common.UI.Controls;
-using BRITEVEX.Machines.Shared.Controllers.GameHistoryController;
 using BRITEVEX.Machines.Tournamania.Controllers;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
-using BRITEVEX.Shared.Avatar.Views;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.FbAppChecker;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.MvcTemplate.Controller;
-using BRITEVEX.Shared.Payments.Controllers;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.UI;
 using UI.Common;
@@ -41,7 +37,7 @@ namespace SOLMETOR.Areas.Settings {
 		private readonly RenvatraAnalytics _analytics;
 		private readonly StandaloneAvatarProvider _standaloneAvatarProvider;
 		private const string DisconnectPopupTitle = "Don't Go!";
-		private static readonly IEnumerable<ColoredString> DisconnectPopupDescription = new ColoredString[] { new ColoredString("Are you sure you want to disconnect?"), new ColoredString("You'll miss out on bonuses, free gifts and fun with your friends!", TextColor.Main) };
+		private static readonly IEnumerable<ColoredString> DisconnectPopupDescription = new ColoredString[] { new ColoredString("Are you sure you want to disconnect?"), new ColoredString("You'll miss out on bonuses, free gifts and fun with your friends!", TextColor.Green) };
 		private const string NotificationsPopupTitle = "Vegas Downtown Slots Notifications";
 		private static readonly IEnumerable<string> NotificationsPopupDescription = new string[] { "System notifications are disabled.", "Please enable them in order to receive messages." };
 
@@ -109,8 +105,8 @@ namespace SOLMETOR.Areas.Settings {
 							new GenericButtonResult<YesNoPopupResult>("Yes", YesNoPopupResult.Yes),
 							new GenericButtonResult<YesNoPopupResult>("No", YesNoPopupResult.No),
 					},
-					showBg: true,
-					showCloseButton: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
+					isDecoratorVisible: true,
+					isCloseButtonVisible: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
 				// The sign-out only goes ahead on an explicit Yes; closing the confirmation popup
 				// or cancelling it leaves the player signed in.
 				if (popup.IsCompleted && popup.Result == YesNoPopupResult.Yes) {
@@ -148,12 +144,12 @@ namespace SOLMETOR.Areas.Settings {
 				    await
 				        _commandFactory.Get<ShowGenericPopupCommand<Evtero.Unit>>()
 				            .Execute(ViewContext, StopToken,
-				                title: NotificationsPopupTitle, description: NotificationsPopupDescription,
-				                buttons: new[] {
+				                title: NotificationsPopupTitle, text: NotificationsPopupDescription,
+				                buttonInfos: new[] {
                                     new GenericButtonResult<Evtero.Unit>("OK")
                                 },
-                                showBg: true,
-                                showCloseButton: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
+                                isDecoratorVisible: true,
+                                isCloseButtonVisible: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
 				}
 			};
 

@@ -24,7 +24,7 @@ namespace SOLMETOR.Areas.Share
 
         protected static XLog.Logger Log = XLog.LogManager.Default.GetLogger("ShowNotificationCommand");
 
-        public async System.Threading.Tasks.Task Execute(LobbyScreen.TooltipNotificationController tooltipNotificationController, SceneObject notification,
+        public async System.Threading.Tasks.Task Execute(SOLMETOR.LobbyScreen.TooltipNotificationController tooltipNotificationController, SceneObject notification,
             CancellationToken cancellationToken)
         {
             // Linked so that stopping either the controller or the caller cancels the animation

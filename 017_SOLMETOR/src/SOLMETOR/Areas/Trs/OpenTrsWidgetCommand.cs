@@ -2,7 +2,6 @@ using System;
 using System.Threading.Tasks;
 using Core;
 using Evtero;
-using Evtero.Scene.Layout;
 using Evtero.Scene.V2;
 using SF.Common;
 using SF.Common.Controllers.Infra;

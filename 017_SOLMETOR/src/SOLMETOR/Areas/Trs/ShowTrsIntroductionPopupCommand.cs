@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using SOLMETOR.LobbyScreen.MainWidgets;
 using Evtero;
 using SF.Common;
 using SF.Common.Controllers.Infra;
@@ -41,9 +40,9 @@ namespace SOLMETOR.Areas.Trs
         public async Task Execute(ControllerBase controller)
         {
             // Shown only when rewards and loyalty are both on, and either a session type below
-            // Groupon at user level 4, or an existing user playing as a guest. The && binds
+            // Regular at user level 4, or an existing user in an Introduction session. The && binds
             // tighter than ||, so the two cases are separate alternatives.
-            if (!(_trsService.IsTrsAndLoyaltyEnabled && (_gameSession.SessionType < SessionType.Groupon && _gameSession.UserInfo.level == 4 || _gameSession.RegistrationState == "EXISTING_USER" && _gameSession.SessionType == SessionType.Guest)))
+            if (!(_trsService.IsTrsAndLoyaltyEnabled && (_gameSession.SessionType < SessionTypes.Regular && _gameSession.UserInfo.level == 4 || _gameSession.RegistrationState == "EXISTING_USER" && _gameSession.SessionType == SessionTypes.Introduction)))
                 return;
 
             var viewContext = controller.ViewContext;
@@ -63,7 +62,7 @@ namespace SOLMETOR.Areas.Trs
             trs.TrsCommand = () => popup.DoClose(Unit.Nothing);
             // Falls back to STANDART when rewards are off; given the guard above, this branch is
             // always taken with rewards on.
-            var LoyaltyStatus = _trsService.IsTrsAndLoyaltyEnabled ? _loyaltyService.SocialStatus : BRITEVEX.Shared.Loyalty.LoyaltyStatus.STANDART;
+            var LoyaltyStatus = _trsService.IsTrsAndLoyaltyEnabled ? _loyaltyService.SocialStatus : BRITEVEX.Shared.Loyalty.LoyaltyStatus.Bronze;
             var LoyaltyState = BRITEVEX.Shared.TotalRewardsSocial.UI.TotalRewardsSocialStatusExtension.ToSolmetorState(LoyaltyStatus);
             bool hasPromosStatusBoost = false;
             // Promotions may be null, in which case the boost label stays in its unboosted mode.
@@ -96,7 +95,7 @@ namespace SOLMETOR.Areas.Trs
             // A cancelled or otherwise incomplete modal skips opening the widget.
             if (result.IsCompleted)
             {
-                await _openTrsWidgetCommand.Execute(controller, uri: "", context: null);
+                await _openTrsWidgetCommand.Execute(controller, popupParameter: "", viewContext: null);
             }
             
         }

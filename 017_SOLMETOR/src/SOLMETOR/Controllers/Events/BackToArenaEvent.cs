@@ -1,5 +1,6 @@
 using Core.Controllers.Infra.Events;
 using BRITEVEX.Machines;
+using BRITEVEX.Machines.Controllers.Events;
 
 namespace SOLMETOR.Controllers.Events
 {

@@ -7,18 +7,8 @@ using SOLMETOR.Areas.Machine.Components;
 using System.Threading.Tasks;
 using SOLMETOR.Areas.LobbyScreen;
 using SOLMETOR.Arena;
-using SOLMETOR.Areas.LobbyScreen.ArenaScreen;
 using SOLMETOR.Areas.LobbyScreen.Gifts;
-using SOLMETOR.Controllers.Bonus.BigFive;
-using SOLMETOR.Controllers.Bonus.Collection;
-using SOLMETOR.Controllers.Bonus.Fortune;
-using SOLMETOR.Controllers.Bonus.Mayhem;
-using SOLMETOR.Controllers.Bonus.Pick;
-using SOLMETOR.Controllers.Bonus.Wheel;
-using SOLMETOR.Controllers.Bonus.Xtreme;
 using SOLMETOR.Controllers.Events;
-using SOLMETOR.Controllers.Game.LegacySlot;
-using SOLMETOR.Controllers.Game.Modern;
 using SOLMETOR.Controllers.Preloader;
 using SOLMETOR.Controllers.Slot;
 using SOLMETOR.Areas.MachineScreen;
@@ -26,15 +16,10 @@ using SOLMETOR.Areas.MachineScreen.Balance;
 using SOLMETOR.Controllers.LevelUp;
 using SOLMETOR.Areas.MachineScreen.Events;
 using SOLMETOR.Areas.MachineScreen.LevelUp;
-using SOLMETOR.Areas.MachineScreen.Lightning;
-using SOLMETOR.Areas.MachineScreen.LoadOnShowElementsProviders;
-using SOLMETOR.Areas.MachineScreen.Miniatures;
-using SOLMETOR.Areas.MachineScreen.Resource;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
-using SOLMETOR.Areas.Missions.Screen;
 using SOLMETOR.Areas.RateUs;
 using SOLMETOR.Areas.Share;
-using SOLMETOR.Areas.Social.SocialEvents;
+using static SOLMETOR.Areas.Social.SocialEvents;
 using SOLMETOR.LobbyScreen;
 using SOLMETOR.LobbyScreen.Gifts;
 using Communicator.Core;
@@ -61,8 +46,7 @@ using SF.Common.Screen;
 using SF.Common.SocialNetwork;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Machines.Game;
-using BRITEVEX.Machines.Model.Machines.Logic.Controller.Logic;
+using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Tournamania.Controllers;
 using BRITEVEX.Machines.UI;
@@ -70,45 +54,26 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model.Contest;
-using BRITEVEX.Shared.API.Service;
-using BRITEVEX.Shared.Commands;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Control;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controller.Payment;
-using BRITEVEX.Shared.Controllers;
-using BRITEVEX.Shared.Controllers.Freespins;
-using BRITEVEX.Shared.Controllers.StoreDialog;
-using BRITEVEX.Shared.DailyBonus;
-using BRITEVEX.Shared.Dialogs;
-using BRITEVEX.Shared.Dialogs.Common.Events;
 using BRITEVEX.Shared.Friends;
 using BRITEVEX.Shared.Gifts.Controller;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Machines.Logic;
-using BRITEVEX.Shared.Machines.Logic.Events;
 using BRITEVEX.Shared.Navigation.Events;
-using BRITEVEX.Shared.Networking.API.Config;
-using BRITEVEX.Shared.Networking.API.PostModels;
 using BRITEVEX.Shared.Panels;
 using BRITEVEX.Shared.Payments.Model;
-using BRITEVEX.Shared.Personalization;
 using BRITEVEX.Shared.RateUs;
 using BRITEVEX.Shared.LikeUs;
 using BRITEVEX.Shared.Server;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.Store;
 using BRITEVEX.Shared.Tournamania;
 using UI.Common;
 using XLog;
-using ReelsEngine.FirstClassPanel;
-using VDS.Common;
 using VDS.Shared;
-using VDS.Arena;
-using VDS.Machines;
 using VDS.Areas.MachineScreen;
-using Players = BRITEVEX.Shared.Common.Players;
+using VDS.Areas.MachineScreen.Balance;
 
 namespace SOLMETOR.Controllers.Game
 {
@@ -189,11 +154,12 @@ namespace SOLMETOR.Controllers.Game
     private readonly MachineResourceFactoryCache _machineResourceFactoryCache;
     private readonly CommandFactory _commandFactory;
     private readonly IComponentContext _componentContext;
+    private ILifetimeScope _typesScope;
     private readonly Evtero.Game _game;
     private readonly PririTix _pririTix;
     private readonly IOverlayFactory _loadingOverlayFactory;
     private readonly InvisibleOverlayFactory _invisibleOverlayFactory;
-    private readonly ControllerFactory _controllerContext;
+    private ControllerFactory _controllerContext;
     private readonly ITournamaniaService _tournamaniaService;
     private readonly IMachinesExecutionUIFactory _machinesExecutionUIFactory;
     private readonly UIFactory _uiFactory;
@@ -387,7 +353,7 @@ namespace SOLMETOR.Controllers.Game
     {
       // async void handler, so exceptions are caught by the execution strategy and logged instead
       // of escaping the event source.
-      await SF.Common.Utils.Exec.AsyncBlock(() => ProcessTournamentWon(winInfo)).With(func => this._executionStrategies.ExecuteOnException<Exception>(func, () => Task.FromResult(Unit.Nothing), ex =>
+      await global::Core.Utils.Exec.AsyncBlock(() => ProcessTournamentWon(winInfo)).With(func => this._executionStrategies.ExecuteOnException<Exception>(func, () => Task.FromResult(Unit.Nothing), ex =>
       {
         Log.Fatal($"TournamaniaServiceOnTournamentWon exception {ex.StackTrace}");
         return true;
@@ -402,7 +368,7 @@ namespace SOLMETOR.Controllers.Game
 
       // Like-us is asked only when the user did not already make a rate-us choice and the
       // controller is still running.
-      if (RateUsReason.UserDidChoice != rateUsReason && StopToken.IsCancellationRequested == false)
+      if (RateUsReason.None == rateUsReason && StopToken.IsCancellationRequested == false)
       {
       var likeUsReason = await this._likeUsService.TournamentsWin(winInfo);
       }
@@ -414,7 +380,7 @@ namespace SOLMETOR.Controllers.Game
         return;
       }
 
-      await this._topPanelController.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
+      await this._topPanelController.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
     }
     protected override async void OnStart()
     {
@@ -460,43 +426,43 @@ namespace SOLMETOR.Controllers.Game
     {
       switch (data.message_act_id)
       {
-        case UserMessage.MessageAction.OPEN_BUY_PAGE:
-          this._topPanelController?.OpenPaymentPage(TransactionSourceType.Stampede);
+        case UserMessage.MessageAction.VdsOpenPp:
+          this._topPanelController?.OpenPaymentPage(TransactionSourceType.InApp);
           break;
-        case UserMessage.MessageAction.ACCEPT_GIFT:
-          this.OpenGiftsPage(GiftPageType.Inbox);
+        case UserMessage.MessageAction.VdsOpenCollectGifts:
+          this.OpenGiftsPage(GiftPageType.Collect);
           break;
-        case UserMessage.MessageAction.ACCEPT_FRIEND_REQUEST:
-          this.OpenGiftsPage(GiftPageType.Invitations);
+        case UserMessage.MessageAction.VdsOpenSendGifts:
+          this.OpenGiftsPage(GiftPageType.Send);
           break;
-        case UserMessage.MessageAction.OPEN_PIGGY:
+        case UserMessage.MessageAction.VdsOpenPiggyBank:
           this.DispatchBubblingEvent(new OpenPiggyEvent());
           break;
-        case UserMessage.MessageAction.INVITE_FRIENDS:
+        case UserMessage.MessageAction.VdsOpenInvite:
           this.OpenInviteFriendsPopup();
           break;
-        case UserMessage.MessageAction.OPEN_BENEFITS:
+        case UserMessage.MessageAction.VdsOpenTrsWidget:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
           break;
-        case UserMessage.MessageAction.BUY_BENEFITS:
+        case UserMessage.MessageAction.VdsOpenTrsBenefit:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
           break;
-        case UserMessage.MessageAction.SHOW_KICKSTARTER_POPUP:
+        case UserMessage.MessageAction.VdsOpenTrsFaq:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
           break;
-        case UserMessage.MessageAction.URL:
+        case UserMessage.MessageAction.OpenLink:
           this._browser.BrowseUri(data.act_data);
           break;
-        case UserMessage.MessageAction.InAppMessage:
+        case UserMessage.MessageAction.VdsOpenInApp:
           int index;
           // A non-numeric act_data is ignored.
           if (int.TryParse(data.act_data, out index))
             this.ShowInApp(index);
           break;
-        case UserMessage.MessageAction.OpenActiveOfferPopup:
+        case UserMessage.MessageAction.VdsOpenActiveOffer:
           this.DispatchBubblingEvent(new OpenActiveOfferEvent());
           break;
-        case UserMessage.MessageAction.OpenManualEntryPopup:
+        case UserMessage.MessageAction.VdsMoveToCasino:
           // The banner data is parsed as a room id. The first game in that room is scrolled to,
           // and an empty room is ignored.
           int gameId;
@@ -509,7 +475,7 @@ namespace SOLMETOR.Controllers.Game
             }
           }
           break;
-        case UserMessage.MessageAction.OpenGameById:
+        case UserMessage.MessageAction.VdsMoveToMachine:
           int roomId;
           if (int.TryParse(data.act_data, out roomId))
           {
@@ -518,16 +484,16 @@ namespace SOLMETOR.Controllers.Game
             this.Complete(new ScrollToGameResult(this, game));
           }
           break;
-        case UserMessage.MessageAction.OpenTheGame:
+        case UserMessage.MessageAction.VdsOpenMachine:
           await this._authAliveController.CreateAndAddController<OpenMachineMessageController, int>(this._controllerContext, this._loadingOverlayFactory, c =>
           {
             c.Message = data;
           });
           break;
-        case UserMessage.MessageAction.COLLECT_COUPON:
+        case UserMessage.MessageAction.CollectCoupon:
           await this._collectCouponMessageCommand.Execute(data, this, this.StopToken);
           break;
-        case UserMessage.MessageAction.ShowBuyNextTierPopup:
+        case UserMessage.MessageAction.VdsBuyNextTier:
           DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
           break;
       }
@@ -538,7 +504,7 @@ namespace SOLMETOR.Controllers.Game
       await this.CreateAndAddController<GiftsController, BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts.GiftsControllerResultBase>(this._controllerContext, this._loadingOverlayFactory, c =>
       { c.PageType = pageType; });
 
-      await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
+      await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
     }
 
     private async void ShowInApp(int index)
@@ -547,25 +513,25 @@ namespace SOLMETOR.Controllers.Game
       {
         c.IsCustomRun = true;
         c.CustomIndex = index;
-      }, showLoadingOverlay: true);
+      });
     }
 
     private async void OpenInviteFriendsPopup()
     {
-      if (this._gameSession.LoginMode == LoginMode.FbPermanent && await this._socialNetwork.HasPermission(SocialNetworkPermission.InvitableFriends))
+      if (this._gameSession.LoginMode == LoginMode.Facebook && await this._socialNetwork.HasPermission(SocialNetworkPermission.InvitableFriends))
       {
         await this.CreateAndAddController<InviteFriendsController, string[]>(this._controllerContext, this._loadingOverlayFactory, c =>
         {
           c.UseOverlay = true;
           c.SelectAll = true;
-        }, showLoadingOverlay: true);
+        });
       }
       else
       {
         await this.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(this._controllerContext, this._loadingOverlayFactory, c =>
         {
           c.PopupMode = AquireFriendPermissionPopupMode.LevelUp;
-        }, showLoadingOverlay: true);
+        });
       }
     }
 
@@ -640,6 +606,7 @@ namespace SOLMETOR.Controllers.Game
 
       this._rootView.Dispose();
       this.ViewContext.Dispose();
+      this._typesScope?.Dispose();
       Log.Info($"GameController for game {this.GameId} disposed");
     }
 
@@ -701,7 +668,7 @@ namespace SOLMETOR.Controllers.Game
       if (e is BRITEVEX.Machines.Controllers.Events.BackToArenaEvent)
       {
         var backToArenaEvent = e as BRITEVEX.Machines.Controllers.Events.BackToArenaEvent;
-        if (backToArenaEvent.Destination == BRITEVEX.Machines.Controllers.Events.ArenaDestination.Tournaments)
+        if (backToArenaEvent.Destination == BRITEVEX.Machines.Controllers.Events.ArenaDestination.Tournamania)
         {
           this.ShowTournamentsFAQPopup();
           return true;
@@ -777,7 +744,7 @@ namespace SOLMETOR.Controllers.Game
     {
       try
       {
-        await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
+        await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
       }
       catch
       {
@@ -844,13 +811,13 @@ namespace SOLMETOR.Controllers.Game
           this._appEventAggregator.UISound.OnNext("spin_click");
           // Clamp keeps the page index between 0 and statesCount, so extra clicks at either end
           // resend the same page event.
-          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = (cur + 1).Clamp(0, statesCount))));
+          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = MathHelper.Clamp(cur + 1, 0, statesCount))));
           this.UpdateButtons(prevPage, nextPage, cur, statesCount);
         };
         prevPage.Clicked += () =>
         {
           this._appEventAggregator.UISound.OnNext("spin_click");
-          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = (cur - 1).Clamp(0, statesCount))));
+          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = MathHelper.Clamp(cur - 1, 0, statesCount))));
           this.UpdateButtons(prevPage, nextPage, cur, statesCount);
         };
         this.UpdateButtons(prevPage, nextPage, cur, statesCount);
@@ -885,7 +852,7 @@ namespace SOLMETOR.Controllers.Game
     {
       // Runs the paytable display under the execution strategy, so an exception logs an error and
       // sends the player back to the lobby. The event is reported as handled either way.
-      SF.Common.Utils.Exec.AsyncBlock(() => Task.FromResult(this.ShowSlotInfoInternal()))
+      global::Core.Utils.Exec.AsyncBlock(() => Task.FromResult(this.ShowSlotInfoInternal()))
         .With(func => this._executionStrategies.ExecuteOnException(func, () => Task.FromResult(true), exception =>
         {
           Log.Error("Unhandled exception occured", exception);
@@ -946,8 +913,8 @@ namespace SOLMETOR.Controllers.Game
         factory = this._authAliveController.ControllerContext;
       }
 
-      await controller.CreateAndAddController<ShareGiftController, Unit>(factory, null,
-        c => c.Sharing = gift.Sharing, showLoadingOverlay: this._gameSession.LoginMode != LoginMode.FbPermanent);
+      await controller.CreateAndAddController<ShareGiftController, Unit>(factory, this._gameSession.LoginMode != LoginMode.Facebook ? this._loadingOverlayFactory : null,
+        c => c.Sharing = gift.Sharing);
     }
 
     private void HandleFreeSpinsEvents(FreeSpinsEvent e) { }
@@ -1132,16 +1099,24 @@ namespace SOLMETOR.Controllers.Game
       });
     }
 
+    /// <summary>
+    /// The game's registrations go into a child of the game scope, and the controllers this game
+    /// creates are resolved from there.
+    /// </summary>
     private void RegisterTypes()
     {
-      var builder = new ContainerBuilder();
+      this._typesScope = ((ILifetimeScope)this._componentContext).BeginLifetimeScope(this.RegisterTypes);
+      this._controllerContext = this._typesScope.Resolve<ControllerFactory>();
+    }
 
+    private void RegisterTypes(ContainerBuilder builder)
+    {
       this.RegisterServices(builder);
       this.RegisterViews(builder);
 
-      // IGameApi and BetManager are resolved by the Cloud key and shared within the lifetime
+      // IGameApi and BetManager are resolved by the Ore key and shared within the lifetime
       // scope.
-      var apiType = ApiType.Cloud;
+      var apiType = ApiType.Ore;
       builder.Register(ctx => ctx.ResolveKeyed<IGameApi>(apiType))
         .As<IGameApi>()
         .InstancePerLifetimeScope();
@@ -1163,10 +1138,6 @@ namespace SOLMETOR.Controllers.Game
       var components = this._pririTix.GetSlotData(this.GameId).ComponentsTypes;
       this.RegisterSlotComponents(builder, components);
       this.RegisterMiniGames(builder);
-
-      // Registrations are added to the existing component registry rather than to a new container,
-      // so they become visible to everything that resolves from it.
-      builder.Update(this._componentContext.ComponentRegistry);
     }
 
     private void RegisterServices(ContainerBuilder builder)

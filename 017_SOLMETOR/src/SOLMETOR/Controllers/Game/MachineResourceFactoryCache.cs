@@ -2,7 +2,6 @@ using Evtero;
 using SF.Common.Resources;
 using SF.Common.Screen;
 using BRITEVEX.Machines.Resources;
-using BRITEVEX.Shared.API.DTO.Resources;
 using BRITEVEX.Shared.Common;
 using System.Collections.Generic;
  

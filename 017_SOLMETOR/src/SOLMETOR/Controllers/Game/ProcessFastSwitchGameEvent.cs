@@ -1,19 +1,8 @@
 using Core.Settings;
 using Core.Controllers.Infra.Events;
-using Core.Datasets;
 using Core.Utils;
-using SOLMETOR.Settings;
-using SOLMETOR.Utils;
-using SOLMETOR.Views.UI.Web;
-using SOLMETOR.Context;
  
-using SOLMETOR.Controllers.Application;
-using BRITEVEX.Shared.Common.Attributes;
-using SOLMETOR.Controllers.Lobby;
-using SM.Client.UI.ViewModels;
-using SM.Core;
 using BRITEVEX.Shared.Common;
-using SM.AutoExploration;
 
 namespace SOLMETOR.Controllers.Game {
 	/// <summary>

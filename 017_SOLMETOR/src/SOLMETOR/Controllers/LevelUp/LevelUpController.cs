@@ -8,8 +8,6 @@ using Evtero;
 using Evtero.Ext;
 
 using SF.Common;
-using SF.Common.Assets.Sound;
-using SF.Common.Settings;
 using SF.Common.UI;
 using SF.Common.Utils;
 using SF.Common.Controllers.Infra;
@@ -36,11 +34,7 @@ using BRITEVEX.Shared.TotalRewardsSocial;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using BRITEVEX.Shared.TotalRewardsSocial.UI;
 
-using BRITEVEX.Machines.Slots.Boards;
-using BRITEVEX.Machines.Slots.Lines;
-using BRITEVEX.Machines.Slots.Reels.Tops;
 
-using SM.CardGames.Machines.Controllers.Events;
 
 using SOLMETOR.Areas.LevelUp;
 using SOLMETOR.Areas.MachineScreen.LevelUp;
@@ -49,7 +43,6 @@ using SOLMETOR.Areas.Share;
 using SOLMETOR.Arena;
 using SOLMETOR.LobbyScreen;
 
-using UI.Common.UIControls.Slot;
 using UI.Common.InGameNotifications;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 
@@ -142,7 +135,7 @@ namespace SOLMETOR.Controllers.LevelUp
       // With the new UI the level-up is queued as a tooltip notification and shown later, so the
       // analytics, offer reload and gifts update below run without waiting for the player to see
       // it.
-      if (_gameSession.IsFeatureEnabled(GameFeature.NEW_LEVEL_UP_UI))
+      if (_gameSession.IsFeatureEnabled(GameFeature.NewLevelUpFlow))
       {
         // This source is owned by the notification queue entry: OK cancels it to close the
         // notification, and the cleanup callback disposes it together with the notification.
@@ -235,7 +228,7 @@ namespace SOLMETOR.Controllers.LevelUp
     private async Task RequestFriendPermission()
     {
       // Friend-list permission applies only to Facebook logins; other modes never ask.
-      var isWebVersion = _gameSession.LoginMode == LoginMode.FACEBOOK;
+      var isWebVersion = _gameSession.LoginMode == LoginMode.Facebook;
 
       var needPermission = isWebVersion && !(await _socialNetwork.HasPermission(SocialNetworkPermission.FriendList));
 
@@ -294,15 +287,15 @@ namespace SOLMETOR.Controllers.LevelUp
       // A new Telrania user gets the new-user view, a new Renvatra user the Telrania view with the
       // Facebook first name when logged in through Facebook (empty otherwise), and everyone else
       // the Renvatra view.
-      if (_gameSession.RegistrationState == GameSession.RegistrationControlStates.NEW_TELRANIA_USER)
+      if (_gameSession.RegistrationState == RegistrationStates.NewTelraniaUser)
       {
         _socialIntroPopup.ApplyNewUserView(_loyaltyService.SocialStatus);
       }
-      else if (_gameSession.RegistrationState == GameSession.RegistrationControlStates.NEW_RENVATRA_USER)
+      else if (_gameSession.RegistrationState == RegistrationStates.NewRenvatraUser)
       {
         _socialIntroPopup.ApplyTelraniaUserView(
           _loyaltyService.SocialStatus,
-          _gameSession.LoginMode == LoginMode.FACEBOOK
+          _gameSession.LoginMode == LoginMode.Facebook
             ? _gameSession.UserInfo.first_name
             : string.Empty);
       }
@@ -350,7 +343,7 @@ namespace SOLMETOR.Controllers.LevelUp
         {
           // The intro notification is retried with a no-internet popup while the wait cursor
           // covers the screen; the cursor is disposed even if retrying fails or is cancelled.
-          await f.AsyncBlock().With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, StopToken))
+          await global::Core.Utils.Exec.AsyncBlock(f).With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, StopToken))
             .Build();
         }
         finally
@@ -365,7 +358,7 @@ namespace SOLMETOR.Controllers.LevelUp
 
         // The rewards widget opens only after a Facebook-enable or Telrania-login choice, and
         // re-checks maintenance because it may have changed while the popup was open.
-        if (result.IsCompleted && (result.Result == SocialIntroPopup.Result.FacebookEnable || result.Result == SocialIntroPopup.Result.TelraniaLogin)
+        if (result.IsCompleted && (result.Result == SocialIntroPopup.Result.OpenWidget || result.Result == SocialIntroPopup.Result.LearnMore)
           && !_loyaltyService.IsMaintenance && !TrsService.IsMaintenance)
         {
           await _commandFactory.Get<OpenOneRewardWidgetCommand>().Execute(this, null, String.Empty);

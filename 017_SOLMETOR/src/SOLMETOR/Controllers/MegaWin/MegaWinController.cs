@@ -7,7 +7,6 @@ using Core;
 using Evtero;
 using SF.Common.Controllers.Infra;
 using SF.Common.Utils;
-using SF.Common.Utils.Exceptions;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Machines.Controllers.Popups.MegaWin;
@@ -15,7 +14,6 @@ using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using BRITEVEX.Machines.UI.Popups.MegaWin;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.AB;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Analytics.EventStreaming;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
@@ -31,7 +29,7 @@ namespace SOLMETOR.Controllers.MegaWin
     /// </summary>
     public class MegaWinController : ControllerWithResultBase<Unit>
     {
-        private readonly Game _game;
+        private readonly Evtero.Game _game;
         private readonly UIFactory _uiFactory;
         private readonly ControllerFactory _controllerFactory;
         private readonly IOverlayFactory _overlayFactory;
@@ -41,7 +39,7 @@ namespace SOLMETOR.Controllers.MegaWin
         private readonly IRateUsService _rateUsService;
         private Animator _animator;
         private readonly ShowWinPopupCommand _showWinPopup;
-        public MegaWinController(Game game, UIFactory uiFactory, ControllerFactory controllerFactory, IOverlayFactory overlayFactory, CommandFactory commandFactory,
+        public MegaWinController(Evtero.Game game, UIFactory uiFactory, ControllerFactory controllerFactory, IOverlayFactory overlayFactory, CommandFactory commandFactory,
             InvisibleOverlayFactory loadingOverlayFactory, RenvatraAnalytics analytics, IRateUsService rateUsService)
         {
             _game = game;
@@ -115,19 +113,19 @@ namespace SOLMETOR.Controllers.MegaWin
             else
             {
                 await _rateUsService.BonanzaWin();
-                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState);
+                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState, canUseAutoClose: true);
             }
 
             // Shares only when the popup completed normally and the player picked Share; a
             // cancelled popup shares nothing.
-            if (res.IsCompleted && res.Result == MegaWinResult.Share)
+            if (res.IsCompleted && res.Result == MegaWinResult.CloseAndShare)
             {
                 DispatchBubblingEvent(new SOLMETOR.Areas.MachineScreen.UnlockGame.BubblingEvent(new GiftSharingEvent(new MegaWinSharing(amount))));
                 _analytics.TrackUI("/sharing/mega-win/share/");
             }
 
             // SlotState is dereferenced without a null check, so it must be set before Start.
-            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.ShowingWins)
+            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.Regular)
             {
                 try
                 {

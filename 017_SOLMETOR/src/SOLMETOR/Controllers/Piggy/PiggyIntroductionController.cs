@@ -1,4 +1,4 @@
-using SOLMETOR.Ext.piggy.Popups;
+using Ext.piggy.Popups;
 using Evtero;
 using SF.Common;
 using SF.Common.Controllers.Infra;

@@ -7,11 +7,8 @@ using SOLMETOR.Areas.RateUs;
 using Core;
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
-using SF.Common.UI.XmlLayoutSystem.XmlLayouts;
-using SF.Common.Utils;
-using SF.Common.Utils.Exceptions;
+using Core.Utils;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.UI.Popups.DailyBonus;
 using BRITEVEX.Machines.UI.Popups.OutOfCoins;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
@@ -20,7 +17,6 @@ using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Components.Views;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Payments.Model;
 using BRITEVEX.Shared.Analytics;
@@ -79,7 +75,7 @@ namespace SOLMETOR.Controllers.Slot
             catch (ApiResponseException e)
             {
                 // Looked up before the code check, but used only inside the popup builder.
-                GameInfo game = _gameSession.Games.GetById(gameId);
+                GameModel game = _gameSession.Games.GetById(gameId);
                 if (e.ErrorCode != -3330001)
                 {
                     throw;
@@ -173,17 +169,17 @@ namespace SOLMETOR.Controllers.Slot
 
                 // Only an explicit Ok opens the payment page; a dismissed or cancelled popup skips
                 // the purchase.
-                if (notEnoughCoinsResult.IsCompleted && notEnoughCoinsResult.Result == OutOfCoinsResult.Ok)
+                if (notEnoughCoinsResult.IsCompleted && notEnoughCoinsResult.Result == OutOfCoinsResult.BuyCoins)
                 {
                     // The event is built lazily through a factory delegate.
                     _analytics.LogEvent(() =>
                     {
                         return new UserBuyActionEvent(
-                            BuyActionSource.OutOfCoinsPopup,
+                            BuyActionSource.OutOfMoney,
                             ApplicationState.Game);
                     });
 
-                    await _commandFactory.Get<OpenPaymentPageCommand>().Execute(controller, TransactionSourceType.Game,
+                    await _commandFactory.Get<OpenPaymentPageCommand>().Execute(controller, TransactionSourceType.NotEnoughCoinsDialog,
                         token, ApplicationState.Game);
                 }
 

@@ -8,7 +8,6 @@ namespace SOLMETOR.Controllers.Slot
     using Facebook.Common;
     using Evtero;
     using Evtero.Components;
-    using Evtero.Emitters;
     using Evtero.Ext;
     using Evtero.Scene.V2;
     using ReelsEngine.BaseGame.StateMachine;
@@ -34,11 +33,12 @@ namespace SOLMETOR.Controllers.Slot
     using BRITEVEX.Shared.API.Model.Lobby.Promotions;
     using BRITEVEX.Shared.Common.Model;
     using BRITEVEX.Shared.Common.Views.Overlays;
-    using BRITEVEX.Shared.RootAreas.App.Controllers.EventArgs;
     using BRITEVEX.Shared.Utils;
     using VDS.Areas.MachineScreen;
     using VDS.Areas.MachineScreen.Balance;
     using AppEventAggregator = SF.Common.AppEventAggregator;
+    using Bet = BRITEVEX.Machines.Bet;
+    using Unit = Evtero.Unit;
 
     /// <summary>
     /// Hosts one slot machine: builds its layered scene, wires the slot components and tournament
@@ -196,7 +196,7 @@ namespace SOLMETOR.Controllers.Slot
             _foregroundView.Id = "SlotController.ContestView";
             // Contest and top-most layers, and the tournament controller, exist only with the
             // TournaMania feature; later code checks the controller for null.
-            if (_gameSession.IsFeatureEnabled(GameFeature.TournaMania))
+            if (_gameSession.IsFeatureEnabled(GameFeature.Tournamania))
             {
                 _contestView = CreateCanvasAndAddToHierarchy(CanvasType.Contest, true);
                 _contestView.Id = "SlotController.ContestView";
@@ -294,9 +294,9 @@ namespace SOLMETOR.Controllers.Slot
         /// and is suppressed while free spins on low balance is offered.
         /// </summary>
         public bool HasMaxBetKick =>
-            _gameSession.IsFeatureEnabled(GameFeature.BonusPromotions) &&
-            _gameSession.Promotions.IsEnabled(GamePromotion.Kick) &&
-            !_gameSession.Promotions.IsEnabled(GamePromotion.FreeSpinsOnLowBalance);
+            _gameSession.IsFeatureEnabled(GameFeature.MaxBetKick) &&
+            _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
+            !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
 
         /// <summary>
         /// Enables the kick only at max bet; if max bets on low balance is currently on, it must
@@ -309,7 +309,7 @@ namespace SOLMETOR.Controllers.Slot
             {
                 if (bet == _betManager.MaxBet
                         && (_wasHigherMaxBetEnabledOnStart
-                        || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetsOnLowBalance)))
+                        || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet)))
                 {
                     TopPanel.EnableMaxBetKick(false);
                     return;
@@ -335,7 +335,7 @@ namespace SOLMETOR.Controllers.Slot
         protected override void OnStart()
         {
             // Captured once per start; later promotion changes do not update it.
-            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetsOnLowBalance);
+            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet);
             _betManager.BetChanged += OnBetChanged;
             _gameSession.PromotionsChanged += OnPromotionsChanged;
             TopPanel.ProcessMaxBetKick += OnProcessMaxBetKick;
@@ -357,7 +357,7 @@ namespace SOLMETOR.Controllers.Slot
             }
             // A component's Start can stop this controller, so the state machine starts only if
             // still active.
-            if (State == ControllerState.Active)
+            if (State == global::Core.Controllers.Infra.ControllerState.Running)
             {
                 _gameStateMachine.DoStart(Params.Response);
             }
@@ -483,7 +483,7 @@ namespace SOLMETOR.Controllers.Slot
                 _machinesEventAggregator.EnableBottomPanel.OnNext(Unit.Nothing);
                 _appEventAggregator.EnableRightSidePanel.OnNext(new Tuple<bool, bool>(false, false));
                 _appEventAggregator.RoomPanelShow.OnNext(false);
-                if (popupResult.IsCompleted && popupResult.Result == BalanceCheckResult.Ok)
+                if (popupResult.IsCompleted && popupResult.Result == BalanceCheckResult.Continue)
                 {
                     _gameStateMachine.DoSpin();
                 }

@@ -9,7 +9,6 @@ using System.Threading.Tasks;
 using Autofac.Features.OwnedInstances;
 using Core;
 using SOLMETOR.Areas.Machine;
-using SOLMETOR.Areas.Machine.Components.Data;
 using SOLMETOR.Areas.Machine.Components.Infra;
 using SOLMETOR.Areas.MachineScreen;
 using SOLMETOR.Areas.MachineScreen.Config.Dto;
@@ -19,7 +18,7 @@ using Evtero.Json;
 using SF.Common;
 using SF.Common.Screen;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Controllers.PreloaderStrategy;
 using BRITEVEX.Machines.Networking.API;
@@ -52,7 +51,7 @@ namespace SOLMETOR.Controllers.Slot
 
         private readonly long _contestId;
 
-        private readonly Game _game;
+        private readonly Evtero.Game _game;
 
         private readonly IContestApi _contestApi;
 
@@ -83,7 +82,7 @@ namespace SOLMETOR.Controllers.Slot
         public SlotPreloaderStrategy(int gameId,
             long contestId,
             PririTix pririTix,
-            Game game,
+            Evtero.Game game,
             IContestApi contestApi,
             ExecutionStrategies executionStrategies,
             MachinesExecutionStrategies machinesExecutionStrategies,

@@ -10,7 +10,6 @@ using ReelsEngine.ReelsSceneObjects;
 using ReelsEngine.Lines;
 using ReelsEngine.BaseGame.Config;
 using Evtero.Entities;
-using Evtero.Render;
 
 namespace SOLMETOR.Core.ActionPlan
 {

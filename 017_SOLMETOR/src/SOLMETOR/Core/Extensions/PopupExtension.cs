@@ -13,9 +13,9 @@ namespace SOLMETOR.Core.Extensions
         /// <summary>
         /// Uses a default delay of 3000, passed through unchanged as the timer duration.
         /// </summary>
-        public static GameTimer StartAutoClose<T>(this Popup<T> popup, bool condition, Func<bool, T> closeResultFunc, IShareablePopup content, GameSession gameSession, ISocialNetwork socialNetwork, CancellationToken token)
+        public static GameTimer StartAutoClose<T>(this Popup<T> popup, bool needToCloseIf, Func<bool, T> possiblyComplete, IShareablePopup shareablePopup, GameSession gameSession, ISocialNetwork socialNetwork, CancellationToken cancellationToken)
         {
-            return StartAutoClose(popup, 3000, condition, closeResultFunc, content, gameSession, socialNetwork, token);
+            return StartAutoClose(popup, 3000, needToCloseIf, possiblyComplete, shareablePopup, gameSession, socialNetwork, cancellationToken);
         }
 
         public static GameTimer StartAutoClose<T>(this Popup<T> popup, int duration, bool condition, Func<bool, T> closeResultFunc, IShareablePopup content, GameSession gameSession, ISocialNetwork socialNetwork, CancellationToken token)
@@ -24,7 +24,7 @@ namespace SOLMETOR.Core.Extensions
             // must check for null before stopping it.
             if (condition)
             {
-                var timer = new GameTimer((float)duration, GameTimer.TimerMode.OneTime);
+                var timer = new GameTimer((float)duration, GameTimer.TimerMode.OnlyOnce);
                 timer.Elapsed += async () =>
                 {
                     // Sharing counts as confirmed only if it is selected (or there is no shareable

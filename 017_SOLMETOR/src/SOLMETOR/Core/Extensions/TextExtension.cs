@@ -1,5 +1,4 @@
 using Evtero.Scene.V2;
-using SDS.Manager;
 using System.Text;
 using System.Linq;
 

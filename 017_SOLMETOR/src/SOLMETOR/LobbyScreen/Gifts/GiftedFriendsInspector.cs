@@ -4,6 +4,7 @@ using System.Linq;
 using System.Text;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Gifts.Model;
+using Core.Utils;
 using Evtero;
 
 namespace SOLMETOR.LobbyScreen.Gifts
@@ -135,9 +136,9 @@ namespace SOLMETOR.LobbyScreen.Gifts
         /// <returns>System.String.</returns>
         private string CreateFriendKey(FriendsPickerListModel friend)
         {
-            // The key is the hash of the avatar URI and the full name. Any change to these, or to
-            // how strings hash, means an earlier gift is no longer matched.
-            return (friend.GetAvatarUri(new Size(0, 0)) + friend.FirstName + friend.LastName).GetHashCode().ToString();
+            // The key is the MD5 of the avatar URI and the full name, the same in every run. Any
+            // change to these means an earlier gift is no longer matched.
+            return MD5Core.GetHashString(friend.GetAvatarUri(new Size(0, 0)) + friend.FirstName + friend.LastName);
         }
 
         /// <summary>

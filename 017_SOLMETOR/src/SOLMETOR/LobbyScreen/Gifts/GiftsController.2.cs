@@ -31,19 +31,19 @@ namespace SOLMETOR.LobbyScreen.Gifts
             {
                 Gifts = await LoadGiftsUnsafe(),
                 HasPermissions = true
-            }).With(_executionStrategies.RetryIfNoInternetWithPopup, ViewContext, new
+            }).With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = true
-            }, StopToken).With(_executionStrategies.ReturnOnException, new
+            }, StopToken)).With(func => _executionStrategies.IgnoreException(func, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = false
-            }, (ex) => ex is SF.Common.SocialNetwork.SocialNetworkException && (((SF.Common.SocialNetwork.SocialNetworkException)ex).ErrorType == SocialErrorType.SocialPermissionDenied)).With(_executionStrategies.ReturnOnRecoverableException, new
+            }, (Exception ex) => ex is SF.Common.SocialNetwork.SocialNetworkException && (((SF.Common.SocialNetwork.SocialNetworkException)ex).ErrorType == SocialErrorType.SocialPermissionDenied))).With(func => _executionStrategies.ReturnOnRecoverableException(func, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = true
-            }).Build();
+            })).Build();
             // Friends permission is reported only for a Facebook login that also holds the Friends
             // permission; it is computed independently of the load result.
             _popup.HasFriendsPermission = _gameSession.LoginMode == Communicator.Core.LoginMode.Facebook && await _socialNetwork.HasPermission(SocialNetworkPermission.Friends);
@@ -78,7 +78,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
         {
             // Every failure becomes an empty array, so callers never receive null from this
             // method.
-            return await Exec.AsyncBlock(async () => await LoadSystemGiftsUnsafe()).With(_executionStrategies.ReturnOnRecoverableException, new GiftListItemModel[0]).With(_executionStrategies.ReturnOnException, new GiftListItemModel[0]).With(_executionStrategies.IgnoreException, new GiftListItemModel[0]).Build();
+            return await Exec.AsyncBlock(async () => await LoadSystemGiftsUnsafe()).With(func => _executionStrategies.ReturnOnRecoverableException(func, new GiftListItemModel[0])).With(func => _executionStrategies.ReturnOnException(func, new GiftListItemModel[0])).With(func => _executionStrategies.IgnoreException<Exception, GiftListItemModel[]>(func, new GiftListItemModel[0])).Build();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
         /// </summary>
         private async Task<List<DailyGroupInfo>> GetUserDailyStats(int groupId = -1)
         {
-            CouponUserStats stats = await Exec.AsyncBlock(async () => await _lobbyApi.GetUserStats()).With<CouponUserStats>(_executionStrategies.ReturnOnRecoverableException, null).With<CouponUserStats>(_executionStrategies.ReturnOnException, null).Build();
+            CouponUserStats stats = await Exec.AsyncBlock(async () => await _lobbyApi.GetUserStats()).With(func => _executionStrategies.ReturnOnRecoverableException<CouponUserStats>(func, null)).With(func => _executionStrategies.ReturnOnException<CouponUserStats>(func, null)).Build();
             List<DailyGroupInfo> result = stats?.dailyStats;
             // The count check assumes dailyStats is non-null whenever stats is.
             if (groupId > -1 && stats != null && stats.dailyStats.Count > 0)
@@ -124,7 +124,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                                     {
                                         SenderId = "",
                                         SenderName = "",
-                                        CouponType = CouponType.System,
+                                        CouponType = CouponType.Coins,
                                         CollectedState = FriendGiftCollectState.Collected,
                                         SendState = FriendGiftSendState.NotSentToday,
                                         CoinsAmount = c.bonusValue,
@@ -165,15 +165,16 @@ namespace SOLMETOR.LobbyScreen.Gifts
                             .Select(c => new FriendGiftItemModel
                             {
                                 SenderId = c.senderSnId,
-                                SenderName = c.senderName,
-                                CouponType = CouponType.Friend,
+                                SenderName = (c.senderFirstName + " " + c.senderLastName).Trim(),
+                                CouponType = (CouponType)c.giftTypeId,
                                 SendState = GetSendState(c.senderSnId),
                                 CollectedState = FriendGiftCollectState.Uncollected,
                                 CoinsAmount = c.couponValue,
                                 CouponId = c.couponId.ToString(),
-                                CouponSerialNo = c.couponSerialNo,
+                                CouponSerialNo = c.couponToken,
+                                RawCoupon = c,
                                 PhotoUrl = facebookFriends.ContainsKey(c.senderSnId)
-                                ? BRITEVEX.Shared.Facebook.FacebookData.FacebookPhotoUrl(c.senderSnId, 50)
+                                ? _socialNetwork.GetUserAvatarUriDelegate(c.senderSnId, 50, 50)
                                 : ""
                             })).ToArray(), coupons.CollectData);
         }
@@ -184,11 +185,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
             // With a limit of 3 and 3 receivers, no gift can be sent back.
             if (_todayReceivers.Count >= _sendLimit)
             {
-                return FriendGiftSendState.PlayerLimitReached;
+                return FriendGiftSendState.LimitIsReached;
             }
             // A friend counts as not sent only when the gift manager allows it and the friend is
             // not in today's receivers.
-            return _giftManager.CanSendGiftTo(senderSnId) && !_todayReceivers.Contains(senderSnId) ? FriendGiftSendState.NotSentToday : FriendGiftSendState.Sent;
+            return _giftManager.CanSendGiftTo(senderSnId) && !_todayReceivers.Contains(senderSnId) ? FriendGiftSendState.NotSentToday : FriendGiftSendState.SentToday;
         }
 
         private static bool IsSupported(Coupon coupon)

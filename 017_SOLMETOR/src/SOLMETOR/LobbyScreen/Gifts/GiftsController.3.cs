@@ -11,6 +11,7 @@ using SF.Common.SocialNetwork;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
+using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
@@ -210,7 +211,6 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				{
 					FirstName = _gameSession.SocialNetworkProfile.FirstName,
 					LastName = _gameSession.SocialNetworkProfile.LastName, 
-					FullName = string.Format("{0} {1}", _gameSession.FirstName, _gameSession.LastName),
 					Id = _gameSession.SocialNetworkProfile.Id,
 					IsAppUser = true,
 					MySelf = true,
@@ -259,7 +259,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			{
 				return new LucyGiftModel
 				{
-					IsSpecial = _session.LoginMode == LoginMode.Offline,
+					IsSpecial = _session.LoginMode == LoginMode.Standalone,
 					AmountInCoins = _session.UserInfo.lucy_gift_amount
 				};
 			}
@@ -275,13 +275,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		protected override void OnDispose()
 		{
 			_popup.InviteFriendsClicked -= OnInviteFriendsClicked;
-			_popup.CollectGift -= OnCollectGift;
+			_popup.CollectGift -= CollectGift;
 			_popup.SendGift -= OnSendGift;
 			_popup.SendSelectedGifts -= OnSendSelectedGifts;
-			_popup.LucyGiftProcess -= OnLucyGiftProcess;
-			_popup.RewardGiftProcess -= OnRewardGiftProcess;
-			_popup.SystemGiftProcess -= OnSystemGiftProcess;
-			_popup.ConnectToFacebookClicked -= OnConnectToFacebookClicked;
+			_popup.LucyGiftProcess -= PerformLucyGift;
+			_popup.RewardGiftProcess -= OnReceiveGiftButtonClicked;
+			_popup.SystemGiftProcess -= PerformSystemGift;
+			_popup.ConnectToFacebookClicked -= OnLoginButtonClicked;
 			_popup.ProvidePermissionsClicked -= OnProvidePermissionsClicked;
 			_popup.Dispose();
 			_giftedFriendsInspector.Dispose();
@@ -306,7 +306,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			c.Source = "gifts";
 		}
 
-		async Task<BRITEVEX.Shared.API.RewardGiftCollectResponse> CollectSystemGift()
+		async Task<BRITEVEX.Shared.API.Model.RewardGiftCollectResponse> CollectSystemGift()
 		{
 			return await _giftApi.CollectRewardGift();
 		}
@@ -323,7 +323,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 		private Task<FriendGiftSendState> IgnoreNetworkError(Func<Task<FriendGiftSendState>> func)
 		{
-			return _executionStrategies.ReturnOnRecoverableException(func, FriendGiftSendState.Failed);
+			return _executionStrategies.ReturnOnRecoverableException(func, FriendGiftSendState.SendingFailed);
 		}
 	}
 }

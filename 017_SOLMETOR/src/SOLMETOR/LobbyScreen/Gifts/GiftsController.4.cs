@@ -3,26 +3,18 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using Autofac.Features.OwnedInstances;
-using Casino.Core;
 using Core;
 using Core.Utils;
-using LobbyScreenResources.Gifts;
 using SF.Common.UI;
-using Utils.Infra;
 using SOLMETOR.Areas.MachineScreen.LevelUp;
-using SOLMETOR.Services.InAppManagement.Commands;
-using SOLMETOR.Services.Infra;
-using RemoteResources.Images.Services.Images;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
-using BRITEVEX.Arena.API.Services.SlideShow.Slides;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Bonus;
-using BRITEVEX.Shared.API.Constants;
-using BRITEVEX.Shared.API.Core.Views;
 using BRITEVEX.Shared.API.Infra;
+using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common.Views;
@@ -40,15 +32,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			await _showGenericPopupCommand.Execute(lockedContext, StopToken, "Awesome!",
 					"Your sent gifts to all of your friends!\r\nYou can send more gifts tomorrow",
 					new[] { "OK" },
-					returnBack: true);
-		}
-
-		private async Task ShowErrorPopup(IViewContext lockedContext)
-		{
-			var res = await _showGenericPopupCommand.Execute(lockedContext, StopToken, "Oops!",
-					"Your gift could not be sent.\r\n Please try again.",
-					new[] {"OK"},
-					returnBack: true);
+					true);
 		}
 
 		
@@ -56,45 +40,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		{
 			var r = await this.CreateAndAddController<SocialNetworkLoginController, SocialNetworkUserInfo>(_controllerContext, _overlayFactory, controller =>
 			{
-				// No Guest login, hence no deferring here
-				controller.NeedDefer = false;
+				ConfigureLoginController(controller);
 			});
 			// Only a completed login that returned user info raises the login event.
 			if (r.IsCompleted && r.Result != null)
 			{
 				_analytics.TrackUI("/fconnect/from-gifts/");
 				DispatchBubblingEvent(new LoginEvent(r.Result));
-			}
-		}
-
-		protected override async void OnShow()
-		{
-			_analytics.TrackUI("/GCP/FB-20-Popup/next-button/");
-			// The view context stays locked and the overlay stays up until the send tab is open;
-			// both are released when the using blocks end, including on the early return.
-			using (var lockedContext = await ViewContext.Lock())
-			using (_overlayFactory.Show(lockedContext))
-			{
-				// ResetPreviewTexts runs under the no-internet retry strategy; a false result
-				// means it never succeeded, and the screen stops before friends or gifts are
-				// loaded.
-				var result = await Exec.AsyncBlock(ResetPreviewTexts)
-					.With(refreshFunc => _executionStrategies.RetryIfNoInternetWithPopup(refreshFunc, lockedContext,
-						false, StopToken)).Build();
-
-				if (!result)
-				{
-					return;
-				}
-
-				// Friends are loaded before the special gift and before Reload, so the send tab
-				// opens with both lists filled.
-				var t = await SetFriends();
-				var lucy = GetLucyGift();
-				await LoadAsync(lucy);
-				
-				_popup.Reload();
-				_popup.OpenSendTab();
 			}
 		}
 
@@ -117,7 +69,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 		#endregion
 
-		private async void OnReceiveGiftButtonClicked(GiftButtonRole role, RewarForUpdateItemModel model, Action callback)
+		private async void OnReceiveGiftButtonClicked(RewarForUpdateItemModel model, GiftButtonRole role, Action callback)
 		{
 			PlayBtnClickSound();
 			if (role == GiftButtonRole.Collect)
@@ -130,15 +82,15 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					// shows the error popup instead of failing; a null result means nothing was
 					// collected, so the model and balance stay as they were.
 					var result =
-						await Exec.AsyncBlock(Collect)
+						await Exec.AsyncBlock(CollectSystemGift)
 							.With(
-								_executionStrategies.RetryIfNoInternetWithPopup<RewardGiftCollectResponse>(lockedContext))
+								func => _executionStrategies.RetryIfNoInternetWithPopup<RewardGiftCollectResponse>(func, lockedContext, null, StopToken))
 							.With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))
 							.Build();
 					if (result != null)
 					{
-						model.Status = RewardForUpdateStatus.Gift_Sent;
-						model.CollectedState = FriendGiftCollectState.Rewarded;
+						model.Status = RewardForUpdateStatus.NotAvailable;
+						model.CollectedState = FriendGiftCollectState.Collected;
 						// The reward-for-update status is cleared once it is collected, and the
 						// balance is taken from the server response instead of being added
 						// locally.

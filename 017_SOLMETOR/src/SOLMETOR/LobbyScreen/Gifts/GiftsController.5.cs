@@ -6,10 +6,9 @@ using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Bonus;
-using BRITEVEX.Shared.API.Bonus.Infra;
+using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.Common.Views;
-using BRITEVEX.Shared.Email;
 using BRITEVEX.Shared.Friends;
 using BRITEVEX.Shared.LikeUs;
 using SF.Common.Controllers.Infra;
@@ -37,8 +36,8 @@ namespace SOLMETOR.LobbyScreen.Gifts
                     // A null response means the retry and recoverable-error strategies gave up, so
                     // the balance, gift state and count stay unchanged.
                     response = await (
-                            global::Core.Utils.Exec.AsyncBlock(() => _bonusApi.CollectSystemGift(model.BonusId))
-                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
+                            global::Core.Utils.Exec.AsyncBlock(() => _bonusApi.CollectSystemGift(model.BonusId, model.BonusType))
+                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, null, StopToken))
                             .With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))
                             .Build()
                         );
@@ -75,7 +74,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                                     return true;
                                 }
                             )
-                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, false))
+                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, false, StopToken))
                             .With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext), false))
                             .Build()
                         );
@@ -106,8 +105,8 @@ namespace SOLMETOR.LobbyScreen.Gifts
                 {
                     const int lucyOnRestApiCode = 301;
                     var response = await (
-                        global::Core.Utils.Exec.AsyncBlock(() => GetCollectLucyGift())
-                        .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
+                        global::Core.Utils.Exec.AsyncBlock(() => CollectLucyGift())
+                        .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, null, StopToken))
                             .With(func => _executionStrategies.ExecuteOnException<BRITEVEX.Shared.API.Infra.ApiResponseException, LucyGiftCollectResponse>(func,
                             async () =>
                             {
@@ -147,7 +146,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
             if (shouldShow)
             {
                 await ControllerExtensions.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(
-                    this, _controllerContext, _overlayFactory, c => c.ExecuteAsync(ConnectFriendReason.SLOT_GIFT));
+                    this, _controllerContext, _overlayFactory, c => c.PopupMode = AquireFriendPermissionPopupMode.Email);
             }
         }
     }

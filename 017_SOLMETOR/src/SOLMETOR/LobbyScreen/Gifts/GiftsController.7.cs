@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 
 using Core;
@@ -24,11 +25,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 	{
 		/// <summary>
 		/// Runs one gift action picked by processType flags. Reject ends the flow alone; otherwise
-		/// Gift runs before Collect, so GiftAndCollect sends back first and collects only if the
-		/// send did not fail.
+		/// GiftBack runs before Collect, so CollectAndGiftBack sends back first and collects only if
+		/// the send did not fail.
 		/// </summary>
-		public async void CollectGift(GiftListItemModel gift, Action<GiftButtonRole> callback,
-			GiftButtonRole processType)
+		public async void CollectGift(GiftListItemModel gift, GiftButtonRole processType,
+			Action<GiftButtonRole> callback)
 		{
 			PlayBtnClickSound();
 
@@ -37,17 +38,17 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			using (var lockedContext = await ViewContext.Lock())
 			using (_overlayFactory.Show(lockedContext))
 			{
-				// Tracks only the exact values Collect, GiftAndCollect and Gift; any other
+				// Tracks only the exact values Collect, CollectAndGiftBack and GiftBack; any other
 				// combination, including Reject, gets no UI tracking here.
 				switch (processType)
 				{
 					case GiftButtonRole.Collect:
 						_analytics.TrackUI("/free-gifts/collect-gift/collect-only-button/");
 						break;
-					case GiftButtonRole.GiftAndCollect:
+					case GiftButtonRole.CollectAndGiftBack:
 						_analytics.TrackUI("/free-gifts/collect-gift/collect-and-gift-back-button/");
 						break;
-					case GiftButtonRole.Gift:
+					case GiftButtonRole.GiftBack:
 						_analytics.TrackUI("/free-gifts/collect-gift/gift-back-button/");
 						break;
 				}
@@ -67,11 +68,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					// A dismissed popup counts as not confirmed and leaves the gift unchanged.
 					if (confirmation.IsCompleted && confirmation.Result == YesNoPopupResult.Yes)
 					{
-						var successfully = await Exec.AsyncBlock(() => _socialNetwork.DeleteFriendGiftDelegate(gift.RawCoupon.couponId.ToString()))
-							.With(result =>
+						var successfully = await Exec.AsyncBlock(async () =>
 							{
-								Analytics.SrvReqResReq("/free-gifts-delete");
-								return result;
+								await _giftManager.Reject(gift.RawCoupon.couponId.ToString());
+								_analytics.TrackUI("/free-gifts-delete");
+								return true;
 							})
 							.With(WrapInGUIExceptionHandler)
 							.Build();
@@ -86,20 +87,20 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					return;
 				}
 
-				if ((processType & GiftButtonRole.Gift) == GiftButtonRole.Gift)
+				if ((processType & GiftButtonRole.GiftBack) == GiftButtonRole.GiftBack)
 				{
-					var res = await Exec.AsyncBlock(() => _socialNetwork.SendGiftDelegate(gift.SenderId, gift.RawCoupon.couponId.ToString()))
-							.With(result =>
+					var res = await Exec.AsyncBlock(async () =>
 							{
-								Analytics.SrvReqResReq("/free-gifts-return");
-								return result;
+								await _giftManager.GiftBack(gift.CouponType, gift.SenderId);
+								_analytics.TrackUI("/free-gifts-return");
+								return FriendGiftSendState.SentNow;
 							})
 							.With(WrapInGUIExceptionHandler)
 							.Build();
 
-					// A failed send returns before the collect step, so a GiftAndCollect gift is
+					// A failed send returns before the collect step, so a CollectAndGiftBack gift is
 					// neither sent nor collected.
-					if (res == FriendGiftSendState.Failed)
+					if (res != FriendGiftSendState.SentNow)
 						return;
 
 					SetGiftSent(gift);
@@ -110,30 +111,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				if ((processType & GiftButtonRole.Collect) == GiftButtonRole.Collect)
 				{
 					CollectedCouponInfo response = null;
-					response = await Exec.AsyncBlock(() => _socialNetwork.CollectGiftDelegate(gift.RawCoupon.couponId))
-						.With(result =>
+					response = await Exec.AsyncBlock(async () =>
 						{
-							Analytics.SrvReqResReq("/free-gifts-collect");
-							return result;
+							var collected = await _giftManager.CollectGift(gift.RawCoupon.couponToken);
+							_analytics.TrackUI("/free-gifts-collect");
+							return collected;
 						})
-						.With(result => result)
 						.With(WrapInGUIExceptionHandler)
-						.With(result =>
-						{
-							// A response carrying an error is still returned non-null, so the
-							// collect bookkeeping below runs after the error popup.
-							if (result == null || result.error == null)
-								return result;
-
-							GenericPopupWithCustomView.Open(
-									new GenericPopupParams(LocaProvider.Instance.LocalizationMessagesObj.GIFT_COLLECT_EXCEPTIONS_Header,
-										LocaProvider.Instance.LocalizationMessagesObj.GetLocaValueByID(result.error.code)),
-									Stack,
-									GenericPopupType.Ok)
-								.Do();
-
-							return result;
-						})
 						.Build();
 					
 					if (response != null)
@@ -161,7 +145,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 							// Assumes the stats list has at least one entry; an empty list would
 							// throw here.
 							var dailyGroupInfo = stat[0];
-							var typeInfo = dailyGroupInfo?.types?.FirstOrDefault(x => x.id == gift.CouponType);
+							var typeInfo = dailyGroupInfo?.types?.FirstOrDefault(x => x.typeId == (int)gift.CouponType);
 							if (dailyGroupInfo != null && typeInfo != null)
 							{
 								_popup.SetGiftsMaxCount(dailyGroupInfo.collectLimit, typeInfo.collected);
@@ -172,10 +156,19 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 						// A null receivers list compares as false, so sending stays unblocked.
 						if (_todayReceivers?.Count >= _sendLimit)
-							_popup.SetGiftsSendState(FriendGiftSendState.Blocked);
+							_popup.SetGiftsSendState(FriendGiftSendState.LimitIsReached);
 					}
 				}
 			}
+		}
+
+		/// <summary>
+		/// Shows the error popup when the call fails with a recoverable error and then yields the
+		/// default value.
+		/// </summary>
+		private Task<T> WrapInGUIExceptionHandler<T>(Func<Task<T>> func)
+		{
+			return _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(ViewContext));
 		}
 	}
 }

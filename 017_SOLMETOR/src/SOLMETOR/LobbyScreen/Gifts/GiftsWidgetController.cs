@@ -27,7 +27,7 @@ using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using BRITEVEX.Shared.Utils;
 using UI.Lobby;
 using UI.Tutorial;
-using static SF.Common.Utils.Exec;
+using static Core.Utils.Exec;
 
 namespace SOLMETOR.LobbyScreen.Gifts
 {
@@ -82,7 +82,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
             UpdateWidget();
         }
 
-        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Invalid)
+        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Collect)
         {
             try
             {
@@ -243,12 +243,12 @@ namespace SOLMETOR.LobbyScreen.Gifts
             {
                 // Marks the tutorial as seen only when the arrow was actually visible; force marks
                 // it regardless.
-                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
+                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
                 tutorialArrow.Visible = false;
             }
             if (force)
             {
-                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
+                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
             }
         }
 

@@ -102,6 +102,11 @@ namespace SOLMETOR.Resources.Core
             return variable.ToString();
         }
 
+        protected T Get<T>(string variable)
+        {
+            return (T)(object)Get(variable);
+        }
+
         /// <summary>
         /// Names include the braces, such as "{coins}", to match the keys from ExtractVariables.
         /// </summary>
@@ -109,6 +114,11 @@ namespace SOLMETOR.Resources.Core
         {
             _variableValues[variable] = value;
             UpdateDependedOn(variable);
+        }
+
+        protected void Set<T>(string variable, T value)
+        {
+            Set(variable, value?.ToString());
         }
 
         private void UpdateDependedOn(string variable)

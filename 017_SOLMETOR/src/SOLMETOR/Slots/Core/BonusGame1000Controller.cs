@@ -1,9 +1,7 @@
 using System;
 using SF.Common.Controllers.Infra;
-using SF.Common.Events;
 using SF.Common.Utils;
 using Evtero;
-using BRITEVEX.Machines.Messages;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.GameNRE;

@@ -1,7 +1,7 @@
 using System;
 using System.Threading.Tasks;
+using XLog;
 
-using Evtero.EventMachine;
 using Evtero.Scene.V2;
 
 using SF.Common.Controllers.Infra;
@@ -22,6 +22,8 @@ namespace SOLMETOR.Slots.Core
     /// </summary>
     public abstract class BonusGameControllerBase : ControllerWithResultBase<double>
     {
+        private static readonly Logger Log = LogManager.Default.GetLogger("BonusGameControllerBase");
+
         public int GameId { get; set; }
 
         public bool IsRestored { get; set; }

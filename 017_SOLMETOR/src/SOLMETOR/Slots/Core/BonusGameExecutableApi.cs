@@ -2,12 +2,10 @@ using System.Threading;
 using System.Threading.Tasks;
 using Core;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
-using BRITEVEX.Machines.Networking.API.ResponseExceptions;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.BetModel;
 using System.Net.Sockets;
 using BRITEVEX.Shared.API.Model.Game;
 using BRITEVEX.Shared.API.Model.GameNRE;
@@ -66,7 +64,7 @@ namespace SOLMETOR.Slots.Core
             // The user choice is forwarded unchanged; this game always sends 0, since the server
             // picks the sector.
             var result = await Exec
-                .AsyncBlock(() => _gameApi.BonusChoose(gameId, userChoice, bonusUniqueId, BonusCheat.NoCheating, addInfo).AsOperationResult())
+                .AsyncBlock(() => _gameApi.BonusChoose(gameId, userChoice, bonusUniqueId, BonusCheat.None, addInfo).AsOperationResult())
                 .With(x => _executionStrategies.RetryIfNoInternetWithPopup(x, viewContext, new OperationResult<CommonResponse>(), cancellationToken))
                 .With(x => _machinesExecutionStrategies.ShowErrorOnBonusResponseException(x, viewContext, new OperationResult<CommonResponse>(default(CommonResponse)), cancellationToken))
                 .With(x => _machinesExecutionStrategies.ShowErrorOnBonusAlreadyPlayedResponseException(x, viewContext, new OperationResult<CommonResponse>(default(CommonResponse)), cancellationToken))

@@ -3,8 +3,6 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using SF.Common;
-using SF.Common.Events;
-using SF.Common.Extensions;
 using SF.Common.Screen;
 using SF.Common.Utils;
 using SOLMETOR.Slots.Game1000;

@@ -6,7 +6,6 @@ using Evtero;
 using Evtero.Content;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using Evtero.Services;
 
 using SF.Common.UI;
 using SF.Common.Utils;

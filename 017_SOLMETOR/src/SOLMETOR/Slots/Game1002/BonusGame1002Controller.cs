@@ -1,8 +1,8 @@
 using SOLMETOR.Slots.Core;
 using Evtero;
 using Evtero.Content;
+using Evtero.Scene.V2;
 using SF.Common.Controllers;
-using SF.Common.Diagnostics;
 using SF.Common.Screen;
 using JetBrains.Annotations;
 using SF.Common.Resources;
@@ -10,7 +10,6 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using SF.Platform;
 
 namespace SOLMETOR.Slots.Game1002
 {
@@ -36,7 +35,7 @@ namespace SOLMETOR.Slots.Game1002
         protected override void OnInitialize()
         {
             base.OnInitialize();
-            _cmP = _gameContentProvider.GameContentManagers<BonusGame1002Controller>();
+            _cmP = _gameContentProvider.GameContentManagers(GameId);
             var bonus1002UIcm = _cmP.Map[CVSR.manager_bonus];
             var bonus1002Scene = bonus1002UIcm.Load<SceneObject>(CVSR.object_sceneBonus);
             _ui = new Bonus1002UI(bonus1002Scene, _cmP.Root);
@@ -49,7 +48,7 @@ namespace SOLMETOR.Slots.Game1002
         protected override async void OnStart()
         {
             base.OnStart();
-            CommonResponse response = await this._api.Start(this.GameId, this.IsRestored, viewContext: this.ViewContext, token: this.StopToken);
+            CommonResponse response = await this._api.Start(this.GameId, this.IsRestored, 0, viewContext: this.ViewContext, cancellationToken: this.StopToken);
             if (await this.HandleException(response))
             {
                 return;
@@ -83,7 +82,7 @@ namespace SOLMETOR.Slots.Game1002
                 {
                     // While more than one spin is left, the main spin id is used; after that, the
                     // extra spin id.
-                    choosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, spinCount > 1 ? mainSpinId : extraSpinId, viewContext: this.ViewContext, token: this.StopToken);
+                    choosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, spinCount > 1 ? mainSpinId : extraSpinId, null, viewContext: this.ViewContext, cancellationToken: this.StopToken);
                     if (await this.HandleException(choosResponse))
                     {
                         return;
@@ -115,7 +114,7 @@ namespace SOLMETOR.Slots.Game1002
                 // used beyond the error check.
                 if (end && spinCount >= 1)
                 {
-                    var extraChoosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, extraSpinId, viewContext: this.ViewContext, token: this.StopToken);
+                    var extraChoosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, extraSpinId, null, viewContext: this.ViewContext, cancellationToken: this.StopToken);
                     if (await this.HandleException(extraChoosResponse))
                     {
                         return;

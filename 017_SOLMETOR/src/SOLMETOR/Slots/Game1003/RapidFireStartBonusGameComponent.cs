@@ -11,7 +11,6 @@ using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.UI.Text;
 
 namespace SOLMETOR.Slots.Game1003
 {

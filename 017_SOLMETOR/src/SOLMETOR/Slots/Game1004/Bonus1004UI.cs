@@ -5,6 +5,7 @@ using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using SF.Common.Utils;
+using Core.Utils;
 using Back = Evtero.Utils.Tweeners.Back;
 
 namespace SOLMETOR.Slots.Game1004

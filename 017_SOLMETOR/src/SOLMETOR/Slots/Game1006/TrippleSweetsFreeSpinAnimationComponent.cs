@@ -1,6 +1,6 @@
 using SOLMETOR.Areas.Machine.Components.Animation;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
 using Evtero.Events;

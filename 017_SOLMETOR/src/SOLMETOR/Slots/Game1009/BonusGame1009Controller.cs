@@ -13,11 +13,8 @@ using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Utils;
 using Evtero;
 using Evtero.Components;
-using Evtero.Coordinates;
-using Evtero.Display;
 using Evtero.Events;
 using Evtero.Scene.V2;
-using Evtero.Tween;
 
 namespace SOLMETOR.Slots.Game1009
 {

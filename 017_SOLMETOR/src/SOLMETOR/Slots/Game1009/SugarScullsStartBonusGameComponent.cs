@@ -2,7 +2,7 @@ namespace SOLMETOR.Slots.Game1009
 {
     using System.Threading.Tasks;
     using Areas.Machine.Components;
-    using Core;
+    using global::Core;
     using SF.Common.Controllers.Infra;
     using BRITEVEX.Machines;
     using BRITEVEX.Machines.Networking.API;

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using Evtero;
+using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;

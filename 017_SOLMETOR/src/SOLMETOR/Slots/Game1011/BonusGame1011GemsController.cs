@@ -3,6 +3,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using SOLMETOR.Slots.Core;
 using Evtero;
+using Evtero.Components;
+using Evtero.Events;
 using Evtero.Ext;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2;
@@ -11,6 +13,7 @@ using SF.Common.Controllers.Infra;
 using SF.Common.Resources;
 using SF.Common.Screen;
 using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.Common;
@@ -200,7 +203,7 @@ namespace SOLMETOR.Slots.Game1011
             // After cancellation the overlay is left in place and not removed.
             if (StopToken.IsCancellationRequested) return;
 
-            ViewContext.View.RemoveChild(fadeBack, ComponentRemoveMode.FadeOut);
+            ViewContext.View.RemoveChild(fadeBack, ComponentRemoveMode.Dispose);
         }
 
         protected override void OnStop()

@@ -5,6 +5,7 @@ using SOLMETOR.Slots.Core;
 using Evtero;
 using Evtero.Components;
 using Evtero.Events;
+using Evtero.Ext;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2;
 using SF.Common.Controllers.Infra;
@@ -141,14 +142,14 @@ namespace SOLMETOR.Slots.Game1011
             await popup.WaitForAnimationComplete("disappearance");
             // The container is removed only when the round is not being stopped.
             if (!StopToken.IsCancellationRequested)
-                ViewContext.View.RemoveChild(container, ComponentRemoveMode.StopAndDispose);
+                ViewContext.View.RemoveChild(container, ComponentRemoveMode.Dispose);
         }
 
         protected override void OnStop()
         {
             // Removes the wheel from the canvas and disables the bottom panel before the base stop
             // runs.
-            Canvas.RemoveChild(_bonusUI.SceneObject, ComponentRemoveMode.TryStop);
+            Canvas.RemoveChild(_bonusUI.SceneObject, ComponentRemoveMode.Deinitialize);
             _eventAggregator.DisableBonusBottomPanel.OnNext(Unit.Nothing);
             base.OnStop();
         }

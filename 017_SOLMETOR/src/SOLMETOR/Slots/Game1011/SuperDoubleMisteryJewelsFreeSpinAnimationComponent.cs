@@ -6,7 +6,6 @@ namespace SOLMETOR.Slots.Game1011
     using Areas.Machine;
     using Areas.Machine.Components;
     using Areas.Machine.Components.Animation;
-    using Areas.Machine.Components.Sounds;
     using Areas.Machine.Reels;
     using Evtero;
     using Evtero.Actions;
@@ -19,7 +18,6 @@ namespace SOLMETOR.Slots.Game1011
     using Evtero.Scene.V2;
     using ReelsEngine.BaseGame;
     using ReelsEngine.BaseGame.ReelNetAPI;
-    using ReelsEngine.BaseGame.StateMachine.Infra;
     using ReelsEngine.BaseGame.StateMachine.States;
     using SF.Common.Resources;
     using SF.Common.Screen;
@@ -29,6 +27,7 @@ namespace SOLMETOR.Slots.Game1011
     using BRITEVEX.Machines.Slots;
     using BRITEVEX.Shared;
     using BRITEVEX.Shared.Common;
+    using VDS.Areas.MachineScreen;
 
     /// <summary>
     /// Runs the "Banner" scene object through free spins. The banner is sent "free_spins" when they

@@ -10,11 +10,11 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using System;
 using System.Collections.Generic;
-using SOLMETOR.Areas.Machine.Repository.Machine;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.Machine.Components;
 using Evtero.Ext;
 using SOLMETOR.Core.ActionPlan;
+using ActionPlans = SOLMETOR.Core.ActionPlan.ActionPlans;
 using SOLMETOR.Slots.Game1006;
 using VDS.Areas.MachineScreen;
 

@@ -3,9 +3,7 @@ using SF.Common.Utils;
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Core;
-using SOLMETOR.SceneGames.Components;
 using ReelsEngine;
-using SM.Lmx.Scene;
 using BRITEVEX.Machines.Resources;
 using BRITEVEX.Shared;
 

@@ -5,7 +5,6 @@ using SOLMETOR.Slots.Game1018.Bonus;
 using global::Core;
 using SF.Common;
 using SF.Common.Controllers.Infra;
-using SF.Common.Profile;
 using SF.Common.UI;
 using SF.Common.Utils;
 using BRITEVEX.Machines.Networking.API;

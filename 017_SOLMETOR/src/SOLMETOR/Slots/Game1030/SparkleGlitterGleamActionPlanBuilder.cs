@@ -1,10 +1,8 @@
 using SOLMETOR.Areas.Machine.Info;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Reels;
-using SOLMETOR.PaySharpAPI.Model;
 using SOLMETOR.Slots.Game1012.Bonus;
 using Evtero;
-using Evtero.Action;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using ReelsEngine;
@@ -14,23 +12,14 @@ using BRITEVEX.Machines;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using Evtero.Actions.Interval;
 using SOLMETOR.Core.ActionPlan;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
-using SOLMETOR.Areas.Machine.Reels.Lines;
+using ActionPlans = SOLMETOR.Core.ActionPlan.ActionPlans;
 using System.Collections.Generic;
 using BRITEVEX.Shared;
-using SOLMETOR.Areas.MachineScreen.Common.FreeSpinIndicator;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans.BonusGame;
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Areas.Machine.Reels.Feature;
-using BRITEVEX.Machines.Models;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.UI.Controllers;
-using Evtero.Modifiers;
 using Evtero.Actions;
 using Core;
-using Evtero.Actions.Instant;
 using Evtero.AudioPlayers;
-using Evtero.Arena.MetalLib;
 using SF.Common;
 
 namespace SOLMETOR.Slots.Game1030

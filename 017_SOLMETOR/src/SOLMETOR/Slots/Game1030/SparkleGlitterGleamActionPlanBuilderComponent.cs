@@ -4,13 +4,9 @@ using ReelsEngine;
 using ReelsEngine.BaseGame;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Slots.Components.Infra;
-using SOLMETOR.Core.MPlugin.DataControl;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using System;
 using Evtero.AudioPlayers;
-using SOLMETOR.Services.Common.Audio;
 using BRITEVEX.Machines.Resources;
-using SOLMETOR.Areas.Machine.Components.Bonus;
 
 namespace SOLMETOR.Slots.Game1030
 {

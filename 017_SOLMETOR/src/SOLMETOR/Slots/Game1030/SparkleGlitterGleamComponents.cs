@@ -1,6 +1,5 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1004;
-using SOLMETOR.Core.MPlugin.DataControl;
 
 namespace SOLMETOR.Slots.Game1030
 {

@@ -1,6 +1,5 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Services.Common.Audio;
 using Evtero.AudioPlayers;
 using Evtero.Scene.V2;
 using System.Collections.Generic;

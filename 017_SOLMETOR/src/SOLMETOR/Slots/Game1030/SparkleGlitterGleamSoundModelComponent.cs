@@ -1,9 +1,5 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Services.Common.Audio;
-using Evtero.Action;
-using Evtero.Arena;
-using Evtero.Arena.WinSoundManager;
 using Evtero.Components;
 using Evtero.Ext;
 using Evtero.Scene.V2;

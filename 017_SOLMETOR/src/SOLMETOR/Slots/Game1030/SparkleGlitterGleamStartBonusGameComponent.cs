@@ -1,8 +1,6 @@
 using System.Threading.Tasks;
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Areas.Machine.Components.Bonus;
 using SOLMETOR.Slots.Game1030.Bonus;
-using SOLMETOR.Slots.Game1030.Interfaces;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using SF.Common;
@@ -10,18 +8,12 @@ using SF.Common.Controllers.Infra;
 using SF.Common.UI;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
-using BRITEVEX.Machines.Networking.Models.API;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.UI.Controllers;
 using Core;
-using Evtero.Actions.Infra;
-using Evtero.Action;
 using Evtero.Actions.Interval;
-using Evtero.Actions.Instant;
 using Evtero.Actions;
-using Evtero.Modifiers.Ease;
 using VDS.Areas.MachineScreen;
 
 namespace SOLMETOR.Slots.Game1030

@@ -5,12 +5,10 @@ using System.Reactive.Disposables;
 using System.Threading;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Action;
 using Evtero.Actions.Interval;
 using Evtero.AudioPlayers;
 using Evtero.Ext;
 using Evtero;
-using Evtero.Modifiers;
 
 
 namespace SOLMETOR.Slots.Game1041
@@ -201,7 +199,7 @@ namespace SOLMETOR.Slots.Game1041
 
             if (hasGlow)
             {
-                _glowTimer = new GameTimer(50, GameTimer.TimerMode.Once);
+                _glowTimer = new GameTimer(50, GameTimer.TimerMode.OnlyOnce);
                 _glowTimer.Elapsed += () => AnimateGlow(stopToken);
 
                 _glowTimer.Start();

@@ -4,15 +4,15 @@ using Evtero.Scene.V2.Widgets;
 using SF.Common.Screen;
 using BRITEVEX.Machines.Networking.Model;
 using SF.Common.Resources;
-using SF.Common.Controllers.Infra.Events;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using Evtero.Ext;
 using global::Core.Controllers.Infra.Events;
 using System.Linq;
 using Evtero.Scene;
+using Evtero.Components;
 using System;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared.Common;
 using SOLMETOR.Areas.MachineScreen.Slots;
 using SOLMETOR.Controllers.Events;
@@ -147,7 +147,7 @@ namespace SOLMETOR.Slots.Game1041
 
             // The "@" in the asset name is replaced with the current screen's aspect string, so
             // the scene matching the screen is loaded.
-            var sceneBonus = _cm.Map[BundleNames.Bonus].Load<SceneObject>("sceneBonus@.object".Replace("@", _screenSettings.ScreenRatio.AsAspectString()));
+            var sceneBonus = _cm.Map[BRITEVEX.Machines.GameStruct.Bonus].Load<SceneObject>("sceneBonus@.object".Replace("@", _screenSettings.ScreenRatio.AsAspectString()));
             sceneBonus.Initialize();
             _bonus1041UI = new Bonus1041UI(sceneBonus);
             _popup = _cm.Map["common/popups"].Load<SceneObject>("scenePopup@.object".Replace("@", _screenSettings.ScreenRatio.AsAspectString()));
@@ -194,7 +194,7 @@ namespace SOLMETOR.Slots.Game1041
             this._bonus1041UI.OnSelect -= ProcessSelection;
             this._bonus1041UI.OnFinish -= ProcessFinish;
 
-            Canvas.RemoveChild(this._bonus1041UI.SceneObject, ComponentRemoveMode.Default);
+            Canvas.RemoveChild(this._bonus1041UI.SceneObject, ComponentRemoveMode.Deinitialize);
             base.OnStop();
 
         }

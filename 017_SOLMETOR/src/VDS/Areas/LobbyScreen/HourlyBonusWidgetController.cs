@@ -4,6 +4,7 @@ namespace VDS.Areas.LobbyScreen
     using System.Linq;
     using System.Threading;
     using System.Threading.Tasks;
+    using XLog;
     using UI.Lobby;
     using SOLMETOR.LobbyScreen;
     using SOLMETOR.Areas.Bonus;
@@ -18,7 +19,8 @@ namespace VDS.Areas.LobbyScreen
     using SF.Common;
     using SF.Common.Controllers.Infra;
     using SF.Common.Utils;
-    using SF.Common.Utils.TasksGraph;
+    using global::Core.Utils;
+    using global::Core.Utils.TasksGraph;
     using BRITEVEX.Arena.Load;
     using BRITEVEX.Shared;
     using BRITEVEX.Shared.API.Model.Lobby.Promotions;
@@ -97,7 +99,7 @@ namespace VDS.Areas.LobbyScreen
 
 		public void ShowTurboPromotion()
 		{
-			if (this._gameSession.Promotions.IsEnabled(GamePromotion.TurboSpins))
+			if (this._gameSession.Promotions.IsEnabled(GamePromotion.TurboSpecialBonus))
 			{
 				this.Lobby.HourlyBonusContainer_HourlyBonus_TurboBtn_Up();
 				return;
@@ -168,7 +170,7 @@ namespace VDS.Areas.LobbyScreen
 													{
 														await _specialBonusService.Collect(ViewContext, ShowError, ShowAlreadyCollectedPopup, ShowCollectedWithAnimation, StopToken);
 													}
-													else if(_gameSession.BonusModel.BonusType == BonusType.Bonanza)
+													else if(_gameSession.BonusModel.BonusType == BonusType.MegaBonus)
                                                     {
                                                         _appEventAggregator.SetLobbySoundVolume.OnNext(0f);
 														// The Bonanza controller gets this widget's
@@ -242,7 +244,7 @@ namespace VDS.Areas.LobbyScreen
 					{
 						Log.Error("Hourly Bonus exception occured", exception);
 						return true;
-					}, LoadingResult.UnexpectedError))
+					}, LoadingResult.UnknownError))
 				.Build();
 		}
 
@@ -601,6 +603,7 @@ namespace VDS.Areas.LobbyScreen
 			SetViewContext(controller.ViewContext);
 		}
 
+		private static readonly Logger Log = LogManager.Default.GetLogger("HourlyBonusWidgetController");
 		private readonly SpecialBonusService _specialBonusService;
 		private readonly LocalNotificationsScheduler _localNotificationsScheduler;
 		private readonly CommandFactory _commandFactory;

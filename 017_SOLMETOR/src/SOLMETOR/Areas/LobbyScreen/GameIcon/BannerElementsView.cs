@@ -1,6 +1,6 @@
 namespace SOLMETOR.Areas.LobbyScreen.GameIcon
 {
-    using UI.Lobby;
+    using global::UI.Lobby;
     using RemoteResources;
     using BRITEVEX.Shared.Common.Model;
     using BRITEVEX.Shared.Machines.Logic;

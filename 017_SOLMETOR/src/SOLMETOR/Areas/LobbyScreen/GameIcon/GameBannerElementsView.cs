@@ -1,7 +1,7 @@
 namespace SOLMETOR.Areas.LobbyScreen.GameIcon
 {
     using System;
-    using UI.Lobby;
+    using global::UI.Lobby;
     using RemoteResources;
     using BRITEVEX.Shared.Common.Model;
     using BRITEVEX.Shared.Machines.Logic;

@@ -9,7 +9,6 @@ namespace SOLMETOR.Areas.LobbyScreen.GameIcon
     using System;
     using System.Linq;
     using BRITEVEX.Shared.Machines.Logic;
-    using Evtero.Scene.V2.CommonComponents;
     using Evtero.Scene.V2;
     using Evtero.Models;
     using Evtero.Components;

@@ -1,6 +1,5 @@
 using System.Threading;
 using System.Threading.Tasks;
-using SOLMETOR.Areas.Common;
 using Communicator.Core;
 using Core;
 using Evtero;
@@ -15,9 +14,7 @@ using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts;
-using BRITEVEX.Shared.Infra;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.Messaging.Events.GameEvents;
 using BRITEVEX.Shared.Navigation.Events;
 using BRITEVEX.Shared.RegistrationReminders;
 using BRITEVEX.Shared.UI;
@@ -81,7 +78,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
                 // unless the caller has stopped.
                 if (collectionResult.Result == CollectCouponCommand.Result.CouponForUnconnectedPlayer && !stopToken.IsCancellationRequested)
                 {
-                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.Lobby);
+                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.CollectCoupon);
                 }
             }
             return new CollectCouponCommand.CollectCouponResult();
@@ -94,7 +91,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
         /// </summary>
         private async Task<bool> CheckIfConnected(CancellationToken stopToken)
         {
-            if (_gameSession.LoginMode == LoginMode.Anonymous)
+            if (_gameSession.LoginMode == LoginMode.Standalone)
             {
                 var popupTask = _controller.Create(_overlayFactory, CreateFbConnectAlmostTherePopup);
                 var popupResult = await popupTask;
@@ -114,7 +111,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
                     {
                         // "See more" shows the explanation popup first and connects only if that
                         // popup completes; any other completed choice connects at once.
-                        if (connectResult.Result == RegistrationInfoPopupResult.SeeMore)
+                        if (connectResult.Result == RegistrationInfoPopupResult.OpenDetails)
                         {
                             OperationResult<Unit> whyConnectResult = await _controller.CreateAndShowPopup(_overlayFactory, GetRegistrationInfoDetailsPopup);
                             if (whyConnectResult.IsCompleted)
@@ -141,8 +138,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
 				{
 					c.StandaloneAccountInfo = new AccountInfo(_gameSession.Session, _gameSession.UserInfo);
 					c.Source = "coupons";
-				},
-				forceUseAccount: true);
+				});
 
 			// A completed login with no user info is treated as not connected, and no login event
 			// is raised.

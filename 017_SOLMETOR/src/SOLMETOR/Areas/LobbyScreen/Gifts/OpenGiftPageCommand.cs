@@ -1,5 +1,4 @@
 using System.Threading.Tasks;
-using SOLMETOR.Areas.Common;
 using SOLMETOR.Areas.RateUs;
 using SOLMETOR.LobbyScreen.Gifts;
 using SF.Common;
@@ -37,7 +36,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
 		{
 		    // The send-gift tutorial is marked as seen as soon as the page opens, before the
 		    // player acts.
-		    _gamerSettings.HasSeenTutorial |= Tutorial.SendGift;
+		    _gamerSettings.HasSeenTutorial |= SOLMETOR.LobbyScreen.LobbyController.DailyGiftCollected;
 
             _appEventAggregator.SetLobbySoundVolume.OnNext(0.2f);
 

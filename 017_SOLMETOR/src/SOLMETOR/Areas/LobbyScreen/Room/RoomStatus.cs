@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Evtero.Ext;
-using SOLMETOR.Areas.Common.Common;
 using BRITEVEX.Shared.Common.Model;
 using UI.Common;
 

@@ -1,7 +1,5 @@
-using SOLMETOR.Services.Audio;
 using Evtero;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.Scenario.Actions.AlphaBlend;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots.Components.Autospins;
@@ -9,7 +7,6 @@ using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Analytics.EventStreaming.Events;
 using BRITEVEX.Shared.Utils;
 using XLog;
-using SOLMETOR.Controllers.Infra.Navigation;
 using System.Reactive.Linq;
 
 namespace SOLMETOR.Areas.Machine.Components
@@ -54,13 +51,13 @@ namespace SOLMETOR.Areas.Machine.Components
             _machinesEventAggregator.EndAutoSpin.WeakSubscribe(this, (o, _) =>
 	        {
 	            o.StopAutospin(false);
-				o.LogAutospinEndedEvent(AutoSpinsFinishReason.Interupted);
+				o.LogAutospinEndedEvent(AutoSpinsFinishReason.UserDecision);
             });
 
             _machinesEventAggregator.OutOfCoins.WeakSubscribe(this, (o, _) =>
             {
                 o.StopAutospin(true);
-                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
+                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfMoney);
             });
 
             // A low balance ends autospins the same way as running out of coins and is logged with
@@ -68,7 +65,7 @@ namespace SOLMETOR.Areas.Machine.Components
             _machinesEventAggregator.BalanceToLow.WeakSubscribe(this, (o, _) =>
             {
                 o.StopAutospin(true);
-                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
+                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfMoney);
             });
 
 			StateMachine.Idle.Entered += IdleOnEntered;
@@ -87,7 +84,7 @@ namespace SOLMETOR.Areas.Machine.Components
 	    {
 	        if (GameEnvironment.SlotState.IsAutospins)
 	        {
-				LogAutospinEndedEvent(AutoSpinsFinishReason.MachineChanged);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.QuitTheMachine);
 	        }
 	    }
 
@@ -103,7 +100,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			    if (current.ScatterType == "MINI_GAME" || current.ScatterType == "PAYING")
 				{
 					StopAutospin(true);
-					LogAutospinEndedEvent(AutoSpinsFinishReason.MiniGameWon);
+					LogAutospinEndedEvent(AutoSpinsFinishReason.Scatter);
 				}
 			}
 		}
@@ -123,7 +120,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			if (_spins >= AutospinCount.Value && !AutospinCount.SpinUntilBonus)
 			{
 				StopAutospin(true);
-				LogAutospinEndedEvent(AutoSpinsFinishReason.NoMoreSpins);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.AutoSpinEnded);
 			}
 		}
 
@@ -164,7 +161,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			if (AutospinCount.SpinUntilBonus)
 			{
 				StopAutospin(true);
-				LogAutospinEndedEvent(AutoSpinsFinishReason.BonusWon);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.Bonus);
 			}
 		}
 

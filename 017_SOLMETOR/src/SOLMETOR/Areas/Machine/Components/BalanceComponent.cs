@@ -1,11 +1,8 @@
 using System.Runtime.CompilerServices;
-using SOLMETOR.Analytics;
 using SOLMETOR.Controllers.Events;
-using SOLMETOR.Restriction;
 using Core;
 using Core.Controllers.Infra.Events;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.Actions.AutoSpin;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using ReelsEngine.BaseGame.StateMachine.States;
 using XLog;
@@ -21,14 +18,9 @@ using Evtero.Ext;
 using System.Diagnostics;
 using System;
 using SOLMETOR.Areas.Generic;
-using SOLMETOR.Controllers.Infra.Navigation;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.Handlers;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
-using SOLMETOR.Areas.MachineScreen.MetamorphosisGame;
 using BRITEVEX.Shared.API.Model.Lobby;
-using SM.PCL.Cache;
-using SM.Services.Restriction;
 using Nito.AsyncEx;
 
 namespace SOLMETOR.Areas.Machine.Components {
@@ -70,7 +62,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             _xpMultiplier = StartGameResponse.ExperienceMultiplier;
             // Captured once, so a MaxBetMultiplyExpBonus promotion switched on mid-session
             // disables the max-bet kick for the rest of the session.
-            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus);
+            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet);
         }
 
         /// <summary>
@@ -78,11 +70,11 @@ namespace SOLMETOR.Areas.Machine.Components {
         /// DailyMasterRushX2 off; otherwise it is cleared so AddExperience stops multiplying.
         /// </summary>
         private void UpdateMaxBetKickStatus() {
-            if (_gameSession.IsFeatureEnabled(GameFeature.Expbet23) 
-                && _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetPromo) 
-                && !_gameSession.Promotions.IsEnabled(GamePromotion.DailyMasterRushX2) 
-                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus))) {
-                _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MaxBetPromo);
+            if (_gameSession.IsFeatureEnabled(GameFeature.MaxBetKick) 
+                && _gameSession.Promotions.IsEnabled(GamePromotion.MultiplySr) 
+                && !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) 
+                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))) {
+                _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MultiplySr);
             } else {
                 _maxBetKickPromotion = null;
             }
@@ -114,7 +106,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity( 
-                    FbEventParameter.CreateUserActivityNotPlaying()
+                    FbEventPlaytingStatus.NotPlaying
                 );
             }
 
@@ -130,8 +122,8 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience - current.UserStatus.Experience) > Tolerance) {
                 // Passing the difference lets AddExperience land exactly on the server value.
                 _gameSession.AddExperience(current.UserStatus.Experience - _gameSession.Experience);   
-                await _updateFeaturesCommand.Execute(GameFeature.Expbet23);
-                _ = await _promotionService.UpdatePromotions();
+                await _updateFeaturesCommand.Execute(GameFeature.MaxBetKick);
+                _promotionService.UpdatePromotions();
                 UpdateMaxBetKickStatus();
                 // Setting the current bet again applies the refreshed features and promotions to
                 // it.
@@ -172,7 +164,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if (Math.Abs(current.UserStatus.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity(
-                    FbEventParameter.CreateUserActivityPlaying()
+                    FbEventPlaytingStatus.Playing
                 );
             }
         }

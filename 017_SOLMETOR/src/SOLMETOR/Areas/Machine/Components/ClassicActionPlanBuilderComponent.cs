@@ -1,19 +1,11 @@
-using SOLMETOR.Areas.Machine.ActionPlans;
-using SOLMETOR.Areas.Machine.Configs;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Config;
 using SOLMETOR.Areas.MachineScreen.Reels;
-using SOLMETOR.Areas.Reels;
-using SOLMETOR.Areas.Reels.Factories.Anticipation;
-using SOLMETOR.Areas.Reels.Factories.Feature;
 using ReelsEngine;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.StateMachine.QuestionHandling;
-using ReelsEngine.BaseGame.TableReader;
 using Evtero;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines;
-using SOLMETOR.Areas.Reels.Factories;
 
 namespace SOLMETOR.Areas.Machine.Components
 {

@@ -16,13 +16,13 @@ using SF.Common.Controllers.Infra;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
+using Bet = BRITEVEX.Machines.Bet;
 using BRITEVEX.Machines.Slots;
 using BRITEVEX.Machines.Slots.Components.Autospins;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Contest;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Controllers.Events;
 using BRITEVEX.Shared.InfoPanel;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Utils;
@@ -274,7 +274,7 @@ namespace SOLMETOR.Areas.Machine.Components
             _animator = new Animator(BottomPanel.FramePulse);
             SetWinAmount(0);
             // Added to the bet manager's flags, keeping any features already set.
-            _betManager.SupportedFeatures |= Features.ExpansionWilds | Features.ReelMultiplier | Features.ExtendedReelSet;
+            _betManager.SupportedFeatures |= Features.Lines | Features.Multiplier | Features.Bet;
 
             InitPromotion();
             ShowMaxBetUI();
@@ -348,7 +348,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
         private void InitPromotion()
         {
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.HigherBet))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))
             {
                 BottomPanel.MaxBetBtn_Label_Higher();
             }

@@ -1,16 +1,13 @@
 using System.Linq;
 using System.Threading.Tasks;
 using SOLMETOR.Controllers.Slot;
-using SOLMETOR.Model.Backend;
 using Evtero;
-using ReelsEngine.BaseGame.Bonus;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.SlotInfo;
 
 
 namespace SOLMETOR.Areas.Machine.Components

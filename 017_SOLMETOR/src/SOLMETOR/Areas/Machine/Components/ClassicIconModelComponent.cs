@@ -3,8 +3,6 @@ using Evtero.Scene.V2;
 using ReelsEngine;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Resources;
-using BRITEVEX.Shared.Resources;
-using ReelsEngine.BaseGame.IconEngine;
 
 namespace SOLMETOR.Areas.Machine.Components
 {

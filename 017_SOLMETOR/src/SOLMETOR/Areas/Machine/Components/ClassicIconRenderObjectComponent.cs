@@ -1,12 +1,9 @@
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Components.Slot;
 using SOLMETOR.Infra;
-using SOLMETOR.Model.Frontend.Slot;
 using Evtero;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Resources;
-using Evtero.Hierarchy.Euclidean2D;
 using ReelsEngine.ReelsSceneObjects;
 
 namespace SOLMETOR.Areas.Machine.Components

@@ -1,7 +1,6 @@
 using SOLMETOR.Areas.Machine.Components;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Resources;
-using ReelsEngine.BaseGame.IconEngine;
 using VDS.Areas.MachineScreen.Components;
 
 namespace SOLMETOR.Areas.Machine.Components

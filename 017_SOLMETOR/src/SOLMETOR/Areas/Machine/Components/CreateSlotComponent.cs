@@ -4,7 +4,6 @@ using Evtero.Components;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Resources;
-using BRITEVEX.Shared.Resources;
 
 namespace SOLMETOR.Areas.Machine.Components
 {
@@ -41,9 +40,9 @@ namespace SOLMETOR.Areas.Machine.Components
 
         protected override void OnDispose()
         {
-            // Removing the child with DisposeComponent disposes the reel-area scene, which must
+            // Removing the child with Dispose disposes the reel-area scene, which must
             // not be reused afterwards.
-            GameEnvironment.RootScene.RemoveChild(_so, ComponentRemoveMode.DisposeComponent);
+            GameEnvironment.RootScene.RemoveChild(_so, ComponentRemoveMode.Dispose);
             base.OnDispose();
         }
     }

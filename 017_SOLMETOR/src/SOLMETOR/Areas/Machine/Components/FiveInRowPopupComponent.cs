@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using SOLMETOR.Areas.Machine.Parameters;
 using SOLMETOR.Areas.Share;
 using SOLMETOR.Controllers.Slot;
 using SOLMETOR.LobbyScreen;
@@ -132,7 +131,7 @@ namespace SOLMETOR.Areas.Machine.Components
                 foreach (var spriteSceneObject in spriteSceneObjects)
                 {
                     spriteSceneObject.Size = iconPlace.Size;
-                    spriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Keep | StretchMode.AlignBoth;
+                    spriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Fit;
                     spriteSceneObject.TransformModel.Position = new Vector2D(0, 0);
                     spriteSceneObject.NormalSpriteRenderer.VerticalAlignment = VAlignment.Center;
                     spriteSceneObject.NormalSpriteRenderer.HorizontalAlignment = HAlignment.Center;

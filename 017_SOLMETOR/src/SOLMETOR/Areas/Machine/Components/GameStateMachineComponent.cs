@@ -14,7 +14,7 @@ using ReelsEngine;
 using ReelsEngine.BaseGame.StateMachine;
 using ReelsEngine.BaseGame.StateMachine.States;
 using SF.Common.Logging;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;

@@ -3,12 +3,9 @@ using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using Core;
-using SOLMETOR.Areas.Machine.GoToLobby;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Slot;
-using SOLMETOR.Areas.Machine.Slot.State;
-using SOLMETOR.Areas.MachineScreen.UnlockedNewRoom.LoadData;
 using SOLMETOR.Controllers.LevelUp;
+using LevelUpController = SOLMETOR.Controllers.LevelUp.LevelUpController;
 using SOLMETOR.Core.Extensions;
 using SOLMETOR.LobbyScreen;
 using BRITEVEX.Shared.Common.Model;
@@ -16,28 +13,17 @@ using SOLMETOR.Areas.MachineScreen.UnlockedNewRoom;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
 using SOLMETOR.Areas.Trs;
 using SOLMETOR.Areas.TopPanel.FeatureWidget;
-using Communicator.Downloader;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.CurrencyField;
-using ReelsEngine.BaseGame.Model;
-using ReelsEngine.BaseGame.StateMachine.State;
 using ReelsEngine.BaseGame.StateMachine.Transitions;
 using RemoteResources;
-using SF.Common.Controllers.Infra.Events;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Common.Properties;
-using BRITEVEX.Machines.Context;
 using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Machines.Controllers.Popups;
-using BRITEVEX.Machines.Model.Bingo;
 using BRITEVEX.Machines.Networking.Model;
-using BRITEVEX.Machines.Reels.Components;
 using BRITEVEX.Machines.Slots;
-using BRITEVEX.Machines.Slots.Controllers.Events;
-using BRITEVEX.Machines.UI.Popups.LevelUp;
 using BRITEVEX.Machines.UI.Popups.MachineUnlocked;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
@@ -45,8 +31,6 @@ using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Bonus;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.API.Model.PersonalOffers;
-using BRITEVEX.Shared.API.Model.Rooms;
-using BRITEVEX.Shared.Common.Model.Rooms;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.LevelUp;
@@ -60,8 +44,7 @@ using BRITEVEX.Shared.Settings;
 using SF.Common.UI;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Navigation.Events;
-using BRITEVEX.Shared.API.Model.Payments;
-using SF.Common.Utils;
+using Core.Utils;
 
 namespace SOLMETOR.Areas.Machine.Components
 {
@@ -219,12 +202,12 @@ namespace SOLMETOR.Areas.Machine.Components
 		public async Task HandleEvent (SpinResponseEx current, SpinResponseEx previous)
 		{
 			_currentResponse = current;
-			var trigger = _personalOffersService.GeTrigger (TriggerType.LEVEL_PROGRESS);
+			var trigger = _personalOffersService.GeTrigger (TriggerType.BeforeLevelUp);
 			// ExperiencePercents is scaled to 0–100 and the trigger value is added as a margin.
 			// For example, at 0.92 with a trigger value of 10, 92 + 10 ≥ 100 fires the offer
 			// before the actual level-up.
 			if (trigger != null && (100f * _gameSession.ExperiencePercents + trigger.value) >= 100f) {
-				await _personalOffersService.TriggerOffer (TriggerType.LEVEL_PROGRESS);
+				await _personalOffersService.TriggerOffer (TriggerType.BeforeLevelUp);
 			}
 		}
 			
@@ -281,7 +264,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
 			var getUserInfoRequest = Exec.AsyncBlock(() => this._lobbyApi.GetUserInfo().AsOperationResult()).With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, new OperationResult<GetUserInfoResponse>(), this.StopToken)).Build();
 
-			var request = Exec.AsyncBlock(() => _bonusApi.GetMegaBonus(BonusType.MEGA_COINS)).With(func => _executionStrategies.RetryIfNoInternetWithPopup<MegaBonusValuesResponse>(func, ViewContext, null, StopToken))
+			var request = Exec.AsyncBlock(() => _bonusApi.GetMegaBonus(BonusType.MegaBonus)).With(func => _executionStrategies.RetryIfNoInternetWithPopup<MegaBonusValuesResponse>(func, ViewContext, null, StopToken))
 			                  .With(func => _executionStrategies.IgnoreException<AppException, MegaBonusValuesResponse>(func, null, null))
 			                  .Build();
 
@@ -334,7 +317,7 @@ namespace SOLMETOR.Areas.Machine.Components
 				return;
 
 			using (_loadingOverlayFactory.Show (ViewContext)) {
-				await _personalOffersService.TriggerOffer (TriggerType.LEVEL_UP);
+				await _personalOffersService.TriggerOffer (TriggerType.UserCloseLevelUpDialog);
 			}
 
 			// The session user is replaced only after the popup and level-up offer, so anything
@@ -356,7 +339,7 @@ namespace SOLMETOR.Areas.Machine.Components
 				return;
 			// Any room-unlock result other than MachineList ends the flow and marks the unlock
 			// handled. MachineList falls through to the machine promo.
-			if (newRoomPopupResult.IsCompleted && newRoomPopupResult.Result.Type != NewRoomUnlockedPopupDestination.NewRoomPopupDestinationType.MachineList)
+			if (newRoomPopupResult.IsCompleted && newRoomPopupResult.Result.Type != NewRoomUnlockedPopupDestinationType.MachineList)
 			{
 				_isHandledRoomUnlocked = true;
 				return;
@@ -404,12 +387,12 @@ namespace SOLMETOR.Areas.Machine.Components
 				// Only the first unlocked game is used for navigation and sharing. If its bundle
 				// is neither downloaded nor embedded, the lobby scrolls to it instead of switching
 				// to it.
-				if (result.Result.Item1 == MachineUnlockedPopupDestination.GoToGame) {
+				if (result.Result.Item1 == MachineUnlockedPopupDestination.PlayNow) {
 					if (this._remoteResourceManager.IsDownloaded (gamesUnlocked [0].GameId) || gamesUnlocked [0].IsEmbedded) 
 						DispatchBubblingEvent (new SwitchGameEvent (gamesUnlocked [0]));
 					else 
 						DispatchBubblingEvent (new ScrollToGameEvent (gamesUnlocked [0]));
-				} else if (result.Result.Item1 == MachineUnlockedPopupDestination.GotoLobby) {
+				} else if (result.Result.Item1 == MachineUnlockedPopupDestination.BackToLobby) {
 					DispatchBubblingEvent (new BackToArenaEvent(ArenaDestination.Default));
 				}
 			}
@@ -421,9 +404,9 @@ namespace SOLMETOR.Areas.Machine.Components
 		/// </summary>
 		private async void UpdatePaymentPage()
 		{
-			if (this.StopToken.IsCancellationRequested || !this._gameSession.IsFeatureEnabled(GameFeature.PAYMENT_PAGE)) return;
+			if (this.StopToken.IsCancellationRequested || !this._gameSession.IsFeatureEnabled(GameFeature.PaymentPage4)) return;
 
-			var newPage = await this._paymentSystem.UpdatePaymentPage<string>(PaymentPageType.VIP, new KeyValuePair<string,string>[0], ViewContext, this.StopToken);
+			var newPage = await this._paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string,string>[0], ViewContext, this.StopToken);
 
 			// The badge is raised only when a previously stored page changes range. A first page
 			// is stored silently by the next check.

@@ -143,7 +143,7 @@ namespace SOLMETOR.Areas.Machine.Components
 		{
 			switch (winType)
 			{
-				case WinType.Regular:
+				case WinType.Normal:
 					return NormalState;
 				case WinType.BigWin:
 					return BigWinState;

@@ -2,14 +2,12 @@ using System;
 using System.Linq;
 using System.Threading.Tasks;
 using Autofac;
-using SOLMETOR.Areas.Machine.Controllers;
 using SOLMETOR.Controllers.Piggy;
 using SOLMETOR.LobbyScreen;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene;
 using SF.Common.Controllers.Infra;
-using SF.Common.UI.Extensions;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
@@ -53,7 +51,7 @@ namespace SOLMETOR.Areas.Machine.Components
         protected override void OnStart()
         {
             base.OnStart();
-            _isPiggyOn = _gameSession.Features.Contains(GameFeature.JackpotGenerator) && _gameSession.Features.Contains(GameFeature.PiggyBonus);
+            _isPiggyOn = _gameSession.Features.Contains(GameFeature.PiggyBank) && _gameSession.Features.Contains(GameFeature.PiggyUi);
         }
 
         /// <summary>
@@ -62,7 +60,7 @@ namespace SOLMETOR.Areas.Machine.Components
         /// </summary>
         public async Task HandleEvent(SpinResponseEx current, SpinResponseEx previous)
         {
-            _isPiggyOn = _gameSession.Features.Contains(GameFeature.JackpotGenerator) && _gameSession.Features.Contains(GameFeature.PiggyBonus);
+            _isPiggyOn = _gameSession.Features.Contains(GameFeature.PiggyBank) && _gameSession.Features.Contains(GameFeature.PiggyUi);
 
             // Counting happens only for players at level 7 or higher with both features on; other
             // spins leave both counters untouched.
@@ -110,7 +108,7 @@ namespace SOLMETOR.Areas.Machine.Components
                 return;
             }
             // Opens the purchase offer tagged as triggered by spin count.
-            await _piggyTopPanelController.ProcessBuyPiggyBank(false, BRITEVEX.Shared.Payments.Model.TransactionSourceType.SpinCountTrigger, true);
+            await _piggyTopPanelController.ProcessBuyPiggyBank(false, BRITEVEX.Shared.Payments.Model.TransactionSourceType.PiggyBankDialog, true);
         }
 
         /// <summary>

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Reflection;
-using SF.ComponentModel;
 using SF.Common.Controllers.Infra;
 
 namespace SOLMETOR.Areas.Machine.Components

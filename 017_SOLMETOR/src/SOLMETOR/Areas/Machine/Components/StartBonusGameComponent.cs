@@ -4,11 +4,11 @@ using Evtero.Scene.V2;
 using Evtero.Utils;
 using Evtero.Actions.Interval;
 using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines;
 using BRITEVEX.Shared.InfoPanel;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.Common.ES;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Machines.Slots.Components;
 using BRITEVEX.Shared.Common;
@@ -123,7 +123,7 @@ namespace SOLMETOR.Areas.Machine.Components
         /// <summary>
         /// The base returns null, which StartBonus treats as no bonus game to show.
         /// </summary>
-        protected virtual Task<Core.OperationResult<double>> CreateShowTask()
+        protected virtual Task<global::Core.OperationResult<double>> CreateShowTask()
         {
             Log.Warn("Bonus Game NOT IMPLEMENTED for this machine with ID "+GameId+ "!!!!");
             return null;
@@ -204,7 +204,7 @@ namespace SOLMETOR.Areas.Machine.Components
             }
             await _showGenericPopupCommand.Execute(ViewContext, StopToken, Title, Text, new GenericButtonResult<GenericPopupResult>[]
             {
-                new GenericButtonResult<GenericPopupResult>(Button, GenericPopupResult.Accept),
+                new GenericButtonResult<GenericPopupResult>(Button, GenericPopupResult.FirstButton),
             }, false, true);
             // Set after the popup, so the flag marks that the coming bonus resumes an interrupted
             // one.

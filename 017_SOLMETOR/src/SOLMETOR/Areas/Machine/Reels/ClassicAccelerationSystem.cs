@@ -1,11 +1,9 @@
 using System;
-using ReelsEngine.Logic.Reels.Classic;
 using ReelsEngine.Systems;
 using XLog;
 using Evtero.Entities;
 using ReelsEngine;
 
-using ReelsEngine.Logic.IReels;
 
 namespace SOLMETOR.Areas.Machine.Reels
 {

@@ -13,14 +13,10 @@ using ReelsEngine;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using ReelsEngine.BaseGame.Config;
-using ReelsEngine.BaseGame.ReelNetAPI.LineBased;
-using ReelsEngine.BaseGame.ReelNetAPI.Sequence;
 using ReelsEngine.Lines;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Infos;
 using BRITEVEX.Machines.Networking.Providers;
 using BRITEVEX.Machines.Slots.Components.Actions;
-using BRITEVEX.Machines.Slots.Components.ActionPlans;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using BRITEVEX.Shared.InfoPanel;
 using ReelsEngine.ReelsSceneObjects;
@@ -558,7 +554,7 @@ namespace SOLMETOR.Areas.Machine.Reels
 			return engine.IconModel.GetIconSound(jokerIndex);
 		}
 
-		protected virtual string GetAnimationName(int iconIndex, int reelNumber, int lineNumber, ReelsEngine.BaseGame.ReelNetAPI.Line winLine)
+		protected virtual string GetAnimationName(int iconIndex, int reelNumber, int lineNumber, ReelsEngine.BaseGame.ReelNetAPI.Line winLine = null)
 		{
 			return animationName;
 		}

@@ -23,7 +23,7 @@ namespace SOLMETOR.Areas.Machine.Reels
             IEntityCache entityCache)
             : base(engine, config, enumerator, entityCache)
         {
-            var cachedIndex = engine.GetComponentIndex(Components.ComponentNames.Cached);
+            var cachedIndex = engine.GetComponentIndex(ReelsEngine.Components.ComponentNames.Cached);
             var filter = engine.GetFilterByIndex(cachedIndex);
             _cacheEntities = engine.GetEntities(filter);
 

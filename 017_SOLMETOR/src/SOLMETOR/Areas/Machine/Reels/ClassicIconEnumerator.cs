@@ -15,6 +15,8 @@ namespace SOLMETOR.Areas.Machine.Reels
     /// </summary>
     public class ClassicIconEnumerator : IIconEnumerator
     {
+        protected const int EmptyIconId = -1;
+
         protected readonly int[][] _spinedReels;
         protected readonly int[][] _winTapes;
         protected readonly uint[][] _mappedWinIndex;

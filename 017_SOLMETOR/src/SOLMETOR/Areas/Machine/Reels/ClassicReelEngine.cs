@@ -1,7 +1,6 @@
 #region Using Directives
 
 using System.Collections.Generic;
-using SOLMETOR.Areas.Machine.Controllers;
 using Evtero;
 using Evtero.Entities;
 using Evtero.Fsm;
@@ -9,10 +8,7 @@ using Evtero.Graphics;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using ReelsEngine.BaseGame.StateMachine;
-using ReelsEngine.Collections;
 using ReelsEngine.Components;
-using ReelsEngine.IconsSelection;
-using ReelsEngine.Reels;
 using ReelsEngine.ReelsSceneObjects;
 using ReelsEngine.Systems;
 using SF.Common.Utils;
@@ -54,7 +50,7 @@ namespace SOLMETOR.Areas.Machine.Reels
 
             // Starting a reel cancels any leftover shake and marks its entities as Started, which
             // OnReelStoped and an immediate stop rely on.
-            var reelIndexIndex = EntitiesEngine.GetComponentIndex(Components.ComponentNames.ReelIndex);
+            var reelIndexIndex = EntitiesEngine.GetComponentIndex(ReelsEngine.Components.ComponentNames.ReelIndex);
             var filter = EntitiesEngine.GetFilterByIndex(reelIndexIndex);
             var entities = EntitiesEngine.GetEntities(filter);
 
@@ -77,7 +73,7 @@ namespace SOLMETOR.Areas.Machine.Reels
         {
             base.OnReelStoped(reel);
 
-            var reelIndexIndex = EntitiesEngine.GetComponentIndex(Components.ComponentNames.ReelIndex);
+            var reelIndexIndex = EntitiesEngine.GetComponentIndex(ReelsEngine.Components.ComponentNames.ReelIndex);
             var startedIndex = EntitiesEngine.GetComponentIndex(StartedComponentName);
 
             var filter = EntitiesEngine.GetFilterByIndex(reelIndexIndex, startedIndex);

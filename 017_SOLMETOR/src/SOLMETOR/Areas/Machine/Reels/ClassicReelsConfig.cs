@@ -3,7 +3,7 @@
 using System;
 using Evtero;
 using Evtero.Utils;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 using ReelsEngine;
 
 #endregion

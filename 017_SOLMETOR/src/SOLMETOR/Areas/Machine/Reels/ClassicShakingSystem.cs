@@ -21,7 +21,7 @@ namespace SOLMETOR.Areas.Machine.Reels
 
 		public ClassicShakingSystem(Engine engine) : base(engine)
 		{
-			_positionIndex = engine.GetComponentIndex(Components.ComponentNames.Position);
+			_positionIndex = engine.GetComponentIndex(ReelsEngine.Components.ComponentNames.Position);
 			_shakingIndex = engine.GetComponentIndex(ClassicReelEngine.ShakingComponentName);
 
 			Filter filter = engine.GetFilterByIndex(_positionIndex, _shakingIndex);

@@ -30,7 +30,7 @@ namespace SOLMETOR.Areas.Machine.Reels
 			_iconModel = iconModel;
 		}
 
-		protected override SceneObject GetIcon(Entity entity, int reel, int drawableId, bool animated)
+		protected override SceneObject GetIcon(Entity entity, int reel, int drawableId, bool animated = false)
 		{
 			if (animated)
 			{

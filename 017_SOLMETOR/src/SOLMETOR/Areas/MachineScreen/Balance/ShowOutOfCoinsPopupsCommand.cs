@@ -2,7 +2,6 @@ using System.Threading;
 using System.Threading.Tasks;
 using Core;
 using Core.Utils;
-using Evtero.Components.Impl;
 using SF.Common;
 using SF.Common.UI;
 using BRITEVEX.Machines.UI.Popups.OutOfCoins;
@@ -145,7 +144,7 @@ namespace SOLMETOR.Areas.MachineScreen.Balance
 
             content.BuycoinsCommand = () =>
             {
-                contract.DoClose(OutOfCoinsResult.GoToStore);
+                contract.DoClose(OutOfCoinsResult.BuyCoins);
             };
 
             return contract;
@@ -159,7 +158,7 @@ namespace SOLMETOR.Areas.MachineScreen.Balance
 
             content.BuycoinsCommand = () =>
             {
-                contract.DoClose(OutOfCoinsResult.GoToStore);
+                contract.DoClose(OutOfCoinsResult.BuyCoins);
             };
 
             return contract;

@@ -6,7 +6,6 @@ using SOLMETOR.Areas.MachineScreen.UnlockGame;
 using SOLMETOR.Areas.RateUs;
 using SOLMETOR.Areas.MegaWin;
 using DynamicConfig;
-using Evtero.Components.Impl;
 using SF.Common.UI;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Controllers.Events;
@@ -17,7 +16,6 @@ using SF.Common;
 using SF.Common.Controllers.Infra;
 using XLog;
 using VDS.Areas.MachineScreen;
-using SOLMETOR.Areas.Machine.Bonus;
 using Core;
 using BRITEVEX.Shared.RateUs;
 using BRITEVEX.Shared;
@@ -26,7 +24,6 @@ using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Machines.Controllers;
 using SOLMETOR.Areas.Machine.Components.Infra;
-using BRITEVEX.Shared.Facebook;
 using SOLMETOR.Areas.Machine.Components;
 using System.Collections.Generic;
 using BRITEVEX.Shared.Common.Model;
@@ -149,7 +146,7 @@ namespace SOLMETOR.Areas.MachineScreen.Bonus
             var showWinPopupResult = await _showWinPopupCommand.ExecuteBonanzaWin(_viewContext, _cancellationToken, bonusResult, _slotState, !_freeSpins);
             // Sharing is only raised when the popup finished normally and the player chose Share,
             // not when it was cancelled.
-            if (showWinPopupResult.IsCompleted && showWinPopupResult.Result == MegaWinResult.Share)
+            if (showWinPopupResult.IsCompleted && showWinPopupResult.Result == MegaWinResult.CloseAndShare)
             {
                 _controller.DispatchBubblingEvent(new Areas.MachineScreen.UnlockGame.BubblingEvent(new GiftSharingEvent(new MegaWinSharing(bonusResult))));
             }

@@ -4,7 +4,6 @@ using Evtero.Json;
 using Newtonsoft.Json;
 using BRITEVEX.Machines.Networking.Model;
 using ReelsEngine.BaseGame.StateMachine;
-using SF.Common.ContextObjects;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using XLog;

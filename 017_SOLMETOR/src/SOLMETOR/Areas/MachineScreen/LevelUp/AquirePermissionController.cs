@@ -2,7 +2,7 @@ using Evtero;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.EmailReminder;
@@ -67,7 +67,7 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
 
                 // Completing here yields Granted or Rejected before the fallback Rejected in
                 // OnStart runs.
-                Complete(granted ? AquireFrindPermissionResult.Granted : AquireFrindPermissionResult.Rejected);
+                Complete(granted ? AquireFrindPermissionResult.Accept : AquireFrindPermissionResult.Denied);
             };
 
             _popup = new PopupContract<Unit>(popup);
@@ -85,7 +85,7 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
             }
 
             // Closing the popup without going through NextCommand counts as a rejection.
-            Complete(AquireFrindPermissionResult.Rejected);
+            Complete(AquireFrindPermissionResult.Denied);
         }
 
         protected override void OnStop()

@@ -1,22 +1,18 @@
 using System;
 using System.Threading.Tasks;
-using Communicator.Core.SocialNetwork;
 using Evtero;
-using Evtero.Messaging;
 using SF.Common.Controllers.Infra;
 using SF.Common.SocialNetwork;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
-using SF.Common.Utils;
+using Core.Utils;
 using BRITEVEX.Arena;
 using BRITEVEX.Arena.Login;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
-using BRITEVEX.Shared.Classic.Communicator;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Configuration;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Server.Model;
 using BRITEVEX.Shared.Settings;
@@ -148,7 +144,7 @@ namespace SOLMETOR.Areas.MachineScreen.Login
 
             // Permission counters advance only for social-network logins; each permission is
             // checked in turn and counted independently.
-            if (session.LoginMode == LoginMode.SocialNetwork)
+            if (session.LoginMode == LoginMode.Facebook)
             {
                 if (await _socialNetwork.HasPermission(SocialNetworkPermission.PublicProfile))
                 {

@@ -7,7 +7,6 @@ using ReelsEngine;
 using Evtero.Actions;
 using Evtero.AudioPlayers;
 using Evtero.Scene.V2;
-using Evtero.Math;
 using ReelsEngine.BaseGame;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Config;

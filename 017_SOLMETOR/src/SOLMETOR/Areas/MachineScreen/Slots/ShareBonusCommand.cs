@@ -11,11 +11,9 @@ using Evtero.Scene.V2;
 using ReelsEngine.ReelsSceneObjects;
 using SF.Common;
 using SF.Common.UI;
-using SF.Common.UI.UIExtensions;
 using VDS.Areas.MachineScreen;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Controllers.Sharing;
 using BRITEVEX.Shared.Login;
 using UI.Common;
 using SF.Common.SocialNetwork;
@@ -91,7 +89,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
             icon?.DrawableIcons.Clear();
 
             // When no icon was found, icon is null, and this call still runs with null.
-            iconPlace.RemoveChild(icon, Evtero.Components.ComponentRemoveMode.CascadeDispose);
+            iconPlace.RemoveChild(icon, Evtero.Components.ComponentRemoveMode.Dispose);
 
             popup.Dispose();
             return res;

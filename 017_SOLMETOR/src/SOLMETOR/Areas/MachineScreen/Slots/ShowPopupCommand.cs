@@ -7,7 +7,6 @@ using SF.Common.UI;
 using SF.Common.Utils;
 using UI.Common;
 using BRITEVEX.Shared;
-using BRITEVEX.Shared.Controllers.Login;
 using BRITEVEX.Shared.Login;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots
@@ -27,7 +26,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
                 popup.DoClose(Unit.Nothing);
             };
             closePopup.Start();
-            var res = await viewContext.Show(popup, cancellationToken, ViewContext.ShowingBehaviorHelper.SnapshotBackShowingWithHideBehavior);
+            var res = await viewContext.Show(popup, cancellationToken, SF.Common.UI.ViewContext.ShowingBehaviorHelper.SnapshotBackShowingWithHideBehavior);
             // The timer is stopped once Show returns, so a late tick cannot close a popup that is
             // already disposed.
             closePopup.Stop();

@@ -17,13 +17,10 @@ using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Machines.Logic;
-using BRITEVEX.Shared.Evtero;
-using BRITEVEX.Shared.EvteroExt;
 using BRITEVEX.Shared.Settings;
 using System.Threading.Tasks;
 using System.Collections.Generic;
 using BRITEVEX.Machines.Controllers.Events;
-using BRITEVEX.Shared.Reels.PCL;
 using Evtero;
 using RemoteResources;
 using XLog;
@@ -155,7 +152,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                             // This replaces any earlier cache entry.
                             if (isFreeSpins && unlockedGames.Length != 0)
                             {
-                                unlockCache = new UnlockCache(unlockedGames, _gameSession.IsFeatureEnabled(GameFeature.UnlockRoom24), _gameSession.IsFeatureEnabled(GameFeature.UnlockGame24));
+                                unlockCache = new UnlockCache(unlockedGames, _gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24), _gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24));
                                 return new OperationResult<NewRoomUnlockedPopupDestination>(new NewRoomUnlockedPopupDestination(NewRoomUnlockedPopupDestinationType.None));
                             }
                             
@@ -169,7 +166,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                             if (unlockedGames.Length != 0)
                             {
                                 // Room mode wins over machine mode when both features are enabled.
-                                if (_gameSession.IsFeatureEnabled(GameFeature.UnlockRoom24) || unlockCache.IsUnlockedRoom)
+                                if (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24) || unlockCache.IsUnlockedRoom)
                                 {
                                     var items = GetGameInfos(_gameSession.Games.All).ToList()
                                         .GroupBy(item => item.Room).OrderBy(item => item.Key).ToDictionary(item => item.Key, item => item);
@@ -204,10 +201,10 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                                             c.Game = currentUnlockedGame;
                                             c.OpenInRoomRemainTime = openInRoomRemainTime;
                                         },
-                                        contextToLock: lockedContext, handleExceptions: true);
+                                        viewContext: lockedContext, useLockedContext: false);
                                     return result;
                                 }
-                                else if (_gameSession.IsFeatureEnabled(GameFeature.UnlockGame24) || unlockCache.IsUnlockedGame)
+                                else if (_gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24) || unlockCache.IsUnlockedGame)
                                 {
                                     // Machine mode shows the unlocked game with the longest
                                     // remaining time.
@@ -220,7 +217,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                                             c.Game = game;
                                             c.OpenInRoomRemainTime = game.OpenInRoomRemainTime;
                                         },
-                                        contextToLock: lockedContext, handleExceptions: true);
+                                        viewContext: lockedContext, useLockedContext: false);
                                     return result;
                                 }
                                 // Reached only when neither mode applies, so the stale cache is
@@ -245,7 +242,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
         /// </summary>
         public async Task<bool> UpdateUnlockFeatures()
         {
-            return await _updateFeaturesCommand.Execute(GameFeature.UnlockRoom24, GameFeature.UnlockGame24);
+            return await _updateFeaturesCommand.Execute(GameFeature.OpenCasinoRooms24, GameFeature.OpenNextCasinoRoomGame24);
         }
 
         /// <summary>

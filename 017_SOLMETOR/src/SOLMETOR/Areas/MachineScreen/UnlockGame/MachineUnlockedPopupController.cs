@@ -3,21 +3,17 @@ using System.Threading;
 using System.Threading.Tasks;
 using SOLMETOR.Core.Extensions;
 using Core;
-using Core.Analytics;
 using Core.Controllers.Infra.Events;
 using Evtero;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Common.Views.Analytics;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers.Events;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Settings;
 using SF.Common.UI;
-using BRITEVEX.Machines.Controllers.Analytics;
 using BRITEVEX.Machines.Controllers.Events;
 using BRITEVEX.Machines.UI.Popups.MachineUnlocked;
 using UI.Common;
@@ -72,7 +68,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
             }
             else
             {
-                Complete(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Close, false));
+                Complete(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.None, false));
             }
 
         }
@@ -145,16 +141,16 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
 
                 content.PlayCommand = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Play, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.PlayNow, content.ShareBox.Down));
                 };
                 content.BackCommand = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Back, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.BackToLobby, content.ShareBox.Down));
                 };
 
                 popup.OnAccept = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Play, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.PlayNow, content.ShareBox.Down));
                 };
 
                 // When the first unlocked machine is the one being played, the play button becomes
@@ -173,7 +169,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                 // current sharing state into a Close result.
                 var autoCloseTimer = popup.StartAutoClose(slotState.IsAutospins || slotState.IsFreespins, (sharingStatus) =>
                 {
-                    return new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Close, sharingStatus);
+                    return new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.None, sharingStatus);
                 }, content, _gameSession, _socialNetwork, autoCloseTokenSource.Token);
 
                 var result = await viewContext.Show(popup, cancellationToken);
@@ -184,7 +180,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                     result =
                         new OperationResult<Tuple<MachineUnlockedPopupDestination, bool>>(
                             new Tuple<MachineUnlockedPopupDestination, bool>(
-                                MachineUnlockedPopupDestination.Close, content.ShareBox.Down));
+                                MachineUnlockedPopupDestination.None, content.ShareBox.Down));
                 }
 
                 // The auto-close must stop before the popup is disposed so it cannot fire on a

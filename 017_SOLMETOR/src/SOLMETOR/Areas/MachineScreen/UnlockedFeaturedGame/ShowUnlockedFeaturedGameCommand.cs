@@ -7,7 +7,6 @@ using SOLMETOR.Sharing;
 using Evtero;
 using SF.Common;
 using SF.Common.UI;
-using BRITEVEX.Machines.Core.Controllers.Events;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.Common.Model;
@@ -52,7 +51,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
             var popup = new PopupContract<NewRoomUnlockedPopupDestination>(content);
             content.PlayCommand = () =>
             {
-                _analytics.LogEvent("Worlds", string.Format("/{0}game/ok button", game.Name));
+                _analytics.LogEvent("Worlds", string.Format("/{0}game/ok button", game.Name), "");
                 var unlockType = content.IsSharingSelected ? NewRoomUnlockedPopupDestinationType.ShowGameAndShare : NewRoomUnlockedPopupDestinationType.ShowGame;
                 popup.DoClose(new NewRoomUnlockedPopupDestination(unlockType, game));
             };
@@ -81,7 +80,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
                 content.UpdateUpperLineWidth();
                 content.CenterContent();
             };
-            _analytics.LogEvent("Worlds", $"{game.Name}game");
+            _analytics.LogEvent("Worlds", $"{game.Name}game", "");
             var res = await viewContext.Show(popup, cancellationToken);
             // The timer is stopped after Show returns, so no tick writes to the content after the
             // popup is gone.

@@ -3,11 +3,9 @@ using SOLMETOR.Areas.MachineScreen.UnlockedNewRoom;
 using SOLMETOR.Sharing;
 using Communicator;
 using SF.Common.Controllers.Infra;
-using BRITEVEX.Machines.Controllers.Sharing;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers.Sharing;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Settings;
 using Communicator.Core;
@@ -69,7 +67,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
                     // The share event is dispatched for everyone. Only non-guests complete with
                     // None here; GuestFB users fall through with the original ShowGameAndShare
                     // result.
-                    var isGuest = _gameSession.LoginMode == LoginMode.GuestFB;
+                    var isGuest = _gameSession.LoginMode == LoginMode.Standalone;
 
                     DispatchBubblingEvent(new BRITEVEX.Machines.Controllers.Events.GiftSharingEvent(new SOLMETORMachineUnlockSharing(UnlockedGame.Name, UnlockedGame.GameId, res)));
                     if (!isGuest)

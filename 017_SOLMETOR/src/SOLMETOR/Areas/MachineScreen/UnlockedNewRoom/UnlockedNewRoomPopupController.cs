@@ -8,7 +8,6 @@ using Evtero.Scene.V2;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers.Events;
 using BRITEVEX.Machines.Controllers.Events;
 using SOLMETOR.Sharing;
 using SF.Common.Controllers.Infra;

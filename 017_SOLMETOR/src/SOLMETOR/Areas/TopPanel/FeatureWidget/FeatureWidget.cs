@@ -8,7 +8,6 @@ using SF.Common;
 using SF.Common.UI;
 using BRITEVEX.Shared.TotalRewardsSocial.Communicator;
 using BRITEVEX.Shared.TotalRewardsSocial.Exceptions;
-using BRITEVEX.Shared.TotalRewardsSocial.Marketing;
 using BRITEVEX.Shared.TotalRewardsSocial.Service;
 using BRITEVEX.Shared.TrsPromo;
 using UI.Common;
@@ -35,7 +34,7 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
 
         private SceneObject _label;
         private SceneObject _tooltip;
-        private UI.Common.Tooltip _tooltipUI;
+        private global::UI.Common.Tooltip _tooltipUI;
         private FeatureWidgetVO[] _widgetVO;
         
         private readonly Navigator _navigator;
@@ -200,12 +199,12 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
             _attempsCounter++;
             if (_attempsCounter >= FistAttempts)
             {
-                _watchTimer = new GameTimer(Period, GameTimer.TimerMode.NonStop);
+                _watchTimer = new GameTimer(Period, GameTimer.TimerMode.ResetOnComplete);
                 _watchTimer.Elapsed += UpdateTrsPromoWidget;
             }
             else
             {
-                _watchTimer = new GameTimer(InitPeriod, GameTimer.TimerMode.NonStop);
+                _watchTimer = new GameTimer(InitPeriod, GameTimer.TimerMode.ResetOnComplete);
                 _watchTimer.Elapsed += UpdateTrsPromoWidget;
             }
         }

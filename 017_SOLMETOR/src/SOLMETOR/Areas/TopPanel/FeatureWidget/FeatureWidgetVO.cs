@@ -1,6 +1,4 @@
 using Evtero;
-using Evtero.UI;
-using SOLMETOR.Areas.TopPanel.LevelProgress;
 
 namespace SOLMETOR.Areas.TopPanel.FeatureWidget {
 	public class TooltipVO {

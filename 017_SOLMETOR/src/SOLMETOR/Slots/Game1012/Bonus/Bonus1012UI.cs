@@ -8,7 +8,7 @@ using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
 using Evtero.Utils;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 using SF.Common.Utils;
 using BRITEVEX.Shared.API.Model.GameNRE;
 

@@ -1,7 +1,4 @@
 using SOLMETOR.Slots.Core;
-using SOLMETOR.Slots.Game1018.Bonus.Model;
-using SOLMETOR.Slots.Game1018.Bonus.UI;
-using Facebook.Graphics;
 using Evtero;
 using Evtero.Components;
 using Evtero.Ext;

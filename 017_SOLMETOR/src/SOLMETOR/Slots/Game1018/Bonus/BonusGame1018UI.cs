@@ -2,7 +2,6 @@ using Evtero;
 using Evtero.Actions.Interval;
 using Evtero.Scene;
 using Evtero.Scene.V2;
-using Evtero.Scene.V2.Controls;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using System;
 using System.Collections.Generic;

@@ -5,11 +5,9 @@ using SF.Common.Utils;
 using SOLMETOR.Core.RotatingSectors;
 using Evtero;
 using Evtero.Actions;
-using Evtero.Actions.Abstract;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Evtero.Utils;
-using BRITEVEX.Arena.Core.Abstractions.Games;
 using BRITEVEX.Shared.API.Model.GameNRE;
 
 namespace SOLMETOR.Slots.Game1030.Bonus

@@ -144,7 +144,7 @@ namespace SOLMETOR.Slots.Game1030.Bonus
             if (StopToken.IsCancellationRequested) return;
             SetBonusData(res);
 
-            _timer = new GameTimer(2000f, GameTimer.TimerMode.Repeat);
+            _timer = new GameTimer(2000f, GameTimer.TimerMode.ResetOnComplete);
             // This one-shot handler releases WaitForStop.
             _timer.Elapsed += () =>
             {

@@ -29,8 +29,8 @@ using TriggerType = VDS.Core.Cooldown.TriggerType;
 namespace VDS.Areas.MachineScreen.Balance
 {
     /// <summary>
-    /// Runs once per spin attempt and completes with Success only when the balance covers the
-    /// current total bet. Every other path completes with Failure, so the spin does not go ahead
+    /// Runs once per spin attempt and completes with Continue only when the balance covers the
+    /// current total bet. Every other path completes with Close, so the spin does not go ahead
     /// even after a purchase or a bet change.
     /// </summary>
     public class ClassicBalanceCheckController : ControllerWithResultBase<BalanceCheckResult>
@@ -113,14 +113,14 @@ namespace VDS.Areas.MachineScreen.Balance
             // succeeds.
             if (_gameSession.Balance >= _betManager.TotalBet)
             {
-                Complete(BalanceCheckResult.Success);
+                Complete(BalanceCheckResult.Continue);
                 return;
             }
 
             // Checked before any UI or network call, so a stopped controller shows nothing.
             if (StopToken.IsCancellationRequested)
             {
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
                 return;
             }
 
@@ -136,12 +136,12 @@ namespace VDS.Areas.MachineScreen.Balance
                 // block also removes it if the request throws.
                 using (_loadingOverlayFactory.Show(ViewContext))
                 {
-                    offerTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.OutOfCoins);
+                    offerTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.RunOutOfCoins);
                 }
 
                 if (offerTriggered)
                 {
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
             }
@@ -153,41 +153,41 @@ namespace VDS.Areas.MachineScreen.Balance
                 // cooldown entry. When either call returns true, the check stops there.
                 if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowXMore))
                 {
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
                 bool lowBalanceOfferTriggered;
                 using (_loadingOverlayFactory.Show(ViewContext))
                 {
-                    lowBalanceOfferTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.NotEnoughCoins);
+                    lowBalanceOfferTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.RunOutOfMoney);
                 }
 
                 if (lowBalanceOfferTriggered)
                 {
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
                 // Checked again because the awaits above may outlast a stop request.
                 if (StopToken.IsCancellationRequested)
                 {
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
                 if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowDailySpecialOffer))
                 {
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
-                // When the coin store is enabled, the store opens and the result is Failure
+                // When the coin store is enabled, the store opens and the result is Close
                 // whether or not the player buys.
-                if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore))
+                if (_gameSession.IsFeatureEnabled(GameFeature.NoOutOfCoinsDialog))
                 {
-                    await BuyCoins(TransactionSourceType.SmallPopOutOfChips);
-                    Complete(BalanceCheckResult.Failure);
+                    await BuyCoins(TransactionSourceType.NotEnoughMoneyDialog);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
@@ -204,16 +204,16 @@ namespace VDS.Areas.MachineScreen.Balance
                         _goToLobbyCommand.Execute();
                     }
 
-                    Complete(BalanceCheckResult.Failure);
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
-                _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfChips,
-                    ApplicationState.Machine));
+                _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfMoney,
+                    ApplicationState.Game));
 
-                await BuyCoins(TransactionSourceType.SmallPopOutOfChips);
-                Complete(BalanceCheckResult.Failure);
+                await BuyCoins(TransactionSourceType.NotEnoughMoneyDialog);
+                Complete(BalanceCheckResult.Close);
                 return;
             }
 
@@ -221,36 +221,36 @@ namespace VDS.Areas.MachineScreen.Balance
             // TotalBet and no personal offer was triggered.
             if (StopToken.IsCancellationRequested)
             {
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
                 return;
             }
 
             if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowXMore))
             {
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
                 return;
             }
 
             bool ShowDailySpecialOfferCalled = await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowDailySpecialOffer);
             if (ShowDailySpecialOfferCalled)
             {
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
                 return;
             }
 
             // The flag alternates the store and the popup. A store visit without a purchase sets
             // the flag, so the next shortfall shows the popup. A purchase clears it.
-            if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore) && ShowNotEnoughCoinsPopup == false)
+            if (_gameSession.IsFeatureEnabled(GameFeature.NoOutOfCoinsDialog) && ShowNotEnoughCoinsPopup == false)
             {
-                if (await BuyCoins(TransactionSourceType.SmallPopNotEnoughChips))
+                if (await BuyCoins(TransactionSourceType.NotEnoughCoinsDialog))
                 {
                     ShowNotEnoughCoinsPopup = false;
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
                 ShowNotEnoughCoinsPopup = true;
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
             }
             else
             {
@@ -259,20 +259,20 @@ namespace VDS.Areas.MachineScreen.Balance
                 var notEnoughCoinsPopupsCommandResult = await _showOutOfCoinsPopupsCommand.ExecuteNotEnoughCoins(ViewContext, StopToken);
 
                 if (notEnoughCoinsPopupsCommandResult.IsCompleted &&
-                    notEnoughCoinsPopupsCommandResult.Result == OutOfCoinsResult.BuyMoreCoins)
+                    notEnoughCoinsPopupsCommandResult.Result == OutOfCoinsResult.BuyCoins)
                 {
-                    _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfChips,
-                        ApplicationState.Machine));
+                    _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfMoney,
+                        ApplicationState.Game));
 
-                    if (await BuyCoins(TransactionSourceType.SmallPopNotEnoughChips))
+                    if (await BuyCoins(TransactionSourceType.NotEnoughCoinsDialog))
                     {
                         ShowNotEnoughCoinsPopup = false;
-                        Complete(BalanceCheckResult.Failure);
+                        Complete(BalanceCheckResult.Close);
                         return;
                     }
 
                     ShowNotEnoughCoinsPopup = true;
-                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Close);
                     return;
                 }
 
@@ -281,7 +281,7 @@ namespace VDS.Areas.MachineScreen.Balance
                 // next spin attempt can then pass.
                 _betCalculator.AdjustTotalBetTo(_gameSession.Balance);
                 ShowNotEnoughCoinsPopup = false;
-                Complete(BalanceCheckResult.Failure);
+                Complete(BalanceCheckResult.Close);
             }
         }
 
@@ -294,7 +294,7 @@ namespace VDS.Areas.MachineScreen.Balance
             DispatchBubblingEvent(new LobbyTutorialEvent(false));
 
             return await _commandFactory.Get<OpenPaymentPageCommand>()
-               .Execute(this, transactionSourceType, StopToken, ApplicationState.Machine);
+               .Execute(this, transactionSourceType, StopToken, ApplicationState.Game);
         }
 
         private async Task<bool> BuyBreakPiggyBank()
@@ -304,7 +304,7 @@ namespace VDS.Areas.MachineScreen.Balance
                 return false;
             }
 
-            return await _commandFactory.Get<BuyBreakPiggyBankCommand>().Execute(this, ApplicationState.Machine);
+            return await _commandFactory.Get<BuyBreakPiggyBankCommand>().Execute(this, ApplicationState.Game);
         }
 
         /// <summary>

@@ -1,3 +1,4 @@
+using SOLMETOR.Areas.Machine;
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Components.Animation;
 using SOLMETOR.Areas.Machine.Components.Autospins;

@@ -1,4 +1,3 @@
-using Evtero.Actions.Ease;
 using Evtero.Actions.Interval;
 using ReelsEngine.BaseGame.Config;
 using BRITEVEX.Machines.Slots.Components;
@@ -40,7 +39,7 @@ namespace SOLMETOR.Areas.Machine.Components.Animation
             // config and 400 ms elapsed gives a 1100 ms delay, and 1600 ms elapsed gives none.
             if (deltaTime >= delay)
                 return stopAnim;
-            var seriesAction = new Evtero.Actions.SeriesAction(new DelayAction(delay - deltaTime), stopAnim);
+            var seriesAction = new Evtero.Actions.Interval.SequenceInterval(new DelayAction(delay - deltaTime), stopAnim);
             return seriesAction;
         }
     }

@@ -1,6 +1,4 @@
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ActionPlans;
-using SOLMETOR.Areas.Machine.Reels.SoundModels.SpinSound;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
 using BRITEVEX.Machines.Networking;
@@ -8,17 +6,12 @@ using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots;
 using System;
 using System.Linq;
-using SM;
-using SM.GameConfigs;
 using BRITEVEX.Machines;
 using Evtero;
-using Evtero.Services;
 using ReelsEngine;
 using ReelsEngine.BaseGame.StateMachine;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.ActionPlans;
-using ReelsEngine.BaseGame.ViewModel;
 using SOLMETOR.Core.Extensions;
 using ReelsEngine.BaseGame.StateMachine.Transitions;
 

@@ -1,5 +1,4 @@
 using Evtero;
-using SM;
 using BRITEVEX.Machines.Slots;
 using Evtero.Components;
 using BRITEVEX.Machines.Networking.Model;

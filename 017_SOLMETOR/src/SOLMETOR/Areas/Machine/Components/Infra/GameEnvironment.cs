@@ -6,7 +6,6 @@ using ReelsEngine.BaseGame.StateMachine;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using BRITEVEX.Machines.UI;
-using BRITEVEX.Shared.Common.ES;
 using BRITEVEX.Shared.Panels;
 using UI.Common;
 
@@ -46,6 +45,11 @@ namespace SOLMETOR.Areas.Machine.Components.Infra
         /// Write-only from outside; only this class can read the plan builder.
         /// </summary>
         public AbstractActionPlanBuilder ActionPlanBuilder { private get { return _actionPlanBuilder; } set { _actionPlanBuilder = value; } }
+
+        public T GetActionPlanBuilder<T>() where T : AbstractActionPlanBuilder
+        {
+            return ActionPlanBuilder as T;
+        }
 
         public TickableObject TickableObject; 
         public GameStateMachine<SpinResponseEx> GameStateMachine;

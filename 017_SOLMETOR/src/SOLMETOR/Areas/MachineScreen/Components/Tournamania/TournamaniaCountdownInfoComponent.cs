@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.MachineScreen.Components.Tournamania
             ResetTime();
             _waitingNext = false;
             _countdownTimer =
-                new Evtero.GameTimer(1000, GameViewContext.View.FramePulse, Evtero.GameTimer.TimerMode.ForCount);
+                new Evtero.GameTimer(1000, GameViewContext.View.FramePulse, Evtero.GameTimer.TimerMode.ResetOnComplete);
             _countdownTimer.Elapsed += UpdateContestCoundownInfoTimer;
         }
 

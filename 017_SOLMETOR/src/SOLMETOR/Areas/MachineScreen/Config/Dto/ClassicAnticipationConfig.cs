@@ -1,5 +1,6 @@
 using System.Linq;
 using ReelsEngine.BaseGame.Config;
+using SOLMETOR.Areas.MachineScreen.Config;
 
 using SOLMETOR.Areas.MachineScreen.Config.Dto;
 

@@ -1,6 +1,5 @@
 using SOLMETOR.Areas.MachineScreen;
 using ReelsEngine.BaseGame.Config;
-using ReelsEngine.BaseGame.Networking.Model;
 using Evtero.Json;
 
 // ReSharper disable InconsistentNaming

@@ -2,9 +2,7 @@ using Core;
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Slots.Game1002;
 using SF.Common;
-using SF.Common.Controllers.Machines;
 using SF.Common.UI;
-using SF.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Shared;
@@ -51,7 +49,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1002
 		/// </summary>
 		protected override Task<OperationResult<double>> CreateShowTask()
 		{
-			return _controllerContext.CreateAndAddController<BonusGame1002Controller, double>(this, _controllerContext, _loadingOverlayFactory,
+			return this.CreateAndAddController<BonusGame1002Controller, double>(_controllerContext, _loadingOverlayFactory,
 																			   c =>
 																			   {
 																					c.GameId = GameId;

@@ -7,7 +7,6 @@ using SOLMETOR.Areas.MachineScreen.Components.Animation;
 using SOLMETOR.UI;
 using Evtero;
 using Evtero.Actions;
-using Evtero.Actions.Instant;
 using Evtero.Actions.Interval;
 using Evtero.Components;
 using Evtero.Entities;
@@ -18,13 +17,11 @@ using ReelsEngine.BaseGame.ReelNetAPI;
 using SF.Common;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
-using BRITEVEX.Machines.Tiaple;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.Settings;
-using BRITEVEX.Shared.Utility;
 using VDS.Areas.MachineScreen;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1003 {

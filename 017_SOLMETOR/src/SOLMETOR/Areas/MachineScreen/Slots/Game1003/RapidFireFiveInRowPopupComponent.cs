@@ -16,7 +16,6 @@ using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
-using BRITEVEX.Machines.PayLines.Views;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views;
@@ -129,10 +128,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1003
 			// the text ends at "$1,500".
 			animator.LinearInterpolation(
 				duration: 2000,
-				startValue: 0,
-				endValue: current.WinAmount,
-				setValue: v => winAmount.Text = "$" + v.ToCommaSeparatedString(),
-				interpolation: MathHelper.LinearInterpolation
+				from: 0,
+				to: current.WinAmount,
+				onValueChange: v => winAmount.Text = "$" + v.ToCommaSeparatedString(),
+				interpolationFunction: MathHelper.LinearInterpolation
 				);
 
 			// The bottom panel stays disabled until the popup closes and is enabled again at the

@@ -92,7 +92,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1004 {
         /// A key press clicks the current bonus control; while bonus clicks are active the event is
         /// not passed to the base so a normal spin is not also started.
         /// </summary>
-        protected override bool HandleEvent(Core.Controllers.Infra.Events.IEvent e) {
+        protected override bool HandleEvent(global::Core.Controllers.Infra.Events.IEvent e) {
             if (e is KeyDownEvent) {
                 if (BonusControlSwitch.IsEnabled)
                     (BonusControlSwitch.Current as ButtonControl)?.Click();

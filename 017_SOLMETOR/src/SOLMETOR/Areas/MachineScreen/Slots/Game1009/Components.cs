@@ -1,7 +1,6 @@
 using System;
 using Evtero;
 using Evtero.Actions.Interval;
-using Evtero.Actions.Instant;
 using Evtero.Components;
 using Evtero.Events;
 using Evtero.Scene.V2;
@@ -18,7 +17,6 @@ using SF.Common;
 using SOLMETOR.Areas.Machine;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.Machine.Components;
-using ASyncPresentation = SF.Common.Async.AsyncPresentationInterconnect;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1009 {
     class SugarScullsBottomPanelComponent : HeistBottomPanelComponent

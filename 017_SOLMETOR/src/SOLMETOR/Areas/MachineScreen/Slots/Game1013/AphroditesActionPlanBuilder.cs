@@ -3,7 +3,6 @@ using System.Linq;
 using SOLMETOR.Areas.Machine.Info;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Reels;
-using Machines.Slots.Components.Infra;
 using Evtero.Actions.Interval;
 using Evtero.Scene.V2;
 using ReelsEngine.BaseGame;

@@ -1,12 +1,10 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Reels;
-using Machines.Slots.Components.Infra;
 using Evtero;
 using Evtero.Scene.V2;
 using ReelsEngine.BaseGame;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Slots.Components.PayTables;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1013
 {

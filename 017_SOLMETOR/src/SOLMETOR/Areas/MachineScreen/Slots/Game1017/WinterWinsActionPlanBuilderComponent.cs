@@ -3,7 +3,6 @@ using SOLMETOR.Areas.Machine.Components;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using BRITEVEX.Machines;
-using BRITEVEX.Shared.Opengl;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1017
 {

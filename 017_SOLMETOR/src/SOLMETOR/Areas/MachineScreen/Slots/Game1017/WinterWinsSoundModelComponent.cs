@@ -5,8 +5,6 @@ using SOLMETOR.Areas.Machine.Reels;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using ReelsEngine.BaseGame.ReelNetAPI;
-using SM.Local;
-using BRITEVEX.Machines.Networking.Migration.Arguments;
 using BRITEVEX.Machines.Networking.Model;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1017

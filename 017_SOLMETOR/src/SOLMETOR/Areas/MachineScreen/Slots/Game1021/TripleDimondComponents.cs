@@ -5,6 +5,7 @@ using Evtero.Actions.Interval;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using ReelsEngine.BaseGame;
+using ReelsEngine.BaseGame.Config;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Slots.Components.Infra;
 using Evtero.Actions;

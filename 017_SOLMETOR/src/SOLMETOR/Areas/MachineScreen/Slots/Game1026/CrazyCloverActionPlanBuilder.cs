@@ -7,7 +7,7 @@ using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Config;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using SOLMETOR.Core.ActionPlan;
-using hlt = SOLMETOR.Areas.MachineScreen.Slots.Game1026.Text.Strings;
+using ActionPlans = SOLMETOR.Core.ActionPlan.ActionPlans;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
@@ -124,7 +124,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1026
 
         protected override AbstractIntervalAction CreateScatterWinInfoAnimation(double sumWin)
         {
-            return ClassicActionPlans.InfoPanel.WildLine(_eventAggregator, sumWin, hlt.WildLineText, 0);
+            return ClassicActionPlans.InfoPanel.WildLine(_eventAggregator, sumWin, _slotInfoMessage.WildLineText, 0);
         }
 
         public AbstractIntervalAction BuildRespinAnimation(List<List<int>> viewReels, List<Line> winLines, ISpinConfig config, IReelSoundModel soundModel, List<SceneObject> reelsDimmeds, List<SceneObject> reelsLights)

@@ -3,36 +3,29 @@ using System.Collections.Generic;
 using Autofac;
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Components.Animation;
-using SOLMETOR.Machines.Data;
-using SOLMETOR.Reelgames.Zodiac.Net;
+using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Slots.Game1003;
-using SOLMETOR.Slots.Game1010;
 using SOLMETOR.Slots.Game1012;
-using SOLMETOR.Slots.Game1026.StateMachine;
-using SOLMETOR.Slots.Game1034;
-using Machines.Slots.Game1026.ActionPlans;
+using SOLMETOR.Areas.MachineScreen.Slots.Game1026.StateMachine;
+using SOLMETOR.Areas.MachineScreen.Slots.Game1034;
 using Evtero;
 using Evtero.AudioPlayers;
 using Evtero.Ext.Scene;
-using Evtero.Log;
-using ReelGames.Core;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.StateMachine;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots;
-using BRITEVEX.Machines.Slots.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using VDS.Areas.MachineScreen;
 using VDS.Areas.MachineScreen.Components;
 using Evtero.Actions.Interval;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using Evtero.Scene.V2;
 using Evtero.Ext;
 using SF.Common.Resources;
 using SOLMETOR.Slots.Game1006;
-using SOLMETOR.Reelgames.Common.Data.Common.Tools;
 using SF.Common.Utils;
 using SF.Common.Screen;
 using Evtero.Actions;
@@ -318,7 +311,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1026
                         // finished, so a loop that is still playing is not cut off at each
                         // free-spin request. This path reads the sound without a null check,
                         // unlike the other places that fetch it.
-                        if (anticipatorSound.Player.State == PlayerState.Finished)
+                        if (anticipatorSound.Player.State == PlayerState.Stopped)
                         {
                             anticipatorSound.Stop();
                             anticipatorSound.Play();

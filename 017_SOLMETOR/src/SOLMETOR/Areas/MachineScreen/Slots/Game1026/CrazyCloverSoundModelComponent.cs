@@ -4,8 +4,6 @@ using ReelsEngine;
 using Evtero.Scene.V2;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.StateMachine;
-using SessionStateGame;
-using SessionStateGame.Spin;
 
 using System.Collections.Generic;
 

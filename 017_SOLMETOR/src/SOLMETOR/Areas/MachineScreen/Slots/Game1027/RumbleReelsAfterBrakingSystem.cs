@@ -2,6 +2,7 @@ using Evtero;
 using Evtero.Entities;
 using ReelsEngine;
 using ReelsEngine.Components;
+using SOLMETOR.Areas.Machine.Reels;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
 {

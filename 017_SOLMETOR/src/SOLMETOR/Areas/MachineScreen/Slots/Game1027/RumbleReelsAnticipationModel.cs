@@ -1,7 +1,6 @@
 using System.Collections.Generic;
 using SOLMETOR.Areas.Machine.Reels;
 using SOLMETOR.Areas.MachineScreen.Config;
-using SOLMETOR.Areas.MachineScreen.MachineInfoPanel;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using Evtero;
 using Evtero.Actions;
@@ -9,7 +8,6 @@ using Evtero.Actions.Interval;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using ReelsEngine.BaseGame.Config;
-using ReelsEngine.SM;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Providers;
 using BRITEVEX.Machines.Slots.Components.Infra;
@@ -117,7 +115,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
                     if (_priorityReels.IndexOf(reelsOrder[i - 1]) == _priorityReels.Count - 1)
                     {
                         //Изчакване на спирането на последния приоритетен рийлс
-                        seria.Add(ClassicAnticipationModel.WaitForReelStop(_reelStateProvider, _priorityReels[i - 1]));
+                        seria.Add(ClassicAnticipationModel.WaitForReelStop(_engine, _priorityReels[i - 1]));
                     }
                 }
 
@@ -171,7 +169,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
 
             // The plan completes only after the whole slot reports stopped, not just the last reel
             // in the order.
-            seria.Add(ClassicAnticipationModel.WaitForSlotStop(_reelStateProvider));
+            seria.Add(ClassicAnticipationModel.WaitForSlotStop(_engine));
 
             return new SequenceInterval(seria);
         }

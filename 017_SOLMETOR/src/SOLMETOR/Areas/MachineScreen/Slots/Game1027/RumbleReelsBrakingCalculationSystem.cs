@@ -28,7 +28,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         private IArrayHolder<Entity> stoppable;
         private InternalReelsConfig config;
         private IIconEnumerator iconEnumerator;
-        private RumbleReelsIntegrationHelper integrationHelper;
+        private IntegrationHelper integrationHelper;
         private float[] integratedDest;
         /// <summary>
         /// Per-reel time scale for the stop. Zero means not yet computed in this batch; it is reset
@@ -46,7 +46,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         {
             this.config = config;
             this.iconEnumerator = iconEnumerator;
-            integrationHelper = new RumbleReelsIntegrationHelper();
+            integrationHelper = new IntegrationHelper();
             integratedTime = new float[config.ReelCount];
             integratedDest = new float[config.ReelCount];
             interpolInformations = new List<InterpolationInformation>[config.ReelCount];
@@ -95,11 +95,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
                     // shake starts from the entry row.
                     if (rumbleInfo.X > -1) { shift += rumbleInfo.Y * config.SymbolSize.Y; }
                     Vector2D distance = new Vector2D(slotIndex, shift);
-                    float time = distance.Y / Math.Abs(calculationInfo.Velocity.Y);
+                    float stopTime = distance.Y / Math.Abs(calculationInfo.Velocity.Y);
                     // First estimate of the time scale. It is refined once by integrating again
                     // with a step of 1 over that scale, so the discrete steps match the distance,
                     // then recomputed from the new area.
-                    integratedTime[reel] = time / integratedDest[reel];
+                    integratedTime[reel] = stopTime / integratedDest[reel];
                     VelocityInterpolation velocityInterpolationToIntegrateTime = new VelocityInterpolation()
                         .WithParameters(1, 
                             Vector2D.One, 
@@ -107,7 +107,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
                             Vector2D.LinearInterpolation)
                         .WithTimeFunction(config.GetStopEasing(reel));
                     float newDest = integrationHelper.Integrate(velocityInterpolationToIntegrateTime, 1 / integratedTime[reel]);
-                    integratedTime[reel] = time / newDest;
+                    integratedTime[reel] = stopTime / newDest;
                 }
                 VelocityInterpolation velocityInterpolation = new VelocityInterpolation()
                     .WithParameters(

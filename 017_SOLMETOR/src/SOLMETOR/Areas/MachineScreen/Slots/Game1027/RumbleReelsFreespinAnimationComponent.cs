@@ -8,7 +8,7 @@ using Evtero.Actions.Interval;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.ActionPlans;
+using static ReelsEngine.BaseGame.ActionPlans;
 using ReelsEngine.Systems;
 using SF.Common.Utils;
 using BRITEVEX.Machines.Slots;

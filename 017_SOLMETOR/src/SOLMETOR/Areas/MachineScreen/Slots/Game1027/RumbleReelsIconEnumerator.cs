@@ -6,6 +6,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
 {
     public partial class RumbleReelsIconEnumerator : ClassicIconEnumerator, ISymbolPlacementSystemAware
     {
+        private const int RumbleReelImageId = 0;
+
         public SymbolPlacementSystem SymbolPlacementSystem {get;set;}
         public RumbleReelsIconEnumerator(int reelCount, int lineCount, int gapIndex) : base(reelCount, lineCount, gapIndex)
         {

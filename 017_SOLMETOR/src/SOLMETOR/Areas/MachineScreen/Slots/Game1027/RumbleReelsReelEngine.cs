@@ -10,7 +10,6 @@ using ReelsEngine.BaseGame.StateMachine;
 using ReelsEngine.Components;
 using ReelsEngine.ReelsSceneObjects;
 using BRITEVEX.Machines.Networking.Model;
-using Component = Evtero.Entities.Component;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
 {

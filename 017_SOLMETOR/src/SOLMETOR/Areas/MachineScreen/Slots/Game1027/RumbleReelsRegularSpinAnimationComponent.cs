@@ -1,7 +1,6 @@
 using SOLMETOR.Areas.Machine.Components.Animation;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines;
-using Timer = Evtero.Timer;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
 {

@@ -23,7 +23,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         private readonly IArrayHolder<Entity> _entities;
         private readonly IArrayHolder<Entity> _shakeEntities;
         private InternalReelsConfig _config;
-        private RumbleReelsIntegrationHelper _integrationHelper;
+        private IntegrationHelper _integrationHelper;
         /// <summary>
         /// Finished lines per reel, compared with LineCount to detect the end of a reel's shake.
         /// </summary>
@@ -35,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         public RumbleReelsShakingSystem(Engine engine, InternalReelsConfig config) : base(engine)
         {
             _config = config;
-            _integrationHelper = new RumbleReelsIntegrationHelper();
+            _integrationHelper = new IntegrationHelper();
             _shakeStopedLinesCount = new int[config.ReelCount];
             
             _reelIndex = engine.GetComponentIndex(ComponentNames.ReelIndex);

@@ -5,7 +5,6 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
     using Evtero.Content;
     using Evtero.Events;
     using Evtero.Ext;
-    using Evtero.Resources;
     using Evtero.Scene.V2;
     using Evtero.Scene.V2.Widgets;
     using Evtero.Utils;
@@ -25,6 +24,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
     using System.Collections.Generic;
     using BRITEVEX.Machines;
     using BRITEVEX.Machines.Networking.Model;
+    using Bet = BRITEVEX.Machines.Bet;
     using BRITEVEX.Shared.API.Model.Lobby;
     using BRITEVEX.Shared.Common;
     using BRITEVEX.Shared.Common.Model;
@@ -222,7 +222,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
 
                     InitJackpotBtnAction(popupContext, goldBtnsNames[i], minmaxBet.Value * _betManager.MaxLines, () =>
                     {
-                        _betManager.SetBet(minmaxBet.Id, forced: true);
+                        _betManager.SetBet(minmaxBet.Id, force: true);
 
                         popup.DoClose(Unit.Nothing);
                     });

@@ -179,7 +179,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
                 animationSequence.Add(
                     new FuncIntervalAction(
                         () =>
-                            _eventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(string.Format(hlt.ScatterPaysText,
+                            _eventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(string.Format(_slotInfoMessage.ScatterPaysText,
                                 _betManager.TotalBet.ToShortenedString())))));
                 animationSequence.Add(Delay(longestLineAnimationDuratioInMiliseconds / 2));
                 animationSequence.Add(

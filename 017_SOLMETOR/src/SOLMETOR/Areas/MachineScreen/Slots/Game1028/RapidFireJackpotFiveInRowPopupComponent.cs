@@ -4,12 +4,10 @@ using SOLMETOR.LobbyScreen;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using SF.Common;
 using SF.Common.Utils;
-using BRITEVEX.Machines.EventAggregator;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Machines;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Extensions;
 using BRITEVEX.Shared.RegistrationReminders;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028

@@ -17,7 +17,6 @@ using ReelsEngine;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.Config;
 using ReelsEngine.BaseGame.ReelNetAPI;
-using ReelsEngine.V2.Model;
 
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Slots.Components.Actions;

@@ -10,7 +10,6 @@ using ReelsEngine;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.Config;
 using ReelsEngine.BaseGame.ReelNetAPI;
-using ReelsEngine.BaseGame.ReelNetAPI.Model;
 
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;

@@ -1,7 +1,5 @@
-using Communicator.Responses.Player;
 using SOLMETOR.Areas.Machine.Components.Animation;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Shared;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Systems;
 using Evtero;
 using Evtero.Actions;
@@ -16,7 +14,6 @@ using ReelsEngine.BaseGame.StateMachine.States;
 using SF.Common.Resources;
 using SF.Common.Screen;
 using SF.Common.Utils;
-using SF.Common.Utils.Sequence;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Machines.Slots;
@@ -28,9 +25,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
-using VDS.Areas.Common.Components.UI.BigWin;
 using VDS.Areas.MachineScreen;
-using VDS.Areas.MachineScreen.Slots.Common;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 {
@@ -151,7 +146,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 
 		private AbstractIntervalAction CreateLastFreeSpinAnimation(ClassicActionPlanBuilder apb, SpinResponseEx response)
 		{
-			AbstractIntervalAction plan = apb.BuildFreeSpinsLineAnimation(response.WinLines, response.ViewReels, GameEnvironment.GameConfig.FreeSpinConfig, GameEnvironment.FreeSpinSoundModel, doPlayWinSideOverlay: false);
+			AbstractIntervalAction plan = apb.BuildFreeSpinsLineAnimation(response.WinLines, response.ViewReels, GameEnvironment.GameConfig.FreeSpinConfig, GameEnvironment.FreeSpinSoundModel, lastSpin: false);
 			return new SequenceInterval(new FuncIntervalAction(delegate
 			{
 				EventAggregator.DisableBottomPanel.OnNext(Unit.Nothing);
@@ -209,7 +204,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 			RecoverFreeSpinBack();
 			InitBackPulseAnimation();
 			ReelsEngine.BaseGame.StateMachine.GameStateMachine<SpinResponseEx> sm = GameEnvironment.GameStateMachine;
-			string bonusImageUrl = Params.BonusIcons[0];
+			int bonusImageUrl = Params.BonusIcons[0];
 			string bonusIconTitle = "YOU HAVE AN UNPLAYED BONUS WAITING FOR YOU.";
 			Task task = _showUnplayedFreeSpinsCommand.Execute(base.ViewContext, GameEnvironment, base.StopToken, bonusImageUrl, bonusIconTitle);
 			await task;
@@ -222,7 +217,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 			_pulseChance = 10;
 			// Ticks once per second; each start builds a new timer and leaves the old one running,
 			// so StopBackPulseAnimation must run between starts.
-			_timer = new GameTimer(1000f, GameTimer.TimerMode.Repeat);
+			_timer = new GameTimer(1000f, GameTimer.TimerMode.ResetOnComplete);
 			_timer.Elapsed += OnTimerElapsed;
 			_timer.Start();
 		}

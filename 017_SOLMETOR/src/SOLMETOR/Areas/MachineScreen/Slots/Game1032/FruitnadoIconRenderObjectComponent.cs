@@ -1,5 +1,4 @@
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Content.Animation.Controls;
 using Evtero;
 using ReelsEngine.ReelsSceneObjects;
 

@@ -1,5 +1,4 @@
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Content.Animation.Controls;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Systems;
 using Evtero;
 using Evtero.Components;

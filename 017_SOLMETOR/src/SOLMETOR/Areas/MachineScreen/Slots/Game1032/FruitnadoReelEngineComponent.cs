@@ -1,9 +1,7 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Content.Animation.Controls;
 using Evtero;
 using ReelsEngine;
-using ReelsEngine.BaseGame.StateMachine.Base;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 {

@@ -1,5 +1,6 @@
 using SOLMETOR.Areas.Machine.Info;
 using SOLMETOR.Areas.Machine.Reels;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using Evtero;
 using Evtero.Actions;
@@ -18,7 +19,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using BRITEVEX.Machines.Slots.Components;
-using BRITEVEX.Machines.Slots.Components.ClassicSlotBundle;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 {

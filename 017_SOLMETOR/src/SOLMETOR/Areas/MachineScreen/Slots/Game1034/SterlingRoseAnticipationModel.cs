@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Sound;
 using SOLMETOR.Areas.MachineScreen.Config;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using Evtero;
@@ -10,15 +9,14 @@ using Evtero.Actions;
 using Evtero.Actions.Interval;
 using Evtero.Components;
 using Evtero.Entities;
-using Evtero.Reflex;
 using Evtero.Scene.V2;
+using AudioPlayers = Evtero.AudioPlayers;
 using ReelsEngine;
 using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.Config;
 using ReelsEngine.Components;
 using BRITEVEX.Machines;
 using BRITEVEX.Shared.Utils;
-using SlotEffectsLibrary;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 {
@@ -134,7 +132,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
                     SoundPlayerSceneObject backSound = soundModel.GetStartSpinSound();
                     if( reelSound != null && backSound != null )
                     {
-                        if( reelSound.Player.State == AudioPlayers.PlayerState.Play || reelSound.Player.State == AudioPlayers.PlayerState.PlayReady )
+                        if( reelSound.Player.State == AudioPlayers.PlayerState.Playing || reelSound.Player.State == AudioPlayers.PlayerState.Initial )
                         {
                             backSound.Player.Volume = 1f;
                             reelSound.Stop();

@@ -21,7 +21,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 
 		private Filter brakingInfoFilter;
 
-		private Utils.IArrayHolder<Entity> stoppable;
+		private Evtero.Utils.IArrayHolder<Entity> stoppable;
 
 		private InternalReelsConfig config;
 

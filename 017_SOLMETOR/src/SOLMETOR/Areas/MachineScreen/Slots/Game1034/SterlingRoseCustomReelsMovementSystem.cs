@@ -23,7 +23,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 		readonly IArrayHolder<Entity> _entities;
 		readonly IArrayHolder<Entity> _moveEntities;
 		private InternalReelsConfig _config;
-		private RumbleReelsIntegrationHelper _integrationHelper;
+		private IntegrationHelper _integrationHelper;
 		/// <summary>
 		/// Counts finished entities per reel; MoveComplete fires when the count reaches LineCount.
 		/// </summary>
@@ -34,7 +34,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 		public SterlingRoseCustomReelsMovementSystem(Engine engine, InternalReelsConfig config) : base(engine)
 		{
 			_config = config;
-			_integrationHelper = new RumbleReelsIntegrationHelper();
+			_integrationHelper = new IntegrationHelper();
 			_moveStopedLinesCount = new int[config.ReelCount];
 
 			_reelIndex = engine.GetComponentIndex(ComponentNames.ReelIndex);

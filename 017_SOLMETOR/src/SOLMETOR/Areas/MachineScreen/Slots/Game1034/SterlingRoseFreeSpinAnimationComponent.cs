@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using SOLMETOR.Areas.Machine.Components.Animation;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;

@@ -1,6 +1,6 @@
 using SOLMETOR.Areas.Machine.Info;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using JetBrains.Annotations;
 using Evtero.Actions;
@@ -126,7 +126,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
         {
             if (winLine.LineIndex == 0)
             {
-                return InfoPanel.SetText(_eventAggregator, string.Format(hlt.WildLineText, winLine.WinAmount.ToCommaSeparatedString()));
+                return InfoPanel.SetText(_eventAggregator, string.Format(_slotInfoMessage.WildLineText, winLine.WinAmount.ToCommaSeparatedString()));
             }
             return base.GetInfoPanelAnimation(viewReels, winLine);
         }

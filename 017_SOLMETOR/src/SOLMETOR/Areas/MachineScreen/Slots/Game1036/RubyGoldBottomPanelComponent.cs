@@ -1,4 +1,3 @@
-using SOLMETOR.Areas.Machine.Characteristics;
 using SOLMETOR.Areas.Machine.Components;
 using Evtero;
 using Newtonsoft.Json;

@@ -4,6 +4,7 @@ using SOLMETOR.Areas.Machine.Components.Infra;
 using DynamicConfig;
 using SF.Common.Controllers.Infra;
 using SF.Common.UI;
+using BRITEVEX.Machines;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;

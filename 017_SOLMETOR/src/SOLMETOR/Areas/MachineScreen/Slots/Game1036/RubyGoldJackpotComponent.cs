@@ -13,7 +13,6 @@ using SF.Common.UI;
 using SF.Common.Utils;
 
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Jackpots;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
@@ -264,7 +263,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
                 return;
             }
 
-            await this.ShowPopupOnGameViewContext(popup, StopToken, new ViewContext.GenericShowingBehaviorWithFadeOutTask
+            await this.ShowPopupOnGameViewContext(popup, StopToken, new SF.Common.UI.ViewContext.GenericShowingBehaviorWithFadeOutTask
             {
                 FadeOutTask = () => popupContext.WaitForAnimationComplete("bet_level_hide", StopToken)
             });

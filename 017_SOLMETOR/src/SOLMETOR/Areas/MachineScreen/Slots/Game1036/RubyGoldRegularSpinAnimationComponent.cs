@@ -1,7 +1,6 @@
-using SOLMETOR.Areas.Machine.Characteristics;
 using SOLMETOR.Areas.Machine.Components.Animation;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus;
 using Evtero.Actions;
 using Evtero.Actions.Interval;

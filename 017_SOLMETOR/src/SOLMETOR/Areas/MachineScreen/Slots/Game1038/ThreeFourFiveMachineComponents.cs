@@ -2,27 +2,19 @@ using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1003;
 using SOLMETOR.Slots;
 using SOLMETOR.Slots.Game1003;
-using SOLMETOR.Slots.Game1044;
 using VDS.Areas.MachineScreen.Components;
 using ReelsEngine.BaseGame;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1017;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1028;
 using ReelsEngine.BaseGame.ReelNetAPI;
 using Core;
-using ReelsEngine.BaseGame.StateMachine.StateModels;
 using BRITEVEX.Machines.Networking.Providers;
-using SOLMETOR.Machines.Networking.Providers;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared.Common.Model;
 using ReelsEngine.BaseGame.Config;
-using BRITEVEX.Shared.Common.ControllebriteTranment;
 using BRITEVEX.Machines.Networking.API;
-using SOLMETOR.Areas.MachineScreen.Controllers.BonusController;
 using ReelsEngine.BaseGame.StateMachine.States;
-using BRITEVEX.Machines.Networking.State;
 using Evtero;
-using Evtero.MonoInterop;
-using MSprites = Evtero.MonoInterop.Sprites;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1038
 {

@@ -8,11 +8,12 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using ReelsEngine;
-using VDS.Services;
-using ReelsEngine.BaseGame.ActionPlans;
+using static ReelsEngine.BaseGame.ActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using ActionPlans = ReelsEngine.BaseGame.ActionPlans;
+using Line = ReelsEngine.BaseGame.ReelNetAPI.Line;
 using ReelsEngine.BaseGame.Config;
 using ReelsEngine.BaseGame.ReelNetAPI;
-using ReelsEngine.BaseGame.StateMachine.StateModels;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
@@ -120,7 +121,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
                     // line, not their sum.
                     maxWinAnimationDuration = Math.Max(maxWinAnimationDuration, engine.IconModel.Icon(position, iconId, true).Actions[winAnimationName].DurationInMilliseconds);
 
-                    iconAnimations.Add(Line.StartAnimationOnIcon(engine, position, reelIndex, winAnimationName));
+                    iconAnimations.Add(ActionPlans.Line.StartAnimationOnIcon(engine, position, reelIndex, winAnimationName));
 
                     // Line 0 has no drawn line to show. For paying lines, Show is queued once per
                     // icon, so a line with three icons is shown three times.
@@ -181,7 +182,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
 
                     maxWinAnimationDuration = Math.Max(maxWinAnimationDuration, engine.IconModel.Icon(position, iconId, true).Actions[winAnimationName].DurationInMilliseconds);
 
-                    iconAnimations.Add(Line.StartAnimationOnIcon(engine, position, reelIndex, winAnimationName));
+                    iconAnimations.Add(ActionPlans.Line.StartAnimationOnIcon(engine, position, reelIndex, winAnimationName));
                 }
 
                 if (line.LineIndex != 0)
@@ -195,7 +196,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
                 // scatter-pays message. 1500 ms gives two waits of 750 ms.
                 win.Add(ActionPlans.Delay(maxWinAnimationDuration/2));
 
-                win.Add(new FuncIntervalAction(() => _eventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(string.Format(SlotResources.ScatterPaysText, _betManager.TotalBet.ToShortenedString())))));
+                win.Add(new FuncIntervalAction(() => _eventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(string.Format(_slotInfoMessage.ScatterPaysText, _betManager.TotalBet.ToShortenedString())))));
                 win.Add(ActionPlans.Delay(maxWinAnimationDuration/2));
                 win.Add(new FuncIntervalAction(() => { engine.StopAllAnimations(); }));
                 win.Add(Lines.HideAll(_linesSceneObject));
@@ -239,7 +240,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
 
                      var winAnimationName = GetAnimationName(iconId, position, reelIndex);
 
-                    winAnimations.Add(Line.StartAnimationOnIcon(engine, position, reelIndex,
+                    winAnimations.Add(ActionPlans.Line.StartAnimationOnIcon(engine, position, reelIndex,
                         winAnimationName));
                 }
             }
@@ -257,7 +258,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
 
                     var winAnimationName = GetAnimationName(iconId, position, reelIndex);
 
-                    stopAnimations.Add(Line.StopAnimationOnIcon(engine, position, reelIndex,
+                    stopAnimations.Add(ActionPlans.Line.StopAnimationOnIcon(engine, position, reelIndex,
                         winAnimationName));
                 }
             }

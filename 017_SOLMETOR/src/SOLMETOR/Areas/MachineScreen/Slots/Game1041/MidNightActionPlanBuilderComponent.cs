@@ -3,7 +3,6 @@ using SOLMETOR.Areas.MachineScreen.Slots.Game1003;
 using SOLMETOR.Slots.Game1003;
 using ReelsEngine;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.StateMachine.StateModels;
 using BRITEVEX.Machines;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041

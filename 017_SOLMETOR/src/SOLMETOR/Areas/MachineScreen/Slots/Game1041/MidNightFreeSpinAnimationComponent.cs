@@ -6,7 +6,6 @@ using SF.Common.Screen;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
-using SM.Native;
 using VDS.Areas.MachineScreen;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;

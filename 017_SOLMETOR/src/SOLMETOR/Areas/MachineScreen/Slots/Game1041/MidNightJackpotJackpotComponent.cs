@@ -1,31 +1,25 @@
 using SOLMETOR.Slots;
-using SOLMETOR.Slots.Game1028;
+using SOLMETOR.Areas.MachineScreen.Slots.Game1028;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using Core;
 using SF.Common;
-using SF.Common.Controllers.Impl;
 using SF.Common.Screen;
 using SF.Common.UI;
 using SF.Common.UI.ViewContext;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
-using SM.Native;
+using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Controllers;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Machines.Networking.API;
-using SM.Resources;
 using VDS.Areas.MachineScreen;
 using SF.Common.Controllers.Infra;
 using BRITEVEX.Machines.Networking.Providers;
-using SM.Domain.ControllebriteTranment;
-using BRITEVEX.Shared.ShareUtils;
 using IContentManager = Evtero.Content.IContentManager;
-using ZG.Utils;
 using System.Runtime.CompilerServices;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041

@@ -1,12 +1,10 @@
 using SOLMETOR.Areas.Machine.Reels;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using SOLMETOR.Areas.MachineScreen.Components.Animation;
+using Evtero;
 using Evtero.Actions.Interval;
 using ReelsEngine;
-using ReelsEngine.AnimationObjects;
-using ReelsEngine.BaseGame.ActionPlans;
 using ReelsEngine.BaseGame.Config;
-using ReelsEngine.StateModels;
-using SJ.Machine.Reels;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
 

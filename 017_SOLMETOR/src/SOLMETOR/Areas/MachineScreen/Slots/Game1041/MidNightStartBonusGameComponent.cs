@@ -1,12 +1,9 @@
 using System.Threading.Tasks;
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Areas.MachineScreen.Controllers.BonusController;
 using SOLMETOR.Slots.Game1041;
 using ReelsEngine.BaseGame;
 using SF.Common.Controllers.Infra;
-using SM.Domain.ControllebriteTranment;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.BonusGame.State;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
@@ -38,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
         /// </summary>
         protected override Task<OperationResult<double>> CreateShowTask()
         {
-            return _controllerContext.CreateAndAddController<BonusGame1041Controller, double>(this, _controllerContext, _loadingOverlayFactory,
+            return this.CreateAndAddController<BonusGame1041Controller, double>(_controllerContext, _loadingOverlayFactory,
                 c =>
                 {
                     c.GameId = GameId;

@@ -10,13 +10,12 @@ using BRITEVEX.Machines.Slots.Components.Infra;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
-using Evtero.Audio.Complete;
 using Evtero.Ext;
 using Evtero.Scene.V2;
 using ReelsEngine;
 using ReelsEngine.BaseGame;
-using ReelsEngine.BaseGame.ActionPlans;
 using ReelsEngine.BaseGame.ReelNetAPI;
+using ReelsEngine.Components;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1047
 {

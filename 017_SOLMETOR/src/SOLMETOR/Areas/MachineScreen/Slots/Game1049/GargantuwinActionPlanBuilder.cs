@@ -77,7 +77,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1049
                 double amount = winLine.WinAmount;
 
 
-                return ClassicActionPlans.InfoPanel.SetText(_eventAggregator, string.Format(GargantuwinResources.WildLineText, amount.ToCommaSeparatedString()));
+                return ClassicActionPlans.InfoPanel.SetText(_eventAggregator, string.Format(_slotInfoMessage.WildLineText, amount.ToCommaSeparatedString()));
             }
             return base.GetInfoPanelAnimation(viewReels, winLine);
         }

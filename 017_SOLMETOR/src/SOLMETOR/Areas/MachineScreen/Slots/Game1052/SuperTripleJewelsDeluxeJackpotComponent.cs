@@ -13,6 +13,7 @@ using SF.Common.UI;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
+using Bet = BRITEVEX.Machines.Bet;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Login;
@@ -215,7 +216,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052
                 });
 
                 // The popup waits for the hide animation on "Modes" before it finishes closing.
-                var behavior = new ViewContext.GenericShowingBehaviorWithFadeOutTask()
+                var behavior = new SF.Common.UI.ViewContext.GenericShowingBehaviorWithFadeOutTask()
                 {
                     FadeOutTask = () => popupContext.FindById<SceneObject>("Modes").WaitForAnimationComplete(JackpotWelcomePopupHideAnimation, StopToken)
                 };

@@ -1,6 +1,6 @@
 using System;
 using SOLMETOR.Areas.Machine.Reels;
-using SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
+using static SOLMETOR.Areas.Machine.Reels.ClassicActionPlans;
 using SOLMETOR.Areas.MachineScreen.Reels;
 using ReelsEngine;
 using ReelsEngine.BaseGame;

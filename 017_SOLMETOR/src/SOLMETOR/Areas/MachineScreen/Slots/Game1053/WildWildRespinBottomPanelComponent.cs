@@ -37,11 +37,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1053
             if (current.RespinCount > 0)
             {
                 var winAmount = current.WinLines.Sum(winLine => winLine.WinAmount);
-                SetWinAmount(winAmount, isStopped: true, win: true);
+                SetWinAmount(winAmount);
             }
             else
             {
-                SetWinAmount(current.WinAmount, isStopped: true, win: true);
+                SetWinAmount(current.WinAmount);
             }
         }
     }

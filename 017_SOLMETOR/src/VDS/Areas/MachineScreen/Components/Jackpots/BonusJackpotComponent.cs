@@ -1,5 +1,4 @@
 using Evtero;
-using SOLMETOR.Slots.Infrastructure.Machine.Jackpots;
 using SF.Common;
 using SF.Common.Screen;
 using BRITEVEX.Machines;

@@ -1,6 +1,5 @@
 using System.Runtime.CompilerServices;
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Slots.Infrastructure.Machine.SoundKeys;
 using Evtero;
 using SF.Common;
 using SF.Common.Controllers.Infra;
@@ -11,8 +10,7 @@ using BRITEVEX.Machines;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Settings;
-using VDS.Areas.MachineScreen.SelfProgressiveJackpot;
-using VDS.Areas.MachineScreen.Slots.Game1079;
+using Core;
 using ShareSettings = BRITEVEX.Shared.Settings.ShareSettings;
 
 namespace VDS.Areas.MachineScreen.Components.Jackpots

@@ -4,16 +4,11 @@ using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
 using SF.Common.Controllers;
-using SF.Common.Graphics.Highlights;
-using SF.Common.Localization;
 using SF.Common.Screen;
 using SF.Common.UI.ViewContext;
 using SOLMETOR.Areas.Machine;
 using SOLMETOR.Areas.MachineScreen.UnlockGame;
-using SOLMETOR.Areas.MachineScreen.Common;
-using SOLMETOR.Areas.MachineScreen.Elements;
 using SOLMETOR.Areas.MachineScreen.SelfProgressiveJackpot;
-using SOLMETOR.Controller.JackpotViewController;
 using SOLMETOR.Controllers.Slot;
 using SOLMETOR.Core.Extensions;
 using ReelsEngine.BaseGame;
@@ -21,21 +16,19 @@ using ReelsEngine.BaseGame.ReelNetAPI;
 using ReelsEngine.BaseGame.StateMachine;
 using ReelsEngine.BaseGame.StateMachine.States;
 using SF.Common;
-using SF.Common.Navigation;
 using SF.Common.Resources;
 using SF.Common.UI;
 using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Controllers.Events;
-using BRITEVEX.Machines.Networking.Convertors;
 using BRITEVEX.Machines.Networking.Model;
+using Bet = BRITEVEX.Machines.Bet;
 using BRITEVEX.Machines.Networking.Providers;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Login;
-using BRITEVEX.Shared.Scenes.SceneObjects.Common;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Utils;
 using Evtero;
@@ -44,7 +37,6 @@ using Evtero.Actions.Interval;
 using Evtero.Components;
 using Evtero.Scene.V2;
 using Evtero.Utils;
-using Evtero.Animation;
 
 namespace VDS.Areas.MachineScreen.Components.Jackpots
 {
@@ -232,7 +224,7 @@ namespace VDS.Areas.MachineScreen.Components.Jackpots
 
             // The welcome popup is shown only on a plain start. When the game resumes inside free
             // spins or a bonus, the fields are just refreshed for the current bet.
-            if(!curResponse.FreeSpins.Any() && !curResponse.IsBonus)
+            if(curResponse.FreeSpins.Count == 0 && !curResponse.IsBonus)
             {
                 // The fields stay hidden while the welcome popup is up, and come back once it
                 // closes or times out.

@@ -7,7 +7,6 @@ using BRITEVEX.Machines;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers;
 using BRITEVEX.Shared.RateUs;
 
 namespace VDS.Areas.MachineScreen.Slots.Game1039

@@ -1,6 +1,5 @@
 using System;
 using System.Threading.Tasks;
-using SOLMETOR.Slots.Infrastructure.Machine.Bars;
 using Evtero;
 using Evtero.Ext;
 using SF.Common;
@@ -8,6 +7,7 @@ using SF.Common.Controllers.Infra;
 using SF.Common.Screen;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.Model;
+using Bet = BRITEVEX.Machines.Bet;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Settings;

@@ -1,6 +1,5 @@
 using Evtero.Scene.V2;
 using ReelsEngine;
-using ReelsEngine.Data.Config;
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Reels;
 

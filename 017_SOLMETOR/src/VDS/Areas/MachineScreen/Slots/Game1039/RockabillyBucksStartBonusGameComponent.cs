@@ -3,12 +3,10 @@ using Core;
 using SF.Common;
 using SF.Common.UI;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Bar.Components;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Views.Overlays;
-using BRITEVEX.Shared.Controllers;
 using VDS.Areas.MachineScreen.Slots.Game1039.Bonus;
 
 namespace VDS.Areas.MachineScreen.Slots.Game1039
@@ -39,7 +37,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1039
         {
             // The controller is configured before it is shown: game id, restore flag, canvas,
             // view, sounds, chosen room and progressive jackpots from the current bonus response.
-            return _controllerContext.CreateAndAddController<BonusGame1039Controller, double>(this, _controllerContext,
+            return this.CreateAndAddController<BonusGame1039Controller, double>(_controllerContext,
                 _loadingOverlayFactory, c =>
                 {
                     c.GameId = GameId;

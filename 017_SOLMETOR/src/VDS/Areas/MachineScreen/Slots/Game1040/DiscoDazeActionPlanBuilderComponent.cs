@@ -1,6 +1,5 @@
 using SOLMETOR.Areas.Machine.Components;
 using ReelsEngine.BaseGame;
-using SOLMETOR.Areas.Machine.Config;
 using SOLMETOR.Areas.Machine.Reels;
 using Evtero.Scene.V2;
 using BRITEVEX.Machines;

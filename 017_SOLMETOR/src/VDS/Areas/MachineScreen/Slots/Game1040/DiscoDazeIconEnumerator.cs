@@ -1,4 +1,3 @@
-using Evtero.Rand.Encom;
 using SOLMETOR.Areas.Machine.Reels;
 using System;
 using System.Collections.Generic;

@@ -1,6 +1,5 @@
 using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Areas.Machine.Components.Infra;
-using ReelsEngine.Engines;
 using SOLMETOR.Areas.Machine.Reels;
 using ReelsEngine;
 

@@ -16,13 +16,13 @@ using SF.Common.Utils;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
+using Bet = BRITEVEX.Machines.Bet;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Login;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Utils;
 using VDS.Areas.MachineScreen.Components.Jackpots;
-using VDS.Common;
 
 namespace VDS.Areas.MachineScreen.Slots.Game1040
 {
@@ -302,7 +302,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040
                                 () => { _betManager.SetBet(maximumBet.Id); ChangeInitialReels(0); popup.DoClose(Unit.Nothing); });
             }
 
-            var genericContext = new ViewContext.GenericShowingBehaviorWithFadeOutTask
+            var genericContext = new SF.Common.UI.ViewContext.GenericShowingBehaviorWithFadeOutTask
             {
                 FadeOutTask = async () =>
                 {

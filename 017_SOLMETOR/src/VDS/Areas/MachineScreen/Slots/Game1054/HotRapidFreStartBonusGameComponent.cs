@@ -4,26 +4,19 @@ namespace VDS.Areas.MachineScreen.Slots.Game1054
 	using SOLMETOR.Areas.Machine;
 	using SOLMETOR.Areas.Machine.Components;
 	using SOLMETOR.Areas.MachineScreen.Slots.Game1054.Bonus;
-	using SOLMETOR.Core.PrimalSpace.Bonus;
 	using SOLMETOR.Slots.Core;
 	using SOLMETOR.Slots.Game1003;
-	using Evtero.Net;
 	using ReelsEngine;
 	using ReelsEngine.BaseGame.StateMachine.States;
 	using SF.Common;
 	using SF.Common.Controllers.Infra;
-	using SF.Managers.ViewManagement.Manager;
 	using BRITEVEX.Machines;
 	using BRITEVEX.Machines.Networking;
 	using BRITEVEX.Machines.Networking.API;
-	using BRITEVEX.Machines.Networking.HotspotTime;
 	using BRITEVEX.Machines.Networking.Model;
 	using BRITEVEX.Shared;
 	using BRITEVEX.Shared.Common;
-	using BRITEVEX.Shared.Common.Math;
 	using BRITEVEX.Shared.Common.Views.Overlays;
-	using BRITEVEX.Shared.Views.Machine.Core;
-	using BRITEVEX.Shared.Win;
 
 	/// <summary>
 	/// Start bonus game step

@@ -1,5 +1,4 @@
 using System;
-using Evtero.Content.Description;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons
 {

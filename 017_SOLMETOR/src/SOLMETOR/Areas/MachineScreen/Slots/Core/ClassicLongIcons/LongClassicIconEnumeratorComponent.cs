@@ -6,7 +6,6 @@ using BRITEVEX.Machines.Networking.Model;
 using ReelsEngine;
 using Evtero;
 using Evtero.Models;
-using Evtero.Scene.V2.SceneReaders;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons {
     /// <summary>

@@ -4,7 +4,6 @@ using ReelsEngine.BaseGame;
 using ReelsEngine.BaseGame.StateMachine;
 using ReelsEngine.BaseGame.StateMachine.States;
 
-using GameplayStateMachine = ReelsEngine.BaseGame.StateMachine.BaseGameplayStateMachine;
 using GSM = ReelsEngine.BaseGame.StateMachine;
 using BRITEVEX.Machines.Networking.Model;
 using ReelsEngine.BaseGame.StateMachine.Transitions;

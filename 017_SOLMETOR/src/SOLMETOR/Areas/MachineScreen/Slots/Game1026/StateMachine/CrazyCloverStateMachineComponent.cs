@@ -2,14 +2,12 @@ using SOLMETOR.Areas.Machine.Components;
 using SOLMETOR.Controllers.Slot;
 using Evtero;
 using ReelsEngine.BaseGame.StateMachine;
-using SM;
 using BRITEVEX.Machines;
 using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
-using SOLMETOR.Controllers.Slot.Events;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1026.StateMachine
 {

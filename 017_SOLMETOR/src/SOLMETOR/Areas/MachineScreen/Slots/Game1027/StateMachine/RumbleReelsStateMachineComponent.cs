@@ -8,15 +8,7 @@ using BRITEVEX.Machines.Networking.API;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Logger;
 using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.ErrorHandling;
-using BRITEVEX.Shared.ErrorHandling.ExecutionErrorsHandling;
-using BRITEVEX.Shared.Facebook;
-using BRITEVEX.Shared.Facebook.Model;
-using BRITEVEX.Shared.Utility;
-using SM.Payouts;
-using BRITEVEX.Shared.Common.Exceptions;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027.StateMachine
 {

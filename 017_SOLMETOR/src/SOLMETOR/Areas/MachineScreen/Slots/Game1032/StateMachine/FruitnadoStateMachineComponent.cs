@@ -1,5 +1,4 @@
 using SOLMETOR.Areas.Machine.Components;
-using SOLMETOR.Areas.Machine.StateMachine;
 using SOLMETOR.Controllers.Slot;
 using Evtero;
 using BRITEVEX.Machines;

@@ -3,10 +3,9 @@ using System.Collections.Generic;
 using Evtero;
 using Evtero.Entities;
 using Evtero.Utils;
-using Evtero.Utils.Tweeners;
+using static Evtero.Utils.Tweeners;
 using ReelsEngine;
 using ReelsEngine.Components;
-using ReelsEngine.Extensions;
 using ReelsEngine.Systems;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032.Systems
@@ -22,7 +21,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032.Systems
         private readonly InternalReelsConfig config;
         private readonly IIconEnumerator iconEnumerator;
         private readonly Index velocityIndex;
-        private readonly SOLMETOR.Areas.MachineScreen.Slots.Game1027.RumbleReelsIntegrationHelper integrationHelper;
+        private readonly IntegrationHelper integrationHelper;
         /// <summary>
         /// Per-reel braking time in frames. 0 means "not yet worked out for this stop".
         /// </summary>
@@ -36,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032.Systems
         {
             this.config = config;
             this.iconEnumerator = iconEnumerator;
-            integrationHelper = new SOLMETOR.Areas.MachineScreen.Slots.Game1027.RumbleReelsIntegrationHelper();
+            integrationHelper = new IntegrationHelper();
 
             // integratedDest[i] is the area under reel i's unit stop easing curve, taken at fine
             // precision. Dividing a distance by it gives the number of frames needed to cover that

@@ -7,7 +7,6 @@ using Evtero.Utils;
 using ReelsEngine;
 using ReelsEngine.Components;
 using ReelsEngine.Systems;
-using ReelsEngine.Extensions;
 using SOLMETOR.Areas.MachineScreen.Slots.Game1032.Components;
 using ComponentNames = SOLMETOR.Areas.MachineScreen.Slots.Game1032.Components.ComponentNames;
 

@@ -2,8 +2,6 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
 {
     using System;
     using System.Threading.Tasks;
-    using SOLMETOR.Areas.GameSoundsDispatcher;
-    using SOLMETOR.Areas.MachineScreen.Slots.Game1118.Bonus;
     using SOLMETOR.Controllers.Events;
     using SOLMETOR.Core.RotatingSectors;
     using SOLMETOR.Slots.Core;
@@ -14,10 +12,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
     using Evtero.Events;
     using Evtero.Fsm;
     using Evtero.Scene.V2;
-    using Points.Tools;
     using SF.Common;
     using SF.Common.Controllers.Infra;
-    using SF.Common.Panels;
     using SF.Common.Resources;
     using SF.Common.Screen;
     using SF.Common.Utils;
@@ -70,8 +66,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             var aspectString = _screenSettings.ScreenRatio.AsAspectString();
 
             _cmp = _gameContentProvider.GameContentManagers(GameId);
-            _bonusScene = _cmp[BonusContentFolder].Load<SceneObject>("sceneBonus@.object".Replace(Tokens.AspectRatio, aspectString));
-            _iconsScene = _cmp[BonusContentFolder].Load<SceneObject>("sceneIcons.object");
+            _bonusScene = _cmp["bonus"].Load<SceneObject>("sceneBonus@.object".Replace("@", aspectString));
+            _iconsScene = _cmp["bonus"].Load<SceneObject>("sceneIcons.object");
 
             _bonusScene.Initialize();
             _iconsScene.Initialize();
@@ -300,9 +296,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             };
 
             await pupupContainer.WaitForAnimationComplete("play");
-            // Removed with Finalize, not Dispose, when the play animation finishes or a touch ends
-            // it.
-            Canvas.RemoveChild(popup, ComponentRemoveMode.Finalize);
+            // Removed and disposed when the play animation finishes or a touch ends it.
+            Canvas.RemoveChild(popup, ComponentRemoveMode.Dispose);
         }
 
     }

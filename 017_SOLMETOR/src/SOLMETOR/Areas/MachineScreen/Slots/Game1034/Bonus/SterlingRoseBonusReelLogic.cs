@@ -7,7 +7,6 @@ using SOLMETOR.Core.RotatingSectors;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using SF.Common.Timer;
 using SF.Common.Utils;
 
 namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
@@ -76,6 +75,24 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             Initialize();
         }
 
+        /// <summary>
+        /// The middle sector is the centre one of the sectors found in the reel container.
+        /// </summary>
+        public SterlingRoseBonusReelLogic(SceneObject reelContainer, SceneObject iconsContainer)
+            : this(reelContainer, iconsContainer, CountSectors(reelContainer) / 2)
+        {
+        }
+
+        private static int CountSectors(SceneObject reelContainer)
+        {
+            var count = 0;
+            while (reelContainer.FindById<SceneObject>(SectorName + count) != null)
+            {
+                count++;
+            }
+            return count;
+        }
+
         public void Start(RotatingSectorsSettings settings)
         {
             if (_started)
@@ -94,7 +111,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
         /// </summary>
         public Task WaitUntilStop(int stopIconId)
         {
-            var taskCompletionSource = new Nito.AsyncEx.TaskCompletionSource();
+            var taskCompletionSource = new System.Threading.Tasks.TaskCompletionSource();
             Stop(stopIconId);
 
             Action onStop = null;

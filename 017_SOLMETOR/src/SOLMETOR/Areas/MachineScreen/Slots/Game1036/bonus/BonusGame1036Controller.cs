@@ -7,7 +7,6 @@ using SF.Common.Controllers.Infra;
 using Evtero;
 using Evtero.Ext;
 using Evtero.Scene.V2;
-using SF.Common.Assets;
 using SF.Common.Controllers;
 using SF.Common.Resources;
 using SF.Common.Screen;
@@ -17,7 +16,6 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common;
-using BRITEVEX.Shared.Common.Extensions;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.Utils;
@@ -112,7 +110,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
             }
             finally
             {
-                Complete();
+                Complete(0);
             }
         }
 

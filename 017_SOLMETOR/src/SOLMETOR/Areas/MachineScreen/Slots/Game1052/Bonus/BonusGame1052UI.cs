@@ -7,7 +7,6 @@ using VDS.Areas.MachineScreen.Slots.Game1040.Bonus;
 
 using SF.Common.Utils;
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Controllers.Game;
 
 using Evtero.Ext;
 using Evtero.Scene.V2;

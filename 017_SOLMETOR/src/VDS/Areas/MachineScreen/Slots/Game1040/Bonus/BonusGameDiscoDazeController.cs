@@ -15,21 +15,15 @@ using Newtonsoft.Json;
 
 using Nito.AsyncEx;
 
-using SF.Api.Model.Infra;
 using SF.Common.Controllers.Infra;
 using SF.Common.Resources;
-using SF.Common.Reward;
 using SF.Common.Screen;
 using SF.Common.Utils;
 
-using SlotMachine.Areas.MachineScreen.Lobby.Utils;
 
 using VDS.Areas.MachineScreen.Components.Jackpots;
-using VDS.Areas.MachineScreen.Slots.Game1040.Reward;
 
 using BRITEVEX.Machines;
-using BRITEVEX.Machines.Controllers.Configurations;
-using BRITEVEX.Machines.Plugins.Reward;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
@@ -158,7 +152,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040.Bonus
         {
             SoundsLogic.StopAll();
             // Detaches the bonus scene without disposing it; disposal happens in OnDispose.
-            Canvas.RemoveChild(RootSceneObject, ComponentRemoveMode.None);
+            Canvas.RemoveChild(RootSceneObject, ComponentRemoveMode.Remove);
             base.OnStop();
         }
 
@@ -536,7 +530,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040.Bonus
                 }
                 else
                 {
-                    var taskSource = new Nito.AsyncEx.TaskCompletionSource();
+                    var taskSource = new System.Threading.Tasks.TaskCompletionSource();
                     popUp.IsTouchable = true;
                     popUp.TouchableArea = new Rectangle(0, 0, popUp.Size.Width, popUp.Size.Height);
                     // Either a touch on the popup or the end of the outro sound completes the

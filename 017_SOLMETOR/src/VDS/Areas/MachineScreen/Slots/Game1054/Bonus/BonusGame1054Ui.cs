@@ -4,7 +4,6 @@ namespace VDS.Areas.MachineScreen.Slots.Game1054.Bonus
     using System.Threading.Tasks;
     using SOLMETOR.Areas.MachineScreen.Slots.Game1054.Bonus;
     using SOLMETOR.Core.RotatingSectors;
-    using SOLMETOR.Slots.Res.Game1003;
     using Evtero.Scene.V2;
     using SF.Common.Utils;
     using VDS.Areas.MachineScreen.Slots.Game1040.Bonus;

@@ -1,0 +1,13 @@
+using SF.Common.UI;
+
+namespace Ext.events.christmas.Lobby0
+{
+	/// <summary>
+	/// Christmas theme 0 of the lobby: its scene's children replace the same-id children of
+	/// UI.Lobby.Lobby (see EventThemeService).
+	/// </summary>
+	[SceneResource("Ext/events/christmas/Lobby0/sceneLobby@.object")]
+	public class Lobby
+	{
+	}
+}

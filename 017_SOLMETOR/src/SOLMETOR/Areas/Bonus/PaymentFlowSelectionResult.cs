@@ -1,0 +1,10 @@
+namespace SOLMETOR.Areas.Bonus
+{
+    public enum PaymentFlowSelectionResult
+    {
+        None,
+        Success,
+        Decline,
+        Error
+    }
+}

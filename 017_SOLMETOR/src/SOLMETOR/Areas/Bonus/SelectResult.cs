@@ -1,0 +1,9 @@
+namespace SOLMETOR.Areas.Bonus
+{
+    public enum SelectResult
+    {
+        None,
+        Buy,
+        Close
+    }
+}

@@ -1,0 +1,10 @@
+namespace SOLMETOR.Areas.LikeUs
+{
+	public enum LikeUsResult
+	{
+		None,
+		Close,
+		Like,
+		AlreadyLiked
+	}
+}

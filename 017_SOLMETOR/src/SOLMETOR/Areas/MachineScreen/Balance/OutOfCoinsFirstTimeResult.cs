@@ -1,0 +1,8 @@
+namespace SOLMETOR.Areas.MachineScreen.Balance
+{
+    public enum OutOfCoinsFirstTimeResult
+    {
+        Close,
+        GoToLobby
+    }
+}

@@ -1,0 +1,9 @@
+namespace SOLMETOR.Areas.MachineScreen.LevelUp
+{
+    public enum AquireFriendPermissionPopupMode
+    {
+        Friends,
+        LevelUp,
+        Email
+    }
+}

@@ -1,0 +1,8 @@
+namespace SOLMETOR.Areas.MachineScreen.UnlockedNewRoom
+{
+    public enum HandleRoomUnlockedControllerMode
+    {
+        Room,
+        Machine
+    }
+}

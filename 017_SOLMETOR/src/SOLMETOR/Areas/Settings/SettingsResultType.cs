@@ -1,0 +1,9 @@
+namespace SOLMETOR.Areas.Settings
+{
+	public enum SettingsResultType
+	{
+		None,
+		PaymentPpagePopup,
+		InvitePopup
+	}
+}
