@@ -3,6 +3,7 @@ using System.Diagnostics;
 using Android.App;
 using Android.Content;
 using Android.OS;
+using Activity = Android.App.Activity;
 	using Evtero;
 
 namespace BRITEVEX.Android.Common

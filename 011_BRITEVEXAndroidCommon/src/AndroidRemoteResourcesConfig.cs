@@ -1,4 +1,3 @@
-using SF.Common.Statistics;
 using BRITEVEX.Shared.RemoteResources;
 
 namespace BRITEVEX.Android.Common

@@ -10,6 +10,8 @@ using BRITEVEX.Shared.Settings;
 	using Core.Settings;
 	using Core.Storage;
 	using Environment = System.Environment;
+	using Activity = Android.App.Activity;
+	using BRITEVEX.Arena;
 
 	namespace BRITEVEX.Android.Common
 {
@@ -198,7 +200,7 @@ using BRITEVEX.Shared.Settings;
                 case "SA_CH" :
                     // The _CH variants map to the same login mode. Any other value leaves the last
                     // login type unchanged.
-                    appSettings.LastLoginType.Value = Communicator.Core.LoginMode.StaticAccount;
+                    appSettings.LastLoginType.Value = Communicator.Core.LoginMode.Standalone;
                     break;
                 case "FB" :
                 case "FB_CH" :

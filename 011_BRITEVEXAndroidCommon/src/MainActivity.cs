@@ -56,7 +56,7 @@ namespace BRITEVEX.Android.Common
 
         public AndroidEventAggregator EventAggregator { get; private set; }
 
-        protected AndroidBootstrapperBase Bootstrapper { get { return _bootstrapper; } }
+        protected AndroidBootstrapperBase Bootstrapper { get { return _bootstrapper; } set { _bootstrapper = value; } }
 
         #endregion
 
@@ -197,7 +197,7 @@ namespace BRITEVEX.Android.Common
         protected void InitListeners()
         {
             // Must run after _game is set, since the subscription below dereferences it.
-            Guard.Initialize(Platform.GameThreadEnvironment);
+            Guard.Initialize(_game.Platform.GameThreadEnvironment);
 
             _game.EventAggregator.Launched.Subscribe(_ => OnGameLaunched());
         }

@@ -19,17 +19,17 @@ namespace BRITEVEX.Android
 
 		public override ClientType StandaloneClientType
 		{
-			get { return ClientType.AndroidGooglePlayVDS; }
+			get { return ClientType.AndroidGoogleStandalone; }
 		}
 
 		public override ClientType SocialNetworkClientType
 		{
-			get { return ClientType.AndroidGooglePlayFbVDS; }
+			get { return ClientType.AndroidGoogle; }
 		}
 
 		public override ServerPlatformType ServerPlatformType
 		{
-			get { return ServerPlatformType.Google; }
+			get { return ServerPlatformType.AndroidGoogle; }
 		}
 
 		public override string ServerPlatformName
@@ -48,7 +48,7 @@ namespace BRITEVEX.Android
 
 		public override PaymentMethods PaymentMethod
 		{
-			get { return PaymentMethods.GooglePlay_VDS; }
+			get { return PaymentMethods.GooglePlayMarket; }
 		}
 
 		public override string VendorType

@@ -1,5 +1,6 @@
 using Android.Content;
 using System.Collections.Generic;
+using Core.Http;
 
 namespace BRITEVEX.Android
 {

@@ -4,7 +4,7 @@ using Android.Content;
 using Android.Hardware;
 using Android.Runtime;
 using Evtero;
-using SF.Common.Sensors;
+using Core.Device.Sensors;
 using BRITEVEX.Shared;
 using XLog;
 

@@ -3,7 +3,7 @@ namespace BRITEVEX.Android.Common.Sensors
     using System;
     using global::Android.Hardware;
     using Evtero;
-    using SF.Common.Sensors;
+    using Core.Device.Sensors;
     using BRITEVEX.Shared;
     using BRITEVEX.Shared.Utils;
 
@@ -73,6 +73,11 @@ namespace BRITEVEX.Android.Common.Sensors
         /// <para> Triggered when the accelerometer value has changed. </para>
         /// </summary>
         public event Action<AccelerometerReading> CurrentValueChanged;
+
+        public bool IsSupported
+        {
+            get { return _accelerometer != null; }
+        }
 
         /// <summary>
         /// <para> Starts listening for accelerometer updates. </para>

@@ -18,7 +18,7 @@ namespace SOLMETOR
     using BRITEVEX.Arena.Init;
     using BRITEVEX.Shared;
 
-    public class ClassicVegasSlotsGame : RenvatraGame
+    public partial class ClassicVegasSlotsGame : RenvatraGame
     {
         private ControllerBase _rootController;
 

@@ -26,6 +26,7 @@ namespace Evtero.Platform.Null
 		private readonly NullSoftInput _softInput = new NullSoftInput ();
 		private readonly NullInclenometr _inclenometr;
 		private readonly IVideoDecoderProvider _videoDecoderProvider = new DefaultVideoDecoderProvider (5 * 1024);
+		private readonly IImageProvider _imageProvider = new NullImageProvider ();
 
 		public NullPlatform (PlatformOptions options, string root, DisplayMode displayMode)
 		{
@@ -57,13 +58,15 @@ namespace Evtero.Platform.Null
 		public IAccelerometer Accelerometer { get; private set; }
 
 		/// <summary>
-		/// The engine's own video decoders, as callers ask the platform for them; for the other
-		/// media the engine's default providers are used.
+		/// The engine's own video and image decoders, as callers ask the platform for them (a PNG
+		/// taken at its size only); for the other media the engine's default providers are used.
 		/// </summary>
 		public object GetMediaProvider (Type type)
 		{
 			if (type == typeof (IVideoDecoderProvider))
 				return _videoDecoderProvider;
+			if (type == typeof (IImageProvider))
+				return _imageProvider;
 			return null;
 		}
 

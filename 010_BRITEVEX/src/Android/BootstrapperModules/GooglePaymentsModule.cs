@@ -47,15 +47,15 @@ namespace BRITEVEX.Android.BootstrapperModules
 				.As<IPurchaseService<GooglePlayPurchase, PaymentExtra>>()
 				.SingleInstance();
 
-			// Payment services are created once per Game lifetime scope and dropped with it;
+			// Payment services are created once per Authenticated lifetime scope and dropped with it;
 			// resolving them outside that scope throws.
 			builder.RegisterType<PaymentService<GooglePlayPurchase, PaymentExtra>>()
 				.As<IPaymentService<PaymentExtra>>().As<IPaymentService>()
-				.InstancePerMatchingLifetimeScope(GameScope.Game);
+				.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			builder.RegisterType<PaymentFactory<GooglePlayPurchase>>()
 				.As<IPaymentFactory<GooglePlayPurchase, PaymentExtra>>()
-				.InstancePerMatchingLifetimeScope(GameScope.Game);
+				.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			// Each user gets a storage folder "Payments_<UserId>", so purchases are never shared
 			// across accounts on the same device.
@@ -66,11 +66,11 @@ namespace BRITEVEX.Android.BootstrapperModules
 							ctx.ResolveNamed<IDirectory>("GameDirectory")
 							   .Subdirectory("Payments_" + ctx.Resolve<GameSession>().Session.UserId)))))
 				.As<IPaymentStorage<GooglePlayPurchase, PaymentExtra>>()
-				.InstancePerMatchingLifetimeScope(GameScope.Game);
+				.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			builder.RegisterType<PaymentVerifier<GooglePlayPurchase>>()
 				.As<IPaymentVerifier<GooglePlayPurchase, PaymentExtra>>()
-				.InstancePerMatchingLifetimeScope(GameScope.Game);
+				.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 		}
 	}
 }

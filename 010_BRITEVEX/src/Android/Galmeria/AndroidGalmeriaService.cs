@@ -245,7 +245,7 @@ namespace BRITEVEX.Android.Galmeria
 			{
 				try
 				{
-					var alias = Galmeria.GalmeriaService.SetDeviceAlias(userId);
+					var alias = Galmeria.Api.Alias.GalmeriaAliasAPI.Instance.SetDeviceAlias(userId);
 
 					NotificationCustomFields.UpdateInfo(userInfo, loyalty, userId, _deviceInfo.ApplicationVersion);
 					var dictionaryKeys = NotificationCustomFields.StringKeys;
@@ -526,10 +526,10 @@ namespace BRITEVEX.Android.Galmeria
 			bool result = true;
 
 			if (tagsToAdd.Length > 0)
-				result &= Galmeria.GalmeriaService.AddTagsToDevice(new System.Collections.Generic.List<string>(tagsToAdd));
+				result &= Galmeria.Api.Tags.GalmeriaTagsAPI.Instance.AddTagsToDevice(new System.Collections.Generic.List<string>(tagsToAdd));
 
 			if (tagsToRemove.Length > 0)
-				result &= Galmeria.GalmeriaService.RemoveTagsFromDevice(new System.Collections.Generic.List<string>(tagsToRemove));
+				result &= Galmeria.Api.Tags.GalmeriaTagsAPI.Instance.RemoveTagsFromDevice(new System.Collections.Generic.List<string>(tagsToRemove));
 
 			return result;
 		}

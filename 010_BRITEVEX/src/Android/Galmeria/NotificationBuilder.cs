@@ -6,6 +6,7 @@ using Android.Media;
 using Android.OS;
 using Android.Support.V4.App;
 using Android.Util;
+using Android.Widget;
 using Com.Galmeria;
 using Com.Galmeria.Push.Notificationqueue;
 using Com.Galmeria.Utils;
@@ -83,6 +84,45 @@ namespace BRITEVEX.Android.Galmeria
 				notification.Defaults |= NotificationDefaults.Vibrate;
 			}
 			fireNotification (id, service, notification);
+		}
+	
+		/// <summary>
+		/// Shows the push in the app's own layout; the typeface suffix ("" or "_white") picks the
+		/// layout and its views.
+		/// </summary>
+		public static void SendCustomNotification (long id, string title, string description, string tickerText, string soundResource, Intent intent, string typeface)
+		{
+			var appContext = GalmeriaManager.GetmContext ();
+			var resources = appContext.Resources;
+			var packageName = appContext.PackageName;
+			long when = JavaSystem.CurrentTimeMillis ();
+
+			intent.SetAction (Java.Lang.Long.ToString (when));
+			intent.PutExtra("OPENED_FROM_NOTIFICATION", true);
+			PendingIntent activity = PendingIntent.GetActivity (appContext, (int)id, intent, PendingIntentFlags.UpdateCurrent);
+
+			var views = new RemoteViews (packageName, resources.GetIdentifier ("galmeria_default_custom_push" + typeface, "layout", packageName));
+			views.SetTextViewText (resources.GetIdentifier ("galmeria_default_push_subject" + typeface, "id", packageName), title);
+			views.SetTextViewText (resources.GetIdentifier ("galmeria_default_push_message" + typeface, "id", packageName), GalmeriaUtils.CheckForDynamicText (description));
+			views.SetTextViewText (resources.GetIdentifier ("galmeria_default_push_hour" + typeface, "id", packageName), DateTime.Now.ToShortTimeString ());
+
+			var builder = new NotificationCompat.Builder (appContext).SetWhen (when).SetSmallIcon (resources.GetIdentifier ("icon_white", "drawable", packageName)).SetContent (views).SetTicker (tickerText ?? title).SetAutoCancel (true).SetContentIntent (activity);
+			if (GalmeriaManager.SoundEnabled && !string.IsNullOrEmpty (soundResource))
+			{
+				soundResource = soundResource.ToLowerInvariant ();
+				if (soundResource.Contains ("."))
+				{
+					soundResource = soundResource.Substring (0, soundResource.LastIndexOf ('.'));
+				}
+				builder.SetSound (global::Android.Net.Uri.Parse (string.Format ("android.resource://{0}/raw/{1}", packageName, soundResource)));
+			}
+
+			var notification = builder.Build ();
+			if (GalmeriaManager.VibrateEnabled)
+			{
+				notification.Defaults |= NotificationDefaults.Vibrate;
+			}
+			fireNotification (id, (NotificationManager)appContext.GetSystemService (Context.NotificationService), notification);
 		}
 	
 		/// <summary>

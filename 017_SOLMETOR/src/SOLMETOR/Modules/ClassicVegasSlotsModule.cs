@@ -8,6 +8,7 @@ using SOLMETOR.LobbyScreen;
 using SOLMETOR.UI;
 using DynamicConfig;
 using SF.Common.UI;
+using BRITEVEX.Arena.Arena.AgeGate;
 using BRITEVEX.Arena.Load;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Common.Model;
@@ -50,23 +51,24 @@ namespace SOLMETOR.Modules
 
 			// The container will not dispose this controller; its owner must.
 			builder.RegisterType<SOLMETORShareGiftController>().As<ShareGiftController>().ExternallyOwned();
+			builder.RegisterType<SOLMETORAgeGateController>().As<AgeGateControllerBase>().ExternallyOwned();
 
-			// These resolve once per lifetime scope tagged GameScope.Game and fail to resolve
+			// These resolve once per lifetime scope tagged GameScope.Authenticated and fail to resolve
 			// outside one.
-			builder.RegisterType<BannerFactory>().InstancePerMatchingLifetimeScope(GameScope.Game);
+			builder.RegisterType<BannerFactory>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 			// Registered both as AppSettings and as itself, but without SingleInstance, so each
 			// resolve builds a new instance.
 			builder.RegisterType<ClassicAppSettings>().As<AppSettings>().AsSelf();
 
-			builder.RegisterType<FeatureWidget>().InstancePerMatchingLifetimeScope(GameScope.Game);
+			builder.RegisterType<FeatureWidget>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 			builder.RegisterType<ClassicExecutionStrategies>();
 
 			builder.RegisterType<UpdatePiggyCommand>().As<IPiggyUpdater>();
-			builder.RegisterType<PiggyTopPanelController>().InstancePerMatchingLifetimeScope(GameScope.Game);
-			builder.RegisterType<TooltipNotificationController>().InstancePerMatchingLifetimeScope(GameScope.Game);
+			builder.RegisterType<PiggyTopPanelController>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+			builder.RegisterType<TooltipNotificationController>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 			// Registered twice: once as itself and once below as ICustomSoundModel. The two
-			// registrations give separate instances within a game scope.
-			builder.RegisterType<LobbyCustomBgSound>().InstancePerMatchingLifetimeScope(GameScope.Game);
+			// registrations give separate instances within an authenticated scope.
+			builder.RegisterType<LobbyCustomBgSound>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
 			//Cooldown
 			builder.Register(c =>
@@ -91,7 +93,7 @@ namespace SOLMETOR.Modules
 				return settings;
 			});
 
-			builder.RegisterType<LobbyCustomBgSound>().As<ICustomSoundModel<LobbySound>>().InstancePerMatchingLifetimeScope(GameScope.Game);
+			builder.RegisterType<LobbyCustomBgSound>().As<ICustomSoundModel<LobbySound>>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 		}
 	}
 }
