@@ -129,7 +129,7 @@ namespace Game.Tests.App
         [Fact]
         public void TheLauncherActivityCreatesTheGameWhoseContainerHoldsWhatTheFirstScreensNeed()
         {
-            Evtero.Game game = null;
+            global::Evtero.Game game = null;
             object[] resolved = null;
             string filesDir = null, settingsDir = null;
             RunApp(new Intent(Intent.ActionMain), app =>
@@ -141,7 +141,7 @@ namespace Game.Tests.App
                 }
                 filesDir = app.Activity.FilesDir.AbsolutePath;
                 settingsDir = container.ResolveNamed<IDirectory>("SettingsDirectory").Path;
-                game = container.Resolve<Evtero.Game>();
+                game = container.Resolve<global::Evtero.Game>();
                 using (var scope = container.BeginLifetimeScope())
                 {
                     resolved = new object[]
