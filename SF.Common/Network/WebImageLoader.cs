@@ -23,18 +23,33 @@ namespace SF.Common.Network
             _client = new HttpClient();
         }
 
+        /// <summary>
+        /// Null when there is no address or the download fails.
+        /// </summary>
         public async Task<Stream> Load(string url, CancellationToken token = default, bool useCache = true)
         {
             byte[] data;
+            if (string.IsNullOrEmpty(url))
+            {
+                return null;
+            }
             if (useCache && _cache.TryGetValue(url, out data))
             {
                 return new MemoryStream(data, false);
             }
             Log.Debug("Loading '{0}'", url);
-            using (var response = await _client.GetAsync(url, token).ConfigureAwait(false))
+            try
             {
-                response.EnsureSuccessStatusCode();
-                data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                using (var response = await _client.GetAsync(url, token).ConfigureAwait(false))
+                {
+                    response.EnsureSuccessStatusCode();
+                    data = await response.Content.ReadAsByteArrayAsync().ConfigureAwait(false);
+                }
+            }
+            catch (Exception ex)
+            {
+                Log.Warn("Unable to load '{0}': {1}", url, ex.Message);
+                return null;
             }
             _cache[url] = data;
             return new MemoryStream(data, false);

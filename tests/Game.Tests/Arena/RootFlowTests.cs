@@ -1,0 +1,273 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+using System.Threading;
+using System.Threading.Tasks;
+using Autofac;
+using Android.App;
+using Android.Content;
+using Android.Runtime;
+using BRITEVEX.Android;
+using BRITEVEX.Android.Common;
+using BRITEVEX.Arena;
+using BRITEVEX.Arena.Arena.AgeGate;
+using BRITEVEX.Arena.Game;
+using BRITEVEX.Arena.Login.UI;
+using BRITEVEX.Shared;
+using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Payments.Controller;
+using BRITEVEX.Shared.Payments.Service;
+using SF.Common.UI;
+using Evtero;
+using Evtero.Platform;
+using Evtero.Platform.Null;
+using Evtero.Scene.V2;
+using Evtero.Src.Utils;
+using SOLMETOR;
+using SOLMETOR.Areas.TopPanel.FeatureWidget;
+using SOLMETOR.LobbyScreen;
+using SOLMETOR.UI;
+using UI.Common;
+using XLog;
+using Xunit;
+
+namespace Game.Tests.Arena
+{
+    /// <summary>
+    /// The root controller's flow as the program runs it: the game with the launcher activity's
+    /// bootstrapper on the null platform, over the app's package with its stage config pointed at
+    /// the game server stand-in.
+    /// </summary>
+    [Collection("App start")]
+    public class RootFlowTests
+    {
+        /// <summary>
+        /// The game with a blank loading screen in place of the scene the package lacks.
+        /// </summary>
+        private sealed class FlowGame : ClassicVegasSlotsGame
+        {
+            public FlowGame(IPlatform platform, GoogleMainActivity activity) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
+            {
+            }
+
+            public override void RegisterGameModules(ContainerBuilder builder)
+            {
+                base.RegisterGameModules(builder);
+                builder.RegisterType<BlankLoadingUI>().As<ILoadingUI>();
+            }
+        }
+
+        private sealed class BlankLoadingUI : ILoadingUI
+        {
+            private readonly global::Evtero.Game _game;
+
+            public BlankLoadingUI(global::Evtero.Game game)
+            {
+                _game = game;
+            }
+
+            public Task<LoadingScreenContract> CreateAndInitializeLoadingScreen()
+            {
+                return Task.FromResult<LoadingScreenContract>(new BlankLoadingScreen(new SceneObject(_game)));
+            }
+
+            public Popup<bool> CreateAndInitialize_RenvatraUpdateAvailablePopupAsMandatory()
+            {
+                throw new NotSupportedException();
+            }
+        }
+
+        private sealed class BlankLoadingScreen : LoadingScreenContract
+        {
+            public BlankLoadingScreen(SceneObject root) : base(root, null)
+            {
+            }
+
+            public override void BackToLobbyLabel_ShowElement()
+            {
+            }
+
+            public override void SetProgress(bool visible, int progress)
+            {
+            }
+        }
+
+        private sealed class CreatedControllers : Target
+        {
+            public readonly List<string> Names = new List<string>();
+
+            public CreatedControllers() : base(null)
+            {
+            }
+
+            public override void Write(Entry entry, IFormatter formatter)
+            {
+                lock (Names)
+                {
+                    if (entry.Tag == "ControllerFactory" && entry.Message.StartsWith("Creating '"))
+                    {
+                        Names.Add(entry.Message.Split('\'')[1]);
+                    }
+                    else if (entry.Message != null && entry.Message.StartsWith("LoadController result "))
+                    {
+                        Names.Add(entry.Message);
+                    }
+                }
+            }
+
+            public override void Write(string content)
+            {
+            }
+        }
+
+        /// <summary>
+        /// Runs the app until onFrame answers true or the time is up, and gives the controllers
+        /// created on the way in their order.
+        /// </summary>
+        private static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame)
+        {
+            var root = Path.Combine(Path.GetTempPath(), "rootflow-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path.Combine(root, "assets"));
+            var package = Path.Combine(root, "assets", "solmetor-package.zip");
+            ZipFile.CreateFromDirectory(Path.Combine(ArenaKit.RepoRoot, "010_BRITEVEX/Assets/solmetor-package"), package);
+            using (var zip = ZipFile.Open(package, ZipArchiveMode.Update))
+            {
+                var entry = zip.GetEntry("DynamicConfig/Prod.yml");
+                string yml;
+                using (var reader = new StreamReader(entry.Open()))
+                {
+                    yml = reader.ReadToEnd().Replace("127.0.0.1:17014", "127.0.0.1:" + serverPort);
+                }
+                entry.Delete();
+                using (var writer = new StreamWriter(zip.CreateEntry("DynamicConfig/Prod.yml").Open()))
+                {
+                    writer.Write(yml);
+                }
+            }
+
+            var previous = SynchronizationContext.Current;
+            var looper = new ThreadSyncContext();
+            looper.AssignThread();
+            SynchronizationContext.SetSynchronizationContext(looper);
+            var created = new CreatedControllers();
+            try
+            {
+                var application = new GoogleApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
+                application.OnCreate();
+                LogManager.Default.Config.AddTarget(LogLevel.Trace, LogLevel.Fatal, created);
+                var apk = Path.Combine(AppContext.BaseDirectory, application.PackageName + ".apk");
+                if (!File.Exists(apk))
+                {
+                    using (var zip = ZipFile.Open(apk, ZipArchiveMode.Create))
+                    {
+                        zip.CreateEntryFromFile(package, "assets/solmetor-package.zip");
+                    }
+                }
+                if (Directory.Exists(application.FilesDir.AbsolutePath))
+                {
+                    Directory.Delete(application.FilesDir.AbsolutePath, true);
+                }
+
+                var activity = new GoogleMainActivity { Intent = new Intent(Intent.ActionMain) };
+                var instrumentation = new Instrumentation();
+                instrumentation.CallActivityOnCreate(activity, null);
+                instrumentation.CallActivityOnStart(activity);
+                instrumentation.CallActivityOnResume(activity);
+                using (var platform = new NullPlatform(activity.CreatePlatformOptions(), root, new DisplayMode(1280, 720, ScreenOrientation.LandscapeLeft, 8)))
+                using (var game = new FlowGame(platform, activity))
+                {
+                    Guard.Initialize(platform.GameThreadEnvironment);
+                    var started = DateTime.Now;
+                    var view = (NullGameView)platform.GameView;
+                    view.EndFrame += () =>
+                    {
+                        looper.Process();
+                        lock (created.Names)
+                        {
+                            if (onFrame(game, created.Names) || DateTime.Now - started > TimeSpan.FromSeconds(60))
+                            {
+                                view.Exit();
+                            }
+                        }
+                    };
+                    game.Run();
+                    instrumentation.CallActivityOnPause(activity);
+                    instrumentation.CallActivityOnStop(activity);
+                    instrumentation.CallActivityOnDestroy(activity);
+                }
+            }
+            finally
+            {
+                Guard.Initialize(null);
+                SynchronizationContext.SetSynchronizationContext(previous);
+                Directory.Delete(root, true);
+            }
+            return created.Names;
+        }
+
+        [Fact]
+        public void TheGamesAgeGateAndTheLobbyAndPaymentServicesResolveInTheSignedInScope()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                ILifetimeScope authScope = null;
+                object[] resolved = null;
+                AgeGateControllerBase gate = null;
+                var watching = false;
+                RunApp(server.Start(0), (game, names) =>
+                {
+                    if (!watching && game.Bootstrapper.Container != null)
+                    {
+                        watching = true;
+                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
+                        {
+                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
+                            {
+                                authScope = e.LifetimeScope;
+                            }
+                        };
+                    }
+                    if (!names.Contains("LoadController"))
+                    {
+                        return false;
+                    }
+                    resolved = new[]
+                    {
+                        typeof(PaymentFlow), typeof(PaymentPopups), typeof(BannerFactory), typeof(FeatureWidget),
+                        typeof(PiggyTopPanelController), typeof(TooltipNotificationController), typeof(ICustomSoundModel<LobbySound>)
+                    }.Select(authScope.Resolve).ToArray();
+                    gate = authScope.Resolve<AgeGateControllerBase>();
+                    return true;
+                });
+
+                Assert.All(resolved, Assert.NotNull);
+                Assert.IsType<SOLMETORAgeGateController>(gate);
+            }
+        }
+
+        [Fact]
+        public void InitAgeGateLoginAndLoadRunInOrderAndAFailedLoadReturnsToLogin()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                var steps = RunApp(server.Start(0), (game, names) =>
+                {
+                    if (names.Contains("LoadController"))
+                    {
+                        server.Stop();
+                    }
+                    return names.Count(n => n == "LoginController") == 2;
+                });
+
+                Assert.Equal(new[]
+                {
+                    "RootController", "InitializeController", "StageConfigurationController", "PostInitConfigurationController",
+                    "RemoteResourcesConfigurationController", "RemoteAssetsConfigurationController", "AgeGateControllerBase",
+                    "LoginController", "LoadController", "LoadController result ConnectionError", "LoginController"
+                }, steps);
+            }
+        }
+    }
+}
