@@ -67,10 +67,6 @@ namespace Evtero
 			get { return Y + Height; }
 		}
 
-		public Point Location {
-			get { return new Point (X, Y); }
-		}
-
 		public Vector2D Position {
 			get { return new Vector2D (X, Y); }
 		}

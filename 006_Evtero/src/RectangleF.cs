@@ -38,22 +38,6 @@ namespace Evtero
 			return new Rectangle ((int) X, (int) Y, (int) Width, (int) Height);
 		}
 
-		public float Left {
-			get { return X; }
-		}
-
-		public float Top {
-			get { return Y; }
-		}
-
-		public float Right {
-			get { return X + Width; }
-		}
-
-		public float Bottom {
-			get { return Y + Height; }
-		}
-
 		public override string ToString ()
 		{
 			return string.Format ("{{X:{0} Y:{1} Width:{2} Height:{3}}}", X, Y, Width, Height);

@@ -45,11 +45,6 @@ namespace Evtero
 			return (float) Math.Sqrt (X*X + Y*Y);
 		}
 
-		public float LengthSquared ()
-		{
-			return X*X + Y*Y;
-		}
-
 		public bool Equals (Vector2D other)
 		{
 			return X == other.X && Y == other.Y;
@@ -115,12 +110,6 @@ namespace Evtero
 		/// <summary>
 		/// A zero vector stays zero.
 		/// </summary>
-		public static Vector2D Normalize (Vector2D v)
-		{
-			Normalize (ref v, out v);
-			return v;
-		}
-
 		public static void Normalize (ref Vector2D v, out Vector2D res)
 		{
 			float length = v.Length ();

@@ -1,4 +1,3 @@
-using System;
 using System.Collections.Generic;
 using System.Threading.Tasks;
 
@@ -11,18 +10,9 @@ namespace InAppPurchases
         where TPurchase : Purchase
         where TExtra : class, new()
     {
-        /// <summary>
-        /// Raised for a purchase the store restores outside a Purchase call.
-        /// </summary>
-        event Action<TPurchase> PurchaseRestored;
-
-        PurchaseType PurchaseType { get; }
-
         bool CanMakePayments { get; }
 
         Task<bool> Initialize();
-
-        Task<bool> IsUnfulfilled(string productName);
 
         Task<IList<TPurchase>> GetPurchases(bool recovery);
 

@@ -51,11 +51,6 @@ namespace SF.Common.Utils
             return IgnoreException<AppException, T>(func, value);
         }
 
-        public Task ExecuteOnRecoverableException(Func<Task> func, Func<Task> handler)
-        {
-            return ExecuteOnException<AppException>(func, handler);
-        }
-
         public Task ExecuteOnRecoverableException(Func<Task> func, Action handler)
         {
             return ExecuteOnException<AppException>(func, () =>

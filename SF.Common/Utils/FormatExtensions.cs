@@ -39,11 +39,6 @@ namespace SF.Common.Utils
             return ((double)value).ToShortenedString(digits, format, shortForm, decimals);
         }
 
-        public static string ToShortenedString(this float value, int digits = 3, string format = null, bool shortForm = false, bool decimals = false)
-        {
-            return ((double)value).ToShortenedString(digits, format, shortForm, decimals);
-        }
-
         /// <summary>
         /// Seconds as minutes and seconds, e.g. 75 gives "01:15".
         /// </summary>

@@ -134,12 +134,6 @@ namespace Android.OS
 			_values [key] = new Java.Lang.Boolean (value);
 		}
 
-		public bool GetBoolean (string key, bool defaultValue)
-		{
-			var value = Get (key) as Java.Lang.Boolean;
-			return value == null ? defaultValue : value.BooleanValue ();
-		}
-
 		public void PutDouble (string key, double value)
 		{
 			_values [key] = new Java.Lang.Double (value);

@@ -53,11 +53,6 @@ namespace Android.Util
 			return WriteLine (LogPriority.Info, tag, msg);
 		}
 
-		public static int Info (string tag, string format, params object[] args)
-		{
-			return Info (tag, string.Format (format, args));
-		}
-
 		public static int Warn (string tag, string msg)
 		{
 			return WriteLine (LogPriority.Warn, tag, msg);

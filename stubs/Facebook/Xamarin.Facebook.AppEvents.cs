@@ -1,6 +1,5 @@
 // Stand-in for the Facebook SDK v4 Xamarin binding (Xamarin.Facebook.AppEvents), which no registry
-// serves. App events are kept in the logger; nothing leaves this machine.
-using System.Collections.Generic;
+// serves. App events go nowhere.
 using Android.Content;
 using Android.OS;
 using Java.Math;
@@ -19,20 +18,8 @@ namespace Xamarin.Facebook.AppEvents
 
 	public class AppEventsLogger : Java.Lang.Object
 	{
-		readonly List<string> _events = new List<string> ();
-
 		AppEventsLogger ()
 		{
-		}
-
-		/// <summary>
-		/// The names of the events logged so far, in order.
-		/// </summary>
-		public IList<string> Events {
-			get {
-				lock (_events)
-					return _events.ToArray ();
-			}
 		}
 
 		public static void ActivateApp (Context context)
@@ -51,8 +38,6 @@ namespace Xamarin.Facebook.AppEvents
 
 		public void LogEvent (string eventName, Bundle parameters)
 		{
-			lock (_events)
-				_events.Add (eventName);
 		}
 
 		public void LogPurchase (BigDecimal purchaseAmount, Currency currency)

@@ -8,13 +8,8 @@ namespace Communicator.Core.Serialization
     [AttributeUsage(AttributeTargets.Field | AttributeTargets.Property)]
     public sealed class DataMemberAttribute : Attribute
     {
-        private readonly SerializationFlags _flags;
-
-        public SerializationFlags Flags { get { return _flags; } }
-
         public DataMemberAttribute(SerializationFlags flags)
         {
-            _flags = flags;
         }
     }
 }

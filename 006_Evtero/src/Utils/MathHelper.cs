@@ -73,10 +73,6 @@ namespace Evtero.Utils {
             return (int)(value1 + (value2 - value1) * amount);
         }
 
-        public static long LinearInterpolation(long value1, long value2, float amount) {
-            return (long)(value1 + (value2 - value1) * (double)amount);
-        }
-
         public static float LinearInterpolation(float value1, float value2, float amount) {
             return value1 + (value2 - value1) * amount;
         }

@@ -35,7 +35,6 @@ namespace Game.Tests.Evtero
             var zero = Vector2D.Zero;
             Vector2D.Normalize(ref zero, out normal);
             Assert.Equal(Vector2D.Zero, normal);
-            Assert.Equal(new Vector2D(0.6f, 0.8f), Vector2D.Normalize(new Vector2D(3, 4)));
 
             var rect = new Rectangle(10, 20, 5, 5);
             Assert.True(rect.Contains(10, 20));

@@ -15,12 +15,9 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         public string UserID;
         public string CouponId;
         public CouponType CouponType;
-        public CouponType ProcessType;
         public FriendGiftCollectState CollectedState;
         public FriendGiftSendState SendState;
         public double CoinsAmount;
-        public int CollectAmount;
-        public Coupon Coupon;
         public Coupon RawCoupon;
 
         public void FireProcess(GiftButtonRole role)

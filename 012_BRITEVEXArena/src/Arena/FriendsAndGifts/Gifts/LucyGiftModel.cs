@@ -1,5 +1,4 @@
 using System;
-using BRITEVEX.Shared.API.Model.Gifts;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 {
@@ -12,7 +11,6 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         public bool IsCollected;
         public bool IsSpecial;
         public double AmountInCoins;
-        public CouponType Type;
 
         public void FireProcess()
         {
