@@ -32,7 +32,7 @@ namespace Core.Async
             _readerQueue = new List<TaskCompletionSource<IDisposable>>();
         }
 
-        public Task<IDisposable> ReaderLockAsync(CancellationToken token)
+        public Task<IDisposable> ReaderLockAsync(CancellationToken token = default(CancellationToken))
         {
             lock (_mutex)
             {
@@ -53,7 +53,7 @@ namespace Core.Async
             }
         }
 
-        public Task<IDisposable> WriterLockAsync(CancellationToken token)
+        public Task<IDisposable> WriterLockAsync(CancellationToken token = default(CancellationToken))
         {
             Task<IDisposable> task;
 

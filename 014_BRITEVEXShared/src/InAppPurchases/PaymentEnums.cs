@@ -8,6 +8,7 @@ namespace InAppPurchases
 
     /// <summary>
     /// The server's answer on a store purchase. VerifyLost: the verification could not be made.
+    /// The payment flows name a verified purchase as Verified, OK, Success, Successful or Passed.
     /// </summary>
     public enum VerifyStatus
     {
@@ -16,7 +17,13 @@ namespace InAppPurchases
         NeedRetry,
         Unrecoverable,
         Failed,
-        VerifyLost
+        VerifyLost,
+        OK = Verified,
+        Success = Verified,
+        Successful = Verified,
+        Passed = Verified,
+        RETRYING = NeedRetry,
+        REJECTED = Unrecoverable
     }
 
     public enum PaymentWarning

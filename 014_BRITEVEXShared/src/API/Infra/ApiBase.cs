@@ -98,7 +98,7 @@ namespace BRITEVEX.Shared.API.Infra
         {
             if (Preprocessor != null && Preprocessor.ShouldRun())
             {
-                using (var writeLock = await Lock.WriterLockAsync(CancellationToken.None))
+                using (var writeLock = await Lock.WriterLockAsync())
                 {
                     await Preprocessor.Run();
                 }
@@ -113,7 +113,7 @@ namespace BRITEVEX.Shared.API.Infra
                 var suitable = Processors.FirstOrDefault(p => p.CanHandle(e));
                 if (suitable != null)
                 {
-                    using (var writeLock = await Lock.WriterLockAsync(CancellationToken.None))
+                    using (var writeLock = await Lock.WriterLockAsync())
                     {
                         await suitable.Process(e);
                     }
@@ -131,7 +131,7 @@ namespace BRITEVEX.Shared.API.Infra
             // nothing to coordinate with.
             if (Processors != null)
             {
-                readLock = await Lock.ReaderLockAsync(CancellationToken.None);
+                readLock = await Lock.ReaderLockAsync();
             }
 
             ApiResponseException exception;
@@ -181,7 +181,7 @@ namespace BRITEVEX.Shared.API.Infra
             IDisposable readLock = null;
             if (Processors != null)
             {
-                readLock = await Lock.ReaderLockAsync(CancellationToken.None);
+                readLock = await Lock.ReaderLockAsync();
             }
 
             ApiResponse<T> apiResponse = null;

@@ -276,7 +276,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 			// Purchase succeeded at the store but verification did not: the popup closes and the
 			// controller completes with 0 after the failure popup. Other failures leave the popup
 			// open for another try.
-			bool isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Succeeded && payment.VerifyStatus != VerifyStatus.Verified;
+			bool isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Successful && payment.VerifyStatus != VerifyStatus.Success;
 			if (isVerifyFailed)
 			{
 				ClosePopup();

@@ -326,8 +326,8 @@ namespace BRITEVEX.Shared.Payments.Controller
         {
             // Covers a store purchase that went through while server verification did not; only
             // then is the store closed after the failure popup.
-            var isVerifyFailed = (payment.Purchase != null) && (payment.Purchase.Status == PurchaseStatus.Succeeded)
-                && (payment.VerifyStatus != VerifyStatus.Verified);
+            var isVerifyFailed = (payment.Purchase != null) && (payment.Purchase.Status == PurchaseStatus.Successful)
+                && (payment.VerifyStatus != VerifyStatus.Successful);
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
             if (isVerifyFailed)
             {

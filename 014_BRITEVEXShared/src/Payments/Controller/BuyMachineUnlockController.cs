@@ -327,7 +327,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 			// then is the popup closed and the flow ended; any other failure leaves the unlock
 			// popup open so the user can try again.
 			var isVerifyFailed = payment.Purchase != null
-								 && payment.Purchase.Status == PurchaseStatus.Succeeded
+								 && payment.Purchase.Status == PurchaseStatus.Purchased
 								 && payment.VerifyStatus != VerifyStatus.Verified;
 
 			if (isVerifyFailed)

@@ -230,7 +230,7 @@ namespace BRITEVEX.Shared.Payments.Controller
             // Taken before the failure popup shows: a purchase the store reports as bought but
             // whose verification did not pass ends the flow with an error, while other failures
             // let the player retry.
-            var isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Succeeded && payment.VerifyStatus != VerifyStatus.Verified;
+            var isVerifyFailed = payment.Purchase != null && payment.Purchase.Status == PurchaseStatus.Purchased && payment.VerifyStatus != VerifyStatus.Passed;
             
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
 

@@ -47,16 +47,16 @@ namespace BRITEVEX.Shared.Payments.Controller
             // status.
             if (payment.Purchase == null)
                 await this.ShowPurchaseFailedPopup(controller);
-            else if (payment.Purchase.Error != PurchaseError.None)
+            else if (payment.Purchase.Error != PurchaseError.NONE)
             {
-                if (payment.Purchase.Error == PurchaseError.PurchaseNotAllowed)
+                if (payment.Purchase.Error == PurchaseError.PURCHASE_RESTRICTED)
                     await this.ShowPaymentsRestrictedPopup(controller);
-                else if (payment.Purchase.Error == PurchaseError.PaymentInvalid || payment.Purchase.Error == PurchaseError.ProductAlreadyOwned)
+                else if (payment.Purchase.Error == PurchaseError.PURCHASE_FAILED || payment.Purchase.Error == PurchaseError.ALREADY_OWNED || payment.Purchase.Error == PurchaseError.NO_SERVER_RESPONSE)
                     await this.ShowGenericPurchaseFailedPopup(controller, payment.Purchase.UserFriendlyError);
                 else
                     await this.ShowPurchaseFailedPopup(controller);
             }
-            else if (payment.VerifyStatus == InAppPurchases.VerifyStatus.Unrecoverable)
+            else if (payment.VerifyStatus == InAppPurchases.VerifyStatus.REJECTED)
             {
                 // Rejected verifications with transaction status FORCE_CLOSE,
                 // TRANSACTION_NOT_FOUND or FULFILLED_EXTERNALLY show no popup at all; any other
@@ -64,7 +64,7 @@ namespace BRITEVEX.Shared.Payments.Controller
                 if (payment.Extra.TransactionStatus != "FORCE_CLOSE" && payment.Extra.TransactionStatus != "TRANSACTION_NOT_FOUND" && payment.Extra.TransactionStatus != "FULFILLED_EXTERNALLY")
                     await this.ShowPurchaseVerificationFailedPopup(controller);
             }
-            else if (payment.VerifyStatus == InAppPurchases.VerifyStatus.NeedRetry)
+            else if (payment.VerifyStatus == InAppPurchases.VerifyStatus.RETRYING)
                 await this.ShowRetryingVerificationPopup(controller);
         }
 

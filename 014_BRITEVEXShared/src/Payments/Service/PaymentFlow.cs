@@ -109,7 +109,7 @@ namespace BRITEVEX.Shared.Payments.Service
             {
                 switch (payment.Purchase.Status)
                 {
-                    case PurchaseStatus.Succeeded:
+                    case PurchaseStatus.Purchased:
                         {
                             // A purchased item counts as Completed only after verification; any
                             // other verify status is Failed.

@@ -150,11 +150,11 @@ namespace BRITEVEX.Shared.Payments.Service
             switch (response.status)
             {
                 case "OK":
-                    payment.VerifyStatus = VerifyStatus.Verified;
+                    payment.VerifyStatus = VerifyStatus.OK;
                     ActualizeBalance(response);
                     break;
                 case "ALREADY_PROVIDED":
-                    payment.VerifyStatus = VerifyStatus.Verified;
+                    payment.VerifyStatus = VerifyStatus.OK;
                     // The server reports the coins as already credited, yet the balance is still
                     // synced from the response.
                     payment.Warning = PaymentWarning.ALREADY_PROVIDED;

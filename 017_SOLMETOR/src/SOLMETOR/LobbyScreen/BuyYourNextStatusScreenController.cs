@@ -232,8 +232,8 @@ namespace SOLMETOR.LobbyScreen
             // but failed verification closes this popup with false. Other failures leave it open
             // so the player can retry.
             bool isVerifyFailed = (payment.Purchase != null
-                && payment.Purchase.Status == PurchaseStatus.Succeeded
-                && payment.VerifyStatus != VerifyStatus.Verified);
+                && payment.Purchase.Status == PurchaseStatus.Completed
+                && payment.VerifyStatus != VerifyStatus.Success);
 
             await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, payment);
 
