@@ -18,7 +18,7 @@ using Newtonsoft.Json;
 
 namespace GameServer
 {
-    public class Server : IDisposable
+    public partial class Server : IDisposable
     {
         public const long GenericError = -1;
         public const long SessionLost = -11;
