@@ -267,10 +267,9 @@ namespace Evtero.Models
                     this.WorldDirty |= DirtyFlags.General;
                 }
 
-                if ((this.WorldDirty & DirtyFlags.Color) != 0)
-                {
-                    Color.Multiply(ref this.color, ref parentModel.worldColor, out this.worldColor);
-                }
+                // As in the root version, any change retakes the colour: the scene objects' "all
+                // dirty" marks (TransformChanges) carry no colour bit.
+                Color.Multiply(ref this.color, ref parentModel.worldColor, out this.worldColor);
 
                 if ((this.WorldDirty & DirtyFlags.General) != 0)
                 {

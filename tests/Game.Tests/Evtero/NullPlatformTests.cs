@@ -19,7 +19,7 @@ namespace Game.Tests.Evtero
             protected override void OnInitialize() { }
         }
 
-        private class CountingComponent : GameComponent
+        internal class CountingComponent : GameComponent
         {
             public int Updates;
             public int StopAfter = int.MaxValue;

@@ -48,5 +48,32 @@ namespace Game.Tests.Evtero
                 Assert.Null(root.FindById<SceneObject>("base"));
             }
         }
+
+        [Fact]
+        public void FileColourIsTheWorldColourAndChildrenFadeWithTheirParent()
+        {
+            const string scene = @"{ ""root"": { ""type"": ""sceneObject"",
+                ""properties"": { ""Color"": {""r"": 255, ""g"": 128, ""b"": 0, ""a"": 255} },
+                ""children"": [ { ""type"": ""sceneObject"", ""properties"": { ""Id"": ""child"" } } ] } }";
+            var dict = (Dictionary<string, object>)new JsonReader().Read(new MemoryStream(Encoding.UTF8.GetBytes(scene)));
+            var resource = new JsonSceneProvider().GetSceneResource(dict);
+
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var root = new SceneBuilder(game).BuildSceneObject<SceneObject>("root", resource);
+                var child = root.FindById<SceneObject>("child");
+                game.AddComponent(root);
+                game.AddComponent(new NullPlatformTests.CountingComponent(game) { StopAfter = 2 });
+                game.Run();
+
+                Assert.Equal(new Color(255, 128, 0, 255), root.TransformModel.WorldColor);
+                Assert.Equal(new Color(255, 128, 0, 255), child.TransformModel.WorldColor);
+
+                root.TransformModel.Color = new Color(255, 128, 0, 64);
+                platform.GameView.RunOneFrame();
+                Assert.Equal(new Color(255, 128, 0, 64), child.TransformModel.WorldColor);
+            }
+        }
     }
 }
