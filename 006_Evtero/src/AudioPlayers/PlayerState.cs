@@ -3,15 +3,15 @@ namespace Evtero.AudioPlayers
     public enum PlayerState
     {
         /// <summary>
-        /// Disposed is terminal; a player in this state is not used again.
+        /// A player that has not played yet is ready to Play; a stopped one never returns here.
         /// </summary>
+        Initial,
         Stopped,
         Playing,
         Paused,
-        Disposed,
         /// <summary>
-        /// A player that has not played yet, or was stopped, is ready to Play.
+        /// Disposed is terminal; a player in this state is not used again.
         /// </summary>
-        Initial = Stopped
+        Disposed
     }
 }

@@ -8,7 +8,7 @@ namespace Game.Tests.Evtero
 {
     public class WavTests
     {
-        private static MemoryStream Wave(short channels, int rate, short bits, byte[] pcm, bool withListChunk)
+        internal static MemoryStream Wave(short channels, int rate, short bits, byte[] pcm, bool withListChunk)
         {
             var stream = new MemoryStream();
             var w = new BinaryWriter(stream);
