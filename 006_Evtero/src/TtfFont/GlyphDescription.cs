@@ -1,18 +1,18 @@
 namespace Evtero.TtfFont
 {
     /// <summary>
-    /// All values are in pixels. Offset and dimension describe the glyph box, while the two "Size"
-    /// fields are advances.
+    /// All values are in pixels. Offset and size describe the glyph's bitmap, while the two
+    /// "Dimension" fields are advances.
     /// </summary>
     public struct GlyphDescription
     {
         public int CharIndex; // FreeType character index
         public int GlyphOffsetX; // x coordinate of glyph (position on baseline)
         public int GlyphOffsetY; // y coordinate of glyph (position on baseline)
-        public int GlyphDimensionWidth; // width of glyph
-        public int GlyphDimensionHeight; // height of glyph
-        public int GlyphSizeWidth; // advance x
-        public int GlyphSizeHeight; // advance y
+        public int GlyphDimensionWidth; // advance x
+        public int GlyphDimensionHeight; // advance y
+        public int GlyphSizeWidth; // width of glyph
+        public int GlyphSizeHeight; // height of glyph
         /// <summary>
         /// Position of the glyph inside the shared batch bitmap.
         /// </summary>
