@@ -19,6 +19,7 @@ using BRITEVEX.Shared.Notifications;
 using BRITEVEX.Shared.OneSignal;
 using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.Settings;
+using SOLMETOR.LobbyScreen;
 using XLog;
 
 namespace BRITEVEX.Android
@@ -45,6 +46,7 @@ namespace BRITEVEX.Android
 			// interface.
 			builder.RegisterType<GoogleDeviceInfo>().As<AndroidDeviceInfo>().As<IDeviceInfo>().SingleInstance();
 			builder.RegisterType<GoogleApplicationMarketplace>().As<IApplicationMarketplace>();
+			builder.RegisterType<AndroidFullScreen>().As<IFullScreen>().SingleInstance();
 			builder.RegisterType<GoogleRenvatraPlatformOptions>().As<IRenvatraPlatformOptions>();
 
 			builder.Register<IAdx>(ctx =>
