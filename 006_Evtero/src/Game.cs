@@ -103,6 +103,7 @@ namespace Evtero
 			Platform = platform;
 			// Frames are driven by the view's RenderFrame event; Dispose unsubscribes it.
 			platform.GameView.RenderFrame += OnRenderFrame;
+			GameTimer.SetDefaultPulser(_framePulse);
 
 			RenderSupport = new RenderSupport(Platform);
 			AudioSupport = new AudioSupport(Platform);

@@ -1,11 +1,13 @@
 using System;
-using System.Threading;
 
 namespace Evtero.Src.Utils
 {
     /// <summary>
-    /// Checks that code runs on the thread it is meant for: the game thread (under any of its
-    /// names) or any other one. Nothing is checked until Initialize is given the game thread.
+    /// Checks that code runs on the thread it is meant for. Game and its other names are the
+    /// game's thread, told as the engine tells it, by the game thread environment's managed thread
+    /// id. NotMain only asks to be off the platform's main (UI) thread, where Android runs the
+    /// activity: the game's thread never is that one, and it is not given here, so NotMain holds
+    /// on any thread. Nothing is checked until Initialize is given the game thread.
     /// </summary>
     public static class Guard
     {
@@ -34,8 +36,7 @@ namespace Evtero.Src.Utils
                 return;
             }
 
-            var onGameThread = environment.ManagedThreadId == Thread.CurrentThread.ManagedThreadId;
-            if (onGameThread != (threadType == ThreadType.Game))
+            if (threadType != ThreadType.NotMain && environment.ManagedThreadId != Environment.CurrentManagedThreadId)
             {
                 throw new InvalidOperationException(string.IsNullOrEmpty(message) ? string.Format("Expected to run on the {0} thread", threadType) : message);
             }
