@@ -166,19 +166,39 @@ namespace Game.Tests.SFCommon
         }
 
         [Fact]
-        public async Task PollingServiceRunsATaskOnItsPeriod()
+        public void PollingServiceRunsATaskOnItsPeriodAndRaisesItsUpdatesOnTheGameThread()
         {
-            using (var service = new PollingService())
+            using (var platform = new NullPlatform(new PlatformOptions(), Path.GetTempPath(), new DisplayMode(800, 600, ScreenOrientation.LandscapeSensor, 8)))
+            using (var game = new TestGame(platform))
+            using (var service = new PollingService(game))
             {
                 var calls = 0;
-                var updated = new TaskCompletionSource<bool>();
-                var task = service.CreatePollingTask(TimeSpan.FromMilliseconds(200), token => Task.FromResult(Interlocked.Increment(ref calls)));
-                task.DataUpdated += () => { if (calls >= 2) updated.TrySetResult(true); };
-                Assert.True(await Task.WhenAny(updated.Task, Task.Delay(5000)) == updated.Task);
-                task.Dispose();
-                var after = calls;
-                await Task.Delay(500);
-                Assert.Equal(after, calls);
+                var offThread = 0;
+                var task = service.CreatePollingTask(TimeSpan.FromMilliseconds(200), async token =>
+                {
+                    await Task.Delay(10);
+                    return ++calls;
+                });
+                task.DataUpdated += () => { if (!game.CheckAccess()) offThread++; };
+                var view = (NullGameView)platform.GameView;
+                var disposedAt = 0;
+                var watch = System.Diagnostics.Stopwatch.StartNew();
+                view.EndFrame += () =>
+                {
+                    if (disposedAt == 0 && calls >= 2)
+                    {
+                        task.Dispose();
+                        disposedAt = calls;
+                        watch.Restart();
+                    }
+                    if (watch.ElapsedMilliseconds > (disposedAt == 0 ? 5000 : 500))
+                        view.Exit();
+                };
+                game.Run();
+
+                Assert.Equal(2, disposedAt);
+                Assert.Equal(disposedAt, calls);
+                Assert.Equal(0, offThread);
             }
         }
     }

@@ -3,12 +3,14 @@ using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
 using Core.Utils;
+using Evtero;
 
 namespace SF.Common.Utils.Polling.Implementation
 {
     /// <summary>
     /// One timer ticks every task: time is added to each task's Elapsed, and a task whose Elapsed
-    /// reaches its Interval is polled and starts its period again.
+    /// reaches its Interval is polled and starts its period again. The timer runs on the game's
+    /// frames, so polls start, and DataUpdated is raised, on the game thread.
     /// </summary>
     public class PollingService : IPollingService, IDisposable
     {
@@ -17,18 +19,21 @@ namespace SF.Common.Utils.Polling.Implementation
         public static TimeSpan TickPeriod = TimeSpan.FromMilliseconds(100);
 
         private readonly List<IPollingTaskImpl> _tasks = new List<IPollingTaskImpl>();
-        private readonly Timer _timer;
+        private readonly GameTimer _timer;
+        private readonly IThreadEnvironment _gameThread;
         private DateTime _lastTick;
 
-        public PollingService()
+        public PollingService(Game game)
         {
             _lastTick = DateTime.UtcNow;
-            _timer = new Timer(_ => Tick(), null, TickPeriod, TickPeriod);
+            _gameThread = game.Platform.GameThreadEnvironment;
+            _timer = new GameTimer((float)TickPeriod.TotalMilliseconds, game.FramePulse);
+            _timer.Elapsed += Tick;
         }
 
         public IPollingTask<T> CreatePollingTask<T>(TimeSpan period, Func<CancellationToken, Task<T>> poll)
         {
-            var task = new PollingTask<T>(period, poll, Remove);
+            var task = new PollingTask<T>(period, poll, Remove, _gameThread);
             lock (_tasks)
             {
                 _tasks.Add(task);
@@ -38,7 +43,7 @@ namespace SF.Common.Utils.Polling.Implementation
 
         public void Dispose()
         {
-            _timer.Dispose();
+            _timer.Stop();
         }
 
         private void Remove(IPollingTaskImpl task)
@@ -79,16 +84,18 @@ namespace SF.Common.Utils.Polling.Implementation
         {
             private readonly Func<CancellationToken, Task<T>> _poll;
             private readonly Action<IPollingTaskImpl> _onDispose;
+            private readonly IThreadEnvironment _gameThread;
             private readonly CancellationTokenSource _cancellation = new CancellationTokenSource();
             private readonly object _lock = new object();
             private Task<T> _last;
             private int _polling;
 
-            public PollingTask(TimeSpan interval, Func<CancellationToken, Task<T>> poll, Action<IPollingTaskImpl> onDispose)
+            public PollingTask(TimeSpan interval, Func<CancellationToken, Task<T>> poll, Action<IPollingTaskImpl> onDispose, IThreadEnvironment gameThread)
             {
                 Interval = interval;
                 _poll = poll;
                 _onDispose = onDispose;
+                _gameThread = gameThread;
             }
 
             public event Action DataUpdated = () => { };
@@ -124,6 +131,7 @@ namespace SF.Common.Utils.Polling.Implementation
                     {
                         _last = Task.FromResult(result);
                     }
+                    await SwitchContext.To(_gameThread);
                     DataUpdated();
                 }
                 finally
