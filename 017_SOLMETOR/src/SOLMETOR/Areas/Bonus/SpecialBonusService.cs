@@ -1,6 +1,7 @@
 using System;
 using System.Threading;
 using System.Threading.Tasks;
+using Core;
 using Core.Utils;
 using SF.Common.UI;
 using BRITEVEX.Shared;
@@ -67,7 +68,13 @@ namespace SOLMETOR.Areas.Bonus
             }
 
             _gameSession.Balance = response.balance;
-            _gameSession.UpdateBonus(response.bonusInfo);
+            var bonusInfo = response.bonusInfo ?? await Exec.AsyncBlock(() => _bonusApi.GetHourlyBonus())
+                .With(func => _executionStrategies.IgnoreException<AppException, SpecialBonusInfo>(func))
+                .Build();
+            if (bonusInfo != null)
+            {
+                _gameSession.UpdateBonus(bonusInfo);
+            }
             Value = (int)(response.bonusValue ?? 0);
             await showCollected(Value, Counter);
         }
