@@ -16,9 +16,11 @@ using BRITEVEX.Arena.Arena.AgeGate;
 using BRITEVEX.Arena.Game;
 using BRITEVEX.Arena.Login.UI;
 using BRITEVEX.Shared;
+using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Payments.Controller;
 using BRITEVEX.Shared.Payments.Service;
+using SF.Common.Resources;
 using SF.Common.UI;
 using Evtero;
 using Evtero.Platform;
@@ -26,6 +28,8 @@ using Evtero.Platform.Null;
 using Evtero.Scene.V2;
 using Evtero.Src.Utils;
 using SOLMETOR;
+using SOLMETOR.Areas.LobbyScreen;
+using SOLMETOR.Areas.Settings;
 using SOLMETOR.Areas.TopPanel.FeatureWidget;
 using SOLMETOR.LobbyScreen;
 using SOLMETOR.UI;
@@ -267,6 +271,62 @@ namespace Game.Tests.Arena
                     "RemoteResourcesConfigurationController", "RemoteAssetsConfigurationController", "AgeGateControllerBase",
                     "LoginController", "LoadController", "LoadController result ConnectionError", "LoginController"
                 }, steps);
+            }
+        }
+
+        [Fact]
+        public void TheLobbysControllersAreCreatedInTheSignedInScopeAndStopOnlyAtTheirOwnScenes()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                ILifetimeScope authScope = null;
+                var watching = false;
+                var stops = new Dictionary<string, Exception>();
+                Action<string, Action> run = (name, step) =>
+                {
+                    stops[name] = null;
+                    try
+                    {
+                        step();
+                    }
+                    catch (Exception e)
+                    {
+                        stops[name] = e;
+                    }
+                };
+                RunApp(server.Start(0), (game, names) =>
+                {
+                    if (!watching && game.Bootstrapper.Container != null)
+                    {
+                        watching = true;
+                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
+                        {
+                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
+                            {
+                                authScope = e.LifetimeScope;
+                            }
+                        };
+                    }
+                    if (!names.Contains("LoadController"))
+                    {
+                        return false;
+                    }
+                    var factory = authScope.Resolve<ControllerFactory>();
+                    run("lobby", () => factory.CreateEx<LobbyController>(authScope));
+                    run("top panel", () => factory.CreateEx<TopPanelController>(authScope));
+                    run("scroll", () => factory.CreateEx<LobbyScrollController>(authScope));
+                    run("in-app messages", () => factory.CreateEx<InAppMessageController>(authScope).Build());
+                    run("settings", () => factory.CreateEx<SettingsPopupController>(authScope).Build());
+                    run("about", () => factory.CreateEx<AboutPopupController>(authScope).Build());
+                    run("promotions", () => authScope.Resolve<PromotionService>().WatchPromotions());
+                    run("banners", () => authScope.Resolve<BannerFactory>().Create());
+                    return true;
+                });
+
+                Assert.All(new[] { "lobby", "top panel", "scroll", "in-app messages", "promotions" }, name => Assert.Null(stops[name]));
+                Assert.Contains("sceneSettings", Assert.IsType<ResourceException>(stops["settings"]).Message);
+                Assert.Contains("sceneAbout", Assert.IsType<ResourceException>(stops["about"]).Message);
+                Assert.Contains("UI/Lobby", Assert.IsType<ResourceException>(stops["banners"]).Message);
             }
         }
     }
