@@ -77,7 +77,7 @@ namespace Communicator.Listener
 
                     await Task.Delay(300);
 
-                    _game.Platform.TouchPanel.DoUp(touch, new Touch(point, tick + 300));
+                    _game.Platform.TouchPanel.DoUp(touch, new Touch(touch.Location, tick + 300));
                 }
                 finally
                 {
@@ -221,10 +221,11 @@ namespace Communicator.Listener
             
             if (asSceneObj != null)
             {
+                ContentManager contentManager = null;
                 SceneObject[] builded = await Task.Run(() =>
                 {
                     ZipArchive ziparchive = new ZipArchive(new MemoryStream(cmd.ZipData, false), true, false);
-                    ContentManager contentManager = new ContentManager(_game, new ZipStorage(ziparchive, ""));
+                    contentManager = new ContentManager(_game, new ZipStorage(ziparchive, ""));
                     SceneBuilder builder = new SceneBuilder(_game, contentManager);
                     Stopwatch sw = Stopwatch.StartNew();
                     SceneResource res = contentManager.Load<SceneResource>(cmd.SceneName);
@@ -267,7 +268,7 @@ namespace Communicator.Listener
                     asSceneObj.AddChild(scene);
                 }
 
-                _injections.Add(new InjectionState(cmd.Entity, null, builded, asSceneObj, cmd.SceneName));
+                _injections.Add(new InjectionState(cmd.Entity, contentManager, builded, asSceneObj, cmd.SceneName));
 
                 return new Communicator.Core.Responses.InjectResponse
                        {

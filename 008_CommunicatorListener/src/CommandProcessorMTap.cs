@@ -508,8 +508,8 @@ namespace Communicator.Listener
                 return new AckResponse(-1, "Not found a reel SceneObject");
             }
 
-            var pFromCenter = GetCenterOfTouchAreaLocal(fromControl);
-            var pToCenter = GetCenterOfTouchAreaLocal(toControl);
+            var pFromCenter = ConvertLocalToWorld(fromControl, GetCenterOfTouchAreaLocal(fromControl));
+            var pToCenter = ConvertLocalToWorld(toControl, GetCenterOfTouchAreaLocal(toControl));
 
             var pFrom = default(Point);
             var pTo = default(Point);
