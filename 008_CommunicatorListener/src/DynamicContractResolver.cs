@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Reflection;
 using Communicator.Core;
 using Newtonsoft.Json;
 using Newtonsoft.Json.Serialization;
@@ -21,6 +22,13 @@ namespace Communicator.Listener
                 ? base.CreateProperties(type, memberSerialization)
                     .Where(p => p.PropertyName.StartsWith(_startingWith)).ToList()
                 : base.CreateProperties(type, memberSerialization);
+        }
+
+        protected override JsonProperty CreateProperty(MemberInfo member, MemberSerialization memberSerialization)
+        {
+            var property = base.CreateProperty(member, memberSerialization);
+            property.Writable |= (member as PropertyInfo)?.SetMethod != null;
+            return property;
         }
     }
 }

@@ -83,7 +83,7 @@ namespace Communicator.Listener
                     }
                     var cmd = string.IsNullOrWhiteSpace(body)
                         ? Activator.CreateInstance(commandType)
-                        : JsonConvert.DeserializeObject(body, commandType, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+                        : JsonConvert.DeserializeObject(body, commandType, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto, ContractResolver = new DynamicContractResolver(string.Empty) });
                     response = ToRestResponse(await _processor.Process(cmd));
                 }
             }
@@ -92,10 +92,18 @@ namespace Communicator.Listener
                 response = new Response(-1, ex.Message);
             }
 
-            var json = JsonConvert.SerializeObject(response, new JsonSerializerSettings
+            string json;
+            try
             {
-                ContractResolver = new DynamicContractResolver(context.Request.QueryString["startingWith"] ?? string.Empty)
-            });
+                json = JsonConvert.SerializeObject(response, new JsonSerializerSettings
+                {
+                    ContractResolver = new DynamicContractResolver(context.Request.QueryString["startingWith"] ?? string.Empty)
+                });
+            }
+            catch (Exception ex)
+            {
+                json = JsonConvert.SerializeObject(new Response(-1, ex.Message));
+            }
             var bytes = Encoding.UTF8.GetBytes(json);
             context.Response.ContentType = "application/json";
             context.Response.ContentLength64 = bytes.Length;
@@ -106,7 +114,7 @@ namespace Communicator.Listener
         private static object ToRestResponse(object result)
         {
             if (result == null)
-                return new Response();
+                return new Response(-1, "The command failed");
 
             var hierarchy = result as SceneHierarchy;
             if (hierarchy != null)
