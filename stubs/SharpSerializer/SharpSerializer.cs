@@ -46,7 +46,7 @@ namespace Polenter.Serialization
 
         private static IEnumerable<FieldInfo> Fields(Type type)
         {
-            return type.GetFields(Instance).Where(f => !f.IsInitOnly);
+            return type.GetFields(Instance);
         }
 
         private static IEnumerable<PropertyInfo> Properties(Type type)
