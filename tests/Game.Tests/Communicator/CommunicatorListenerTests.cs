@@ -1,8 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
+using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Net.Sockets;
+using System.Text;
 using System.Threading;
 using Communicator.Core;
 using Communicator.Core.Commands;
@@ -18,6 +21,7 @@ using Evtero.Input;
 using Evtero.Platform;
 using Evtero.Platform.Null;
 using Evtero.Scene.V2;
+using Newtonsoft.Json;
 using Newtonsoft.Json.Linq;
 using Polenter.Serialization;
 using Xunit;
@@ -28,6 +32,17 @@ namespace Game.Tests.Communicator
     {
         public class UnknownCommand
         {
+        }
+
+        private class EventRecorder : IEventFilter
+        {
+            public readonly List<Event> Events = new List<Event>();
+
+            public bool FilterEvent(IEventListener listener, Event e)
+            {
+                Events.Add(e);
+                return false;
+            }
         }
 
         private class TestGame : global::Evtero.Game
@@ -47,6 +62,7 @@ namespace Game.Tests.Communicator
             private readonly Thread _gameThread;
             private readonly CommunicatorListenerMTap _listener;
             public int ButtonPresses;
+            public readonly SceneObject Root;
             public int Frames { get { return _game.TotalFrames; } }
 
             public RunningGame()
@@ -55,7 +71,7 @@ namespace Game.Tests.Communicator
                 _game = new TestGame(_platform);
                 _platform.GraphicsDevice.ProjectionState = _platform.GraphicsDevice.CreateState<ProjectionState>(ProjectionDescription.TwoDimensional(0, 0, 800, 600));
 
-                var root = new SceneObject(_game) { Id = "root" };
+                var root = Root = new SceneObject(_game) { Id = "root" };
                 var button = new SceneObject(_game) { Id = "button", IsTouchable = true, TouchableArea = new Rectangle(0, 0, 100, 50) };
                 button.TransformModel.Position = new Vector2D(200, 100);
                 button.TouchEvent += (o, e) => { if (e is UpEvent) ButtonPresses++; };
@@ -179,6 +195,91 @@ namespace Game.Tests.Communicator
                 Assert.Equal("button", (string)json["Root"]["Children"][0]["Children"][1]["Properties"]["Id"]);
                 Assert.Equal(-1, (int)JObject.Parse(http.GetStringAsync("http://127.0.0.1:8090/NoSuchCommand").Result)["Result"]);
             }
+        }
+
+        private static JObject Post(object command)
+        {
+            using (var http = new HttpClient())
+            {
+                var body = JsonConvert.SerializeObject(command, new JsonSerializerSettings { TypeNameHandling = TypeNameHandling.Auto });
+                var answer = http.PostAsync("http://127.0.0.1:8090/" + command.GetType().Name, new StringContent(body)).Result;
+                return JObject.Parse(answer.Content.ReadAsStringAsync().Result);
+            }
+        }
+
+        [Fact]
+        public void OverHttpAByIdSelectorFindsItsNodeAndAMissingNodeIsAFailure()
+        {
+            var unwritable = Post(new GetObjectCommand { Selector = new NodeSelectorByPredicate(new NodePredicateById { NodeId = "button" }) });
+            var found = Post(new GetObjectCommand { Selector = new NodeSelectorByPredicate(new NodePredicateById { NodeId = "button" }), State = ObjectState.Properties });
+            var missing = Post(new GetObjectCommand { Selector = new NodeSelectorByPredicate(new NodePredicateById { NodeId = "nothing" }), State = ObjectState.Properties });
+
+            Assert.Equal(-1, (int)unwritable["Result"]);
+            Assert.Equal(0, (int)found["Result"]);
+            Assert.Equal("button", (string)found["Node"]["Properties"]["Id"]);
+            Assert.Equal(-1, (int)missing["Result"]);
+        }
+
+        [Fact]
+        public void ASimulatedEventArrivesWithItsPayload()
+        {
+            var recorder = new EventRecorder();
+            var label = _running.Root.FindById<SceneObject>("label");
+            label.EventFilters.Add(recorder);
+            try
+            {
+                Assert.IsType<AckResponse>(_running.Send(new SimulateEventCommand
+                {
+                    Event = new ParamEvent<string>("spin"),
+                    NodeSelector = new NodeSelectorByPredicate(new NodePredicateById { NodeId = "label" })
+                }));
+            }
+            finally
+            {
+                label.EventFilters.Remove(recorder);
+            }
+
+            Assert.Equal("spin", Assert.IsType<ParamEvent<string>>(Assert.Single(recorder.Events)).Param);
+        }
+
+        [Fact]
+        public void ASwipeToRunsBetweenTheTwoElements()
+        {
+            var recorder = new EventRecorder();
+            _running.Root.EventFilters.Add(recorder);
+            try
+            {
+                _running.Send(new SwipeToEventCommand { From = new NodePath { Steps = new byte[] { 0, 0 } }, To = new NodePath { Steps = new byte[] { 0, 1 } } });
+            }
+            finally
+            {
+                _running.Root.EventFilters.Remove(recorder);
+            }
+
+            var touches = recorder.Events.OfType<AbstractTouchEvent>().ToArray();
+            Assert.Equal(new Point(12, 68), Assert.IsType<TouchEvent>(touches.First()).Touch.Location);
+            Assert.Equal(new Point(250, 68), Assert.IsType<UpEvent>(touches.Last()).UpTouch.Location);
+        }
+
+        [Fact]
+        public void AnInjectionRepeatedIsRebuilt()
+        {
+            var zip = new MemoryStream();
+            using (var archive = new ZipArchive(zip, ZipArchiveMode.Create, true))
+            using (var writer = new StreamWriter(archive.CreateEntry("part.object").Open(), Encoding.UTF8))
+                writer.Write("{\"header\": {\"type\": \"Scene\"}, \"resource\": {\"root\": {\"type\": \"sceneObject\", \"properties\": {\"Id\": \"part\"}}}}");
+            var inject = new InjectScenePartCommand(zip.ToArray(), new NodePath { Steps = new byte[] { 0 } }, "part.object", 1, "part");
+
+            Assert.IsType<InjectResponse>(_running.Send(inject));
+            var built = _running.Root.FindById<SceneObject>("part");
+            Assert.IsType<AckResponse>(_running.Send(new InjectionOperationCommand { Id = inject.Entity.Id, Operation = InjectionOperation.Repeat }));
+            var rebuilt = _running.Root.FindById<SceneObject>("part");
+            Assert.IsType<AckResponse>(_running.Send(new InjectionOperationCommand { Id = inject.Entity.Id, Operation = InjectionOperation.Cancel }));
+
+            Assert.NotNull(rebuilt);
+            Assert.NotSame(built, rebuilt);
+            Assert.Null(built.Parent);
+            Assert.Null(_running.Root.FindById<SceneObject>("part"));
         }
     }
 }
