@@ -47,16 +47,16 @@ namespace GameServer
 
         /// <summary>
         /// The machines whose packages the app carries (its embedded games), with their reel
-        /// count, icon count and gap icon.
+        /// count, icon count, gap icon, free-spin and bonus icons and bonus picks.
         /// </summary>
         public Server()
         {
             _machines = new[]
             {
-                new Machine(1000, 3, 8, 8),
-                new Machine(1001, 3, 7, 7),
-                new Machine(1004, 5, 15, 13),
-                new Machine(1020, 3, 7, 7)
+                new Machine(1000, 3, 8, 8, 0, 2, 1),
+                new Machine(1001, 3, 7, 7, 0),
+                new Machine(1004, 5, 15, 13, 0, 1, 3),
+                new Machine(1020, 3, 7, 7, 0)
             }.ToDictionary(m => m.GameId);
         }
 
@@ -167,6 +167,8 @@ namespace GameServer
         private string Answer(Envelope envelope, string call, Dictionary<string, string> f)
         {
             object result;
+            if (Outage != 0)
+                throw new ServerError(Outage, Outage == Maintenance ? "server under maintenance" : "client must update");
             switch (call)
             {
                 case "ALTERNATIVE_LOGIN":
@@ -190,23 +192,33 @@ namespace GameServer
                     break;
                 case "get_available_features.do":
                     SessionUser(f);
-                    result = new object[0];
+                    result = AvailableFeatures(f);
                     break;
                 case "promotions":
                     SessionUser(f);
                     // The promotion list is a plain response: a bare list, no envelope.
-                    return "[]";
+                    return JsonConvert.SerializeObject(ActivePromotions());
                 case "getMegaBonusValues.do":
-                    SessionUser(f);
-                    result = new { bonusMultiplier = 1.0, totalMaxMegaBonusValue = 0.0, friendsCount = 0, friendsModifier = 0, likesModifier = 0, segments = new Dictionary<string, double>(), specialSegments = new Dictionary<string, bool>() };
+                    result = MegaBonusValues(SessionUser(f), Field(f, "bonusType"));
                     break;
                 case "checkForHourlyBonus.do":
-                    SessionUser(f);
-                    result = new { specialBonusCounter = 0, timeToNextBonus = 3600, timeToLottoBonus = 0, timeToDisableLottoBonus = 0, lottoActive = false };
+                    result = SessionUser(f).HourlyBonusInfo();
+                    break;
+                case "collectBonus.do":
+                    result = envelope == Envelope.Main ? CollectRateUsReward(SessionUser(f)) : CollectBonus(SessionUser(f), f);
+                    break;
+                case "spinMegaBonus.do":
+                    result = SpinMegaBonus(SessionUser(f), Field(f, "bonusType"));
                     break;
                 case "needRecover.do":
-                    SessionUser(f);
-                    result = new { bonusType = "MEGA_BONUS", needRecover = false };
+                    result = NeedRecover(SessionUser(f));
+                    break;
+                case "getUserBonuses.do":
+                    result = UserBonuses(SessionUser(f));
+                    break;
+                case "rejectBonus.do":
+                    SessionUser(f).SystemGifts.RemoveAll(g => g.bonusId == LongField(f, "bonusId"));
+                    result = null;
                     break;
                 case "dataSaverGet.do":
                     string saved;
@@ -217,13 +229,69 @@ namespace GameServer
                     result = new object();
                     break;
                 case "getPiggyBank.do":
-                    var piggyUser = SessionUser(f);
-                    result = new { balance = 0.0, piggyCap = 0.0, isPiggyBankPopupShown = false, bankCreationTimestamp = piggyUser.Created, goal = 0.0 };
+                    result = PiggyBank(SessionUser(f));
+                    break;
+                case "markPiggyBankPopupShown.do":
+                    SessionUser(f).PiggyPopupShown = true;
+                    result = new object();
+                    break;
+                case "getPiggyBankPaymentToken.do":
+                    result = PiggyBankPaymentToken(SessionUser(f));
                     break;
                 case "getProgressiveJackpots.do":
-                case "GET_USER_MESSAGES":
                     SessionUser(f);
-                    result = new object();
+                    result = _machines.Values.ToDictionary(m => m.GameId.ToString(CultureInfo.InvariantCulture), m => new[] { m.JackpotDto() });
+                    break;
+                case "getGameProgressiveJackpots.do":
+                    SessionUser(f);
+                    result = new { gameId = GameMachine(f, "gameId").GameId, jackpots = new[] { GameMachine(f, "gameId").JackpotDto() } };
+                    break;
+                case "GET_USER_MESSAGES":
+                    result = UserMessages(SessionUser(f));
+                    break;
+                case "UPDATE_LAST_MESSAGE_ID":
+                case "UPDATE_USER_INFO":
+                case "UPDATE_MOBILE_USER_INFO":
+                case "UPDATE_REMINDER_TS":
+                case "notifyClientEvent.do":
+                    result = UpdateUser(SessionUser(f), call, f);
+                    break;
+                case "GET_HIGH_SCORES":
+                    result = Highscores(SessionUser(f), f);
+                    break;
+                case "LOGIN_REGISTER":
+                    return JsonConvert.SerializeObject(SocialLogin(f));
+                case "ASSOCIATION":
+                    result = Associate(SessionUser(f), f);
+                    break;
+                case "user_tier_info.do":
+                    result = SessionUser(f).TierInfo();
+                    break;
+                case "tiers_info.do":
+                    SessionUser(f);
+                    result = TiersInfo();
+                    break;
+                case "get_contests_list.do":
+                case "get_contest_info.do":
+                case "get_next_contest_countdown.do":
+                case "get_winnings_history.do":
+                case "get_winnings_history_light.do":
+                case "get_contests_settings.do":
+                    result = Contest(SessionUser(f), call, f);
+                    break;
+                case "get_po_initial_data.do":
+                case "check_active_offer.do":
+                case "handle_triggered_event.do":
+                    result = PersonalOffer(SessionUser(f), call, f);
+                    break;
+                case "START_BONUS_GAME":
+                    result = StartBonusGame(SessionUser(f), f);
+                    break;
+                case "GET_NEXT_BONUS_LEVEL":
+                    result = NextBonusLevel(SessionUser(f), f);
+                    break;
+                case "IGNORE_CURREN_BONUS":
+                    result = IgnoreBonus(SessionUser(f), f);
                     break;
                 default:
                     result = new object();
@@ -272,7 +340,8 @@ namespace GameServer
                 session_id = user.SessionId,
                 installation_ts = user.Created,
                 welcome_bonus = 0.0,
-                is_associated = false,
+                is_associated = user.SnId != null,
+                last_reminder_ts = user.LastReminderTs,
                 trs_state = false,
                 soft_update = false
             };
@@ -315,19 +384,26 @@ namespace GameServer
             return user;
         }
 
-        private static object UserInfo(User user)
+        private object UserInfo(User user)
         {
             return new
             {
                 balance = user.Balance,
                 level = user.Level,
                 experience = user.Experience,
-                prev_level_experience = 0L,
-                next_level_experience = User.NextLevelExperience,
-                first_name = "Guest",
-                last_name = string.Empty,
-                max_bet = (int) Machine.BetValues.Max(),
-                time_till_next_bonus = 3600
+                prev_level_experience = user.PrevLevelExperience,
+                next_level_experience = user.NextLevelExperience,
+                level_reward = (int) User.LevelReward(user.Level),
+                next_level_reward = (int) User.LevelReward(user.Level + 1),
+                first_name = user.FirstName ?? "Guest",
+                last_name = user.LastName ?? string.Empty,
+                max_bet = (int) user.MaxBet,
+                special_bonus = (int) user.HourlyBonusValue(),
+                special_bonus_counter = user.BonusCounter,
+                max_special_bonus_count = User.MegaBonusStep,
+                time_till_next_bonus = user.SecondsToBonus,
+                mega_bonus_up_to = (int) MegaBonusValues(user, "MEGA_BONUS").totalMaxMegaBonusValue,
+                rate_us_status = user.RateUsCollected ? "COLLECT_INTERVAL_NOT_EXPIRED" : "READY"
             };
         }
 
@@ -356,40 +432,33 @@ namespace GameServer
         private object StartGame(User user, Dictionary<string, string> f)
         {
             var machine = GameMachine(f);
+            var play = user.Play(machine);
             return new
             {
                 lines_count = machine.LinesCount,
                 multiplier = 1,
-                bets_info = Enumerable.Range(1, Machine.BetValues.Length).ToDictionary(id => id, id => new { id, level_id = 1, value = Machine.BetValues[id - 1] }),
+                bets_info = Enumerable.Range(1, Machine.BetValues.Length).ToDictionary(id => id, id => new { id, level_id = Machine.BetLevels[id - 1], value = Machine.BetValues[id - 1] }),
                 reels_to_spin = machine.ReelsToSpin(),
-                user_bet = UserBet(user, 1, machine.LinesCount, machine.View(new int[machine.Reels]), new List<Machine.WinLine>())
+                is_user_has_bonus = play.Bonus != null,
+                user_bet = UserBet(user, play.BetId, play.Lines, play.View ?? machine.View(new int[machine.Reels]), new List<Machine.WinLine>(), play, 0)
             };
         }
 
         /// <summary>
-        /// Debits bet × lines, stops each reel at a random position on its strip and credits the
-        /// line wins of the view.
+        /// Plays one spin by the machine's rules (see User.Spin): a paid spin, or the next of the
+        /// free spins the machine holds for the user; a pending bonus game must be played first.
         /// </summary>
         private object Spin(User user, Dictionary<string, string> f)
         {
             var machine = GameMachine(f);
-            var betId = IntField(f, "bet_id");
-            var lines = IntField(f, "lines_count");
-            if (betId < 1 || betId > Machine.BetValues.Length || lines < 1 || lines > machine.LinesCount)
-                throw new ServerError(GenericError, "bad bet");
-            var betValue = Machine.BetValues[betId - 1];
-            var totalBet = betValue * lines;
-            if (user.Balance < totalBet)
-                throw new ServerError(OutOfCoins, "not enough coins");
-
-            var view = machine.View(machine.RandomStops(_random));
-            var wins = machine.Wins(view, lines, betValue);
-            user.Balance += wins.Sum(w => w.amount) - totalBet;
-            user.Experience += totalBet;
-            return new { app_msg = false, is_developer_mode = false, is_maintenance = false, user_bet = UserBet(user, betId, lines, view, wins) };
+            if (user.Play(machine).Bonus != null)
+                throw new ServerError(BonusPending, "bonus game pending");
+            var spin = user.Spin(machine, IntField(f, "bet_id"), IntField(f, "lines_count"), _random);
+            RecordContestScore(user, spin);
+            return new { app_msg = false, is_developer_mode = false, is_maintenance = false, user_bet = UserBet(user, spin.BetId, spin.Lines, spin.View, spin.Wins, spin.Play, spin.FreeSpinsWon) };
         }
 
-        private static object UserBet(User user, int betId, int lines, Dictionary<int, int[]> view, List<Machine.WinLine> wins)
+        private static object UserBet(User user, int betId, int lines, Dictionary<int, int[]> view, List<Machine.WinLine> wins, Machine.Play play, int freeSpinsWon)
         {
             return new
             {
@@ -398,6 +467,12 @@ namespace GameServer
                 view_reels = view,
                 win_lines = wins.ToDictionary(w => w.line_id),
                 win_amount = wins.Sum(w => w.amount),
+                is_scatter = freeSpinsWon > 0,
+                is_bonus = play.Bonus != null,
+                current_free_spin = play.FreeSpinsLeft,
+                total_free_spins = play.FreeSpinsTotal,
+                free_spins_amount = play.FreeSpinsWin,
+                piggyBankBalance = user.PiggyBalance,
                 winTypes = new int[0],
                 multiplier = 1,
                 score_info = new
@@ -405,8 +480,10 @@ namespace GameServer
                     balance = user.Balance,
                     experience = user.Experience,
                     level = user.Level,
-                    prev_level_experience = 0L,
-                    next_level_experience = User.NextLevelExperience
+                    prev_level_experience = user.PrevLevelExperience,
+                    next_level_experience = user.NextLevelExperience,
+                    current_level_reward = User.LevelReward(user.Level),
+                    next_level_reward = User.LevelReward(user.Level + 1)
                 }
             };
         }
@@ -431,10 +508,8 @@ namespace GameServer
             return int.TryParse(Field(f, name), NumberStyles.Integer, CultureInfo.InvariantCulture, out value) ? value : 0;
         }
 
-        private class User
+        private partial class User
         {
-            public const long NextLevelExperience = 1000000;
-
             public long Id;
             public string SessionId;
             public double Balance;
