@@ -15,13 +15,15 @@ namespace GameServer
     {
         public const long BonusNotReady = -8;
         public const long BonusCollected = -2;
-        public static readonly TimeSpan HourlyCooldown = TimeSpan.FromHours(1);
 
         /// <summary>The wheels' segments, by id, in thousands of coins.</summary>
         private static readonly int[] WheelSegments = { 1, 2, 3, 4, 5, 7, 10, 20 };
         private const int GoldenWheelFactor = 10;
         private const int FriendsModifier = 10;
         private const int LikesModifier = 10;
+
+        /// <summary>The time between two bonuses of the hourly steps.</summary>
+        public TimeSpan HourlyCooldown { get; set; } = TimeSpan.FromHours(1);
 
         private partial class User
         {
@@ -50,11 +52,11 @@ namespace GameServer
             }
 
             /// <summary>Credits a bonus, moves the step on (or back to the start after the wheel) and starts the cooldown.</summary>
-            public void CreditBonus(double value, bool wheel)
+            public void CreditBonus(double value, bool wheel, TimeSpan cooldown)
             {
                 Balance += value;
                 BonusCounter = wheel ? 0 : BonusCounter + 1;
-                NextBonus = DateTimeOffset.UtcNow + HourlyCooldown;
+                NextBonus = DateTimeOffset.UtcNow + cooldown;
             }
         }
 
@@ -137,7 +139,7 @@ namespace GameServer
                 bonusSegments = Enumerable.Range(1, WheelSegments.Length).Select(id => (object) new
                 {
                     segmentId = id,
-                    value = (int) (1000 * WheelSegments[id - 1] * values.bonusMultiplier),
+                    value = (int) Math.Round(1000 * WheelSegments[id - 1] * values.bonusMultiplier),
                     weight = 1,
                     multiplier = values.bonusMultiplier,
                     specialSegment = id == WheelSegments.Length
@@ -159,7 +161,7 @@ namespace GameServer
                 if (user.SecondsToBonus > 0 || user.BonusCounter >= User.MegaBonusStep)
                     throw new ServerError(BonusNotReady, "hourly bonus not ready");
                 var value = user.HourlyBonusValue();
-                user.CreditBonus(value, false);
+                user.CreditBonus(value, false, HourlyCooldown);
                 return new { balance = user.Balance, bonusId = 0L, bonusInfo = user.HourlyBonusInfo(), bonusOperationStatus = "SUCCESS", bonusType, bonusValue = value };
             }
             if (bonusType == "MEGA_BONUS" || Golden(bonusType))
@@ -172,7 +174,7 @@ namespace GameServer
                 if (Golden(bonusType))
                     user.Balance += value;
                 else
-                    user.CreditBonus(value, true);
+                    user.CreditBonus(value, true, HourlyCooldown);
                 return new
                 {
                     bonusId = spin.bonusId,

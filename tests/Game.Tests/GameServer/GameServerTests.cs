@@ -146,6 +146,34 @@ namespace Game.Tests.GameServer
         }
 
         [Fact]
+        public async Task AfterFourCollectsTheDailyWheelSpinsPaysOnceAndTheStepsStartOver()
+        {
+            using (var guest = new Guest())
+            {
+                guest.Server.HourlyCooldown = TimeSpan.Zero;
+                for (var i = 0; i < 4; i++)
+                    await guest.Bonus.CollectHourlyBonus();
+                var hourly = await guest.Bonus.GetHourlyBonus();
+                var notHourly = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Bonus.CollectHourlyBonus());
+                var spin = await guest.Bonus.SpinMegaBonus(BonusType.MegaBonus);
+                var before = (await guest.Lobby.GetUserInfo()).balance;
+                var collect = await guest.Bonus.CollectMegaBonus(false, spin.bonusId, BonusType.MegaBonus);
+                var twice = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Bonus.CollectMegaBonus(false, spin.bonusId, BonusType.MegaBonus));
+                var golden = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Bonus.SpinMegaBonus(BonusType.GoldenBonus));
+
+                Assert.Equal(4, hourly.specialBonusCounter);
+                Assert.True(ServerErrorRegistry.IsBonusAlreadyCollectedError(notHourly.ErrorCode));
+                Assert.Equal(spin.bonusSegments.Single(s => s.segmentId == spin.winId).value, spin.totalAmount, 0);
+                Assert.Equal(before + spin.totalAmount, collect.balance);
+                Assert.Equal(0, collect.bonusInfo.specialBonusCounter);
+                Assert.Equal(1, collect.goldenSpinFlow);
+                Assert.True(ServerErrorRegistry.IsBonusAlreadyCollectedError(twice.ErrorCode));
+                Assert.True(ServerErrorRegistry.IsBonusAlreadyCollectedError(golden.ErrorCode));
+                Assert.False((await guest.Bonus.NeedRecover()).needRecover);
+            }
+        }
+
+        [Fact]
         public async Task SpinsRaiseTheLevelAtItsThresholdAndItsRewardIsCreditedAndFeedTheJackpotAndPiggyBank()
         {
             using (var guest = new Guest())
@@ -154,7 +182,7 @@ namespace Game.Tests.GameServer
                 var jackpot = (await guest.Lobby.GetGameProgressiveJackpot(1001)).jackpots.Single();
                 await Assert.ThrowsAsync<ApiResponseException>(() => guest.Spin(1001, 4, 1));
 
-                var spin = await guest.SpinUntil(1001, b => b.score_info.level > 1);
+                var spin = await guest.SpinUntil(1001, b => b.score_info.level > 1 && b.current_free_spin == 0);
                 var after = await guest.Lobby.GetUserInfo();
 
                 Assert.Equal(start.next_level_experience, after.prev_level_experience);
