@@ -220,6 +220,18 @@ namespace GameServer
                     var piggyUser = SessionUser(f);
                     result = new { balance = 0.0, piggyCap = 0.0, isPiggyBankPopupShown = false, bankCreationTimestamp = piggyUser.Created, goal = 0.0 };
                     break;
+                case "getPaymentPage.do":
+                    result = PaymentPage(f);
+                    break;
+                case "createTransaction.do":
+                    result = CreateTransaction(f);
+                    break;
+                case "updateTransaction.do":
+                    result = UpdateTransaction(f);
+                    break;
+                case "getTransactionStatus.do":
+                    result = GetTransactionStatus(f);
+                    break;
                 case "getProgressiveJackpots.do":
                 case "GET_USER_MESSAGES":
                     SessionUser(f);
@@ -442,6 +454,7 @@ namespace GameServer
             public int Level = 1;
             public long Created;
             public readonly Dictionary<string, string> Saved = new Dictionary<string, string>();
+            public readonly List<Transaction> Transactions = new List<Transaction>();
         }
 
         /// <summary>The fields of a GET_GAMES_INFO entry this server fills.</summary>

@@ -7,16 +7,16 @@ using System.Reflection;
 namespace Core.Http
 {
     /// <summary>
-    /// Turns the public instance fields of a request object into name=value pairs; null fields are
-    /// left out and constants are not fields of the instance.
+    /// Turns the entries of a dictionary, or else the public instance fields of a request object,
+    /// into name=value pairs; null values are left out and constants are not fields of the instance.
     /// </summary>
     public static class UriQueryBuilder
     {
         public static string Build(object request, bool encode = false)
         {
-            var pairs = request.GetType()
+            var pairs = (request as IEnumerable<KeyValuePair<string, string>> ?? request.GetType()
                 .GetFields(BindingFlags.Public | BindingFlags.Instance)
-                .Select(f => new KeyValuePair<string, string>(f.Name, ToString(f.GetValue(request))))
+                .Select(f => new KeyValuePair<string, string>(f.Name, ToString(f.GetValue(request)))))
                 .Where(p => p.Value != null);
             return Join(pairs, encode);
         }
