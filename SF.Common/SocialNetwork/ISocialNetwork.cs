@@ -149,19 +149,22 @@ namespace SF.Common.SocialNetwork
         public string FullName => (FirstName + " " + LastName).Trim();
     }
 
+    /// <summary>
+    /// The callers name each of the three cases in several ways.
+    /// </summary>
     public enum SocialErrorType
     {
-        AuthorizationCancelled,
         Cancelled,
         IsNotLogged,
-        LoginCancelled,
-        OperationCancelled,
         PermissionDeclined,
-        PermissionNotGranted,
-        SessionInvalidated,
-        SocialPermissionDenied,
-        UserAction,
-        UserCanceled,
+        AuthorizationCancelled = Cancelled,
+        LoginCancelled = Cancelled,
+        OperationCancelled = Cancelled,
+        UserAction = Cancelled,
+        UserCanceled = Cancelled,
+        SessionInvalidated = IsNotLogged,
+        PermissionNotGranted = PermissionDeclined,
+        SocialPermissionDenied = PermissionDeclined,
     }
 
     public class SocialNetworkException : Exception
