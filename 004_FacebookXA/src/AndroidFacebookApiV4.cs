@@ -82,7 +82,7 @@ namespace Facebook.XA
         private async Task<IEnumerable<FacebookFriend>> GetFriendsInternal(
             string accessToken,
             CancellationToken token,
-            string fields = "id,name,first_name,last_name",
+            string fields = "id,name,first_name,last_name,installed",
             string after = null)
         {
             Log.Info("GetFriendsInternal");

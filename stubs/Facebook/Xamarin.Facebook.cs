@@ -1,6 +1,6 @@
 // Stand-in for the Facebook SDK v4 Xamarin binding (Xamarin.Facebook), which no registry serves.
 // A plain sign-in service: it signs in one local test user (StandInUser) and answers the Graph
-// requests for that user, who has no friends. Nothing leaves this machine.
+// requests for that user and a few friends of theirs. Nothing leaves this machine.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -13,8 +13,9 @@ using Org.Json;
 namespace Xamarin.Facebook
 {
 	/// <summary>
-	/// The one local user the stand-in signs in. CancelsLogin is for tests: the login dialog then
-	/// ends as cancelled.
+	/// The one local user the stand-in signs in, with their friends (id, first name, last name and
+	/// whether they have the app). CancelsLogin is for tests: the login dialog then ends as
+	/// cancelled.
 	/// </summary>
 	public static class StandInUser
 	{
@@ -23,6 +24,13 @@ namespace Xamarin.Facebook
 		public const string FirstName = "Test";
 		public const string LastName = "User";
 		public const string Email = "test.user@localhost";
+
+		public static readonly (string Id, string FirstName, string LastName, bool HasApp)[] Friends = {
+			("100000000000002", "Ann", "Lee", true),
+			("100000000000003", "Bob", "Stone", false),
+			("100000000000004", "Cid", "Moss", true),
+			("100000000000005", "Dee", "Park", false),
+		};
 
 		public static bool CancelsLogin { get; set; }
 	}
@@ -203,8 +211,10 @@ namespace Xamarin.Facebook
 	}
 
 	/// <summary>
-	/// Answers the paths the app asks for on behalf of StandInUser: "me", "me/permissions", the
-	/// friend lists (empty) and posts (a new post id).
+	/// Answers the paths the app asks for on behalf of StandInUser: "me" (its friends edge lists
+	/// the friends with the app, its summary counts them all), "me/permissions", the friend lists
+	/// (all friends, or those without the app for invitable friends) with the fields asked for,
+	/// and posts (a new post id).
 	/// </summary>
 	public class GraphRequest : Java.Lang.Object
 	{
@@ -285,7 +295,10 @@ namespace Xamarin.Facebook
 					["first_name"] = StandInUser.FirstName,
 					["last_name"] = StandInUser.LastName,
 					["email"] = StandInUser.Email,
-					["friends"] = new JObject { ["data"] = new JArray (), ["summary"] = new JObject { ["total_count"] = 0 } },
+					["friends"] = new JObject {
+						["data"] = new JArray (StandInUser.Friends.Where (f => f.HasApp).Select (f => new JObject { ["id"] = f.Id })),
+						["summary"] = new JObject { ["total_count"] = StandInUser.Friends.Length },
+					},
 					["likes"] = new JObject { ["data"] = new JArray () },
 					["permissions"] = PermissionsOf (_accessToken),
 				}.ToString (), null);
@@ -293,10 +306,32 @@ namespace Xamarin.Facebook
 				return new GraphResponse (PermissionsOf (_accessToken).ToString (), null);
 			case "me/friends":
 			case "me/invitable_friends":
-				return new GraphResponse (new JObject { ["data"] = new JArray () }.ToString (), null);
+				var fields = (Parameters.GetString ("fields") ?? "id").Split (',');
+				var friends = StandInUser.Friends.Where (f => path == "me/friends" || !f.HasApp);
+				return new GraphResponse (new JObject { ["data"] = new JArray (friends.Select (f => FriendOf (f, fields))) }.ToString (), null);
 			default:
 				return new GraphResponse (null, new FacebookRequestError (803, $"Unknown path components: /{path}", FacebookRequestError.Category.Other));
 			}
+		}
+
+		/// <summary>
+		/// The fields asked for that the friend has; installed is only there for a friend with the
+		/// app.
+		/// </summary>
+		private static JObject FriendOf ((string Id, string FirstName, string LastName, bool HasApp) friend, string[] fields)
+		{
+			var values = new Dictionary<string, JToken> {
+				["id"] = friend.Id,
+				["name"] = friend.FirstName + " " + friend.LastName,
+				["first_name"] = friend.FirstName,
+				["last_name"] = friend.LastName,
+			};
+			if (friend.HasApp)
+				values["installed"] = true;
+			var result = new JObject ();
+			foreach (var field in fields.Where (values.ContainsKey))
+				result[field] = values[field];
+			return result;
 		}
 
 		private static JObject PermissionsOf (AccessToken accessToken)

@@ -88,8 +88,7 @@ namespace BRITEVEX.Arena.Login
         public async Task<int> InviteFriendsAsync(SocialMessage message, IEnumerable<string> friendIds)
         {
             var ids = friendIds.ToList();
-            await Run(() => _facebook.SendAppRequest(string.Empty, message.Text, ids), SocialErrorType.OperationCancelled);
-            return ids.Count;
+            return await Run(() => _facebook.SendAppRequest(string.Empty, message.Text, ids), SocialErrorType.OperationCancelled);
         }
 
         public async Task PostToWall(PostToWallMessage message, bool requestPermission)
