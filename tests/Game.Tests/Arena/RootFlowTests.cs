@@ -46,7 +46,7 @@ namespace Game.Tests.Arena
         /// <summary>
         /// The game with a blank loading screen in place of the scene the package lacks.
         /// </summary>
-        private sealed class FlowGame : ClassicVegasSlotsGame
+        internal class FlowGame : ClassicVegasSlotsGame
         {
             public FlowGame(IPlatform platform, GoogleMainActivity activity) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
             {
@@ -123,10 +123,12 @@ namespace Game.Tests.Arena
         }
 
         /// <summary>
-        /// Runs the app until onFrame answers true or the time is up, and gives the controllers
-        /// created on the way in their order.
+        /// Runs the app (the launcher activity given, and the game createGame makes) until onFrame
+        /// answers true or the time is up, and gives the controllers created on the way in their
+        /// order.
         /// </summary>
-        private static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame)
+        internal static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame,
+            GoogleMainActivity activity = null, Func<IPlatform, GoogleMainActivity, FlowGame> createGame = null)
         {
             var root = Path.Combine(Path.GetTempPath(), "rootflow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "assets"));
@@ -170,13 +172,14 @@ namespace Game.Tests.Arena
                     Directory.Delete(application.FilesDir.AbsolutePath, true);
                 }
 
-                var activity = new GoogleMainActivity { Intent = new Intent(Intent.ActionMain) };
+                activity = activity ?? new GoogleMainActivity();
+                activity.Intent = new Intent(Intent.ActionMain);
                 var instrumentation = new Instrumentation();
                 instrumentation.CallActivityOnCreate(activity, null);
                 instrumentation.CallActivityOnStart(activity);
                 instrumentation.CallActivityOnResume(activity);
                 using (var platform = new NullPlatform(activity.CreatePlatformOptions(), root, new DisplayMode(1280, 720, ScreenOrientation.LandscapeLeft, 8)))
-                using (var game = new FlowGame(platform, activity))
+                using (var game = createGame != null ? createGame(platform, activity) : new FlowGame(platform, activity))
                 {
                     Guard.Initialize(platform.GameThreadEnvironment);
                     var started = DateTime.Now;

@@ -1,4 +1,5 @@
 using System;
+using System.Linq;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
@@ -6,6 +7,10 @@ using Android.OS;
 using Facebook.Common;
 using Facebook.Common.Exceptions;
 using Facebook.XA;
+using BRITEVEX.Arena.Login;
+using BRITEVEX.Shared.Common;
+using SF.Common;
+using SF.Common.SocialNetwork;
 using Xamarin.Facebook;
 using Xamarin.Facebook.Login;
 using Xunit;
@@ -50,6 +55,38 @@ namespace Game.Tests.FacebookXA
             {
                 StandInUser.CancelsLogin = false;
             }
+        }
+
+        [Fact]
+        public async Task TheFriendsListSplitsAppUsersFromTheOthers()
+        {
+            var network = new FacebookSocialNetwork(_facebook, new SocialNetworkUnauthorizedHandler());
+            await network.AuthenticateAsync(false);
+            Assert.True(await network.AcquirePermission("friends", SocialNetworkPermission.Friends));
+
+            var appFriends = await network.GetFriends(SocialNetworkFriend.Kind.AppFriends);
+            var others = await network.GetFriends(SocialNetworkFriend.Kind.NonAppFriend);
+
+            Assert.Equal(StandInUser.Friends.Where(f => f.HasApp).Select(f => f.Id), appFriends.Select(f => f.Id));
+            Assert.Equal(StandInUser.Friends.Where(f => !f.HasApp).Select(f => f.Id), others.Select(f => f.Id));
+            Assert.Equal("Bob", others[0].FirstName);
+        }
+
+        /// <summary>
+        /// The invite controller's filter: the dialog closed by the player sends nothing and is no
+        /// error.
+        /// </summary>
+        [Fact]
+        public async Task ACancelledInviteTakesTheCancelledBranch()
+        {
+            var network = new FacebookSocialNetwork(_facebook, new SocialNetworkUnauthorizedHandler());
+            await network.AuthenticateAsync(false);
+            var strategies = new ExecutionStrategies(null, new AppEventAggregator(), null);
+
+            var sent = await strategies.IgnoreException(() => network.InviteFriendsAsync(new SocialMessage("Come to play"), new[] { StandInUser.Friends[1].Id }), -1,
+                (SocialNetworkException ex) => ex.ErrorType == SocialErrorType.Cancelled);
+
+            Assert.Equal(-1, sent);
         }
 
         private class Lifecycle : IActivityLifecycle
