@@ -238,6 +238,18 @@ namespace GameServer
                 case "getPiggyBankPaymentToken.do":
                     result = PiggyBankPaymentToken(SessionUser(f));
                     break;
+                case "getPaymentPage.do":
+                    result = PaymentPage(f);
+                    break;
+                case "createTransaction.do":
+                    result = CreateTransaction(f);
+                    break;
+                case "updateTransaction.do":
+                    result = UpdateTransaction(f);
+                    break;
+                case "getTransactionStatus.do":
+                    result = GetTransactionStatus(f);
+                    break;
                 case "getProgressiveJackpots.do":
                     SessionUser(f);
                     result = _machines.Values.ToDictionary(m => m.GameId.ToString(CultureInfo.InvariantCulture), m => new[] { m.JackpotDto() });
@@ -517,6 +529,7 @@ namespace GameServer
             public int Level = 1;
             public long Created;
             public readonly Dictionary<string, string> Saved = new Dictionary<string, string>();
+            public readonly List<Transaction> Transactions = new List<Transaction>();
         }
 
         /// <summary>The fields of a GET_GAMES_INFO entry this server fills.</summary>
