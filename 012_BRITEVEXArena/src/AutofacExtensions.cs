@@ -2,14 +2,11 @@ namespace BRITEVEX.Arena
 {
     using Autofac;
     using Autofac.Builder;
-    using Autofac.Core;
 
     using BRITEVEX.Shared.API.Model.Lobby;
     using BRITEVEX.Shared.Common.Model;
 
     using System;
-    using System.Collections.Generic;
-    using System.Linq;
 
     using XLog;
 
@@ -32,16 +29,6 @@ namespace BRITEVEX.Arena
             // This changes the live registry, so later resolves from the context see the new
             // components.
             builder.Update(context.ComponentRegistry);
-        }
-
-        /// <summary>
-        /// Adds the builder's registrations to a container that is already built, through its
-        /// LateRegistrationSource. A service is served from there only if nothing asked for it
-        /// before.
-        /// </summary>
-        public static void Update(this ContainerBuilder builder, IComponentRegistry registry)
-        {
-            registry.Sources.OfType<LateRegistrationSource>().Single().Add(builder.Build());
         }
 
         /// <summary>
@@ -96,47 +83,6 @@ namespace BRITEVEX.Arena
 
                     return result ? (T)ctx.Resolve<TTrue>() : (T)ctx.Resolve<TFalse>();
                 });
-        }
-    }
-
-    /// <summary>
-    /// Serves the services of containers built after the main one; the last one added wins.
-    /// </summary>
-    public class LateRegistrationSource : IRegistrationSource
-    {
-        private readonly List<IContainer> _containers = new List<IContainer>();
-
-        public bool IsAdapterForIndividualComponents => false;
-
-        public void Add(IContainer container)
-        {
-            lock (_containers)
-            {
-                _containers.Add(container);
-            }
-        }
-
-        public IEnumerable<IComponentRegistration> RegistrationsFor(Service service, Func<Service, IEnumerable<ServiceRegistration>> registrationAccessor)
-        {
-            var typed = service as IServiceWithType;
-            IContainer container;
-            lock (_containers)
-            {
-                container = _containers.LastOrDefault(c => c.ComponentRegistry.IsRegistered(service));
-            }
-
-            if (typed == null || container == null)
-            {
-                return Enumerable.Empty<IComponentRegistration>();
-            }
-
-            return new[]
-            {
-                RegistrationBuilder.ForDelegate(typed.ServiceType, (c, p) => container.ResolveService(service, p))
-                    .As(service)
-                    .ExternallyOwned()
-                    .CreateRegistration()
-            };
         }
     }
 }

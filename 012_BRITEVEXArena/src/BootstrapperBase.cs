@@ -122,7 +122,6 @@ namespace BRITEVEX.Arena
         private async Task Register()
         {
             var builder = new ContainerBuilder();
-            builder.RegisterSource(new LateRegistrationSource());
 
             Log.Trace("Registering services...");
             await RegisterGlobalServices(builder);

@@ -122,13 +122,16 @@ namespace BRITEVEX.Arena.Init
 
     /// <summary>
     /// Game scopes are children of the auth scope, and the others are children of the root scope.
-    /// Components resolved in the new scope get this scope rather than the parent as their
-    /// ILifetimeScope.
+    /// The new scope registers itself so that resolved components get this scope rather than the
+    /// parent.
     /// </summary>
     protected ILifetimeScope StartNewScope(GameScope scope)
     {
       var parentScope = scope == GameScope.Game ? _authScope : _rootScope;
       var currentScope = parentScope.BeginLifetimeScope(scope);
+      var builder = new ContainerBuilder();
+      builder.RegisterInstance(currentScope).As<ILifetimeScope>().As<IComponentContext>();
+      builder.Update(currentScope.ComponentRegistry);
 
       return currentScope;
     }

@@ -154,12 +154,11 @@ namespace SOLMETOR.Controllers.Game
     private readonly MachineResourceFactoryCache _machineResourceFactoryCache;
     private readonly CommandFactory _commandFactory;
     private readonly IComponentContext _componentContext;
-    private ILifetimeScope _typesScope;
     private readonly Evtero.Game _game;
     private readonly PririTix _pririTix;
     private readonly IOverlayFactory _loadingOverlayFactory;
     private readonly InvisibleOverlayFactory _invisibleOverlayFactory;
-    private ControllerFactory _controllerContext;
+    private readonly ControllerFactory _controllerContext;
     private readonly ITournamaniaService _tournamaniaService;
     private readonly IMachinesExecutionUIFactory _machinesExecutionUIFactory;
     private readonly UIFactory _uiFactory;
@@ -606,7 +605,6 @@ namespace SOLMETOR.Controllers.Game
 
       this._rootView.Dispose();
       this.ViewContext.Dispose();
-      this._typesScope?.Dispose();
       Log.Info($"GameController for game {this.GameId} disposed");
     }
 
@@ -1099,18 +1097,10 @@ namespace SOLMETOR.Controllers.Game
       });
     }
 
-    /// <summary>
-    /// The game's registrations go into a child of the game scope, and the controllers this game
-    /// creates are resolved from there.
-    /// </summary>
     private void RegisterTypes()
     {
-      this._typesScope = ((ILifetimeScope)this._componentContext).BeginLifetimeScope(this.RegisterTypes);
-      this._controllerContext = this._typesScope.Resolve<ControllerFactory>();
-    }
+      var builder = new ContainerBuilder();
 
-    private void RegisterTypes(ContainerBuilder builder)
-    {
       this.RegisterServices(builder);
       this.RegisterViews(builder);
 
@@ -1138,6 +1128,10 @@ namespace SOLMETOR.Controllers.Game
       var components = this._pririTix.GetSlotData(this.GameId).ComponentsTypes;
       this.RegisterSlotComponents(builder, components);
       this.RegisterMiniGames(builder);
+
+      // Registrations are added to the existing component registry rather than to a new container,
+      // so they become visible to everything that resolves from it.
+      builder.Update(this._componentContext.ComponentRegistry);
     }
 
     private void RegisterServices(ContainerBuilder builder)
