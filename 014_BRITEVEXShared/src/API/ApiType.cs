@@ -7,5 +7,9 @@ namespace BRITEVEX.Shared.API
     {
         Ore,
         Nre,
+        /// <summary>
+        /// The API whose bets come as features (Nre).
+        /// </summary>
+        Cloud = Nre,
     }
 }

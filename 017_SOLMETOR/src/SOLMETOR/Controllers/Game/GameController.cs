@@ -1104,9 +1104,9 @@ namespace SOLMETOR.Controllers.Game
       this.RegisterServices(builder);
       this.RegisterViews(builder);
 
-      // IGameApi and BetManager are resolved by the Ore key and shared within the lifetime
+      // IGameApi and BetManager are resolved by the Cloud key and shared within the lifetime
       // scope.
-      var apiType = ApiType.Ore;
+      var apiType = ApiType.Cloud;
       builder.Register(ctx => ctx.ResolveKeyed<IGameApi>(apiType))
         .As<IGameApi>()
         .InstancePerLifetimeScope();
