@@ -88,6 +88,7 @@ namespace BRITEVEX.Android.Common
             builder.RegisterType<AndroidAppsFlyer>().As<IAppsFlyer>().SingleInstance();
             builder.Register(ctx => new AccelerometerFactory(_activity, ctx.Resolve<RootEventAggregator>(), Game.Platform.MainThreadEnvironment)).As<IAccelerometerFactory>().SingleInstance();
             builder.RegisterType<AndroidTextCommunicator>().As<ITextCommunicator>().SingleInstance();
+            builder.RegisterType<AndroidBrowser>().As<IBrowser>().SingleInstance();
             builder.RegisterType<AndroidNotificationConfig>().As<INotificationConfig>().SingleInstance();
             builder.RegisterType<AndroidNotificationProcessor>().As<INotificationProcessor>().SingleInstance();
             builder.RegisterType<AndroidOneReward>().As<IOneReward>().SingleInstance();

@@ -188,6 +188,15 @@ namespace GameServer
                 case "SPIN":
                     result = Spin(SessionUser(f), f);
                     break;
+                case "startGame":
+                    result = NreStartGame(SessionUser(f), f);
+                    break;
+                case "processBetAction":
+                    result = ProcessBetAction(SessionUser(f), f);
+                    break;
+                case "DISMISS_REPLAY_BONUS":
+                    result = DropReplayBonus(SessionUser(f), f);
+                    break;
                 case "get_available_features.do":
                     SessionUser(f);
                     result = new object[0];

@@ -48,14 +48,18 @@ namespace Game.Tests.Arena
         /// </summary>
         private sealed class FlowGame : ClassicVegasSlotsGame
         {
-            public FlowGame(IPlatform platform, GoogleMainActivity activity) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
+            private readonly Action<ContainerBuilder> _register;
+
+            public FlowGame(IPlatform platform, GoogleMainActivity activity, Action<ContainerBuilder> register) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
             {
+                _register = register;
             }
 
             public override void RegisterGameModules(ContainerBuilder builder)
             {
                 base.RegisterGameModules(builder);
                 builder.RegisterType<BlankLoadingUI>().As<ILoadingUI>();
+                _register?.Invoke(builder);
             }
         }
 
@@ -124,9 +128,11 @@ namespace Game.Tests.Arena
 
         /// <summary>
         /// Runs the app until onFrame answers true or the time is up, and gives the controllers
-        /// created on the way in their order.
+        /// created on the way in their order. register adds to the game's registrations, and
+        /// addAssets to the assets folder.
         /// </summary>
-        private static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame)
+        internal static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame,
+            Action<ContainerBuilder> register = null, Action<string> addAssets = null)
         {
             var root = Path.Combine(Path.GetTempPath(), "rootflow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "assets"));
@@ -146,6 +152,7 @@ namespace Game.Tests.Arena
                     writer.Write(yml);
                 }
             }
+            addAssets?.Invoke(Path.Combine(root, "assets"));
 
             var previous = SynchronizationContext.Current;
             var looper = new ThreadSyncContext();
@@ -176,7 +183,7 @@ namespace Game.Tests.Arena
                 instrumentation.CallActivityOnStart(activity);
                 instrumentation.CallActivityOnResume(activity);
                 using (var platform = new NullPlatform(activity.CreatePlatformOptions(), root, new DisplayMode(1280, 720, ScreenOrientation.LandscapeLeft, 8)))
-                using (var game = new FlowGame(platform, activity))
+                using (var game = new FlowGame(platform, activity, register))
                 {
                     Guard.Initialize(platform.GameThreadEnvironment);
                     var started = DateTime.Now;

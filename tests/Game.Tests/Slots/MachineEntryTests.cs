@@ -1,0 +1,148 @@
+using System.IO;
+using System.IO.Compression;
+using System.Threading;
+using System.Threading.Tasks;
+using Autofac;
+using BRITEVEX.Arena;
+using BRITEVEX.Arena.Init;
+using BRITEVEX.Arena.Load;
+using BRITEVEX.Arena.Login;
+using BRITEVEX.Machines;
+using BRITEVEX.Machines.Networking.API;
+using BRITEVEX.Machines.Networking.Model;
+using BRITEVEX.Shared;
+using BRITEVEX.Shared.API;
+using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Common.Views.Overlays;
+using BRITEVEX.Shared.Deeplinking;
+using BRITEVEX.Shared.Settings;
+using Evtero.Scene.V2;
+using Game.Tests.Arena;
+using SF.Common;
+using SF.Common.EventStreaming;
+using SF.Common.Resources;
+using SF.Common.UI.ViewContext;
+using SOLMETOR;
+using SOLMETOR.Controllers.Game;
+using SOLMETOR.Controllers.Machine;
+using SOLMETOR.Controllers.Slot;
+using Xunit;
+
+namespace Game.Tests.Slots
+{
+    /// <summary>
+    /// Entering a machine as the root controller does, after a guest login against the game server
+    /// stand-in: its resources prepared, a Game scope started, the game controller built in it.
+    /// The lobby that a machine is picked in needs engine scenes that are not here, so the test's
+    /// root controller enters the machine where the program loads the lobby; the game controller
+    /// registers the machine's types and then stops where its components load the machine's
+    /// engine scenes.
+    /// </summary>
+    [Collection("App start")]
+    public class MachineEntryTests
+    {
+        private const int GameId = 1001;
+
+        private sealed class MachineRootController : ClassicVegasSlotsRootController
+        {
+            private readonly TaskCompletionSource<bool> _loggedIn = new TaskCompletionSource<bool>();
+
+            public MachineRootController(MachineResourceFactoryCache machineResourceFactoryCache, TelraniaSlotsGame game, ILifetimeScope rootScope,
+                ControllerFactory controllerContext, IOverlayFactory loadingOverlayFactory, AppSettings appSettings, ViewContext.Factory viewContextFactory,
+                UIFactory uiFactory, MachineScreenController msc, AppEventAggregatorFactory appEventAggregatorFactory, RemoteResourceTypeResolver typeResolver,
+                RoomFeaturePathHelper roomFeaturePathHelper, RemoteResourceTypeResolver remoteResourceTypeResolver, ApplicationSettingsProvider applicationSettingsProvider,
+                DeeplinkingService deeplinkingService, InitConfigurator initialization, RootEventAggregator rootEventAggregator,
+                InvisibleOverlayFactory invisibleOverlayFactory, IEventStreaming eventStreaming)
+                : base(machineResourceFactoryCache, game, rootScope, controllerContext, loadingOverlayFactory, appSettings, viewContextFactory, uiFactory, msc,
+                    appEventAggregatorFactory, typeResolver, roomFeaturePathHelper, remoteResourceTypeResolver, applicationSettingsProvider, deeplinkingService,
+                    initialization, rootEventAggregator, invisibleOverlayFactory, eventStreaming)
+            {
+            }
+
+            public bool LoggedIn => _loggedIn.Task.IsCompleted;
+
+            public ControllerFactory Controllers => _controllerContext;
+
+            public ILifetimeScope StartGameScope()
+            {
+                return _gameScope = StartNewScope(GameScope.Game);
+            }
+
+            protected override Task Process(LoginController.Result result)
+            {
+                _loggedIn.TrySetResult(true);
+                return _loggedIn.Task;
+            }
+        }
+
+        /// <summary>
+        /// The machine's package with the one file the preloader reads from it.
+        /// </summary>
+        private static void AddMachinePackage(string assets)
+        {
+            using (var zip = ZipFile.Open(Path.Combine(assets, "game" + GameId + ".zip"), ZipArchiveMode.Create))
+            using (var writer = new StreamWriter(zip.CreateEntry("slot/default_config.json").Open()))
+            {
+                writer.Write("{\"staticConfig\":{\"spinFramerate\":60},\"regularSpin\":{},\"freeSpin\":{},\"giftSpin\":{}," +
+                             "\"anticipationParameters\":{\"anticipationIcons\":[0],\"anticipationMinIconsForWin\":[3]}}");
+            }
+        }
+
+        private static async Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx Spin)> EnterAndSpin(
+            MachineRootController root, global::Evtero.Game game)
+        {
+            var auth = root.GetAuthScope();
+            auth.Resolve<GameSession>().SetUser(await auth.Resolve<LobbyApi>().GetUserInfo());
+            auth.Resolve<AppSettings>().LastBet.Value = 30;
+            var resources = auth.Resolve<MachineResourceFactoryCache>();
+            resources.Prepare(GameId);
+
+            var scope = root.StartGameScope();
+            GameController controller = null;
+            var missingScene = await Assert.ThrowsAsync<ResourceException>(() => root.Controllers.CreateEx<GameController>(scope)
+                .WithCanvas(new SceneObject(game))
+                .Set<GameController>(c => controller = c)
+                .Set<GameController>(c => c.GameId = GameId)
+                .BuildAsync());
+            Assert.Contains("sceneReelsArea", missingScene.Message);
+
+            var strategy = scope.Resolve<SlotPreloaderStrategy.Factory>()(GameId, controller.ContestId);
+            var api = scope.Resolve<IGameApi>();
+            strategy.Init(api, resources.ResourceManagers[GameId], controller.ViewContext, CancellationToken.None);
+            var preload = await strategy.BuildResult();
+
+            var bets = scope.Resolve<BetManager>();
+            var spin = await api.Spin(GameId, bets.CurrentBet.Id, bets.CurrentBet.Value, bets.CurrentMultiplier.Id, bets.CurrentMultiplier.Value,
+                bets.CurrentLines, bets.TotalBet);
+            return (bets, api, preload.Result, spin);
+        }
+
+        [Fact]
+        public void TheMachinesPreloaderStartsItOnTheLastBetAndASpinPaysThroughItsGameApi()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                MachineRootController root = null;
+                Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx Spin)> entered = null;
+                RootFlowTests.RunApp(server.Start(0), (game, names) =>
+                {
+                    if (root == null || !root.LoggedIn)
+                    {
+                        return false;
+                    }
+                    entered = entered ?? EnterAndSpin(root, game);
+                    return entered.IsCompleted;
+                }, builder => builder.RegisterType<MachineRootController>().As<RootController>().ExternallyOwned().OnActivated(e => root = e.Instance),
+                AddMachinePackage);
+
+                var (bets, api, preload, spin) = entered.GetAwaiter().GetResult();
+                Assert.IsType<GameApiNreProvider>(api);
+                Assert.IsType<NreBetManager>(bets);
+                Assert.Equal(GameId, preload.GameId);
+                Assert.Equal(30, bets.TotalBet);
+                Assert.Equal(bets.CurrentBet.Id, spin.Bet.BetId);
+                Assert.Equal(preload.Response.UserStatus.Balance - bets.TotalBet + spin.WinAmount, spin.UserStatus.Balance);
+            }
+        }
+    }
+}
