@@ -11,7 +11,7 @@ namespace GameServer
     public partial class Server
     {
         public const long BonusAlreadyPlayed = 1101;
-        public const int MultiplierValue = 1;
+        private const int MultiplierValue = 1;
 
         private static readonly int MultiplierId = Machine.BetValues.Length + 1;
 
