@@ -2,6 +2,7 @@
 // Objects made in .NET are their own Java peers; Java boxes hold plain values.
 using System;
 using System.Globalization;
+using System.Runtime.CompilerServices;
 using System.Threading;
 using Android.Runtime;
 
@@ -43,11 +44,14 @@ namespace Java.Lang
 		}
 
 		/// <summary>
-		/// Wraps a handle that Java handed over; Java hands over nothing here, so there is no peer.
+		/// Wraps a handle that Java handed over. Java hands over nothing here, so a call that answers
+		/// a class answers an empty object of it (all its fields unset), as a library that has
+		/// registered and delivered nothing would; one that answers an interface or an abstract class
+		/// answers null.
 		/// </summary>
 		public static T GetObject<T> (IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
 		{
-			return null;
+			return typeof (T).IsAbstract ? null : (T) RuntimeHelpers.GetUninitializedObject (typeof (T));
 		}
 
 		public static T GetObject<T> (IntPtr jnienv, IntPtr handle, JniHandleOwnership transfer) where T : class, IJavaObject
