@@ -1,6 +1,8 @@
 // Stand-in for the OneSignal push SDK binding (Com.OneSignal), which no registry serves.
-// No push service is reachable here: initialization is accepted, tags are kept in memory, and no
-// device ids ever become available, so the ids callback is never called and no notification arrives.
+// No push service is reachable here: initialization is accepted and keeps the app's notification
+// handlers, tags are kept in memory, and no device ids ever become available, so the ids callback
+// is never called. Only a test's own call to Deliver hands a notification to the handlers; nothing
+// of the program calls it.
 using System;
 using System.Collections.Generic;
 
@@ -33,9 +35,11 @@ namespace Com.OneSignal
 		public delegate void TagsReceived (Dictionary<string, object> tags);
 
 		static readonly Dictionary<string, object> _tags = new Dictionary<string, object> ();
+		static NotificationReceived _received;
+		static NotificationOpened _opened;
 
 		/// <summary>
-		/// Keeps the handlers; no notification arrives here to call them.
+		/// Its handlers become the SDK's at EndInit, replacing those of an earlier initialization.
 		/// </summary>
 		public class Builder
 		{
@@ -61,12 +65,23 @@ namespace Com.OneSignal
 
 			public void EndInit ()
 			{
+				OneSignal._received = _received;
+				OneSignal._opened = _opened;
 			}
 		}
 
 		public static Builder StartInit (string appId, string googleProjectNumber)
 		{
 			return new Builder ();
+		}
+
+		/// <summary>
+		/// A test's own call: the notification arrives, and the user opens it.
+		/// </summary>
+		public static void Deliver (OSNotification notification)
+		{
+			_received?.Invoke (notification);
+			_opened?.Invoke (new OSNotificationOpenedResult { notification = notification });
 		}
 
 		/// <summary>
