@@ -321,12 +321,18 @@ namespace Android.App
 		internal Intent Intent { get; }
 	}
 
+	/// <summary>
+	/// Two pending intents are the same, as on Android, when their request codes are and their
+	/// intents are for intent resolution (Intent.FilterEquals); extras don't count.
+	/// </summary>
 	public sealed class PendingIntent : Java.Lang.Object, IParcelable
 	{
+		readonly int _requestCode;
 		readonly Intent _intent;
 
-		PendingIntent (Intent intent)
+		PendingIntent (int requestCode, Intent intent)
 		{
+			_requestCode = requestCode;
 			_intent = intent;
 		}
 
@@ -336,12 +342,23 @@ namespace Android.App
 
 		public static PendingIntent GetActivity (Context context, int requestCode, Intent intent, PendingIntentFlags flags)
 		{
-			return new PendingIntent (intent);
+			return new PendingIntent (requestCode, intent);
 		}
 
 		public static PendingIntent GetService (Context context, int requestCode, Intent intent, PendingIntentFlags flags)
 		{
-			return new PendingIntent (intent);
+			return new PendingIntent (requestCode, intent);
+		}
+
+		public override bool Equals (object obj)
+		{
+			var other = obj as PendingIntent;
+			return other != null && _requestCode == other._requestCode && _intent.FilterEquals (other._intent);
+		}
+
+		public override int GetHashCode ()
+		{
+			return HashCode.Combine (_requestCode, _intent.FilterHashCode ());
 		}
 	}
 
@@ -371,6 +388,16 @@ namespace Android.App
 		{
 			lock (_alarms)
 				_alarms.Remove (operation);
+		}
+
+		/// <summary>
+		/// How many alarms are set: Android shows them to its own tools only, this to the tests.
+		/// </summary>
+		internal int Count {
+			get {
+				lock (_alarms)
+					return _alarms.Count;
+			}
 		}
 	}
 

@@ -397,6 +397,21 @@ namespace Android.Content
 			return this;
 		}
 
+		/// <summary>
+		/// Whether the two intents are the same for intent resolution: action, data, type, package
+		/// and component (the intents here carry no categories); extras and flags don't count.
+		/// </summary>
+		public bool FilterEquals (Intent other)
+		{
+			return other != null && Action == other.Action && DataString == other.DataString && _type == other._type
+				&& _package == other._package && Component?.ToString () == other.Component?.ToString ();
+		}
+
+		public int FilterHashCode ()
+		{
+			return HashCode.Combine (Action, DataString, _type, _package, Component?.ToString ());
+		}
+
 		public override string ToString ()
 		{
 			return "Intent { act=" + Action + " typ=" + _type + " flg=0x" + ((int) _flags).ToString ("x") + " pkg=" + _package + " cmp=" + Component + " (has extras: " + (_extras != null) + ") }";
