@@ -1,11 +1,17 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Compression;
+using System.Net;
+using System.Net.Sockets;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
 using Android.Runtime;
 using Autofac;
+using Com.OneSignal;
+using Communicator.Core;
 using Core.Device.Sensors;
 using Core.Storage;
 using Evtero;
@@ -13,11 +19,17 @@ using Evtero.Platform;
 using Evtero.Platform.Null;
 using BRITEVEX.Android;
 using BRITEVEX.Android.Common;
+using BRITEVEX.Android.Common.Notifications;
+using BRITEVEX.Android.Galmeria;
 using BRITEVEX.Arena;
 using BRITEVEX.Arena.Init;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.Common;
+using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Deeplinking;
+using BRITEVEX.Shared.Notifications;
+using BRITEVEX.Shared.OneSignal;
+using BRITEVEX.Shared.Settings;
 using SF.Common.Env;
 using SF.Common.OgOmg;
 using SOLMETOR;
@@ -51,9 +63,10 @@ namespace Game.Tests.App
         /// <summary>
         /// Starts the app with the intent and runs frames, calling onFrame after each, until it
         /// returns true or a limit is reached. The bundled package gets the Game/Common folder that
-        /// the root controller opens and the package lacks (the game's scenes are not bundled).
+        /// the root controller opens and the package lacks (the game's scenes are not bundled), and
+        /// its settings as editConfig makes them.
         /// </summary>
-        private static void RunApp(Intent intent, Func<RunningApp, bool> onFrame)
+        private static void RunApp(Intent intent, Func<RunningApp, bool> onFrame, Func<string, string> editConfig = null)
         {
             var previous = SynchronizationContext.Current;
             var looper = new ThreadSyncContext();
@@ -84,6 +97,20 @@ namespace Game.Tests.App
                 using (var zip = ZipFile.Open(package, ZipArchiveMode.Update))
                 {
                     zip.CreateEntry("Game/Common/.keep");
+                    if (editConfig != null)
+                    {
+                        var config = zip.GetEntry("DynamicConfig/Prod.yml");
+                        string yaml;
+                        using (var reader = new StreamReader(config.Open()))
+                        {
+                            yaml = reader.ReadToEnd();
+                        }
+                        config.Delete();
+                        using (var writer = new StreamWriter(zip.CreateEntry("DynamicConfig/Prod.yml").Open()))
+                        {
+                            writer.Write(editConfig(yaml));
+                        }
+                    }
                 }
 
                 var app = new RunningApp { Activity = new GoogleMainActivity { Intent = intent }, Instrumentation = new Instrumentation() };
@@ -190,6 +217,138 @@ namespace Game.Tests.App
             });
 
             Assert.Equal(1, added);
+        }
+
+        /// <summary>
+        /// Runs the app with its game server at a listener that never answers, and calls onFrame
+        /// from the frame where the login has set the notifications setting and waits for the
+        /// server, until it returns true.
+        /// </summary>
+        private static void RunAppAtLogin(Func<RunningApp, bool> onFrame, Func<string, string> editConfig = null)
+        {
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
+            try
+            {
+                var address = "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
+                RunApp(new Intent(Intent.ActionMain), app =>
+                {
+                    var container = app.Game.Bootstrapper.Container;
+                    return container != null && container.Resolve<AppSettings>().NotificationsEnabled.HasValue && onFrame(app);
+                }, config => (editConfig ?? (c => c))(config.Replace("127.0.0.1:17014", address)));
+            }
+            finally
+            {
+                server.Stop();
+            }
+        }
+
+        /// <summary>
+        /// Started as the load starts it (the load opens the loading screen's engine scene first,
+        /// which is not in the repository).
+        /// </summary>
+        private static INotificationService StartPushService(RunningApp app)
+        {
+            var service = app.Game.Bootstrapper.Container.Resolve<INotificationService>();
+            service.Initialize();
+            return service;
+        }
+
+        private static List<DeeplinkBase> TakeDeeplinks(RunningApp app)
+        {
+            var links = new List<DeeplinkBase>();
+            app.Game.Bootstrapper.Container.Resolve<DeeplinkingService>().ProcessLinks(link =>
+            {
+                links.Add(link);
+                return Task.FromResult(true);
+            }).Wait();
+            return links;
+        }
+
+        [Fact]
+        public void TheBundledPushServiceOutlivesAPauseAndResumeAndQueuesAPushedCouponAsADeepLink()
+        {
+            INotificationService service = null;
+            List<DeeplinkBase> links = null;
+            var paused = false;
+            RunAppAtLogin(app =>
+            {
+                if (service == null)
+                {
+                    service = StartPushService(app);
+                    app.Game.EventAggregator.AppPaused.Subscribe(_ => paused = true);
+                    app.Instrumentation.CallActivityOnPause(app.Activity);
+                    return false;
+                }
+                if (!paused)
+                {
+                    return false;
+                }
+                app.Instrumentation.CallActivityOnResume(app.Activity);
+                var push = new Intent(NotificationConstants.GetIntentPushMessage(app.Activity));
+                push.PutExtra(Constants.GalmeriaPushCouponKey, "classicvegasslots://open?coupon_token=abc");
+                app.Activity.SendOrderedBroadcast(push, null);
+                links = TakeDeeplinks(app);
+                return true;
+            });
+
+            Assert.IsType<AndroidGalmeriaService>(service);
+            Assert.Equal("abc", Assert.IsType<CouponDeeplink>(Assert.Single(links)).CouponToken);
+        }
+
+        [Fact]
+        public void WithOneSignalChosenAnOpenedNotificationsCouponIsQueuedAsADeepLink()
+        {
+            INotificationService service = null;
+            List<DeeplinkBase> links = null;
+            var notification = new OSNotification();
+            notification.payload.additionalData[Constants.OneSignalPushCouponKey] = "classicvegasslots://open?coupon_token=abc";
+            RunAppAtLogin(app =>
+            {
+                if (service == null)
+                {
+                    service = StartPushService(app);
+                    return false;
+                }
+                // The service hands the SDK its handlers on a later turn of the game thread.
+                OneSignal.Deliver(notification);
+                links = TakeDeeplinks(app);
+                return links.Count > 0;
+            }, config => config.Replace("use_one_signal: false", "use_one_signal: true"));
+
+            Assert.IsType<OneSignalService>(service);
+            Assert.Equal("abc", Assert.IsType<CouponDeeplink>(Assert.Single(links)).CouponToken);
+        }
+
+        [Fact]
+        public void PauseSchedulesTheBonusRemindersAndResumeCancelsThem()
+        {
+            var alarms = (AlarmManager)Application.Context.GetSystemService(Context.AlarmService);
+            int scheduled = 0, left = 0;
+            bool started = false, paused = false;
+            RunAppAtLogin(app =>
+            {
+                if (!started)
+                {
+                    started = true;
+                    app.Game.Bootstrapper.Container.Resolve<LocalNotificationsScheduler>().ScheduleBonusNotification(
+                        new BonusModel { ReadyTime = DateTime.Now.AddHours(1) }, LoginMode.Standalone, null);
+                    app.Game.EventAggregator.AppPaused.Subscribe(_ => paused = true);
+                    app.Instrumentation.CallActivityOnPause(app.Activity);
+                    return false;
+                }
+                if (!paused)
+                {
+                    return false;
+                }
+                scheduled = alarms.Count;
+                app.Instrumentation.CallActivityOnResume(app.Activity);
+                left = alarms.Count;
+                return true;
+            });
+
+            Assert.Equal(4, scheduled);
+            Assert.Equal(0, left);
         }
     }
 }
