@@ -268,7 +268,7 @@ namespace BRITEVEX.Machines
 			// Stops at 1, so index 0 is the fallback even when no entry fits the level.
 			for (int i = features.Length - 1; i > 0; i--)
 			{
-				if (level >= features[i].LevelId && (features[i].LevelDisable == 0 || level < features[i].LevelDisable))
+				if (level >= features[i].LevelId && level < features[i].LevelDisable)
 				{
 					return Math.Max(0, i);
 				}

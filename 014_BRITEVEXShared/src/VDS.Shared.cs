@@ -36,9 +36,10 @@ namespace BRITEVEX.Shared
         /// Creates a child controller in a locked or child view context, shows an overlay while it
         /// builds, runs it until its Result completes and then removes it. An empty OperationResult
         /// means the parent was stopped at one of several points, or an OperationCanceledException
-        /// happened.
+        /// happened. The overlay shows only with showLoadingOverlay; nothing here depends on
+        /// forceUseAccount or showGameUI, which some callers pass.
         /// </summary>
-        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true) where T : ControllerWithResultBase<TResult>
+        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true, bool showLoadingOverlay = true, bool forceUseAccount = false, bool showGameUI = false) where T : ControllerWithResultBase<TResult>
         {
             CancellationToken stopToken = thisController.StopToken;
             try
@@ -74,7 +75,7 @@ namespace BRITEVEX.Shared
                     T controller;
                     try
                     {
-                        if (overlayFactory != null)
+                        if (overlayFactory != null && showLoadingOverlay)
                         {
                             disposable = overlayFactory.Show(lockedContext);
                         }
@@ -149,6 +150,23 @@ namespace BRITEVEX.Shared
             }
         }
         
+        /// <summary>
+        /// Runs the controller with contextToLock locked. With handleExceptions, a failure is logged
+        /// and ends in an empty result instead of reaching the caller.
+        /// </summary>
+        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction, IViewContext contextToLock, bool handleExceptions) where T : ControllerWithResultBase<TResult>
+        {
+            try
+            {
+                return await thisController.CreateAndAddController<T, TResult>(controllerContext, overlayFactory, prepareAction, viewContext: contextToLock);
+            }
+            catch (Exception ex) when (handleExceptions)
+            {
+                LogManager.Default.GetLogger("ControllerExtensions").Error(ex.ToString());
+                return new OperationResult<TResult>();
+            }
+        }
+
         /// <summary>
         /// lockContext chooses between ShowPopup, which waits for the context lock and disposes the
         /// popup, and showing directly on the context without a lock.

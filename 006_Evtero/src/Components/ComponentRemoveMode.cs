@@ -7,6 +7,7 @@ namespace Evtero.Components
         /// </summary>
         Remove,
         Deinitialize,
-        Dispose
+        Dispose,
+        Finalize
     }
 }

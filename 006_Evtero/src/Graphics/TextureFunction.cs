@@ -9,6 +9,7 @@ namespace Evtero.Graphics
         /// <summary>
         /// Keep leaves the current colour unchanged.
         /// </summary>
-        Keep
+        Keep,
+        Mask
     }
 }

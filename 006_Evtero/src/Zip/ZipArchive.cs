@@ -85,7 +85,12 @@ namespace Evtero.Zip
 
 		private readonly Lazy<ZipInfo> _zipInfo;
 
-		public ZipArchive(Stream input, bool caseSensitive = true, bool leaveOpen = false)
+		/// <summary>
+		/// Compression methods are not checked when the archive is opened, whatever
+		/// throwIfCompressionMethodNotSupported says; an entry with an unsupported method throws
+		/// when it is read.
+		/// </summary>
+		public ZipArchive(Stream input, bool caseSensitive = true, bool leaveOpen = false, bool throwIfCompressionMethodNotSupported = true)
 		{
 			_baseStream = input;
 			_leaveOpen = leaveOpen;

@@ -544,7 +544,7 @@ namespace BRITEVEX.Arena.Load
                 {
                     // In maintenance the service is only flagged and Initialize is skipped.
                     if (_gameSession.IsFeatureEnabled(GameFeature.TrsInMaintenance) ||
-                        _gameSession.IsFeatureEnabled(GameFeature.TrsProxyInMaintenance))
+                        _gameSession.IsFeatureEnabled(GameFeature.RewardsMaintenance))
                     {
                         _trsService.IsMaintenance = true;
                         {

@@ -19,7 +19,11 @@ namespace BRITEVEX.Shared.API
             Promotional = 2,
             Forced = 3,
             LobbyBanner = 4,
-            CasinoBanner = 50
+            CasinoBanner = 50,
+            // The server's numbers of the three below are not known here; these only keep them apart.
+            EXPIRIENCE_BAR = 51,
+            FIRST_LOGIN = 52,
+            INTERNAL_MESSAGE_ID = 53
         }
 
         public enum MessageAction
@@ -48,7 +52,8 @@ namespace BRITEVEX.Shared.API
             VdsOpenInApp = 101,
             VdsMoveToMachine = 102,
             VdsMoveToCasino = 103,
-            VdsBuyNextTier = 104
+            VdsBuyNextTier = 104,
+            LIVE_OPS = 105 // the server's number is not known here
         }
 
         public long message_id { get; set; }

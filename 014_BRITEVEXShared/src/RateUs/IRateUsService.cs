@@ -16,6 +16,9 @@ namespace BRITEVEX.Shared.RateUs
         TournamentsWins,
         SpinOfFortune,
         BackToLobbyBalance,
+        UserDidChoice,
+        Ignored,
+        RateUsOpenedWithCoupon,
     }
 
     /// <summary>

@@ -197,7 +197,7 @@ namespace BRITEVEX.Shared.Utils
             texEffect.ThirdTexture = cm.Load<Texture2D>("texture border glow.png");
             // The second texture masks the base image, and the third one modulates (multiplies) it
             // to add the glow border.
-            texEffect.SecondTextureFunction = TextureFunction.Modulate;
+            texEffect.SecondTextureFunction = TextureFunction.Mask;
             texEffect.ThirdTextureFunction = TextureFunction.Modulate;
             return (Effect)texEffect;
         }

@@ -6,6 +6,7 @@ namespace Core.Http
 	public enum RequestPlacement
 	{
 		WebForms,
-		QueryString
+		QueryString,
+		Autodetect
 	}
 }

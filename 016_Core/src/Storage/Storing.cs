@@ -18,6 +18,7 @@ namespace Core.Storage
 		Read,
 		Write,
 		ReadWrite,
+		Create,
 	}
 
 	public interface IDirectory

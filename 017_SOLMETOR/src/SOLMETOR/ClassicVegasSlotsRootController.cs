@@ -589,7 +589,7 @@ namespace SOLMETOR
 
                         if (!goToCasinoOnLogin)
                         {
-                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.ReturnToLobby, destination);
+                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.Default, destination);
                             await offerShowTask;
 
                             await _arenaController.ShowGoldenSpinRecovery();
@@ -659,7 +659,7 @@ namespace SOLMETOR
                         if (tutorialRoomPosition != -1)
                         {
                             await _arenaController.ShowRoomTutorial(
-                                gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRoomForExisting),
+                                gameSession.IsFeatureEnabled(GameFeature.ShowRoomTutorialOnlyOnce),
                                 tutorialRoomPosition);
 
                             tutorialRoomPosition = -1;
@@ -890,7 +890,7 @@ namespace SOLMETOR
                         // coupon.
                         RateUsReason reason = await rateUsService.BackToLobby();
 
-                        if (RateUsReason.None == reason)
+                        if (RateUsReason.RateUsOpenedWithCoupon != reason)
                         {
                             await likeUsService.BackToLobby();
                         }

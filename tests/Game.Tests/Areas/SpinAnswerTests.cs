@@ -71,11 +71,7 @@ namespace Game.Tests.Areas
         [Fact]
         public async Task TheAnswersReelsGetTheirGapsAndItsWinLinesShiftPastTheTopRow()
         {
-            var start = (StartGameResponse)new JsonFormatter().Deserialize(typeof(StartGameResponse), (
-                "{'lines_count':5,'reels_to_spin':[[1,2,3]],'bets_info':{'1':{'id':1,'level_id':1,'value':100},'2':{'id':2,'level_id':1,'value':500}}," +
-                "'user_bet':{'bet':{'id':2,'value':500},'lines_count':5,'view_reels':{'0':[1,2,3]}}}").Replace('\'', '"'));
-            var bets = new OreBetManager(Game.Tests.Shared.SharedKit.Session()) { SupportedFeatures = Features.Lines | Features.Bet };
-            bets.Initialize(new MachinesProviderFactory().GetProvider<StartGameResponse, StartGameResponseEx>().ConvertObject(start));
+            var bets = Game.Tests.Shared.SharedKit.Bets(Game.Tests.Shared.SharedKit.Session(), 5, 2500, (1, 1, 100, 100), (2, 1, 100, 500));
             var commands = new ContainerBuilder();
             commands.Register(c => new ShowOutOfCoinsPopupsCommand(null, null, null, null, null));
             var api = new Spins

@@ -1,13 +1,5 @@
 using System.Collections.Generic;
-using BRITEVEX.Machines;
-using BRITEVEX.Machines.Networking;
-using BRITEVEX.Machines.Networking.Model;
-using BRITEVEX.Shared.API.Model.Game;
-using BRITEVEX.Shared.API.Model.Lobby;
-using BRITEVEX.Shared.Common.Model;
-using BRITEVEX.Shared.Server.Model;
-using Communicator.Core;
-using SF.Common.Network;
+using Game.Tests.Shared;
 using Xunit;
 
 namespace Game.Tests.Machines
@@ -17,27 +9,21 @@ namespace Game.Tests.Machines
         [Fact]
         public void BetsStepAndWrapWithinThoseTheLevelUnlocks()
         {
-            var start = (StartGameResponse)new JsonFormatter().Deserialize(typeof(StartGameResponse), (
-                "{'lines_count':20,'reels_to_spin':[[1,2,3]],'bets_info':{'1':{'id':1,'level_id':1,'value':100},'2':{'id':2,'level_id':1,'value':500}," +
-                "'3':{'id':3,'level_id':5,'value':1000},'4':{'id':4,'level_id':9,'value':5000}}," +
-                "'user_bet':{'bet':{'id':4,'value':5000},'lines_count':10,'view_reels':{'0':[1,2,3]}}}").Replace('\'', '"'));
-            var response = new MachinesProviderFactory().GetProvider<StartGameResponse, StartGameResponseEx>().ConvertObject(start);
-            var session = new GameSession(ServerSession.CreateStandalone("7", "s1", ClientType.AndroidGoogleStandalone), LoginMode.Standalone, false);
-            session.SetUser(new GetUserInfoResponse { level = 6 });
-            var bets = new OreBetManager(session) { SupportedFeatures = Features.Lines | Features.Bet };
+            // At level 6 the 2000 bet is already retired (levelDisable 6) and the 5000 bet is not
+            // open yet (levelId 9), so 1000 is the highest bet on offer.
+            var bets = SharedKit.Bets(SharedKit.Session(6), 20, 50000,
+                (1, 1, 100, 100), (2, 1, 100, 500), (3, 5, 100, 1000), (4, 5, 6, 2000), (5, 9, 100, 5000));
             var changes = new List<double>();
             bets.BetChanged += b => changes.Add(b.Value);
 
-            bets.Initialize(response);
             Assert.Equal(1000, bets.CurrentBet.Value);
-            Assert.Equal(10, bets.CurrentLines);
 
             bets.IncreaseBet();
             bets.DecreaseBet();
             bets.DecreaseBet();
             Assert.Equal(new[] { 100.0, 1000.0, 500.0 }, changes);
             Assert.Equal(20 * 1000, bets.MaxTotalBet);
-            Assert.Equal(10 * 500, bets.TotalBet);
+            Assert.Equal(20 * 500, bets.TotalBet);
         }
     }
 }

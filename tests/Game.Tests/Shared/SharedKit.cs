@@ -13,6 +13,7 @@ using BRITEVEX.Shared.Analytics.EventStreaming;
 using BRITEVEX.Shared.Analytics.SessionTracking;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Auth;
+using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Login;
@@ -138,6 +139,29 @@ stage_data:
             var session = new GameSession(ServerSession.CreateStandalone("7", "s1", ClientType.AndroidGoogleStandalone), LoginMode.Standalone, false);
             session.SetUser(new BRITEVEX.Shared.API.Model.Lobby.GetUserInfoResponse { level = level, balance = balance, experience = 10 });
             return session;
+        }
+
+        /// <summary>
+        /// Bets as the NRE start answer gives them, each with the level it retires at:
+        /// (id, levelId, levelDisable, value). The current bet is the lowest whose total on the
+        /// given lines reaches currentTotal, within what the level allows.
+        /// </summary>
+        public static BRITEVEX.Machines.BetManager Bets(GameSession session, int lines, int currentTotal, params (int id, int levelId, int levelDisable, double value)[] bets)
+        {
+            var features = new List<NreGameFeature> { new NreGameFeature { id = 1, value = 1, levelId = 1, levelDisable = 1000, type = "MULTIPLIER" } };
+            foreach (var bet in bets)
+            {
+                features.Add(new NreGameFeature { id = bet.id, levelId = bet.levelId, levelDisable = bet.levelDisable, value = bet.value, type = "BET" });
+            }
+            var start = new NreStartGameResponse
+            {
+                linesCount = lines,
+                gameFeatures = features.ToArray(),
+                lastSpinResult = new NreSpinResult { linesCount = lines, betMultiplier = new NreBet { id = 1, value = 1 } }
+            };
+            var manager = new BRITEVEX.Machines.NreBetManager(session) { SupportedFeatures = BRITEVEX.Machines.Features.Lines | BRITEVEX.Machines.Features.Bet };
+            manager.Initialize(new BRITEVEX.Machines.Networking.Model.StartGameResponseEx { RawResponse = start }, currentTotal);
+            return manager;
         }
 
         public static LobbyApi Lobby(ApiRequestManager requests, GameSession session)

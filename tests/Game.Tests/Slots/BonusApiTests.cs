@@ -22,16 +22,6 @@ namespace Game.Tests.Slots
     /// </summary>
     public class BonusApiTests
     {
-        private static BetManager Bets(BRITEVEX.Shared.Common.Model.GameSession session)
-        {
-            var start = (StartGameResponse)new JsonFormatter().Deserialize(typeof(StartGameResponse), (
-                "{'lines_count':20,'reels_to_spin':[[1,2,3]],'bets_info':{'1':{'id':1,'level_id':1,'value':100},'2':{'id':2,'level_id':1,'value':500}," +
-                "'3':{'id':3,'level_id':1,'value':1000}},'user_bet':{'bet':{'id':1,'value':100},'lines_count':20,'view_reels':{'0':[1,2,3]}}}").Replace('\'', '"'));
-            var bets = new OreBetManager(session) { SupportedFeatures = Features.Lines | Features.Bet };
-            bets.Initialize(new MachinesProviderFactory().GetProvider<StartGameResponse, StartGameResponseEx>().ConvertObject(start));
-            return bets;
-        }
-
         [Fact]
         public async Task TheStartAnswerSetsTheBonusBetAndTheChoiceCarriesItsBonusId()
         {
@@ -39,7 +29,7 @@ namespace Game.Tests.Slots
             using (var server = new LocalServer((call, f) => answer))
             {
                 var session = SharedKit.Session(5);
-                var bets = Bets(session);
+                var bets = SharedKit.Bets(session, 20, 2000, (1, 1, 100, 100), (2, 1, 100, 500), (3, 1, 100, 1000));
                 var events = new MachinesEventAggregator();
                 var hidden = 0;
                 events.HideInfoPanel.Subscribe(u => hidden++);

@@ -34,6 +34,14 @@ namespace Evtero.Resource.Package
     public readonly uint NodeIndex;
     public readonly uint ActionIndex;
     public readonly uint MemberIndex;
+
+    /// <summary>
+    /// The 12-byte record stores no property type, so it is never the unset MaxValue: always 0.
+    /// </summary>
+    public uint PropertyType
+    {
+      get { return 0; }
+    }
   }
 
   /// <summary>

@@ -22,8 +22,8 @@ namespace Evtero.Scene.V3
 		private Emitter _emitter;
 
 		/// <summary>
-		/// The loaded layer's own emitter once RootLayer is set, otherwise the default one made in
-		/// the constructor, so property edits go to the emitter the particle system uses.
+		/// Replaced whenever RootLayer is set, so property edits go to the loaded layer's emitter
+		/// rather than the default one made in the constructor.
 		/// </summary>
 		protected ref Emitter Emitter
 		{
@@ -50,6 +50,9 @@ namespace Evtero.Scene.V3
 			set
 			{
 				_particleSystem.RootLayer = value;
+				// Rebinding keeps every registered property pointing at the emitter the particle
+				// system actually uses.
+				Emitter = value.Emitter;
 			}
 		}
 

@@ -12,6 +12,8 @@ namespace BRITEVEX.Shared.API.Bonus
         LottoBonus,
         Compensation,
         Promotional,
+        VipDrop,
+        BountyBountyPrize,
         Undefined
     }
 }

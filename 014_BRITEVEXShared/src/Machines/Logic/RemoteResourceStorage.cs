@@ -44,7 +44,7 @@ namespace BRITEVEX.Shared.Machines.Logic
         
         public Stream OpenReadWrite(string path)
         {
-            return _directory.File(path).Open(FileModes.ReadWrite);
+            return _directory.File(path).Open(FileModes.Create);
         }
         
         public void DeleteFile(string path)
@@ -80,7 +80,7 @@ namespace BRITEVEX.Shared.Machines.Logic
                 // The archive does not throw on unsupported compression methods when it is opened.
                 // The outer using still disposes the stream.
                 using (var stream = OpenRead(path))
-                using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
+                using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true, throwIfCompressionMethodNotSupported: false))
                 {
                     var entry = zipArchive.GetEntry("version.info");
                     if (entry == null)

@@ -32,13 +32,13 @@ namespace BRITEVEX.Shared.Machines.Logic
                 {
                     if (thorough)
                     {   
-                        using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
+                        using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true, throwIfCompressionMethodNotSupported: false))
                         {
                             return zipArchive.TestArchive();
                         }
                     }
 
-                    using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true))
+                    using (var zipArchive = new ZipArchive<FullZipStrategy>(stream, leaveOpen: true, throwIfCompressionMethodNotSupported: false))
                     {
                         return zipArchive.TestArchive();
                     }

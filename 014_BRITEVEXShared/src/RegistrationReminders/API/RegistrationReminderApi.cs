@@ -8,7 +8,10 @@ namespace BRITEVEX.Shared.RegistrationReminders.API
 {
     public class RegistrationReminderApi : ApiBase
     {
-        protected static readonly RpcAddress CommonRpc = new RpcAddress(ServerCommunicator.Main, "Common");
+        /// <summary>
+        /// Autodetect placement leaves the request's routing to the request manager.
+        /// </summary>
+        protected static readonly RpcAddress CommonRpc = new RpcAddress(ServerCommunicator.Main, "Common", RequestPlacement.Autodetect);
 
         private readonly GameSession _gameSession;
 

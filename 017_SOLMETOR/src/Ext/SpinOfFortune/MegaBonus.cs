@@ -582,7 +582,7 @@ namespace Ext.SpinOfFortune
 		public void Start()
 		{
 			_isStarted = true;
-			_rLightBegin.Stop(0);
+			_rLightBegin.Stop();
 			_rLightEnd.Start();
 
 			(_mode.StateMachine.FindStateById("disappearance").EnterAction).Done += () => Disappeared();
@@ -619,7 +619,7 @@ namespace Ext.SpinOfFortune
 		/// </summary>
 		public void Stop(int sector)
 		{
-			_rLightEnd.Stop(0);
+			_rLightEnd.Stop();
 			_rotating.Stop((sector - _offset + SectorsCount) % SectorsCount);
 		}
 

@@ -962,7 +962,7 @@ namespace SOLMETOR.LobbyScreen
                         (NeedRecoveryResponse) null))
                 .Build();
 
-            _gameSession.NeedRecovery |= response != null && response.BonusType == BonusType.GoldenBonus &&
+            _gameSession.NeedRecovery |= response != null && response.BonusType == BonusType.VipDrop &&
                                          response.needRecover;
         }
 
@@ -1058,7 +1058,7 @@ namespace SOLMETOR.LobbyScreen
 
             await ProcessRewardForUpdatePopup();
 
-            var trigger = _personalOffersService.GeTrigger(TriggerType.BeforeTournamentEnds);
+            var trigger = _personalOffersService.GeTrigger(TriggerType.LowLevelPlayer);
             _tournamentEndedWeakSubscribe = _sessionEventAggregator.TournamentEnded.WeakSubscribe(this,
                 async (o, v) =>
                 {
@@ -1069,7 +1069,7 @@ namespace SOLMETOR.LobbyScreen
                     var limit = trigger != null && trigger.value > 0 ? trigger.value : 120;
                     if (v <= limit && v > limit - 3)
                     {
-                        await _personalOffersService.TriggerOffer(TriggerType.BeforeTournamentEnds);
+                        await _personalOffersService.TriggerOffer(TriggerType.LowLevelPlayer);
                     }
                 });
             BeginCristmasThemeAnimation(GameIdToStart);
@@ -1869,8 +1869,8 @@ namespace SOLMETOR.LobbyScreen
         public async Task<int> GetTutorialRoomId()
         {
             if (_gamerSettings.HasTutorial == false &&
-                (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRoomForExisting) ||
-                 _gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGameForExisting)))
+                (_gameSession.IsFeatureEnabled(GameFeature.ClassicRoomTutorial1) ||
+                 _gameSession.IsFeatureEnabled(GameFeature.ClassicRoomTutorial2)))
             {
                 var t = _userSettingsProvider.GetProperty<int>("IsTutorialShown");
 

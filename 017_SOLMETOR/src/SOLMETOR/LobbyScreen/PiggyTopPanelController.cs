@@ -691,7 +691,7 @@ namespace SOLMETOR.LobbyScreen {
             }
             if (_isPiggyLocked 
                 || _isPiggyRefreshing 
-                || !_gameSession.IsFeatureEnabled(GameFeature.PiggyXMore) 
+                || !_gameSession.IsFeatureEnabled(GameFeature.PiggyAllIn) 
                 || !_isPiggyOn 
                 || _paymentPage == null 
                 || CheckIsOnCooldown()) {

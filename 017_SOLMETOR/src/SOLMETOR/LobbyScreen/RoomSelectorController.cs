@@ -883,9 +883,9 @@ namespace SOLMETOR.LobbyScreen
                     {
                         var gameModel = newUnlockedGamesValue.First();
 
-                        // OpenCasinoRooms24 takes precedence over OpenNextCasinoRoomGame24. With neither
-                        // feature enabled, no popup is shown.
-                        if (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24))
+                        // Floor takes precedence over GiveStatus. With neither feature enabled, no
+                        // popup is shown.
+                        if (_gameSession.IsFeatureEnabled(GameFeature.Floor))
                         {
                             await this.CreateAndAddController<HandleRoomUnlockedController, NewRoomUnlockedPopupDestination>(_controllerContext, _overlayFactory,
                                 c =>
@@ -895,7 +895,7 @@ namespace SOLMETOR.LobbyScreen
                                     c.OpenInRoomRemainTime = gameModel.OpenInRoomRemainTime;
                                 });
                         }
-                        else if (_gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24))
+                        else if (_gameSession.IsFeatureEnabled(GameFeature.GiveStatus))
                         {
                             await this.CreateAndAddController<HandleRoomUnlockedController, NewRoomUnlockedPopupDestination>(_controllerContext, _overlayFactory,
                                 c =>

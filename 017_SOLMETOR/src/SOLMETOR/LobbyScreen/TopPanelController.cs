@@ -675,7 +675,7 @@ namespace SOLMETOR.LobbyScreen
             _updateNewPPBadgeWeakSubscribe = _sessionEventAggregator.UpdateNewPPBadge.WeakSubscribe(this, (o, v) =>{
                 // The "new payment page" badge is shown only when the event says so and the
                 // feature is enabled. Otherwise the badge and the stored setting are both cleared.
-                if (v && _gameSession.IsFeatureEnabled(GameFeature.PaymentPage4))
+                if (v && _gameSession.IsFeatureEnabled(GameFeature.new_payment_page))
                 {
                     _gamerSettings.PaymentPageChanged = true;
                     _panel.Modes_BuyBtn_NewPPBage_Show();

@@ -61,7 +61,7 @@ namespace SOLMETOR.LobbyScreen
 		/// active, a qualifying package exists, and the status differs from the one at the last
 		/// completed purchase.
 		/// </summary>
-		private bool IsUserEligible => _gameSession.IsFeatureEnabled(GameFeature.BuyYourNextTier) &&
+		private bool IsUserEligible => _gameSession.IsFeatureEnabled(GameFeature.LoyaltyVipLevel) &&
 									   _loyaltyService.SocialStatus != LoyaltyStatus.BlackDiamond &&
 									   _loyaltyService.SocialStatus != _prevStatus &&
 									   !_loyaltyService.IsBoostActive &&
@@ -409,7 +409,7 @@ namespace SOLMETOR.LobbyScreen
 
 		public async Task<bool> Execute()
 		{
-			if (!_gameSession.IsFeatureEnabled(GameFeature.PiggyBank))
+			if (!_gameSession.IsFeatureEnabled(GameFeature.PiggyBankV3Tooltip))
 			{
 				return false;
 			}

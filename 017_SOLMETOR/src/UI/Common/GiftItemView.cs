@@ -182,7 +182,7 @@ namespace UI.Common
 
 			// Sender name and avatar style come from the bonus info when present, with a default
 			// that depends on the bonus type.
-			if (model.BonusType == BonusType.Promotional)
+			if (model.BonusType == BonusType.BountyBountyPrize)
 			{
 				this._view.NameText.EditedLine.Text = model.BonusInfo?.senderName
 					?? "Promotion Reward";

@@ -71,7 +71,7 @@ namespace UI.Common
                         {
                             c.Popup = GenerateRegistrationInfoPopup(this.Sharing);
                             c.Sharing = this.Sharing;
-                        }, useLockedContext: true);
+                        }, showGameUI: true);
 
                     // If the player did not connect and the sharing carries a lobby animation,
                     // that animation still runs in the lobby.

@@ -3,7 +3,9 @@ namespace BRITEVEX.Shared.API.Model.Lobby
     /// <summary>
     /// Values are server feature ids and must not be renumbered. They are not in order, for example
     /// RateUsReward 384 comes before MaxBetKick 355. Gaps are expected, so find free ids by
-    /// searching the whole list, not by taking the last value plus one.
+    /// searching the whole list, not by taking the last value plus one. The server's ids of the
+    /// members from BonusBoost on are not known here: their values only keep them apart from the
+    /// others, so the server never enables them.
     /// </summary>
     public enum GameFeature
     {
@@ -83,5 +85,25 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         BonusBoostUnlock = 401,
         GiftsExplaining = 402,
         PaymentPage4 = 403,
+        ShowRoomTutorialOnlyOnce = 404,
+        ClassicRoomTutorial1 = 405,
+        ClassicRoomTutorial2 = 406,
+        BonusPromotions = 407,
+        Floor = 408,
+        GiveStatus = 409,
+        PiggyBankV3Tooltip = 410,
+        LobbyBgSoundCustomization = 411,
+        PromoScreen = 412,
+        Gifts = 413,
+        CoinStore = 414,
+        EQ2 = 415,
+        Expbet23 = 416,
+        JackpotGenerator = 417,
+        PiggyBonus = 418,
+        PiggyAllIn = 419,
+        RewardsMaintenance = 420,
+        LoyaltyVipLevel = 421,
+        PAYMENT_PAGE = 422,
+        new_payment_page = 423,
     }
 }

@@ -1,7 +1,8 @@
 namespace BRITEVEX.Shared.API.Model.PersonalOffers
 {
     /// <summary>
-    /// Unknown is -1, so the default 0 is not a named trigger.
+    /// Unknown is -1, so the default 0 is not a named trigger. The server's numbers of Default,
+    /// LowLevelPlayer and NoMoney are not known here; their values only keep them apart.
     /// </summary>
     public enum TriggerType
     {
@@ -16,6 +17,9 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         SpecialBonus = 8,
         ReturnToLobby = 9,
         BeforeTournamentEnds = 10,
-        BeforeLevelUp = 11
+        BeforeLevelUp = 11,
+        Default = 12,
+        LowLevelPlayer = 13,
+        NoMoney = 14
     }
 }

@@ -511,9 +511,9 @@ namespace SOLMETOR.Areas.Bonus
             if (result.megaBonusAmount >= averageBet)
             {
                 var reason = await _rateUsService.SpinOfFortuneWin();
-                // The like prompt is offered only when the rate prompt reported None, so
+                // The like prompt is offered only when the rate prompt did not report Ignored, so
                 // at most one chain of prompts follows a win.
-                if (RateUsReason.None == reason)
+                if (RateUsReason.Ignored != reason)
                 {
                     await _likeUsService.SpinOfFortuneWin();
                 }

@@ -327,7 +327,7 @@ namespace SOLMETOR.Areas.Contests
                 _panel.DataModel.Prize = prevWin.amount.ToCommaSeparatedString();
                 // The timer only changes to the rank transition when the PromoScreen feature is
                 // off.
-                if(!_gameSession.IsFeatureEnabled(GameFeature.PromoTournamania))
+                if(!_gameSession.IsFeatureEnabled(GameFeature.PromoScreen))
                 {
                     _panel.Tournaments_TimerTransitionRank();
                 }

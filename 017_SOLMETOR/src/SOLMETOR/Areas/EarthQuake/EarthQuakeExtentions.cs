@@ -33,14 +33,14 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void WithEarthQuake(this global::UI.Lobby.Banner banner, GameSession gameSession)
         {
-            var styleName = gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi) ? "gold" : "default";
+            var styleName = gameSession.IsFeatureEnabled(GameFeature.EQ2) ? "gold" : "default";
             var border = banner.FindById<SceneObject>("Border");
             border?.PostStateMachineEvent(styleName);
         }
 
         public static void WithEarthQuake(this global::UI.Common.Tournaments tournaments, GameSession gameSession, bool won, Action defaultAction)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 if (won)
                 {
@@ -75,7 +75,7 @@ namespace SOLMETOR.Areas.EarthQuake
 
         public static void WithEarthQuake(this Ext.piggy.BreakScreen.PiggyBank piggyBank, GameSession gameSession, bool isPayment)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 // Hourly bonus labels shown on the piggy bank screen: with EQ2 the pair is 3 and
                 // 2, otherwise 4 and 3.
@@ -100,7 +100,7 @@ namespace SOLMETOR.Areas.EarthQuake
             var eqTt = megaBonus.FindById<Button>("EQ2ToolTip");
             if (eqTt == null)
                 return;
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi) && showEq)
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2) && showEq)
             {
                 eqTt.PostStateMachineEventAsync("start_anim");
                 var startBtn = megaBonus.FindById<Button>(btnName);
@@ -124,7 +124,7 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void HideEqArrows(this global::UI.Lobby.Lobby lobby, SF.Common.UI.UIControl tutorialArrows, int buttonType, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 // Without the EQ2 object in the lobby, the arrows are left untouched, including
                 // their position.
@@ -151,7 +151,7 @@ namespace SOLMETOR.Areas.EarthQuake
 
         public static void ShowEqStyle(this global::UI.Tutorial.Arrow arrow, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 arrow.Modes_Style_Eq2();
             }
@@ -166,7 +166,7 @@ namespace SOLMETOR.Areas.EarthQuake
         /// </summary>
         public static void ShowEqArrows(this global::UI.Lobby.Lobby lobby, GameSession gameSession)
         {
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 if (lobby.FindById<SceneObject>("EQ2") == null)
                     return;
@@ -178,7 +178,7 @@ namespace SOLMETOR.Areas.EarthQuake
         public static void WithEarthQuake(this global::UI.Lobby.Lobby lobby, SOLMETOR.LobbyScreen.LobbyController controller, ControllerFactory controllerFactory, GameSession gameSession, GamerSettings gamerSettings, DynamicConfig.IDynamicConfig dynamicConfig, 
             TriggerType enterType, Task<bool> welcomeReadyTask, CancellationToken stopToken)
         {
-            var isEq2Enabled = gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi);
+            var isEq2Enabled = gameSession.IsFeatureEnabled(GameFeature.EQ2);
             // Falls back to 3 when the dynamic config has no integer hourly bonus value.
             if (!dynamicConfig.TryGet<int>("hourly_bonus:value", out var hrValue))
                 hrValue = 3;
@@ -263,7 +263,7 @@ namespace SOLMETOR.Areas.EarthQuake
                 cancelationSource = new CancellationTokenSource();
                 ShowTooltip(eq2Btn, popup.Game, navigator, navigationStack, cancelationSource);
             };
-            if (gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi))
+            if (gameSession.IsFeatureEnabled(GameFeature.EQ2))
             {
                 eq2Btn?.PostStateMachineEvent("up");
                 ShowTooltip(eq2Btn, popup.Game, navigator, navigationStack, cancelationSource);

@@ -129,18 +129,18 @@ namespace SOLMETOR.Areas.LobbyScreen
             {
 
                 await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                     m => m.message_type_id == UserMessage.MessageType.Notification  &&
+                                                                     m => m.message_type_id == UserMessage.MessageType.EXPIRIENCE_BAR  &&
                                                                      !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
 
 
                 if (IsFirstRun)
                 {
                     await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                         m => m.message_type_id == UserMessage.MessageType.Forced &&
+                                                                         m => m.message_type_id == UserMessage.MessageType.FIRST_LOGIN &&
                                                                              !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
                 }
                 await ShowMessagesOneByOne(_gameSession.InApps.Where(
-                                                                     m => m.message_type_id == UserMessage.MessageType.Promotional &&
+                                                                     m => m.message_type_id == UserMessage.MessageType.INTERNAL_MESSAGE_ID &&
                                                                      !_gamerSettings.SeenUserMessages.Contains(m.message_id)));
 
                 // This runs only once all groups are done, so the server gets the highest id among
@@ -258,7 +258,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                                                                             return new InAppVideoPopup(_game, _uiFactory, _screenManager)
                                                                             {
                                                                                 StreamVideoSceneObject = videoSceneObject,
-                                                                                CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.None,
+                                                                                CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.LIVE_OPS,
                                                                                 OnShowAction = () => _analytics.LogEvent(() => new InAppImpressionSuccessEvent(msg))
                                                                             };
                                                                         }
@@ -266,7 +266,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                                                                         return new InAppPopup(_game, _uiFactory, _webImageLoader, _screenManager)
                                                                         {
                                                                             StreamImageData = stream,
-                                                                            CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.None,
+                                                                            CloseOnTap = localMsg.message_act_id != UserMessage.MessageAction.LIVE_OPS,
                                                                             OnShowAction = () => _analytics.LogEvent(() => new InAppImpressionSuccessEvent(msg))
                                                                         };
                                                                     });

@@ -30,7 +30,7 @@ namespace SOLMETOR.Areas.LobbyScreen
 		{
 			// Plays only when the feature is enabled and the config key yields a non-empty
 			// address.
-			get { return _gameSession.IsFeatureEnabled(GameFeature.ChristmasLobbySound) && _urlReady && !string.IsNullOrEmpty(_url); }
+			get { return _gameSession.IsFeatureEnabled(GameFeature.LobbyBgSoundCustomization) && _urlReady && !string.IsNullOrEmpty(_url); }
 		}
 
 		private bool IsLoaded { get; set; }

@@ -71,7 +71,7 @@ namespace SOLMETOR.Areas.MegaWin
         /// <summary>
         /// When the token is already cancelled, returns an empty result and shows nothing.
         /// </summary>
-        public async Task<OperationResult<MegaWinResult>> ExecuteBonanzaWin(IViewContext viewContext, CancellationToken cancellationToken, double amount, SlotStateProvider slotState, bool canUseAutoClose)
+        public async Task<OperationResult<MegaWinResult>> ExecuteBonanzaWin(IViewContext viewContext, CancellationToken cancellationToken, double amount, SlotStateProvider slotState, bool canUseAutoClose = true)
         {
             if (!cancellationToken.IsCancellationRequested)
             {

@@ -178,7 +178,7 @@ namespace SOLMETOR.Areas.PaymentPage
                 // once it returns or throws.
                 using (_overlayFactory.Show(controller.ViewContext))
                 {
-                    await _personalOffers.TriggerOffer(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.UserClosePaymentPage);
+                    await _personalOffers.TriggerOffer(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.NoMoney);
                 }
             }
 

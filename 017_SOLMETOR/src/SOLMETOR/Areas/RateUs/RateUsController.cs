@@ -236,7 +236,7 @@ namespace SOLMETOR.Areas.RateUs
 					// is expected to sort after HighMark.
 					if (result.Result <= RateUsResult.HighMark)
 					{
-						if (_gameSession.IsFeatureEnabled(GameFeature.RateUsReward))
+						if (_gameSession.IsFeatureEnabled(GameFeature.Gifts))
 						{
 							try
 							{

@@ -368,7 +368,7 @@ namespace SOLMETOR.Controllers.Game
 
       // Like-us is asked only when the user did not already make a rate-us choice and the
       // controller is still running.
-      if (RateUsReason.None == rateUsReason && StopToken.IsCancellationRequested == false)
+      if (RateUsReason.UserDidChoice != rateUsReason && StopToken.IsCancellationRequested == false)
       {
       var likeUsReason = await this._likeUsService.TournamentsWin(winInfo);
       }
@@ -380,7 +380,7 @@ namespace SOLMETOR.Controllers.Game
         return;
       }
 
-      await this._topPanelController.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
+      await this._topPanelController.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
     }
     protected override async void OnStart()
     {
@@ -504,7 +504,7 @@ namespace SOLMETOR.Controllers.Game
       await this.CreateAndAddController<GiftsController, BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts.GiftsControllerResultBase>(this._controllerContext, this._loadingOverlayFactory, c =>
       { c.PageType = pageType; });
 
-      await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
+      await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
     }
 
     private async void ShowInApp(int index)
@@ -513,7 +513,7 @@ namespace SOLMETOR.Controllers.Game
       {
         c.IsCustomRun = true;
         c.CustomIndex = index;
-      });
+      }, showLoadingOverlay: true);
     }
 
     private async void OpenInviteFriendsPopup()
@@ -524,14 +524,14 @@ namespace SOLMETOR.Controllers.Game
         {
           c.UseOverlay = true;
           c.SelectAll = true;
-        });
+        }, showLoadingOverlay: true);
       }
       else
       {
         await this.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(this._controllerContext, this._loadingOverlayFactory, c =>
         {
           c.PopupMode = AquireFriendPermissionPopupMode.LevelUp;
-        });
+        }, showLoadingOverlay: true);
       }
     }
 
@@ -744,7 +744,7 @@ namespace SOLMETOR.Controllers.Game
     {
       try
       {
-        await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory);
+        await this.CreateAndAddController<RateUsController, RateUsResult>(this._controllerContext, this._loadingOverlayFactory, showLoadingOverlay: true);
       }
       catch
       {
@@ -913,8 +913,8 @@ namespace SOLMETOR.Controllers.Game
         factory = this._authAliveController.ControllerContext;
       }
 
-      await controller.CreateAndAddController<ShareGiftController, Unit>(factory, this._gameSession.LoginMode != LoginMode.Facebook ? this._loadingOverlayFactory : null,
-        c => c.Sharing = gift.Sharing);
+      await controller.CreateAndAddController<ShareGiftController, Unit>(factory, null,
+        c => c.Sharing = gift.Sharing, showLoadingOverlay: this._gameSession.LoginMode != LoginMode.Facebook);
     }
 
     private void HandleFreeSpinsEvents(FreeSpinsEvent e) { }

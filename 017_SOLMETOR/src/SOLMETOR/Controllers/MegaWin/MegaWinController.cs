@@ -113,7 +113,7 @@ namespace SOLMETOR.Controllers.MegaWin
             else
             {
                 await _rateUsService.BonanzaWin();
-                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState, canUseAutoClose: true);
+                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState);
             }
 
             // Shares only when the popup completed normally and the player picked Share; a

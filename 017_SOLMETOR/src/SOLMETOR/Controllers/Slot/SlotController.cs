@@ -294,7 +294,7 @@ namespace SOLMETOR.Controllers.Slot
         /// and is suppressed while free spins on low balance is offered.
         /// </summary>
         public bool HasMaxBetKick =>
-            _gameSession.IsFeatureEnabled(GameFeature.MaxBetKick) &&
+            _gameSession.IsFeatureEnabled(GameFeature.BonusPromotions) &&
             _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
             !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
 

@@ -36,7 +36,7 @@ namespace SOLMETOR.Core.RotatingSectors {
             OnStart();
         }
         
-        public void Stop(int sector) {
+        public void Stop(int sector = 0) {
             _sector = sector;
         }
 

@@ -243,12 +243,12 @@ namespace SOLMETOR.LobbyScreen.Gifts
             {
                 // Marks the tutorial as seen only when the arrow was actually visible; force marks
                 // it regardless.
-                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
+                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
                 tutorialArrow.Visible = false;
             }
             if (force)
             {
-                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
+                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
             }
         }
 

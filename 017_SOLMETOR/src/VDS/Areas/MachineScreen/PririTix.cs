@@ -85,7 +85,7 @@ namespace VDS.Areas.MachineScreen
 		{
 			_slots = new Dictionary<int, Lazy<SlotData>>
 			{
-				{1000, new Lazy<SlotData>(() => new SlotData(new DoubleJewelsComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2 }, excludedIcons: new Dictionary<int, int[]>
+				{1000, new Lazy<SlotData>(() => new SlotData(new DoubleJewelsComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2 }, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] { 2 }},
 					{1, new[] { 2 }},
@@ -106,7 +106,7 @@ namespace VDS.Areas.MachineScreen
 						new []{2},
 						new []{1},
 						new []{0, 10},
-						slotInfoMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}"))))},
+						scatterPaysMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}"))))},
 				{1004, new Lazy<SlotData>(() => new SlotData(
 					new HeistComponents(_controllerContext),
 					new SlotParams(
@@ -114,7 +114,7 @@ namespace VDS.Areas.MachineScreen
 						5,
 						15,
 						13,
-						excludedIcons: new Dictionary<int, int[]>
+						chaos: new Dictionary<int, int[]>
 						{
 							{0, new[] { 11, 10, 9, 8}},
 							{1, new[] { 12, 10, 9, 8}},
@@ -133,14 +133,14 @@ namespace VDS.Areas.MachineScreen
 					new[] {0},
 					new[] {6},
 					new[] {6},
-					slotInfoMessage: new SlotInfoMessage("SCATTER PAYS {0}")
+					scatterPaysMessage: new SlotInfoMessage("SCATTER PAYS {0}")
 				)))},
 				{1007, new Lazy<SlotData>(() => new SlotData(new ReigningDiamondsComponents(_controllerContext), new SlotParams(
 					5,
 					5,
 					13,
 					13,
-					excludedIcons: new Dictionary<int, int[]>
+					chaos: new Dictionary<int, int[]>
 					{
 						{0, new[] { 0, 11, 10, 9, 8}},
 						{1, new[] { 0, 12, 10, 9, 8}},
@@ -149,7 +149,7 @@ namespace VDS.Areas.MachineScreen
 						{4, new[] { 0, 12, 11, 10, 9}}
 					})))},
 				{1008, new Lazy<SlotData>(() => new SlotData(new AllAmericanClassicComponents(_controllerContext), new SlotParams(3, 5, 7, 7, false, new[] { 0 })))},
-				{1009, new Lazy<SlotData>(() => new SlotData(new SugarScullsComponents(_controllerContext), new SlotParams(3, 5, 6, 6, false, new[] {1}, null, new[] { 0 }, excludedIcons: new Dictionary<int, int[]>
+				{1009, new Lazy<SlotData>(() => new SlotData(new SugarScullsComponents(_controllerContext), new SlotParams(3, 5, 6, 6, false, new[] {1}, null, new[] { 0 }, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] { 0, 1}},
 					{1, new[] { 0, 1}},
@@ -173,26 +173,26 @@ namespace VDS.Areas.MachineScreen
 					5,
 					6,
 					6,
-					slotInfoMessage: new SlotInfoMessage("APHRODITE PAYS {0}"),
-					longIcons: new [] { new ClassicLongIcon(index: 1, specialGap: 7, height: 3, gaps: true) },
-					smallIcons: new[]{1},
-					paysIcons: new[]{0, 2, 3, 4,5})))},
+					scatterPaysMessage: new SlotInfoMessage("APHRODITE PAYS {0}"),
+					@lock: new [] { new ClassicLongIcon(id: 1, startIndex: 7, length: 3) },
+					filler2: new[]{1},
+					filler: new[]{0, 2, 3, 4,5})))},
 
 				{1014, new Lazy<SlotData>(()=> new SlotData(new WhichWitchComponents(_controllerContext), new SlotParams(
 						3,
 						5,
 						9,
 						9,
-						excludedIcons: new Dictionary<int, int[]>{
+						chaos: new Dictionary<int, int[]>{
 						{0,new[]{0,1,8}},
 						{1,new[]{0,1,8}},
 						{2,new[]{0,1,8}}
 						})))},
-				{1015, new Lazy<SlotData>(() => new SlotData(new AllAmericanSevensComponents(_controllerContext), new SlotParams(3, 3, 7, -1, false, new[] { 0 }, new[] { 6 }, new[] { 6 }, slotInfoMessage: new SlotInfoMessage("SCATTER PAYS {0}"))))},
+				{1015, new Lazy<SlotData>(() => new SlotData(new AllAmericanSevensComponents(_controllerContext), new SlotParams(3, 3, 7, -1, false, new[] { 0 }, new[] { 6 }, new[] { 6 }, scatterPaysMessage: new SlotInfoMessage("SCATTER PAYS {0}"))))},
 				{1016, new Lazy<SlotData>(() => new SlotData(new FlamingoComponents(_controllerContext), new SlotParams(3, 5, 7, 7)))},
-				{1017, new Lazy<SlotData>(() => new SlotData(new WinterWinsSlotComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] {0, 7}, slotInfoMessage: new SlotInfoMessage("{1} WINTER WINS PAYS {0}"))))},
+				{1017, new Lazy<SlotData>(() => new SlotData(new WinterWinsSlotComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] {0, 7}, scatterPaysMessage: new SlotInfoMessage("{1} WINTER WINS PAYS {0}"))))},
 				{1018, new Lazy<SlotData>(() => new SlotData(new ElvisComponents(_controllerContext), new SlotParams(3, 5, 19, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 })))},
-				{1019, new Lazy<SlotData>(() => new SlotData(new DoubleJewelsComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2 }, excludedIcons: new Dictionary<int, int[]>
+				{1019, new Lazy<SlotData>(() => new SlotData(new DoubleJewelsComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2 }, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] { 2 }},
 					{1, new[] { 2 }},
@@ -202,7 +202,7 @@ namespace VDS.Areas.MachineScreen
 				})))},
 				{1020, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7))))},
 				{1021, new Lazy<SlotData>((() => new SlotData(new TripleDimondComponents(_controllerContext), new SlotParams(3, 5, 5, 5))))},
-				{1022, new Lazy<SlotData>((() => new SlotData(new BallysComponents(_controllerContext), new SlotParams(3, 5, 9, 9, excludedIcons: new Dictionary<int, int[]>
+				{1022, new Lazy<SlotData>((() => new SlotData(new BallysComponents(_controllerContext), new SlotParams(3, 5, 9, 9, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] {0, 1, 8}},
 					{1, new[] {0, 1, 8}},
@@ -211,7 +211,7 @@ namespace VDS.Areas.MachineScreen
 				{1023, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7))))},
 				{1024, new Lazy<SlotData>((() => new SlotData(new WildWildWinsComponents(_controllerContext), new SlotParams(3, 5, 7, 7))))},
 				{1025, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), 
-					new SlotParams(3, 5, 11, 11, excludedIcons: new Dictionary<int, int[]>
+					new SlotParams(3, 5, 11, 11, chaos: new Dictionary<int, int[]>
 					{
                     	{0, new[] {0, 1}},
 						{1, new[] {0, 2}},
@@ -227,15 +227,15 @@ namespace VDS.Areas.MachineScreen
 					new[] {11, 12},
 					new[] {9, 10},
 					new[] {9, 10},
-					slotInfoMessage: new SlotInfoMessage("SCATTER PAYS {0}")
+					scatterPaysMessage: new SlotInfoMessage("SCATTER PAYS {0}")
 					)))},
-				{1027, new Lazy<SlotData>(() => new SlotData(new RumbleReelsComponents(_controllerContext), new SlotParams(3, 5, 9, 7, false, null, null, new[] {8, 0}, excludedIcons: new Dictionary<int, int[]>
+				{1027, new Lazy<SlotData>(() => new SlotData(new RumbleReelsComponents(_controllerContext), new SlotParams(3, 5, 9, 7, false, null, null, new[] {8, 0}, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] {0, 7, 8}},
 					{1, new[] {0, 7, 8}},
 					{2, new[] {0, 7, 8}},
 				}))) },
-				{1029, new Lazy<SlotData>(() => new SlotData(new HorseshoeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] { 0, 7 }, slotInfoMessage: new SlotInfoMessage("{1} HORSESHOES PAYS {0}"))))},
+				{1029, new Lazy<SlotData>(() => new SlotData(new HorseshoeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] { 0, 7 }, scatterPaysMessage: new SlotInfoMessage("{1} HORSESHOES PAYS {0}"))))},
 				{1030, new Lazy<SlotData>(() => new SlotData(new SparkleGlitterGleamComponents(_controllerContext), new SlotParams(3, 5, 19, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 })))},
 				{1031, new Lazy<SlotData>(() => new SlotData(
 					new KissOfFlamesComponents(_controllerContext),
@@ -244,16 +244,16 @@ namespace VDS.Areas.MachineScreen
 						5,
 						6,
 						6,
-						slotInfoMessage: new SlotInfoMessage("KISS OF FLAME PAYS {0}"),
-						longIcons: new[] { new ClassicLongIcon(index: 1, specialGap: 7, height: 3, gaps: true) },
-						smallIcons: new[] { 1 },
-						paysIcons: new[] { 0, 2, 3, 4, 5 })))},
+						scatterPaysMessage: new SlotInfoMessage("KISS OF FLAME PAYS {0}"),
+						@lock: new[] { new ClassicLongIcon(id: 1, startIndex: 7, length: 3) },
+						filler2: new[] { 1 },
+						filler: new[] { 0, 2, 3, 4, 5 })))},
 
 				{1032, new Lazy<SlotData>((() => new SlotData(new FruitnadoComponents(_controllerContext), new SlotParams(3, 5, 6, -1, false, null, new []{0,1,2,3,4,5}, new []{1}))))},
 
-				{1033, new Lazy<SlotData>((() => new SlotData(new RapidFireJackpotComponents(_controllerContext), new SlotParams(5, 3, 13, -1, false, new[]{2}, new[]{1}, new[] {0, 10}, slotInfoMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" }))))},
+				{1033, new Lazy<SlotData>((() => new SlotData(new RapidFireJackpotComponents(_controllerContext), new SlotParams(5, 3, 13, -1, false, new[]{2}, new[]{1}, new[] {0, 10}, scatterPaysMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" }))))},
 
-				{1034, new Lazy<SlotData>((() => new SlotData(new SterlingRoseComponents(_controllerContext), new SlotParams(5, 5, 21, 8, false, null, null, new[] { 20, 9, 0 }, excludedIcons: new Dictionary<int, int[]>{
+				{1034, new Lazy<SlotData>((() => new SlotData(new SterlingRoseComponents(_controllerContext), new SlotParams(5, 5, 21, 8, false, null, null, new[] { 20, 9, 0 }, chaos: new Dictionary<int, int[]>{
 					{0, new[] {10, 11, 12, 13, 14, 15, 16, 17, 18, 19}},
 					{1, new[] {10, 11, 12, 13, 14, 15, 16, 17, 18, 19}},
 					{2, new[] {10, 11, 12, 13, 14, 15, 16, 17, 18, 19}},
@@ -270,28 +270,28 @@ namespace VDS.Areas.MachineScreen
 						false,
 						null,
 						new[] {1},
-						slotInfoMessage: new SlotInfoMessage("APHRODITE PAYS {0}"),
-						longIcons: new[] {new ClassicLongIcon(index: 1, specialGap: 7, height: 3, gaps: true)},
-						smallIcons: new[] {1},
-						paysIcons: new[] {0, 2, 3, 4, 5},
-						iconsSettings: new IconsSettings(iconScaleAnimation: false)
+						scatterPaysMessage: new SlotInfoMessage("APHRODITE PAYS {0}"),
+						@lock: new[] {new ClassicLongIcon(id: 1, startIndex: 7, length: 3)},
+						filler2: new[] {1},
+						filler: new[] {0, 2, 3, 4, 5},
+						iconsSettings: new IconsSettings(hasPackages: false)
 						))))},
 
 				{1036, new Lazy<SlotData>((() => new SlotData(new RubyGoldComponents(_controllerContext), new SlotParams(3, 5, 10, 10, false, null, null, new[] { 2, 3, 4 }))))},
 
 				{1037, new Lazy<SlotData>((() => new SlotData(new CaldevikMachineComponents(_controllerContext), new SlotParams(3, 3, 7, 7, iconsSettings: new IconsSettings(false)))))},
 
-				{1038, new Lazy<SlotData>((() => new SlotData(new ThreeFourFiveMachineComponents(_controllerContext), new SlotParams(3, 5, 11, 11, excludedIcons: new Dictionary<int, int[]>
+				{1038, new Lazy<SlotData>((() => new SlotData(new ThreeFourFiveMachineComponents(_controllerContext), new SlotParams(3, 5, 11, 11, chaos: new Dictionary<int, int[]>
 				{
                     {0, new[] {0, 1}},
 					{1, new[] {0, 2}},
 					{2, new[] {1, 2}}}, iconsSettings: new IconsSettings(false))))) },
 
-				{1039, new Lazy<SlotData>((() => new SlotData(new RockabillyBucksComponents(_controllerContext), new SlotParams(3, 5, 21, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 }, iconsSettings: new IconsSettings(false), slotPerspective: new SlotPerspectiveScale(0f, 0f)))))},
+				{1039, new Lazy<SlotData>((() => new SlotData(new RockabillyBucksComponents(_controllerContext), new SlotParams(3, 5, 21, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 }, iconsSettings: new IconsSettings(false), perspectiveScale: new SlotPerspectiveScale(0f, 0f)))))},
 
 				{1040, new Lazy<SlotData>((() => new SlotData(new DiscoDazeComponents(_controllerContext), new SlotParams(3, 5, 21, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 })))) },
 
-				{1041, new Lazy<SlotData>((() => new SlotData(new MidNightJackpotComponents(_controllerContext), new SlotParams(5, 3, 13, -1, false, new[] { 2 }, new[] { 1 }, new[] { 0, 10 }, slotInfoMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" }, iconsSettings: new IconsSettings(false)))))},
+				{1041, new Lazy<SlotData>((() => new SlotData(new MidNightJackpotComponents(_controllerContext), new SlotParams(5, 3, 13, -1, false, new[] { 2 }, new[] { 1 }, new[] { 0, 10 }, scatterPaysMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" }, iconsSettings: new IconsSettings(false)))))},
 
 				{1042, new Lazy<SlotData>((() => new SlotData(new HippolytaComponents(_controllerContext), new SlotParams(5, 3, 25, -1, false, null, null, new[] { 24, 11, 23 })))) },
 
@@ -299,13 +299,13 @@ namespace VDS.Areas.MachineScreen
 
 				{1044, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7, iconsSettings: new IconsSettings(false)))))},
 
-				{1045, new Lazy<SlotData>((() => new SlotData(new HorseshoeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] { 0, 7 }, slotInfoMessage: new SlotInfoMessage("{1} SUPER JACKPOT JEWELS PAYS {0}"), iconsSettings: new IconsSettings(false)))))},
+				{1045, new Lazy<SlotData>((() => new SlotData(new HorseshoeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] { 0, 7 }, scatterPaysMessage: new SlotInfoMessage("{1} SUPER JACKPOT JEWELS PAYS {0}"), iconsSettings: new IconsSettings(false)))))},
 
 				{1046, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7, iconsSettings: new IconsSettings(false)))))},
 
-				{1047, new Lazy<SlotData>((() => new SlotData(new WhichWitchNewComponents(_controllerContext), new SlotParams(3, 5, 11, 9, false, null, new[] {0,1,2}, new[] {0,1,2}, slotInfoMessage: new SlotInfoMessage("WITCH PAYS {0}"), iconsSettings: new IconsSettings(false))))) },
+				{1047, new Lazy<SlotData>((() => new SlotData(new WhichWitchNewComponents(_controllerContext), new SlotParams(3, 5, 11, 9, false, null, new[] {0,1,2}, new[] {0,1,2}, scatterPaysMessage: new SlotInfoMessage("WITCH PAYS {0}"), iconsSettings: new IconsSettings(false))))) },
 
-				{1048, new Lazy<SlotData>((() => new SlotData(new PearlsOfDragonComponents(_controllerContext), new SlotParams(3, 5, 10, 10, excludedIcons: new Dictionary<int, int[]>
+				{1048, new Lazy<SlotData>((() => new SlotData(new PearlsOfDragonComponents(_controllerContext), new SlotParams(3, 5, 10, 10, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] { 5 }},
 					{1, new[] { -1 }},
@@ -322,22 +322,22 @@ namespace VDS.Areas.MachineScreen
 						false,
 						null,
 						new[] {1},
-						slotInfoMessage: new SlotInfoMessage("GARGANTUWIN PAYS {0}"),
-						longIcons: new[] { new ClassicLongIcon(index: 1, specialGap: 7, height: 3, gaps: true) },
-						smallIcons: new[] {1},
-						paysIcons: new[] {0, 2, 3, 4, 5},
-						iconsSettings: new IconsSettings(iconScaleAnimation: false)))))},
+						scatterPaysMessage: new SlotInfoMessage("GARGANTUWIN PAYS {0}"),
+						@lock: new[] { new ClassicLongIcon(id: 1, startIndex: 7, length: 3) },
+						filler2: new[] {1},
+						filler: new[] {0, 2, 3, 4, 5},
+						iconsSettings: new IconsSettings(hasPackages: false)))))},
 
-				{1050, new Lazy<SlotData>((() => new SlotData(new RioSlotComponents(_controllerContext), new SlotParams(3, 5, 15, 7, excludedIcons: new Dictionary<int, int[]>
+				{1050, new Lazy<SlotData>((() => new SlotData(new RioSlotComponents(_controllerContext), new SlotParams(3, 5, 15, 7, chaos: new Dictionary<int, int[]>
 				{
 					{0, new[] { 5, 8, 9, 10, 11, 12, 13, 14 }},
 					{1, new[] { 5, 8, 9, 10, 11, 12, 13, 14 }},
 					{2, new[] { 5, 8, 9, 10, 11, 12, 13, 14 }},
-				}, iconsSettings: new IconsSettings(false), slotPerspective: new SlotPerspectiveScale(0f, 0f))))) },
+				}, iconsSettings: new IconsSettings(false), perspectiveScale: new SlotPerspectiveScale(0f, 0f))))) },
 
-				{1051, new Lazy<SlotData>((() => new SlotData(new WinterWinsJackpotComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] {0, 7}, slotInfoMessage: new SlotInfoMessage("{1} WINTER WINS PAYS {0}"), iconsSettings: new IconsSettings(false))))) },
+				{1051, new Lazy<SlotData>((() => new SlotData(new WinterWinsJackpotComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, new[] {0, 7}, scatterPaysMessage: new SlotInfoMessage("{1} WINTER WINS PAYS {0}"), iconsSettings: new IconsSettings(false))))) },
 
-				{1052, new Lazy<SlotData>((() => new SlotData(new SuperTripleJewelsDeluxeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2, 13 }, iconsSettings: new IconsSettings(false), slotPerspective: new SlotPerspectiveScale(0f, 0f))))) },
+				{1052, new Lazy<SlotData>((() => new SlotData(new SuperTripleJewelsDeluxeComponents(_controllerContext), new SlotParams(3, 5, 8, 8, false, null, null, new[] { 2, 13 }, iconsSettings: new IconsSettings(false), perspectiveScale: new SlotPerspectiveScale(0f, 0f))))) },
 				{
 					1053,
 					new Lazy<SlotData>((() => new SlotData(new WildWildRespinComponents(_controllerContext), new SlotParams(
@@ -347,22 +347,22 @@ namespace VDS.Areas.MachineScreen
 						11,
 						false,
 						new List<int> { 0, 1, 2, 3 },
-						excludedIcons: new Dictionary<int, int[]>
+						chaos: new Dictionary<int, int[]>
 						{
 							{ 0, new[] {0, 1, 2, 3} },
 							{ 1, new[] {0, 1, 2, 3} },
 							{ 2, new[] { 5, 6, 7, 8, 9, 10 } },
 						},
-						longIcons: new[]
+						@lock: new[]
 						{
-							new ClassicLongIcon(index: 0, specialGap: 20, height: 3, gaps: true),
-							new ClassicLongIcon(index: 1, specialGap: 21, height: 3, gaps: true),
-							new ClassicLongIcon(index: 2, specialGap: 22, height: 3, gaps: true),
-							new ClassicLongIcon(index: 3, specialGap: 23, height: 3, gaps: true)
+							new ClassicLongIcon(id: 0, startIndex: 20, length: 3),
+							new ClassicLongIcon(id: 1, startIndex: 21, length: 3),
+							new ClassicLongIcon(id: 2, startIndex: 22, length: 3),
+							new ClassicLongIcon(id: 3, startIndex: 23, length: 3)
 						},
-						smallIcons: new[] { 2 },
+						filler2: new[] { 2 },
 						iconsSettings: new IconsSettings(false),
-						slotPerspective: new SlotPerspectiveScale(0f, 0f)
+						perspectiveScale: new SlotPerspectiveScale(0f, 0f)
 					))))
 				},
 
@@ -377,14 +377,14 @@ namespace VDS.Areas.MachineScreen
 						new[] {2},
 						new[] {1},
 						new[] {0,10},
-						slotInfoMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" },
+						scatterPaysMessage: new SlotInfoMessage("{1} RAPID FIRE PAYS {0}") { ScatterPaysText = "SCATTER PAYS {0}" },
 						iconsSettings: new IconsSettings(false),
-						slotPerspective: null
+						perspectiveScale: null
 						)))) },
 
-				{1055, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7, iconsSettings: new IconsSettings(false), slotPerspective: new SlotPerspectiveScale(0f, 0f))))) },
+				{1055, new Lazy<SlotData>((() => new SlotData(new ClassicSlotComponents(_controllerContext), new SlotParams(3, 5, 7, 7, iconsSettings: new IconsSettings(false), perspectiveScale: new SlotPerspectiveScale(0f, 0f))))) },
 				
-				{1056, new Lazy<SlotData>((() => new SlotData(new RapidCash2Components(_controllerContext), new SlotParams(3, 5, 6, 6, false, null, null, new[] { 0 }, iconsSettings: new IconsSettings(false), slotPerspective: new SlotPerspectiveScale(0f, 0f)))))},
+				{1056, new Lazy<SlotData>((() => new SlotData(new RapidCash2Components(_controllerContext), new SlotParams(3, 5, 6, 6, false, null, null, new[] { 0 }, iconsSettings: new IconsSettings(false), perspectiveScale: new SlotPerspectiveScale(0f, 0f)))))},
 				
 {1058, new Lazy<SlotData>(()=> new SlotData(new ElvisComponents(_controllerContext), new SlotParams(3, 5, 19, 17, false, null, null, new[] { 18, 11, 12, 13, 14, 15, 16 })))},
 			};

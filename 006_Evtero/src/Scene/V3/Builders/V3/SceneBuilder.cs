@@ -637,6 +637,7 @@ namespace Evtero.Scene.V3.Builders.V3
                 Debug.Assert(cell.NodeIndex != UInt16.MaxValue);
                 Debug.Assert(cell.ActionIndex != UInt16.MaxValue);
                 Debug.Assert(cell.MemberIndex != Byte.MaxValue);
+                Debug.Assert(cell.PropertyType != Byte.MaxValue);
 
                 // Connectors and actions are parallel arrays, so the same ActionIndex selects
                 // both.

@@ -138,7 +138,8 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
 				{
 					c.StandaloneAccountInfo = new AccountInfo(_gameSession.Session, _gameSession.UserInfo);
 					c.Source = "coupons";
-				});
+				},
+				forceUseAccount: true);
 
 			// A completed login with no user info is treated as not connected, and no login event
 			// is raised.

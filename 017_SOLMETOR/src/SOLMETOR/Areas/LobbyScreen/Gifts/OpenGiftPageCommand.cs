@@ -36,7 +36,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
 		{
 		    // The send-gift tutorial is marked as seen as soon as the page opens, before the
 		    // player acts.
-		    _gamerSettings.HasSeenTutorial |= SOLMETOR.LobbyScreen.LobbyController.DailyGiftCollected;
+		    _gamerSettings.HasSeenTutorial |= Tutorial.SendGift;
 
             _appEventAggregator.SetLobbySoundVolume.OnNext(0.2f);
 

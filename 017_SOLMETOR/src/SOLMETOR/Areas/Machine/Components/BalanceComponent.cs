@@ -70,7 +70,7 @@ namespace SOLMETOR.Areas.Machine.Components {
         /// DailyMasterRushX2 off; otherwise it is cleared so AddExperience stops multiplying.
         /// </summary>
         private void UpdateMaxBetKickStatus() {
-            if (_gameSession.IsFeatureEnabled(GameFeature.MaxBetKick) 
+            if (_gameSession.IsFeatureEnabled(GameFeature.Expbet23) 
                 && _gameSession.Promotions.IsEnabled(GamePromotion.MultiplySr) 
                 && !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) 
                 && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))) {
@@ -122,7 +122,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience - current.UserStatus.Experience) > Tolerance) {
                 // Passing the difference lets AddExperience land exactly on the server value.
                 _gameSession.AddExperience(current.UserStatus.Experience - _gameSession.Experience);   
-                await _updateFeaturesCommand.Execute(GameFeature.MaxBetKick);
+                await _updateFeaturesCommand.Execute(GameFeature.Expbet23);
                 _promotionService.UpdatePromotions();
                 UpdateMaxBetKickStatus();
                 // Setting the current bet again applies the refreshed features and promotions to

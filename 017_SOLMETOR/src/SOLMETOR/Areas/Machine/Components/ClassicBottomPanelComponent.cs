@@ -100,7 +100,11 @@ namespace SOLMETOR.Areas.Machine.Components
             set { BottomPanel.DataModel.Bet = value.ToShortenedString(); }
         }
 
-        public void SetWinAmount(double value, bool anim = true, bool fromZero = true)
+        /// <summary>
+        /// isStopped and win are taken from the callers that pass them; the display depends on
+        /// anim and fromZero only.
+        /// </summary>
+        public void SetWinAmount(double value, bool anim = true, bool fromZero = true, bool isStopped = false, bool win = false)
         {
             // Zero or negative always sets the text at once with no animation, and the win label
             // is then hidden.

@@ -404,7 +404,7 @@ namespace SOLMETOR.Areas.Machine.Components
 		/// </summary>
 		private async void UpdatePaymentPage()
 		{
-			if (this.StopToken.IsCancellationRequested || !this._gameSession.IsFeatureEnabled(GameFeature.PaymentPage4)) return;
+			if (this.StopToken.IsCancellationRequested || !this._gameSession.IsFeatureEnabled(GameFeature.PAYMENT_PAGE)) return;
 
 			var newPage = await this._paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string,string>[0], ViewContext, this.StopToken);
 

@@ -51,7 +51,7 @@ namespace SOLMETOR.Areas.Machine.Components
         protected override void OnStart()
         {
             base.OnStart();
-            _isPiggyOn = _gameSession.Features.Contains(GameFeature.PiggyBank) && _gameSession.Features.Contains(GameFeature.PiggyUi);
+            _isPiggyOn = _gameSession.Features.Contains(GameFeature.JackpotGenerator) && _gameSession.Features.Contains(GameFeature.PiggyBonus);
         }
 
         /// <summary>
@@ -60,7 +60,7 @@ namespace SOLMETOR.Areas.Machine.Components
         /// </summary>
         public async Task HandleEvent(SpinResponseEx current, SpinResponseEx previous)
         {
-            _isPiggyOn = _gameSession.Features.Contains(GameFeature.PiggyBank) && _gameSession.Features.Contains(GameFeature.PiggyUi);
+            _isPiggyOn = _gameSession.Features.Contains(GameFeature.JackpotGenerator) && _gameSession.Features.Contains(GameFeature.PiggyBonus);
 
             // Counting happens only for players at level 7 or higher with both features on; other
             // spins leave both counters untouched.

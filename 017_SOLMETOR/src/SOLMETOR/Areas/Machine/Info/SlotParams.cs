@@ -47,14 +47,14 @@ namespace SOLMETOR.Areas.Machine.Info
 			IEnumerable<int> bonusIcons = null,
 			Dictionary<int, IEnumerable<int>> iconAssociation = null,
 			IEnumerable<int> bonusReelIndices = null,
-			SlotInfoMessage slotInfoMessage = null,
-			Dictionary<int, int[]> excludedIcons = null,
-            IEnumerable<ClassicLongIcon> longIcons = null,
-            IEnumerable<int> smallIcons = null,
-            IEnumerable<int> paysIcons = null,
+			SlotInfoMessage scatterPaysMessage = null,
+			Dictionary<int, int[]> chaos = null,
+            IEnumerable<ClassicLongIcon> @lock = null,
+            IEnumerable<int> filler2 = null,
+            IEnumerable<int> filler = null,
             int longIconsInterval = 0,
 			IconsSettings iconsSettings = null,
-			SlotPerspectiveScale slotPerspective = null)
+			SlotPerspectiveScale perspectiveScale = null)
 		{
 			Reels = reels;
 			Lines = lines;
@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.Machine.Info
 			GapIndex = gapIndex;
 			Wide = wide;
 			_iconAssociation = iconAssociation;
-			SlotInfoMessage = slotInfoMessage;
+			SlotInfoMessage = scatterPaysMessage;
 			_bonusReelIndices = bonusReelIndices ?? new int[] {};
 			WildIcons = (wildIcons != null) ? wildIcons.ToList() : new List<int>();
 			// Without explicit values, icon 0 is treated as both the bonus and the scatter icon.
@@ -70,7 +70,7 @@ namespace SOLMETOR.Areas.Machine.Info
 			ScatterIcons = (scatterIcons != null) ? scatterIcons.ToList() : new List<int>() { 0 };
 			// The default gives reels 0 through 4 one exclusion each, and that exclusion is the
 			// value 0.
-			ExcludedIcons = excludedIcons ?? new Dictionary<int, int[]>()
+			ExcludedIcons = chaos ?? new Dictionary<int, int[]>()
 			{
 				{0, new int[1]},
 				{1, new int[1]},
@@ -79,14 +79,14 @@ namespace SOLMETOR.Areas.Machine.Info
 				{4, new int[1]}
 			};
 
-            LongIcons = (longIcons != null) ? longIcons.ToList() : new List<ClassicLongIcon>();
-            SmallIcons = (smallIcons != null) ? smallIcons.ToList() : new List<int>();
-            PaysIcons = (paysIcons != null) ? paysIcons.ToList() : new List<int>();
+            LongIcons = (@lock != null) ? @lock.ToList() : new List<ClassicLongIcon>();
+            SmallIcons = (filler2 != null) ? filler2.ToList() : new List<int>();
+            PaysIcons = (filler != null) ? filler.ToList() : new List<int>();
             LongIconsInterval = longIconsInterval;
             IconsSettings = iconsSettings ?? new IconsSettings();
 
             // Default perspective scale is 0.15 on X and 0.5 on Y.
-            SlotPespective = slotPerspective ?? new SlotPerspectiveScale(0.15f, 0.5f);
+            SlotPespective = perspectiveScale ?? new SlotPerspectiveScale(0.15f, 0.5f);
 		}
 
 		/// <summary>

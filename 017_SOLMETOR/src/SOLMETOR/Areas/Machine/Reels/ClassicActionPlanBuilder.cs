@@ -606,6 +606,14 @@ namespace SOLMETOR.Areas.Machine.Reels
 			return viewReels[columnNumber][rowNumber];
 		}
 
+		/// <summary>
+		/// This builder plays no win side overlay, so doPlayWinSideOverlay changes nothing here.
+		/// </summary>
+		public AbstractIntervalAction BuildFreeSpinsLineAnimation(List<ReelsEngine.BaseGame.ReelNetAPI.Line> winLines, List<List<int>> viewReels, ISpinConfig config, IReelSoundModel sounds, bool doPlayWinSideOverlay, bool lastSpin = false)
+		{
+			return BuildFreeSpinsLineAnimation(winLines, viewReels, config, sounds, lastSpin);
+		}
+
 		public override AbstractIntervalAction BuildFreeSpinsLineAnimation(List<ReelsEngine.BaseGame.ReelNetAPI.Line> winLines, List<List<int>> viewReels, ISpinConfig config, IReelSoundModel sounds, bool lastSpin)
 		{
 			if (winLines.Count < 1)

@@ -201,7 +201,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                                             c.Game = currentUnlockedGame;
                                             c.OpenInRoomRemainTime = openInRoomRemainTime;
                                         },
-                                        viewContext: lockedContext, useLockedContext: false);
+                                        contextToLock: lockedContext, handleExceptions: true);
                                     return result;
                                 }
                                 else if (_gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24) || unlockCache.IsUnlockedGame)
@@ -217,7 +217,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                                             c.Game = game;
                                             c.OpenInRoomRemainTime = game.OpenInRoomRemainTime;
                                         },
-                                        viewContext: lockedContext, useLockedContext: false);
+                                        contextToLock: lockedContext, handleExceptions: true);
                                     return result;
                                 }
                                 // Reached only when neither mode applies, so the stale cache is

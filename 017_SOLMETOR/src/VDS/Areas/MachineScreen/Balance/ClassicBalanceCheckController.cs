@@ -184,7 +184,7 @@ namespace VDS.Areas.MachineScreen.Balance
 
                 // When the coin store is enabled, the store opens and the result is Close
                 // whether or not the player buys.
-                if (_gameSession.IsFeatureEnabled(GameFeature.NoOutOfCoinsDialog))
+                if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore))
                 {
                     await BuyCoins(TransactionSourceType.NotEnoughMoneyDialog);
                     Complete(BalanceCheckResult.Close);
@@ -240,7 +240,7 @@ namespace VDS.Areas.MachineScreen.Balance
 
             // The flag alternates the store and the popup. A store visit without a purchase sets
             // the flag, so the next shortfall shows the popup. A purchase clears it.
-            if (_gameSession.IsFeatureEnabled(GameFeature.NoOutOfCoinsDialog) && ShowNotEnoughCoinsPopup == false)
+            if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore) && ShowNotEnoughCoinsPopup == false)
             {
                 if (await BuyCoins(TransactionSourceType.NotEnoughCoinsDialog))
                 {

@@ -146,7 +146,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 
 		private AbstractIntervalAction CreateLastFreeSpinAnimation(ClassicActionPlanBuilder apb, SpinResponseEx response)
 		{
-			AbstractIntervalAction plan = apb.BuildFreeSpinsLineAnimation(response.WinLines, response.ViewReels, GameEnvironment.GameConfig.FreeSpinConfig, GameEnvironment.FreeSpinSoundModel, lastSpin: false);
+			AbstractIntervalAction plan = apb.BuildFreeSpinsLineAnimation(response.WinLines, response.ViewReels, GameEnvironment.GameConfig.FreeSpinConfig, GameEnvironment.FreeSpinSoundModel, doPlayWinSideOverlay: false);
 			return new SequenceInterval(new FuncIntervalAction(delegate
 			{
 				EventAggregator.DisableBottomPanel.OnNext(Unit.Nothing);

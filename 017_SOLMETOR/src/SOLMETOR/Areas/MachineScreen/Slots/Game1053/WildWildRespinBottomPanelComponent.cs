@@ -37,11 +37,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1053
             if (current.RespinCount > 0)
             {
                 var winAmount = current.WinLines.Sum(winLine => winLine.WinAmount);
-                SetWinAmount(winAmount);
+                SetWinAmount(winAmount, isStopped: true, win: true);
             }
             else
             {
-                SetWinAmount(current.WinAmount);
+                SetWinAmount(current.WinAmount, isStopped: true, win: true);
             }
         }
     }

@@ -20,5 +20,14 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons
 			Gaps = gaps;
 			SpecialGap = specialGap;
 		}
+
+		/// <summary>
+		/// The icon id, the index its lower cells show and its height; the machine's gap icon
+		/// follows it.
+		/// </summary>
+		public ClassicLongIcon(int id, int startIndex, int length)
+			: this(id, startIndex, length, true)
+		{
+		}
 	}
 }

@@ -32,6 +32,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
     /// </summary>
     class BonusGame1034Controller : BonusGameControllerBase
     {
+        private const string BonusContentFolder = GameStruct.Bonus;
+
         private readonly BonusGameExecutableApi _api;
         private readonly IGameContentProvider _gameContentProvider;
         private readonly ScreenSettings _screenSettings;
@@ -66,8 +68,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             var aspectString = _screenSettings.ScreenRatio.AsAspectString();
 
             _cmp = _gameContentProvider.GameContentManagers(GameId);
-            _bonusScene = _cmp["bonus"].Load<SceneObject>("sceneBonus@.object".Replace("@", aspectString));
-            _iconsScene = _cmp["bonus"].Load<SceneObject>("sceneIcons.object");
+            _bonusScene = _cmp[BonusContentFolder].Load<SceneObject>("sceneBonus@.object".Replace(Tokens.AspectRatio, aspectString));
+            _iconsScene = _cmp[BonusContentFolder].Load<SceneObject>("sceneIcons.object");
 
             _bonusScene.Initialize();
             _iconsScene.Initialize();
@@ -296,8 +298,9 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             };
 
             await pupupContainer.WaitForAnimationComplete("play");
-            // Removed and disposed when the play animation finishes or a touch ends it.
-            Canvas.RemoveChild(popup, ComponentRemoveMode.Dispose);
+            // Removed with Finalize, not Dispose, when the play animation finishes or a touch ends
+            // it.
+            Canvas.RemoveChild(popup, ComponentRemoveMode.Finalize);
         }
 
     }
