@@ -11,7 +11,7 @@ namespace Facebook.Common
         /// Throws FacebookNoPermissionException when the server's current permission list does not
         /// contain permissionToAssert.
         /// </summary>
-        public static async Task CheckRemotePermission(this IFacebookApi facebookApi, string accessToken, string permissionToAssert, CancellationToken token)
+        public static async Task CheckRemotePermission(this IFacebookApi facebookApi, string accessToken, string permissionToAssert, CancellationToken token = default(CancellationToken))
         {
             var currentPermissions = await facebookApi.GetCurrentPermissions(accessToken, token);
             if (!currentPermissions.Contains(permissionToAssert))

@@ -7,7 +7,6 @@ using Facebook.XA.Callbacks;
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System.Threading;
 using System.Threading.Tasks;
 using Xamarin.Facebook;
 using Xamarin.Facebook.AppLinks;
@@ -223,7 +222,7 @@ namespace Facebook.XA
 		{
 			CheckSessionAndPermission();
 
-			var me = await _facebookApi.GetMe(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
+			var me = await _facebookApi.GetMe(AccessToken.CurrentAccessToken.Token);
 
 			// The server's list replaces the locally cached rights, so GrantedPermissions reflects
 			// what the server reported last.
@@ -238,24 +237,24 @@ namespace Facebook.XA
 			// The right is checked twice: first locally against the token, then remotely, because
 			// the cached token list can disagree with the server.
 			CheckSessionAndPermission("user_friends");
-			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends", CancellationToken.None);
+			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends");
 
-			return await _facebookApi.GetFriends(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
+			return await _facebookApi.GetFriends(AccessToken.CurrentAccessToken.Token);
 		}
 
 		public async Task<IEnumerable<FacebookFriend>> GetInvitableFriends(IEnumerable<string> excludedIds)
 		{
 			CheckSessionAndPermission("user_friends");
-			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends", CancellationToken.None);
+			await _facebookApi.CheckRemotePermission(AccessToken.CurrentAccessToken.Token, "user_friends");
 
-			return await _facebookApi.GetInvitableFriends(AccessToken.CurrentAccessToken.Token, excludedIds, CancellationToken.None);
+			return await _facebookApi.GetInvitableFriends(AccessToken.CurrentAccessToken.Token, excludedIds);
 		}
 
 		public Task<IEnumerable<string>> GetCurrentPermissionsAsync()
 		{
 			CheckSessionAndPermission();
 
-			return _facebookApi.GetCurrentPermissions(AccessToken.CurrentAccessToken.Token, CancellationToken.None);
+			return _facebookApi.GetCurrentPermissions(AccessToken.CurrentAccessToken.Token);
 		}
 
 		public Task PostToWall(string title, string caption, string description, string imageUrl, string objectUrl, string actionLink)
@@ -268,7 +267,7 @@ namespace Facebook.XA
 				                          description, 
 				                          imageUrl, 
 				                          objectUrl, 
-				                          actionLink, CancellationToken.None);
+				                          actionLink);
 		}
 
 		public async Task<bool> PostToWallViaDialog(string userId, string title, string caption, string description, string imageUrl, string objectUrl, string actionLink)
@@ -292,7 +291,7 @@ namespace Facebook.XA
 		{
 			CheckSessionAndPermission("publish_actions");
 
-			return _facebookApi.PostOg(AccessToken.CurrentAccessToken.Token, ogAction, ogStoryParams, previewProperty, CancellationToken.None);
+			return _facebookApi.PostOg(AccessToken.CurrentAccessToken.Token, ogAction, ogStoryParams, previewProperty);
 		}
 		
 		public async Task<bool> PostOgViaDialog(string ogAction, Dictionary<string, string> ogStoryParams, string previewProperty)

@@ -342,7 +342,7 @@ namespace BRITEVEX.Arena
 	            return;
 	        }
 
-	        _deeplinkingService.AppendLink(deeplink, LinkType.DeepLink);
+	        _deeplinkingService.AppendLink(deeplink, LinkType.Queued);
             _pendingDeeplink = null;
 	    }
     }

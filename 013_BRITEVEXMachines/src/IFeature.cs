@@ -9,6 +9,9 @@ namespace BRITEVEX.Machines
 		Lines = 1,
 		Bet = 2,
 		Multiplier = 4,
+		ExpansionWilds = 8,
+		ReelMultiplier = 16,
+		ExtendedReelSet = 32,
 	}
 
 	public interface IFeature

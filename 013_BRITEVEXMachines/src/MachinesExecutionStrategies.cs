@@ -228,7 +228,7 @@ namespace BRITEVEX.Machines
 
             using (var popup = await TaskUtils.Run(() => token.IsCancellationRequested
                 ? null
-                : _errorsUIFactory.CreateErrorOccurredPopup(OkButtonType.Ok)))
+                : _errorsUIFactory.CreateErrorOccurredPopup(OkButtonType.InfoButton)))
             {
                 if (token.IsCancellationRequested) { return defaultValue; }
 

@@ -125,7 +125,7 @@ namespace BRITEVEX.Shared
 			return icon != null;
 		}
 
-		public async Task<SpriteFrameSheet> Get(GameModel game, CancellationToken token)
+		public async Task<SpriteFrameSheet> Get(GameModel game, CancellationToken token = default(CancellationToken))
 		{
 			SpriteFrameSheet icon;
 

@@ -75,11 +75,11 @@ namespace UI.Common
             // the prize is still scaled by the multiplier below.
             if (userState == "NEW_TELRANIA_USER") {
                 Modes_Default();
-            } else if (isTrsEnabled && loyaltyStatus != LoyaltyStatus.Bronze) {
+            } else if (isTrsEnabled && loyaltyStatus != LoyaltyStatus.Initial) {
                 // Tier visuals are shown unless the player is VIP with a positive boost sum; in
                 // that case, and when the loyalty feature is off or the status is Initial, no mode
                 // event is sent here.
-                if (loyaltyStatus != LoyaltyStatus.BlackDiamond || loyaltyService.StatusBoostFactorSum <= 0) {
+                if (loyaltyStatus != LoyaltyStatus.Vip || loyaltyService.StatusBoostFactorSum <= 0) {
                     Modes_Trs();
                     // The tier is passed to the TRS element as its state-machine state name, so
                     // ToSolmetorState must produce a name the scene defines.

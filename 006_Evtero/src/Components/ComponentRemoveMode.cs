@@ -8,6 +8,7 @@ namespace Evtero.Components
         Remove,
         Deinitialize,
         Dispose,
-        Finalize
+        Finalize,
+        FadeOut
     }
 }

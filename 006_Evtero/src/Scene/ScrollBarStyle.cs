@@ -6,6 +6,7 @@ namespace Evtero.Scene
 		DependsContent,
 		AlwaysVisible,
 		Hidden,
-		Manual
+		Manual,
+		Scrollbar
 	}
 }

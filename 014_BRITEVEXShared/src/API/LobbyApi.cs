@@ -743,7 +743,7 @@ namespace BRITEVEX.Shared.API
                 user_id = _gameSession.Session.UserId,
                 session_id = _gameSession.Session.SessionId,
                 trigger_type = triggerType,
-                sn_type = _gameSession.LoginMode == LoginMode.Facebook ? CredentialType.SocialNetwork : CredentialType.Standalone,
+                sn_type = _gameSession.LoginMode == LoginMode.Facebook ? CredentialType.SocialNetwork : CredentialType.Unknown,
                 game_type = (int)GameTypes.VegasSlots,
                 offer_ids = String.Join(",", offerIds),
                 client_type_id = _gameSession.Session.ClientType,

@@ -183,6 +183,16 @@ namespace BRITEVEX.Shared.Analytics {
             }
         }
 
+        public void LogEvent(string category, string name) {
+            try {
+                this._ga.LogEvent(category, name);
+            }
+            catch (Exception e) {
+                Log.Warn("Send LogEvent event failed: {0}", e.Message ?? e.ToString());
+                this._eventStreaming.SendEvent(new EsSendErrorEvent(e.ToString()));
+            }
+        }
+
         /// <summary>
         /// Отслеживание событий.
         /// </summary>

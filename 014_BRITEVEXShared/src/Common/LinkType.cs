@@ -7,5 +7,7 @@ namespace BRITEVEX.Shared.Common
         DeferredDeeplink,
         Coupon,
         Active,
+        Deferred,
+        Queued,
     }
 }

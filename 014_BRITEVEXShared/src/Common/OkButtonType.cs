@@ -4,6 +4,7 @@ namespace BRITEVEX.Shared.Common
     {
         Ok,
         Reload,
-        Lobby
+        Lobby,
+        InfoButton
     }
 }

@@ -29,19 +29,19 @@ namespace BRITEVEX.Shared.Deeplinking
         }
 
         /// <summary>
-        /// Classifies the link as DeepLink when it is a valid non-blank URL, and as None
-        /// otherwise. A None link is never raised.
+        /// Classifies the link as DeepLink when it is a valid non-blank URL, and as Deferred
+        /// otherwise. A Deferred link is never raised.
         /// </summary>
         protected bool TryRaiseDataReceivedEvent(Dictionary<string, string> dict, string link)
         {
-            return TryRaiseDataReceivedEvent(dict, link, !string.IsNullOrWhiteSpace(link) && UriUtil.IsValidUrl(link) ? LinkType.DeepLink : LinkType.None);
+            return TryRaiseDataReceivedEvent(dict, link, !string.IsNullOrWhiteSpace(link) && UriUtil.IsValidUrl(link) ? LinkType.DeepLink : LinkType.Deferred);
         }
 
         protected bool TryRaiseDataReceivedEvent(Dictionary<string, string> dict, string url, LinkType linkType)
         {
-            // The event is raised only for non-empty parameters and a type other than None. It
+            // The event is raised only for non-empty parameters and a type other than Deferred. It
             // returns whether it was raised.
-            if (dict.Count > 0 && linkType != LinkType.None)
+            if (dict.Count > 0 && linkType != LinkType.Deferred)
             {
                 ProcessLinkType(dict, url, linkType);
                 _rootEventAggregator.DataReceived.Raise(dict);

@@ -10,6 +10,7 @@ namespace BRITEVEX.Shared.Deeplinking
         GiftsCollectPage,
         OpenMachine,
         ScrollToMachine,
-        ScrollToCasino
+        ScrollToCasino,
+        ShortProfile
     }
 }

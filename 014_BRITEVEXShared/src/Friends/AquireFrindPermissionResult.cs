@@ -4,6 +4,7 @@ namespace BRITEVEX.Shared.Friends
 	{
 		Cancel,
 		Accept,
-		Denied
+		Denied,
+		NoInternet
 	}
 }

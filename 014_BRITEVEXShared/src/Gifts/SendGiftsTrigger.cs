@@ -4,6 +4,8 @@ namespace BRITEVEX.Shared.Gifts
     {
         CollectCoupon,
         BackToLobby,
-        BigWin
+        BigWin,
+        Lobby,
+        Other
     }
 }

@@ -4,6 +4,8 @@ namespace BRITEVEX.Shared.InfoPanel
     {
         Default,
         Tournament,
-        Extra
+        Extra,
+        High,
+        Critical
     }
 }

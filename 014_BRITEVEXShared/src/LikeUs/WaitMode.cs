@@ -7,6 +7,7 @@ namespace BRITEVEX.Shared.LikeUs
     {
         None = 0,
         ForEver,
-        ForNewDate
+        ForNewDate,
+        ButRateUs
     }
 }

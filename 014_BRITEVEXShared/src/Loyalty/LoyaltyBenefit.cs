@@ -2,7 +2,8 @@ namespace BRITEVEX.Shared.Loyalty
 {
     /// <summary>
     /// Numbering has a gap: 11 to 14 are unused. TRSMegaBonusMultiplier takes 16 because it follows
-    /// 15 implicitly.
+    /// 15 implicitly. The server's numbers of Luck, SocialBoostSpin and VipBonusPercentage are not
+    /// known here; 17 to 19 only keep them apart.
     /// </summary>
     public enum LoyaltyBenefit
     {
@@ -18,5 +19,8 @@ namespace BRITEVEX.Shared.Loyalty
         VipLoungeGames = 10,
         WelcomeBonusMultiplier = 15,
         TRSMegaBonusMultiplier,
+        Luck = 17,
+        SocialBoostSpin = 18,
+        VipBonusPercentage = 19,
     }
 }

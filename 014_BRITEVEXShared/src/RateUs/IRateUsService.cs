@@ -30,7 +30,10 @@ namespace BRITEVEX.Shared.RateUs
         None,
         ForEver,
         ForNewVersion,
-        ForNewDate
+        ForNewDate,
+        End,
+        End_ButRetryLater,
+        End_ButMayRetry
     }
 
     public interface IRateUsService

@@ -8,6 +8,7 @@ namespace BRITEVEX.Shared.UI
         Red,
         Green,
         White,
-        Yellow
+        Yellow,
+        Main
     }
 }

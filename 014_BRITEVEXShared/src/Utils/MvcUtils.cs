@@ -57,7 +57,7 @@ namespace BRITEVEX.Shared.Utils
             var scrollBar = new FixedScrollBar(game, contentManager, sprite, Direction.Vertical)
             {
                 Size = sprite.SpriteFrameSheet.FrameArray[sprite.Frame].Dimension,
-                Style = Scene.ScrollBarStyle.DependsContent
+                Style = Scene.ScrollBarStyle.Scrollbar
             };
             // Keeps the container in step when the bar shows or hides itself, for example when the
             // content fits and no scrolling is needed.

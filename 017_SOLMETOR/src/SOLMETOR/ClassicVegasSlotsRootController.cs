@@ -500,7 +500,7 @@ namespace SOLMETOR
 
                 // An active room tutorial, or a received update reward, forces the lobby to show
                 // instead of auto-opening a machine.
-                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Ready)
+                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Received)
                 {
                     gameIdToStart = -1;
                 }
@@ -678,7 +678,7 @@ namespace SOLMETOR
                         // The loop waits here until the user picks a machine in the lobby.
                         GameSelectResult select = await _arenaController.GameSelected;
 
-                        if (select.Type == GameSelectResult.ActionType.Logout)
+                        if (select.Type == GameSelectResult.ActionType.GoToHellClub)
                         {
                             break;
                         }

@@ -16,6 +16,14 @@ namespace SF.Common.Controllers.Infra
         {
             _result.TrySetResult(result);
         }
+
+        /// <summary>
+        /// Completes with the default value of T, 0 for a number.
+        /// </summary>
+        protected void Complete()
+        {
+            Complete(default(T));
+        }
     }
 
     public abstract class ControllerWithResultBase : ControllerWithResultBase<Evtero.Unit>

@@ -1,7 +1,8 @@
 namespace BRITEVEX.Machines.Networking.Model
 {
 	/// <summary>
-	/// Values are explicit numbers, so reordering members keeps their meaning.
+	/// Values are explicit numbers, so reordering members keeps their meaning. The server's number
+	/// of None is not known here; 5 only keeps it apart.
 	/// </summary>
 	public enum WinType
 	{
@@ -14,5 +15,6 @@ namespace BRITEVEX.Machines.Networking.Model
 		MegaWin = 3,
 
 		Jackpot = 4,
+		None = 5,
 	}
 }

@@ -445,7 +445,7 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
                 controller =>
                 {
                     controller.Game = game;
-                    controller.LaunchSource = GameLaunchSource.InGameTournamania;
+                    controller.LaunchSource = GameLaunchSource.InfoSlotPanel;
                 });
         }
 

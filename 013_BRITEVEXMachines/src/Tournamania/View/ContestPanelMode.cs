@@ -10,6 +10,12 @@ namespace BRITEVEX.Machines.Tournamania.View
 		LevelIsNotEnough,
 		Maintenance,
 		ContestIsFull,
-		SaIsForbidden
+		SaIsForbidden,
+		Running,
+		Announce,
+		Idle,
+		Finished,
+		Closed,
+		NoTierAvailable
 	}
 }

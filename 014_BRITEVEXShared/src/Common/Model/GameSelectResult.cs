@@ -16,7 +16,8 @@ namespace BRITEVEX.Shared.Common.Model
             StartGame,
             ScrollToGame,
             ScrollToCasino,
-            Logout
+            Logout,
+            GoToHellClub
         }
     }
 }

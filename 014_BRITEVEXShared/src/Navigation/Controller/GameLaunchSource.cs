@@ -11,6 +11,7 @@ namespace BRITEVEX.Shared.Navigation.Controller
         InGameTournamania,
         MachineUnlockedPopup,
         InAppMessage,
-        LobbyBanner
+        LobbyBanner,
+        InfoSlotPanel
     }
 }

@@ -6,6 +6,11 @@ namespace BRITEVEX.Shared.Navigation.Events
     public enum GiftPageType
     {
         Collect = 0,
-        Send
+        Send,
+        RewardFromUpdate,
+        Invalid,
+        SuperassGift,
+        Social,
+        Invitations
     }
 }

@@ -27,7 +27,8 @@ namespace BRITEVEX.Shared.Server.Model
     
     /// <summary>
     /// Each platform has a normal id and a standalone id one apart. For Windows10 the order is
-    /// reversed: 159 is normal and 158 is standalone.
+    /// reversed: 159 is normal and 158 is standalone. The server's id of IOSAppStoreSA is not known
+    /// here; 160 only keeps it apart.
     /// </summary>
     public enum ClientType
     {
@@ -41,5 +42,6 @@ namespace BRITEVEX.Shared.Server.Model
         AndroidAmazonStandalone = 151,
         Windows10 = 159,
         Windows10Standalone = 158,
+        IOSAppStoreSA = 160,
     }
 }

@@ -18,7 +18,9 @@ namespace BRITEVEX.Shared.TotalRewardsSocial.UI
         {
             KeepSpinning,
             LearnMore,
-            OpenWidget
+            OpenWidget,
+            FacebookEnable,
+            TelraniaLogin
         }
 
         private SceneObject _light;

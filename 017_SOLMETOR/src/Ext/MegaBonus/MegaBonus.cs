@@ -339,7 +339,7 @@ namespace Ext.MegaBonus
             {
               Mode_TRS_TextMode_Option2();
 
-              if (socialStatus != LoyaltyStatus.BlackDiamond)
+              if (socialStatus != LoyaltyStatus.Vip)
               {
                 Mode_TRS_StatusSymbol_ShowSymbol();
                 BlackDiamondValueText.Visible = false;
@@ -359,14 +359,14 @@ namespace Ext.MegaBonus
           
           
 
-           var bronze = loyaltyService.GetBenefitRealValue(LoyaltyStatus.Bronze, LoyaltyBenefit.TRSMegaBonusMultiplier);
+           var bronze = loyaltyService.GetBenefitRealValue(LoyaltyStatus.Free, LoyaltyBenefit.Luck);
            var benefitBronzeText = GetBenefitText(bronze);
-           var benefitSilverText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Silver, LoyaltyBenefit.TRSMegaBonusMultiplier));
-           var benefitGoldText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Gold, LoyaltyBenefit.TRSMegaBonusMultiplier));
-           var benefitPlatinumText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Platinum, LoyaltyBenefit.TRSMegaBonusMultiplier));
-           var benefitDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Diamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
-           var benefitRoyalDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.RoyalDiamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
-           var benefitBlackDiamond = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.BlackDiamond, LoyaltyBenefit.TRSMegaBonusMultiplier));
+           var benefitSilverText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Silver, LoyaltyBenefit.Luck));
+           var benefitGoldText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Gold, LoyaltyBenefit.Luck));
+           var benefitPlatinumText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Platinum, LoyaltyBenefit.Luck));
+           var benefitDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Diamond, LoyaltyBenefit.Luck));
+           var benefitRoyalDiamondText = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.RoyalDiamond, LoyaltyBenefit.Luck));
+           var benefitBlackDiamond = GetBenefitText(loyaltyService.GetBenefitRealValue(LoyaltyStatus.Vip, LoyaltyBenefit.Luck));
 
           // A zero Free-tier luck value is replaced by a fixed "10%", which, unlike the other
           // texts, has no plus sign.
@@ -384,7 +384,7 @@ namespace Ext.MegaBonus
            // Current player's luck as a bare percentage number without a sign or "%", for example
            // 0.15 gives "15". Double formatting may show many digits for values like 0.07.
            StatusBonus.EditedLine.Text =
-                    (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.TRSMegaBonusMultiplier) * 100).ToString();
+                    (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.Luck) * 100).ToString();
            }
         }
 

@@ -719,7 +719,7 @@ namespace Ext.SpinOfFortune
 				for (var i = 0; i < 5; i++)
 				{
 					var loyalty = trsCurrentState[i];
-					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.TRSMegaBonusMultiplier);
+					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.SocialBoostSpin);
 					var svg = loyalty.ToSolmetorState();
 					var trsStatus = _tRS.FindById<SceneObject>(string.Format("TrsStatus{0}", i));
 					if (_socialStatus == loyalty)
@@ -788,7 +788,7 @@ namespace Ext.SpinOfFortune
 		{
 			_infoPanelMode.PostTrsEvent(new ParamEvent<string>(loyaltyService.SocialStatus.ToSolmetorState()));
 			// The benefit fraction is scaled to percent, for example 0.3 becomes 30.
-			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.TRSMegaBonusMultiplier) * 100).ToCommaSeparatedString();
+			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.SocialBoostSpin) * 100).ToCommaSeparatedString();
 			if (isTrsBoosted)
 			{
 				Mode_InfoPanel_Mode_BoostedLabel0_Boosted();

@@ -165,7 +165,7 @@ namespace SOLMETOR.Arena
             }
             else if (!StopToken.IsCancellationRequested && commandResult.Result == CollectCouponCommand.Result.NotCollectable)
             {
-                await _commandFactory.Get<SendGiftsTriggerCommand>().Execute(this, SendGiftsTrigger.CollectCoupon);
+                await _commandFactory.Get<SendGiftsTriggerCommand>().Execute(this, SendGiftsTrigger.Other);
             }
             return true;
         }
@@ -214,7 +214,7 @@ namespace SOLMETOR.Arena
         {
             switch (deeplink.DeeplinkType)
             {
-                case OpenThroughDeeplinkType.GiftsCollectPage:
+                case OpenThroughDeeplinkType.ShortProfile:
                     Complete(new DeeplinkResult { Type = DeeplinkResultType.OpenGifts });
                     break;
                 case OpenThroughDeeplinkType.PaymentPage:

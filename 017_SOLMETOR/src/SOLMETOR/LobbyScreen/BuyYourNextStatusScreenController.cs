@@ -91,7 +91,7 @@ namespace SOLMETOR.LobbyScreen
             // A status with no case here leaves the content in its default mode.
             switch (_loyaltyService.SocialStatus)
             {
-                case LoyaltyStatus.Bronze:
+                case LoyaltyStatus.BronzeSilver:
                     _content.Mode_Bronze();
                     break;
                 case LoyaltyStatus.Silver:

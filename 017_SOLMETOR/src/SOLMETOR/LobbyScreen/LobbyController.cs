@@ -995,7 +995,7 @@ namespace SOLMETOR.LobbyScreen
                 await _personalOffersService.CompleteInitialize();
                 await _personalOffersService.TriggerOffer(IsLoginStart
                     ? TriggerType.UserLogin
-                    : TriggerType.ReturnToLobby);
+                    : TriggerType.RoomChange);
             }
         }
 
@@ -1203,7 +1203,7 @@ namespace SOLMETOR.LobbyScreen
                 // gift arrow appears only when the bonus arrow is not eligible.
                 if (!_gamerSettings.IsBonusCollected &&
                     (_gamerSettings.HasSeenTutorial & HourlyBonusCollected) != HourlyBonusCollected &&
-                    _hourlyBonusWidgetController.LocationState == HourlyBonusWidgetController.HbLocationState.Lobby)
+                    _hourlyBonusWidgetController.LocationState == HourlyBonusWidgetController.HbLocationState.Bonus)
                 {
                     ShowBonusTurorialArrow();
                     _gamerSettings.IsBonusCollected.ValueChanged += TutorialBonusFlagValueChanged;
@@ -1317,7 +1317,7 @@ namespace SOLMETOR.LobbyScreen
 
         private async Task ProcessRewardForUpdatePopup()
         {
-            if (_gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Ready &&
+            if (_gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.ShowPopupAndGift &&
                 !_gameSession.NeedRecovery)
             {
                 await
@@ -1325,7 +1325,7 @@ namespace SOLMETOR.LobbyScreen
 
                 if (!StopToken.IsCancellationRequested)
                 {
-                    _giftsWidgetController.ShowGiftsPage(GiftPageType.Collect);
+                    _giftsWidgetController.ShowGiftsPage(GiftPageType.RewardFromUpdate);
                 }
             }
         }
@@ -1456,7 +1456,7 @@ namespace SOLMETOR.LobbyScreen
             HideTutorial();
         }
 
-        public async void Show(TriggerType enterType = TriggerType.ReturnToLobby,
+        public async void Show(TriggerType enterType = TriggerType.RoomChange,
             ArenaDestination backToLobbyDestination = ArenaDestination.Default)
         {
             // A fresh selection source is created on every show, so each visit to the lobby
@@ -1505,13 +1505,13 @@ namespace SOLMETOR.LobbyScreen
 
             CheckCristmasTheme(enterType);
 
-            if (enterType == TriggerType.ReturnToLobby &&
+            if (enterType == TriggerType.RoomChange &&
                 backToLobbyDestination == ArenaDestination.BackToLobbyTrigger)
             {
                 _gamerSettings.BackToLobbyCounter.Value++;
                 using (_overlayFactory.Show(ViewContext))
                 {
-                    await _personalOffersService.TriggerOffer(TriggerType.ReturnToLobby);
+                    await _personalOffersService.TriggerOffer(TriggerType.RoomChange);
                 }
             }
 
@@ -1576,7 +1576,7 @@ namespace SOLMETOR.LobbyScreen
                 themeChanged = true;
                 _lastCristmasTheme = maxFeature;
             }
-            if (enterType == TriggerType.ReturnToLobby)
+            if (enterType == TriggerType.RoomChange)
             {
                 if (themeChanged || !_isCristmasRun)
                 {

@@ -234,7 +234,7 @@ namespace SOLMETOR.LobbyScreen
 					break;
 
 				case UserMessage.MessageAction.VdsOpenSendGifts:
-					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Send));
+					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Social));
 					break;
 
 				case UserMessage.MessageAction.VdsOpenPiggyBank:

@@ -257,7 +257,7 @@ namespace SOLMETOR.LobbyScreen
 			var nextTier = GetNextTier(_loyaltyService.SocialStatus);
 			var info = new VipInfo
 			{
-				PurchasePercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.CoinPackages) - 1) * 100,
+				PurchasePercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonusPercentage) - 1) * 100,
 				BonanzaPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
 				SofPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
 				DailyPercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.LucyDailyGift) - 1) * 100,

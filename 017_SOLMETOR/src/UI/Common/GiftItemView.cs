@@ -62,7 +62,7 @@ namespace UI.Common
 
 		private void PrimaryButtonClicked()
 		{
-			_giftModel.FireProcess(GiftButtonRole.CollectAndGiftBack);
+			_giftModel.FireProcess(GiftButtonRole.Primary);
 		}
 
 		public void SetData(FriendGiftItemModel model, int tag)
@@ -248,13 +248,13 @@ namespace UI.Common
 					this._view.LevelText.Text = string.Format("Get {0} coins after updating to the latest version", _rewardModel.CoinsAmount.ToCommaSeparatedString());
 					this._view.NameText.Text = "Update Available";
 					break;
-				case RewardForUpdateStatus.Ready:
+				case RewardForUpdateStatus.Installed:
 					this._view.CollectBtn_Up2();
 					this._view.CollectCommand = RewardForUpdateCollectBtnOnClicked;
 					this._view.LevelText.Text = string.Format("Get {0} update reward coins", _rewardModel.CoinsAmount.ToCommaSeparatedString());
 					this._view.NameText.Text = "Thanks for updating!";
 					break;
-				case RewardForUpdateStatus.NotAvailable:
+				case RewardForUpdateStatus.Collected:
 					this._view.CollectBtn_Collected();
 					break;
 			}

@@ -20,5 +20,6 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         CollectAndGiftBack = Collect | GiftBack,
 
         Update = 8,
+        Primary = 16,
     }
 }

@@ -9,6 +9,7 @@ namespace BRITEVEX.Machines.Slots.Components.Infra
 		Unknown = 0x0,
 		Regular = 0x1,
 		RegularFreespins = 0x2,
-		GiftFreespins = 0x4
+		GiftFreespins = 0x4,
+		ShowingWins = 0x8
 	}
 }

@@ -18,8 +18,8 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         {
             get
             {
-                // An unrecognised or missing type id falls back to Unknown instead of failing.
-                return offerFilterTypeId.ParseValuedEnum(FilterType.Unknown);
+                // An unrecognised or missing type id falls back to Custom instead of failing.
+                return offerFilterTypeId.ParseValuedEnum(FilterType.Custom);
             }
         }
         

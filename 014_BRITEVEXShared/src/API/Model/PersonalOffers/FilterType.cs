@@ -42,6 +42,7 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         [Value("OPTIMOVE")]
         Optimove = 16,
         [Value("UNKNOWN")]
-        Unknown = 1024
+        Unknown = 1024,
+        Custom = 0
     }
 }

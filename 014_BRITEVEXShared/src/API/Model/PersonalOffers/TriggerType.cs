@@ -1,8 +1,8 @@
 namespace BRITEVEX.Shared.API.Model.PersonalOffers
 {
     /// <summary>
-    /// Unknown is -1, so the default 0 is not a named trigger. The server's numbers of Default,
-    /// LowLevelPlayer and NoMoney are not known here; their values only keep them apart.
+    /// Unknown is -1, so the default 0 is not a named trigger. The server's numbers of the members
+    /// from Default on are not known here; their values only keep them apart.
     /// </summary>
     public enum TriggerType
     {
@@ -20,6 +20,8 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         BeforeLevelUp = 11,
         Default = 12,
         LowLevelPlayer = 13,
-        NoMoney = 14
+        NoMoney = 14,
+        LEVEL_PROGRESS = 15,
+        RoomChange = 16
     }
 }

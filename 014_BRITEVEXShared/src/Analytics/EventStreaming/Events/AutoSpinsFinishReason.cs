@@ -1,5 +1,8 @@
 namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
 {
+    /// <summary>
+    /// MiniGameWon's number in the event stream is not known here; 7 only keeps it apart.
+    /// </summary>
     public enum AutoSpinsFinishReason
     {
         None = 0,
@@ -8,6 +11,7 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
         OutOfMoney = 3,
         QuitTheMachine = 4,
         UserDecision = 5,
-        AutoSpinEnded = 6
+        AutoSpinEnded = 6,
+        MiniGameWon = 7
     }
 }

@@ -89,7 +89,7 @@ namespace BRITEVEX.Shared.Machines.Views.GameIcon
     private async void LoadAsync(Index idx)
     {
       var game = GameForIndex(idx);
-      var icon = await _iconProvider.Get(game.GameModel, System.Threading.CancellationToken.None);
+      var icon = await _iconProvider.Get(game.GameModel);
       if (icon != null)
       {
         await _readyTask.Task;

@@ -255,14 +255,14 @@ namespace SOLMETOR.Areas.Contests
         {
             switch(mode)
             {
-                case ContestPanelMode.Normal:
+                case ContestPanelMode.Running:
                     _panel.Tournaments_Contest();
                     break;
-                case ContestPanelMode.SaIsForbidden:
-                case ContestPanelMode.NoContest:
-                case ContestPanelMode.ContestIsFull:
-                case ContestPanelMode.Maintenance:
-                case ContestPanelMode.LevelIsNotEnough:
+                case ContestPanelMode.Announce:
+                case ContestPanelMode.Idle:
+                case ContestPanelMode.Finished:
+                case ContestPanelMode.Closed:
+                case ContestPanelMode.NoTierAvailable:
                     // A running contest keeps its view even when a non-running mode arrives.
                     if(!IsContestRunning)
                     {
@@ -497,7 +497,7 @@ namespace SOLMETOR.Areas.Contests
 
         public void Reset()
         {
-            ShowState(ContestPanelMode.NoContest, false);
+            ShowState(ContestPanelMode.Idle, false);
             prevWin = null;
         }
 

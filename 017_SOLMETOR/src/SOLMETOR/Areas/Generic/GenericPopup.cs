@@ -276,8 +276,8 @@ namespace SOLMETOR.Areas.Generic
             IEnumerable<SceneObject> lines, 
             IEnumerable<SceneObject> buttons, 
             System.Action defaultResultCommand, 
-            bool isCloseButtonVisible, 
-            bool isDecoratorVisible)
+            bool isCloseButtonVisible = true, 
+            bool isDecoratorVisible = true)
         {
             Title = title;
             Lines = lines;

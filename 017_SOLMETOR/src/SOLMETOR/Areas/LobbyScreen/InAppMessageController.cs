@@ -321,7 +321,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                 }
                 case UserMessage.MessageAction.VdsOpenCollectGifts:
                 {
-                    await _openGiftPageCommand.Execute(this, GiftPageType.Collect);
+                    await _openGiftPageCommand.Execute(this, GiftPageType.SuperassGift);
                     break;
                 }
                 case UserMessage.MessageAction.VdsOpenSendGifts:

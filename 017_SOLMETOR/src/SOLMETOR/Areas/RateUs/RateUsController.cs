@@ -172,7 +172,7 @@ namespace SOLMETOR.Areas.RateUs
 						}
 						break;
 					case LikeUsResult.Close:
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForNewDate); // "No" pressed!
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ButRateUs); // "No" pressed!
 						break;
 				}
 
@@ -180,7 +180,7 @@ namespace SOLMETOR.Areas.RateUs
 			}
 			else
 			{
-				_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForNewDate); // failed to show popup, wait
+				_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ButRateUs); // failed to show popup, wait
 				return LikeUsResult.Close;
 			}
 		}
@@ -262,7 +262,7 @@ namespace SOLMETOR.Areas.RateUs
 					{
 						// A low rating ends the prompt but allows a later retry. It also leads to
 						// the coins/contact popup.
-						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewVersion);
+						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButRetryLater);
 
 						var along = _uiFactory.CreateAndInitialize<HereCoins>();
 						if (collectResponse != null)
@@ -308,13 +308,13 @@ namespace SOLMETOR.Areas.RateUs
 						if (_gameSession.Session.ClientType == ClientType.AndroidGoogleStandalone ||
 							_gameSession.Session.ClientType == ClientType.AndroidAmazonStandalone ||
 							_gameSession.Session.ClientType == ClientType.iPhoneStandalone ||
-							_gameSession.Session.ClientType == ClientType.iPadStandalone)
+							_gameSession.Session.ClientType == ClientType.IOSAppStoreSA)
 						{
-							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForEver);
+							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End);
 						}
 						else
 						{
-							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewVersion);
+							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButRetryLater);
 						}
 						// Takes the last two characters of the user id as a bucket. For example,
 						// "123457" gives "57". Ids of two characters or fewer give an empty string
@@ -375,7 +375,7 @@ namespace SOLMETOR.Areas.RateUs
 					}
 					else if (result.Result == RateUsResult.Close)
 					{
-						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
+						_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
 						_eventStreaming.SendEvent(new RuUserActionCloseMainEvent());
 					}
 
@@ -390,7 +390,7 @@ namespace SOLMETOR.Areas.RateUs
 				}
 				else
 				{
-					_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
+					_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
 					Complete(RateUsResult.Close);
 				}
 			}
@@ -398,7 +398,7 @@ namespace SOLMETOR.Areas.RateUs
 			{
 				Log.Warn("Failed to handle rate us", e);
 				_eventStreaming.SendEvent(new RuAfterRateImpressionFailEvent());
-				_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.ForNewDate);
+				_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End_ButMayRetry);
 				Complete(RateUsResult.Close);
 			}
 		}

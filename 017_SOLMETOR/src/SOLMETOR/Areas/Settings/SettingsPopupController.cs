@@ -37,7 +37,7 @@ namespace SOLMETOR.Areas.Settings {
 		private readonly RenvatraAnalytics _analytics;
 		private readonly StandaloneAvatarProvider _standaloneAvatarProvider;
 		private const string DisconnectPopupTitle = "Don't Go!";
-		private static readonly IEnumerable<ColoredString> DisconnectPopupDescription = new ColoredString[] { new ColoredString("Are you sure you want to disconnect?"), new ColoredString("You'll miss out on bonuses, free gifts and fun with your friends!", TextColor.Green) };
+		private static readonly IEnumerable<ColoredString> DisconnectPopupDescription = new ColoredString[] { new ColoredString("Are you sure you want to disconnect?"), new ColoredString("You'll miss out on bonuses, free gifts and fun with your friends!", TextColor.Main) };
 		private const string NotificationsPopupTitle = "Vegas Downtown Slots Notifications";
 		private static readonly IEnumerable<string> NotificationsPopupDescription = new string[] { "System notifications are disabled.", "Please enable them in order to receive messages." };
 

@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.Trs
             trs.TrsCommand = () => popup.DoClose(Unit.Nothing);
             // Falls back to STANDART when rewards are off; given the guard above, this branch is
             // always taken with rewards on.
-            var LoyaltyStatus = _trsService.IsTrsAndLoyaltyEnabled ? _loyaltyService.SocialStatus : BRITEVEX.Shared.Loyalty.LoyaltyStatus.Bronze;
+            var LoyaltyStatus = _trsService.IsTrsAndLoyaltyEnabled ? _loyaltyService.SocialStatus : BRITEVEX.Shared.Loyalty.LoyaltyStatus.STANDART;
             var LoyaltyState = BRITEVEX.Shared.TotalRewardsSocial.UI.TotalRewardsSocialStatusExtension.ToSolmetorState(LoyaltyStatus);
             bool hasPromosStatusBoost = false;
             // Promotions may be null, in which case the boost label stays in its unboosted mode.

@@ -358,7 +358,7 @@ namespace SOLMETOR.Controllers.LevelUp
 
         // The rewards widget opens only after a Facebook-enable or Telrania-login choice, and
         // re-checks maintenance because it may have changed while the popup was open.
-        if (result.IsCompleted && (result.Result == SocialIntroPopup.Result.OpenWidget || result.Result == SocialIntroPopup.Result.LearnMore)
+        if (result.IsCompleted && (result.Result == SocialIntroPopup.Result.FacebookEnable || result.Result == SocialIntroPopup.Result.TelraniaLogin)
           && !_loyaltyService.IsMaintenance && !TrsService.IsMaintenance)
         {
           await _commandFactory.Get<OpenOneRewardWidgetCommand>().Execute(this, null, String.Empty);

@@ -125,7 +125,7 @@ namespace SOLMETOR.Controllers.MegaWin
             }
 
             // SlotState is dereferenced without a null check, so it must be set before Start.
-            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.Regular)
+            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.ShowingWins)
             {
                 try
                 {

@@ -295,8 +295,8 @@ namespace SOLMETOR.Controllers.Slot
         /// </summary>
         public bool HasMaxBetKick =>
             _gameSession.IsFeatureEnabled(GameFeature.BonusPromotions) &&
-            _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
-            !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
+            _gameSession.Promotions.IsEnabled(GamePromotion.Kick) &&
+            !_gameSession.Promotions.IsEnabled(GamePromotion.FreeSpinsOnLowBalance);
 
         /// <summary>
         /// Enables the kick only at max bet; if max bets on low balance is currently on, it must
@@ -309,7 +309,7 @@ namespace SOLMETOR.Controllers.Slot
             {
                 if (bet == _betManager.MaxBet
                         && (_wasHigherMaxBetEnabledOnStart
-                        || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet)))
+                        || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetsOnLowBalance)))
                 {
                     TopPanel.EnableMaxBetKick(false);
                     return;
@@ -335,7 +335,7 @@ namespace SOLMETOR.Controllers.Slot
         protected override void OnStart()
         {
             // Captured once per start; later promotion changes do not update it.
-            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet);
+            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetsOnLowBalance);
             _betManager.BetChanged += OnBetChanged;
             _gameSession.PromotionsChanged += OnPromotionsChanged;
             TopPanel.ProcessMaxBetKick += OnProcessMaxBetKick;

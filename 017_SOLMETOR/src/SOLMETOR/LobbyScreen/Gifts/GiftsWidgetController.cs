@@ -82,7 +82,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
             UpdateWidget();
         }
 
-        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Collect)
+        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Invalid)
         {
             try
             {

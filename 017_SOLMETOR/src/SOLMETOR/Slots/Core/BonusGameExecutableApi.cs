@@ -59,6 +59,22 @@ namespace SOLMETOR.Slots.Core
             return result.IsCompleted ? result.Result : null;
         }
 
+        /// <summary>
+        /// Start with no choice of room: the user choice sent is 0.
+        /// </summary>
+        public Task<CommonResponse> Start(int gameId, bool isRestored, IViewContext viewContext, CancellationToken token)
+        {
+            return Start(gameId, isRestored, 0, viewContext, token);
+        }
+
+        /// <summary>
+        /// Choose with no additional info.
+        /// </summary>
+        public Task<CommonResponse> Choose(int gameId, long bonusUniqueId, bool isRestored, int userChoice, IViewContext viewContext, CancellationToken token)
+        {
+            return Choose(gameId, bonusUniqueId, isRestored, userChoice, null, viewContext, token);
+        }
+
         public async Task<CommonResponse> Choose(int gameId, long bonusUniqueId, bool isRestored, int userChoice, string addInfo, IViewContext viewContext, CancellationToken cancellationToken)
         {
             // The user choice is forwarded unchanged; this game always sends 0, since the server

@@ -48,7 +48,7 @@ namespace SOLMETOR.Slots.Game1002
         protected override async void OnStart()
         {
             base.OnStart();
-            CommonResponse response = await this._api.Start(this.GameId, this.IsRestored, 0, viewContext: this.ViewContext, cancellationToken: this.StopToken);
+            CommonResponse response = await this._api.Start(this.GameId, this.IsRestored, viewContext: this.ViewContext, token: this.StopToken);
             if (await this.HandleException(response))
             {
                 return;
@@ -82,7 +82,7 @@ namespace SOLMETOR.Slots.Game1002
                 {
                     // While more than one spin is left, the main spin id is used; after that, the
                     // extra spin id.
-                    choosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, spinCount > 1 ? mainSpinId : extraSpinId, null, viewContext: this.ViewContext, cancellationToken: this.StopToken);
+                    choosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, spinCount > 1 ? mainSpinId : extraSpinId, viewContext: this.ViewContext, token: this.StopToken);
                     if (await this.HandleException(choosResponse))
                     {
                         return;
@@ -114,7 +114,7 @@ namespace SOLMETOR.Slots.Game1002
                 // used beyond the error check.
                 if (end && spinCount >= 1)
                 {
-                    var extraChoosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, extraSpinId, null, viewContext: this.ViewContext, cancellationToken: this.StopToken);
+                    var extraChoosResponse = await this._api.Choose(this.GameId, bonusUniqueId, this.IsRestored, extraSpinId, viewContext: this.ViewContext, token: this.StopToken);
                     if (await this.HandleException(extraChoosResponse))
                     {
                         return;

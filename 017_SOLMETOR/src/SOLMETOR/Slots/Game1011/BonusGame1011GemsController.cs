@@ -203,7 +203,7 @@ namespace SOLMETOR.Slots.Game1011
             // After cancellation the overlay is left in place and not removed.
             if (StopToken.IsCancellationRequested) return;
 
-            ViewContext.View.RemoveChild(fadeBack, ComponentRemoveMode.Dispose);
+            ViewContext.View.RemoveChild(fadeBack, ComponentRemoveMode.FadeOut);
         }
 
         protected override void OnStop()

@@ -39,7 +39,8 @@ namespace VDS.Areas.LobbyScreen
         public enum HbLocationState
 		{
             Lobby,
-            PaymentPage
+            PaymentPage,
+            Bonus
         }
         /// <summary>
         /// Both events start with an empty handler, so Invoke never hits a null delegate even with

@@ -2,7 +2,8 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions
 {
     /// <summary>
     /// Numeric ids that must stay fixed; gaps such as 17, 25 and 27 to 29 are unused here, so a new
-    /// value must not take them without matching the server.
+    /// value must not take them without matching the server. The server's ids of the members from
+    /// Kick on are not known here; 31 to 35 only keep them apart.
     /// </summary>
     public enum GamePromotion
     {
@@ -32,5 +33,10 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions
         MultiplySpecialBonus = 24,
         CollectAll = 26,
         HeroWidget = 30,
+        Kick = 31,
+        FreeSpinsOnLowBalance = 32,
+        MaxBetsOnLowBalance = 33,
+        DailyMasterRushX2 = 34,
+        MaxBetMultiplyExpBonus = 35,
     }
 }

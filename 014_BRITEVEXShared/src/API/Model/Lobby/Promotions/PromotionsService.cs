@@ -40,16 +40,19 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions
         }
 
         /// <summary>
-        /// After Dispose this does nothing; otherwise it fetches now, outside the timer cycle.
+        /// After Dispose this does nothing and gives null; otherwise it fetches now, outside the
+        /// timer cycle, and gives the promotions it set once they are in the session.
         /// </summary>
-        public void UpdatePromotions()
+        public async Task<PromotionsRepository> UpdatePromotions()
         {
             if (_isDisposed)
             {
-                return;
+                return null;
             }
 
-            WatchTimerOnElapsed();
+            var result = await GetPoromotionsTask();
+            _gameSession.SetPromotions(result);
+            return result;
         }
 
         private void UpdateWatchTimer()

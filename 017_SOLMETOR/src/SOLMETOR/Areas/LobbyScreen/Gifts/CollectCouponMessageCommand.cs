@@ -78,7 +78,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
                 // unless the caller has stopped.
                 if (collectionResult.Result == CollectCouponCommand.Result.CouponForUnconnectedPlayer && !stopToken.IsCancellationRequested)
                 {
-                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.CollectCoupon);
+                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.Lobby);
                 }
             }
             return new CollectCouponCommand.CollectCouponResult();

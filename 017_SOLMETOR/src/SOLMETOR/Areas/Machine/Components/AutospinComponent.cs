@@ -100,7 +100,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			    if (current.ScatterType == "MINI_GAME" || current.ScatterType == "PAYING")
 				{
 					StopAutospin(true);
-					LogAutospinEndedEvent(AutoSpinsFinishReason.Scatter);
+					LogAutospinEndedEvent(AutoSpinsFinishReason.MiniGameWon);
 				}
 			}
 		}

@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             _xpMultiplier = StartGameResponse.ExperienceMultiplier;
             // Captured once, so a MaxBetMultiplyExpBonus promotion switched on mid-session
             // disables the max-bet kick for the rest of the session.
-            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet);
+            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus);
         }
 
         /// <summary>
@@ -72,8 +72,8 @@ namespace SOLMETOR.Areas.Machine.Components {
         private void UpdateMaxBetKickStatus() {
             if (_gameSession.IsFeatureEnabled(GameFeature.Expbet23) 
                 && _gameSession.Promotions.IsEnabled(GamePromotion.MultiplySr) 
-                && !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) 
-                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))) {
+                && !_gameSession.Promotions.IsEnabled(GamePromotion.DailyMasterRushX2) 
+                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus))) {
                 _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MultiplySr);
             } else {
                 _maxBetKickPromotion = null;
@@ -106,7 +106,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity( 
-                    FbEventPlaytingStatus.NotPlaying
+                    FbEventParameter.CreateUserActivityNotPlaying()
                 );
             }
 
@@ -123,7 +123,7 @@ namespace SOLMETOR.Areas.Machine.Components {
                 // Passing the difference lets AddExperience land exactly on the server value.
                 _gameSession.AddExperience(current.UserStatus.Experience - _gameSession.Experience);   
                 await _updateFeaturesCommand.Execute(GameFeature.Expbet23);
-                _promotionService.UpdatePromotions();
+                _ = await _promotionService.UpdatePromotions();
                 UpdateMaxBetKickStatus();
                 // Setting the current bet again applies the refreshed features and promotions to
                 // it.
@@ -164,7 +164,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if (Math.Abs(current.UserStatus.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity(
-                    FbEventPlaytingStatus.Playing
+                    FbEventParameter.CreateUserActivityPlaying()
                 );
             }
         }

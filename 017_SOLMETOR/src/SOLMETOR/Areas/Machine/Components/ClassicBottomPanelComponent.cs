@@ -278,7 +278,7 @@ namespace SOLMETOR.Areas.Machine.Components
             _animator = new Animator(BottomPanel.FramePulse);
             SetWinAmount(0);
             // Added to the bet manager's flags, keeping any features already set.
-            _betManager.SupportedFeatures |= Features.Lines | Features.Multiplier | Features.Bet;
+            _betManager.SupportedFeatures |= Features.ExpansionWilds | Features.ReelMultiplier | Features.ExtendedReelSet;
 
             InitPromotion();
             ShowMaxBetUI();

@@ -51,7 +51,7 @@ namespace SOLMETOR.Areas.Machine.Components
         {
             // Rejects a message of lower priority than the current one, any non-critical message
             // while a slide is running, every message during a spin, and empty text.
-            if (_messagePriority > message.Priority || (_isAnimation && message.Priority != InfoPanelPriority.Extra) || _isSpinning || string.IsNullOrEmpty(message.Message))
+            if (_messagePriority > message.Priority || (_isAnimation && message.Priority != InfoPanelPriority.Critical) || _isSpinning || string.IsNullOrEmpty(message.Message))
             {
                 return;
             }
@@ -64,7 +64,7 @@ namespace SOLMETOR.Areas.Machine.Components
                 _currentState = message.State;
                 // A critical message stops any running slide and snaps the panel to hidden before
                 // it slides out again.
-                if (message.Priority == InfoPanelPriority.Extra)
+                if (message.Priority == InfoPanelPriority.Critical)
                 {
                     ResetInfoPanel();
                 }

@@ -202,12 +202,12 @@ namespace SOLMETOR.Areas.Machine.Components
 		public async Task HandleEvent (SpinResponseEx current, SpinResponseEx previous)
 		{
 			_currentResponse = current;
-			var trigger = _personalOffersService.GeTrigger (TriggerType.BeforeLevelUp);
+			var trigger = _personalOffersService.GeTrigger (TriggerType.LEVEL_PROGRESS);
 			// ExperiencePercents is scaled to 0–100 and the trigger value is added as a margin.
 			// For example, at 0.92 with a trigger value of 10, 92 + 10 ≥ 100 fires the offer
 			// before the actual level-up.
 			if (trigger != null && (100f * _gameSession.ExperiencePercents + trigger.value) >= 100f) {
-				await _personalOffersService.TriggerOffer (TriggerType.BeforeLevelUp);
+				await _personalOffersService.TriggerOffer (TriggerType.LEVEL_PROGRESS);
 			}
 		}
 			

@@ -5,11 +5,12 @@ using Evtero.Ext;
 
 namespace SOLMETOR.Areas.MachineScreen.SelfProgressiveJackpot {
     /// <summary>
-    /// Closed is plain close; CloseAndShare is close with the share box ticked.
+    /// Closed is plain close; Sharing is close with the share box ticked.
     /// </summary>
     public enum LocalJackpotPopupResult {
         Closed,
-        CloseAndShare
+        Sharing,
+        CloseAndShare = Sharing
     }
 
     public class LocalJackpotPopup : Popup<LocalJackpotPopupResult> {
@@ -96,7 +97,7 @@ namespace SOLMETOR.Areas.MachineScreen.SelfProgressiveJackpot {
         protected void OnCloseButtonClicked() {
             // The share choice is read at click time, so the result reflects the box's final
             // state.
-            var result = IsSharingSelected ? LocalJackpotPopupResult.CloseAndShare : LocalJackpotPopupResult.Closed;
+            var result = IsSharingSelected ? LocalJackpotPopupResult.Sharing : LocalJackpotPopupResult.Closed;
             DoClose(result);
         }
     }

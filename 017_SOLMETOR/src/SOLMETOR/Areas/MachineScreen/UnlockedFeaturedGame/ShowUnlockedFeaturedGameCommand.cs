@@ -51,7 +51,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
             var popup = new PopupContract<NewRoomUnlockedPopupDestination>(content);
             content.PlayCommand = () =>
             {
-                _analytics.LogEvent("Worlds", string.Format("/{0}game/ok button", game.Name), "");
+                _analytics.LogEvent("Worlds", string.Format("/{0}game/ok button", game.Name));
                 var unlockType = content.IsSharingSelected ? NewRoomUnlockedPopupDestinationType.ShowGameAndShare : NewRoomUnlockedPopupDestinationType.ShowGame;
                 popup.DoClose(new NewRoomUnlockedPopupDestination(unlockType, game));
             };
@@ -80,7 +80,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
                 content.UpdateUpperLineWidth();
                 content.CenterContent();
             };
-            _analytics.LogEvent("Worlds", $"{game.Name}game", "");
+            _analytics.LogEvent("Worlds", $"{game.Name}game");
             var res = await viewContext.Show(popup, cancellationToken);
             // The timer is stopped after Show returns, so no tick writes to the content after the
             // popup is gone.

@@ -44,6 +44,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 			SentSpins,
 			SentCoins,
 			SentGiftEarlier,
+			RecievedFreeBonus,
 		}
 	}
 }

@@ -183,7 +183,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                     });
 
                 if (result.IsCompleted) {
-                    // Any other result, such as Cancel, leaves the popup open without
+                    // Any other result, such as NoInternet, leaves the popup open without
                     // reloading.
                     switch (result.Result) {
                         case AquireFrindPermissionResult.Accept:
@@ -197,9 +197,9 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                             break;
                     }
 
-                    // The permission click is logged for Accept and Denied, not for Cancel, so a
-                    // popup closed without a choice is not counted as one.
-                    if (result.Result != AquireFrindPermissionResult.Cancel) {
+                    // The permission click is logged for Accept, Denied and any other
+                    // non-NoInternet result, so a failed connection is not counted as a choice.
+                    if (result.Result != AquireFrindPermissionResult.NoInternet) {
                         LogProvidePermissionsClick();
                     }
                 }
@@ -370,7 +370,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                 FirstName = friend.FirstName ?? score.first_name,
                 Level = score.level,
                 Balance = score.balance,
-                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.SentGiftEarlier : FriendListItemModel.GiftState.None,
+                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.RecievedFreeBonus : FriendListItemModel.GiftState.None,
                 IsMe = score.sn_id == this._session.SocialNetworkProfile.Id
             };
 

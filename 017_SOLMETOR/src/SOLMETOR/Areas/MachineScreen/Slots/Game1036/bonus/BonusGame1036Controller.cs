@@ -110,7 +110,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
             }
             finally
             {
-                Complete(0);
+                Complete();
             }
         }
 
