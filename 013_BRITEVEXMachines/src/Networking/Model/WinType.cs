@@ -1,8 +1,7 @@
 namespace BRITEVEX.Machines.Networking.Model
 {
 	/// <summary>
-	/// Values are explicit numbers, so reordering members keeps their meaning. The server's number
-	/// of None is not known here; 5 only keeps it apart.
+	/// Values are explicit numbers, so reordering members keeps their meaning.
 	/// </summary>
 	public enum WinType
 	{
@@ -15,6 +14,5 @@ namespace BRITEVEX.Machines.Networking.Model
 		MegaWin = 3,
 
 		Jackpot = 4,
-		None = 5,
 	}
 }

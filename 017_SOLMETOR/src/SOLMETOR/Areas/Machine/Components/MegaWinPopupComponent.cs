@@ -37,7 +37,7 @@ namespace SOLMETOR.Areas.Machine.Components
         private Task OnExtraWinEntered(SpinResponseEx current)
         {
             CheckWinType(current);
-            if (current.WinType == WinType.None)
+            if (current.WinType == WinType.Normal)
             {
                 return TaskUtils.CompletedTask;
             }
@@ -57,7 +57,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
         public virtual Task ShowPopup(WinType winType, double winAmount, bool canShare)
         {
-            if (winType == WinType.None)
+            if (winType == WinType.Normal)
             {
                 return TaskUtils.CompletedTask;
             }
