@@ -7,6 +7,8 @@ namespace Evtero.Components
         /// </summary>
         Remove,
         Deinitialize,
-        Dispose
+        Dispose,
+        Finalize,
+        FadeOut
     }
 }

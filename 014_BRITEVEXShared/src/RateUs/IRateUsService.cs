@@ -16,6 +16,9 @@ namespace BRITEVEX.Shared.RateUs
         TournamentsWins,
         SpinOfFortune,
         BackToLobbyBalance,
+        UserDidChoice,
+        Ignored,
+        RateUsOpenedWithCoupon,
     }
 
     /// <summary>
@@ -27,7 +30,10 @@ namespace BRITEVEX.Shared.RateUs
         None,
         ForEver,
         ForNewVersion,
-        ForNewDate
+        ForNewDate,
+        End,
+        End_ButRetryLater,
+        End_ButMayRetry
     }
 
     public interface IRateUsService

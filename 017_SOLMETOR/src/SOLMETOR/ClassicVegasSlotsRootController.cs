@@ -500,7 +500,7 @@ namespace SOLMETOR
 
                 // An active room tutorial, or a received update reward, forces the lobby to show
                 // instead of auto-opening a machine.
-                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Ready)
+                if (tutorialRoomPosition != -1 || gameSession.UserInfo.RewardForUpdateStatus == RewardForUpdateStatus.Received)
                 {
                     gameIdToStart = -1;
                 }
@@ -589,7 +589,7 @@ namespace SOLMETOR
 
                         if (!goToCasinoOnLogin)
                         {
-                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.ReturnToLobby, destination);
+                            _arenaController.Show(BRITEVEX.Shared.API.Model.PersonalOffers.TriggerType.Default, destination);
                             await offerShowTask;
 
                             await _arenaController.ShowGoldenSpinRecovery();
@@ -659,7 +659,7 @@ namespace SOLMETOR
                         if (tutorialRoomPosition != -1)
                         {
                             await _arenaController.ShowRoomTutorial(
-                                gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRoomForExisting),
+                                gameSession.IsFeatureEnabled(GameFeature.ShowRoomTutorialOnlyOnce),
                                 tutorialRoomPosition);
 
                             tutorialRoomPosition = -1;
@@ -678,7 +678,7 @@ namespace SOLMETOR
                         // The loop waits here until the user picks a machine in the lobby.
                         GameSelectResult select = await _arenaController.GameSelected;
 
-                        if (select.Type == GameSelectResult.ActionType.Logout)
+                        if (select.Type == GameSelectResult.ActionType.GoToHellClub)
                         {
                             break;
                         }
@@ -890,7 +890,7 @@ namespace SOLMETOR
                         // coupon.
                         RateUsReason reason = await rateUsService.BackToLobby();
 
-                        if (RateUsReason.None == reason)
+                        if (RateUsReason.RateUsOpenedWithCoupon != reason)
                         {
                             await likeUsService.BackToLobby();
                         }

@@ -582,7 +582,7 @@ namespace Ext.SpinOfFortune
 		public void Start()
 		{
 			_isStarted = true;
-			_rLightBegin.Stop(0);
+			_rLightBegin.Stop();
 			_rLightEnd.Start();
 
 			(_mode.StateMachine.FindStateById("disappearance").EnterAction).Done += () => Disappeared();
@@ -619,7 +619,7 @@ namespace Ext.SpinOfFortune
 		/// </summary>
 		public void Stop(int sector)
 		{
-			_rLightEnd.Stop(0);
+			_rLightEnd.Stop();
 			_rotating.Stop((sector - _offset + SectorsCount) % SectorsCount);
 		}
 
@@ -719,7 +719,7 @@ namespace Ext.SpinOfFortune
 				for (var i = 0; i < 5; i++)
 				{
 					var loyalty = trsCurrentState[i];
-					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.TRSMegaBonusMultiplier);
+					var value = loyaltyService.GetBenefitRealValue(loyalty, LoyaltyBenefit.SocialBoostSpin);
 					var svg = loyalty.ToSolmetorState();
 					var trsStatus = _tRS.FindById<SceneObject>(string.Format("TrsStatus{0}", i));
 					if (_socialStatus == loyalty)
@@ -788,7 +788,7 @@ namespace Ext.SpinOfFortune
 		{
 			_infoPanelMode.PostTrsEvent(new ParamEvent<string>(loyaltyService.SocialStatus.ToSolmetorState()));
 			// The benefit fraction is scaled to percent, for example 0.3 becomes 30.
-			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.TRSMegaBonusMultiplier) * 100).ToCommaSeparatedString();
+			_statusBonus.Text =  (loyaltyService.GetBenefitRealValue(LoyaltyBenefit.SocialBoostSpin) * 100).ToCommaSeparatedString();
 			if (isTrsBoosted)
 			{
 				Mode_InfoPanel_Mode_BoostedLabel0_Boosted();

@@ -113,7 +113,7 @@ namespace SOLMETOR.Controllers.MegaWin
             else
             {
                 await _rateUsService.BonanzaWin();
-                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState, canUseAutoClose: true);
+                res = await _showWinPopup.ExecuteBonanzaWin(ViewContext, StopToken, Amount, slotState: SlotState);
             }
 
             // Shares only when the popup completed normally and the player picked Share; a
@@ -125,7 +125,7 @@ namespace SOLMETOR.Controllers.MegaWin
             }
 
             // SlotState is dereferenced without a null check, so it must be set before Start.
-            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.Regular)
+            if (SlotState.State == BRITEVEX.Machines.Slots.Components.Infra.SlotState.ShowingWins)
             {
                 try
                 {

@@ -82,7 +82,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
             UpdateWidget();
         }
 
-        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Collect)
+        public async void ShowGiftsPage(GiftPageType pageType = GiftPageType.Invalid)
         {
             try
             {
@@ -243,12 +243,12 @@ namespace SOLMETOR.LobbyScreen.Gifts
             {
                 // Marks the tutorial as seen only when the arrow was actually visible; force marks
                 // it regardless.
-                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
+                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
                 tutorialArrow.Visible = false;
             }
             if (force)
             {
-                _gamerSettings.HasSeenTutorial |= LobbyController.DailyGiftCollected;
+                _gamerSettings.HasSeenTutorial |= StorageManTutorials.PromoBouquetIcon;
             }
         }
 

@@ -78,7 +78,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
                 // unless the caller has stopped.
                 if (collectionResult.Result == CollectCouponCommand.Result.CouponForUnconnectedPlayer && !stopToken.IsCancellationRequested)
                 {
-                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.CollectCoupon);
+                    await _sendGiftsTriggerCommand.Execute(controller, SendGiftsTrigger.Lobby);
                 }
             }
             return new CollectCouponCommand.CollectCouponResult();
@@ -138,7 +138,8 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
 				{
 					c.StandaloneAccountInfo = new AccountInfo(_gameSession.Session, _gameSession.UserInfo);
 					c.Source = "coupons";
-				});
+				},
+				forceUseAccount: true);
 
 			// A completed login with no user info is treated as not connected, and no login event
 			// is raised.

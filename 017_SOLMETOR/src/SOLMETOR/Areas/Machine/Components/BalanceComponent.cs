@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             _xpMultiplier = StartGameResponse.ExperienceMultiplier;
             // Captured once, so a MaxBetMultiplyExpBonus promotion switched on mid-session
             // disables the max-bet kick for the rest of the session.
-            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet);
+            _wasHigherMaxBetEnabledOnStart = _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus);
         }
 
         /// <summary>
@@ -70,10 +70,10 @@ namespace SOLMETOR.Areas.Machine.Components {
         /// DailyMasterRushX2 off; otherwise it is cleared so AddExperience stops multiplying.
         /// </summary>
         private void UpdateMaxBetKickStatus() {
-            if (_gameSession.IsFeatureEnabled(GameFeature.MaxBetKick) 
+            if (_gameSession.IsFeatureEnabled(GameFeature.Expbet23) 
                 && _gameSession.Promotions.IsEnabled(GamePromotion.MultiplySr) 
-                && !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) 
-                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))) {
+                && !_gameSession.Promotions.IsEnabled(GamePromotion.DailyMasterRushX2) 
+                && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus))) {
                 _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MultiplySr);
             } else {
                 _maxBetKickPromotion = null;
@@ -106,7 +106,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity( 
-                    FbEventPlaytingStatus.NotPlaying
+                    FbEventParameter.CreateUserActivityNotPlaying()
                 );
             }
 
@@ -122,8 +122,8 @@ namespace SOLMETOR.Areas.Machine.Components {
             if(Math.Abs(_gameSession.Experience - current.UserStatus.Experience) > Tolerance) {
                 // Passing the difference lets AddExperience land exactly on the server value.
                 _gameSession.AddExperience(current.UserStatus.Experience - _gameSession.Experience);   
-                await _updateFeaturesCommand.Execute(GameFeature.MaxBetKick);
-                _promotionService.UpdatePromotions();
+                await _updateFeaturesCommand.Execute(GameFeature.Expbet23);
+                _ = await _promotionService.UpdatePromotions();
                 UpdateMaxBetKickStatus();
                 // Setting the current bet again applies the refreshed features and promotions to
                 // it.
@@ -164,7 +164,7 @@ namespace SOLMETOR.Areas.Machine.Components {
             if (Math.Abs(current.UserStatus.Experience) < Tolerance)
             {
                 _fbEventLogger.UserActivity(
-                    FbEventPlaytingStatus.Playing
+                    FbEventParameter.CreateUserActivityPlaying()
                 );
             }
         }
