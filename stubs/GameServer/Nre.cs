@@ -1,7 +1,8 @@
 // Stand-in for the game's server, which is not rebuilt here: the plugin game calls (start game,
 // spin, a bonus game's start, choice and ignore, dropping a replay bonus) on the same machines, bets
-// and balance as the classic calls. The call's own fields come as JSON in client_request; bets and
-// the multiplier are game features.
+// and balance as the classic calls, played by the same rules (User.Spin) over the same free spins
+// and pending bonus game (Machine.Play). The call's own fields come as JSON in client_request; bets
+// and the multiplier are game features.
 using System.Collections.Generic;
 using System.Linq;
 using Newtonsoft.Json;
@@ -15,26 +16,21 @@ namespace GameServer
 
         private static readonly int MultiplierId = Machine.BetValues.Length + 1;
 
-        /// <summary>A bonus game's prizes as multiples of the bet it was won with.</summary>
-        private static readonly int[] BonusPrizes = { 2, 5, 10, 20, 50 };
-
-        /// <summary>The bonus game each user has won and not played yet.</summary>
-        private readonly Dictionary<User, NreBonus> _nreBonuses = new Dictionary<User, NreBonus>();
-
         private object NreStartGame(User user, Dictionary<string, string> f)
         {
             var machine = NreMachine(NreRequestOf(f));
+            var play = user.Play(machine);
             return new
             {
                 linesCount = machine.LinesCount,
                 reelsToSpin = machine.ReelsToSpin(),
                 freeSpinsReelsToSpin = machine.ReelsToSpin(),
-                lastSpinResult = NreSpinResult(user, machine, 1, machine.LinesCount, machine.View(new int[machine.Reels]), new List<Machine.WinLine>()),
+                lastSpinResult = NreSpinResult(play, play.BetId, play.Lines, play.View ?? machine.View(new int[machine.Reels]), new List<Machine.WinLine>(), 0, 0),
                 gameFeatures = Enumerable.Range(1, Machine.BetValues.Length)
-                    .Select(id => new { id, value = Machine.BetValues[id - 1], levelId = 1, levelDisable = int.MaxValue, type = "BET" })
+                    .Select(id => new { id, value = Machine.BetValues[id - 1], levelId = Machine.BetLevels[id - 1], levelDisable = int.MaxValue, type = "BET" })
                     .Concat(new[] { new { id = MultiplierId, value = (double) MultiplierValue, levelId = 1, levelDisable = int.MaxValue, type = "MULTIPLIER" } }),
                 payTable = new object[0],
-                bonusGameCompleted = PendingBonus(user, machine.GameId) == null,
+                bonusGameCompleted = play.Bonus == null,
                 userStatus = NreUserStatus(user),
                 userLevel = NreUserLevel(user)
             };
@@ -49,13 +45,18 @@ namespace GameServer
                 case "SPIN":
                     return NreSpin(user, request);
                 case "START_BONUS_GAME":
-                    return StartNreBonus(user, request);
+                    return NreBonusAnswer(user, NrePendingBonus(user, request).Bonus, false);
                 case "BONUS_ACTION_PROCESS":
                     return ChooseNreBonus(user, request);
                 case "BONUS_GAME_RESTORE_IGNORED":
-                    var ignored = PendingBonus(user, request.gameSubTypeId);
+                    var play = user.Play(NreMachine(request));
+                    var ignored = play.Bonus;
                     if (ignored != null)
-                        _nreBonuses.Remove(user);
+                    {
+                        while (ignored.PicksLeft > 0)
+                            ignored.Pick(_random);
+                        CloseIfPlayed(user, play);
+                    }
                     return NreBonusAnswer(user, ignored, true);
                 default:
                     throw new ServerError(GenericError, "unknown action");
@@ -63,56 +64,37 @@ namespace GameServer
         }
 
         /// <summary>
-        /// Debits bet × multiplier × lines, stops each reel at a random position on its strip and
-        /// credits the line wins of the view.
+        /// Plays one spin by the machine's rules (see User.Spin) at the one multiplier; a pending
+        /// bonus game must be played first.
         /// </summary>
         private object NreSpin(User user, NreRequest request)
         {
             var machine = NreMachine(request);
-            if (request.betId < 1 || request.betId > Machine.BetValues.Length || request.betMultiplierId != MultiplierId
-                || request.linesCount < 1 || request.linesCount > machine.LinesCount)
+            if (request.betMultiplierId != MultiplierId)
                 throw new ServerError(GenericError, "bad bet");
-            var betValue = Machine.BetValues[request.betId - 1] * MultiplierValue;
-            var totalBet = betValue * request.linesCount;
-            if (user.Balance < totalBet)
-                throw new ServerError(OutOfCoins, "not enough coins");
-
-            var view = machine.View(machine.RandomStops(_random));
-            var wins = machine.Wins(view, request.linesCount, betValue);
-            user.Balance += wins.Sum(w => w.amount) - totalBet;
-            user.Experience += totalBet;
+            if (user.Play(machine).Bonus != null)
+                throw new ServerError(BonusPending, "bonus game pending");
+            var spin = user.Spin(machine, request.betId, request.linesCount, _random);
+            RecordContestScore(user, spin);
             return new
             {
-                spinResult = NreSpinResult(user, machine, request.betId, request.linesCount, view, wins),
+                spinResult = NreSpinResult(spin.Play, spin.BetId, spin.Lines, spin.View, spin.Wins, spin.Win, spin.FreeSpinsWon),
                 userStatus = NreUserStatus(user),
                 userLevel = NreUserLevel(user),
-                bonusGameCompleted = PendingBonus(user, machine.GameId) == null
+                bonusGameCompleted = spin.Play.Bonus == null
             };
         }
 
-        private object StartNreBonus(User user, NreRequest request)
-        {
-            var bonus = PendingBonus(user, request.gameSubTypeId);
-            if (bonus == null)
-                throw new ServerError(BonusAlreadyPlayed, "no bonus game");
-            return NreBonusAnswer(user, bonus, false);
-        }
-
-        /// <summary>The chosen prize of the shuffled prizes is credited and the bonus game ends.</summary>
+        /// <summary>A pick of the pending bonus game's wheel; the last pick credits its total and closes it.</summary>
         private object ChooseNreBonus(User user, NreRequest request)
         {
-            var bonus = PendingBonus(user, request.gameSubTypeId);
-            if (bonus == null || bonus.Id != request.bonusUniqueId)
+            var play = NrePendingBonus(user, request);
+            var bonus = play.Bonus;
+            if (bonus.Uid != request.bonusUniqueId)
                 throw new ServerError(BonusAlreadyPlayed, "no such bonus game");
-            if (request.choose < 0 || request.choose >= BonusPrizes.Length)
-                throw new ServerError(GenericError, "bad choice");
-
-            bonus.Prizes = BonusPrizes.OrderBy(p => _random.Next()).ToArray();
-            bonus.Choice = request.choose;
-            bonus.Win = bonus.TotalBet * bonus.Prizes[bonus.Choice];
-            user.Balance += bonus.Win;
-            _nreBonuses.Remove(user);
-            return NreBonusAnswer(user, bonus, true);
+            bonus.Pick(_random);
+            CloseIfPlayed(user, play);
+            return NreBonusAnswer(user, bonus, play.Bonus == null);
         }
 
         private object DropReplayBonus(User user, Dictionary<string, string> f)
@@ -121,48 +103,61 @@ namespace GameServer
             return NreBonusAnswer(user, null, true);
         }
 
-        private NreBonus PendingBonus(User user, int gameId)
+        private Machine.Play NrePendingBonus(User user, NreRequest request)
         {
-            NreBonus bonus;
-            return _nreBonuses.TryGetValue(user, out bonus) && bonus.GameId == gameId ? bonus : null;
+            var play = user.Play(NreMachine(request));
+            if (play.Bonus == null)
+                throw new ServerError(BonusAlreadyPlayed, "no bonus game");
+            return play;
         }
 
-        private static object NreBonusAnswer(User user, NreBonus bonus, bool completed)
+        /// <summary>The bonus game's wheel (icons: the sectors' multiples, values: their prizes), the last sector stopped on and the picks so far.</summary>
+        private static object NreBonusAnswer(User user, Machine.BonusGame bonus, bool completed)
         {
+            var sectors = bonus?.Sectors ?? new List<int>();
             return new
             {
-                bonusUniqueId = bonus?.Id ?? 0,
+                bonusUniqueId = bonus?.Uid ?? 0,
                 totalbet = bonus?.TotalBet ?? 0,
-                userSelection = bonus?.Choice ?? 0,
-                values = bonus?.Prizes,
-                amount = bonus?.Win ?? 0,
+                icons = Machine.BonusWheel,
+                values = Machine.BonusWheel.Select(m => (int) (m * (bonus?.TotalBet ?? 0))).ToArray(),
+                userSelection = sectors.LastOrDefault(),
+                amount = sectors.Count == 0 ? 0 : Machine.BonusWheel[sectors.Last()] * bonus.TotalBet,
                 totalWin = bonus?.Win ?? 0,
                 bonusWinSum = bonus?.Win ?? 0,
-                bonusLevel = bonus?.Prizes == null ? 0 : 1,
-                bonusMaxLevel = 1,
+                bonusLevel = sectors.Count,
+                bonusRound = sectors.Count,
+                bonusMaxLevel = bonus?.Picks ?? 0,
+                bonusStateInt = completed ? BonusClosed : BonusOpen,
                 bonusGameCompleted = completed,
                 userStatus = NreUserStatus(user),
                 userLevel = NreUserLevel(user)
             };
         }
 
-        private object NreSpinResult(User user, Machine machine, int betId, int lines, Dictionary<int, int[]> view, List<Machine.WinLine> wins)
+        /// <summary>The machine's scatter gives free spins: a spin that wins them is their start.</summary>
+        private static object NreSpinResult(Machine.Play play, int betId, int lines, Dictionary<int, int[]> view, List<Machine.WinLine> wins, double win, int freeSpinsWon)
         {
             return new
             {
-                winAmount = wins.Sum(w => w.amount),
+                winAmount = win,
                 linesCount = lines,
-                bonus = PendingBonus(user, machine.GameId) != null,
+                bonus = play.Bonus != null,
+                scatter = freeSpinsWon > 0,
+                scatterType = "FREE_SPINS",
+                freeSpins = play.FreeSpinsLeft,
+                totalFreeSpins = play.FreeSpinsTotal,
+                freeSpinsAmount = play.FreeSpinsWin,
                 viewReels = view.OrderBy(row => row.Key).Select(row => row.Value).ToArray(),
                 winLines = wins.Select(w => new { winAmount = w.amount, lineId = w.line_id, iconsCountInRow = w.icons.Length, icons = w.icons, bonus = w.is_bonus, scatter = w.is_scatter }),
-                bet = new { id = betId, value = Machine.BetValues[betId - 1], levelId = 1 },
+                bet = new { id = betId, value = Machine.BetValues[betId - 1], levelId = Machine.BetLevels[betId - 1] },
                 betMultiplier = new { id = MultiplierId, value = MultiplierValue, levelId = 1 }
             };
         }
 
         private static object NreUserStatus(User user)
         {
-            return new { balanceInCoins = user.Balance, experience = user.Experience };
+            return new { balanceInCoins = user.Balance, experience = user.Experience, piggyBankBalance = user.PiggyBalance };
         }
 
         private static object NreUserLevel(User user)
@@ -190,26 +185,7 @@ namespace GameServer
             public int betId { get; set; }
             public int betMultiplierId { get; set; }
             public int linesCount { get; set; }
-            public int choose { get; set; }
             public long bonusUniqueId { get; set; }
-        }
-
-        /// <summary>A bonus game won on a machine with a total bet; a spin rule that wins one adds it to _nreBonuses.</summary>
-        private class NreBonus
-        {
-            public readonly long Id;
-            public readonly int GameId;
-            public readonly double TotalBet;
-            public int Choice;
-            public int[] Prizes;
-            public double Win;
-
-            public NreBonus(long id, int gameId, double totalBet)
-            {
-                Id = id;
-                GameId = gameId;
-                TotalBet = totalBet;
-            }
         }
     }
 }

@@ -1,9 +1,10 @@
 // Stand-in for the game's server, which is not rebuilt here: its payment service. A payment page
 // offers the options of one page type; a created transaction gets a ticket; an update finds it by
 // ticket (or by the purchase's developer payload) and user, needs the store's signed data and
-// signature for the option's product, and credits the option's coins once. The store's signature
-// can't be checked here: Google's key is not on this machine. A cancel (the update with the
-// user's cancel reason and no ticket) closes the user's last open transaction.
+// signature for the option's product, and credits the option's coins once (a golden spin page's
+// option: one paid golden spin). The store's signature can't be checked here: Google's key is not
+// on this machine. A cancel (the update with the user's cancel reason and no ticket) closes the
+// user's last open transaction.
 using System;
 using System.Collections.Generic;
 using System.Globalization;
@@ -15,6 +16,7 @@ namespace GameServer
     public partial class Server
     {
         private const int CoinsPage = 1;
+        private const int GoldenSpinPage = 4;
         private const string CanceledByUser = "11";
 
         private static readonly double[] CoinsCosts = { 1.99, 4.99, 9.99, 19.99, 49.99, 99.99 };
@@ -134,6 +136,8 @@ namespace GameServer
             }
             transaction.State = TransactionState.Credited;
             user.Balance += transaction.Option.basicCoins;
+            if (transaction.PageType == GoldenSpinPage)
+                user.GoldenSpinsPaid++;
             return TransactionStatus(user, transaction, "OK");
         }
 

@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
 using BRITEVEX.Machines.Networking;
@@ -8,8 +9,10 @@ using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Bonus;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Game;
+using BRITEVEX.Shared.API.Model.GameNRE;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Payments.Model;
 using Game.Tests.Shared;
 using Xunit;
 
@@ -25,6 +28,7 @@ namespace Game.Tests.GameServer
             public readonly LobbyApi Lobby;
             public readonly BonusApi Bonus;
             public readonly GameApi Game;
+            public readonly NreGameApi Nre;
 
             public Guest()
             {
@@ -34,6 +38,7 @@ namespace Game.Tests.GameServer
                 Lobby = SharedKit.Lobby(requests, Session);
                 Bonus = new BonusApi(requests, Session);
                 Game = new GameApi(requests);
+                Nre = new NreGameApi(requests, Session);
             }
 
             public Task<SpinResponse> Spin(int gameId, int betId, int lines)
@@ -241,6 +246,57 @@ namespace Game.Tests.GameServer
                 Assert.Equal(won.user_bet.bet.value * won.user_bet.lines_count, start.total_bet);
                 Assert.Equal(start.icons[pick.user_selection] * start.total_bet, pick.amount);
                 Assert.Equal(won.user_bet.score_info.balance + pick.win_amount, (await guest.Lobby.GetUserInfo()).balance);
+            }
+        }
+
+        [Fact]
+        public async Task ThePluginCallsPlayTheMachinesPendingBonusGameAndAnswerTheirCodes()
+        {
+            using (var guest = new Guest())
+            {
+                var multiplier = (await guest.Nre.StartGame(1004, 0)).gameFeatures.Single(f => f.type == "MULTIPLIER");
+                Func<Task<NreSpinResponse>> spin = () => guest.Nre.Spin(1004, 1, 1, multiplier.id, (int) multiplier.value, 1, 1);
+                var won = await spin();
+                for (var i = 0; i < 3000 && !won.spinResult.bonus; i++)
+                    won = await spin();
+                var blocked = await Assert.ThrowsAsync<ApiResponseException>(spin);
+                var start = await guest.Nre.StartBonusGame(1004);
+                var classic = await guest.Game.StartBonusGame(1004, "", guest.Session.Session);
+                var wrong = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Nre.BonusChoose(1004, 0, start.bonusUniqueId + 1));
+                NreBonusGameResponse pick;
+                do
+                {
+                    pick = await guest.Nre.BonusChoose(1004, 0, start.bonusUniqueId);
+                } while (!pick.bonusGameCompleted);
+                var played = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Nre.StartBonusGame(1004));
+
+                Assert.Equal(37, blocked.ErrorCode);
+                Assert.Equal(classic.bonus_uid, start.bonusUniqueId);
+                Assert.Equal(1101, wrong.ErrorCode);
+                Assert.Equal(1101, played.ErrorCode);
+                Assert.Equal(won.spinResult.bet.value * won.spinResult.linesCount, start.totalbet);
+                Assert.Equal(start.bonusMaxLevel, pick.bonusLevel);
+                Assert.Equal(pick.icons[pick.userSelection] * pick.totalbet, pick.amount);
+                Assert.Equal(won.userStatus.balanceInCoins + pick.totalWin, pick.userStatus.balanceInCoins);
+            }
+        }
+
+        [Fact]
+        public async Task ACompletedGoldenSpinPurchaseAllowsOneGoldenWheelSpin()
+        {
+            using (var guest = new Guest())
+            {
+                var page = (await guest.Lobby.GetPaymentPage<string>(PaymentPageType.GoldenSpin, ScreenResolutionType.Big, new KeyValuePair<string, string>[0])).paymentPage;
+                var option = page.options.Single();
+                var created = await guest.Lobby.CreateTransaction(page.pageId, option.optionId, TransactionSourceType.SpinOfFortune, new KeyValuePair<string, string>[0]);
+                var purchase = new Dictionary<string, string> { { "signedData", "{\"productId\":\"" + option.mobileProductName + "\"}" }, { "signature", "signed" } };
+                var paid = (await guest.Lobby.UpdateTransaction(created.Data.transactionTicket, purchase, false, TimeSpan.FromSeconds(10))).GetResult().Data;
+                var golden = await guest.Bonus.SpinMegaBonus(BonusType.GoldenBonus);
+                var again = await Assert.ThrowsAsync<ApiResponseException>(() => guest.Bonus.SpinMegaBonus(BonusType.GoldenBonus));
+
+                Assert.Equal("OK", paid.status);
+                Assert.True(golden.totalAmount > 0);
+                Assert.True(ServerErrorRegistry.IsBonusAlreadyCollectedError(again.ErrorCode));
             }
         }
 

@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 using System.Threading;
@@ -88,12 +89,16 @@ namespace Game.Tests.Slots
             }
         }
 
-        private static async Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx Spin)> EnterAndSpin(
+        /// <summary>
+        /// Enters the machine and spins once at its bet, then on until the scatter gives free spins
+        /// (the first spin and that one are kept), and once more.
+        /// </summary>
+        private static async Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx[] Spins)> EnterAndSpin(
             MachineRootController root, global::Evtero.Game game)
         {
             var auth = root.GetAuthScope();
             auth.Resolve<GameSession>().SetUser(await auth.Resolve<LobbyApi>().GetUserInfo());
-            auth.Resolve<AppSettings>().LastBet.Value = 30;
+            auth.Resolve<AppSettings>().LastBet.Value = 15;
             var resources = auth.Resolve<MachineResourceFactoryCache>();
             resources.Prepare(GameId);
 
@@ -112,18 +117,24 @@ namespace Game.Tests.Slots
             var preload = await strategy.BuildResult();
 
             var bets = scope.Resolve<BetManager>();
-            var spin = await api.Spin(GameId, bets.CurrentBet.Id, bets.CurrentBet.Value, bets.CurrentMultiplier.Id, bets.CurrentMultiplier.Value,
-                bets.CurrentLines, bets.TotalBet);
-            return (bets, api, preload.Result, spin);
+            Func<Task<SpinResponseEx>> spin = () => api.Spin(GameId, bets.CurrentBet.Id, bets.CurrentBet.Value, bets.CurrentMultiplier.Id,
+                bets.CurrentMultiplier.Value, bets.CurrentLines, bets.TotalBet);
+            var first = await spin();
+            var won = first;
+            for (var i = 0; i < 1000 && !won.FreeSpins.IsBegin; i++)
+            {
+                won = await spin();
+            }
+            return (bets, api, preload.Result, new[] { first, won, await spin() });
         }
 
         [Fact]
-        public void TheMachinesPreloaderStartsItOnTheLastBetAndASpinPaysThroughItsGameApi()
+        public void TheMachinesPreloaderStartsItOnTheLastBetAndASpinPaysThroughItsGameApiAndItsScatterGivesFreeSpins()
         {
             using (var server = new global::GameServer.Server())
             {
                 MachineRootController root = null;
-                Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx Spin)> entered = null;
+                Task<(BetManager Bets, IGameApi Api, SlotPreloaderResult Preload, SpinResponseEx[] Spins)> entered = null;
                 RootFlowTests.RunApp(server.Start(0), (game, names) =>
                 {
                     if (root == null || !root.LoggedIn)
@@ -135,13 +146,21 @@ namespace Game.Tests.Slots
                 }, register: builder => builder.RegisterType<MachineRootController>().As<RootController>().ExternallyOwned().OnActivated(e => root = e.Instance),
                 addAssets: AddMachinePackage);
 
-                var (bets, api, preload, spin) = entered.GetAwaiter().GetResult();
+                var (bets, api, preload, spins) = entered.GetAwaiter().GetResult();
+                var (spin, won, free) = (spins[0], spins[1], spins[2]);
                 Assert.IsType<GameApiNreProvider>(api);
                 Assert.IsType<NreBetManager>(bets);
                 Assert.Equal(GameId, preload.GameId);
-                Assert.Equal(30, bets.TotalBet);
+                Assert.Equal(15, bets.TotalBet);
                 Assert.Equal(bets.CurrentBet.Id, spin.Bet.BetId);
                 Assert.Equal(preload.Response.UserStatus.Balance - bets.TotalBet + spin.WinAmount, spin.UserStatus.Balance);
+                Assert.True(won.FreeSpins.IsBegin);
+                Assert.Equal(10, won.FreeSpins.Count);
+                Assert.Equal(won.FreeSpins.Count, won.TotalFreeSpins);
+                Assert.False(free.FreeSpins.IsBegin);
+                Assert.Equal(won.FreeSpins.Count - 1, free.FreeSpins.Count);
+                Assert.Equal(won.UserStatus.Balance + free.WinAmount, free.UserStatus.Balance);
+                Assert.Equal(won.UserStatus.Experience, free.UserStatus.Experience);
             }
         }
     }
