@@ -4,6 +4,8 @@ namespace Communicator.Core
     {
         None,
         Standalone,
-        Facebook
+        Facebook,
+        VK,
+        Offline
     }
 }

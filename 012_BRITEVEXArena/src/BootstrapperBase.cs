@@ -183,7 +183,7 @@ namespace BRITEVEX.Arena
 
             builder.RegisterType<CommandFactory>().AsSelf().As<ICommandFactory>().InstancePerLifetimeScope();
             builder.RegisterType<SocialNetworkUnauthorizedHandler>().SingleInstance();
-            builder.RegisterType<FacebookSocialNetwork>().AsSelf().As<ISocialNetwork>();
+            builder.RegisterType<FacebookSocialNetwork>().AsSelf().As<ISocialNetwork>().SingleInstance();
             // AsSelf and As<AuthenticationFacade> name the same service, so this is one
             // registration per session.
             builder.RegisterType<AuthenticationFacade>().AsSelf().As<AuthenticationFacade>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
@@ -316,7 +316,8 @@ namespace BRITEVEX.Arena
             builder.RegisterType<PromotionService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
             builder.RegisterType<BannerService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
-            builder.RegisterType<GiftManager>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<GiftManager>().InstancePerMatchingLifetimeScope(GameScope.Authenticated)
+                .OnActivated(e => BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts.SocialNetworkGifts.Attach(e.Context.Resolve<ISocialNetwork>(), e.Instance));
             builder.RegisterType<GiftSharingManager>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
 
             builder.RegisterType<ShareSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);

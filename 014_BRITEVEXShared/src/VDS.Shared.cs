@@ -38,8 +38,9 @@ namespace BRITEVEX.Shared
         /// means the parent was stopped at one of several points, or an OperationCanceledException
         /// happened.
         /// </summary>
-        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true) where T : ControllerWithResultBase<TResult>
+        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true, bool addInSameLayer = false) where T : ControllerWithResultBase<TResult>
         {
+            useLockedContext &= !addInSameLayer;
             CancellationToken stopToken = thisController.StopToken;
             try
             {

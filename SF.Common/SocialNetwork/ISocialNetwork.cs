@@ -45,6 +45,31 @@ namespace SF.Common.SocialNetwork
         Task<bool> PostToWallViaDialog(PostToWallMessage message);
 
         Task PostOg(string ogAction, Dictionary<string, string> parameters, string previewProperty, bool requestPermission);
+
+        /// <summary>
+        /// The session of the last sign-in, null before one.
+        /// </summary>
+        SocialNetworkUserInfo CurrentSession { get; }
+
+        /// <summary>
+        /// Asks the player for the permission to publish; Valid when it is granted.
+        /// </summary>
+        Task<ValueResponse> ProvideSocialPublishPermissions(SF.Common.UI.IViewContext viewContext);
+    }
+
+    public enum ValueResponse
+    {
+        Valid,
+        Invalid
+    }
+
+    /// <summary>
+    /// The end of a social network step: cancelled by the player, or done with a value.
+    /// </summary>
+    public class ValueResult<T>
+    {
+        public bool IsCanceled;
+        public T Value;
     }
 
     public class SocialMessage
@@ -146,7 +171,16 @@ namespace SF.Common.SocialNetwork
         public string PictureUrl;
         public bool MySelf;
 
-        public string FullName => (FirstName + " " + LastName).Trim();
+        private string _fullName;
+
+        /// <summary>
+        /// The first and last name, unless a full name was set.
+        /// </summary>
+        public string FullName
+        {
+            get { return _fullName ?? (FirstName + " " + LastName).Trim(); }
+            set { _fullName = value; }
+        }
     }
 
     public enum SocialErrorType

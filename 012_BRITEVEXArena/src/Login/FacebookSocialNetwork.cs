@@ -41,11 +41,20 @@ namespace BRITEVEX.Arena.Login
                 throw new SocialNetworkException(SocialErrorType.LoginCancelled, "Facebook login cancelled");
             }
 
-            return ToUserInfo(user);
+            CurrentSession = ToUserInfo(user);
+            return CurrentSession;
+        }
+
+        public SocialNetworkUserInfo CurrentSession { get; private set; }
+
+        public async Task<ValueResponse> ProvideSocialPublishPermissions(SF.Common.UI.IViewContext viewContext)
+        {
+            return await AcquirePermission("publish", SocialNetworkPermission.Publication) ? ValueResponse.Valid : ValueResponse.Invalid;
         }
 
         public Task LogoutAsync()
         {
+            CurrentSession = null;
             _pictureUrls.Clear();
             return _facebook.Logout();
         }

@@ -18,6 +18,11 @@ namespace BRITEVEX.Shared.API
         /// </summary>
         Task<CouponLight> SendGift(CouponType giftType, SF.Common.SocialNetwork.SocialNetworkUserInfo userProfile, System.Collections.Generic.IEnumerable<string> recieversId);
         Task<CollectedCouponInfo> CollectGift(string couponToken);
+        Task<CollectCouponResponse> CollectCoupon(Coupon coupon, CollectCouponType collectType);
+        /// <summary>
+        /// Collects every new coupon the friend sent; null when there was none.
+        /// </summary>
+        Task<CollectedCouponInfo> CollectCouponsAsync(string senderSnId);
         Task<CollectAllGiftsResponse> CollectAllGifts();
         Task<GainResponse> GainGift(string couponToken);
         

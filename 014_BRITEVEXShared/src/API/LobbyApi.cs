@@ -18,6 +18,7 @@ using BRITEVEX.Shared.API.Model.PersonalOffers;
 using BRITEVEX.Shared.API.Model.PiggyBank;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Economy;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Payments.DeviceData;
 using BRITEVEX.Shared.Payments.Model;
@@ -597,6 +598,73 @@ namespace BRITEVEX.Shared.API
             // Ignorable error codes do not throw, so Data can be null here. The same holds for
             // GetUserStats and CollectAllGifts.
             return response.Data;
+        }
+
+        public IGiftApi Gifts => this;
+
+        /// <summary>
+        /// Collect takes the coupon from the coupon server, Use gains it on the game server. A coupon
+        /// already taken or a coupon server under maintenance answers a failed status instead of
+        /// throwing.
+        /// </summary>
+        public async Task<CollectCouponResponse> CollectCoupon(Coupon coupon, CollectCouponType collectType)
+        {
+            try
+            {
+                if (collectType == CollectCouponType.Use)
+                {
+                    var gain = await GainGift(coupon.couponToken).ConfigureAwait(false);
+                    return new CollectCouponResponse { Status = true, Result = new CollectCouponResult { Type = CollectCouponResultType.Used, Gain = gain } };
+                }
+
+                var collected = await CollectGift(coupon.couponToken).ConfigureAwait(false);
+                return new CollectCouponResponse
+                {
+                    Status = collected != null,
+                    Result = new CollectCouponResult { Type = collected != null ? CollectCouponResultType.Collected : CollectCouponResultType.AlreadyCollected, Coupon = collected }
+                };
+            }
+            catch (ApiResponseException e) when (ServerErrorRegistry.IsCouponAlreadyCollectedError(e.ErrorCode) || ServerErrorRegistry.IsCouponServerUnderMaintenance(e.ErrorCode))
+            {
+                var type = ServerErrorRegistry.IsCouponServerUnderMaintenance(e.ErrorCode) ? CollectCouponResultType.CouponMaintenance : CollectCouponResultType.AlreadyCollected;
+                return new CollectCouponResponse { Status = false, Result = new CollectCouponResult { Type = type } };
+            }
+        }
+
+        public async Task<CollectedCouponInfo> CollectCouponsAsync(string senderSnId)
+        {
+            var coupons = await GetGifts().ConfigureAwait(false);
+            CollectedCouponInfo total = null;
+            foreach (var coupon in (coupons.Data ?? new Coupon[0]).Where(c => c.senderSnId == senderSnId && c.couponState == Coupon.CouponState.New))
+            {
+                var collected = await CollectGift(coupon.couponToken).ConfigureAwait(false);
+                if (collected == null)
+                {
+                    continue;
+                }
+                if (total != null)
+                {
+                    collected.quantity += total.quantity;
+                }
+                total = collected;
+            }
+            return total;
+        }
+
+        /// <summary>
+        /// The player's profile as the game server keeps it for the user id.
+        /// </summary>
+        public async Task<Profile> Get(string userId)
+        {
+            var response = await MakeRequest<GetUserInfoResponse>(CommonRpc, () => new GetUserInfoRequest
+            {
+                user_id = userId,
+                session_id = _gameSession.Session.SessionId,
+                app_version = _deviceInfo.ApplicationVersion,
+                platform = (int)_deviceInfo.ServerPlatformType
+            }, true).ConfigureAwait(false);
+
+            return new Profile { CouponMultiplier = response.coupon_multiplier };
         }
 
         public async Task<CouponUserStats> GetUserStats()

@@ -184,6 +184,20 @@ namespace BRITEVEX.Shared.Analytics {
         }
 
         /// <summary>
+        /// A gift event: the coupon's type and multiplier, the sender and the place it came from.
+        /// </summary>
+        public void TrackGift(string eventName, string couponType, string multiplier, string label, string senderId, string source) {
+            LogEvent("Gifts", eventName, string.Join("|", couponType, multiplier, label, senderId, source));
+        }
+
+        /// <summary>
+        /// A request the client made to the server, by its path.
+        /// </summary>
+        public void SrvReqResReq(string path) {
+            LogEvent("Server", "Request", path);
+        }
+
+        /// <summary>
         /// Отслеживание событий.
         /// </summary>
         /// <param name="category">

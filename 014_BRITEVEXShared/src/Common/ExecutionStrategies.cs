@@ -45,9 +45,10 @@ namespace BRITEVEX.Shared.Common
         /// </summary>
         public async Task<T> RetryIfNoInternetWithPopup<T>(Func<Task<T>> funcOfTask,
        IViewContext viewContext,
-       T valueOnCancel,
-       CancellationToken token)
+       T valueOnCancel = default(T),
+       CancellationToken stopToken = default(CancellationToken))
         {
+            var token = stopToken;
             // Must be called from the UI thread.
             Evtero.Src.Utils.Guard.EnsureThread(Evtero.Src.Utils.Guard.ThreadType.UI);//Must be called from the UI thread
 
@@ -117,6 +118,16 @@ namespace BRITEVEX.Shared.Common
                     }
                 }
             }
+        }
+
+        /// <summary>
+        /// The same retry as a strategy for Exec's builder.
+        /// </summary>
+        public Func<Func<Task<T>>, Task<T>> RetryIfNoInternetWithPopup<T>(IViewContext viewContext,
+            T valueOnCancel = default(T),
+            CancellationToken stopToken = default(CancellationToken))
+        {
+            return funcOfTask => RetryIfNoInternetWithPopup(funcOfTask, viewContext, valueOnCancel, stopToken);
         }
 
         public async Task ShowErrorPopupOnRecoverableException(

@@ -49,6 +49,21 @@ namespace BRITEVEX.Shared.Login
         /// </summary>
         public string Source;
 
+        /// <summary>
+        /// Whether the sign-in waits to merge into the standalone account; false drops that account.
+        /// </summary>
+        public bool NeedDefer
+        {
+            get { return StandaloneAccountInfo != null; }
+            set
+            {
+                if (!value)
+                {
+                    StandaloneAccountInfo = null;
+                }
+            }
+        }
+
         private static Logger Log = LogManager.Default.GetLogger("SocialNetworkLoginController");
 
         public SocialNetworkLoginController(IDeviceInfo deviceInfo, SessionEventAggregator eventAggregator,

@@ -33,6 +33,7 @@ namespace BRITEVEX.Shared.Settings
 		public readonly SettingProperty<int> LastLaunchWithPublishPermission;
 		public readonly SettingProperty<int> CollectedLucyBonuses;
 		public readonly SettingProperty<int> CollectedFacebookCoupons;
+		public readonly SettingProperty<int> PendingCouponCount;
 		public readonly SettingProperty<int> GiftActivityDate;
 		public readonly SettingProperty<int> GiftActivitySendCount;
 		public readonly SettingProperty<int> GiftActivityCollectCount;
@@ -86,6 +87,7 @@ namespace BRITEVEX.Shared.Settings
 			TimesSeenCollectAllTooltip = provider.GetProperty("TimesSeenCollectAllTooltip", 0);
 			CollectedLucyBonuses = provider.GetProperty("CollectedLucyBonuses", 0);
 			CollectedFacebookCoupons = provider.GetProperty("CollectedFacebookCoupons", 0);
+			PendingCouponCount = provider.GetProperty("PendingCouponCount", 0);
 
 			LastLaunchWithFriendsPermission = provider.GetProperty("LastLaunchWithFriendsPermission", 0);
 			LastLaunchWithEmailPermission = provider.GetProperty("LastLaunchWithEmailPermission", 0);
@@ -131,5 +133,13 @@ namespace BRITEVEX.Shared.Settings
 		/// True until both the bonus and the gift have been collected.
 		/// </summary>
 		public bool HasTutorial => !IsBonusCollected || !IsGiftCollected;
+
+		/// <summary>
+		/// Changes the count of coupons waiting for the player by delta.
+		/// </summary>
+		public void AddPendingCouponCount(int delta)
+		{
+			PendingCouponCount.Value += delta;
+		}
 	}
 }

@@ -21,5 +21,9 @@ namespace BRITEVEX.Shared.UI
         Popup<Unit> CreateErrorPopup();
         Popup<Unit> CreateAlreadyCollectedPopup();        
         Popup<Unit> CreateCollectLimitPopup();
+        /// <summary>
+        /// The social network session whose token the gift pictures are requested with.
+        /// </summary>
+        void SetAccessToken(SF.Common.SocialNetwork.SocialNetworkUserInfo session);
     }
 }

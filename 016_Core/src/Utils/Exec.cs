@@ -105,6 +105,17 @@ namespace Core.Utils
         }
 
         /// <summary>
+        /// Passes the result of everything added so far through map.
+        /// </summary>
+        public ExecBuilder<T> With(Func<T, T> map)
+        {
+            Func<Task<T>> givenAction = _action;
+            _action = async () => map(await givenAction());
+
+            return this;
+        }
+
+        /// <summary>
         /// Starts the work on every call; nothing is cached between calls.
         /// </summary>
         public Task<T> Build()

@@ -1,3 +1,5 @@
+using System.Linq;
+using System.Threading.Tasks;
 using Evtero.Scene.V2;
 using SF.Common.UI;
 using XLog;
@@ -17,6 +19,37 @@ namespace SF.Common.Controllers.Infra
         {
             get { return base.Parent as ControllerBase; }
             set { base.Parent = value; }
+        }
+
+        public bool IsDisposed => State == Core.Controllers.Infra.ControllerState.Disposed;
+
+        /// <summary>
+        /// The root of the controller tree this controller is in.
+        /// </summary>
+        protected ControllerBase Controller => Parent?.Controller ?? this;
+
+        /// <summary>
+        /// The innermost running controller under this one, or this one.
+        /// </summary>
+        public ControllerBase CurrentController => Childs.OfType<ControllerBase>().LastOrDefault(c => c.State == Core.Controllers.Infra.ControllerState.Running)?.CurrentController ?? this;
+
+        /// <summary>
+        /// A controller's hook for when its view is shown; empty by default.
+        /// </summary>
+        protected virtual void OnShow()
+        {
+        }
+
+        protected Task<IViewContext> ProvideViewContextAsync()
+        {
+            return Task.FromResult(ViewContext);
+        }
+
+        /// <summary>
+        /// Ends the controller's work; one with a result completes without a value.
+        /// </summary>
+        public virtual void Close()
+        {
         }
     }
 

@@ -16,6 +16,11 @@ namespace SF.Common.Controllers.Infra
         {
             _result.TrySetResult(result);
         }
+
+        public override void Close()
+        {
+            Complete(default(T));
+        }
     }
 
     public abstract class ControllerWithResultBase : ControllerWithResultBase<Evtero.Unit>

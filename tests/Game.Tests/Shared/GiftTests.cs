@@ -29,6 +29,8 @@ namespace Game.Tests.Shared
             public Task PostToWall(PostToWallMessage message, bool requestPermission) => Task.CompletedTask;
             public Task<bool> PostToWallViaDialog(PostToWallMessage message) => Task.FromResult(false);
             public Task PostOg(string ogAction, Dictionary<string, string> parameters, string previewProperty, bool requestPermission) => Task.CompletedTask;
+            public SocialNetworkUserInfo CurrentSession => null;
+            public Task<ValueResponse> ProvideSocialPublishPermissions(SF.Common.UI.IViewContext viewContext) => Task.FromResult(ValueResponse.Invalid);
 
             public Task<int> InviteFriendsAsync(SocialMessage message, IEnumerable<string> friendIds)
             {

@@ -277,6 +277,14 @@ namespace BRITEVEX.Shared.API.Bonus
 		//--------------------------------------------------------------
 		#region API - User Bonuses
 
+		/// <summary>
+		/// Reads the player's bonuses again, so the bonus popups show the current rewards.
+		/// </summary>
+		public Task<List<UserBonus>> Get()
+		{
+			return GetUserBonuses();
+		}
+
 		public async Task<List<UserBonus>> GetUserBonuses()
 		{
 			// The recovery request type carries only the user and session ids this call needs.

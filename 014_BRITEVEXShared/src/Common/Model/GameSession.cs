@@ -250,6 +250,22 @@ namespace BRITEVEX.Shared.Common.Model
             get { return SocialNetworkProfile != null ? (SocialNetworkProfile.LastName ?? UserInfo.last_name) : UserInfo.last_name; }
         }
 
+        public string Id => Session.UserId;
+
+        /// <summary>
+        /// Tells the balance and experience listeners to show the session's values again; unless
+        /// onlyLocal, the last user info from the server is applied first.
+        /// </summary>
+        public void UpdateGameState(bool onlyLocal)
+        {
+            if (!onlyLocal && UserInfo != null)
+            {
+                SetUser(UserInfo);
+            }
+            BalanceChanged();
+            ExperienceChanged();
+        }
+
         public void NotifyPiggyBankBalanceChanging()
         {
             PiggyBankBalanceChanging();

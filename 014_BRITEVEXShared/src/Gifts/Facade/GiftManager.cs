@@ -7,6 +7,9 @@ using SF.Common.Logging;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.API;
+using BRITEVEX.Shared.API.Bonus;
+using BRITEVEX.Shared.API.Model;
+using BRITEVEX.Shared.Analytics;
 using BRITEVEX.Shared.API.Infra;
 using BRITEVEX.Shared.API.Model.Gifts;
 using XLog;
@@ -26,6 +29,14 @@ namespace BRITEVEX.Shared.Gifts.Facade
         private readonly GameSession _gameSession;
         private readonly ISocialNetwork _socialNetwork;
         private readonly IGiftApi _giftApi;
+        /// <summary>
+        /// Ids of the coupons collected during this manager's lifetime.
+        /// </summary>
+        private readonly HashSet<long> _collected = new HashSet<long>();
+        /// <summary>
+        /// Coupons taken into the player's inbox and not yet credited by AddCashRewards.
+        /// </summary>
+        private readonly List<Coupon> _playerCoupons = new List<Coupon>();
 
         #endregion
 
@@ -42,6 +53,16 @@ namespace BRITEVEX.Shared.Gifts.Facade
 
             var collectedCouponInfo = await _giftApi.CollectGift(couponToken).ConfigureAwait(false);
             return collectedCouponInfo;
+        }
+
+        /// <summary>
+        /// Collects the listed coupon with that id; null when the gift server no longer lists it.
+        /// </summary>
+        public async Task<CollectedCouponInfo> CollectGift(long couponId)
+        {
+            var listed = await _giftApi.GetGifts().ConfigureAwait(false);
+            var coupon = listed.Data?.FirstOrDefault(c => c.couponId == couponId);
+            return coupon == null ? null : await CollectGift(coupon.couponToken).ConfigureAwait(false);
         }
 
         public async Task<CollectedCouponInfo[]> CollectAllGifts()
@@ -155,6 +176,112 @@ namespace BRITEVEX.Shared.Gifts.Facade
         public async Task Reject(string couponId)
         {
             await _giftApi.RejectGift(_gameSession.SocialNetworkProfile, couponId).ConfigureAwait(false);
+        }
+
+        public bool IsAlreadyCollected(long couponId)
+        {
+            lock (_collected)
+            {
+                return _collected.Contains(couponId);
+            }
+        }
+
+        public void SetAsCollected(long couponId)
+        {
+            lock (_collected)
+            {
+                _collected.Add(couponId);
+            }
+        }
+
+        /// <summary>
+        /// Records a coupon the player has collected, under the type it was collected as.
+        /// </summary>
+        public void HandleGiftCollect(Coupon coupon, CouponType collectedAs)
+        {
+            Log.Info(LogCategory.GiftManager, $"Coupon {coupon.couponId} collected as {collectedAs}");
+            coupon.couponState = Coupon.CouponState.Collected;
+            SetAsCollected(coupon.Id);
+        }
+
+        /// <summary>
+        /// Takes a system bonus or reward coupon into the player's inbox, unless the bonus server no
+        /// longer offers that bonus.
+        /// </summary>
+        public async Task AddPlayerCoupons(BonusApi bonusApi, Coupon coupon)
+        {
+            if (coupon.GetCouponType() == CouponType.System)
+            {
+                var offered = await bonusApi.GetSystemGifts().ConfigureAwait(false);
+                if (offered.All(b => b.bonusId != coupon.couponId))
+                {
+                    return;
+                }
+            }
+            AddPlayerCoupon(coupon);
+        }
+
+        /// <summary>
+        /// Takes a coupon into the player's inbox, unless it is a friend's coupon that the gift
+        /// server no longer lists.
+        /// </summary>
+        public async Task AddPlayerCoupons(IGiftApi giftApi, Coupon coupon)
+        {
+            if (coupon.couponToken != null)
+            {
+                var listed = await giftApi.GetGifts().ConfigureAwait(false);
+                if (listed.Data == null || listed.Data.All(c => c.couponToken != coupon.couponToken))
+                {
+                    return;
+                }
+            }
+            AddPlayerCoupon(coupon);
+        }
+
+        private void AddPlayerCoupon(Coupon coupon)
+        {
+            lock (_playerCoupons)
+            {
+                if (_playerCoupons.All(c => c.couponId != coupon.couponId || c.giftTypeId != coupon.giftTypeId))
+                {
+                    _playerCoupons.Add(coupon);
+                }
+            }
+        }
+
+        /// <summary>
+        /// Credits the coupons in the player's inbox: system bonuses through the bonus server, the
+        /// reward for the update through the gift server. The session takes the balance each answer
+        /// carries.
+        /// </summary>
+        public async Task AddCashRewards(BonusApi bonusApi, GameSession session, RenvatraAnalytics analytics)
+        {
+            Coupon[] coupons;
+            lock (_playerCoupons)
+            {
+                coupons = _playerCoupons.ToArray();
+                _playerCoupons.Clear();
+            }
+
+            foreach (var coupon in coupons)
+            {
+                if (coupon.GetCouponType() == CouponType.System)
+                {
+                    var bonusType = (BonusType)Enum.Parse(typeof(BonusType), coupon.giftTypeValue);
+                    session.Balance = (await bonusApi.CollectSystemGift(coupon.couponId, bonusType).ConfigureAwait(false)).balance;
+                }
+                else
+                {
+                    session.Balance = (await _giftApi.CollectRewardGift().ConfigureAwait(false)).balance;
+                }
+                analytics.TrackGift(TrackEventsNames.Collect, coupon.GetCouponType().ToString(), coupon.TotalMultiplier.ToString(),
+                    string.Empty, coupon.senderSnId, "AddCashRewards");
+            }
+        }
+
+        public Task<LucyGiftCollectResponse> CollectLucyGift()
+        {
+            return _giftApi.CollectLucyGift();
         }
 
         static readonly Logger Log = LogManager.Default.GetLogger(nameof(GiftManager));

@@ -6,6 +6,7 @@ namespace BRITEVEX.Shared.Navigation.Events
     public enum GiftPageType
     {
         Collect = 0,
-        Send
+        Send,
+        CollectRewards
     }
 }

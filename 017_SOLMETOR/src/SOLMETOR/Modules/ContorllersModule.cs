@@ -45,6 +45,10 @@ namespace SOLMETOR.Modules
 
             builder.RegisterType<RoomFeaturePathHelper>().InstancePerLifetimeScope();
 
+            builder.RegisterType<BRITEVEX.Shared.ScreensManager>().InstancePerLifetimeScope();
+            builder.RegisterType<BRITEVEX.Arena.Arena.FriendsAndGifts.Views.DoubleOrNothingProcedure>();
+            builder.RegisterType<SF.Common.UI.Sound.SoundController>();
+
             builder.RegisterType<SOLMETOR.Slots.Core.BonusGameExecutableApi>();
             builder.RegisterType<SOLMETOR.Slots.Core.BonusGameUI>();
 

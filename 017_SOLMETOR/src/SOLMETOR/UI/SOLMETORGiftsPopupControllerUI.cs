@@ -98,5 +98,10 @@ namespace SOLMETOR.UI
 			popup.WithData(parameters);
 			return popupContract;
 		}
+
+		public void SetAccessToken(SF.Common.SocialNetwork.SocialNetworkUserInfo session)
+		{
+			BRITEVEX.Shared.Facebook.FacebookData.AccessToken = session?.AccessToken;
+		}
 	}
 }

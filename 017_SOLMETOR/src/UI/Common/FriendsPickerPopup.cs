@@ -476,6 +476,30 @@ namespace UI.Common
             }
         }
 
+        /// <summary>
+        /// Fills the list with the friends, none ticked, and completes when the list is built.
+        /// </summary>
+        public Task UpdateFields(FriendsPickerListModel[] friends)
+        {
+            _allFriendsCount = friends.Length;
+            _allFriends = friends;
+            _tree = BuildTree(friends);
+            _dataModel = new WrappedListModel<object>(CreateDataModel(friends));
+            UpdateProcessButtonState();
+            return CreateScroll(_dataModel);
+        }
+
+        /// <summary>
+        /// Shows the list page when there are friends to pick; otherwise the page stays as it is.
+        /// </summary>
+        public void Show()
+        {
+            if (_allFriendsCount > 0)
+            {
+                _popup.Pages_SendList();
+            }
+        }
+
         public void AlreadySentToAll()
         {
             _popup.Pages_Generic();

@@ -21,6 +21,9 @@ using SF.Common.Utils;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Shared;
 using BRITEVEX.Shared.Analytics;
+using BRITEVEX.Shared.API.Model.Gifts;
+using BRITEVEX.Shared.AssetsRef;
+using BRITEVEX.Shared.ReelsMachine.SoundEngine.Model;
 using BRITEVEX.Shared.Analytics.FbEvent;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Gifts.Model;
@@ -756,6 +759,44 @@ namespace UI.Common
                 OpenCollectTab(playSound: false);
             }
             _view.sendBtn.IsTouchable = true;
+        }
+
+        /// <summary>
+        /// Plays the collect sound for each processed gift. When the last coupon of the rewards
+        /// page has been collected, the popup closes.
+        /// </summary>
+        public async Task ShowGiftResultAnimation(IEnumerable<Tuple<CouponType, int>> results, GiftButtonRole processRole, bool isLastCoupon)
+        {
+            await SwitchContext.To(Game);
+            foreach (var result in results)
+            {
+                _eventAggregator.UISound.OnNext(result.Item1 == CouponType.Spins5 || result.Item1 == CouponType.Spins10
+                    ? SheduledSoundIdRef.CollectFreespins
+                    : GlobalSoundIdRef.CollectGift);
+            }
+
+            if (isLastCoupon && processRole != GiftButtonRole.Reject)
+            {
+                DoClose(Unit.Nothing);
+            }
+        }
+
+        /// <summary>
+        /// A collected gift: the collect sound of its type, and one gift fewer on the counter.
+        /// Nothing is shown for a gift that gave no amount.
+        /// </summary>
+        public async Task CollectGiftAnimation(CouponType type, double amount)
+        {
+            await SwitchContext.To(Game);
+            if (amount <= 0)
+            {
+                return;
+            }
+
+            _eventAggregator.UISound.OnNext(type == CouponType.Spins5 || type == CouponType.Spins10
+                ? SheduledSoundIdRef.CollectFreespins
+                : GlobalSoundIdRef.CollectGift);
+            SubstractGiftsNumber(1);
         }
 
         public void SubstractGiftsNumber(int count)

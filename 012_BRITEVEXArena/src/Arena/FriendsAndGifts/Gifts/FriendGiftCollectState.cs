@@ -13,6 +13,14 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 
         UnderCollect,
 
-        Uncollected = NotCollected
+        Uncollected = NotCollected,
+
+        Answered = 4,
+
+        NotAvailable = 5,
+
+        NotCollectable = 6,
+
+        Rewarded = 7
     }
 }

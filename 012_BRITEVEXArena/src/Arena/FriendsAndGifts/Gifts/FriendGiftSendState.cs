@@ -17,6 +17,16 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 
         NotSentToday = NotSent,
 
-        Send = SentNow
+        Send = SentNow,
+
+        Sent = SentToday,
+
+        PlayerLimitReached = LimitIsReached,
+
+        Blocked = LimitIsReached,
+
+        Failed = SendingFailed,
+
+        Undefined = 5
     }
 }

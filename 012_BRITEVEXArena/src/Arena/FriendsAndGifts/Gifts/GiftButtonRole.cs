@@ -20,5 +20,17 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         CollectAndGiftBack = Collect | GiftBack,
 
         Update = 8,
+
+        Gift = GiftBack,
+
+        GiftAndCollect = CollectAndGiftBack,
+
+        Answer = 16,
+
+        Send = 32,
+
+        GetGift = 64,
+
+        ShowCollectPopup = 128,
     }
 }

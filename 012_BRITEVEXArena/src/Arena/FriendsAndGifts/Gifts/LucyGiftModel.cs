@@ -11,6 +11,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         public bool IsCollected;
         public bool IsSpecial;
         public double AmountInCoins;
+        public BRITEVEX.Shared.API.Model.Gifts.CouponType Type = BRITEVEX.Shared.API.Model.Gifts.CouponType.Coins;
 
         public void FireProcess()
         {

@@ -1,4 +1,5 @@
 using BRITEVEX.Shared.API.Bonus;
+using BRITEVEX.Shared.API.Model.Gifts;
 
 namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 {
@@ -10,5 +11,10 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         public long BonusId;
         public BonusType BonusType;
         public SystemGiftBonusInfo BonusInfo;
+
+        protected override Coupon CreateCoupon()
+        {
+            return new Coupon { couponId = BonusId, giftTypeId = (int)BRITEVEX.Shared.API.Model.Gifts.CouponType.System, giftTypeValue = BonusType.ToString(), couponValue = CoinsAmount };
+        }
     }
 }

@@ -27,6 +27,15 @@ namespace BRITEVEX.Shared.API.Model.Gifts
         /// isGiftBackAllowed is a bool here, while the same flag on the raw Coupon is an int.
         /// </summary>
         public Coupon RawCoupon;
+        /// <summary>
+        /// Set when the collect was answered with an error instead of the coupon.
+        /// </summary>
+        public CouponError error;
+    }
+
+    public class CouponError
+    {
+        public long code;
     }
 
     public class CouponUserStats
@@ -46,9 +55,15 @@ namespace BRITEVEX.Shared.API.Model.Gifts
 
     public class DailyCouponTypeInfo
     {
+        public static readonly DailyCouponTypeInfo SlotCointType = new DailyCouponTypeInfo { typeId = CouponKind.FreeCoins.Id };
+        public static readonly DailyCouponTypeInfo FreeSpins = new DailyCouponTypeInfo { typeId = CouponKind.FreeSpins5.Id };
+        public static readonly DailyCouponTypeInfo ChargePack = new DailyCouponTypeInfo { typeId = CouponKind.UserBonus.Id };
+
         public int typeId;
         public int collected;
         public int sent;
         public string[] receivers;
+
+        public CouponType id => (CouponType)typeId;
     }
 }

@@ -7,6 +7,9 @@ namespace BRITEVEX.Shared.API.Model.Gifts
     {
         Coins = 1,
         Spins5 = 2,
-        Spins10 = 3
+        Spins10 = 3,
+        FreeSpin = Spins5,
+        System = 4,
+        Friend = 5
     }
 }

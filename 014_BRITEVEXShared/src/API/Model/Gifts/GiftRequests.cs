@@ -279,10 +279,26 @@ namespace BRITEVEX.Shared.API.Model.Gifts
         public int errorCode;
         public CouponState couponState;
         public double couponValue;
+        public string senderName;
+        public string couponSerialNo;
+        public int TotalMultiplier = 1;
+
+        public long Id => couponId;
+
+        /// <summary>
+        /// The server lists a coupon past its time with one of the expired error codes.
+        /// </summary>
+        public bool IsExpired => ServerErrorRegistry.IsCouponExpired(errorCode);
+
+        public CouponType GetCouponType()
+        {
+            return (CouponType)giftTypeId;
+        }
 
         public enum CouponState
         {
-            New
+            New,
+            Collected
         }
     }
 

@@ -44,6 +44,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         public double reward_for_update_amount;
         public string reward_for_update_status;
         public string rate_us_status;
+        public int? coupon_multiplier;
 
         /// <summary>
         /// Read straight from the server flag; lucy_last_ts plays no part here.

@@ -4,6 +4,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby
     {
         NotAvailable,
         WaitingForUpdate,
-        Ready
+        Ready,
+        Gift_Sent
     }
 }

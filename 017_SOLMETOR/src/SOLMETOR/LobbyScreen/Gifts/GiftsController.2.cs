@@ -124,7 +124,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                                     {
                                         SenderId = "",
                                         SenderName = "",
-                                        CouponType = CouponType.Coins,
+                                        CouponType = CouponType.System,
                                         CollectedState = FriendGiftCollectState.Collected,
                                         SendState = FriendGiftSendState.NotSentToday,
                                         CoinsAmount = c.bonusValue,
@@ -165,16 +165,16 @@ namespace SOLMETOR.LobbyScreen.Gifts
                             .Select(c => new FriendGiftItemModel
                             {
                                 SenderId = c.senderSnId,
-                                SenderName = (c.senderFirstName + " " + c.senderLastName).Trim(),
-                                CouponType = (CouponType)c.giftTypeId,
+                                SenderName = c.senderName,
+                                CouponType = CouponType.Friend,
                                 SendState = GetSendState(c.senderSnId),
                                 CollectedState = FriendGiftCollectState.Uncollected,
                                 CoinsAmount = c.couponValue,
                                 CouponId = c.couponId.ToString(),
-                                CouponSerialNo = c.couponToken,
+                                CouponSerialNo = c.couponSerialNo,
                                 RawCoupon = c,
                                 PhotoUrl = facebookFriends.ContainsKey(c.senderSnId)
-                                ? _socialNetwork.GetUserAvatarUriDelegate(c.senderSnId, 50, 50)
+                                ? BRITEVEX.Shared.Facebook.FacebookData.FacebookPhotoUrl(c.senderSnId, 50)
                                 : ""
                             })).ToArray(), coupons.CollectData);
         }
@@ -185,11 +185,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
             // With a limit of 3 and 3 receivers, no gift can be sent back.
             if (_todayReceivers.Count >= _sendLimit)
             {
-                return FriendGiftSendState.LimitIsReached;
+                return FriendGiftSendState.PlayerLimitReached;
             }
             // A friend counts as not sent only when the gift manager allows it and the friend is
             // not in today's receivers.
-            return _giftManager.CanSendGiftTo(senderSnId) && !_todayReceivers.Contains(senderSnId) ? FriendGiftSendState.NotSentToday : FriendGiftSendState.SentToday;
+            return _giftManager.CanSendGiftTo(senderSnId) && !_todayReceivers.Contains(senderSnId) ? FriendGiftSendState.NotSentToday : FriendGiftSendState.Sent;
         }
 
         private static bool IsSupported(Coupon coupon)

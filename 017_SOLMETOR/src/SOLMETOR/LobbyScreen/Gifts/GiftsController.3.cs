@@ -211,6 +211,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				{
 					FirstName = _gameSession.SocialNetworkProfile.FirstName,
 					LastName = _gameSession.SocialNetworkProfile.LastName, 
+					FullName = string.Format("{0} {1}", _gameSession.FirstName, _gameSession.LastName),
 					Id = _gameSession.SocialNetworkProfile.Id,
 					IsAppUser = true,
 					MySelf = true,
@@ -259,7 +260,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			{
 				return new LucyGiftModel
 				{
-					IsSpecial = _session.LoginMode == LoginMode.Standalone,
+					IsSpecial = _session.LoginMode == LoginMode.Offline,
 					AmountInCoins = _session.UserInfo.lucy_gift_amount
 				};
 			}
@@ -275,13 +276,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		protected override void OnDispose()
 		{
 			_popup.InviteFriendsClicked -= OnInviteFriendsClicked;
-			_popup.CollectGift -= CollectGift;
+			_popup.CollectGift -= OnCollectGift;
 			_popup.SendGift -= OnSendGift;
 			_popup.SendSelectedGifts -= OnSendSelectedGifts;
-			_popup.LucyGiftProcess -= PerformLucyGift;
-			_popup.RewardGiftProcess -= OnReceiveGiftButtonClicked;
-			_popup.SystemGiftProcess -= PerformSystemGift;
-			_popup.ConnectToFacebookClicked -= OnLoginButtonClicked;
+			_popup.LucyGiftProcess -= OnLucyGiftProcess;
+			_popup.RewardGiftProcess -= OnRewardGiftProcess;
+			_popup.SystemGiftProcess -= OnSystemGiftProcess;
+			_popup.ConnectToFacebookClicked -= OnConnectToFacebookClicked;
 			_popup.ProvidePermissionsClicked -= OnProvidePermissionsClicked;
 			_popup.Dispose();
 			_giftedFriendsInspector.Dispose();
@@ -323,7 +324,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 		private Task<FriendGiftSendState> IgnoreNetworkError(Func<Task<FriendGiftSendState>> func)
 		{
-			return _executionStrategies.ReturnOnRecoverableException(func, FriendGiftSendState.SendingFailed);
+			return _executionStrategies.ReturnOnRecoverableException(func, FriendGiftSendState.Failed);
 		}
 	}
 }

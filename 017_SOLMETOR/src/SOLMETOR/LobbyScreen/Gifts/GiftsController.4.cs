@@ -40,13 +40,70 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		{
 			var r = await this.CreateAndAddController<SocialNetworkLoginController, SocialNetworkUserInfo>(_controllerContext, _overlayFactory, controller =>
 			{
-				ConfigureLoginController(controller);
+				// No Guest login, hence no deferring here
+				controller.NeedDefer = false;
 			});
 			// Only a completed login that returned user info raises the login event.
 			if (r.IsCompleted && r.Result != null)
 			{
 				_analytics.TrackUI("/fconnect/from-gifts/");
 				DispatchBubblingEvent(new LoginEvent(r.Result));
+			}
+		}
+
+		/// <summary>
+		/// Signs the player in through the social network; cancelled when the sign-in controller was
+		/// stopped, Valid when it answered a user.
+		/// </summary>
+		private async Task<ValueResult<ValueResponse>> ConnectToFacebook()
+		{
+			var r = await this.CreateAndAddController<SocialNetworkLoginController, SocialNetworkUserInfo>(_controllerContext, _overlayFactory, ConfigureLoginController);
+			return new ValueResult<ValueResponse>
+			{
+				IsCanceled = !r.IsCompleted,
+				Value = r.IsCompleted && r.Result != null ? ValueResponse.Valid : ValueResponse.Invalid
+			};
+		}
+
+		/// <summary>
+		/// Reads today's collect limit and count again, so the popup's counter texts start from the
+		/// server's numbers.
+		/// </summary>
+		private async Task<bool> ResetPreviewTexts()
+		{
+			var gifts = await _giftApi.GetGifts();
+			_popup.SetGiftsMaxCount((int)gifts.CollectData.CollectLimit, (int)gifts.CollectData.TodayCollected);
+			return true;
+		}
+
+		protected override async void OnShow()
+		{
+			_analytics.TrackUI("/GCP/FB-20-Popup/next-button/");
+			// The view context stays locked and the overlay stays up until the send tab is open;
+			// both are released when the using blocks end, including on the early return.
+			using (var lockedContext = await ViewContext.Lock())
+			using (_overlayFactory.Show(lockedContext))
+			{
+				// ResetPreviewTexts runs under the no-internet retry strategy; a false result
+				// means it never succeeded, and the screen stops before friends or gifts are
+				// loaded.
+				var result = await Exec.AsyncBlock(ResetPreviewTexts)
+					.With(refreshFunc => _executionStrategies.RetryIfNoInternetWithPopup(refreshFunc, lockedContext,
+						false, StopToken)).Build();
+
+				if (!result)
+				{
+					return;
+				}
+
+				// Friends are loaded before the special gift and before Reload, so the send tab
+				// opens with both lists filled.
+				var t = await SetFriends();
+				var lucy = GetLucyGift();
+				await LoadAsync(lucy);
+				
+				_popup.Reload();
+				_popup.OpenSendTab();
 			}
 		}
 
@@ -69,7 +126,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 		#endregion
 
-		private async void OnReceiveGiftButtonClicked(RewarForUpdateItemModel model, GiftButtonRole role, Action callback)
+		private async void OnReceiveGiftButtonClicked(GiftButtonRole role, RewarForUpdateItemModel model, Action callback)
 		{
 			PlayBtnClickSound();
 			if (role == GiftButtonRole.Collect)
@@ -84,13 +141,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					var result =
 						await Exec.AsyncBlock(CollectSystemGift)
 							.With(
-								func => _executionStrategies.RetryIfNoInternetWithPopup<RewardGiftCollectResponse>(func, lockedContext, null, StopToken))
+								_executionStrategies.RetryIfNoInternetWithPopup<RewardGiftCollectResponse>(lockedContext))
 							.With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))
 							.Build();
 					if (result != null)
 					{
-						model.Status = RewardForUpdateStatus.NotAvailable;
-						model.CollectedState = FriendGiftCollectState.Collected;
+						model.Status = RewardForUpdateStatus.Gift_Sent;
+						model.CollectedState = FriendGiftCollectState.Rewarded;
 						// The reward-for-update status is cleared once it is collected, and the
 						// balance is taken from the server response instead of being added
 						// locally.

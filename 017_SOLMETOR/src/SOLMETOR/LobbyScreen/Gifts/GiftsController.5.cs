@@ -37,7 +37,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                     // the balance, gift state and count stay unchanged.
                     response = await (
                             global::Core.Utils.Exec.AsyncBlock(() => _bonusApi.CollectSystemGift(model.BonusId, model.BonusType))
-                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, null, StopToken))
+                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
                             .With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))
                             .Build()
                         );
@@ -74,7 +74,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                                     return true;
                                 }
                             )
-                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, false, StopToken))
+                            .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, false))
                             .With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext), false))
                             .Build()
                         );
@@ -106,7 +106,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                     const int lucyOnRestApiCode = 301;
                     var response = await (
                         global::Core.Utils.Exec.AsyncBlock(() => CollectLucyGift())
-                        .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, null, StopToken))
+                        .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
                             .With(func => _executionStrategies.ExecuteOnException<BRITEVEX.Shared.API.Infra.ApiResponseException, LucyGiftCollectResponse>(func,
                             async () =>
                             {
@@ -146,7 +146,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
             if (shouldShow)
             {
                 await ControllerExtensions.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(
-                    this, _controllerContext, _overlayFactory, c => c.PopupMode = AquireFriendPermissionPopupMode.Email);
+                    this, _controllerContext, _overlayFactory, c => c.ExecuteAsync(ConnectFriendReason.SLOT_GIFT));
             }
         }
     }

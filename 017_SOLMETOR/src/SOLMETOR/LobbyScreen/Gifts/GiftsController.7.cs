@@ -15,6 +15,7 @@ using SF.Common.Controllers.Infra;
 using UI.Common;
 using BRITEVEX.Shared.LikeUs;
 using SOLMETOR.Areas.Generic;
+using BRITEVEX.Shared.Analytics;
 
 namespace SOLMETOR.LobbyScreen.Gifts
 {
@@ -25,11 +26,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 	{
 		/// <summary>
 		/// Runs one gift action picked by processType flags. Reject ends the flow alone; otherwise
-		/// GiftBack runs before Collect, so CollectAndGiftBack sends back first and collects only if
-		/// the send did not fail.
+		/// Gift runs before Collect, so GiftAndCollect sends back first and collects only if the
+		/// send did not fail.
 		/// </summary>
-		public async void CollectGift(GiftListItemModel gift, GiftButtonRole processType,
-			Action<GiftButtonRole> callback)
+		public async void CollectGift(GiftListItemModel gift, Action<GiftButtonRole> callback,
+			GiftButtonRole processType)
 		{
 			PlayBtnClickSound();
 
@@ -38,17 +39,17 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			using (var lockedContext = await ViewContext.Lock())
 			using (_overlayFactory.Show(lockedContext))
 			{
-				// Tracks only the exact values Collect, CollectAndGiftBack and GiftBack; any other
+				// Tracks only the exact values Collect, GiftAndCollect and Gift; any other
 				// combination, including Reject, gets no UI tracking here.
 				switch (processType)
 				{
 					case GiftButtonRole.Collect:
 						_analytics.TrackUI("/free-gifts/collect-gift/collect-only-button/");
 						break;
-					case GiftButtonRole.CollectAndGiftBack:
+					case GiftButtonRole.GiftAndCollect:
 						_analytics.TrackUI("/free-gifts/collect-gift/collect-and-gift-back-button/");
 						break;
-					case GiftButtonRole.GiftBack:
+					case GiftButtonRole.Gift:
 						_analytics.TrackUI("/free-gifts/collect-gift/gift-back-button/");
 						break;
 				}
@@ -68,11 +69,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					// A dismissed popup counts as not confirmed and leaves the gift unchanged.
 					if (confirmation.IsCompleted && confirmation.Result == YesNoPopupResult.Yes)
 					{
-						var successfully = await Exec.AsyncBlock(async () =>
+						var successfully = await Exec.AsyncBlock(() => _socialNetwork.DeleteFriendGiftDelegate(gift.RawCoupon.couponId.ToString()))
+							.With(result =>
 							{
-								await _giftManager.Reject(gift.RawCoupon.couponId.ToString());
-								_analytics.TrackUI("/free-gifts-delete");
-								return true;
+								Analytics.SrvReqResReq("/free-gifts-delete");
+								return result;
 							})
 							.With(WrapInGUIExceptionHandler)
 							.Build();
@@ -87,20 +88,20 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					return;
 				}
 
-				if ((processType & GiftButtonRole.GiftBack) == GiftButtonRole.GiftBack)
+				if ((processType & GiftButtonRole.Gift) == GiftButtonRole.Gift)
 				{
-					var res = await Exec.AsyncBlock(async () =>
+					var res = await Exec.AsyncBlock(() => _socialNetwork.SendGiftDelegate(gift.SenderId, gift.RawCoupon.couponId.ToString()))
+							.With(result =>
 							{
-								await _giftManager.GiftBack(gift.CouponType, gift.SenderId);
-								_analytics.TrackUI("/free-gifts-return");
-								return FriendGiftSendState.SentNow;
+								Analytics.SrvReqResReq("/free-gifts-return");
+								return result;
 							})
 							.With(WrapInGUIExceptionHandler)
 							.Build();
 
-					// A failed send returns before the collect step, so a CollectAndGiftBack gift is
+					// A failed send returns before the collect step, so a GiftAndCollect gift is
 					// neither sent nor collected.
-					if (res != FriendGiftSendState.SentNow)
+					if (res == FriendGiftSendState.Failed)
 						return;
 
 					SetGiftSent(gift);
@@ -111,13 +112,30 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				if ((processType & GiftButtonRole.Collect) == GiftButtonRole.Collect)
 				{
 					CollectedCouponInfo response = null;
-					response = await Exec.AsyncBlock(async () =>
+					response = await Exec.AsyncBlock(() => _socialNetwork.CollectGiftDelegate(gift.RawCoupon.couponId))
+						.With(result =>
 						{
-							var collected = await _giftManager.CollectGift(gift.RawCoupon.couponToken);
-							_analytics.TrackUI("/free-gifts-collect");
-							return collected;
+							Analytics.SrvReqResReq("/free-gifts-collect");
+							return result;
 						})
+						.With(result => result)
 						.With(WrapInGUIExceptionHandler)
+						.With(result =>
+						{
+							// A response carrying an error is still returned non-null, so the
+							// collect bookkeeping below runs after the error popup.
+							if (result == null || result.error == null)
+								return result;
+
+							GenericPopupWithCustomView.Open(
+									new GenericPopupParams(LocaProvider.Instance.LocalizationMessagesObj.GIFT_COLLECT_EXCEPTIONS_Header,
+										LocaProvider.Instance.LocalizationMessagesObj.GetLocaValueByID(result.error.code)),
+									Stack,
+									GenericPopupType.Ok)
+								.Do();
+
+							return result;
+						})
 						.Build();
 					
 					if (response != null)
@@ -145,7 +163,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 							// Assumes the stats list has at least one entry; an empty list would
 							// throw here.
 							var dailyGroupInfo = stat[0];
-							var typeInfo = dailyGroupInfo?.types?.FirstOrDefault(x => x.typeId == (int)gift.CouponType);
+							var typeInfo = dailyGroupInfo?.types?.FirstOrDefault(x => x.id == gift.CouponType);
 							if (dailyGroupInfo != null && typeInfo != null)
 							{
 								_popup.SetGiftsMaxCount(dailyGroupInfo.collectLimit, typeInfo.collected);
@@ -156,11 +174,18 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 						// A null receivers list compares as false, so sending stays unblocked.
 						if (_todayReceivers?.Count >= _sendLimit)
-							_popup.SetGiftsSendState(FriendGiftSendState.LimitIsReached);
+							_popup.SetGiftsSendState(FriendGiftSendState.Blocked);
 					}
 				}
 			}
 		}
+
+		private RenvatraAnalytics Analytics => _analytics;
+
+		/// <summary>
+		/// The controller's view context, where its generic popups are stacked.
+		/// </summary>
+		private PopupStack Stack => new PopupStack(ViewContext, _showGenericPopupCommand, StopToken);
 
 		/// <summary>
 		/// Shows the error popup when the call fails with a recoverable error and then yields the

@@ -23,7 +23,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		/// Order matters: the loading overlay is disposed in the finally block before the gifts
 		/// popup is shown, so an early return or exception still removes it.
 		/// </summary>
-		protected override async void OnStart ()
+		async void ControllerStarted ()
 		{
 			var disposable = _overlayFactory.Show(ViewContext);				
 			try {					
@@ -33,10 +33,10 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				var popup = _popup;
 				// The friends permission is only queried for VK logins; every other login mode
 				// gets false without a network call.
-				popup.HasFriendsPermission = _session.LoginMode == LoginMode.Facebook ? await _socialNetwork.HasPermission (SocialNetworkPermission.Friends) : false;
+				popup.HasFriendsPermission = _session.LoginMode == LoginMode.VK ? await _socialNetwork.HasPermission (SocialNetworkPermission.Friends) : false;
 				popup = null;
 
-				if (_session.LoginMode == LoginMode.Facebook) {
+				if (_session.LoginMode == LoginMode.VK) {
 					var friendsTupple = new Tuple<bool, Task> (false, null);
 					if (_popup.HasFriendsPermission) {
 						friendsTupple = await SetFriends ();
@@ -88,6 +88,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			await this.ShowPopupWithCloseSound(_popup, _eventAggregator, ViewContext);
 
 			Complete (new GiftsControllerResult (_collectedGifts.ToArray ()));
+		}
+
+		protected override void OnStart ()
+		{
+			ControllerStarted ();
 		}
 
 	}

@@ -38,9 +38,14 @@ using BRITEVEX.Shared.Analytics.FbEvent;
 using BRITEVEX.Shared.UI;
 using UI;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Economy;
 using Autofac;
 using RemoteResources;
 using XLog;
+using BRITEVEX.Arena.Arena.FriendsAndGifts.Views;
+using BRITEVEX.Shared.RateUs;
+using DynamicConfig;
+using SF.Common.UI.Sound;
 
 namespace SOLMETOR.LobbyScreen.Gifts
 {
@@ -108,6 +113,23 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		private readonly Navigator _navigator;
 		private readonly NavigationStack _navigationStack;
 
+		/// <summary>
+		/// What the friends screen's gift actions (ProcessGift) work with: the screens, the
+		/// double-or-nothing game, sending and collecting coupons, sounds, and the inputs of the
+		/// like-us rules (user settings, social network, rate-us state, session, configuration).
+		/// </summary>
+		private readonly ScreensManager _screensManager;
+		private readonly DoubleOrNothingProcedure _doubleOrNothingProcedure;
+		private readonly GiftManager _freinds;
+		private readonly LobbyApi _api;
+		private readonly SoundController _soundController;
+		private readonly SoundController _reelController;
+		private readonly UserSettingsProvider _global;
+		private readonly ISocialNetwork _subscriptions;
+		private readonly IRateUsService _serverTime;
+		private readonly GameSession _generalDataModelProvider;
+		private readonly IDynamicConfig _serversConfigs;
+
 		public GiftPageType PageType;
 
 		public GiftsController(
@@ -141,6 +163,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			ILikeUsService likeUsService,
 			LoyaltySettings loyaltySettings,
 			Navigator navigator,
+			ScreensManager screensManager,
+			DoubleOrNothingProcedure doubleOrNothingProcedure,
+			SoundController soundController,
+			IRateUsService rateUsService,
+			IDynamicConfig dynamicConfig,
 			NavigationStack navigationStack)
 		{
 			_webImageLoader = webImageLoader;
@@ -180,6 +207,18 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			_loyaltySettings = loyaltySettings;
 			_navigator = navigator;
 			_navigationStack = navigationStack;
+
+			_screensManager = screensManager;
+			_doubleOrNothingProcedure = doubleOrNothingProcedure;
+			_freinds = giftManager;
+			_api = lobbyApi;
+			_soundController = soundController;
+			_reelController = soundController;
+			_global = provider;
+			_subscriptions = socialNetwork;
+			_serverTime = rateUsService;
+			_generalDataModelProvider = gameSession;
+			_serversConfigs = dynamicConfig;
 		}
 
 		protected override void OnInitialize()
@@ -190,13 +229,13 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				_webImageLoader, _loyaltyService, _trsService, _gameSession, _socialNetwork, _eventAggregator,
 				_gamerSettings, _fbEventLogger, PageType);
 			_popup.InviteFriendsClicked += OnInviteFriendsClicked;
-			_popup.CollectGift += CollectGift;
+			_popup.CollectGift += OnCollectGift;
 			_popup.SendGift += OnSendGift;
 			_popup.SendSelectedGifts += OnSendSelectedGifts;
-			_popup.LucyGiftProcess += PerformLucyGift;
-			_popup.RewardGiftProcess += OnReceiveGiftButtonClicked;
-			_popup.SystemGiftProcess += PerformSystemGift;
-			_popup.ConnectToFacebookClicked += OnLoginButtonClicked;
+			_popup.LucyGiftProcess += OnLucyGiftProcess;
+			_popup.RewardGiftProcess += OnRewardGiftProcess;
+			_popup.SystemGiftProcess += OnSystemGiftProcess;
+			_popup.ConnectToFacebookClicked += OnConnectToFacebookClicked;
 			_popup.ProvidePermissionsClicked += OnProvidePermissionsClicked;
 		}
 
@@ -249,12 +288,12 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			var isSended = await Exec.AsyncBlock(
 				async () =>
 				{
-					await _giftManager.SendGift(CouponType.Coins,
+					await _giftManager.SendGift(CouponType.FreeSpin,
 						friends.Where(item => !item.MySelf).Select(item => item.Id));
 					return true;
 				})
 				.With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext,
-					false, StopToken))
+					stopToken: StopToken))
 				.With(func => _executionStrategies.IgnoreException<SocialNetworkException, bool>(func, false,
 					ex => ex.ErrorType == SocialErrorType.IsNotLogged))
 				.With(func =>
@@ -332,11 +371,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			var isSended = await Exec.AsyncBlock(
 				async () =>
 				{
-					await _giftManager.SendGift(CouponType.Coins, friend.Id);
+					await _giftManager.SendGift(CouponType.FreeSpin, friend.Id);
 					return true;
 				})
 				.With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext,
-					false, StopToken))
+					stopToken: StopToken))
 				.With(func =>
 					_executionStrategies.ExecuteOnException<ApiResponseException, bool>(func,
 						async () =>
@@ -371,11 +410,28 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		{
 			PlayBtnClickSound();
 			// With ConfigureAwait(false), the code after this await may run off the UI thread.
-			var result = await AcquirePermissions().ConfigureAwait(false);
-			if (result)
+			var result = await _socialNetwork.ProvideSocialPublishPermissions(ViewContext).ConfigureAwait(false);
+			if (result == ValueResponse.Valid)
 			{
 				OnInviteFriendsClicked();
 			}
+		}
+
+		#endregion
+
+		#region Facebook connect handling
+
+		private async void OnConnectToFacebookClicked()
+		{
+			PlayBtnClickSound();
+			var connectToFacebookRes = await
+				ConnectToFacebook().ConfigureAwait(false);
+			// The controller can be disposed while the social login dialog is open, so nothing is
+			// touched afterwards.
+			if (connectToFacebookRes.IsCanceled || this.IsDisposed) return;
+			if (connectToFacebookRes.Value != ValueResponse.Valid) return;
+			// The popup factory gets the new session token only after a valid connect.
+			_giftsPopupUIFactory.SetAccessToken(_socialNetwork.CurrentSession);
 		}
 
 		#endregion
@@ -393,7 +449,125 @@ namespace SOLMETOR.LobbyScreen.Gifts
 						c.UseOverlay = false;
 						c.SelectAll = true;
 					},
-					viewContext: null, useLockedContext: false);
+					viewContext: null, addInSameLayer: true);
+		}
+
+		private async void OnRewardGiftProcess(RewarForUpdateItemModel model, GiftButtonRole role, Action callback)
+		{
+			// The callback still runs here so the list item updates even though nothing new is
+			// collected.
+			if (_giftManager.IsAlreadyCollected(model.Coupon.Id))
+			{
+				PlayBtnClickSound();
+				callback();
+				await ShowAlreadyCollectedPopup(ViewContext);
+				return;
+			}
+
+			// Update to 'bring up to date' the player's gift inbox
+			await _giftManager.AddPlayerCoupons(_bonusApi, model.Coupon);
+
+			// Update rewards for the relevant bonus popup
+			await _bonusApi.Get();
+			// Add the rewards to the appropriate economy
+			await _giftManager.AddCashRewards(_bonusApi, _session, _analytics);
+
+			Profile profile;
+			// A failed profile fetch is swallowed because the reward has already been applied, and
+			// only the displayed multiplier depends on it.
+			try
+			{
+				profile = await _lobbyApi.Get(_session.Id);
+			}
+			catch (Exception)
+			{
+				profile = null;
+			}
+
+
+			// The coupon is marked collected only after the server updates, so a repeat tap on the
+			// same item then takes the already-collected branch.
+			_giftManager.SetAsCollected(model.Coupon.Id);
+			SaveTutorialFlag(16);
+
+			_giftManager.HandleGiftCollect(model.Coupon, model.Coupon.GetCouponType());
+			_collectedGifts.Add(model.Coupon);
+
+			// The multiplier falls back to 1 when the profile fetch failed or the profile carries
+			// no multiplier.
+			var multiplier = (profile != null ? profile.CouponMultiplier : null) ?? 1;
+
+			PlayBtnClickSound();
+			int collectedGiftsCount = GetTodayCollectedGiftsCount();
+			// The count already includes the gift just added to _collectedGifts, so with the limit
+			// of 25 the 25th gift still animates and the 26th shows the limit popup.
+			if (collectedGiftsCount <= MaxDaylyCollectedGifts)
+			{
+				// Spinner animation on popups
+				await _popup.ShowGiftResultAnimation(new[] {new Tuple<CouponType, int>(model.ProcessType, multiplier)},
+					processRole: role, isLastCoupon: PageType == GiftPageType.CollectRewards);
+			}
+			else
+			{
+				await ShowCollectLimitPopup(ViewContext);
+				SaveTutorialFlag(1);
+				callback();
+			}
+		}
+
+		private async void OnSystemGiftProcess(SystemGiftItemModel model, GiftButtonRole role, Action callback)
+		{
+			if (_giftManager.IsAlreadyCollected(model.Coupon.Id))
+			{
+				PlayBtnClickSound();
+				callback();
+				await ShowAlreadyCollectedPopup(ViewContext);
+				return;
+			}
+
+			SaveTutorialFlag(16);
+
+			// Coupons from ProcessType "System" are never 'collected', they are immediately added to the players inbox
+			await _giftManager.AddPlayerCoupons(_giftApi, model.Coupon);
+
+			// Update to 'bring up to date' the player's gift inbox
+			await _bonusApi.Get();
+
+			_giftManager.SetAsCollected(model.Coupon.Id);
+
+			_giftManager.HandleGiftCollect(model.Coupon, model.Coupon.GetCouponType());
+			_collectedGifts.Add(model.Coupon);
+
+			Profile profile;
+			try
+			{
+				profile = await _lobbyApi.Get(_session.Id);
+			}
+			catch (Exception)
+			{
+				profile = null;
+			}
+
+			var adjustmentResult = await _giftManager.GetAdjustmentResult(profile, model.Coupon, role);
+			// Each system coupon processed lowers the pending count by exactly one.
+			_gamerSettings.AddPendingCouponCount(-1);
+
+			PlayBtnClickSound();
+			int collectedGiftsCount = GetTodayCollectedGiftsCount();
+			if (collectedGiftsCount <= MaxDaylyCollectedGifts)
+			{
+				await _popup.ShowGiftResultAnimation(
+					new[]
+					{
+						new Tuple<CouponType, int>(model.ProcessType, adjustmentResult.LastRewardTotalMultiplier)
+					}, processRole: role, isLastCoupon: PageType == GiftPageType.CollectRewards);
+			}
+			else
+			{
+				await ShowCollectLimitPopup(ViewContext);
+				SaveTutorialFlag(1);
+				callback();
+			}
 		}
 
 		/// <summary>
@@ -413,6 +587,46 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			catch (Exception e)
 			{
 				Log.Error("Couldn't save tutorial data", e);
+			}
+		}
+
+		private async void OnLucyGiftProcess(LucyGiftModel lucyGift, Action callback)
+		{
+			PlayBtnClickSound();
+
+			Profile profile;
+			try
+			{
+				profile = await _lobbyApi.Get(_session.Id);
+			}
+			catch (Exception)
+			{
+				profile = null;
+			}
+
+			var adjustmentResult = await _giftManager.GetAdjustmentResult(profile, lucyGift, _collectData, _session.Id);
+
+			int collectedGiftsCount = GetTodayCollectedGiftsCount();
+			// Lucy gifts are never added to _collectedGifts, so the count does not include the
+			// current one and a strict less-than is used.
+			if (collectedGiftsCount < MaxDaylyCollectedGifts)
+			{
+				await _popup.ShowGiftResultAnimation(
+					new[]
+					{
+						new Tuple<CouponType, int>(lucyGift.Type, adjustmentResult.LastRewardTotalMultiplier),
+						new Tuple<CouponType, int>(lucyGift.Type, adjustmentResult.LastRewardTotalMultiplier)
+					}, 
+					processRole: GiftButtonRole.Collect, isLastCoupon: PageType == GiftPageType.CollectRewards);
+
+				SaveTutorialFlag(1);
+				callback();
+			}
+			else
+			{
+				await ShowCollectLimitPopup(ViewContext);
+				SaveTutorialFlag(1);
+				callback();
 			}
 		}
 
@@ -452,6 +666,41 @@ namespace SOLMETOR.LobbyScreen.Gifts
 						"The gift could not be collected.", "OK")), viewContext, null);
 		}
 
+		private Task ShowCouponMaintenanceWarning(IViewContext viewContext, Tuple<CouponType, int> coupon)
+		{
+			return this.CreateAndShowPopup(_overlayFactory,
+				() =>
+					_giftsPopupUIFactory.CreateMaintanancePopup(string.Format("Your {0} gift (x{1}) waits for you. We're working on making the gift collection better for you.",
+						coupon.Item1, coupon.Item2)), viewContext, null);
+		}
+
+		/// <summary>
+		/// A gift the server reports as collected or not available shows why it cannot be collected.
+		/// </summary>
+		private Task ShowCollectPopup(GiftListItemModel gift, IViewContext viewContext)
+		{
+			return gift.SourceObject.CollectState == FriendGiftCollectState.Collected
+				? ShowAlreadyCollectedPopup(viewContext)
+				: ShowGiftCouldNotBeCollectedPopup(viewContext);
+		}
+
+		/// <summary>
+		/// Credits what a coupon collect gave: a gained coupon brings the balance the game server
+		/// answered, a collected coin coupon adds its quantity times its multiplier.
+		/// </summary>
+		private Task ApplyProcessingCouponResults(CollectCouponResult result)
+		{
+			if (result.Gain != null)
+			{
+				_session.Balance = result.Gain.balance;
+			}
+			else if (result.Coupon != null && result.Coupon.giftTypeId == (int)CouponType.Coins)
+			{
+				_session.Balance += result.Coupon.quantity * (result.Coupon.multiplier ?? 1);
+			}
+			return Task.CompletedTask;
+		}
+
 		private Task ShowAlreadyCollectedPopup(IViewContext lockedContext)
 		{
 			return this.CreateAndShowPopup(_overlayFactory,
@@ -469,6 +718,84 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			return _giftsPopupUIFactory.GenericErrorPopup(new PopupTextDescriptor("Oops!", "An error occurred.", "TRY AGAIN"));
 		}
 
+
+		private async void OnCollectGift(GiftListItemModel gift, GiftButtonRole processType,
+			Action<GiftButtonRole> callback)
+		{
+			var isCollected = await Exec.AsyncBlock(
+				async () =>
+				{
+					// An expired coupon is rejected locally and tracked, so no collect request is
+					// made for it.
+					if (gift.Coupon.IsExpired)
+					{
+						await ShowCouponExpired(ViewContext);
+						_analytics.TrackGift(TrackEventsNames.CouponExpired, gift.Coupon.GetCouponType().ToString(),
+							gift.Coupon.TotalMultiplier.ToString(), string.Empty, gift.SenderId,
+							"OnCollectGift");
+						return false;
+					}
+
+					var res = await _giftApi.CollectCoupon(gift.Coupon,
+						processType == GiftButtonRole.Collect ? CollectCouponType.Collect : CollectCouponType.Use);
+					_analytics.TrackGift(res.Status ? TrackEventsNames.Collect : TrackEventsNames.TryCollect,
+						gift.Coupon.GetCouponType().ToString(),
+						gift.Coupon.TotalMultiplier.ToString(), string.Empty, gift.SenderId, "OnCollectGift");
+					if (res.Status)
+					{
+						_giftManager.HandleGiftCollect(gift.Coupon, gift.ProcessType);
+						// Only local state is refreshed here; the server result is applied by the
+						// next call.
+						_gameSession.UpdateGameState(onlyLocal: true);
+						await ApplyProcessingCouponResults(res.Result);
+						return true;
+					}
+					else
+					{
+						// A maintenance result shows its warning first, and the generic error
+						// popup still follows it.
+						if (res.Result?.Type == CollectCouponResultType.CouponMaintenance)
+						{
+							await
+								ShowCouponMaintenanceWarning(ViewContext, new Tuple<CouponType, int>
+									(
+									gift.Coupon.GetCouponType(),
+									gift.Coupon.TotalMultiplier
+									));
+						}
+
+						await ShowProcessErrorPopup(ViewContext);
+						return false;
+					}
+				})
+				.With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext,
+					stopToken: StopToken))
+				.With(func => _executionStrategies.IgnoreException<SocialNetworkException, bool>(func, false,
+					ex => ex.ErrorType == SocialErrorType.IsNotLogged))
+				.With(func =>
+					_executionStrategies.ExecuteOnException<ApiResponseException, bool>(func,
+						async () => { await ShowCollectLimitPopup(ViewContext); },
+						ex => ServerErrorRegistry.IsCouponCollectLimitExceeded(ex.ErrorCode)))
+				.With(func => _executionStrategies.IgnoreException<ApiResponseException, bool>(func,
+					true,
+					ex =>
+					{
+						ShowProcessApiErrorPopup(ViewContext, ex);
+						return true; // is valid
+					}))
+				.With(func => _executionStrategies.ReturnOnRecoverableException(func, false))
+				.Build();
+
+
+			if (isCollected)
+			{
+				// Every row from the same user is marked, so duplicate entries for one sender all
+				// change state.
+				SetGiftSent(gift);
+				callback(processType);
+				await _popup.CollectGiftAnimation(gift.ProcessType, gift.CollectAmount);
+			}
+		}
 
 		private void SetGiftSent(GiftListItemModel gift)
 		{

@@ -16,6 +16,7 @@ using BRITEVEX.Shared.Gifts.Model;
 using SF.Common.SocialNetwork;
 using BRITEVEX.Shared.Analytics;
 using SF.Common.UI;
+using SF.Common.Utils;
 using Core.Utils;
 using BRITEVEX.Shared.API.Bonus;
 using BRITEVEX.Shared.Settings;
@@ -24,14 +25,11 @@ using Evtero;
 using Evtero.Src.Utils;
 using SOLMETOR.Areas.Generic;
 using Guard = Evtero.Src.Utils.Guard;
-using XLog;
 
 namespace SOLMETOR.LobbyScreen.Gifts
 {
     public class InviteFriendsController : ControllerWithResultBase<string[]>
 	{
-        private static readonly Logger Log = LogManager.Default.GetLogger("InviteFriendsController");
-
         private readonly RenvatraAnalytics _analytics;
 	    private readonly ISocialNetwork _socialNetwork;
         private readonly FriendsAndGiftsTriggerSettings _settings;
@@ -116,20 +114,40 @@ namespace SOLMETOR.LobbyScreen.Gifts
                 // The load continues off the game thread because of ConfigureAwait(false), so the
                 // popup must only be touched after switching back here.
                 await SwitchContext.To(_game);
-                // A zero total in Item2 and the default tuple returned when loading failed or was
-                // abandoned both take the empty-list path, which closes this controller.
-                if (state == null || state.Item2 == 0)
+                state = state ?? new Tuple<FriendsPickerListModel[], int>(new FriendsPickerListModel[0], 0);
+                // A zero total in Item2 covers both a real empty friend list and the default tuple
+                // returned when loading failed or was abandoned, so the empty-list path runs in
+                // either case.
+                if (state.Item2 == 0)
                 {
+#pragma warning disable 4014
+                    // The popup update is deliberately not awaited; any fault is logged and marked
+                    // handled so it cannot surface as an unobserved task exception, and the
+                    // current controller is closed once the update finishes, whether or not it
+                    // failed.
+                    Popup.UpdateFields(state.Item1).ContinueWith(
+                    t =>
+                    {
+                        t.Exception?.Handle(exception =>
+                        {
+                            Log.Error("Unhandled exception occured", exception);
+                            return true;
+                        });
+                        Controller.CurrentController.Close();
+                    });
+#pragma warning restore 4014
                     OnZeroFriends();
-                    Complete(ProcessedFriendIds.ToArray());
-                    return;
                 }
                 // The count stored here is the sum of non-app and app friends, not the length of
                 // the displayed list, so ProcessFriends compares processed ids against this larger
                 // total.
                 _applicableFriendsCount = state.Item2;
+                if (state.Item2 != 0)
+                {
+                    Popup.SetPopupData(state.Item1, "SEND", SelectAll);
+                }
 
-                Popup.SetPopupData(state.Item1, "SEND", SelectAll);
+                Popup.Show();
                 BeforePopupOpened();
             }
 

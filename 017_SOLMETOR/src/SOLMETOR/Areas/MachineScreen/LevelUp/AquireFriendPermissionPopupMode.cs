@@ -6,4 +6,12 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
         LevelUp,
         Email
     }
+
+    /// <summary>
+    /// What a permission request follows; SLOT_GIFT is the daily gift of the slots.
+    /// </summary>
+    public enum ConnectFriendReason
+    {
+        SLOT_GIFT
+    }
 }

@@ -9,6 +9,7 @@ using BRITEVEX.Shared.EmailReminder;
 using BRITEVEX.Shared.Friends;
 using BRITEVEX.Shared.Login;
 using System;
+using System.Threading.Tasks;
 using UI.Common;
 
 namespace SOLMETOR.Areas.MachineScreen.LevelUp
@@ -25,6 +26,19 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
         private PopupContract<Unit> _popup;
 
         public AquireFriendPermissionPopupMode PopupMode { get; set; }
+
+        /// <summary>
+        /// Asks for the permission that follows the reason: after the daily gift, the email
+        /// reminder asks for the email. Completes with the player's answer.
+        /// </summary>
+        public Task<AquireFrindPermissionResult> ExecuteAsync(ConnectFriendReason reason)
+        {
+            if (reason == ConnectFriendReason.SLOT_GIFT)
+            {
+                PopupMode = AquireFriendPermissionPopupMode.Email;
+            }
+            return Result;
+        }
 
         public AquirePermissionController(ISocialNetwork socialNetwork, UIFactory uiFactory, ExecutionStrategies executionStrategies, EmailReminderSettings settings)
         {
