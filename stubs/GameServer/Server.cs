@@ -225,6 +225,50 @@ namespace GameServer
                     SessionUser(f);
                     result = new object();
                     break;
+                case "getTodayRecievers.do":
+                    result = TodayReceivers(SessionUser(f));
+                    break;
+                case "getValidateUserCoupons.do":
+                    return UserCoupons(SessionUser(f), f);
+                case "createAndSendCoupon.do":
+                    result = SendCoupon(SessionUser(f), f);
+                    break;
+                case "collect":
+                    result = CollectCoupon(SessionUser(f), f);
+                    break;
+                case "collectAllCoupons.do":
+                    result = CollectAllCoupons(SessionUser(f), f);
+                    break;
+                case "userStats":
+                    result = UserStats(SessionUser(f), f);
+                    break;
+                case "collect_coupon":
+                    result = GainCoupon(SessionUser(f), f);
+                    break;
+                case "collect_all_coupons":
+                    result = GainAllCoupons(SessionUser(f), f);
+                    break;
+                case "createCoupon.do":
+                    result = SharingCoupon(SessionUser(f), f);
+                    break;
+                case "create_event_coupon":
+                    result = SharingVsCoupon(SessionUser(f), f);
+                    break;
+                case "rejectCoupon.do":
+                    result = RejectCoupon(SessionUser(f), f);
+                    break;
+                case "COLLECT_ADDITIONAL_GIFT":
+                    result = LucyGift(SessionUser(f));
+                    break;
+                case "COLLECT_REWARD_FOR_UPDATE":
+                    result = RewardForUpdate(SessionUser(f));
+                    break;
+                case "inviteFriends.do":
+                    result = InviteFriends(SessionUser(f), f);
+                    break;
+                case "getInvitedFriends.do":
+                    result = InvitedFriends(SessionUser(f));
+                    break;
                 default:
                     result = new object();
                     break;
@@ -442,6 +486,11 @@ namespace GameServer
             public int Level = 1;
             public long Created;
             public readonly Dictionary<string, string> Saved = new Dictionary<string, string>();
+            public string SnId;
+            public DateTimeOffset? LucyCollected;
+            public bool RewardForUpdateCollected;
+            public readonly List<string> InvitedFriends = new List<string>();
+            public DateTimeOffset? FirstInvite;
         }
 
         /// <summary>The fields of a GET_GAMES_INFO entry this server fills.</summary>
