@@ -39,8 +39,9 @@ namespace BRITEVEX.Shared
         /// happened. The overlay shows only with showLoadingOverlay; nothing here depends on
         /// forceUseAccount or showGameUI, which some callers pass.
         /// </summary>
-        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true, bool showLoadingOverlay = true, bool forceUseAccount = false, bool showGameUI = false) where T : ControllerWithResultBase<TResult>
+        public static async Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null, Action addAction = null, IViewContext viewContext = null, bool useLockedContext = true, bool showLoadingOverlay = true, bool forceUseAccount = false, bool showGameUI = false, bool addInSameLayer = false) where T : ControllerWithResultBase<TResult>
         {
+            useLockedContext &= !addInSameLayer;
             CancellationToken stopToken = thisController.StopToken;
             try
             {

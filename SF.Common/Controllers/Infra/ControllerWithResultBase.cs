@@ -24,6 +24,11 @@ namespace SF.Common.Controllers.Infra
         {
             Complete(default(T));
         }
+
+        public override void Close()
+        {
+            Complete(default(T));
+        }
     }
 
     public abstract class ControllerWithResultBase : ControllerWithResultBase<Evtero.Unit>

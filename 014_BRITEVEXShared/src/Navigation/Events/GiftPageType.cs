@@ -11,6 +11,7 @@ namespace BRITEVEX.Shared.Navigation.Events
         Invalid,
         SuperassGift,
         Social,
-        Invitations
+        Invitations,
+        CollectRewards
     }
 }

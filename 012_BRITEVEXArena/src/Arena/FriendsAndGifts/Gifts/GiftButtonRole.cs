@@ -21,5 +21,17 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
 
         Update = 8,
         Primary = 16,
+
+        Gift = GiftBack,
+
+        GiftAndCollect = CollectAndGiftBack,
+
+        Answer = 32,
+
+        Send = 64,
+
+        GetGift = 128,
+
+        ShowCollectPopup = 256,
     }
 }

@@ -11,6 +11,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         ShowPopupAndGift,
         Received,
         Installed,
-        Collected
+        Collected,
+        Gift_Sent
     }
 }
