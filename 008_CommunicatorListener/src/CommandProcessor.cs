@@ -117,7 +117,7 @@ namespace Communicator.Listener
                 {
                     switch (cmd.Operation)
                     {
-                        case Communicator.Core.Responses.InjectionOperation.Repeat:
+                        case Communicator.Core.Responses.InjectionOperation.Build:
                             for (int i = 0; i < injection.Scenes.Length; i++)
                             {
                                 WeakReference<SceneObject> sceneRef = injection.Scenes[i];
@@ -142,7 +142,7 @@ namespace Communicator.Listener
                                 injection.Scenes[i] = new WeakReference<SceneObject>(scene);
                             }
                             break;
-                        case Communicator.Core.Responses.InjectionOperation.Cancel:
+                        case Communicator.Core.Responses.InjectionOperation.Remove:
                             foreach (WeakReference<SceneObject> sceneRef in injection.Scenes)
                             {
                                 SceneObject scene;

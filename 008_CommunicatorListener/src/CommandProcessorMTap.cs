@@ -51,7 +51,7 @@ namespace Communicator.Listener
             // VisibleUiElements filtering of top-level children applies only when the filter is
             // not All. This holds even if All includes that flag.
             var includeUiDefault = cmd.Filter != IncludeFilter.All &&
-                                   cmd.Filter.Is(IncludeFilter.VisibilityActual);
+                                   cmd.Filter.Is(IncludeFilter.VisibleUiElements);
 
             for (int i = 0; i < _game.Children.Count; i++)
             {
@@ -415,7 +415,7 @@ namespace Communicator.Listener
         protected async Task<object> HandleCommand(FindElementCommand cmd)
         {
             NodePath foundRelativePath = null;
-            var ui = cmd.Filter.Is(IncludeFilter.VisibilityActual);
+            var ui = cmd.Filter.Is(IncludeFilter.VisibleUiElements);
             Evtero.Components.GameComponent fromGc = null;
             // A missing or empty From searches from the top-level children. The first child that
             // yields a match wins.
@@ -586,14 +586,14 @@ namespace Communicator.Listener
 
         private SceneNode ParseElementFiltered(Evtero.Components.GameComponent gc, NodePath withStep, IncludeFilter filter)
         {
-            var uiFilter = filter.Is(IncludeFilter.VisibilityActual);
+            var uiFilter = filter.Is(IncludeFilter.VisibleUiElements);
             if (uiFilter && !CheckUiVisible(gc))
                 return null;
 
             // AllProperties dumps every mapped property. Otherwise only the fixed basic UI list is
             // included.
             Func<GameComponent, Dictionary<string, object>> filterFunction =
-                filter.Is(IncludeFilter.PropertyAll) ?
+                filter.Is(IncludeFilter.AllProperties) ?
                 (c =>
                     c.GetPropertyMap().PropertyList
                     .ToDictionary(k => k, k => (object)CommunicatorHelper.ConvertFromEvteroType(c.GetPropertyMap().GetPropertyHolder(k).GetObject(c)))
@@ -611,7 +611,7 @@ namespace Communicator.Listener
                 Children = new List<SceneNode>()
             };
 
-            var includeStateMachines = filter.Is(IncludeFilter.States);
+            var includeStateMachines = filter.Is(IncludeFilter.FSMStructure);
             var so = gc as SceneObject;
             if (includeStateMachines && so != null)
             {
@@ -622,7 +622,7 @@ namespace Communicator.Listener
             }
 
             var sceneObject = gc as SceneObject;
-            if (sceneObject != null && filter.Is(IncludeFilter.Recursive))
+            if (sceneObject != null && filter.Is(IncludeFilter.Children))
             {
                 for (int i = 0; i < sceneObject.Children.Count; i++)
                 {
@@ -653,7 +653,7 @@ namespace Communicator.Listener
                 Id = stateMachine.Id ?? string.Empty
             };
 
-            if (filter.Is(IncludeFilter.Actions))
+            if (filter.Is(IncludeFilter.FSMActions))
             {
                 if (stateMachine.EnterAction != null)
                 {
@@ -683,7 +683,7 @@ namespace Communicator.Listener
         {
             if (path == null)
                 return null;
-            var ui = filter.Is(IncludeFilter.VisibilityActual);
+            var ui = filter.Is(IncludeFilter.VisibleUiElements);
             
             try
             {
@@ -985,7 +985,7 @@ namespace Communicator.Listener
             var relativePath = path;
 
             
-            var ui = filter.Is(IncludeFilter.VisibilityActual);
+            var ui = filter.Is(IncludeFilter.VisibleUiElements);
             
             if (ui)
             {

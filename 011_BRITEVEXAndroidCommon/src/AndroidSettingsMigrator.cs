@@ -200,7 +200,7 @@ using BRITEVEX.Shared.Settings;
                 case "SA_CH" :
                     // The _CH variants map to the same login mode. Any other value leaves the last
                     // login type unchanged.
-                    appSettings.LastLoginType.Value = Communicator.Core.LoginMode.Standalone;
+                    appSettings.LastLoginType.Value = Communicator.Core.LoginMode.StaticAccount;
                     break;
                 case "FB" :
                 case "FB_CH" :

@@ -155,14 +155,14 @@ namespace BRITEVEX.Arena
             // Scoped to the AppSession lifetime scope: each user session gets its own aggregator,
             // while AppEventAggregator above lives for the whole app. Resolving a session-scoped
             // type outside a scope tagged AppSession fails.
-            builder.RegisterType<SessionEventAggregator>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<SessionEventAggregator>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             
-            builder.RegisterType<GameSession>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<GameSession>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             // The condition always returns true, so the choice between Balance and
             // OptimisticBalance is made by RegisterBasedOnCondition for a true result; changing
             // this lambda swaps the balance implementation for every session.
-            builder.RegisterBasedOnCondition<IBalance, Balance, OptimisticBalance>(c => true).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterBasedOnCondition<IBalance, Balance, OptimisticBalance>(c => true).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             builder.RegisterType<CacheManager>().WithParameter(ResolvedParameter.ForNamed<IDirectory>("ImageCacheDirectory")).SingleInstance();
 
@@ -185,9 +185,9 @@ namespace BRITEVEX.Arena
             builder.RegisterType<FacebookSocialNetwork>().AsSelf().As<ISocialNetwork>();
             // AsSelf and As<AuthenticationFacade> name the same service, so this is one
             // registration per session.
-            builder.RegisterType<AuthenticationFacade>().AsSelf().As<AuthenticationFacade>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<AuthenticationFacade>().AsSelf().As<AuthenticationFacade>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.RegisterType<WebImageLoader>().SingleInstance();
-            builder.RegisterType<StandaloneAvatarProvider>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<StandaloneAvatarProvider>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             builder.RegisterType<StageConfigurator>().SingleInstance();
             builder.RegisterType<ProxyConfigurator>().SingleInstance();
@@ -196,10 +196,10 @@ namespace BRITEVEX.Arena
             // The settings folder is per user, named "Settings_" plus the session user id; for
             // user id 42 that is GameDirectory/Settings_42. This resolves GameSession, so it can
             // only be resolved once a session with a user id exists inside an AppSession scope.
-            builder.Register(ctx => new UserSettingsProvider(ctx.Resolve<IKeyValueStorage>(new TypedParameter(typeof(IDirectory), ctx.ResolveNamed<IDirectory>("GameDirectory").Subdirectory("Settings_" + ctx.Resolve<BRITEVEX.Shared.Common.Model.GameSession>().Session.UserId))))).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.Register(ctx => new UserSettingsProvider(ctx.Resolve<IKeyValueStorage>(new TypedParameter(typeof(IDirectory), ctx.ResolveNamed<IDirectory>("GameDirectory").Subdirectory("Settings_" + ctx.Resolve<BRITEVEX.Shared.Common.Model.GameSession>().Session.UserId))))).InstancePerMatchingLifetimeScope(GameScope.AppSession);
             // Like the per-user settings, but also keyed by app version: user 42 on version 1.2.3
             // gets Settings_42_v.1.2.3, so these values start fresh after an app update.
-            builder.Register(ctx => new UserPerVersionSettingsProvider(ctx.Resolve<IKeyValueStorage>(new TypedParameter(typeof(IDirectory), ctx.ResolveNamed<IDirectory>("GameDirectory").Subdirectory("Settings_" + ctx.Resolve<BRITEVEX.Shared.Common.Model.GameSession>().Session.UserId + "_v." + ctx.Resolve<BRITEVEX.Shared.Common.IDeviceInfo>().ApplicationVersion))))).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.Register(ctx => new UserPerVersionSettingsProvider(ctx.Resolve<IKeyValueStorage>(new TypedParameter(typeof(IDirectory), ctx.ResolveNamed<IDirectory>("GameDirectory").Subdirectory("Settings_" + ctx.Resolve<BRITEVEX.Shared.Common.Model.GameSession>().Session.UserId + "_v." + ctx.Resolve<BRITEVEX.Shared.Common.IDeviceInfo>().ApplicationVersion))))).InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.Register(ctx => new ApplicationSecureSettingsProvider(ctx.Resolve<ISecureKeyValueStorage>(ResolvedParameter.ForNamed<IDirectory>("SecureSettingsDirectory")))).SingleInstance();
 
             // Secure settings sit on a plain key-value storage over SecureSettingsDirectory,
@@ -208,34 +208,34 @@ namespace BRITEVEX.Arena
             builder.Register(ctx => new SecuredStorageDecorator(ctx.Resolve<IKeyValueStorage>(ResolvedParameter.ForNamed<IDirectory>("SecureSettingsDirectory")))).As<ISecureKeyValueStorage>().SingleInstance();
 
             builder.RegisterType<AppSettings>().SingleInstance();
-            builder.RegisterType<GamerSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<GamerSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             // The preprocessor and exception processor are per session, so they always act on the
             // current session's login state and are dropped with it.
-            builder.RegisterType<AutoLoginPreprocessor>().As<IRequestPreprocessor>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<SessionLostExceptionHandler>().As<IExceptionProcessor>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<AutoLoginPreprocessor>().As<IRequestPreprocessor>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<SessionLostExceptionHandler>().As<IExceptionProcessor>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.RegisterType<AuthenticationApi>();
             builder.RegisterType<LobbyRawApi>();
             // PropertiesAutowired fills settable properties after construction. Dependencies set
             // this way are not checked at construction, so a missing registration shows up as a
             // null property rather than a resolve error.
-            builder.RegisterType<LobbyApi>().AsSelf().AsImplementedInterfaces().InstancePerMatchingLifetimeScope(GameScope.Authenticated).PropertiesAutowired();
-            builder.RegisterType<GameApi>().InstancePerMatchingLifetimeScope(GameScope.Authenticated).PropertiesAutowired();
-            builder.RegisterType<BonusApi>().AsSelf().AsImplementedInterfaces().InstancePerMatchingLifetimeScope(GameScope.Authenticated).PropertiesAutowired();
-            builder.RegisterType<NreGameApi>().InstancePerMatchingLifetimeScope(GameScope.Authenticated).PropertiesAutowired();
-            builder.RegisterType<RegistrationReminderApi>().InstancePerMatchingLifetimeScope(GameScope.Authenticated).PropertiesAutowired();
+            builder.RegisterType<LobbyApi>().AsSelf().AsImplementedInterfaces().InstancePerMatchingLifetimeScope(GameScope.AppSession).PropertiesAutowired();
+            builder.RegisterType<GameApi>().InstancePerMatchingLifetimeScope(GameScope.AppSession).PropertiesAutowired();
+            builder.RegisterType<BonusApi>().AsSelf().AsImplementedInterfaces().InstancePerMatchingLifetimeScope(GameScope.AppSession).PropertiesAutowired();
+            builder.RegisterType<NreGameApi>().InstancePerMatchingLifetimeScope(GameScope.AppSession).PropertiesAutowired();
+            builder.RegisterType<RegistrationReminderApi>().InstancePerMatchingLifetimeScope(GameScope.AppSession).PropertiesAutowired();
             builder.RegisterType<ApiRequestManager>().InstancePerLifetimeScope();
             builder.RegisterType<UriResolver>().As<UriResolver>().SingleInstance();
 
             builder.RegisterType<JsonFormatter>().As<IDtoFormatter>();
 
-            builder.RegisterType<EmailReminderSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<EmailReminderSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.RegisterType<EmailReminderService>();
 
             builder.RegisterType<SoftUpdateReminderService>();
 
 
-            builder.RegisterType<NetworkConnectionMonitor>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<NetworkConnectionMonitor>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             // Controllers are ExternallyOwned: the container creates them but never disposes them,
             // so whoever requests a controller must dispose it.
             builder.RegisterType<ArenaController>().ExternallyOwned().PropertiesAutowired();
@@ -281,21 +281,21 @@ namespace BRITEVEX.Arena
             builder.RegisterType<BuyRespinMegaBonusController>().ExternallyOwned().PropertiesAutowired();
             builder.RegisterType<BuyReplayBonusController>().ExternallyOwned().PropertiesAutowired();
 
-            builder.RegisterType<RegistrationReminderSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<RegistrationReminderRule>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<RegistrationReminderSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<RegistrationReminderRule>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<OneRewardSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<TrsSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<TrsService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<TrsUiCustomizer>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<OneRewardSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<TrsSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<TrsService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<TrsUiCustomizer>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<WelcomeScreenSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<TournamaniaPopupBehavior>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<WelcomeScreenSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<TournamaniaPopupBehavior>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<LoyaltyService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<LoyaltySettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<LoyaltyService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<LoyaltySettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<RegistrationReminderService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<RegistrationReminderService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             builder.RegisterType<PollingService>().As<IPollingService>();
 
@@ -304,22 +304,22 @@ namespace BRITEVEX.Arena
             builder.RegisterType<RenvatraAnalytics>().SingleInstance();
             builder.RegisterType<LocalNotificationsScheduler>().AsSelf().SingleInstance().ExternallyOwned();
 
-            builder.RegisterType<Session>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<Session>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.RegisterType<Root>().SingleInstance();
 
             // With the Tournamania feature off, TournamaniaServiceStub is registered instead, so
             // consumers can always resolve ITournamaniaService without checking the feature
             // themselves. The same pattern is used for piggy bank, rate us and like us.
-            builder.RegisterBasedOnFeature<ITournamaniaService, TournamaniaService, TournamaniaServiceStub>(GameFeature.Tournamania).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterBasedOnFeature<ITournamaniaService, TournamaniaService, TournamaniaServiceStub>(GameFeature.Tournamania).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<PromotionService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<BannerService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<PromotionService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<BannerService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<GiftManager>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<GiftSharingManager>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<GiftManager>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<GiftSharingManager>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<ShareSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<FriendsAndGiftsTriggerSettings>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<ShareSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<FriendsAndGiftsTriggerSettings>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             builder.RegisterInstance(Game.NavigationStack);
             builder.RegisterType<ViewContext>().ExternallyOwned();
@@ -355,16 +355,16 @@ namespace BRITEVEX.Arena
             builder.RegisterModule(new RemoteResourcesModule(_remoteResourcesThreadWithContext));
             builder.RegisterModule(new RemoteAssetsModule(_remoteAssetsThreadWithContext));
 
-            builder.RegisterType<PersonalOffersService>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<PersonalOffersServiceApiWrapper>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterType<UserOfferFilter>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<PersonalOffersService>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<PersonalOffersServiceApiWrapper>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterType<UserOfferFilter>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterBasedOnFeature<IPiggyBankService, PiggyBankService, PiggyBankServiceStub>(GameFeature.PiggyBank).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
-            builder.RegisterBasedOnFeature<IRateUsService, RateUsService, RateUsServiceStub>(GameFeature.RateUs).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterBasedOnFeature<IPiggyBankService, PiggyBankService, PiggyBankServiceStub>(GameFeature.PiggyBank).InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterBasedOnFeature<IRateUsService, RateUsService, RateUsServiceStub>(GameFeature.RateUs).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterBasedOnFeature<ILikeUsService, LikeUsService, LikeUsServiceStub>(GameFeature.LikeUsFacebook).InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterBasedOnFeature<ILikeUsService, LikeUsService, LikeUsServiceStub>(GameFeature.LikeUsFacebook).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterType<PiggyBankServiceApiWrapper>().InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+            builder.RegisterType<PiggyBankServiceApiWrapper>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             
             builder.RegisterType<DebugDisplayStub>().As<IDebugDisplay>().SingleInstance();
             builder.RegisterModule<HttpModule>();

@@ -8,6 +8,10 @@ namespace BRITEVEX.Shared
     {
         Root,
         Authenticated,
-        Game
+        Game,
+        Auth = Authenticated,
+        AppSession = Authenticated,
+        Arena = Authenticated,
+        LobbyScreen = Authenticated
     }
 }

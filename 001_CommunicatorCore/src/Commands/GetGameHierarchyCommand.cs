@@ -24,7 +24,12 @@ namespace Communicator.Core.Commands
         /// <summary>
         /// Equals 0x7F, every flag set.
         /// </summary>
-        All = ComponentAll | VisibilityActual | PropertyAll | Recursive
+        All = ComponentAll | VisibilityActual | PropertyAll | Recursive,
+        VisibleUiElements = VisibilityActual,
+        AllProperties = PropertyAll,
+        FSMStructure = States,
+        FSMActions = Actions,
+        Children = Recursive
     }
 
     public static class FilterExtention

@@ -6,6 +6,8 @@ namespace Communicator.Core.Responses
     public enum InjectionOperation
     {
         Repeat,
-        Cancel
+        Cancel,
+        Build = Repeat,
+        Remove = Cancel
     }
 }

@@ -7,6 +7,8 @@ namespace Communicator.Core.RestResponses
     public enum InjectionOperation
     {
         Repeat,
-        Cancel
+        Cancel,
+        Build = Repeat,
+        Remove = Cancel
     }
 }

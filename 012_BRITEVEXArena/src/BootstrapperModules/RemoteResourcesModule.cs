@@ -17,8 +17,8 @@ using DynamicConfig;
 namespace BRITEVEX.Arena.BootstrapperModules {
 	/// <summary>
 	/// Registers the download, storage, verification and update services for remote resource
-	/// bundles. Most are shared per Authenticated lifetime scope, so resolving them outside a scope tagged
-	/// GameScope.Authenticated fails in Autofac.
+	/// bundles. Most are shared per Arena lifetime scope, so resolving them outside a scope tagged
+	/// GameScope.Arena fails in Autofac.
 	/// </summary>
 	public class RemoteResourcesModule : Module {
 		/// <summary>
@@ -104,58 +104,58 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 					.WithParameter(ResolvedParameter.ForNamed<ThreadWithContext>("RemoteResourceManagerSync"))
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceManager<int, RemoteResource>>("RemoteResourceManager"))
 					.As<IRemoteResourceManager<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Base remote resource manager
 			builder.RegisterType<RemoteResourceManager<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.AsSelf()
 					.Named<IRemoteResourceManager<int, RemoteResource>>("RemoteResourceManager")
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated).ExternallyOwned();
+					.InstancePerMatchingLifetimeScope(GameScope.Arena).ExternallyOwned();
 
 			// ExternallyOwned means ending the Arena scope does not dispose the queue. Whoever
 			// holds it must release it. It uses the same sync thread as the manager decorator.
 			builder.RegisterType<RemoteResourceDownloadQueue<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<ThreadWithContext>("RemoteResourceManagerSync"))
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated).ExternallyOwned();
+					.InstancePerMatchingLifetimeScope(GameScope.Arena).ExternallyOwned();
 
 			// Progress reporter
 			builder.RegisterType<ProgressReporter<int>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Downloader
 			builder.RegisterType<RemoteResourceDownloader<int, RemoteResource>>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Resources provider
 			if(SF.Common.RemoteResourcesMode.IsExperimental)
 				builder.RegisterType<RemoteResourceProviderExperimental>()
 						.AsSelf()
 						.As<IRemoteResourceProvider<int, RemoteResource>>()
-						.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+						.InstancePerMatchingLifetimeScope(GameScope.Arena);
 			else
 				builder.RegisterType<RemoteResourceProvider>()
 						.AsSelf()
 						.As<IRemoteResourceProvider<int, RemoteResource>>()
-						.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+						.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Bundle initializer
 			builder.RegisterType<RemoteResourceBundleInitializer>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.AsSelf()
 					.As<IRemoteResourceBundleInitializer<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Bundle updater
 			builder.RegisterType<RemoteResourceBundleUpdater>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.As<IRemoteResourceBundleUpdater<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Bundle repository
 			builder.RegisterType<RemoteResourceBundleRepository<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Exposed both as the typed interface and under the name "RemoteResourceStorage".
 			// Several registrations above resolve it by that name, so the name must stay in step
@@ -164,7 +164,7 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 					.WithParameter(ResolvedParameter.ForNamed<IDirectory>("RemoteResourcesDirectory"))
 					.As<IRemoteResourceStorage<ResourceFileDescription>>()
 					.Named<IRemoteResourceStorage>("RemoteResourceStorage")
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Remote resources settings
 			builder.RegisterType<RemoteResourceSettings>()
@@ -172,13 +172,13 @@ namespace BRITEVEX.Arena.BootstrapperModules {
 						(pi, ctx) => (ctx.Resolve<Core.Settings.IKeyValueStorage>(new TypedParameter(typeof(IDirectory),
 							ctx.ResolveNamed<IDirectory>("RemoteResourcesSettingsDirectory")))))
 					.As<IRemoteResourceSettings<int, RemoteResource>>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Resource verifier
 			builder.RegisterType<RemoteResourceVerifier>()
 					.WithParameter(ResolvedParameter.ForNamed<IRemoteResourceStorage>("RemoteResourceStorage"))
 					.As<IRemoteResourceVerifier>()
-					.InstancePerMatchingLifetimeScope(GameScope.Authenticated);
+					.InstancePerMatchingLifetimeScope(GameScope.Arena);
 
 			// Kept as a single instance for the whole container, unlike the Arena-scoped services
 			// that use it.

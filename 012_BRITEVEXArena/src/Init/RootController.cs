@@ -162,7 +162,7 @@ namespace BRITEVEX.Arena.Init
     {
       await RunSafe(async () =>
       {
-        _authScope = StartNewScope(GameScope.Authenticated);
+        _authScope = StartNewScope(GameScope.Auth);
         AgeGateResult ageGateResult = AgeGateResult.AccessDenied;
 
         var ageGateController = result.Controller;
@@ -199,7 +199,7 @@ namespace BRITEVEX.Arena.Init
 
     protected async Task OpenLoginAfterLoading(LoadResult result)
     {
-      var newAuthScope = StartNewScope(GameScope.Authenticated);
+      var newAuthScope = StartNewScope(GameScope.Auth);
       var prevScope = _authScope;
       LoginController login;
 

@@ -119,7 +119,7 @@ namespace BRITEVEX.Arena.Load
             {
                 // Facebook sign-ups send "fb_connect" before the generic "registered"; other modes
                 // send only "registered".
-                if (loginMode == LoginMode.Facebook)
+                if (loginMode == LoginMode.FBAuth)
                 {
                     _adx.SendEvent("fb_connect");                    
                 }

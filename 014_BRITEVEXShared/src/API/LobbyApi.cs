@@ -730,7 +730,7 @@ namespace BRITEVEX.Shared.API
                 platform_type_id = (int)PlatformType.Default,
                 device_id = (int)DeviceId.Default,
                 udid = _deviceInfo.DeviceUniqueIdentifier,
-                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId
+                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId
             }, true).ConfigureAwait(false);
 
             return response;
@@ -743,14 +743,14 @@ namespace BRITEVEX.Shared.API
                 user_id = _gameSession.Session.UserId,
                 session_id = _gameSession.Session.SessionId,
                 trigger_type = triggerType,
-                sn_type = _gameSession.LoginMode == LoginMode.Facebook ? CredentialType.SocialNetwork : CredentialType.Unknown,
+                sn_type = _gameSession.LoginMode == LoginMode.SocialNetwork ? CredentialType.SocialNetwork : CredentialType.Unknown,
                 game_type = (int)GameTypes.VegasSlots,
                 offer_ids = String.Join(",", offerIds),
                 client_type_id = _gameSession.Session.ClientType,
                 platform_type_id = (int)PlatformType.Default,
                 deviceId = (int)DeviceId.Default,
                 udid = _deviceInfo.DeviceUniqueIdentifier,
-                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
             }, true).ConfigureAwait(false);
 
             return response;
@@ -768,7 +768,7 @@ namespace BRITEVEX.Shared.API
                 session_id = _gameSession.Session.SessionId,
                 purchase_type = (int)PurchaseType.FireApi,
                 transaction_token = string.Format("{0}_{1}",
-                _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
                 DateTime.Now.ToString("yyMMddHHmmssf")),
                 receipt_data = null, // receipt is unknown here
                 product_id = mobileProductName,
@@ -784,7 +784,7 @@ namespace BRITEVEX.Shared.API
                 ver = null, // client send 0
                 carrier = null, // client send 0
                 client_type_id = _gameSession.Session.ClientType,
-                user_sn_id = _gameSession.LoginMode == LoginMode.Facebook ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
+                user_sn_id = _gameSession.LoginMode == LoginMode.SocialNetwork ? _gameSession.Session.UserId : _gameSession.Session.UserSnId,
                 guid = null
             }, false).ConfigureAwait(false);
 
@@ -893,7 +893,7 @@ namespace BRITEVEX.Shared.API
                 {
                     firstName = "Me",
                     rank = -1,
-                    saImageIndex = (_gameSession.LoginMode != LoginMode.Standalone) ? (int?)ImageIndex.SocialNetwork : null,
+                    saImageIndex = (_gameSession.LoginMode != LoginMode.Anonymous) ? (int?)ImageIndex.SocialNetwork : null,
                     userSnId = _gameSession.Session.UserSnId
                 };
             }

@@ -272,7 +272,7 @@ namespace BRITEVEX.Shared.LikeUs
             // Returning true while disabled suppresses every prompt, both for non-social logins
             // and when the feature flag is off.
             _isEnabled = _gameSession.IsFeatureEnabled(GameFeature.LikeUsFacebook) &&
-                         _gameSession.LoginMode == Communicator.Core.LoginMode.Facebook;
+                         _gameSession.LoginMode == Communicator.Core.LoginMode.FacebookCode;
 
             if (_isEnabled == false)
             {

@@ -152,11 +152,11 @@ namespace BRITEVEX.Shared.Login
             var response = await _authenticationApi.SocialLogin(socialNetworkUser.Id, socialNetworkUser.AccessToken);
             var responseData = response.Data;
 
-            _appSettings.LastLoginType.Value = LoginMode.Facebook;
+            _appSettings.LastLoginType.Value = LoginMode.Social;
             GameSession gameSession = _gameSessionFactory(ServerSession.CreateSocial(responseData.user_id, responseData.session_id,
                                                                                socialNetworkUser.Id,
                                                                                _deviceInfo.SocialNetworkClientType),
-                                                          LoginMode.Facebook,
+                                                          LoginMode.Social,
                                                           response.ErrorCode == -705);
             gameSession.SocialNetworkProfile = socialNetworkUser;
             // The merge flag is consumed here so that only the first social login after a merge
@@ -182,7 +182,7 @@ namespace BRITEVEX.Shared.Login
             // UserRegistered is raised before UserLoggedIn, so subscribers see registration first.
             if (gameSession.IsFirstLogin)
             {
-                _eventAggregator.UserRegistered.OnNext(LoginMode.Facebook);
+                _eventAggregator.UserRegistered.OnNext(LoginMode.Social);
             }
 
             _eventAggregator.UserLoggedIn.OnNext(gameSession);

@@ -114,7 +114,7 @@ namespace BRITEVEX.Shared.Login
                             if (response.ErrorCode == 1)
                             {
                                 _appSettings.IsJustMerged.Value = true;
-                                _eventAggregator.UserRegistered.OnNext(LoginMode.Facebook);
+                                _eventAggregator.UserRegistered.OnNext(LoginMode.FacebookCode);
                             }
 
                             Log.Info("Associating SA with SN {0}", socialNetworkUser.Id);

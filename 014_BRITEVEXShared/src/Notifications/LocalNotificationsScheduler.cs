@@ -158,7 +158,7 @@ namespace BRITEVEX.Shared.Notifications
         static string CreateHeyUserMessage(LoginMode loginMode, string firstName)
         {
             // Only social logins include the first name, e.g. "Hey Sam!"; others get "Hey!".
-            return string.Format("Hey{0}!", loginMode == LoginMode.Facebook ? (" " + firstName) : string.Empty);
+            return string.Format("Hey{0}!", loginMode == LoginMode.Social ? (" " + firstName) : string.Empty);
         }
 
         ScheduledNotification CreateNotification(string message, DateTime time, LocalMessageTypes messageType)

@@ -117,7 +117,7 @@ namespace BRITEVEX.Shared.RegistrationReminders
                 var loginMode = _gameSession.LoginMode;
                 // Only anonymous sessions that are not yet associated, with the reminders feature
                 // turned on, are eligible.
-                return loginMode == LoginMode.Standalone &&
+                return loginMode == LoginMode.Anonymous &&
                     !_registrationReminderSettings.IsAssociated &&
                     _gameSession.IsFeatureEnabled(GameFeature.Reminders);
             }

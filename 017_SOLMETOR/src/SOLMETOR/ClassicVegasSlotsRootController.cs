@@ -1164,7 +1164,7 @@ namespace SOLMETOR
                 // The new auth scope is built and the login controller created first. Only then
                 // are the old controllers removed and the old scope disposed, so that nothing
                 // keeps using a disposed scope.
-                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
+                ILifetimeScope scope = StartNewScope(GameScope.Auth);
                 ILifetimeScope prevScope = _authScope;
 
                 LoginController controller = await _controllerContext.CreateEx<LoginController>(scope)
@@ -1195,14 +1195,14 @@ namespace SOLMETOR
             {
                 // Only a previous social login triggers a server logout. The last login type is
                 // switched to Guest before that logout.
-                var wasLogined = ((LoginMode)_appSettings.LastLoginType == LoginMode.Facebook);
+                var wasLogined = ((LoginMode)_appSettings.LastLoginType == LoginMode.FBLogin);
 
-                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
+                ILifetimeScope scope = StartNewScope(GameScope.Auth);
                 ILifetimeScope prevScope = _authScope;
 
                 if (wasLogined)
                 {
-                    _appSettings.LastLoginType.Value = LoginMode.Standalone;
+                    _appSettings.LastLoginType.Value = LoginMode.Guest;
                     await Logout();
                 }
 
@@ -1258,7 +1258,7 @@ namespace SOLMETOR
 
             using (IDisposable overlay = _loadingOverlayFactory.Show(ViewContext))
             {
-                ILifetimeScope scope = StartNewScope(GameScope.Authenticated);
+                ILifetimeScope scope = StartNewScope(GameScope.Auth);
                 ILifetimeScope prevScope = _authScope;
 
                 var controller = await _controllerContext.CreateEx<SOLMETOR.Areas.MachineScreen.Login.SettingsLoginController>(scope)

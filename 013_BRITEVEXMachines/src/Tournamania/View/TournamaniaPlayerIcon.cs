@@ -184,7 +184,7 @@ namespace BRITEVEX.Machines.Tournamania.View
                 {
                     // An anonymous login counts as not connected for the local player even when
                     // the data says otherwise.
-                    if (_gameSession.LoginMode == Communicator.Core.LoginMode.Standalone || player.IsStandalone)
+                    if (_gameSession.LoginMode == Communicator.Core.LoginMode.Anonymous || player.IsStandalone)
                     {
                         NameplateBig_NotConnected();
                         _nameTxt.Text = "Me";

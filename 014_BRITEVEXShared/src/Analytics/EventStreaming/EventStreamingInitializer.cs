@@ -200,7 +200,7 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming
         /// </summary>
         string SnTypeId(GameSession gameSession)
         {
-            if (gameSession.LoginMode == Communicator.Core.LoginMode.Facebook)
+            if (gameSession.LoginMode == Communicator.Core.LoginMode.Fb)
             {
                 return FacebookSnTypeId;
             }

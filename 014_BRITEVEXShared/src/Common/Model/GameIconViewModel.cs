@@ -100,7 +100,7 @@ namespace BRITEVEX.Shared.Common.Model
             string fbUnlockDesc;
             _facebookUnlockGames.TryGetValue(dto.generic_game_type_id, out fbUnlockDesc);
             
-            return GameModel.Create(dto, _deviceInfo.ApplicationVersion, _pririTix.IsSupported(dto.generic_game_type_id), _gameSession, _loyaltyService.SocialStatus, _uriResolver, _facebookUnlockGames.ContainsKey(dto.generic_game_type_id) && _gameSession.LoginMode == Communicator.Core.LoginMode.Facebook, fbUnlockDesc);
+            return GameModel.Create(dto, _deviceInfo.ApplicationVersion, _pririTix.IsSupported(dto.generic_game_type_id), _gameSession, _loyaltyService.SocialStatus, _uriResolver, _facebookUnlockGames.ContainsKey(dto.generic_game_type_id) && _gameSession.LoginMode == Communicator.Core.LoginMode.LoginMode_FB, fbUnlockDesc);
         }
 
 

@@ -241,7 +241,7 @@ namespace BRITEVEX.Shared.Common.Model
                 var snProfile = SocialNetworkProfile;
                 // Under social login the fixed default name is always used; otherwise the profile
                 // first name is used when present.
-                return LoginMode != LoginMode.Facebook && snProfile?.FirstName != null ? snProfile.FirstName : DefaultPlayerName;
+                return LoginMode != LoginMode.LoginMode_FB && snProfile?.FirstName != null ? snProfile.FirstName : DefaultPlayerName;
             }
         }
 

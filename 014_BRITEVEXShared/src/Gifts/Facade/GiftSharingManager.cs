@@ -84,7 +84,7 @@ namespace BRITEVEX.Shared.Gifts.Facade
 	    {
 	        // Sharing requires a social login. Calling this in any other mode throws before
 	        // anything is logged.
-	        if (_gameSession.LoginMode != LoginMode.Facebook)
+	        if (_gameSession.LoginMode != LoginMode.Social)
 	        {
 	            throw new InvalidOperationException("Sharing works only in social mode");
 	        }

@@ -245,7 +245,7 @@ namespace SOLMETOR.Arena
         /// </summary>
         private async Task<bool> CheckIfConnected()
         {
-            if (_gameSession.LoginMode != LoginMode.Standalone)
+            if (_gameSession.LoginMode != LoginMode.Anonymous)
                 return true;
 
             var registrationResult =

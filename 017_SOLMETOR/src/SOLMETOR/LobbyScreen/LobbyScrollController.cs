@@ -225,40 +225,40 @@ namespace SOLMETOR.LobbyScreen
 		{
 			switch (data.message_act_id)
 			{
-				case UserMessage.MessageAction.VdsOpenPp:
+				case UserMessage.MessageAction.PaymentPage:
 					DispatchBubblingEvent(new OpenPaymentPageEvent(TransactionSourceType.LobbyBanner));
 					break;
 
-				case UserMessage.MessageAction.VdsOpenCollectGifts:
+				case UserMessage.MessageAction.CollectRegularGiftsPage:
 					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Collect));
 					break;
 
-				case UserMessage.MessageAction.VdsOpenSendGifts:
+				case UserMessage.MessageAction.CollectSocialGiftsPage:
 					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Social));
 					break;
 
-				case UserMessage.MessageAction.VdsOpenPiggyBank:
+				case UserMessage.MessageAction.PiggyPage:
 					DispatchBubblingEvent(new OpenPiggyEvent());
 					break;
-				case UserMessage.MessageAction.VdsOpenInvite:
+				case UserMessage.MessageAction.FriendPage:
 					DispatchBubblingEvent(new OpenInviteEvent());
 					break;
-				case UserMessage.MessageAction.VdsOpenTrsWidget:
+				case UserMessage.MessageAction.BridePage:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
 					break;
-				case UserMessage.MessageAction.VdsOpenTrsBenefit:
+				case UserMessage.MessageAction.BenefitsPage:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
 					break;
-				case UserMessage.MessageAction.VdsOpenTrsFaq:
+				case UserMessage.MessageAction.Kickstarter:
 					DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
 				    break;
-				case UserMessage.MessageAction.VdsOpenInApp:
+				case UserMessage.MessageAction.InApp:
 					DispatchBubblingEvent(new OpenInAppEvent(data.act_data));
 					break;
-				case UserMessage.MessageAction.VdsOpenActiveOffer:
+				case UserMessage.MessageAction.ActiveOfferPage:
 					DispatchBubblingEvent(new OpenActiveOfferEvent());
 					break;
-				case UserMessage.MessageAction.VdsMoveToMachine:
+				case UserMessage.MessageAction.OpenMachine:
 					int machineId;
 					// An act_data value that is not an integer is ignored silently.
 					if (int.TryParse(data.act_data, out machineId))
@@ -266,25 +266,25 @@ namespace SOLMETOR.LobbyScreen
 						NavigateToMachineByGameId(machineId, true);
 					}
 					break;
-				case UserMessage.MessageAction.VdsMoveToCasino:
+				case UserMessage.MessageAction.OpenRoom:
 					int roomId;
 					if (int.TryParse(data.act_data, out roomId))
 					{
 						NavigateToMachineByRoomId(roomId, true);
 					}
 					break;
-				case UserMessage.MessageAction.VdsOpenMachine:
+				case UserMessage.MessageAction.Popup:
 					await _authAliveController.CreateAndAddController<OpenMachineMessageController, int>(
 							_controllerFactory, _overlayFactory,
 						controller => controller.Message = data);
 					break;
-				case UserMessage.MessageAction.OpenLink:
+				case UserMessage.MessageAction.OpenUrl:
 					_browser.BrowseUri(data.act_data);
 					break;
-				case UserMessage.MessageAction.CollectCoupon:
+				case UserMessage.MessageAction.MailGift:
 					await _collectCouponMessageCommand.Execute(data, this, StopToken);
 					break;
-				case UserMessage.MessageAction.VdsBuyNextTier:
+				case UserMessage.MessageAction.PostRoyalClubBuyNextTierPopup:
 					DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
 					break;
 			}

@@ -281,7 +281,7 @@ namespace SOLMETOR.LobbyScreen
             BannerClicked?.Invoke(data);
             // A select-lobby action leaves the selector open. Any other banner action closes it
             // after BannerClicked has been raised.
-            if (data.message_act_id != UserMessage.MessageAction.VdsMoveToCasino)
+            if (data.message_act_id != UserMessage.MessageAction.ACTION_SELECT_LOBBY)
             {
                 HideRoomSelector();
             }

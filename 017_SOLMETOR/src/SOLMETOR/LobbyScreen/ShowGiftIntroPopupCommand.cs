@@ -44,7 +44,7 @@ namespace SOLMETOR.LobbyScreen
                 return;
 
             var userInfo = _gameSession.SocialNetworkProfile;
-            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Standalone;
+            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Guest;
             // Guests have no social id or name, so the avatar lookup gets null and the name shown
             // is "Player".
             string id = isGuest ? null : userInfo.Id;

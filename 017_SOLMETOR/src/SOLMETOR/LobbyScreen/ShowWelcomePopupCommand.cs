@@ -56,7 +56,7 @@ namespace SOLMETOR.LobbyScreen
                 return;
 
             var userInfo = _gameSession.SocialNetworkProfile;
-            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Standalone;
+            var isGuest = _gameSession.LoginMode == Communicator.Core.LoginMode.Guest;
             string id = isGuest ? null : userInfo.Id;
             string userName = isGuest ? "Player" : userInfo.FirstName;
             double welcomeBonus = _gameSession.WelcomeBonus;

@@ -63,7 +63,7 @@ namespace SOLMETOR.Modules
 
             // Resolving this outside a lifetime scope tagged LobbyScreen throws, because no
             // matching scope exists.
-            builder.RegisterType<VDS.Areas.LobbyScreen.HourlyBonusWidgetController>().InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.Authenticated);
+            builder.RegisterType<VDS.Areas.LobbyScreen.HourlyBonusWidgetController>().InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.LobbyScreen);
 
 
             builder.RegisterType<SOLMETOR.Areas.MachineScreen.LevelUp.AquirePermissionController>().ExternallyOwned();
@@ -78,7 +78,7 @@ namespace SOLMETOR.Modules
             // Like the hourly bonus widget, it lives once per lobby screen scope and cannot be
             // resolved from other scopes.
             builder.RegisterType<SOLMETOR.Arena.AuthAliveController>()
-                .InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.Authenticated);
+                .InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.LobbyScreen);
         }
     }
 

@@ -56,7 +56,7 @@ namespace SOLMETOR.Modules
             // scope fails.
             builder.RegisterType<SOLMETOR.Areas.Contests.ContestsPanelView>()
                 .As<ITournamaniaPanelView>()
-                .InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.Authenticated);
+                .InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.LobbyScreen);
 
             builder.RegisterType<SOLMETOR.Areas.Contests.ContestsPopups>()
                 .As<BRITEVEX.Machines.Tournamania.Controllers.ITournamaniaPopups>();
@@ -71,9 +71,9 @@ namespace SOLMETOR.Modules
 
             // The open generic gives each closed BannersRepository type its own instance per lobby
             // scope, for example one for LobbyBanner and one for CasinoBanner.
-            builder.RegisterGeneric(typeof(BannersRepository<>)).InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.Authenticated);
+            builder.RegisterGeneric(typeof(BannersRepository<>)).InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.LobbyScreen);
 
-            builder.RegisterType<RoomSettingsRepository>().InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.Authenticated);
+            builder.RegisterType<RoomSettingsRepository>().InstancePerMatchingLifetimeScope(BRITEVEX.Shared.GameScope.LobbyScreen);
         }
     }
 

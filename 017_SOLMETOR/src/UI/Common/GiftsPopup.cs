@@ -264,7 +264,7 @@ namespace UI.Common
             {
                 _lucy.Collected = null;
                 _lucy = null;
-                var showCollectTab = _gameSession.LoginMode == LoginMode.Facebook;
+                var showCollectTab = _gameSession.LoginMode == LoginMode.Login;
 
                 if (showCollectTab)
                 {
@@ -331,10 +331,10 @@ namespace UI.Common
             SetGiftsNumber(_giftsToCollectCount);
             // Players who are not logged in still go through CreateSendGiftsScroll, which switches
             // them to the connect page and returns early.
-            if (_view.GameSession.LoginMode == LoginMode.Standalone || HasFriendsPermission)
+            if (_view.GameSession.LoginMode == LoginMode.NotLogin || HasFriendsPermission)
             {
                 await CreateSendGiftsScroll();
-                if (_view.GameSession.LoginMode == LoginMode.Standalone)
+                if (_view.GameSession.LoginMode == LoginMode.NotLogin)
                 {
                     _view.Pages_TRSMode_NoTrs();
                 }
@@ -523,7 +523,7 @@ namespace UI.Common
 
             // Without a social login there are no friends to show, so the connect page is shown
             // and no scroll is built.
-            if (LoginMode != LoginMode.Facebook)
+            if (LoginMode != LoginMode.Login)
             {
                 _view.Pages_ConnectToFacebook();
                 return;

@@ -63,7 +63,7 @@ namespace UI.Common
         {
             try
             {
-                if (_gameSession.LoginMode != LoginMode.Facebook)
+                if (_gameSession.LoginMode != LoginMode.FacebookLogin)
                 {
                     // The reminder controller needs both the popup and the sharing; the sharing is
                     // used to check for duplicate reminders.

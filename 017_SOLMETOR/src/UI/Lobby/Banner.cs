@@ -217,7 +217,7 @@ namespace UI.Lobby
 
                     bannerContainer.AddChild(webUrl);
 
-                    if (poster.message_act_id == UserMessage.MessageAction.VdsOpenMachine)
+                    if (poster.message_act_id == UserMessage.MessageAction.ENTER_GAME)
                     {
                         int gameId;
                         if (int.TryParse(poster.act_data, out gameId))
@@ -254,7 +254,7 @@ namespace UI.Lobby
                             _posters.AddLast(new PosterModel(sceneObject, poster, PosterType.FeaturedGame, index++));
                         }
                     }
-                    else if (poster.message_act_id == UserMessage.MessageAction.VdsMoveToMachine)
+                    else if (poster.message_act_id == UserMessage.MessageAction.FEATURED_GAME)
                     {
                         GameModel game = null;
 

@@ -219,7 +219,7 @@ namespace SOLMETOR.Areas.Bonus
                     // Outside social login there is no publish permission to check, so the sharing
                     // event is sent straight away. A social user without publish permission gets
                     // the share-gift flow instead.
-                    var canBeSharedToFB = _gameSession.LoginMode != LoginMode.Facebook 
+                    var canBeSharedToFB = _gameSession.LoginMode != LoginMode.Social 
                         || await _socialNetwork.HasPermission(SocialNetworkPermission.Publish);
                     if (!canBeSharedToFB)
                     {
@@ -249,7 +249,7 @@ namespace SOLMETOR.Areas.Bonus
                     return;
                 }
 
-                var hasPermission = _gameSession.LoginMode != LoginMode.Facebook || 
+                var hasPermission = _gameSession.LoginMode != LoginMode.Social || 
                     await _socialNetwork.HasPermission(SocialNetworkPermission.Friends);
                 if (!hasPermission)
                 {
@@ -527,7 +527,7 @@ namespace SOLMETOR.Areas.Bonus
             }
 
             // Connect login takes priority over the loyalty panel.
-            if (_gameSession.LoginMode == LoginMode.Facebook)
+            if (_gameSession.LoginMode == LoginMode.Connect)
             {
                 _ui.Mode_InfoPanel_Mode_ConnectBonus();
             }
@@ -582,7 +582,7 @@ namespace SOLMETOR.Areas.Bonus
         {
             // Non-social users get a logout button. Social users get a permission button only when
             // the friends permission is missing; otherwise the special button is left as it is.
-            if (_gameSession.LoginMode != LoginMode.Facebook)
+            if (_gameSession.LoginMode != LoginMode.Social)
             {
                 _ui.Mode_SpecialBtn_Up2();
                 _ui.SpecialCommand = () =>
@@ -590,7 +590,7 @@ namespace SOLMETOR.Areas.Bonus
                     DispatchBubblingEvent(new SocialEvents.Logout());
                 };
             }
-            else if (_gameSession.LoginMode == LoginMode.Facebook &&
+            else if (_gameSession.LoginMode == LoginMode.Social &&
                      !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
             {
                 _ui.Mode_SpecialBtn_Up();

@@ -479,7 +479,7 @@ namespace SOLMETOR.Areas.Bonus
                 var result = await ReinitCancellation();
                 if (!result) return;
 
-                if(_gameSession.LoginMode == LoginMode.Standalone)
+                if(_gameSession.LoginMode == LoginMode.Guest)
                     _ui.InfoPanelMode.PostTrsEvent(new ParamEvent<string>("connect_bonus"));
                 else
                     _ui.InfoPanelMode.PostTrsEvent(new ParamEvent<string>("firends_bonus"));
@@ -623,12 +623,12 @@ namespace SOLMETOR.Areas.Bonus
             // Users who are not logged in through the external social network get a button that
             // logs them out. Social users who lack the friends permission get a button that asks
             // for it. Social users who already have it get no special button.
-            if (_gameSession.LoginMode != LoginMode.Facebook)
+            if (_gameSession.LoginMode != LoginMode.ExternalSocial)
             {
                 bonus.Mode_SpecialBtn_Up2();
                 bonus.SpecialCommand = () => DispatchBubblingEvent(new Logout());
             }
-            else if (_gameSession.LoginMode == LoginMode.Facebook && !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
+            else if (_gameSession.LoginMode == LoginMode.ExternalSocial && !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
             {
                 bonus.Mode_SpecialBtn_Up();
                 bonus.SpecialCommand = async () =>

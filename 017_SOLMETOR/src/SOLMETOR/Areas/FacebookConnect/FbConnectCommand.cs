@@ -59,7 +59,7 @@ namespace SOLMETOR.Areas.FacebookConnect
             // and stop with its StopToken.
             _controller = controller;
 
-            if (_gameSession.LoginMode == LoginMode.Facebook)
+            if (_gameSession.LoginMode == LoginMode.Network)
             {
                 switch (type)
                 {

@@ -314,22 +314,22 @@ namespace SOLMETOR.Areas.LobbyScreen
             switch (msg.message_act_id)
             {
 
-                case UserMessage.MessageAction.VdsOpenPp:
+                case UserMessage.MessageAction.OPEN_BUY_GC_PAGE:
                 {
                     await _inAppUserAction.OpenBuyCoins(this, TransactionSourceType.InApp, StopToken);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenCollectGifts:
+                case UserMessage.MessageAction.OPEN_COLLECT_ALL_GIFTS_PAGE:
                 {
                     await _openGiftPageCommand.Execute(this, GiftPageType.SuperassGift);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenSendGifts:
+                case UserMessage.MessageAction.OPEN_ALL_GIFTS_PAGE:
                 {
                     await _openGiftPageCommand.Execute(this, GiftPageType.Send);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenPiggyBank:
+                case UserMessage.MessageAction.OPEN_GIFTS_PAGE_COLLECT_ALL:
                 {
                     // Waits 100 ms before opening the piggy bank purchase. If the controller is
                     // stopped during the wait, the cancellation is swallowed, and the purchase
@@ -346,34 +346,34 @@ namespace SOLMETOR.Areas.LobbyScreen
                     await _piggyTopPanelController.ProcessBuyPiggyBank(false, TransactionSourceType.InApp);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenInvite:
+                case UserMessage.MessageAction.OPEN_INVITE:
                 {
                     await _openInvitePageCommand.Execute(this);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenTrsWidget:
+                case UserMessage.MessageAction.OPEN_SUPERASS_WIDGET:
                 {
                     // An empty string opens the widget at its default section. The other cases
                     // pass a named section instead.
                     DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenTrsBenefit:
+                case UserMessage.MessageAction.OPEN_SUPERASS_INFO:
                 {
                     DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenTrsFaq:
+                case UserMessage.MessageAction.OPEN_KICKSTARTER_INFO:
                 {
                     DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenActiveOffer:
+                case UserMessage.MessageAction.OPEN_ACTIVE_OFFER:
                 {
                     DispatchBubblingEvent(new OpenActiveOfferEvent());
                     break;
                 }
-                case UserMessage.MessageAction.VdsMoveToMachine:
+                case UserMessage.MessageAction.OPEN_GAME_BY_ID:
                 {
 
                     int gameId;
@@ -385,7 +385,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.VdsMoveToCasino:
+                case UserMessage.MessageAction.OPEN_ROOM_BY_ID:
                 {
 
                     int roomId;
@@ -401,12 +401,12 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.OpenLink:
+                case UserMessage.MessageAction.OPEN_BROWSER_WITH_URL:
                 {
                     _browser.BrowseUri(msg.act_data);
                     break;
                 }
-                case UserMessage.MessageAction.VdsOpenMachine:
+                case UserMessage.MessageAction.OPEN_MACHINE:
                 {
                     var openMachineResult = await
                         _authAliveController.CreateAndAddController<OpenMachineMessageController, int>(
@@ -426,12 +426,12 @@ namespace SOLMETOR.Areas.LobbyScreen
                     break;
                 }
 
-                case UserMessage.MessageAction.FacebookConnect:
+                case UserMessage.MessageAction.OPEN_MY_SLOT_FRIENDS:
                 {
                     Complete(new InAppResult() {Type = InAppResultType.FbInvite});
                     break;
                 }
-                case UserMessage.MessageAction.CollectCoupon:
+                case UserMessage.MessageAction.COLLECT_COUPON:
                 {
                     var collectСouponResult = await _collectCouponMessageCommand.Execute(msg, this, StopToken);
                     // Only a successful coupon collection ends the controller with the free spin
@@ -447,7 +447,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                     }
                     break;
                 }
-                case UserMessage.MessageAction.VdsBuyNextTier:
+                case UserMessage.MessageAction.OPEN_SHOP_KS_OPTIMUM_LEVEL:
                 {
                     DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
                     break;

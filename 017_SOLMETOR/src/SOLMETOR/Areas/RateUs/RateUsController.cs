@@ -413,7 +413,7 @@ namespace SOLMETOR.Areas.RateUs
 		/// </summary>
 		private string CreateSupportUrl(string baseUrl)
 		{
-			var sn = _gameSession.LoginMode == LoginMode.Facebook;
+			var sn = _gameSession.LoginMode == LoginMode.SocialNetwork;
 			SocialNetworkUserInfo profile = _gameSession.SocialNetworkProfile;
 
 			var builder = new UriQueryBuilder(baseUrl);

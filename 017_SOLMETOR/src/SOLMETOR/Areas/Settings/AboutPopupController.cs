@@ -181,7 +181,7 @@ namespace SOLMETOR.Areas.Settings
         /// </summary>
         string CreateSupportUrl(string baseUrl)
         {
-            var isSn = _gameSession.LoginMode == LoginMode.Facebook;
+            var isSn = _gameSession.LoginMode == LoginMode.FB;
             var sn = _gameSession.SocialNetworkProfile;
 
             var bob = new UriQueryBuilder(baseUrl);

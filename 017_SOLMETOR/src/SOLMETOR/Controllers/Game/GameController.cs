@@ -425,43 +425,43 @@ namespace SOLMETOR.Controllers.Game
     {
       switch (data.message_act_id)
       {
-        case UserMessage.MessageAction.VdsOpenPp:
+        case UserMessage.MessageAction.OPEN_BUY_PAGE:
           this._topPanelController?.OpenPaymentPage(TransactionSourceType.InApp);
           break;
-        case UserMessage.MessageAction.VdsOpenCollectGifts:
+        case UserMessage.MessageAction.ACCEPT_GIFT:
           this.OpenGiftsPage(GiftPageType.Collect);
           break;
-        case UserMessage.MessageAction.VdsOpenSendGifts:
+        case UserMessage.MessageAction.ACCEPT_FRIEND_REQUEST:
           this.OpenGiftsPage(GiftPageType.Send);
           break;
-        case UserMessage.MessageAction.VdsOpenPiggyBank:
+        case UserMessage.MessageAction.OPEN_PIGGY:
           this.DispatchBubblingEvent(new OpenPiggyEvent());
           break;
-        case UserMessage.MessageAction.VdsOpenInvite:
+        case UserMessage.MessageAction.INVITE_FRIENDS:
           this.OpenInviteFriendsPopup();
           break;
-        case UserMessage.MessageAction.VdsOpenTrsWidget:
+        case UserMessage.MessageAction.OPEN_BENEFITS:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent(""));
           break;
-        case UserMessage.MessageAction.VdsOpenTrsBenefit:
+        case UserMessage.MessageAction.BUY_BENEFITS:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent("benefits"));
           break;
-        case UserMessage.MessageAction.VdsOpenTrsFaq:
+        case UserMessage.MessageAction.SHOW_KICKSTARTER_POPUP:
           this.DispatchBubblingEvent(new OpenTrsWidgetEvent("faq_kickstarter_bonus"));
           break;
-        case UserMessage.MessageAction.OpenLink:
+        case UserMessage.MessageAction.URL:
           this._browser.BrowseUri(data.act_data);
           break;
-        case UserMessage.MessageAction.VdsOpenInApp:
+        case UserMessage.MessageAction.InAppMessage:
           int index;
           // A non-numeric act_data is ignored.
           if (int.TryParse(data.act_data, out index))
             this.ShowInApp(index);
           break;
-        case UserMessage.MessageAction.VdsOpenActiveOffer:
+        case UserMessage.MessageAction.OpenActiveOfferPopup:
           this.DispatchBubblingEvent(new OpenActiveOfferEvent());
           break;
-        case UserMessage.MessageAction.VdsMoveToCasino:
+        case UserMessage.MessageAction.OpenManualEntryPopup:
           // The banner data is parsed as a room id. The first game in that room is scrolled to,
           // and an empty room is ignored.
           int gameId;
@@ -474,7 +474,7 @@ namespace SOLMETOR.Controllers.Game
             }
           }
           break;
-        case UserMessage.MessageAction.VdsMoveToMachine:
+        case UserMessage.MessageAction.OpenGameById:
           int roomId;
           if (int.TryParse(data.act_data, out roomId))
           {
@@ -483,16 +483,16 @@ namespace SOLMETOR.Controllers.Game
             this.Complete(new ScrollToGameResult(this, game));
           }
           break;
-        case UserMessage.MessageAction.VdsOpenMachine:
+        case UserMessage.MessageAction.OpenTheGame:
           await this._authAliveController.CreateAndAddController<OpenMachineMessageController, int>(this._controllerContext, this._loadingOverlayFactory, c =>
           {
             c.Message = data;
           });
           break;
-        case UserMessage.MessageAction.CollectCoupon:
+        case UserMessage.MessageAction.COLLECT_COUPON:
           await this._collectCouponMessageCommand.Execute(data, this, this.StopToken);
           break;
-        case UserMessage.MessageAction.VdsBuyNextTier:
+        case UserMessage.MessageAction.ShowBuyNextTierPopup:
           DispatchBubblingEvent(new ShowBuyNextTierPopupEvent());
           break;
       }
@@ -517,7 +517,7 @@ namespace SOLMETOR.Controllers.Game
 
     private async void OpenInviteFriendsPopup()
     {
-      if (this._gameSession.LoginMode == LoginMode.Facebook && await this._socialNetwork.HasPermission(SocialNetworkPermission.InvitableFriends))
+      if (this._gameSession.LoginMode == LoginMode.FbPermanent && await this._socialNetwork.HasPermission(SocialNetworkPermission.InvitableFriends))
       {
         await this.CreateAndAddController<InviteFriendsController, string[]>(this._controllerContext, this._loadingOverlayFactory, c =>
         {
@@ -912,7 +912,7 @@ namespace SOLMETOR.Controllers.Game
       }
 
       await controller.CreateAndAddController<ShareGiftController, Unit>(factory, null,
-        c => c.Sharing = gift.Sharing, showLoadingOverlay: this._gameSession.LoginMode != LoginMode.Facebook);
+        c => c.Sharing = gift.Sharing, showLoadingOverlay: this._gameSession.LoginMode != LoginMode.FbPermanent);
     }
 
     private void HandleFreeSpinsEvents(FreeSpinsEvent e) { }

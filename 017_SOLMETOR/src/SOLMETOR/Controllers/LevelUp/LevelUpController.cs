@@ -228,7 +228,7 @@ namespace SOLMETOR.Controllers.LevelUp
     private async Task RequestFriendPermission()
     {
       // Friend-list permission applies only to Facebook logins; other modes never ask.
-      var isWebVersion = _gameSession.LoginMode == LoginMode.Facebook;
+      var isWebVersion = _gameSession.LoginMode == LoginMode.FACEBOOK;
 
       var needPermission = isWebVersion && !(await _socialNetwork.HasPermission(SocialNetworkPermission.FriendList));
 
@@ -295,7 +295,7 @@ namespace SOLMETOR.Controllers.LevelUp
       {
         _socialIntroPopup.ApplyTelraniaUserView(
           _loyaltyService.SocialStatus,
-          _gameSession.LoginMode == LoginMode.Facebook
+          _gameSession.LoginMode == LoginMode.FACEBOOK
             ? _gameSession.UserInfo.first_name
             : string.Empty);
       }

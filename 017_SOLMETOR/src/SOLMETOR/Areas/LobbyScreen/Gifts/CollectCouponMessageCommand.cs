@@ -91,7 +91,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
         /// </summary>
         private async Task<bool> CheckIfConnected(CancellationToken stopToken)
         {
-            if (_gameSession.LoginMode == LoginMode.Standalone)
+            if (_gameSession.LoginMode == LoginMode.Anonymous)
             {
                 var popupTask = _controller.Create(_overlayFactory, CreateFbConnectAlmostTherePopup);
                 var popupResult = await popupTask;

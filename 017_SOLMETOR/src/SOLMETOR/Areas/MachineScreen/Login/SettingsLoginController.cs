@@ -144,7 +144,7 @@ namespace SOLMETOR.Areas.MachineScreen.Login
 
             // Permission counters advance only for social-network logins; each permission is
             // checked in turn and counted independently.
-            if (session.LoginMode == LoginMode.Facebook)
+            if (session.LoginMode == LoginMode.SocialNetwork)
             {
                 if (await _socialNetwork.HasPermission(SocialNetworkPermission.PublicProfile))
                 {

@@ -67,7 +67,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockedFeaturedGame
                     // The share event is dispatched for everyone. Only non-guests complete with
                     // None here; GuestFB users fall through with the original ShowGameAndShare
                     // result.
-                    var isGuest = _gameSession.LoginMode == LoginMode.Standalone;
+                    var isGuest = _gameSession.LoginMode == LoginMode.GuestFB;
 
                     DispatchBubblingEvent(new BRITEVEX.Machines.Controllers.Events.GiftSharingEvent(new SOLMETORMachineUnlockSharing(UnlockedGame.Name, UnlockedGame.GameId, res)));
                     if (!isGuest)

@@ -217,7 +217,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
         protected override async void OnStart() {
             // Only token logins have a social profile to load friends for; other modes show the
             // standalone view and do not load data.
-            if (this._session.LoginMode == LoginMode.Facebook) {
+            if (this._session.LoginMode == LoginMode.Token) {
                 this.LoadDataAsync();
             }
             else {
