@@ -8,6 +8,6 @@ namespace BRITEVEX.Shared.LikeUs
         None = 0,
         ForEver,
         ForNewDate,
-        ButRateUs
+        ButRateUs = ForNewDate
     }
 }

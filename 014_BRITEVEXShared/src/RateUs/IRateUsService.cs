@@ -31,9 +31,9 @@ namespace BRITEVEX.Shared.RateUs
         ForEver,
         ForNewVersion,
         ForNewDate,
-        End,
-        End_ButRetryLater,
-        End_ButMayRetry
+        End = ForEver,
+        End_ButRetryLater = ForNewVersion,
+        End_ButMayRetry = ForNewDate
     }
 
     public interface IRateUsService

@@ -146,6 +146,9 @@ namespace BRITEVEX.Shared.RateUs
 
         public async Task<RateUsReason> BackToLobby()
         {
+            // The server keeps the coupon the popup gave until its collect interval ends.
+            if (_gameSession.UserInfo.RateUsStatus == RateUsStatusStatus.CollectIntervalNotExpired)
+                return RateUsReason.RateUsOpenedWithCoupon;
             var currentBalance = _gameSession.Balance;
             // Relative gain in percent, e.g. start 1000 and current 1600 gives 60, which passes
             // the default 50. A zero or negative start yields 0.
@@ -192,8 +195,11 @@ namespace BRITEVEX.Shared.RateUs
 
         RateUsReason CanShowRateUs(GameSession gameSession)
         {
+            // While waiting on the player's answer to the popup, the answer is reported: a close
+            // (End_ButMayRetry) as Ignored, stars (End, End_ButRetryLater) as UserDidChoice.
             if (IsWaiting)
-                return RateUsReason.None;
+                return !_isEnabled ? RateUsReason.None
+                    : _waitModeProperty == WaitMode.ForNewDate ? RateUsReason.Ignored : RateUsReason.UserDidChoice;
 
             if (gameSession.UserInfo.level < _minRateUsLevel)
                 return RateUsReason.None;

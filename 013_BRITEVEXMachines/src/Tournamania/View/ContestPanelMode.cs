@@ -11,11 +11,11 @@ namespace BRITEVEX.Machines.Tournamania.View
 		Maintenance,
 		ContestIsFull,
 		SaIsForbidden,
-		Running,
 		Announce,
-		Idle,
 		Finished,
-		Closed,
-		NoTierAvailable
+		Running = Normal,
+		Idle = NoContest,
+		Closed = SaIsForbidden,
+		NoTierAvailable = LevelIsNotEnough
 	}
 }
