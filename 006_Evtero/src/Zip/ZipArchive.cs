@@ -17,9 +17,12 @@ namespace Evtero.Zip
 			internal readonly Dictionary<string, ZipArchiveEntry> Entries;
 			internal long OffsetBeforZipfile;
 
-			public ZipInfo(ZipArchive<T> zipArchive, bool caseSensitive)
+			private readonly bool _throwIfCompressionMethodNotSupported;
+
+			public ZipInfo(ZipArchive<T> zipArchive, bool caseSensitive, bool throwIfCompressionMethodNotSupported)
 			{
 				_zipArchive = zipArchive;
+				_throwIfCompressionMethodNotSupported = throwIfCompressionMethodNotSupported;
 				Entries = new Dictionary<string, ZipArchiveEntry> (caseSensitive
 					? StringComparer.Ordinal
 					: StringComparer.OrdinalIgnoreCase);
@@ -66,6 +69,11 @@ namespace Evtero.Zip
 							throw new InvalidDataException ("Invalid central dir entry");
 						}
 						masterOffset += centralDirEntry.SizeOf;
+						if (_throwIfCompressionMethodNotSupported && centralDirEntry.CompressionMethod != CompressionMethod.Store
+						    && centralDirEntry.CompressionMethod != CompressionMethod.Deflate)
+						{
+							throw new InvalidDataException ("Unsupported compression method");
+						}
 
 						var cdr = new ZipArchiveEntry<T> (_zipArchive, centralDirEntry);
 						// Duplicate names throw, and with case-insensitive lookup names that
@@ -86,9 +94,8 @@ namespace Evtero.Zip
 		private readonly Lazy<ZipInfo> _zipInfo;
 
 		/// <summary>
-		/// Compression methods are not checked when the archive is opened, whatever
-		/// throwIfCompressionMethodNotSupported says; an entry with an unsupported method throws
-		/// when it is read.
+		/// With throwIfCompressionMethodNotSupported, an entry stored with a method other than Store or
+		/// Deflate fails the index; without it the index takes the entry and only reading it throws.
 		/// </summary>
 		public ZipArchive(Stream input, bool caseSensitive = true, bool leaveOpen = false, bool throwIfCompressionMethodNotSupported = true)
 		{
@@ -97,7 +104,7 @@ namespace Evtero.Zip
 			_zipStrategy = new T ();
 			// Lazy keeps construction cheap; a bad archive therefore throws on first use and not
 			// here.
-			_zipInfo = new Lazy<ZipInfo> (() => new ZipInfo (this, caseSensitive));
+			_zipInfo = new Lazy<ZipInfo> (() => new ZipInfo (this, caseSensitive, throwIfCompressionMethodNotSupported));
 		}
 
 		public bool ContainsEntry(string name)
