@@ -43,7 +43,7 @@ namespace Evtero.Utils {
             return result;
         }
 
-        public static int Clamp(int value, int min, int max) {
+        public static int Clamp(this int value, int min, int max) {
             return value < min ? min : (value > max ? max : value);
         }
 

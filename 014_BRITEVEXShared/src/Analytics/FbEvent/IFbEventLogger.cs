@@ -1,7 +1,7 @@
 namespace BRITEVEX.Shared.Analytics.FbEvent
 {
     /// <summary>
-    /// Purchase methods take the cost, a currency code and a content id.
+    /// Purchase methods take the cost, a currency code and a content id, empty when not given.
     /// </summary>
     public interface IFbEventLogger
     {
@@ -11,9 +11,9 @@ namespace BRITEVEX.Shared.Analytics.FbEvent
 
         void ClaimedItem(string giftAction);
 
-        void InitiatedCheckout(double cost, string currency, string contentId);
-        void PurchaseCancelled(double cost, string currency, string contentId);
-        void Purchase(double cost, string currency, string contentId);
+        void InitiatedCheckout(double cost, string currency, string contentId = "");
+        void PurchaseCancelled(double cost, string currency, string contentId = "");
+        void Purchase(double cost, string currency, string contentId = "");
 
         void UserActivity(string playingStatus);
     }

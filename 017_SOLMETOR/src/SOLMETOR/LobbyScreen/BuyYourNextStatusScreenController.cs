@@ -160,7 +160,7 @@ namespace SOLMETOR.LobbyScreen
 
             try
             {
-                _fbEventLogger.InitiatedCheckout(PaymentOption.cost, "USD", "");
+                _fbEventLogger.InitiatedCheckout(PaymentOption.cost, "USD");
 
                 // This is a factory, not a call. Buy decides if and when the transaction is
                 // created. No extra key/value parameters are sent.
@@ -190,38 +190,38 @@ namespace SOLMETOR.LobbyScreen
 
                     // Logs the cost reported by the transaction status response, while the failure
                     // branches log PaymentOption.cost.
-                    _fbEventLogger.Purchase(paymentFlowResult.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
+                    _fbEventLogger.Purchase(paymentFlowResult.Payment.Extra.TransactionStatusResponse.cost, "USD");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(paymentFlowResult.Payment, paymentFlowResult.Payment.Extra.TransactionStatusResponse));
 
                     await OnPurchaseCompleted();
                     break;
 
                 case PaymentFlowStatus.Failed:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
                     // Payment is passed through so the popup can be chosen from the purchase and
                     // verify state.
                     await OnPurchaseFailed(paymentFlowResult.Payment);
                     break;
 
                 case PaymentFlowStatus.RestrictedByServer:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
                 case PaymentFlowStatus.RestrictedByClient:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
                 // A failed transaction start shows the generic failed popup and credits nothing here.
                 case PaymentFlowStatus.CreateTransactionFailed:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
                 // No popup is shown on cancel, and this popup stays open.
                 case PaymentFlowStatus.Canceled:
-                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
+                    _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD");
                     break;
             }
         }

@@ -457,7 +457,7 @@ namespace SOLMETOR.LobbyScreen
             // Max bet kick is offered only when its feature flag and promotion are both on and
             // double XP is off, so the two never show together in the tooltip.
             var enableMaxBetKick = _gameSession.IsFeatureEnabled(GameFeature.MaxBetKick)
-                                   && _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
+                                   && _gameSession.Promotions.IsEnabled(GamePromotion.Kick) &&
                                    !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
 
             if (enableMaxBetKick)

@@ -809,13 +809,13 @@ namespace SOLMETOR.Controllers.Game
           this._appEventAggregator.UISound.OnNext("spin_click");
           // Clamp keeps the page index between 0 and statesCount, so extra clicks at either end
           // resend the same page event.
-          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = MathHelper.Clamp(cur + 1, 0, statesCount))));
+          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = (cur + 1).Clamp(0, statesCount))));
           this.UpdateButtons(prevPage, nextPage, cur, statesCount);
         };
         prevPage.Clicked += () =>
         {
           this._appEventAggregator.UISound.OnNext("spin_click");
-          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = MathHelper.Clamp(cur - 1, 0, statesCount))));
+          mode.StateMachine.SendEvent(new ParamEvent<string>(string.Format("p{0}", cur = (cur - 1).Clamp(0, statesCount))));
           this.UpdateButtons(prevPage, nextPage, cur, statesCount);
         };
         this.UpdateButtons(prevPage, nextPage, cur, statesCount);
