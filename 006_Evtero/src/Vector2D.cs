@@ -28,6 +28,13 @@ namespace Evtero
 			Y = y;
 		}
 
+		/// <summary>
+		/// A point on the X axis: Y is 0.
+		/// </summary>
+		public Vector2D (float x) : this (x, 0f)
+		{
+		}
+
 		public Vector2D (Vector2D v)
 		{
 			X = v.X;

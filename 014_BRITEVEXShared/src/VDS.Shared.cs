@@ -168,6 +168,23 @@ namespace BRITEVEX.Shared
         }
 
         /// <summary>
+        /// Adds the controller to parentController, not to the receiver: the same as
+        /// parentController.CreateAndAddController.
+        /// </summary>
+        public static Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerBase thisController, ControllerBase parentController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null) where T : ControllerWithResultBase<TResult>
+        {
+            return parentController.CreateAndAddController<T, TResult>(controllerContext, overlayFactory, prepareAction);
+        }
+
+        /// <summary>
+        /// The same as thisController.CreateAndAddController, called through the factory.
+        /// </summary>
+        public static Task<OperationResult<TResult>> CreateAndAddController<T, TResult>(this ControllerFactory factory, ControllerBase thisController, ControllerFactory controllerContext, IOverlayFactory overlayFactory, Action<T> prepareAction = null) where T : ControllerWithResultBase<TResult>
+        {
+            return thisController.CreateAndAddController<T, TResult>(controllerContext, overlayFactory, prepareAction);
+        }
+
+        /// <summary>
         /// lockContext chooses between ShowPopup, which waits for the context lock and disposes the
         /// popup, and showing directly on the context without a lock.
         /// </summary>

@@ -178,7 +178,7 @@ namespace ReelsEngine
             OnReelStarting(reelIndex);
         }
 
-        public virtual void ChangeVelocity(int reelIndex, Vector2D velocity, float time)
+        public virtual void ChangeVelocity(int reelIndex, Vector2D velocity, float time = 0)
         {
             commandSystem.ChangeVelocity(reelIndex, CalculateVelocityInFrames(velocity), time / FrameLength);
         }

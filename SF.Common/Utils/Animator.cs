@@ -28,26 +28,27 @@ namespace SF.Common.Utils
 
         public void LinearInterpolation(float duration, float from, float to, Action<float> onValueChange, Func<float, float, float, float> interpolationFunction = null, Action done = null)
         {
-            LinearInterpolationWithDone(duration, from, to, onValueChange, interpolationFunction, done);
+            Start(new InterpolateIntervalAction<float>().WithParameters(duration, from, to, interpolationFunction ?? ((a, b, amount) => a + (b - a) * amount), onValueChange), done);
         }
 
         /// <summary>
         /// Done runs when the value has reached its end, also when the animation is ended early.
+        /// timeFunction eases the share of the time gone by (0 to 1) into the share of the way done;
+        /// without it the value moves linearly.
         /// </summary>
-        public void LinearInterpolationWithDone(float duration, float from, float to, Action<float> onValueChange, Func<float, float, float, float> interpolationFunction = null, Action done = null)
+        public void LinearInterpolationWithDone(float duration, float from, float to, Action<float> onValueChange, Func<float, float> timeFunction = null, Action done = null)
         {
-            var action = new InterpolateIntervalAction<float>().WithParameters(duration, from, to, interpolationFunction ?? ((a, b, amount) => a + (b - a) * amount), onValueChange);
-            if (done != null)
-            {
-                action.Done += done;
-            }
-            _activator.Action = action;
-            _activator.Start();
+            var action = new InterpolateIntervalAction<float>().WithParameters(duration, from, to, (a, b, amount) => a + (b - a) * amount, onValueChange);
+            Start(timeFunction == null ? action : action.WithTimeFunction(timeFunction), done);
         }
 
         public void LinearInterpolation(float duration, double from, double to, Action<double> onValueChange, Func<double, double, float, double> interpolationFunction = null, Action done = null)
         {
-            var action = new InterpolateIntervalAction<double>().WithParameters(duration, from, to, interpolationFunction ?? ((a, b, amount) => a + (b - a) * amount), onValueChange);
+            Start(new InterpolateIntervalAction<double>().WithParameters(duration, from, to, interpolationFunction ?? ((a, b, amount) => a + (b - a) * amount), onValueChange), done);
+        }
+
+        private void Start(AbstractIntervalAction action, Action done)
+        {
             if (done != null)
             {
                 action.Done += done;
@@ -67,6 +68,17 @@ namespace SF.Common.Utils
         public void Dispose()
         {
             InterruptAction();
+        }
+    }
+
+    public static class AnimatorExtensions
+    {
+        /// <summary>
+        /// LinearInterpolation under the names some callers give its arguments.
+        /// </summary>
+        public static void LinearInterpolation(this Animator animator, float duration, double startValue, double endValue, Action<double> setValue, Func<double, double, float, double> interpolation = null, Action done = null)
+        {
+            animator.LinearInterpolation(duration, startValue, endValue, setValue, interpolation, done);
         }
     }
 

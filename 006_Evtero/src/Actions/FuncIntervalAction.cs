@@ -5,7 +5,7 @@ namespace Evtero.Actions
 {
 	/// <summary>
 	/// An interval action with zero duration that calls the delegate once per Begin. End before the
-	/// first Step still calls it when doActionOnEnd is true.
+	/// first Step still calls it when once is true.
 	/// </summary>
 	public class FuncIntervalAction : AbstractIntervalAction
 	{
@@ -13,12 +13,12 @@ namespace Evtero.Actions
 		readonly bool _doActionOnEnd;
 		bool _finished;
 
-		public FuncIntervalAction(Action action, bool doActionOnEnd = true)
+		public FuncIntervalAction(Action action, bool once = true)
 		{
 			_action = action;
 			// Zero duration lets sequence timing treat this action as instant.
 			DurationInMilliseconds = 0;
-			_doActionOnEnd = doActionOnEnd;
+			_doActionOnEnd = once;
 		}
 
 		protected override bool Update(float elapsedtime, float lastupdatetime)

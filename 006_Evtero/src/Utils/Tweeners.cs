@@ -124,6 +124,9 @@ namespace Evtero.Utils {
         }
 
         public static class Sine {
+            public static float EaseIn(float r) {
+                return EaseIn(r, 0, 1);
+            }
             public static float EaseIn(float r, float x0, float dx) {
                 // 1 - cos(r*pi/2), scaled: 0 at r = 0 and dx at r = 1.
                 return -dx * (float)Math.Cos(r * (Math.PI / 2)) + dx + x0;

@@ -202,7 +202,7 @@ namespace ReelsEngine.BaseGame
                 // The stop sound is tied to ReelDirectionChange rather than played when the stop
                 // order is sent. The handler is removed only by the cleanup step at the end of
                 // this sequence.
-                reelActions.Add(new FuncIntervalAction(() => { engine.ReelDirectionChange += playstop; }, doActionOnEnd: true));
+                reelActions.Add(new FuncIntervalAction(() => { engine.ReelDirectionChange += playstop; }, once: true));
                 for (int i = 0; i < viewReels.Count; i++)
                 {
                     // The loop variable is copied so each closure keeps its own reel index.
@@ -212,7 +212,7 @@ namespace ReelsEngine.BaseGame
                     // delay for ContinueDurationAnticipating.
                     int delayIndex = reelActions.Count;
                     reelActions.Add(Delay(spinConfig.SpinStopDelay));
-                    reelActions.Add(new FuncIntervalAction(() => { engine.Stop(closureReel, viewReels[closureReel]); }, doActionOnEnd: true));
+                    reelActions.Add(new FuncIntervalAction(() => { engine.Stop(closureReel, viewReels[closureReel]); }, once: true));
                     // Anything inserted here runs after this reel's stop order and before the next
                     // reel's delay.
                     int insertIndex = reelActions.Count;
@@ -251,7 +251,7 @@ namespace ReelsEngine.BaseGame
                                         {
                                             engine.ChangeVelocity(reelIndex, velocity, config.AcceleratedDuration);
                                         }
-                                    }, doActionOnEnd: false));
+                                    }, once: false));
 
                                     // This is inserted straight after this reel's stop order
                                     // rather than appended, so later steps added for this reel
@@ -268,7 +268,7 @@ namespace ReelsEngine.BaseGame
                                 // known to be present, so the index is never -1 here.
                                 int iconPosition = viewReels[i].FindIndex(x => x == iconIndex);
                                 reelActions.Add(new ParallelInterval(
-                                    new FuncIntervalAction(() => anticipatorActivators.Start(new ReelActivatorParameters(closureReel, iconPosition, iconIndex, closureAnticipator)), doActionOnEnd: true),
+                                    new FuncIntervalAction(() => anticipatorActivators.Start(new ReelActivatorParameters(closureReel, iconPosition, iconIndex, closureAnticipator)), once: true),
                                     ActionPlans.Sounds.Play(sounds.GetAnticipatorSound(closureReel, closureAnticipator))
                                     ));
                             }
@@ -309,7 +309,7 @@ namespace ReelsEngine.BaseGame
                                                 }
                                             }
 
-                                        }, doActionOnEnd: true));
+                                        }, once: true));
                                     }
                                     // From here on this anticipator is skipped, so it is never
                                     // cancelled twice.
@@ -332,7 +332,7 @@ namespace ReelsEngine.BaseGame
                         engine.ReelStoped -= stop;
                         engine.ReelDirectionChange -= playstop;
                     };
-                    engine.ReelStoped += stop; }, doActionOnEnd: true));
+                    engine.ReelStoped += stop; }, once: true));
                 return new Sequence(reelActions).AsInterval();
             }
         }
@@ -346,12 +346,12 @@ namespace ReelsEngine.BaseGame
             /// <returns>Готовые действия.</returns>
             public static AbstractIntervalAction Play(SoundPlayerSceneObject sound)
             {
-                // The sound may be null. In that case the action does nothing. An End before its first
-                // step does not play it.
+                // The sound may be null. In that case the action does nothing. This action is not
+                // marked once.
                 return new FuncIntervalAction(() =>  { 
                     if(sound!=null)
                         sound.Play(); 
-                }, doActionOnEnd: false);
+                }, once: false);
             }
             /// <summary>
             /// Иницилизирует цикличное воспроизведение звука.
@@ -374,7 +374,7 @@ namespace ReelsEngine.BaseGame
                         }
                         sound.Play();
                     }
-                }, doActionOnEnd: false);
+                }, once: false);
             }
 
             /// <summary>
@@ -399,7 +399,7 @@ namespace ReelsEngine.BaseGame
                     }
 
                     sound.Stop();
-                }, doActionOnEnd: true);
+                }, once: true);
             }
 
             /// <summary>
@@ -462,7 +462,7 @@ namespace ReelsEngine.BaseGame
                     }
 
                     sound.Stop();
-                }, doActionOnEnd: true);
+                }, once: true);
             }
 
             /// <summary>
@@ -487,7 +487,7 @@ namespace ReelsEngine.BaseGame
                     }
 
                     sound.Stop();
-                }, doActionOnEnd: true);
+                }, once: true);
             }
 
             /// <summary>

@@ -48,19 +48,19 @@ namespace Core.Http
           string uri,
           object request = null,
           RequestPlacement requestPlacement = RequestPlacement.WebForms,
-          CancellationToken token = new CancellationToken(),
+          CancellationToken cancellationToken = new CancellationToken(),
           Action<HttpClient> configureClient = null)
         {
-            return this.GetStringResponse(new HttpRequest(method, uri, request, requestPlacement), token, configureClient);
+            return this.GetStringResponse(new HttpRequest(method, uri, request, requestPlacement), cancellationToken, configureClient);
         }
 
         public Task<HttpResponse<string>> GetStringResponse(
           HttpRequest request,
           CancellationToken token = new CancellationToken(),
-          Action<HttpClient> configureClient = null)
+          Action<HttpClient> action = null)
         {
             // The cast picks the generic overload explicitly for the lambda.
-            return this.GetResponse<string>(request, (Func<HttpResponseMessage, Task<string>>)(r => r.Content.ReadAsStringAsync()), token, configureClient);
+            return this.GetResponse<string>(request, (Func<HttpResponseMessage, Task<string>>)(r => r.Content.ReadAsStringAsync()), token, action);
         }
 
         public Task<HttpResponse<byte[]>> GetByteArrayResponse(

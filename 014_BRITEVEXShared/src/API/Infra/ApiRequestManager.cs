@@ -147,7 +147,7 @@ namespace BRITEVEX.Shared.API.Infra
             var http = new HttpRequest(rpcAddress.HttpMethod, uri, request, rpcAddress.RequestPlacement);
             // The timeout is applied only when it was set through WithTimeout. GET calls also send
             // If-Modified-Since set to the current UTC time.
-            var response = await _httpService.GetStringResponse(http, configureClient: c =>
+            var response = await _httpService.GetStringResponse(http, action: c =>
             {
                 if (rpcAddress.UseTimeout)
                 {

@@ -724,7 +724,7 @@ namespace BRITEVEX.Shared.Gifts.Facade
         private async Task<PostToWallMessage> GetFeedMessage(CancellationToken cancellationToken, string ogUrl)
 		{
             var uri = ogUrl + "&feed=1";
-            var responseTask = _httpService.GetStringResponse(HttpMethod.Get, ogUrl + "&feed=1", token: cancellationToken)
+            var responseTask = _httpService.GetStringResponse(HttpMethod.Get, ogUrl + "&feed=1", cancellationToken: cancellationToken)
                 .ConfigureAwait(false);
 
             var response = await responseTask;

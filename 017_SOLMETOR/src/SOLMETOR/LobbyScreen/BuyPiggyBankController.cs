@@ -403,7 +403,7 @@ namespace SOLMETOR.LobbyScreen
                 // apply.
                 c.A = (byte)v;
                 _popup.TransformModel.Color = c;
-            }, (a, b, t) => Sine.EaseIn(t, a, b - a), () =>
+            }, t => Sine.EaseIn(t, 0, 1), () =>
             {
                 fadeAnimation.Dispose();
                 tcs.TrySetResult(Unit.Nothing);

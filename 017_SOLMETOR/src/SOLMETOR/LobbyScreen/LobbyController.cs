@@ -191,7 +191,7 @@ namespace SOLMETOR.LobbyScreen
         private static readonly IEnumerable<ColoredString> Description = new[]
         {
             new ColoredString("REMOVE {0}?"),
-            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Green)
+            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Lightgreen)
         };
 
         public const int DailyGiftCollected = 1;
@@ -1554,7 +1554,7 @@ namespace SOLMETOR.LobbyScreen
 
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X, 
                 _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), index),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)));
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)));
         }
 
         private async void CheckCristmasTheme(TriggerType enterType)
@@ -1608,7 +1608,7 @@ namespace SOLMETOR.LobbyScreen
         {
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), 0),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)));
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)));
         }
 
         public Task<bool> ShowTrsTutorial()
@@ -1793,7 +1793,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetMachinePosition(_lobbyScrollController.GetRoomIndex(roomId), 0),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
             }
             else
             {
@@ -1807,14 +1807,14 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoEnd(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
 
                 // The scroll runs in two steps: to the end of the room, then a pause under an
                 // invisible overlay, then a slower move back to the start of the room.
                 await LockedWait(200);
                 await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoBegin(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
             }
             else
             {
@@ -1835,12 +1835,12 @@ namespace SOLMETOR.LobbyScreen
 
             await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetCasinoEnd(roomSelectorController.TutorialRoomId),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
 
             await LockedWait(200);
             await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                 _lobbyScrollController.GetCasinoBegin(roomSelectorController.TutorialRoomId),
-                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
 
             roomSelectorController.RoomSelector.RoomSelected += OnRoomSelected;
         }
@@ -1946,7 +1946,7 @@ namespace SOLMETOR.LobbyScreen
                     // 400 / 10 / 0.5 = 80. A smaller multiplier makes the scroll slower.
                     var time = (float) Math.Abs((fromPosition - toPosition) / Speed) / timeMultiplyer;
                     _animator.LinearInterpolationWithDone(time, fromPosition, toPosition, action,
-                        (a, b, t) => Sine.EaseIn(t, a, b - a), () =>
+                        (float t) => Sine.EaseIn(t), () =>
                         {
                             if (withPostTween)
                             {
@@ -1958,7 +1958,7 @@ namespace SOLMETOR.LobbyScreen
                                 _finalTween.LinearInterpolationWithDone(time / 3, toPosition,
                                     toPosition + Math.Min((float) Speed, Math.Abs(fromPosition - toPosition) / 2) *
                                     Math.Sign(fromPosition - toPosition), action,
-                                    (a, b, t) => a + (b - a) * (float) (0 - Math.Sin(2 * Math.PI * t) * 1),
+                                    (float t) => (float) (0 - Math.Sin(2 * Math.PI * t) * 1),
                                     () => tcs.SetResult(true));
                             }
                             else
@@ -1981,7 +1981,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetMachinePosition(gameId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
             }
             else
             {
@@ -1995,12 +1995,12 @@ namespace SOLMETOR.LobbyScreen
             {
                 await AnimateScroll(MachineAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoEnd(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
 
                 await LockedWait(200);
                 await AnimateScroll(RoomAnimationTimeMultiplyer, _lobbyScrollController.GetCurrentPosition().X,
                     _lobbyScrollController.GetCasinoBegin(roomId),
-                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v, 0)), false);
+                    v => _lobbyScrollController.SetCurrentPosition(new Vector2D(v)), false);
             }
             else
             {

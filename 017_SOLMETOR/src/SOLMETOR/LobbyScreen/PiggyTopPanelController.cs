@@ -741,7 +741,7 @@ namespace SOLMETOR.LobbyScreen {
                         // A child context is created per purchase attempt and disposed even if the
                         // payment page throws.
                         innerViewContext = ViewContext.CreateChild(StopToken);
-                        await _openPaymentPageCommand.Execute(this, TransactionSourceType.PiggyBankXMoreDialog, StopToken, viewContext: innerViewContext);
+                        await _openPaymentPageCommand.Execute(this, TransactionSourceType.PiggyBankXMoreDialog, StopToken, innerViewContext: innerViewContext);
                     } finally {
 
                         if (innerViewContext != null) {

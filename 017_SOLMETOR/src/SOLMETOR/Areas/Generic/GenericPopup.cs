@@ -77,12 +77,12 @@ namespace SOLMETOR.Areas.Generic
         }
 
         public async Task<OperationResult<TResult>> Execute(IViewContext viewContext, 
-            CancellationToken cancellationToken, string title, IEnumerable<string> text, 
-            IEnumerable<GenericButtonResult<TResult>> buttonInfos,
-            bool isCloseButtonVisible = true, bool isDecoratorVisible = true, IShowingBehavior showingBehavior = null)
+            CancellationToken cancellationToken, string title, IEnumerable<string> description, 
+            IEnumerable<GenericButtonResult<TResult>> buttons,
+            bool showCloseButton = true, bool showBg = true, IShowingBehavior showingBehavior = null)
         {
             OperationResult<TResult> result = await Execute(viewContext, cancellationToken, title,
-                MakeColorText(text), buttonInfos, isCloseButtonVisible, isDecoratorVisible, showingBehavior);
+                MakeColorText(description), buttons, showCloseButton, showBg, showingBehavior);
             return result;
         }
 
@@ -97,14 +97,14 @@ namespace SOLMETOR.Areas.Generic
         public async Task<OperationResult<TResult>> Execute(IViewContext viewContext,
             CancellationToken cancellationToken, string title, IEnumerable<ColoredString> text, 
             IEnumerable<GenericButtonResult<TResult>> buttonInfos, 
-            bool isCloseButtonVisible = true, bool isDecoratorVisible = true, IShowingBehavior showingBehavior = null)
+            bool showCloseButton = true, bool showBg = true, IShowingBehavior showingBehavior = null)
         {
             if (!cancellationToken.IsCancellationRequested)
             {
                 var popupView = _uiFactory.CreateAndInitialize<Generic>();
                 var popup = new PopupContract<TResult>(popupView);
                 popupView.WithData(GenerateConstructionParemeterInfo(popup, title, text, 
-                    buttonInfos, isCloseButtonVisible, isDecoratorVisible));
+                    buttonInfos, showCloseButton, showBg));
                 OperationResult<TResult> result = await viewContext.Show(popup, cancellationToken, showingBehavior);
                 // The popup is disposed after Show completes, whichever way it closed.
                 popup.Dispose();

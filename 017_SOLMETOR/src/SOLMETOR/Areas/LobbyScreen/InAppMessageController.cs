@@ -409,8 +409,8 @@ namespace SOLMETOR.Areas.LobbyScreen
                 case UserMessage.MessageAction.VdsOpenMachine:
                 {
                     var openMachineResult = await
-                        _authAliveController.CreateAndAddController<OpenMachineMessageController, int>(
-                                                                                       _controllerFactory,
+                        this.CreateAndAddController<OpenMachineMessageController, int>(
+                                                                                       _authAliveController, _controllerFactory,
                                                                                        _overlayFactory,
                                                                                        c => c.Message = msg);
                     // Only a completed machine selection finishes this controller with the chosen

@@ -85,13 +85,13 @@ namespace SOLMETOR.Areas.PaymentPage
             ControllerBase controller,
             TransactionSourceType source,
             CancellationToken token,
-            ApplicationState location = ApplicationState.Unknown,
-            IViewContext viewContext = null)
+            ApplicationState applicationState = ApplicationState.Unknown,
+            IViewContext innerViewContext = null)
         {
             try
             {
                 _appEventAggregator.ShowingPP.OnNext(true);
-                return await ExecuteInternal(controller, source, token, location, viewContext);
+                return await ExecuteInternal(controller, source, token, applicationState, innerViewContext);
             }
             finally
             {

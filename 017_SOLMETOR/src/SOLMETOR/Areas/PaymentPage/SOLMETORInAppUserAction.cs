@@ -32,7 +32,7 @@ namespace SOLMETOR.Areas.PaymentPage
 
 			// The page opens in the LoadingFinished state, and the task's bool result is the one
 			// OpenPaymentPageCommand returns.
-			return _openPaymentPageCommand.Execute(controller, transactionSourceType, token, location: ApplicationState.LoadingFinished);
+			return _openPaymentPageCommand.Execute(controller, transactionSourceType, token, applicationState: ApplicationState.LoadingFinished);
 		}
 	}
 }

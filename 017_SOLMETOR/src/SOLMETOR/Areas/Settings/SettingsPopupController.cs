@@ -105,8 +105,8 @@ namespace SOLMETOR.Areas.Settings {
 							new GenericButtonResult<YesNoPopupResult>("Yes", YesNoPopupResult.Yes),
 							new GenericButtonResult<YesNoPopupResult>("No", YesNoPopupResult.No),
 					},
-					isDecoratorVisible: true,
-					isCloseButtonVisible: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
+					showBg: true,
+					showCloseButton: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
 				// The sign-out only goes ahead on an explicit Yes; closing the confirmation popup
 				// or cancelling it leaves the player signed in.
 				if (popup.IsCompleted && popup.Result == YesNoPopupResult.Yes) {
@@ -144,12 +144,12 @@ namespace SOLMETOR.Areas.Settings {
 				    await
 				        _commandFactory.Get<ShowGenericPopupCommand<Evtero.Unit>>()
 				            .Execute(ViewContext, StopToken,
-				                title: NotificationsPopupTitle, text: NotificationsPopupDescription,
-				                buttonInfos: new[] {
+				                title: NotificationsPopupTitle, description: NotificationsPopupDescription,
+				                buttons: new[] {
                                     new GenericButtonResult<Evtero.Unit>("OK")
                                 },
-                                isDecoratorVisible: true,
-                                isCloseButtonVisible: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
+                                showBg: true,
+                                showCloseButton: true, showingBehavior: SF.Common.UI.ViewContext.ShowingBehaviorHelper.NoFadeSnapshotBackShowingWithHideBehavior);
 				}
 			};
 

@@ -43,14 +43,14 @@ namespace SOLMETOR.Areas.Trs
             _openOneRewardWidgetCommand = commandFactory.Get<OpenOneRewardWidgetCommand>();
         }
 
-        public async Task Execute(ControllerBase controller, string popupParameter = "", IViewContext viewContext = null)
+        public async Task Execute(ControllerBase controller, string uri = "", IViewContext context = null)
         {
             // Raised for the whole call and cleared at the end. An exception other than
             // cancellation skips the clearing.
             _appEventAggregator.ShowingTRS.OnNext(true);
 
             // An explicit view context takes precedence over the controller's own.
-            var viewContext2 = viewContext ?? controller.ViewContext;
+            var viewContext2 = context ?? controller.ViewContext;
             var stopToken = controller.StopToken;
 
             // Wait 10 frames for a valid SceneObject
@@ -79,7 +79,7 @@ namespace SOLMETOR.Areas.Trs
                     }
                     else
                     {
-                        await _openOneRewardWidgetCommand.Execute(controller, viewContext2, popupParameter);
+                        await _openOneRewardWidgetCommand.Execute(controller, viewContext2, uri);
                     }
                 }
                 catch (OperationCanceledException e)

@@ -95,7 +95,7 @@ namespace SOLMETOR.Areas.Trs
             // A cancelled or otherwise incomplete modal skips opening the widget.
             if (result.IsCompleted)
             {
-                await _openTrsWidgetCommand.Execute(controller, popupParameter: "", viewContext: null);
+                await _openTrsWidgetCommand.Execute(controller, uri: "", context: null);
             }
             
         }

@@ -35,7 +35,7 @@ namespace SOLMETOR.Slots.Game1002
         protected override void OnInitialize()
         {
             base.OnInitialize();
-            _cmP = _gameContentProvider.GameContentManagers(GameId);
+            _cmP = _gameContentProvider.GameContentManagers<BonusGame1002Controller>();
             var bonus1002UIcm = _cmP.Map[CVSR.manager_bonus];
             var bonus1002Scene = bonus1002UIcm.Load<SceneObject>(CVSR.object_sceneBonus);
             _ui = new Bonus1002UI(bonus1002Scene, _cmP.Root);

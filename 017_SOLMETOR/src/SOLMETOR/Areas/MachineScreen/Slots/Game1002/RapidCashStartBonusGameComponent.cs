@@ -49,7 +49,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1002
 		/// </summary>
 		protected override Task<OperationResult<double>> CreateShowTask()
 		{
-			return this.CreateAndAddController<BonusGame1002Controller, double>(_controllerContext, _loadingOverlayFactory,
+			return _controllerContext.CreateAndAddController<BonusGame1002Controller, double>(this, _controllerContext, _loadingOverlayFactory,
 																			   c =>
 																			   {
 																					c.GameId = GameId;

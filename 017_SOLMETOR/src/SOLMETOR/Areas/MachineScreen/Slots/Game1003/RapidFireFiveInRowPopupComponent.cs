@@ -128,10 +128,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1003
 			// the text ends at "$1,500".
 			animator.LinearInterpolation(
 				duration: 2000,
-				from: 0,
-				to: current.WinAmount,
-				onValueChange: v => winAmount.Text = "$" + v.ToCommaSeparatedString(),
-				interpolationFunction: MathHelper.LinearInterpolation
+				startValue: 0,
+				endValue: current.WinAmount,
+				setValue: v => winAmount.Text = "$" + v.ToCommaSeparatedString(),
+				interpolation: MathHelper.LinearInterpolation
 				);
 
 			// The bottom panel stays disabled until the popup closes and is enabled again at the

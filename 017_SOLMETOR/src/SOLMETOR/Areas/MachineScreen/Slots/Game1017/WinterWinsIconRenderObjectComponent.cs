@@ -58,6 +58,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1017
             _iconsPriorities = iconsPriorities.ToArray();
         }
 
+        public IconComparer(IEnumerable<IEnumerable<int>> iconsPriorities)
+        {
+            _iconsPriorities = iconsPriorities.ToArray();
+        }
+
         /// <summary>
         /// Returns the index of the first group that holds the icon, or int.MaxValue if none does.
         /// With groups {0,7}, icons 0 and 7 get 0 and all others get int.MaxValue.

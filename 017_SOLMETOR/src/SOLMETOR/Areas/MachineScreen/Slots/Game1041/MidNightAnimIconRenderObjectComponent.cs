@@ -21,7 +21,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
         {
             var icosSoj = new ProspectAnimIconsSceneObject(_game);
             // This uses the same group of icon ids 0 and 10 as MidNightIconRenderObjectComponent.
-            icosSoj.IconDrawOrderComparer = new IconComparer(new[] {0, 10});
+            icosSoj.IconDrawOrderComparer = new IconComparer(new List<IEnumerable<int>> {new[] {0, 10}});
 
 
             return icosSoj;

@@ -22,7 +22,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
              var iconSceneObject = new ProspectIconsSceneObject(game);
              // The single group holds icon ids 0 and 10. This ordering must match the animated
              // renderer.
-             iconSceneObject.IconDrawOrderComparer  = new IconComparer(new[] { 0, 10 });
+             iconSceneObject.IconDrawOrderComparer  = new IconComparer(new List<IEnumerable<int>>{new[] { 0, 10 }});
 
              return iconSceneObject;
          }

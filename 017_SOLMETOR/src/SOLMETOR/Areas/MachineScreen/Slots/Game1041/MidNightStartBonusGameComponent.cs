@@ -35,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
         /// </summary>
         protected override Task<OperationResult<double>> CreateShowTask()
         {
-            return this.CreateAndAddController<BonusGame1041Controller, double>(_controllerContext, _loadingOverlayFactory,
+            return _controllerContext.CreateAndAddController<BonusGame1041Controller, double>(this, _controllerContext, _loadingOverlayFactory,
                 c =>
                 {
                     c.GameId = GameId;

@@ -35,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1050
                     {
                         if (reel < viewReels.Count - 1 && !_wasImmediatelyStop)
                         {
-                            _engine.ChangeVelocity(reel + 1, new Vector2D(0, spinConfig.SpinSpeed * 2), _originalAnticipConfig.AcceleratedDuration);
+                            _engine.ChangeVelocity(reel + 1, new Vector2D(0, spinConfig.SpinSpeed * 2));
                         }
                     });
                 });

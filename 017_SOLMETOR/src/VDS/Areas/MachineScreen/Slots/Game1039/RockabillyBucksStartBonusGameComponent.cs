@@ -37,7 +37,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1039
         {
             // The controller is configured before it is shown: game id, restore flag, canvas,
             // view, sounds, chosen room and progressive jackpots from the current bonus response.
-            return this.CreateAndAddController<BonusGame1039Controller, double>(_controllerContext,
+            return _controllerContext.CreateAndAddController<BonusGame1039Controller, double>(this, _controllerContext,
                 _loadingOverlayFactory, c =>
                 {
                     c.GameId = GameId;

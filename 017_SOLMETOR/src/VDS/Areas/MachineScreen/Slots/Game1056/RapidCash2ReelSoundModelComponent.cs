@@ -18,9 +18,8 @@ namespace VDS.Areas.MachineScreen.Slots.Game1056
             var winSounds = GetWinSounds(soundScene, 5);
             var anticipatorSounds = GetAnticipatorSounds(soundScene);
             var speedUpSound = GetSpeedUpSound(soundScene);
-            var bonusSound = GetSoundByName(soundScene, "icon_2");
 
-            return GetSoundModelInstance(reelStopSounds, spinSound, winSounds, anticipatorSounds, speedUpSound, bonusSound);
+            return GetSoundModelInstance(reelStopSounds, spinSound, winSounds, anticipatorSounds, speedUpSound);
         }
     }
 }
