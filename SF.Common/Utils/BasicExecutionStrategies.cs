@@ -41,9 +41,19 @@ namespace SF.Common.Utils
             }
         }
 
+        public Task<T> IgnoreException<T>(Func<Task<T>> func, T defaultValue)
+        {
+            return IgnoreException<Exception, T>(func, defaultValue);
+        }
+
         public Task<T> ReturnOnException<T>(Func<Task<T>> func, T value = default(T))
         {
             return IgnoreException<Exception, T>(func, value);
+        }
+
+        public Task<T> ReturnOnException<T>(Func<Task<T>> func, T value, Func<Exception, bool> filter)
+        {
+            return IgnoreException(func, value, filter);
         }
 
         public Task<T> ReturnOnRecoverableException<T>(Func<Task<T>> func, T value)

@@ -187,7 +187,7 @@ namespace GameServer
                     goldenSpinFlow = !Golden(bonusType) && Features.Contains(GoldenSpinFeature) ? 1 : 0
                 };
             }
-            var gift = user.SystemGifts.FirstOrDefault(g => g.bonusId == LongField(f, "bonusId") && g.bonusType == bonusType);
+            var gift = user.SystemGifts.FirstOrDefault(g => g.bonusId == LongField(f, "bonusId") && (string.IsNullOrEmpty(bonusType) || g.bonusType == bonusType));
             if (gift == null)
                 throw new ServerError(BonusCollected, "bonus already collected");
             user.SystemGifts.Remove(gift);

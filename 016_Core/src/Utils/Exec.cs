@@ -105,6 +105,24 @@ namespace Core.Utils
         }
 
         /// <summary>
+        /// Adds a recovery that takes, besides the call it wraps, the arguments given here.
+        /// </summary>
+        public ExecBuilder<T> With<TArg>(Func<Func<Task<T>>, TArg, Task<T>> recovery, TArg arg)
+        {
+            return With((Func<Task<T>> func) => recovery(func, arg));
+        }
+
+        public ExecBuilder<T> With<TArg>(Func<Func<Task<T>>, TArg, Func<Exception, bool>, Task<T>> recovery, TArg arg, Func<Exception, bool> filter)
+        {
+            return With((Func<Task<T>> func) => recovery(func, arg, filter));
+        }
+
+        public ExecBuilder<T> With<TArg1, TArg2, TArg3>(Func<Func<Task<T>>, TArg1, TArg2, TArg3, Task<T>> recovery, TArg1 arg1, TArg2 arg2, TArg3 arg3)
+        {
+            return With((Func<Task<T>> func) => recovery(func, arg1, arg2, arg3));
+        }
+
+        /// <summary>
         /// Passes the result of everything added so far through map.
         /// </summary>
         public ExecBuilder<T> With(Func<T, T> map)

@@ -47,7 +47,8 @@ namespace Game.Tests.Areas
     /// <summary>
     /// The gifts controller's collect path in the program: the app signed in as a guest against the
     /// game server stand-in, the controller built by the app's container, a friend's gift collected
-    /// through the handler the popup's collect event runs.
+    /// through the handler the popup's collect event runs; then the gift list loaded without the
+    /// friends permission.
     /// </summary>
     [Collection("App start")]
     public class GiftCollectTests
@@ -321,6 +322,25 @@ namespace Game.Tests.Areas
             Assert.Single(collected);
             Assert.Equal(expired.couponId, (await lobby.GetGifts()).Data.Single().couponId);
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
+
+            // A Facebook token without the friends permission: the list's load takes the
+            // no-permission way, the system gifts alone on the popup's no-friends page, and the
+            // controller goes on, on the user the load would have read.
+            session.SetUser(await lobby.GetUserInfo(session.Session));
+            var token = Xamarin.Facebook.AccessToken.CurrentAccessToken;
+            Xamarin.Facebook.AccessToken.CurrentAccessToken = new Xamarin.Facebook.AccessToken("gifts", new[] { "public_profile" }, new string[0],
+                new Java.Util.Date(DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds()));
+            try
+            {
+                await (Task)typeof(GiftsController).GetMethod("LoadAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { null });
+            }
+            finally
+            {
+                Xamarin.Facebook.AccessToken.CurrentAccessToken = token;
+            }
+            var page = (Delegate)popup.GetType().GetField("_collectTabModeSwitcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+            Assert.Equal("Pages_NoFriends", page.Method.Name);
+            Assert.False(controller.Result.IsCompleted);
         }
 
         [Fact]

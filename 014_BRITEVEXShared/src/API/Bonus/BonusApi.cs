@@ -81,6 +81,24 @@ namespace BRITEVEX.Shared.API.Bonus
 		}
 
 		/// <summary>
+		/// Collects the gift that the bonus id alone identifies; the request leaves bonusType unset.
+		/// </summary>
+		public async Task<CollectSystemGiftResponse> CollectSystemGift(long bonusId)
+		{
+			Func<CollectSystemGiftRequest> createRequest = () => new CollectSystemGiftRequest
+			{
+				userId = _gameSession.Session.UserId,
+
+				session_id = _gameSession.Session.SessionId,
+				user_id = _gameSession.Session.UserId,
+
+				bonusId = bonusId
+			};
+
+			return await MakeRequest<CollectSystemGiftResponse>(CollectBonusRpc, createRequest, false).ConfigureAwait(false);
+		}
+
+		/// <summary>
 		/// Reuses the collect request shape but leaves bonusType unset, so only the bonus id
 		/// identifies the gift to reject.
 		/// </summary>

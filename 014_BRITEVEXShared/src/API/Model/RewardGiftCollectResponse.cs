@@ -1,4 +1,6 @@
-namespace BRITEVEX.Shared.API.Model
+using BRITEVEX.Shared.API.Model;
+
+namespace BRITEVEX.Shared.API
 {
 	/// <summary>
 	/// Has exactly the fields of LucyGiftCollectResponse, amount and balance, with nothing added.

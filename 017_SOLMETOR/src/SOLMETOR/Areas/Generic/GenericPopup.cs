@@ -116,15 +116,16 @@ namespace SOLMETOR.Areas.Generic
         /// <summary>
         /// Caption-only buttons all return default(TResult), so callers can tell them apart only by
         /// order if at all.
+        /// returnBack shows the close button, the way back without a choice.
         /// </summary>
         public async Task<OperationResult<TResult>> Execute(IViewContext viewContext,
             CancellationToken cancellationToken, string title, string text,
             IEnumerable<string> buttonCaptions, 
-            bool isCloseButtonVisible = true, bool isDecoratorVisible = true)
+            bool returnBack = true, bool isDecoratorVisible = true)
         {
             OperationResult<TResult> result = await Execute(viewContext, cancellationToken, title,
                                                             text, buttonCaptions.Select(capt => new GenericButtonResult<TResult>(capt)), 
-                                                            isCloseButtonVisible, isDecoratorVisible);
+                                                            returnBack, isDecoratorVisible);
             return result;
         }
 

@@ -31,19 +31,19 @@ namespace SOLMETOR.LobbyScreen.Gifts
             {
                 Gifts = await LoadGiftsUnsafe(),
                 HasPermissions = true
-            }).With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, new
+            }).With(_executionStrategies.RetryIfNoInternetWithPopup, ViewContext, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = true
-            }, StopToken)).With(func => _executionStrategies.IgnoreException(func, new
+            }, StopToken).With(_executionStrategies.ReturnOnException, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = false
-            }, (Exception ex) => ex is SF.Common.SocialNetwork.SocialNetworkException && (((SF.Common.SocialNetwork.SocialNetworkException)ex).ErrorType == SocialErrorType.SocialPermissionDenied))).With(func => _executionStrategies.ReturnOnRecoverableException(func, new
+            }, (ex) => ex is SF.Common.SocialNetwork.SocialNetworkException && (((SF.Common.SocialNetwork.SocialNetworkException)ex).ErrorType == SocialErrorType.SocialPermissionDenied)).With(_executionStrategies.ReturnOnRecoverableException, new
             {
                 Gifts = (BRITEVEX.Shared.API.Model.Gifts.CouponData<GiftListItemModel[]>)null,
                 HasPermissions = true
-            })).Build();
+            }).Build();
             // Friends permission is reported only for a Facebook login that also holds the Friends
             // permission; it is computed independently of the load result.
             _popup.HasFriendsPermission = _gameSession.LoginMode == Communicator.Core.LoginMode.Facebook && await _socialNetwork.HasPermission(SocialNetworkPermission.Friends);
@@ -78,7 +78,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
         {
             // Every failure becomes an empty array, so callers never receive null from this
             // method.
-            return await Exec.AsyncBlock(async () => await LoadSystemGiftsUnsafe()).With(func => _executionStrategies.ReturnOnRecoverableException(func, new GiftListItemModel[0])).With(func => _executionStrategies.ReturnOnException(func, new GiftListItemModel[0])).With(func => _executionStrategies.IgnoreException<Exception, GiftListItemModel[]>(func, new GiftListItemModel[0])).Build();
+            return await Exec.AsyncBlock(async () => await LoadSystemGiftsUnsafe()).With(_executionStrategies.ReturnOnRecoverableException, new GiftListItemModel[0]).With(_executionStrategies.ReturnOnException, new GiftListItemModel[0]).With(_executionStrategies.IgnoreException, new GiftListItemModel[0]).Build();
         }
 
         /// <summary>
@@ -87,7 +87,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
         /// </summary>
         private async Task<List<DailyGroupInfo>> GetUserDailyStats(int groupId = -1)
         {
-            CouponUserStats stats = await Exec.AsyncBlock(async () => await _lobbyApi.GetUserStats()).With(func => _executionStrategies.ReturnOnRecoverableException<CouponUserStats>(func, null)).With(func => _executionStrategies.ReturnOnException<CouponUserStats>(func, null)).Build();
+            CouponUserStats stats = await Exec.AsyncBlock(async () => await _lobbyApi.GetUserStats()).With<CouponUserStats>(_executionStrategies.ReturnOnRecoverableException, null).With<CouponUserStats>(_executionStrategies.ReturnOnException, null).Build();
             List<DailyGroupInfo> result = stats?.dailyStats;
             // The count check assumes dailyStats is non-null whenever stats is.
             if (groupId > -1 && stats != null && stats.dailyStats.Count > 0)

@@ -307,7 +307,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			c.Source = "gifts";
 		}
 
-		async Task<BRITEVEX.Shared.API.Model.RewardGiftCollectResponse> CollectSystemGift()
+		async Task<BRITEVEX.Shared.API.RewardGiftCollectResponse> CollectSystemGift()
 		{
 			return await _giftApi.CollectRewardGift();
 		}
@@ -315,6 +315,22 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		async Task<LucyGiftCollectResponse> CollectLucyGift()
 		{
 			return await _giftApi.CollectLucyGift();
+		}
+
+		/// <summary>
+		/// The reward-for-update gift's collect, under the name its button's handler calls.
+		/// </summary>
+		Task<BRITEVEX.Shared.API.RewardGiftCollectResponse> Collect()
+		{
+			return CollectSystemGift();
+		}
+
+		/// <summary>
+		/// The free bonus's collect, under the name its handler calls.
+		/// </summary>
+		Task<LucyGiftCollectResponse> GetCollectLucyGift()
+		{
+			return CollectLucyGift();
 		}
 
 		Task<bool> IgnoreNetworkError(Func<Task<bool>> func)

@@ -14,7 +14,6 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Bonus;
 using BRITEVEX.Shared.API.Infra;
-using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.Common.Views;
@@ -32,7 +31,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 			await _showGenericPopupCommand.Execute(lockedContext, StopToken, "Awesome!",
 					"Your sent gifts to all of your friends!\r\nYou can send more gifts tomorrow",
 					new[] { "OK" },
-					true);
+					returnBack: true);
 		}
 
 		
@@ -139,7 +138,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 					// shows the error popup instead of failing; a null result means nothing was
 					// collected, so the model and balance stay as they were.
 					var result =
-						await Exec.AsyncBlock(CollectSystemGift)
+						await Exec.AsyncBlock(Collect)
 							.With(
 								_executionStrategies.RetryIfNoInternetWithPopup<RewardGiftCollectResponse>(lockedContext))
 							.With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))

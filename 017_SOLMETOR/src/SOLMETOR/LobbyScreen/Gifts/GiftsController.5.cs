@@ -36,7 +36,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                     // A null response means the retry and recoverable-error strategies gave up, so
                     // the balance, gift state and count stay unchanged.
                     response = await (
-                            global::Core.Utils.Exec.AsyncBlock(() => _bonusApi.CollectSystemGift(model.BonusId, model.BonusType))
+                            global::Core.Utils.Exec.AsyncBlock(() => _bonusApi.CollectSystemGift(model.BonusId))
                             .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
                             .With(func => _executionStrategies.ExecuteOnRecoverableException(func, () => ShowErrorPopup(lockedContext)))
                             .Build()
@@ -105,7 +105,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                 {
                     const int lucyOnRestApiCode = 301;
                     var response = await (
-                        global::Core.Utils.Exec.AsyncBlock(() => CollectLucyGift())
+                        global::Core.Utils.Exec.AsyncBlock(() => GetCollectLucyGift())
                         .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext))
                             .With(func => _executionStrategies.ExecuteOnException<BRITEVEX.Shared.API.Infra.ApiResponseException, LucyGiftCollectResponse>(func,
                             async () =>
