@@ -4,6 +4,10 @@ using System.Linq;
 using System.Runtime.CompilerServices;
 using Core.Storage;
 
+// The engine and the app keep some state in statics (the guard's game thread, the timers' default
+// pulse, the log config), as on a device that runs one game: tests run one at a time.
+[assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
+
 namespace Game.Tests.Arena
 {
     internal static class ArenaKit
