@@ -15,7 +15,16 @@ namespace Evtero
         public enum TimerMode
         {
             OnlyOnce,
-            ResetOnComplete
+            ResetOnComplete,
+            Once = OnlyOnce,
+            OneShot = OnlyOnce,
+            OneTime = OnlyOnce,
+            SINGLE_SHOT = OnlyOnce,
+            Repeat = ResetOnComplete,
+            NonStop = ResetOnComplete,
+            Circle = ResetOnComplete,
+            ForCount = ResetOnComplete,
+            Forward = ResetOnComplete
         }
 
         /// <summary>

@@ -134,7 +134,7 @@ namespace Communicator.Listener
 
                                 if (sceneRef.TryGetTarget(out toRemove))
                                 {
-                                    parent.RemoveChild(toRemove, ComponentRemoveMode.Deinitialize);
+                                    parent.RemoveChild(toRemove, ComponentRemoveMode.WithDeinit);
                                 }
 
                                 parent.AddChild(scene);
@@ -149,7 +149,7 @@ namespace Communicator.Listener
 
                                 if (sceneRef.TryGetTarget(out scene))
                                 {
-                                    parent.RemoveChild(scene, ComponentRemoveMode.Deinitialize);
+                                    parent.RemoveChild(scene, ComponentRemoveMode.WithDeinit);
                                 }
                             }
                             break;
@@ -195,13 +195,13 @@ namespace Communicator.Listener
                     SceneObject parent = component.Parent;
                     if (parent != null)
                     {
-                        parent.RemoveChild(component, ComponentRemoveMode.Deinitialize);
+                        parent.RemoveChild(component, ComponentRemoveMode.WithDeinit);
                         return TaskFromAckResponse();
                     }
                 }
                 else
                 {
-                    component.RemoveAllChildren(ComponentRemoveMode.Deinitialize);
+                    component.RemoveAllChildren(ComponentRemoveMode.WithDeinit);
                     return TaskFromAckResponse();
                 }
             }

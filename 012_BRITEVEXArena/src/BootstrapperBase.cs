@@ -363,7 +363,7 @@ namespace BRITEVEX.Arena
             builder.RegisterBasedOnFeature<IPiggyBankService, PiggyBankService, PiggyBankServiceStub>(GameFeature.PiggyBank).InstancePerMatchingLifetimeScope(GameScope.AppSession);
             builder.RegisterBasedOnFeature<IRateUsService, RateUsService, RateUsServiceStub>(GameFeature.RateUs).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
-            builder.RegisterBasedOnFeature<ILikeUsService, LikeUsService, LikeUsServiceStub>(GameFeature.LikeUsFacebook).InstancePerMatchingLifetimeScope(GameScope.AppSession);
+            builder.RegisterBasedOnFeature<ILikeUsService, LikeUsService, LikeUsServiceStub>(GameFeature.LikeUs).InstancePerMatchingLifetimeScope(GameScope.AppSession);
 
             builder.RegisterType<PiggyBankServiceApiWrapper>().InstancePerMatchingLifetimeScope(GameScope.AppSession);
             

@@ -193,7 +193,7 @@ namespace BRITEVEX.Arena
 
                 foreach (var splash in _splash)
                 {
-                    RemoveComponent(splash, ComponentRemoveMode.Dispose);
+                    RemoveComponent(splash, ComponentRemoveMode.DisposeAndResources);
                 }
 
                 _splash.Clear();

@@ -12,6 +12,9 @@ namespace Evtero.AudioPlayers
         /// <summary>
         /// Disposed is terminal; a player in this state is not used again.
         /// </summary>
-        Disposed
+        Disposed,
+        PlayReady = Initial,
+        Finished = Stopped,
+        Play = Playing
     }
 }

@@ -7,6 +7,7 @@ namespace Evtero.Fsm
         /// Entering covers the time between Exited and Entered.
         /// </summary>
         Entering,
-        Entered
+        Entered,
+        Active = Entered
     }
 }

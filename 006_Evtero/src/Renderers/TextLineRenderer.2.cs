@@ -37,6 +37,8 @@ namespace Evtero.Renderers
     Frame = None,
     Size,
     ProportionalSize = Fit,
+    Stretch = Fill,
+    Uniform = Fit,
   }
 
   public enum StretchDirection

@@ -3,6 +3,7 @@ namespace Evtero.Utils
 	public enum EditedLineMode
 	{
 		Text,
-		Watermark
+		Watermark,
+		Captionate = Watermark
 	}
 }

@@ -3,6 +3,7 @@ namespace Evtero.Utils
 	public enum ResizeMode
 	{
 		Fixed,
-		Content
+		Content,
+		ConstantScale = Fixed
 	}
 }

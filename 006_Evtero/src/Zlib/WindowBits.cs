@@ -15,5 +15,6 @@ namespace Evtero.Zlib
         /// Adding 32 (47) auto-detects a zlib or gzip header when decoding.
         /// </summary>
         Both = ZLib | 0x20,
+        GZipOrDeflate = Both,
     }
 }

@@ -19,17 +19,17 @@ namespace BRITEVEX.Android
 
 		public override ClientType StandaloneClientType
 		{
-			get { return ClientType.AndroidGoogleStandalone; }
+			get { return ClientType.AndroidGooglePlayVDS; }
 		}
 
 		public override ClientType SocialNetworkClientType
 		{
-			get { return ClientType.AndroidGoogle; }
+			get { return ClientType.AndroidGooglePlayFbVDS; }
 		}
 
 		public override ServerPlatformType ServerPlatformType
 		{
-			get { return ServerPlatformType.AndroidGoogle; }
+			get { return ServerPlatformType.Google; }
 		}
 
 		public override string ServerPlatformName
@@ -48,7 +48,7 @@ namespace BRITEVEX.Android
 
 		public override PaymentMethods PaymentMethod
 		{
-			get { return PaymentMethods.GooglePlayMarket; }
+			get { return PaymentMethods.GooglePlay_VDS; }
 		}
 
 		public override string VendorType

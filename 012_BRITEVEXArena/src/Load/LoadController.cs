@@ -381,7 +381,7 @@ namespace BRITEVEX.Arena.Load
             loadingTasksGraph.Node("Get MegaBonus Info")
                 .Result(() =>
                 {
-                    return _bonusApi.GetMegaBonus(BonusType.MegaBonus);
+                    return _bonusApi.GetMegaBonus(BonusType.SpinMuchBonus);
                 });
 
             // Waits on the user info even though the lambda does not use it, so features are
@@ -543,7 +543,7 @@ namespace BRITEVEX.Arena.Load
                 .Result((features, fullGamesInfo, userInfo) =>
                 {
                     // In maintenance the service is only flagged and Initialize is skipped.
-                    if (_gameSession.IsFeatureEnabled(GameFeature.TrsInMaintenance) ||
+                    if (_gameSession.IsFeatureEnabled(GameFeature.TrsMaintenance) ||
                         _gameSession.IsFeatureEnabled(GameFeature.RewardsMaintenance))
                     {
                         _trsService.IsMaintenance = true;

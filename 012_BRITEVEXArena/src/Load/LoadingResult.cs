@@ -14,6 +14,7 @@ namespace BRITEVEX.Arena.Load
 
         UnknownError,
 
-        Disposed
+        Disposed,
+        UnexpectedError = UnknownError
     }
 }

@@ -244,7 +244,7 @@ namespace BRITEVEX.Arena.Login
 
             ShowLoginScreen();
 
-            await Task.FromResult(GenericPopupResult.FirstButton);
+            await Task.FromResult(GenericPopupResult.Yes);
         }
 
         #endregion

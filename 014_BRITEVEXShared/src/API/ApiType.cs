@@ -11,5 +11,7 @@ namespace BRITEVEX.Shared.API
         /// The API whose bets come as features (Nre).
         /// </summary>
         Cloud = Nre,
+        Origin = Ore,
+        Power = Nre,
     }
 }

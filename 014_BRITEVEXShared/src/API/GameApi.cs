@@ -17,7 +17,7 @@ namespace BRITEVEX.Shared.API
 		/// payload is placed in the query.
 		/// </summary>
 		public static readonly RpcAddress GameRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Main, "Game", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Main, "Game", RequestPlacement.Query);
 
 		public GameApi(ApiRequestManager apiRequestManager)
 			: base(apiRequestManager)

@@ -22,6 +22,7 @@ using BRITEVEX.Shared.Economy;
 using BRITEVEX.Shared.Gifts.Model.Sharings;
 using BRITEVEX.Shared.Payments.DeviceData;
 using BRITEVEX.Shared.Payments.Model;
+using Status = BRITEVEX.Shared.Payments.Model.TransactionStatusReason;
 using BRITEVEX.Shared.Server.Model;
 using BRITEVEX.Shared.Settings;
 using VDS.Common;
@@ -53,7 +54,7 @@ namespace BRITEVEX.Shared.API
 
         private static readonly RpcAddress MarkPiggyBankPopupShownRpc = new RpcAddress(ServerCommunicator.Main, "piggybank/markPiggyBankPopupShown.do").WithExpectNullData();
 
-        protected static readonly RpcAddress PromotionsRpc = new RpcAddress(ServerCommunicator.Main, "api/promotions", RequestPlacement.QueryString, HttpMethod.Get);
+        protected static readonly RpcAddress PromotionsRpc = new RpcAddress(ServerCommunicator.Main, "api/promotions", RequestPlacement.Query, HttpMethod.GET);
 
         protected static readonly RpcAddress CreateTransactionRpc = new RpcAddress(ServerCommunicator.Infrastructure, "public/paymentservice/transaction/createTransaction.do");
         protected static readonly RpcAddress GetTransactionStatusRpc = new RpcAddress(ServerCommunicator.Infrastructure, "public/paymentservice/transaction/getTransactionStatus.do");
@@ -472,7 +473,7 @@ namespace BRITEVEX.Shared.API
                 {"userId", _gameSession.Session.UserId},
                 {"sessionId", _gameSession.Session.SessionId},
                 {"paymentMethodId", ((int) GetPaymentMethod(_gameSession.Session.ClientType)).ToString() },
-                {"statusReasonId", ((byte) TransactionStatusReason.CanceledByUser).ToString()}
+                {"statusReasonId", ((byte) Status.Canceled).ToString()}
             }, true, false).ConfigureAwait(false);
 
             return response;
@@ -811,7 +812,7 @@ namespace BRITEVEX.Shared.API
                 user_id = _gameSession.Session.UserId,
                 session_id = _gameSession.Session.SessionId,
                 trigger_type = triggerType,
-                sn_type = _gameSession.LoginMode == LoginMode.SocialNetwork ? CredentialType.SocialNetwork : CredentialType.Unknown,
+                sn_type = _gameSession.LoginMode == LoginMode.SocialNetwork ? CredentialType.Facebook : CredentialType.Unknown,
                 game_type = (int)GameTypes.VegasSlots,
                 offer_ids = String.Join(",", offerIds),
                 client_type_id = _gameSession.Session.ClientType,

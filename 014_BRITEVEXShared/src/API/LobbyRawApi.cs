@@ -20,7 +20,7 @@ namespace BRITEVEX.Shared.API
 	{
 		/// <summary>
 		/// Addresses without a RequestPlacement argument use RpcAddress's default placement, while
-		/// those built with RequestPlacement.QueryString put the payload in the query.
+		/// those built with RequestPlacement.Query put the payload in the query.
 		/// </summary>
 		protected static readonly RpcAddress CommonRpc =
 			new RpcAddress(Communicators.ServerCommunicator.Main, "Common");
@@ -29,22 +29,22 @@ namespace BRITEVEX.Shared.API
 			new RpcAddress(Communicators.ServerCommunicator.Main, "Payment");
 
 		protected static readonly RpcAddress GetContestListDtoRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contests_list.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contests_list.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetContestInfoDtoRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contest_info.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contest_info.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetWinningsHistoryRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_winnings_history.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_winnings_history.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetWinningsHistorySinceRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_winnings_history_light.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_winnings_history_light.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetContestSettingsRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contests_settings.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_contests_settings.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetNextContestCountdownRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_next_contest_countdown.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "contests/get_next_contest_countdown.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetUserTierInfoRpc =
 			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "public/loyaltyclub/user_tier_info.do");
@@ -56,32 +56,32 @@ namespace BRITEVEX.Shared.API
 			new RpcAddress(Communicators.ServerCommunicator.Infrastructure, "usersegm/get_available_features.do");
 
 		protected static readonly RpcAddress GetTodayReceiversRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/getTodayRecievers.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/getTodayRecievers.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress GetGiftsRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/getValidateUserCoupons.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/getValidateUserCoupons.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress SendGiftRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/createAndSendCoupon.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/createAndSendCoupon.do", RequestPlacement.Query);
 
 		/// <summary>
 		/// Collecting gifts goes through the CouponNew communicator, whereas sending, creating and
 		/// rejecting gifts use Coupon.
 		/// </summary>
 		protected static readonly RpcAddress CollectGiftRpc =
-			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/collect", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/collect", RequestPlacement.Query);
 
 		protected static readonly RpcAddress CollectAllGiftsRpc =
-			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/collectAll", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/collectAll", RequestPlacement.Query);
 
 		protected static readonly RpcAddress UserStatsRpc =
-			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/userStats", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.CouponNew, "coupons/userStats", RequestPlacement.Query);
 
 		protected static readonly RpcAddress CreateGiftRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/createCoupon.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/createCoupon.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress RejectGiftRpc =
-			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/rejectCoupon.do", RequestPlacement.QueryString);
+			new RpcAddress(Communicators.ServerCommunicator.Coupon, "web/rejectCoupon.do", RequestPlacement.Query);
 
 		protected static readonly RpcAddress VsServerGiftRpc =
 			new RpcAddress(Communicators.ServerCommunicator.Main, "Gift2");

@@ -11,6 +11,7 @@ namespace BRITEVEX.Shared.Deeplinking
         OpenMachine,
         ScrollToMachine,
         ScrollToCasino,
-        ShortProfile
+        ShortProfile,
+        OpenPaymentPage = PaymentPage
     }
 }

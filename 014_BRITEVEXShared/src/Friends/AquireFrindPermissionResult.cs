@@ -5,6 +5,9 @@ namespace BRITEVEX.Shared.Friends
 		Cancel,
 		Accept,
 		Denied,
-		NoInternet
+		NoInternet,
+		Granted = Accept,
+		Confirm = Accept,
+		Rejected = Denied
 	}
 }

@@ -4,6 +4,7 @@ namespace BRITEVEX.Shared.Gifts
     {
         CloseGiftCollectPopup,
         CloseTournamaniaEndedPopup,
-        CollectSpecialBonus
+        CollectSpecialBonus,
+        ContestFinished = CloseTournamaniaEndedPopup
     }
 }

@@ -6,6 +6,7 @@ namespace BRITEVEX.Shared.InfoPanel
         Tournament,
         Extra,
         High,
-        Critical
+        Critical,
+        Low = Default
     }
 }

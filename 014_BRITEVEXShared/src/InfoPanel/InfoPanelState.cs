@@ -3,6 +3,8 @@ namespace BRITEVEX.Shared.InfoPanel
     public enum InfoPanelState
     {
         Default,
-        Tournament
+        Tournament,
+        Normal = Default,
+        Tournaments = Tournament
     }
 }

@@ -8,6 +8,7 @@ namespace BRITEVEX.Shared.LikeUs
         None = 0,
         ForEver,
         ForNewDate,
-        ButRateUs = ForNewDate
+        ButRateUs = ForNewDate,
+        Forever = ForEver
     }
 }

@@ -6,6 +6,11 @@ namespace BRITEVEX.Shared.RegistrationReminders
     public enum RegistrationInfoPopupResult
     {
         Connect = 0,
-        OpenDetails
+        OpenDetails,
+        WhyConnect = OpenDetails,
+        Whyconnect = OpenDetails,
+        WhyConnectClick = OpenDetails,
+        Features = OpenDetails,
+        SeeMore = OpenDetails
     }
 }

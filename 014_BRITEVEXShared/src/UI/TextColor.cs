@@ -9,6 +9,7 @@ namespace BRITEVEX.Shared.UI
         Green,
         White,
         Yellow,
-        Main
+        Main,
+        Lightgreen = Green
     }
 }

@@ -44,7 +44,7 @@ namespace BRITEVEX.Shared.Utils
             var sliderContainer = uiFactory.CreateAndInitialize<TSliderContainer>();
             sliderContainer.Size = size;
             sliderContainer.SpriteSceneObject.Size = size;
-            sliderContainer.SpriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Fill;
+            sliderContainer.SpriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Stretch;
 
             var slider = uiFactory.CreateAndInitialize<TSlider>();
             // The container takes ownership of the slider, so disposing the container also
@@ -112,7 +112,7 @@ namespace BRITEVEX.Shared.Utils
             else
             {
                 // Replaces any placeholder content with the new table.
-                scrollContainer.RemoveAllChildren(Evtero.Components.ComponentRemoveMode.Deinitialize);
+                scrollContainer.RemoveAllChildren(Evtero.Components.ComponentRemoveMode.View);
                 scrollContainer.AddChild(scroll);
                 sliderContainer.AddChild(slider);
                 if (onAdd != null)

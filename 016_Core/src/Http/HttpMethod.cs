@@ -7,6 +7,7 @@ namespace Core.Http
 	{
 		Get,
 		Post,
-		Put
+		Put,
+		GET = Get
 	}
 }

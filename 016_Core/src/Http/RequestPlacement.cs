@@ -7,6 +7,7 @@ namespace Core.Http
 	{
 		WebForms,
 		QueryString,
-		Autodetect
+		Autodetect,
+		Query = QueryString
 	}
 }

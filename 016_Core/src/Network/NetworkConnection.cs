@@ -8,5 +8,9 @@ namespace Core.Network
 		None,
 		Metered,
 		NonMetered,
+		Disconnected = None,
+		Mobile = Metered,
+		WWAN = Metered,
+		WiFi = NonMetered,
 	}
 }

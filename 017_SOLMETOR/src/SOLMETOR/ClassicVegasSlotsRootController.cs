@@ -565,7 +565,7 @@ namespace SOLMETOR
 
                         if (_bottomPanel.Parent != null)
                         {
-                            Canvas.RemoveChild(_bottomPanel, ComponentRemoveMode.Remove);
+                            Canvas.RemoveChild(_bottomPanel, ComponentRemoveMode.WithoutDispose);
                         }
 
                         _arenaController.GameIdToStart = gameIdToStart;
@@ -828,7 +828,7 @@ namespace SOLMETOR
                     IDisposable appResumeSubscription = _rootEventAggregator.AppResumed.WeakSubscribe(this, (o, v) =>
                     {
                         _pushNotificationTimer?.Stop();
-                        _pushNotificationTimer = new GameTimer(PushNotificationWaitTime, GameTimer.TimerMode.OnlyOnce);
+                        _pushNotificationTimer = new GameTimer(PushNotificationWaitTime, GameTimer.TimerMode.Once);
                         _pushNotificationTimer.Elapsed += () =>
                         {
                             _isPushNotificationsActive = false;
@@ -1047,7 +1047,7 @@ namespace SOLMETOR
             else if (result.Type == DeeplinkResultType.OpenPaymentPage)
             {
                 await _authScope.Resolve<OpenPaymentPageCommand>().Execute(this,
-                    TransactionSourceType.ViaDeepLinking,
+                    TransactionSourceType.BackToAppDeeplink,
                     StopToken);
             }
 
@@ -1102,7 +1102,7 @@ namespace SOLMETOR
             else if (result.Type == DeeplinkResultType.OpenPaymentPage)
             {
                 await _authScope.Resolve<OpenPaymentPageCommand>().Execute(this,
-                    TransactionSourceType.ViaDeepLinking,
+                    TransactionSourceType.BackToAppDeeplink,
                     StopToken);
             }
 

@@ -11,5 +11,7 @@ namespace BRITEVEX.Machines.Controllers.Events
 		TournamaniaHistory,
 		TournamaniaInfoAvatars,
 		BackToLobbyTrigger,
+		None = Default,
+		Tournaments = Tournamania,
 	}
 }

@@ -6,6 +6,9 @@ namespace BRITEVEX.Machines.Controllers.Popups
 	public enum BalanceCheckResult
 	{
 		Close,
-		Continue
+		Continue,
+		Failure = Close,
+		Success = Continue,
+		Ok = Continue
 	}
 }

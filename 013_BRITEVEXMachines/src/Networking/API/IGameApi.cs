@@ -23,7 +23,7 @@ namespace BRITEVEX.Machines.Networking.API
 									System.Int32 betMultiplierValue,
 									System.Int32 linesCount, 
 									System.Double totalBet, 
-									SpinCheat cheat = SpinCheat.None, 
+									SpinCheat cheat = SpinCheat.Disabled, 
 									System.Int32[][] cheatLinesConfig = null);
 
 		Task IgnoreBonus(System.Int32 gameSubTypeId);
@@ -35,12 +35,12 @@ namespace BRITEVEX.Machines.Networking.API
 		/// <summary>
 		/// The bonus id ties the choice to a bonus the server already started.
 		/// </summary>
-		Task<CommonResponse> BonusChoose(System.Int32 gameSubTypeId, System.Int32 userChoice, System.Int64 bonusId, BonusCheat cheat = BonusCheat.None, System.String addInfo = null);
+		Task<CommonResponse> BonusChoose(System.Int32 gameSubTypeId, System.Int32 userChoice, System.Int64 bonusId, BonusCheat cheat = BonusCheat.Disabled, System.String addInfo = null);
 
 	    /// <summary>
 	    /// Choose defaults to 1 when the caller gives none.
 	    /// </summary>
-	    Task<SpinMiniGameWinResponse> SpinMiniGameWin(System.Int32 gameSubTypeId, SpinCheat cheat = SpinCheat.None, System.Int32 choose = 1);
+	    Task<SpinMiniGameWinResponse> SpinMiniGameWin(System.Int32 gameSubTypeId, SpinCheat cheat = SpinCheat.Disabled, System.Int32 choose = 1);
         /// <summary>
         /// The multiply-win flow runs as start, then selections, then collect, each returning the
         /// current state.

@@ -14,5 +14,6 @@ namespace BRITEVEX.Machines.Networking.Model
 		MegaWin = 3,
 
 		Jackpot = 4,
+		Regular = Normal,
 	}
 }

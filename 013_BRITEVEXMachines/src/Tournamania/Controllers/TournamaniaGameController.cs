@@ -190,13 +190,13 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
 
             // Ticks every 100 ms despite the handler name, so the countdown and end check refresh
             // ten times a second.
-            _refreshTimer = new GameTimer(100, _view.View.FramePulse, GameTimer.TimerMode.ResetOnComplete);
+            _refreshTimer = new GameTimer(100, _view.View.FramePulse, GameTimer.TimerMode.Repeat);
             // Both timers stay stopped until UpdateInfo finds a running contest.
             _refreshTimer.Stop();
             _refreshTimer.Elapsed += OnSecondTick;
 
             _updateContestInfoTimer = new GameTimer(_dynamicConfig.Get<int>("tournamania:ingame_recheck_ms"),
-                _view.View.FramePulse, GameTimer.TimerMode.ResetOnComplete);
+                _view.View.FramePulse, GameTimer.TimerMode.Repeat);
             _updateContestInfoTimer.Stop();
             _updateContestInfoTimer.Elapsed += UpdateContestInfoTimer;
 
@@ -510,7 +510,7 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
                 // can happen during shutdown.
                 if (IsControllerAlive)
                     await
-                        _inviteFriendsTriggerCommand.Execute(this, InviteFriendsTrigger.CloseTournamaniaEndedPopup);
+                        _inviteFriendsTriggerCommand.Execute(this, InviteFriendsTrigger.ContestFinished);
 
                 _view.View.FadeEnabled = false;
             }

@@ -23,7 +23,8 @@ namespace BRITEVEX.Machines.Tournamania.View
     public enum ContestEndedPopupResult
     {
       Close,
-      GoToHistory
+      GoToHistory,
+      Ok = Close
     }
     #region Constructor, Destructor
 

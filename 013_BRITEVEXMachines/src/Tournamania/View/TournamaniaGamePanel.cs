@@ -70,8 +70,8 @@ namespace BRITEVEX.Machines.Tournamania.View
                 // One column whose data model is wrapped into rows of two by UpdateSwitchGames, so
                 // the grid shows the games in pairs.
                 _switchGamesScroll = MvcUtils.CreateStaticGrid<SwitchGameIcon, GameIconViewModel>(_uiFactory, P._placeItemChooseGame, 1);
-                _switchGamesScroll.DefaultColumnResizeMode = ResizeMode.Fixed;
-                _switchGamesScroll.SetColumnResizeMode(0, ResizeMode.Fixed);
+                _switchGamesScroll.DefaultColumnResizeMode = ResizeMode.ConstantScale;
+                _switchGamesScroll.SetColumnResizeMode(0, ResizeMode.ConstantScale);
             }
 
             private void CreateAllPrizes()

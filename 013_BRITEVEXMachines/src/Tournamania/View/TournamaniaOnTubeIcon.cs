@@ -38,7 +38,7 @@ namespace BRITEVEX.Machines.Tournamania.View
 
       // One-shot 7000 ms timer that is stopped right away, so it runs only after a tap opens the
       // badge.
-      _iconCloseTimer = new GameTimer(7000, GameTimer.TimerMode.OnlyOnce);
+      _iconCloseTimer = new GameTimer(7000, GameTimer.TimerMode.OneShot);
       _iconCloseTimer.Stop();
       _iconCloseTimer.Elapsed += IconCloseTimerOnElapsed;
 

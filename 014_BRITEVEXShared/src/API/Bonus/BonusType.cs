@@ -14,6 +14,10 @@ namespace BRITEVEX.Shared.API.Bonus
         Promotional,
         VipDrop,
         BountyBountyPrize,
-        Undefined
+        Undefined,
+        SpinMuchBonus = MegaBonus,
+        MEGA_COINS = MegaBonus,
+        Bonanza = MegaBonus,
+        SpinOfFortune = GoldenBonus
     }
 }

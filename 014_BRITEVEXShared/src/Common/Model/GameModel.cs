@@ -238,7 +238,7 @@ namespace BRITEVEX.Shared.Common.Model
                 IsMaintenance = dto.is_maintenance == 1,
                 IsFeatured = dto.is_featured == 1 || dto.open_in_room_remain_time > 0,
                 IsFeaturedOriginal = dto.is_featured == 1,
-                ApiType = dto.game_engine == 3 ? ApiType.Nre : ApiType.Ore,
+                ApiType = dto.game_engine == 3 ? ApiType.Power : ApiType.Origin,
 
                 GameId = dto.generic_game_type_id,
                 Room = dto.room,

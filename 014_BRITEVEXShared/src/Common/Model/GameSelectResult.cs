@@ -17,7 +17,9 @@ namespace BRITEVEX.Shared.Common.Model
             ScrollToGame,
             ScrollToCasino,
             Logout,
-            GoToHellClub
+            GoToHellClub,
+            Game = StartGame,
+            NavigateBackToLogin = Logout
         }
     }
 }

@@ -3,6 +3,9 @@ namespace BRITEVEX.Shared.Common.Views
 	public enum GenericPopupResult
 	{
 		FirstButton,
-		SecondButton
+		SecondButton,
+		Ok = FirstButton,
+		Yes = FirstButton,
+		Accept = FirstButton
 	}
 }

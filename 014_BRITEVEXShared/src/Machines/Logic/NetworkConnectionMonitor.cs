@@ -52,9 +52,9 @@ namespace BRITEVEX.Shared.Machines.Logic
             {
                 case NetworkConnection.None:
                     return DownloadMode.None;
-                case NetworkConnection.NonMetered:
+                case NetworkConnection.WiFi:
                     return DownloadMode.Wifi;
-                case NetworkConnection.Metered:
+                case NetworkConnection.Mobile:
                     return DownloadMode.Mobile;
                 default:
                     // Any new connection kind added to the enum throws here until it is mapped.

@@ -382,13 +382,13 @@ namespace BRITEVEX.Shared.Navigation.Controller
                             await ShowConnectionLostPopup(game);
                             break;
                         }
-                        case NetworkConnection.NonMetered:
+                        case NetworkConnection.WiFi:
                         {
                                 prioritize = true;
                                 allowedOn3G = true;
                             break;
                         }
-                        case NetworkConnection.Metered:
+                        case NetworkConnection.WWAN:
                         {
                             // downloading has been delayed -> download it without any popups
                             if (resourceStatus.IsDelayed)

@@ -12,6 +12,8 @@ namespace BRITEVEX.Shared.Navigation.Controller
         MachineUnlockedPopup,
         InAppMessage,
         LobbyBanner,
-        InfoSlotPanel
+        InfoSlotPanel,
+        FromLobby = Lobby,
+        OpenMachineMessages = InAppMessage
     }
 }

@@ -12,6 +12,9 @@ namespace BRITEVEX.Shared.Navigation.Events
         SuperassGift,
         Social,
         Invitations,
-        CollectRewards
+        CollectRewards,
+        Gift,
+        Regular = Collect,
+        Inbox = Collect
     }
 }

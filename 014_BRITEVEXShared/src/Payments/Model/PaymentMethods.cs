@@ -14,5 +14,6 @@ namespace BRITEVEX.Shared.Payments.Model
         WindowsPhoneStore = 18,
         WindowsStore = 18,
         Appland = 8,
+        GooglePlay_VDS = GooglePlayMarket,
     }
 }

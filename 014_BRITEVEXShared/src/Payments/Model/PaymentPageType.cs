@@ -16,6 +16,14 @@ namespace BRITEVEX.Shared.Payments.Model
 		LuckySpin = 8,
 		DailySpecialOffer = 20,
 	    BuyYourNextTier = 21,
+	    BUY_GOLD_COINS = Coins,
+	    MainPage = Coins,
+	    Lobby = Coins,
+	    VIP = Coins,
+	    poker_4_4 = Coins,
+	    SpinOfFortune = GoldenSpin,
+	    PiggyBank = BreakPiggyBank,
+	    Loyalty = BuyYourNextTier,
 	}
 
 }

@@ -2,7 +2,8 @@ namespace BRITEVEX.Shared.Payments.Model
 {
 	/// <summary>
 	/// Where a purchase started. The values are fixed and sparse, so a new source needs an unused
-	/// number, never the next free slot.
+	/// number, never the next free slot. The server's numbers of the sources from Offer to Game
+	/// are not known here; 100 to 108 only keep them apart.
 	/// </summary>
 	public enum TransactionSourceType
 	{
@@ -46,6 +47,25 @@ namespace BRITEVEX.Shared.Payments.Model
         DailySpecialOffer = 82,
         SettingsPopup = 85,
         PiggyBreakTooltip = 87,
-        ThreePOOffer = 88
+        ThreePOOffer = 88,
+        Offer = 100,
+        Breakthrough = 101,
+        EMPTY_PIGGY_BANK = 102,
+        SpinCountTrigger = 103,
+        EarthQuake = 104,
+        Free = 105,
+        Gift = 106,
+        Stampede = 107,
+        Game = 108,
+        SpinOfFortuneMainBuy = SpinOfFortune,
+        SpinOfFortuneBuyOnClose = SpinOfFortuneAreYouSure,
+        BackToAppDeeplink = ViaDeepLinking,
+        BuyYourNextBlitzStatus = BuyYourNextTier,
+        BannerMessage = LobbyBanner,
+        PiggyXMore = PiggyBankXMoreDialog,
+        SETTINGS = SettingsPopup,
+        LOBBY_STORE = BuyCoinsButton,
+        SmallPopOutOfChips = NotEnoughMoneyDialog,
+        SmallPopNotEnoughChips = NotEnoughCoinsDialog
     }
 }

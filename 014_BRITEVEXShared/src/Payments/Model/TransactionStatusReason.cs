@@ -7,6 +7,7 @@ namespace BRITEVEX.Shared.Payments.Model
     {
         ApprovedByClearingCompany = 9,
         CanceledByUser = 11,
-        ApprovedByServer = 14
+        ApprovedByServer = 14,
+        Canceled = CanceledByUser
     }
 }

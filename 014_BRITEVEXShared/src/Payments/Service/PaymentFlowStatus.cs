@@ -7,10 +7,25 @@ namespace BRITEVEX.Shared.Payments.Service
     public enum PaymentFlowStatus
     {
         Completed = 0,
+        Success = Completed,
+        PaymentFlowSuccessedAndVerified = Completed,
         Canceled,
+        Cancelled = Canceled,
         Failed,
+        PaymentInvalid = Failed,
+        PurchaseNotFoundOnVerify = Failed,
         RestrictedByServer,
+        Cheated = RestrictedByServer,
+        Unverified = RestrictedByServer,
+        StatusDeclined = RestrictedByServer,
+        PaymentOutOfDate = RestrictedByServer,
         RestrictedByClient,
+        Restricted = RestrictedByClient,
+        RestrictedByPaymentSystem = RestrictedByClient,
+        UserIdNotAuthorized = RestrictedByClient,
         CreateTransactionFailed,
+        Declined = CreateTransactionFailed,
+        Duplicate = CreateTransactionFailed,
+        TransactionProcessStartFailed = CreateTransactionFailed,
     }
 }

@@ -12,7 +12,7 @@ using XLog;
 namespace BRITEVEX.Shared.Payments.Service
 {
     /// <summary>
-    /// Confirms a store purchase with the payment server and sets the payment's VerifyStatus to Verified,
+    /// Confirms a store purchase with the payment server and sets the payment's VerifyStatus to OK,
     /// NeedRetry or Unrecoverable from the server's status.
     /// </summary>
     public class PaymentVerifier<TPurchase> : IPaymentVerifier<TPurchase, PaymentExtra>
@@ -253,10 +253,10 @@ namespace BRITEVEX.Shared.Payments.Service
                 !(response.purchaseSpecificInfo.currentBalance).IsInsignificant(0.01)) // они действительно зачислены
             {
                 double newBalance = response.purchaseSpecificInfo.currentBalance;
-                // For Coins, coinsAdded is added on top of the reported balance. For
+                // For BUY_GOLD_COINS, coinsAdded is added on top of the reported balance. For
                 // example, currentBalance 1000 and coinsAdded 500 give 1500; for other page types,
                 // 1000 is set.
-                if (response.paymentPageTypeId == (int)PaymentPageType.Coins)
+                if (response.paymentPageTypeId == (int)PaymentPageType.BUY_GOLD_COINS)
                 {
                     newBalance += response.purchaseSpecificInfo.coinsAdded;
                 }

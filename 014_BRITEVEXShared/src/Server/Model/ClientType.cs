@@ -11,7 +11,8 @@ namespace BRITEVEX.Shared.Server.Model
         AndroidGoogle = 6,
         AndroidAmazon = 7,
         WindowsPhone = 14,
-        Windows10 = 15
+        Windows10 = 15,
+        Google = AndroidGoogle
     }
 
     /// <summary>
@@ -43,5 +44,10 @@ namespace BRITEVEX.Shared.Server.Model
         Windows10 = 159,
         Windows10Standalone = 158,
         IOSAppStoreSA = 160,
+        IOSSA = iPhoneStandalone,
+        AndroidGooglePlayFbVDS = AndroidGoogle,
+        AndroidGooglePlayVDS = AndroidGoogleStandalone,
+        AndroidSA = AndroidGoogleStandalone,
+        AndroidAmazonSA = AndroidAmazonStandalone,
     }
 }

@@ -125,7 +125,7 @@ namespace BRITEVEX.Shared.TotalRewardsSocial.Service
 		{
 			// The offline check runs before the initialized check, so an offline call throws even
 			// before the widget is ready.
-			if (_networkConnectionManager.ConnectionInfo.NetworkConnection == NetworkConnection.None)
+			if (_networkConnectionManager.ConnectionInfo.NetworkConnection == NetworkConnection.Disconnected)
 			{
 				throw new NoResponseException("Can not open one reward widget without internet.");
 			}

@@ -6,6 +6,7 @@ namespace BRITEVEX.Shared.Tournamania.Views
     public enum SharingPopupResult
     {
         Close = 0,
-        CloseAndShare
+        CloseAndShare,
+        ShareAndClose = CloseAndShare
     }
 }

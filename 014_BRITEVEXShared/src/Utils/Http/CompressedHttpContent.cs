@@ -17,7 +17,7 @@ namespace BRITEVEX.Shared.Utils.Http
     public class GZipHttpContent : CompressedHttpContent
     {
         public GZipHttpContent(Stream stream, HttpContentHeaders headers)
-            : base(stream, headers, WindowBits.Both)
+            : base(stream, headers, WindowBits.GZipOrDeflate)
         {
         }
     }

@@ -702,7 +702,7 @@ namespace Ext.SpinOfFortune
 				_socialStatus = loyaltyService.SocialStatus;
 				var verticalOffset = loyaltyStatusList.IndexOf(_socialStatus);
 				// Offset for Diamond because statuses is not enum
-				if (_socialStatus >= LoyaltyStatus.Diamond)
+				if (_socialStatus >= LoyaltyStatus.DiamondCard)
 					verticalOffset++;
 
 				/* This code snippet is necessary if we want to hide the status of higher levels by VIP and Diamond.

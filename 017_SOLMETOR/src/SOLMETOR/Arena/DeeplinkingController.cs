@@ -217,7 +217,7 @@ namespace SOLMETOR.Arena
                 case OpenThroughDeeplinkType.ShortProfile:
                     Complete(new DeeplinkResult { Type = DeeplinkResultType.OpenGifts });
                     break;
-                case OpenThroughDeeplinkType.PaymentPage:
+                case OpenThroughDeeplinkType.OpenPaymentPage:
                     Complete(new DeeplinkResult { Type = DeeplinkResultType.OpenPaymentPage });
                     break;
                 case OpenThroughDeeplinkType.OpenMachine:
@@ -264,7 +264,7 @@ namespace SOLMETOR.Arena
                 {
                     // "Why connect" first shows the details popup. Login is offered only if that
                     // popup completes rather than being cancelled.
-                    if (operationResult.Result == RegistrationInfoPopupResult.OpenDetails)
+                    if (operationResult.Result == RegistrationInfoPopupResult.WhyConnectClick)
                     {
                         var popupOpeningResult =
                             await this.CreateAndShowPopup(_loadingOverlayFactory, GetRegistrationInfoDetailsPopup);

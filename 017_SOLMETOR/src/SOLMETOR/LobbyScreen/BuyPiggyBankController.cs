@@ -163,11 +163,11 @@ namespace SOLMETOR.LobbyScreen
                 // with it.
                 _fbEventLogger.InitiatedCheckout(option.cost, "USD", "");
                 paymentResult = await _paymentFlow.Buy(
-                    PaymentType.BreakPiggyBank,
+                    PaymentType.WalletPiggyBank,
                     option.mobileProductName,
                     option.cost,
                     () => _paymentSystem.CreateTransaction(
-                        PaymentType.BreakPiggyBank,
+                        PaymentType.WalletPiggyBank,
                         option.mobileProductName,
                         option.cost,
                         PaymentPage.pageId,
@@ -178,26 +178,26 @@ namespace SOLMETOR.LobbyScreen
 
             switch (paymentResult.Status)
             {
-                case PaymentFlowStatus.RestrictedByClient:
+                case PaymentFlowStatus.UserIdNotAuthorized:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
-                case PaymentFlowStatus.RestrictedByServer:
+                case PaymentFlowStatus.PaymentOutOfDate:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.CreateTransactionFailed:
+                case PaymentFlowStatus.TransactionProcessStartFailed:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.Completed:
+                case PaymentFlowStatus.PaymentFlowSuccessedAndVerified:
                     // The purchase is reported with the cost the server verified, not the
                     // configured option cost.
                     _fbEventLogger.Purchase(paymentResult.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(paymentResult.Payment, paymentResult.Payment.Extra.TransactionStatusResponse));
                     await OnPurchaseCompleted();
                     break;
-                case PaymentFlowStatus.Failed:
+                case PaymentFlowStatus.PurchaseNotFoundOnVerify:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await OnPurchaseFailed(paymentResult.Payment);
                     break;
@@ -333,14 +333,14 @@ namespace SOLMETOR.LobbyScreen
             BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData dataMore;
             BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData dataSeed;
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoinsPromo))
             {
                 if (_isFull)
                     _piggyBank.Mode_Billboard_PiggyCapDiscount();
                 else
                     _piggyBank.Mode_Billboard_RegularBillboardDiscount();
 
-                dataMore = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins);
+                dataMore = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoinsPromo);
 
                 _piggyBank.DataModel.Percent = dataMore.coinsPercentage.ToCommaSeparatedString();
                 _piggyBank.DataModel.OldOffer = _piggy.balance.ToCommaSeparatedString();
@@ -349,14 +349,14 @@ namespace SOLMETOR.LobbyScreen
                 // type, the division truncates and any value below 100 adds nothing.
                 Coins = _piggy.balance * (1 + dataMore.coinsPercentage / 100);
             }
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggySeed))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggySeedPromo))
             {
                 if (_isFull)
                     _piggyBank.Mode_Billboard_PiggyCapDoubleSeed();
                 else
                     _piggyBank.Mode_Billboard_RegularBillboardDoubleSeed();
 
-                dataSeed = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData>(GamePromotion.PiggySeed);
+                dataSeed = _gameSession.Promotions.GetData<BRITEVEX.Shared.API.Model.Lobby.Promotions.PiggySeedData>(GamePromotion.PiggySeedPromo);
 
                 _piggyBank.DataModel.Seed = dataSeed.multiplier.ToCommaSeparatedString();
                 // The seed multiplier is only displayed; the credited coins stay equal to the

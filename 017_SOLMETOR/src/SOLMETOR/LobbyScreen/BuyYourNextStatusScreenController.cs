@@ -100,7 +100,7 @@ namespace SOLMETOR.LobbyScreen
                 case LoyaltyStatus.Gold:
                     _content.Mode_Gold();
                     break;
-                case LoyaltyStatus.Platinum:
+                case LoyaltyStatus.Platnum:
                     _content.Mode_Platinum();
                     break;
                 case LoyaltyStatus.Diamond:
@@ -165,15 +165,15 @@ namespace SOLMETOR.LobbyScreen
                 // This is a factory, not a call. Buy decides if and when the transaction is
                 // created. No extra key/value parameters are sent.
                 Func<Task<CreateTransactionResult>> createAndStartTransactionFunc = () => _paymentSystem.CreateTransaction(
-                                                                 PaymentType.BuyYourNextTier,
+                                                                 PaymentType.IabAmazon,
                                                                  PaymentOption.mobileProductName,
                                                                  PaymentOption.cost,
                                                                  PaymentPage.pageId,
                                                                  PaymentOption.optionId,
-                                                                 TransactionSourceType.BuyYourNextTier,
+                                                                 TransactionSourceType.BuyYourNextBlitzStatus,
                                                                  new KeyValuePair<string, string>[0]);
                 paymentFlowResult = await _paymentFlow.Buy(
-                                    PaymentType.BuyYourNextTier,
+                                    PaymentType.IabAmazon,
                                     PaymentOption.mobileProductName,
                                     PaymentOption.cost,
                                     createAndStartTransactionFunc);
@@ -186,7 +186,7 @@ namespace SOLMETOR.LobbyScreen
 
             switch (paymentFlowResult.Status)
             {
-                case PaymentFlowStatus.Completed:
+                case PaymentFlowStatus.Success:
 
                     // Logs the cost reported by the transaction status response, while the failure
                     // branches log PaymentOption.cost.
@@ -203,18 +203,18 @@ namespace SOLMETOR.LobbyScreen
                     await OnPurchaseFailed(paymentFlowResult.Payment);
                     break;
 
-                case PaymentFlowStatus.RestrictedByServer:
+                case PaymentFlowStatus.Unverified:
                     _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
-                case PaymentFlowStatus.RestrictedByClient:
+                case PaymentFlowStatus.Restricted:
                     _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
                 // A failed transaction start shows the generic failed popup and credits nothing here.
-                case PaymentFlowStatus.CreateTransactionFailed:
+                case PaymentFlowStatus.Duplicate:
                     _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;

@@ -103,7 +103,7 @@ namespace SOLMETOR.LobbyScreen
         private static readonly Logger Log = LogManager.Default.GetLogger(nameof(LobbyController));
 
         private readonly List<GameFeature> _cristmasFeatures = new List<GameFeature>
-            { GameFeature.ChristmasThemePhase0, GameFeature.ChristmasThemePhase1, GameFeature.ChristmasThemePhase2 };
+            { GameFeature.Ani303, GameFeature.Ani304, GameFeature.Ani305 };
 
         private readonly LobbyApi _lobbyApi;
         private readonly BonusApi _bonusApi;
@@ -191,7 +191,7 @@ namespace SOLMETOR.LobbyScreen
         private static readonly IEnumerable<ColoredString> Description = new[]
         {
             new ColoredString("REMOVE {0}?"),
-            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Green)
+            new ColoredString("KEEP IN MIND, YOU CAN ALWAYS REINSTALL IT!", TextColor.Lightgreen)
         };
 
         public const int DailyGiftCollected = 1;
@@ -409,7 +409,7 @@ namespace SOLMETOR.LobbyScreen
         {
             // The timer fires every 5 * 1 * 60 * 1000 ms, which is five minutes, and refreshes the
             // payment page on each cycle.
-            _updatePPTimer = new GameTimer(5 * 1 * 60 * 1000, GameTimer.TimerMode.ResetOnComplete);
+            _updatePPTimer = new GameTimer(5 * 1 * 60 * 1000, GameTimer.TimerMode.Circle);
             _updatePPTimer.Elapsed += UpdatePaymentPage;
             _updatePPTimer.Start();
         }
@@ -492,7 +492,7 @@ namespace SOLMETOR.LobbyScreen
                 this.CreateAndAddController<GameLaunchController, Unit>(_controllerFactory, _overlayFactory, controller =>
                 {
                     controller.Game = new GameIconViewModel { GameModel = game };
-                    controller.LaunchSource = GameLaunchSource.Lobby;
+                    controller.LaunchSource = GameLaunchSource.FromLobby;
                 });
 
             // The short delay lets the launch controller's state settle before the icon refreshes.
@@ -573,7 +573,7 @@ namespace SOLMETOR.LobbyScreen
                 _downloadCancellationSource = new CancellationTokenSource();
                 _downloadCancellationSource.Cancel();
                 game.GameSelectionTokenSource?.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.StartGame, GameId = id });
+                    { Type = GameSelectResult.ActionType.Game, GameId = id });
             }
 
             await Task.Delay(100);
@@ -612,7 +612,7 @@ namespace SOLMETOR.LobbyScreen
             if (e is Logout)
             {
                 _gameSelected.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.Logout });
+                    { Type = GameSelectResult.ActionType.NavigateBackToLogin });
             }
             else if (e is OpenInAppEvent && int.TryParse((e as OpenInAppEvent).PopupParameter, out var index))
             {
@@ -638,7 +638,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 var switchGameEvent = (SwitchGameEvent) e;
                 _gameSelected.TrySetResult(new GameSelectResult
-                    { Type = GameSelectResult.ActionType.StartGame, GameId = switchGameEvent.GameId.GameId });
+                    { Type = GameSelectResult.ActionType.Game, GameId = switchGameEvent.GameId.GameId });
 
                 return true;
             }
@@ -904,7 +904,7 @@ namespace SOLMETOR.LobbyScreen
             }
 
             var response =
-                await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins,
+                await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Lobby,
                     new List<KeyValuePair<string, string>>(), ViewContext, StopToken);
 
             // A changed rangeId replaces the stored page and raises the new-page badge. The first
@@ -994,7 +994,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 await _personalOffersService.CompleteInitialize();
                 await _personalOffersService.TriggerOffer(IsLoginStart
-                    ? TriggerType.UserLogin
+                    ? TriggerType.Login
                     : TriggerType.RoomChange);
             }
         }
@@ -1027,7 +1027,7 @@ namespace SOLMETOR.LobbyScreen
 
             _remoteResourceDownloadQueue.DownloadFailed += OnRemoteResourceDownloadQueueDownloadFailed;
 
-            Show(TriggerType.UserLogin);
+            Show(TriggerType.Login);
 
             _notificationService.ShowPendingRichMessage();
             CheckWelcomeBonusSharedData();
@@ -1450,9 +1450,9 @@ namespace SOLMETOR.LobbyScreen
                 _topPanelController.RoomSelectorController.BannerClicked -= OnBannerClick;
             }
 
-            // The root view is removed with ComponentRemoveMode.Remove, so the next Show can add the
+            // The root view is removed with ComponentRemoveMode.None, so the next Show can add the
             // same view back.
-            Canvas?.RemoveChild(_rootArenaView, ComponentRemoveMode.Remove);
+            Canvas?.RemoveChild(_rootArenaView, ComponentRemoveMode.None);
             HideTutorial();
         }
 

@@ -226,11 +226,11 @@ namespace SOLMETOR.LobbyScreen
 			switch (data.message_act_id)
 			{
 				case UserMessage.MessageAction.PaymentPage:
-					DispatchBubblingEvent(new OpenPaymentPageEvent(TransactionSourceType.LobbyBanner));
+					DispatchBubblingEvent(new OpenPaymentPageEvent(TransactionSourceType.BannerMessage));
 					break;
 
 				case UserMessage.MessageAction.CollectRegularGiftsPage:
-					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Collect));
+					DispatchBubblingEvent(new OpenGiftsPageEvent(GiftPageType.Regular));
 					break;
 
 				case UserMessage.MessageAction.CollectSocialGiftsPage:

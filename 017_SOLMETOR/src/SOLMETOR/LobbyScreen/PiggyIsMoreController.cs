@@ -78,8 +78,8 @@ namespace SOLMETOR.LobbyScreen
             // layout then varies by which promotion is on.
             var random = RandomValue < 0.5;
 
-            var moreCoins = _gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins);
-            var seedMultiplier = _gameSession.Promotions.IsEnabled(GamePromotion.PiggySeed);
+            var moreCoins = _gameSession.Promotions.IsEnabled(GamePromotion.MorePiggyCoins);
+            var seedMultiplier = _gameSession.Promotions.IsEnabled(GamePromotion.MorePiggySeedCoins);
 
             if (random)
             {
@@ -119,13 +119,13 @@ namespace SOLMETOR.LobbyScreen
 
             if (seedMultiplier)
             {
-                var seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.PiggySeed);
+                var seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.MorePiggySeedCoins);
                 _xMore.DataModel.Seed = seed.multiplier.ToCommaSeparatedString();
             }
 
             if (moreCoins)
             {
-                var coinsAmount = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins);
+                var coinsAmount = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.MorePiggyCoins);
                 // coinsPercentage is a whole-number percent: 20 gives a factor of 1.2, so 1000
                 // coins display as 1200.
                 Multiplyer = 1 + coinsAmount.coinsPercentage / 100d;

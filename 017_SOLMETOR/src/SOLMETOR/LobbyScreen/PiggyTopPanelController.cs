@@ -201,14 +201,14 @@ namespace SOLMETOR.LobbyScreen {
         }
 
         private void PiggyBreakButtonOnClicked() {
-            PiggyButtonOnClickedAction(true, TransactionSourceType.PiggyBreakTooltip);
+            PiggyButtonOnClickedAction(true, TransactionSourceType.Breakthrough);
         }
 
         /// <summary>
         /// The pressed flag drops repeated taps while a click is being processed. The finally block
         /// resets it even when processing throws.
         /// </summary>
-        private async void PiggyButtonOnClickedAction(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.PiggyBankDialog) {
+        private async void PiggyButtonOnClickedAction(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.Offer) {
             if (_isPiggyButtonPressed) {
                 return;
             }
@@ -225,7 +225,7 @@ namespace SOLMETOR.LobbyScreen {
 		/// Clicks are ignored during a refresh, so a purchase cannot open on payment data that is
 		/// being replaced.
 		/// </summary>
-		private async Task ProcessPiggyButtonClick(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.PiggyBankDialog) {
+		private async Task ProcessPiggyButtonClick(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.Offer) {
             if (_isPiggyRefreshing) {
                 return;
             }
@@ -253,7 +253,7 @@ namespace SOLMETOR.LobbyScreen {
         /// Requires an unlocked, enabled piggy with a loaded payment page. A direct payment never
         /// uses the locked context. A completed purchase refreshes the balance and page.
         /// </summary>
-        public async Task ProcessBuyPiggyBank(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.PiggyBankDialog, bool useLockedContext = true) {
+        public async Task ProcessBuyPiggyBank(bool startPayment = false, TransactionSourceType transactionSourceType = TransactionSourceType.Offer, bool useLockedContext = true) {
             if (!_isPiggyOn || _isPiggyLocked || _paymentPage == null) {
                 return;
             }
@@ -294,7 +294,7 @@ namespace SOLMETOR.LobbyScreen {
         /// can be true, which yields the maintenance state.
         /// </summary>
         private void SetFlags() {
-            _isPiggyFeatureOn = _gameSession.Features.Contains(GameFeature.PiggyBank) && _gameSession.Features.Contains(GameFeature.PiggyUi);
+            _isPiggyFeatureOn = _gameSession.Features.Contains(GameFeature.Piggy) && _gameSession.Features.Contains(GameFeature.PiggyMenu);
             _isPiggyOn = _isPiggyFeatureOn && !_loadingError && _isInitialized;
             // The piggy is locked below PiggyOpenLevel (7).
             _isPiggyLocked = _isPiggyOn && _gameSession.UserInfo.level < PiggyOpenLevel;
@@ -307,7 +307,7 @@ namespace SOLMETOR.LobbyScreen {
         /// </summary>
         private async Task RefreshPaymentPage() {
             string token;
-            if (_gameSession.IsFeatureEnabled(GameFeature.PiggyBank)) {
+            if (_gameSession.IsFeatureEnabled(GameFeature.Piggy)) {
                 token = await _api.GetPiggyBankPaymentToken();
             } else {
                 token = null;
@@ -318,7 +318,7 @@ namespace SOLMETOR.LobbyScreen {
             }
             _paymentPage = await
                     Exec.AsyncBlock(async () => {
-                        return await _paymentSystem.GetPaymentPage<string>(PaymentPageType.BreakPiggyBank,
+                        return await _paymentSystem.GetPaymentPage<string>(PaymentPageType.PiggyBank,
                             new[] { new KeyValuePair<string, string>("token", token) },
                             ViewContext, StopToken);
                     })
@@ -481,8 +481,8 @@ namespace SOLMETOR.LobbyScreen {
         }
 
         private void SetPromotionVariables() {
-            _isPiggyXMorePromotionOn = _gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins);
-            _isPiggyDoubleSeedPromotionOn = _gameSession.Promotions.IsEnabled(GamePromotion.PiggySeed);
+            _isPiggyXMorePromotionOn = _gameSession.Promotions.IsEnabled(GamePromotion.PiggyAllIn);
+            _isPiggyDoubleSeedPromotionOn = _gameSession.Promotions.IsEnabled(GamePromotion.PiggyInSeed);
         }
 
         private void GameSessionOnPromotionsChanged() {
@@ -522,10 +522,10 @@ namespace SOLMETOR.LobbyScreen {
             var piggyItem = _paymentPage.options[0];
             var closestOptionToPiggy = FindClosestOption(piggyItem);
             var promoMultiplier = 1.0;
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyMoreCoins)) {
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.PiggyAllIn)) {
                 // coinsPercentage is a percent bonus. Example: 30 gives a multiplier of 1.3.
                 promoMultiplier = 1 +
-                                  _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins)
+                                  _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyAllIn)
                                               .coinsPercentage/100.0;
             }
             var diffPiggyCost = _gameSession.PiggyBankBalance*promoMultiplier / piggyItem.cost;
@@ -567,7 +567,7 @@ namespace SOLMETOR.LobbyScreen {
         private async Task<PaymentPage<string>> UpdatePayments() {
             return await
                     Exec.AsyncBlock(async () => {
-                        return await _paymentSystem.GetPaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+                        return await _paymentSystem.GetPaymentPage<string>(PaymentPageType.MainPage, new KeyValuePair<string, string>[0], ViewContext, StopToken);
                     })
                     .With(func => _executionStrategies.IgnoreException<Exception, PaymentPage<string>>(func))
                     .Build();
@@ -594,7 +594,7 @@ namespace SOLMETOR.LobbyScreen {
                 return;
             }
             _isPiggyRefreshing = true;
-            await _updateFeaturesCommand.Execute(GameFeature.PiggyBank, GameFeature.PiggyUi);
+            await _updateFeaturesCommand.Execute(GameFeature.Piggy, GameFeature.PiggyMenu);
             await RefreshPiggyBankInternal();
             await RefreshPaymentPage();
             SetFlags();
@@ -663,10 +663,10 @@ namespace SOLMETOR.LobbyScreen {
                 Tooltip.Modes_RightLabelContainer_PiggyOn();
                 if (_isPiggyXMorePromotionOn) {
                     Tooltip.Modes_PiggyContainer_PiggySaleShow();
-                    Tooltip.DataModel.Percent = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyMoreCoins).coinsPercentage.ToCommaSeparatedString();
+                    Tooltip.DataModel.Percent = _gameSession.Promotions.GetData<PiggyMoreCoinsData>(GamePromotion.PiggyAllIn).coinsPercentage.ToCommaSeparatedString();
                 } else if (_isPiggyDoubleSeedPromotionOn) {
                     Tooltip.Modes_PiggyContainer_PiggyDoubleSeedShow();
-                    Tooltip.DataModel.Seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.PiggySeed).multiplier.ToCommaSeparatedString();
+                    Tooltip.DataModel.Seed = _gameSession.Promotions.GetData<PiggySeedData>(GamePromotion.PiggyInSeed).multiplier.ToCommaSeparatedString();
                 } else {
                     Tooltip.Modes_PiggyContainer_PiggySaleHide();
                 }
@@ -741,7 +741,7 @@ namespace SOLMETOR.LobbyScreen {
                         // A child context is created per purchase attempt and disposed even if the
                         // payment page throws.
                         innerViewContext = ViewContext.CreateChild(StopToken);
-                        await _openPaymentPageCommand.Execute(this, TransactionSourceType.PiggyBankXMoreDialog, StopToken, viewContext: innerViewContext);
+                        await _openPaymentPageCommand.Execute(this, TransactionSourceType.Offer, StopToken, viewContext: innerViewContext);
                     } finally {
 
                         if (innerViewContext != null) {
@@ -764,7 +764,7 @@ namespace SOLMETOR.LobbyScreen {
             _prevMoreIndex = _currentMoreIndex;
 
             if (result == PiggyIsMoreResult.PiggyBreak) {
-                await ProcessBuyPiggyBank(true, TransactionSourceType.PiggyBankXMoreDialog);
+                await ProcessBuyPiggyBank(true, TransactionSourceType.PiggyXMore);
             }
         }
 

@@ -350,7 +350,7 @@ namespace SOLMETOR.LobbyScreen
                 {
                     spr.Size = container.Size;
                     if (spr.SpriteRenderer is SpriteRenderer renderer)
-                        renderer.StretchMode = StretchMode.Fit;
+                        renderer.StretchMode = StretchMode.Uniform;
                     spr.SpriteRenderer.HorizontalAlignment = HAlignment.Center;
                 }
 
@@ -360,7 +360,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 container.AddChild(image);
                 image.Size = container.Size;
-                image.NormalSpriteRenderer.StretchMode = StretchMode.Fit;
+                image.NormalSpriteRenderer.StretchMode = StretchMode.Uniform;
                 image.NormalSpriteRenderer.HorizontalAlignment = HAlignment.Center;
             }
 
@@ -372,7 +372,7 @@ namespace SOLMETOR.LobbyScreen
             var videoStream = await _webImageLoader.Load(message.message_url);
             var video = VideoSceneObjectHelper.CreateVideoSceneObjectFromBinkStream(_game, videoStream);
             video.Size = container.Size;
-            video.TextureRenderer.StretchMode = StretchMode.Fit;
+            video.TextureRenderer.StretchMode = StretchMode.Uniform;
             video.TextureRenderer.HorizontalAlignment = HAlignment.Center;
             container.AddChild(video);
             return true;

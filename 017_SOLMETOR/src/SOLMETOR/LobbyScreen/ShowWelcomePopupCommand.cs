@@ -64,7 +64,7 @@ namespace SOLMETOR.LobbyScreen
             var welcome = _uiFactory.CreateAndInitialize<Welcome>();
             var popup = new PopupContract<Unit>(welcome);
 
-            double loyaltyBonus = _loyaltyService.GetBenefitRealValue(LoyaltyBenefit.WelcomeBonusMultiplier);
+            double loyaltyBonus = _loyaltyService.GetBenefitRealValue(LoyaltyBenefit.WelcomeGift);
             // When both bonuses are positive, the multiplier is status over welcome, for example
             // 2000 / 1000 = 2. Otherwise the loyalty welcome-gift value is used, which also avoids
             // dividing by zero.

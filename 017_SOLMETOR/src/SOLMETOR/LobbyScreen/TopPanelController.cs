@@ -182,7 +182,7 @@ namespace SOLMETOR.LobbyScreen
                         case SettingsResultType.PaymentPpagePopup:
                         {
                             _appEventAggregator.UISound.OnNext("spin_click");
-                            await _openPaymentPageCommand.Execute(this, TransactionSourceType.SettingsPopup, StopToken);
+                            await _openPaymentPageCommand.Execute(this, TransactionSourceType.SETTINGS, StopToken);
                             break;
                         }
                     }
@@ -228,7 +228,7 @@ namespace SOLMETOR.LobbyScreen
             {
                 HideMenu(true);
                 _appEventAggregator.UISound.OnNext("spin_click");
-                await _commandFactory.Get<OpenPaymentPageCommand>().Execute(this, TransactionSourceType.BuyCoinsButton, StopToken);
+                await _commandFactory.Get<OpenPaymentPageCommand>().Execute(this, TransactionSourceType.LOBBY_STORE, StopToken);
             };
 
             InitMenu();
@@ -279,7 +279,7 @@ namespace SOLMETOR.LobbyScreen
         {
             DispatchBubblingEvent(new LobbyTutorialEvent(false));
             _appEventAggregator.UISound.OnNext("spin_click");
-            var source = type ?? TransactionSourceType.BuyCoinsButton;
+            var source = type ?? TransactionSourceType.LOBBY_STORE;
             await _openPaymentPageCommand.Execute(this, source, StopToken);
         }
 
@@ -399,7 +399,7 @@ namespace SOLMETOR.LobbyScreen
                         // when it is bought, so a non-forced call will not reopen it.
                         personalOffer.Shown = true;
 
-                        c.PopupLocation = ApplicationState.Lobby;
+                        c.PopupLocation = ApplicationState.lobby;
 
                     });
 
@@ -425,28 +425,28 @@ namespace SOLMETOR.LobbyScreen
         {
             var types = new List<TooltipRightLabelState>();
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
             {
-                var data = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.MultiplyXp);
-                data.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.NewMultiplierXp);
+                var data = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.xp);
+                data.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.multiplier_xp_enabled_5_5);
                 SetText(nameof(_tooltip.DoubleText), data.Label);
                 _tooltip.SetMultiplyXpData(data);
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) &&
-                _gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp) &&
+                _gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
             {
                 _tooltip.DataModel.TrsPanelVisibility = false;
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
             {
                 types.Add(TooltipRightLabelState.DoubleXp);
             }
 
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
             {
-                var levelBlast = _gameSession.Promotions.Get(GamePromotion.LevelBlast).data as LevelBlastData;
+                var levelBlast = _gameSession.Promotions.Get(GamePromotion.smallMachines).data as LevelBlastData;
                 if (levelBlast != null)
                 {
                     _tooltip.DataModel.Multiplier = levelBlast.multiplier.ToString();
@@ -456,9 +456,9 @@ namespace SOLMETOR.LobbyScreen
 
             // Max bet kick is offered only when its feature flag and promotion are both on and
             // double XP is off, so the two never show together in the tooltip.
-            var enableMaxBetKick = _gameSession.IsFeatureEnabled(GameFeature.MaxBetKick)
-                                   && _gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet) &&
-                                   !_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp);
+            var enableMaxBetKick = _gameSession.IsFeatureEnabled(GameFeature.maxBetkick)
+                                   && _gameSession.Promotions.IsEnabled(GamePromotion.maxBetKick) &&
+                                   !_gameSession.Promotions.IsEnabled(GamePromotion.xp);
 
             if (enableMaxBetKick)
             {
@@ -706,7 +706,7 @@ namespace SOLMETOR.LobbyScreen
         {
             _paymentSystem.PaymentPageUpdated += OnPaymentPageUpdated;
 
-            var pp = await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+            var pp = await _paymentSystem.UpdatePaymentPage<string>(PaymentPageType.poker_4_4, new KeyValuePair<string, string>[0], ViewContext, StopToken);
             if (pp != null)
             {
                 _gamerSettings.PaymentPage = pp;
@@ -783,7 +783,7 @@ namespace SOLMETOR.LobbyScreen
 
         public async void ShowPiggy(bool useLockedContext = true)
         {
-            await _piggyTopController.ProcessBuyPiggyBank(false, TransactionSourceType.PiggyBankDialog, useLockedContext);
+            await _piggyTopController.ProcessBuyPiggyBank(false, TransactionSourceType.EMPTY_PIGGY_BANK, useLockedContext);
         }
    
         private void LoyaltyServiceOnUpdated()
@@ -862,8 +862,8 @@ namespace SOLMETOR.LobbyScreen
             var nextReward = _gameSession.UserInfo.next_level_reward;
             // Both branches return the same base reward, so the level blast condition does not
             // change the value shown.
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST") &&
-                _gameSession.Promotions.Get(GamePromotion.LevelBlast).IsLevelBlastCondition(_gameSession.UserInfo.level + 1))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST") &&
+                _gameSession.Promotions.Get(GamePromotion.smallMachines).IsLevelBlastCondition(_gameSession.UserInfo.level + 1))
             {
                 return nextReward;
             }
@@ -873,25 +873,25 @@ namespace SOLMETOR.LobbyScreen
 
         private void ShowPanel()
         {
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
             {
-                var xp = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.MultiplyXp);
-                xp.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.NewMultiplierXp);
+                var xp = _gameSession.Promotions.GetData<MultiplyXpData>(GamePromotion.xp);
+                xp.IsNewMultiplierXp = _gameSession.IsFeatureEnabled(GameFeature.multiplier_xp_enabled_5_5);
                 SetText(nameof(_panel.MultiplierXpText), xp.Description);
             }
 
             // The tooltip layout depends on the promotions: double XP with level blast, double XP
             // only, level blast only, or plain info. The first matching case wins.
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp) &&
-                _gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.xp) &&
+                _gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
             {
                 _tooltip.Modes_InfoContainer_Info_X10thLevelDoubleXp();
                 SetLevelBlastTooltipData();
             }
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.MultiplyXp))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.xp))
                 _tooltip.Modes_InfoContainer_Info_DoubleXp();
 
-            else if (_gameSession.Promotions.IsEnabled(GamePromotion.LevelBlast, "LEVEL_BLAST"))
+            else if (_gameSession.Promotions.IsEnabled(GamePromotion.smallMachines, "LEVEL_BLAST"))
             {
                 _tooltip.Modes_InfoContainer_Info_X10thLevel();
                 SetLevelBlastTooltipData();
@@ -909,7 +909,7 @@ namespace SOLMETOR.LobbyScreen
 
         private void SetLevelBlastTooltipData()
         {
-            var levelBlast = _gameSession.Promotions.Get(GamePromotion.LevelBlast).data as LevelBlastData;
+            var levelBlast = _gameSession.Promotions.Get(GamePromotion.smallMachines).data as LevelBlastData;
             if (levelBlast != null)
             {
                 _tooltip.DataModel.Multiplier = levelBlast.multiplier.ToString();

@@ -62,7 +62,7 @@ namespace SOLMETOR.LobbyScreen
 		/// completed purchase.
 		/// </summary>
 		private bool IsUserEligible => _gameSession.IsFeatureEnabled(GameFeature.LoyaltyVipLevel) &&
-									   _loyaltyService.SocialStatus != LoyaltyStatus.BlackDiamond &&
+									   _loyaltyService.SocialStatus != LoyaltyStatus.MAX &&
 									   _loyaltyService.SocialStatus != _prevStatus &&
 									   !_loyaltyService.IsBoostActive &&
 									   _bestPaymentOption != null;
@@ -210,7 +210,7 @@ namespace SOLMETOR.LobbyScreen
 
 		private async Task<PaymentPage<string>> UpdatePaymentsTask()
 		{
-			var page = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.BuyYourNextTier, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+			var page = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.Loyalty, new KeyValuePair<string, string>[0], ViewContext, StopToken);
 			return page;
 		}
 
@@ -258,9 +258,9 @@ namespace SOLMETOR.LobbyScreen
 			var info = new VipInfo
 			{
 				PurchasePercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonusPercentage) - 1) * 100,
-				BonanzaPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
-				SofPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.TRSMegaBonusMultiplier) * 100,
-				DailyPercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.LucyDailyGift) - 1) * 100,
+				BonanzaPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonanzaPercentage) * 100,
+				SofPercent = _loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipBonanzaPercentage) * 100,
+				DailyPercent = (_loyaltyService.GetBenefitRealValue(nextTier, LoyaltyBenefit.VipDailyPercentage) - 1) * 100,
 			};
 			return info;
 		}
@@ -331,22 +331,22 @@ namespace SOLMETOR.LobbyScreen
 			{
 				switch (_loyaltyService.SocialStatus)
 				{
-					case LoyaltyStatus.Bronze:
+					case LoyaltyStatus.BRONZE:
 						Tooltip.Modes_BYNTtooltip_Bronze();
 						break;
-					case LoyaltyStatus.Silver:
+					case LoyaltyStatus.SILVER:
 						Tooltip.Modes_BYNTtooltip_Silver();
 						break;
-					case LoyaltyStatus.Gold:
+					case LoyaltyStatus.GOLD:
 						Tooltip.Modes_BYNTtooltip_Gold();
 						break;
-					case LoyaltyStatus.Platinum:
+					case LoyaltyStatus.PLATINUM:
 						Tooltip.Modes_BYNTtooltip_Platinum();
 						break;
-					case LoyaltyStatus.Diamond:
+					case LoyaltyStatus.DIAMOND:
 						Tooltip.Modes_BYNTtooltip_Diamond();
 						break;
-					case LoyaltyStatus.RoyalDiamond:
+					case LoyaltyStatus.ROYAL_DIAMOND:
 						Tooltip.Modes_BYNTtooltip_RoyalDiamond();
 						break;
 				}

@@ -106,7 +106,7 @@ namespace SOLMETOR.UI
             var popup = new PopupContract<RegistrationInfoPopupResult>(g);
             // Each button closes with its own result so the caller can tell "why connect" from
             // "connect".
-            g.WhyconnectCommand = () => popup.DoClose(RegistrationInfoPopupResult.OpenDetails);
+            g.WhyconnectCommand = () => popup.DoClose(RegistrationInfoPopupResult.WhyConnect);
             g.ConnectCommand = () => popup.DoClose(RegistrationInfoPopupResult.Connect);
             return popup;
         }

@@ -106,7 +106,7 @@ namespace SOLMETOR.UI
 		{
 			var popup = _uiFactory.CreateAndInitialize<Generic>();
 			var popupContract = new PopupContract<GenericPopupResult>(popup);
-			var parameters = _commandFactory.Get<ShowGenericPopupCommand<GenericPopupResult>>().GenerateConstructionParemeterInfo(popupContract, "Oops!", new[] { "Something went wrong during login.", "Please try again!" }, new[] { new GenericButtonResult<GenericPopupResult>("OK", GenericPopupResult.FirstButton) });
+			var parameters = _commandFactory.Get<ShowGenericPopupCommand<GenericPopupResult>>().GenerateConstructionParemeterInfo(popupContract, "Oops!", new[] { "Something went wrong during login.", "Please try again!" }, new[] { new GenericButtonResult<GenericPopupResult>("OK", GenericPopupResult.Ok) });
 			popup.WithData(parameters);
 			return popupContract;
 		}

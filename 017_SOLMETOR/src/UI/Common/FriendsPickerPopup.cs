@@ -131,7 +131,7 @@ namespace UI.Common
         {
             _watermarkBehavior.HideKeyboard();
             _popup.FindName.EditedLine.Text = String.Empty;
-            _popup.FindName.EditedLine.Mode = EditedLineMode.Watermark;
+            _popup.FindName.EditedLine.Mode = EditedLineMode.Captionate;
             ApplyFilter();
         }
 

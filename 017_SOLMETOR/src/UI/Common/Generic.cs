@@ -72,11 +72,11 @@ namespace UI.Common
             // same container stay.
             foreach (var removedLine in _textContainer.FindByType<GenericLine>())
             {
-                _textContainer.RemoveChild(removedLine, ComponentRemoveMode.Dispose);
+                _textContainer.RemoveChild(removedLine, ComponentRemoveMode.Destroy);
             }
             // Every child of the button container is destroyed, including any placed there in the
             // scene.
-            _btnContainer.RemoveAllChildren(ComponentRemoveMode.Dispose);
+            _btnContainer.RemoveAllChildren(ComponentRemoveMode.Destroy);
             _title.Text = title;
 
             // With more than five lines only the first five are used; the rest are neither added

@@ -242,7 +242,7 @@ namespace UI.Common
 			// any other status only leaves the no-op commands.
 			switch (model.Status)
 			{
-				case RewardForUpdateStatus.WaitingForUpdate:
+				case RewardForUpdateStatus.Awaiting:
 					this._view.CollectBtn_UprewardForUpdate();
 					this._view.CollectCommand = RewardForUpdateUpdateBtnOnClicked;
 					this._view.LevelText.Text = string.Format("Get {0} coins after updating to the latest version", _rewardModel.CoinsAmount.ToCommaSeparatedString());

@@ -655,7 +655,7 @@ namespace UI.Common
             // The initial send request is used up once, and later loads open the collect tab.
             if (_initialPageType == GiftPageType.Send)
             {
-                _initialPageType = GiftPageType.Collect;
+                _initialPageType = GiftPageType.Regular;
                 OpenSendTab();
 
             }
@@ -751,7 +751,7 @@ namespace UI.Common
             // nothing to collect. Passing true suppresses the click sound.
             if (_initialPageType == GiftPageType.Send || (HasFriendsPermission && (gifts == null || gifts.Length == 0) && lucy == null && !_gameSession.UserInfo.IsRewardForUpdateReady))
             {
-                _initialPageType = GiftPageType.Collect;
+                _initialPageType = GiftPageType.Regular;
                 OpenSendTab(true);
             }
             else

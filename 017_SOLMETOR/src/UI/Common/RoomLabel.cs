@@ -157,7 +157,7 @@ namespace UI.Common
 			{
 				// Selection is ignored while the button is in its disabled state, so _selected
 				// keeps its old value.
-				if (!_button.StateMachine.GetActiveStates().Any(s => s.Children.Any(cs => cs.Id == "dis" && cs.Status == Evtero.Fsm.StateStatus.Entered)))
+				if (!_button.StateMachine.GetActiveStates().Any(s => s.Children.Any(cs => cs.Id == "dis" && cs.Status == Evtero.Fsm.StateStatus.Active)))
 				{
 					if (value)
 					{

@@ -65,7 +65,7 @@ namespace UI.Common
             {
                 // Whyconnect opens a details popup first; the connect flow starts only if that
                 // popup completes.
-                if (result.Result == RegistrationInfoPopupResult.OpenDetails)
+                if (result.Result == RegistrationInfoPopupResult.Whyconnect)
                 {
                     var connectResult = await this.CreateAndShowPopup(_loadingOverlayFactory, ()=>GetRegistrationInfoDetailsPopup());
                     if (connectResult.IsCompleted)

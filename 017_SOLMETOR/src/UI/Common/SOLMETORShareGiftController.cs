@@ -105,7 +105,7 @@ namespace UI.Common
             var popup = new PopupContract<RegistrationInfoPopupResult>(control);
             control.WhyconnectCommand = () =>
             {
-                popup.DoClose(RegistrationInfoPopupResult.OpenDetails);
+                popup.DoClose(RegistrationInfoPopupResult.Whyconnect);
             };
             control.ConnectCommand = () =>
             {

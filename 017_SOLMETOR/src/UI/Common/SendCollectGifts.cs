@@ -201,7 +201,7 @@ namespace UI.Common
             // the string "0". This is a plain string comparison, so "00" or an empty value does
             // not hide it. Nothing further is set in that case, so Multiplier keeps its last
             // value.
-            if(!GameSession.Features.Contains(GameFeature.Loyalty) || DataModel.MaxCounter == "0")
+            if(!GameSession.Features.Contains(GameFeature.LoyaltySystem) || DataModel.MaxCounter == "0")
             {
                 Pages_TRSMode_NoTrs();
                 Pages_TRSMode_BoostedLabel_NoBoosted();
@@ -240,7 +240,7 @@ namespace UI.Common
             // it is false, status is already Bronze.
             if(TrsService.IsTrsAndLoyaltyEnabled)
             {
-                double multiplier = LoyaltyService.GetBenefitRealValue(LoyaltyBenefit.FreeCoinGift);
+                double multiplier = LoyaltyService.GetBenefitRealValue(LoyaltyBenefit.GiftsMultipler);
                 // Values below 1 are raised to 1, so the shown figure is never below 100 for
                 // Bronze and never below 0 for other tiers.
                 if(multiplier < 1)

@@ -669,7 +669,7 @@ namespace UI.Common
 
             // A new one-shot timer is made on each tap, so a repeated tap restarts the full 3000
             // ms instead of adding to it.
-            _maxBetKickTimer = new GameTimer(MaxBetKickTooltipTime, GameTimer.TimerMode.OnlyOnce);
+            _maxBetKickTimer = new GameTimer(MaxBetKickTooltipTime, GameTimer.TimerMode.OneShot);
             _maxBetKickTimer.Elapsed += () =>
             {
                 Modes_RightLabelContainer_MaxBet_Disappearance();
@@ -727,7 +727,7 @@ namespace UI.Common
 
             // ShowAnimatedPromotionTime is 3000 ms, so each promotion stays for 3 seconds plus its
             // animation.
-            _promotionTimer = new GameTimer(ShowAnimatedPromotionTime, GameTimer.TimerMode.OnlyOnce);
+            _promotionTimer = new GameTimer(ShowAnimatedPromotionTime, GameTimer.TimerMode.OneShot);
             _promotionTimer.Elapsed += ShowAnimatedPromotions;
             _promotionTimer.Start();
         }

@@ -10,7 +10,7 @@ namespace UI.Common {
 		public TournamentsWinPopup(TournamentsWin rootSceneObject, IHierarchicContentManager contentManager) : base(rootSceneObject, contentManager) {
 			// OK closes with ShareAndClose only while the share checkbox is ticked; otherwise, and
 			// for the close button, the result is plain Close.
-			rootSceneObject.OkCommand = () => DoClose( rootSceneObject.IsSharingSelected ? SharingPopupResult.CloseAndShare : SharingPopupResult.Close);
+			rootSceneObject.OkCommand = () => DoClose( rootSceneObject.IsSharingSelected ? SharingPopupResult.ShareAndClose : SharingPopupResult.Close);
 	        rootSceneObject.CloseCommand = () => DoClose(SharingPopupResult.Close);
 	    }
 	}

@@ -282,8 +282,8 @@ namespace UI.Lobby
                         bannerContainer.AddChild(defaultPoster);
                     }
                 }
-                _p2.RemoveChild(bannerDefault, ComponentRemoveMode.Dispose);
-                _p2.RemoveChild(_preloader, ComponentRemoveMode.Remove);
+                _p2.RemoveChild(bannerDefault, ComponentRemoveMode.MakeDisposed);
+                _p2.RemoveChild(_preloader, ComponentRemoveMode.MakeInvisible);
                 bannerDefault = null; 
             }
 

@@ -7,6 +7,11 @@ namespace BRITEVEX.Machines.UI.Popups.MachineUnlocked
 	{
 		None,
 		PlayNow,
-		BackToLobby
+		BackToLobby,
+		Close = None,
+		Play = PlayNow,
+		GoToGame = PlayNow,
+		Back = BackToLobby,
+		GotoLobby = BackToLobby
 	}
 }

@@ -13,6 +13,9 @@ namespace BRITEVEX.Machines.UI.Popups.MegaWin
         /// <summary>
         /// Закрытие попапа с вызовом экрана шаринга
         /// </summary>
-        CloseAndShare
+        CloseAndShare,
+        Continued = Close,
+        Share = CloseAndShare,
+        Shared = CloseAndShare
 	}
 }

@@ -6,6 +6,9 @@ namespace BRITEVEX.Machines.UI.Popups.OutOfCoins
 	public enum OutOfCoinsResult
 	{
         Close,
-        BuyCoins
+        BuyCoins,
+        Ok = BuyCoins,
+        GoToStore = BuyCoins,
+        BuyMoreCoins = BuyCoins
     }
 }

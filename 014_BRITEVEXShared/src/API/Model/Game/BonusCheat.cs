@@ -3,6 +3,8 @@ namespace BRITEVEX.Shared.API.Model.Game
     public enum BonusCheat
     {
         None,
-        WinBonusRound
+        WinBonusRound,
+        Disabled = None,
+        NoCheating = None
     }
 }

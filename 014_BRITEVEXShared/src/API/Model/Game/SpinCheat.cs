@@ -14,6 +14,7 @@ namespace BRITEVEX.Shared.API.Model.Game
         OneHold,
         BonusNoHold,
         BonusBigMegaWin,
-        BonusBigWin
+        BonusBigWin,
+        Disabled = None
     }
 }

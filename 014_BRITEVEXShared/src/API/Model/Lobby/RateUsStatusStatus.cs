@@ -9,6 +9,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         WaitingForUpdate,
         CollectIntervalNotExpired,
         NotAvailable,
-        Ready
+        Ready,
+        Available = Ready
     }
 }

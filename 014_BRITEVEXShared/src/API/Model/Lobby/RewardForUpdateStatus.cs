@@ -12,6 +12,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby
         Received,
         Installed,
         Collected,
-        Gift_Sent
+        Gift_Sent,
+        Awaiting = WaitingForUpdate
     }
 }

@@ -8,6 +8,7 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
     {
         Standalone = 0,
         SocialNetwork = 3,
-        Unknown = 4
+        Unknown = 4,
+        Facebook = SocialNetwork
     }
 }

@@ -9,6 +9,7 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         Unknown = -1,
         UserClosePaymentPage = 1,
         RunOutOfMoney = 2,
+        NotEnoughCoins = RunOutOfMoney,
         UserLogin = 3,
         UserCloseLevelUpDialog = 4,
         TimeFromLogin = 5,
@@ -22,6 +23,10 @@ namespace BRITEVEX.Shared.API.Model.PersonalOffers
         LowLevelPlayer = 13,
         NoMoney = 14,
         LEVEL_PROGRESS = 15,
-        RoomChange = 16
+        RoomChange = 16,
+        Login = UserLogin,
+        LEVEL_UP = UserCloseLevelUpDialog,
+        OutOfCoins = RunOutOfCoins,
+        Lobby = ReturnToLobby
     }
 }

@@ -10,6 +10,8 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
         Game = 1,
         Unknown,
         LoadingFinished,
+        lobby = Lobby,
+        Machine = Game,
     }
 
     public static class ApplicationStateHolder

@@ -12,6 +12,11 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
         QuitTheMachine = 4,
         UserDecision = 5,
         AutoSpinEnded = 6,
-        MiniGameWon = 7
+        MiniGameWon = 7,
+        BonusWon = Bonus,
+        OutOfCoins = OutOfMoney,
+        MachineChanged = QuitTheMachine,
+        Interupted = UserDecision,
+        NoMoreSpins = AutoSpinEnded
     }
 }

@@ -8,6 +8,8 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events
         Unknown = -1,
         Client = 0,
         OutOfMoney = 1,
+        OutOfChips = OutOfMoney,
+        OutOfCoinsPopup = OutOfMoney,
         ReplayBonus = 2,
         UnlockMachine = 3,
         GoldSpin = 4,

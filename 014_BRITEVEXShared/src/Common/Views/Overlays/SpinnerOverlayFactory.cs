@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using Core.UI;
 using Evtero;
+using Evtero.Components;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Builders.V2;
@@ -117,7 +118,7 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 					foreach (var item in _disposeList)
 					{
 						item.Animator?.Dispose();
-						item.ViewContext.View.RemoveChild(item.TouchHook, Evtero.Components.ComponentRemoveMode.Remove);
+						item.ViewContext.View.RemoveChild(item.TouchHook, ComponentRemoveMode.DelayRemove);
 						_pool.Return(item.Overlay);
 						_navigationStack.Unregister(item.Overlay);
 					}

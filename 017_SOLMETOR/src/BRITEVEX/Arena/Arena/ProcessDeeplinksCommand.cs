@@ -42,7 +42,7 @@ namespace BRITEVEX.Arena.Arena
 			{
 				// A pending destination other than None or BackToLobbyTrigger takes priority, so
 				// the deeplink result is dropped.
-				if (backToLobbyDestination != ArenaDestination.Default && backToLobbyDestination != ArenaDestination.BackToLobbyTrigger)
+				if (backToLobbyDestination != ArenaDestination.None && backToLobbyDestination != ArenaDestination.BackToLobbyTrigger)
 				{
 					return DeeplinkResult.Default;
 				}
@@ -51,7 +51,7 @@ namespace BRITEVEX.Arena.Arena
 				// passed back, carrying the amount to collect.
 				if (res.Result.Type == DeeplinkResultType.OpenGifts)
 				{
-					OpenGiftPageCommand.OpenGiftPageResult gifts = await _commandFactory.Get<OpenGiftPageCommand>().Execute(controller, GiftPageType.Collect);
+					OpenGiftPageCommand.OpenGiftPageResult gifts = await _commandFactory.Get<OpenGiftPageCommand>().Execute(controller, GiftPageType.Regular);
 					if (gifts.Result == OpenGiftPageCommand.Result.OpenFreeSpins)
 					{
 						return new DeeplinkResult

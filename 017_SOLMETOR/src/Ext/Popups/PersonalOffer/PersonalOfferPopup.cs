@@ -109,11 +109,11 @@ namespace Ext.Popups.PersonalOffer
                 if (po.Offer.discountPercentImageUrl != null)
 				{
 					loadTask.Add(TrySetCustomVideo(_webImageLoader, po.Offer.discountPercentImageUrl,
-						(videoSceneObject) => SetCustomImage(_contSale, _defaultSale, videoSceneObject, StretchMode.Fill),
+						(videoSceneObject) => SetCustomImage(_contSale, _defaultSale, videoSceneObject, StretchMode.Stretch),
 						() => TrySetCustomImage(new WebImageSceneObject(Game, _webImageLoader, true),
 							po.Offer.discountPercentImageUrl,
 							(customPercentBackground) => SetCustomImage(_contSale, _defaultSale, customPercentBackground,
-								StretchMode.Fill))));
+								StretchMode.Stretch))));
 				}
 				else
 				{
@@ -188,7 +188,7 @@ namespace Ext.Popups.PersonalOffer
             {
                 // Only the default node is removed (non-recursive), and a default that was removed
                 // earlier is skipped through the null checks.
-                itemToRemove?.Parent?.RemoveChild(itemToRemove, ComponentRemoveMode.Remove);
+                itemToRemove?.Parent?.RemoveChild(itemToRemove, ComponentRemoveMode.NonRecursively);
 				item.AddChild(itemToAdd);
                 var sprite = itemToAdd as WebImageSceneObject;
                 if (sprite != null)

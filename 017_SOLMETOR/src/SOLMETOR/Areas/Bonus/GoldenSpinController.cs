@@ -190,7 +190,7 @@ namespace SOLMETOR.Areas.Bonus
             try
             {
                 // An empty parameter array is passed. The screen's stop token cancels the request.
-                paymentPage = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.GoldenSpin, new KeyValuePair<string, string>[0], ViewContext, StopToken, true);
+                paymentPage = await _paymentSystem.GetPaymentPage<string>(PaymentPageType.SpinOfFortune, new KeyValuePair<string, string>[0], ViewContext, StopToken, true);
                 if(paymentPage == null)
                 {
                     _eventStreaming.SendEvent(new SofImpressionFailEvent(new Exception("Error on loading GetPaymentPage")));
@@ -555,7 +555,7 @@ namespace SOLMETOR.Areas.Bonus
                 _appEventAggregator.UISound.OnNext("spin_click");
                 _ui.DisableCollectButton();
 
-                var collectResponse = await Exec.AsyncBlock(() => _bonusApi.CollectMegaBonus(false, result.bonusId, BonusType.GoldenBonus))
+                var collectResponse = await Exec.AsyncBlock(() => _bonusApi.CollectMegaBonus(false, result.bonusId, BonusType.SpinOfFortune))
                     .With(Retry)
                     .With(DisaplayIfConnectionLost)
                     .With(IgnoreConnectionLost)
@@ -711,11 +711,11 @@ namespace SOLMETOR.Areas.Bonus
         private async Task<PaymentFlowSelectionResult> PaymentFlowInitiate(PaymentPage<string> paymentPage, bool buyOnClose)
         {
             var option = paymentPage.options.First();
-            var result = await BuyGoldenSpin(paymentPage, option, buyOnClose ? TransactionSourceType.SpinOfFortuneAreYouSure : TransactionSourceType.SpinOfFortune);
+            var result = await BuyGoldenSpin(paymentPage, option, buyOnClose ? TransactionSourceType.SpinOfFortuneBuyOnClose : TransactionSourceType.SpinOfFortuneMainBuy);
 
             switch (result)
             {
-                case PaymentFlowStatus.Completed:
+                case PaymentFlowStatus.Success:
                     return PaymentFlowSelectionResult.Success;
 
                 default:
@@ -762,7 +762,7 @@ namespace SOLMETOR.Areas.Bonus
         /// Analytics events go to the Main variant until the player has pressed close once, and to
         /// the Rus variant after that. The flag never resets during a screen.
         /// </summary>
-        private async Task<PaymentFlowStatus> BuyGoldenSpin(PaymentPage<string> paymentPage, Option<string> option, TransactionSourceType transactionSourceType = TransactionSourceType.SpinOfFortune)
+        private async Task<PaymentFlowStatus> BuyGoldenSpin(PaymentPage<string> paymentPage, Option<string> option, TransactionSourceType transactionSourceType = TransactionSourceType.SpinOfFortuneMainBuy)
         {
             IDisposable spin;
             PaymentFlowResult result;
@@ -785,9 +785,9 @@ namespace SOLMETOR.Areas.Bonus
                 // The transaction is created only through this factory, which the payment flow
                 // calls itself. The spinner covers only the store call, and the result popups
                 // below show after it is gone.
-                result = await _paymentFlow.Buy(PaymentType.GoldenSpin, option.mobileProductName, option.cost, () =>
+                result = await _paymentFlow.Buy(PaymentType.InApp, option.mobileProductName, option.cost, () =>
                     _paymentSystem.CreateTransaction(
-                        PaymentType.GoldenSpin,
+                        PaymentType.SpinOfFortune,
                         option.mobileProductName,
                         option.cost,
                         paymentPage.pageId,
@@ -803,17 +803,17 @@ namespace SOLMETOR.Areas.Bonus
             spin = null;
             switch (result.Status)
             {
-                case PaymentFlowStatus.RestrictedByClient:
+                case PaymentFlowStatus.Cheated:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
-                case PaymentFlowStatus.RestrictedByServer:
+                case PaymentFlowStatus.Restricted:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
 
-                case PaymentFlowStatus.CreateTransactionFailed:
+                case PaymentFlowStatus.Declined:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     if(!_isAreYouSureShown)
                         _eventStreaming.SendEvent(new SofActionPurchaseFailMainEvent(result.CreateTransactionResult?.TransactionId ?? "-1"));
@@ -837,7 +837,7 @@ namespace SOLMETOR.Areas.Bonus
                     }
                     break;
 
-                case PaymentFlowStatus.Completed:
+                case PaymentFlowStatus.Success:
                     // The purchase is logged with the server-confirmed cost, not the option price.
                     _fbEventLogger.Purchase(result.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(new Tuple<IPayment<PaymentExtra>, TransactionStatusResponse>(result.Payment, result.Payment.Extra.TransactionStatusResponse));
@@ -848,7 +848,7 @@ namespace SOLMETOR.Areas.Bonus
                         _eventStreaming.SendEvent(new SofTransactionCreatedRusEvent(result.CreateTransactionResult?.TransactionId ?? "-1"));
                     break;
 
-                case PaymentFlowStatus.Failed:
+                case PaymentFlowStatus.PaymentInvalid:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                    
                     if(!_isAreYouSureShown)
@@ -859,7 +859,7 @@ namespace SOLMETOR.Areas.Bonus
                     await _paymentPopups.ChooseAndShowPurchaseFailedPopup(this, result.Payment);
                     break;
 
-                case PaymentFlowStatus.Canceled:
+                case PaymentFlowStatus.Cancelled:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     
                     if(!_isAreYouSureShown)
@@ -937,7 +937,7 @@ namespace SOLMETOR.Areas.Bonus
         private async Task<UserBonus> GetActiveBonus()
         {
             var bonusFlag = await _userBonusApi.GetUserBonuses();
-            return bonusFlag.FirstOrDefault(item => item.bonusType == BonusType.GoldenBonus);
+            return bonusFlag.FirstOrDefault(item => item.bonusType == BonusType.SpinOfFortune);
         }
 
         private Task<UserBonus> Retry(Func<Task<UserBonus>> func)
@@ -957,7 +957,7 @@ namespace SOLMETOR.Areas.Bonus
         /// </summary>
         private async Task<MegaBonusValuesResponse> GetSpinOfFortune()
         {
-            var response = await _bonusApi.GetMegaBonus(BonusType.GoldenBonus);
+            var response = await _bonusApi.GetMegaBonus(BonusType.SpinOfFortune);
             if (response?.segments == null)
             {
                 await DisaplayErrorMessage("Can't start Spin Of Fortune").Invoke();
@@ -989,7 +989,7 @@ namespace SOLMETOR.Areas.Bonus
 
         private Task<SpinMegaBonusResponse> SpinOfFortune()
         {
-            return _bonusApi.SpinMegaBonus(BonusType.GoldenBonus);
+            return _bonusApi.SpinMegaBonus(BonusType.SpinOfFortune);
         }
 
         private Task<SpinMegaBonusResponse> Retry(Func<Task<SpinMegaBonusResponse>> func)

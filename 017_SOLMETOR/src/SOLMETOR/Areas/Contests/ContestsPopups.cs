@@ -78,7 +78,7 @@ namespace SOLMETOR.Areas.Contests
             var u = _uiFactory.CreateAndInitialize<TournamentsEnded>();
             var c = new PopupContract<ContestEndedPopup.ContestEndedPopupResult>(u);
             // OK is the only result this popup produces.
-            u.OkCommand = () => c.DoClose(ContestEndedPopup.ContestEndedPopupResult.Close);
+            u.OkCommand = () => c.DoClose(ContestEndedPopup.ContestEndedPopupResult.Ok);
             return c;
         }
 

@@ -78,12 +78,12 @@ namespace SOLMETOR.Areas.DailySpecialOffer
                 // Analytics amounts are always reported in USD with an empty content id.
                 _fbEventLogger.InitiatedCheckout(option.cost, "USD", "");
                 result = await _paymentFlow.Buy(
-                    PaymentType.DailySpecialOffer,
+                    PaymentType.Store,
                     option.mobileProductName,
                     option.cost,
                     () =>
                         _paymentSystem.CreateTransaction(
-                            PaymentType.DailySpecialOffer, option.mobileProductName, option.cost,
+                            PaymentType.Store, option.mobileProductName, option.cost,
                             PaymentPage.pageId,
                             option.optionId, TransactionSourceType.DailySpecialOffer, new System.Collections.Generic.KeyValuePair<string, string>[0]));
             }
@@ -96,7 +96,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
 
             switch (result.Status)
             {
-                case PaymentFlowStatus.RestrictedByClient:
+                case PaymentFlowStatus.RestrictedByPaymentSystem:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
@@ -104,18 +104,18 @@ namespace SOLMETOR.Areas.DailySpecialOffer
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.RestrictedByServer:
+                case PaymentFlowStatus.StatusDeclined:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
                     break;
-                case PaymentFlowStatus.Completed:
+                case PaymentFlowStatus.Success:
                     // On success, the logged amount comes from the server transaction response
                     // rather than from the option cost.
                     _fbEventLogger.Purchase(result.Payment.Extra.TransactionStatusResponse.cost, "USD", "");
                     _sessionEventAggregator.Purchased.OnNext(Tuple.Create(result.Payment, result.Payment.Extra.TransactionStatusResponse));
                     await OnPurchaseCompleted(option);
                     break;
-                case PaymentFlowStatus.Canceled:
+                case PaymentFlowStatus.Cancelled:
                     _fbEventLogger.PurchaseCancelled(option.cost, "USD", "");
                     await OnPurchaseFailed(result.Payment);
                     break;

@@ -76,7 +76,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
         {
             // Both the feature flag and the cooldown state are read again on every access, so the
             // value can change between reads.
-            get { return _gameSession.IsFeatureEnabled(GameFeature.DailySpecialOffer) && _cooldown.IsReady;}
+            get { return _gameSession.IsFeatureEnabled(GameFeature.DailySpecialOfferPopup) && _cooldown.IsReady;}
         }
 
         public ShowDailySpecialOfferCommand(
@@ -206,7 +206,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
 
                 // These HR values are fixed numbers that depend only on the feature flag, not on
                 // the option.
-                var is350StubActive = _gameSession.IsFeatureEnabled(GameFeature.EarthquakeUi);
+                var is350StubActive = _gameSession.IsFeatureEnabled(GameFeature.HRConversionsDisable);
                 var hrConversionRate = is350StubActive ? 3 : 4;
                 var hrConversionComplete = is350StubActive ? 2 : 3;
 

@@ -93,7 +93,7 @@ namespace SOLMETOR.Areas.EarthQuake
             // way does nothing.
             if (pc.IsCompleted && pc.Result == YesNoPopupResult.Yes)
             {
-                await _openPPPopupCommand.Execute(Parent, TransactionSourceType.IngamePromotion, StopToken, ApplicationState.Lobby, null);
+                await _openPPPopupCommand.Execute(Parent, TransactionSourceType.EarthQuake, StopToken, ApplicationState.Lobby, null);
             }
         }
 

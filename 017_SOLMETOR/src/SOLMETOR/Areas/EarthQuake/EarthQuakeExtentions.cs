@@ -203,7 +203,7 @@ namespace SOLMETOR.Areas.EarthQuake
                 eq2.PostStateMachineEvent("show");
                 // The tooltip shows only when returning to the lobby on an even, nonzero
                 // back-to-lobby count, for example on the 2nd, 4th and 6th return.
-                if (enterType == TriggerType.ReturnToLobby && gamerSettings.BackToLobbyCounter > 0 && gamerSettings.BackToLobbyCounter % 2 == 0)
+                if (enterType == TriggerType.Lobby && gamerSettings.BackToLobbyCounter > 0 && gamerSettings.BackToLobbyCounter % 2 == 0)
                     ShowToolTip(lobby, stopToken);
                 if (null != _eqBenefitsController)
                     controller.RemoveController(_eqBenefitsController);

@@ -35,15 +35,15 @@ namespace SOLMETOR.Areas.EventTheme
                     typeof(Lobby), new Dictionary<GameFeature, string>
                     {
                         {
-                            GameFeature.ChristmasThemePhase0,
+                            GameFeature.ChristmasLobby0,
                             typeof (Ext.events.christmas.Lobby0.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         },
                         {
-                            GameFeature.ChristmasThemePhase1,
+                            GameFeature.ChristmasLobby1,
                             typeof (Ext.events.christmas.Lobby1.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         },
                         {
-                            GameFeature.ChristmasThemePhase2,
+                            GameFeature.ChristmasLobby2,
                             typeof (Ext.events.christmas.Lobby2.Lobby).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         }
                     }
@@ -52,7 +52,7 @@ namespace SOLMETOR.Areas.EventTheme
                     typeof(StartScreen), new Dictionary<GameFeature, string>
                     {
                         {
-                            GameFeature.ChristmasThemePhase0,
+                            GameFeature.ChristmasLobby0,
                             typeof (Ext.events.OneYearAnniversary.Start.StartScreen).GetTypeInfo().GetCustomAttribute<SceneResourceAttribute>().SceneObjectResourcePath
                         }
                     }

@@ -89,7 +89,7 @@ namespace SOLMETOR.Areas.EventTheme
                                     // Removal is marshalled to the game thread and happens later.
                                     // The new child is added right away, so both coexist until the
                                     // marshalled removal runs.
-                                    sceneObject.Game.Platform.GameThreadEnvironment.MarshalAsync(() => original.RemoveChild(prevObject, ComponentRemoveMode.Remove));
+                                    sceneObject.Game.Platform.GameThreadEnvironment.MarshalAsync(() => original.RemoveChild(prevObject, ComponentRemoveMode.KeepAlive));
                                 }
 
                                 var sounds = original.FindByType<StreamingSceneObject>();
@@ -105,7 +105,7 @@ namespace SOLMETOR.Areas.EventTheme
                                     {
                                         if (sound.StreamingPlayer.Decoder != null)
                                             sceneObject.Game.Platform.GameThreadEnvironment
-                                            .MarshalAsync(() => original.RemoveChild(sound, ComponentRemoveMode.Deinitialize));
+                                            .MarshalAsync(() => original.RemoveChild(sound, ComponentRemoveMode.StopStreaming));
                                     }
                                 }
 
@@ -141,7 +141,7 @@ namespace SOLMETOR.Areas.EventTheme
                 {
                     customBackground.Size = sceneObject.Size;
                     customBackground.TransformModel.Position = Vector2D.Zero;
-                    customBackground.NormalSpriteRenderer.StretchMode = StretchMode.Fill;
+                    customBackground.NormalSpriteRenderer.StretchMode = StretchMode.Stretch;
                     sceneObject.AddChild(customBackground);
                 });
             }
@@ -175,7 +175,7 @@ namespace SOLMETOR.Areas.EventTheme
                         if (sound == null) continue;
 
                         sceneObject.Game.Platform.GameThreadEnvironment
-                        .MarshalAsync(() => soundContainerOrg.RemoveChild(sound, ComponentRemoveMode.Remove));
+                        .MarshalAsync(() => soundContainerOrg.RemoveChild(sound, ComponentRemoveMode.KeepAlive));
                     }
                 }
                 

@@ -92,7 +92,7 @@ namespace SOLMETOR.Areas.FacebookConnect
                 {
                     // Features opens the explainer first, which can itself lead to the login; any
                     // other completed result goes straight to login.
-                    if (view.Result == RegistrationInfoPopupResult.OpenDetails)
+                    if (view.Result == RegistrationInfoPopupResult.Features)
                     {
                         await OpenWhyConnectPopup();
                     }

@@ -316,7 +316,7 @@ namespace SOLMETOR.Areas.LobbyScreen
 
                 case UserMessage.MessageAction.OPEN_BUY_GC_PAGE:
                 {
-                    await _inAppUserAction.OpenBuyCoins(this, TransactionSourceType.InApp, StopToken);
+                    await _inAppUserAction.OpenBuyCoins(this, TransactionSourceType.Free, StopToken);
                     break;
                 }
                 case UserMessage.MessageAction.OPEN_COLLECT_ALL_GIFTS_PAGE:
@@ -326,7 +326,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                 }
                 case UserMessage.MessageAction.OPEN_ALL_GIFTS_PAGE:
                 {
-                    await _openGiftPageCommand.Execute(this, GiftPageType.Send);
+                    await _openGiftPageCommand.Execute(this, GiftPageType.Gift);
                     break;
                 }
                 case UserMessage.MessageAction.OPEN_GIFTS_PAGE_COLLECT_ALL:
@@ -343,7 +343,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                     {
 
                     }
-                    await _piggyTopPanelController.ProcessBuyPiggyBank(false, TransactionSourceType.InApp);
+                    await _piggyTopPanelController.ProcessBuyPiggyBank(false, TransactionSourceType.Gift);
                     break;
                 }
                 case UserMessage.MessageAction.OPEN_INVITE:

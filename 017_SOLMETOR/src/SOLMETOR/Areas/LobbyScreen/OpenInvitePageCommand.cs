@@ -58,7 +58,7 @@ namespace SOLMETOR.Areas.LobbyScreen
             // the dialog completed.
             var op = controller.CreateAndAddController<AquirePermissionController, AquireFrindPermissionResult>(_controllerFactory, _overlayFactory, c => c.PopupMode = AquireFriendPermissionPopupMode.LevelUp);
             var result = await op;
-            if (result.IsCompleted && result.Result == AquireFrindPermissionResult.Accept)
+            if (result.IsCompleted && result.Result == AquireFrindPermissionResult.Confirm)
             {
                 await OpenInviteFriendsPopup(controller, viewContext);
             }

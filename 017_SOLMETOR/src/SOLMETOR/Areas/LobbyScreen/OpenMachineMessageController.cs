@@ -91,7 +91,7 @@ namespace SOLMETOR.Areas.LobbyScreen
                         await controller.CreateAndAddController<GameLaunchController, Evtero.Unit>(_controllerFactory, _overlayFactory, c =>
                         {
                             c.Game = new GameIconViewModel { GameModel = game };
-                                c.LaunchSource = GameLaunchSource.InAppMessage;
+                                c.LaunchSource = GameLaunchSource.OpenMachineMessages;
                         }, null, null, false);
                     }
                 }

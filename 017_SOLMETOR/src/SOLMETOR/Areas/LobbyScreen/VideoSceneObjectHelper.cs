@@ -38,7 +38,7 @@ namespace SOLMETOR.Areas.LobbyScreen
 
 			videoSceneObject.Stream.ReAssign(stream);
 			videoSceneObject.BlendState = game.RenderSupport.BlendStatesManager.AlphaBlend;
-			videoSceneObject.TextureRenderer.StretchMode = Evtero.Renderers.StretchMode.Fill;
+			videoSceneObject.TextureRenderer.StretchMode = Evtero.Renderers.StretchMode.Stretch;
 			VideoDescription videoDescription = videoDecoder.Description;
 			videoSceneObject.Size = new Size ((int)videoDescription.FrameWidth, (int)videoDescription.FrameHeight);
 			// Restarts playback at the end, so the video loops.

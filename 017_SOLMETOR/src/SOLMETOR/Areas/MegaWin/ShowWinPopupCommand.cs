@@ -104,8 +104,8 @@ namespace SOLMETOR.Areas.MegaWin
                 var autoCloseTimer = popup.StartAutoClose(
                     canUseAutoClose && (slotState.IsAutospins || slotState.IsFreespins),
                     b => b
-                             ? MegaWinResult.CloseAndShare
-                             : MegaWinResult.Close,
+                             ? MegaWinResult.Shared
+                             : MegaWinResult.Continued,
                     content, _gameSession, _socialNetwork, autoCloseTokenSource.Token);
 
                 var result = await viewContext.Show(
@@ -129,7 +129,7 @@ namespace SOLMETOR.Areas.MegaWin
             {
                     // The share choice is read before hiding, so the saved setting and the result
                     // both match what was ticked at the moment of the click.
-                    var selectRes = content.IsSharingSelected ? MegaWinResult.CloseAndShare : MegaWinResult.Close;
+                    var selectRes = content.IsSharingSelected ? MegaWinResult.Shared : MegaWinResult.Continued;
                     _shareSettings.SetSharingEnabled(content.IsSharingSelected);
                 // A cancelled hide animation is ignored so the popup still closes with the chosen
                 // result.

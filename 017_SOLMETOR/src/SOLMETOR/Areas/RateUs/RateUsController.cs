@@ -110,7 +110,7 @@ namespace SOLMETOR.Areas.RateUs
 
 				if (mode != 0)
 				{
-					_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
+					_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
 					return LikeUsResult.None;
 				}
 			}
@@ -127,7 +127,7 @@ namespace SOLMETOR.Areas.RateUs
 				{
 					case LikeUsResult.Like:
 						// Like us popup was closed because Facebook Like clicked
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
 
 						bool isExistFacebookApp = await _facebookAppChecker.IsAppInstalled();
 
@@ -158,7 +158,7 @@ namespace SOLMETOR.Areas.RateUs
 						}
 						break;
 					case LikeUsResult.AlreadyLiked:
-						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.ForEver);
+						_likeUsService.Wait(BRITEVEX.Shared.LikeUs.WaitMode.Forever);
 
 						try
 						{
@@ -195,7 +195,7 @@ namespace SOLMETOR.Areas.RateUs
 			{
 				// The rate service is queried only when the server marks rate-us as available for
 				// this user.
-				RateUsReason reason = _gameSession.UserInfo.RateUsStatus == RateUsStatusStatus.Ready
+				RateUsReason reason = _gameSession.UserInfo.RateUsStatus == RateUsStatusStatus.Available
 					                      ? await _rateUsService.CanShowRateUs()
 					                      : RateUsReason.None;
 
@@ -305,9 +305,9 @@ namespace SOLMETOR.Areas.RateUs
 						var along = _uiFactory.CreateAndInitialize<KindFeedback>();
 						// For these standalone client types a high rating ends the prompt
 						// permanently. Other clients may be asked again later.
-						if (_gameSession.Session.ClientType == ClientType.AndroidGoogleStandalone ||
-							_gameSession.Session.ClientType == ClientType.AndroidAmazonStandalone ||
-							_gameSession.Session.ClientType == ClientType.iPhoneStandalone ||
+						if (_gameSession.Session.ClientType == ClientType.AndroidSA ||
+							_gameSession.Session.ClientType == ClientType.AndroidAmazonSA ||
+							_gameSession.Session.ClientType == ClientType.IOSSA ||
 							_gameSession.Session.ClientType == ClientType.IOSAppStoreSA)
 						{
 							_rateUsService.RateUs(BRITEVEX.Shared.RateUs.WaitMode.End);

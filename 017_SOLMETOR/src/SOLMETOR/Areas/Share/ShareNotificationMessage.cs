@@ -15,16 +15,16 @@ namespace SOLMETOR.Areas.Share
 
         private readonly static Dictionary<SharingEvent, string> _notification = new Dictionary<SharingEvent, string>()
         {
-            { SharingEvent.LevelUp , "LEVEL UP REWARD"},
-            { SharingEvent.BonusGame , "BONUS REWARD"},
-            { SharingEvent.MegaBonus , "BONANZA BONUS REWARD"},
-            { SharingEvent.MegaWin , "BONANZA REWARD"},
-            { SharingEvent.FiveInRow , "5 OF A KIND REWARD"},
-            { SharingEvent.MachineUnlocked , "MACHINE UNLOCKED REWARD"},
-            { SharingEvent.TournamentWin , "WINNER REWARD"},
-            { SharingEvent.TournamentLose , "TOURNAMENT COMPLETED"},
-            { SharingEvent.EnterCasino , "UNLOCK {0} CASINO"},
-            { SharingEvent.LocalJackpot , "JACKPOT REWARD"}
+            { SharingEvent.LEVEL , "LEVEL UP REWARD"},
+            { SharingEvent.BONUS , "BONUS REWARD"},
+            { SharingEvent.BONUS_MULTI , "BONANZA BONUS REWARD"},
+            { SharingEvent.BONANZA , "BONANZA REWARD"},
+            { SharingEvent.FIVE_OF_A_KIND , "5 OF A KIND REWARD"},
+            { SharingEvent.UNLOCKED , "MACHINE UNLOCKED REWARD"},
+            { SharingEvent.WINNER , "WINNER REWARD"},
+            { SharingEvent.TOURNAMENT , "TOURNAMENT COMPLETED"},
+            { SharingEvent.ENTER_CASINO , "UNLOCK {0} CASINO"},
+            { SharingEvent.JACKPOT , "JACKPOT REWARD"}
         };
 
         public static string Notification(SharingBase e)
@@ -33,7 +33,7 @@ namespace SOLMETOR.Areas.Share
             {
                 // Only the ENTER_CASINO entry has a {0} slot. If the event is ENTER_CASINO but not
                 // an EnterCasinoSharing, the unformatted template with {0} is returned as is.
-                if (e.Event == SharingEvent.EnterCasino && e is EnterCasinoSharing)
+                if (e.Event == SharingEvent.ENTER_CASINO && e is EnterCasinoSharing)
                 {
                     // For example, a casino name of "Paris" gives "UNLOCK PARIS CASINO".
                     var casinoName = (e as EnterCasinoSharing).CasinoName.ToUpper();

@@ -426,13 +426,13 @@ namespace SOLMETOR.Controllers.Game
       switch (data.message_act_id)
       {
         case UserMessage.MessageAction.OPEN_BUY_PAGE:
-          this._topPanelController?.OpenPaymentPage(TransactionSourceType.InApp);
+          this._topPanelController?.OpenPaymentPage(TransactionSourceType.Stampede);
           break;
         case UserMessage.MessageAction.ACCEPT_GIFT:
-          this.OpenGiftsPage(GiftPageType.Collect);
+          this.OpenGiftsPage(GiftPageType.Inbox);
           break;
         case UserMessage.MessageAction.ACCEPT_FRIEND_REQUEST:
-          this.OpenGiftsPage(GiftPageType.Send);
+          this.OpenGiftsPage(GiftPageType.Invitations);
           break;
         case UserMessage.MessageAction.OPEN_PIGGY:
           this.DispatchBubblingEvent(new OpenPiggyEvent());
@@ -666,7 +666,7 @@ namespace SOLMETOR.Controllers.Game
       if (e is BRITEVEX.Machines.Controllers.Events.BackToArenaEvent)
       {
         var backToArenaEvent = e as BRITEVEX.Machines.Controllers.Events.BackToArenaEvent;
-        if (backToArenaEvent.Destination == BRITEVEX.Machines.Controllers.Events.ArenaDestination.Tournamania)
+        if (backToArenaEvent.Destination == BRITEVEX.Machines.Controllers.Events.ArenaDestination.Tournaments)
         {
           this.ShowTournamentsFAQPopup();
           return true;

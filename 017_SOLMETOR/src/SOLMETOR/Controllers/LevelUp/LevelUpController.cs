@@ -135,7 +135,7 @@ namespace SOLMETOR.Controllers.LevelUp
       // With the new UI the level-up is queued as a tooltip notification and shown later, so the
       // analytics, offer reload and gifts update below run without waiting for the player to see
       // it.
-      if (_gameSession.IsFeatureEnabled(GameFeature.NewLevelUpFlow))
+      if (_gameSession.IsFeatureEnabled(GameFeature.NEW_LEVEL_UP_UI))
       {
         // This source is owned by the notification queue entry: OK cancels it to close the
         // notification, and the cleanup callback disposes it together with the notification.

@@ -118,7 +118,7 @@ namespace SOLMETOR.Controllers.MegaWin
 
             // Shares only when the popup completed normally and the player picked Share; a
             // cancelled popup shares nothing.
-            if (res.IsCompleted && res.Result == MegaWinResult.CloseAndShare)
+            if (res.IsCompleted && res.Result == MegaWinResult.Share)
             {
                 DispatchBubblingEvent(new SOLMETOR.Areas.MachineScreen.UnlockGame.BubblingEvent(new GiftSharingEvent(new MegaWinSharing(amount))));
                 _analytics.TrackUI("/sharing/mega-win/share/");

@@ -169,17 +169,17 @@ namespace SOLMETOR.Controllers.Slot
 
                 // Only an explicit Ok opens the payment page; a dismissed or cancelled popup skips
                 // the purchase.
-                if (notEnoughCoinsResult.IsCompleted && notEnoughCoinsResult.Result == OutOfCoinsResult.BuyCoins)
+                if (notEnoughCoinsResult.IsCompleted && notEnoughCoinsResult.Result == OutOfCoinsResult.Ok)
                 {
                     // The event is built lazily through a factory delegate.
                     _analytics.LogEvent(() =>
                     {
                         return new UserBuyActionEvent(
-                            BuyActionSource.OutOfMoney,
+                            BuyActionSource.OutOfCoinsPopup,
                             ApplicationState.Game);
                     });
 
-                    await _commandFactory.Get<OpenPaymentPageCommand>().Execute(controller, TransactionSourceType.NotEnoughCoinsDialog,
+                    await _commandFactory.Get<OpenPaymentPageCommand>().Execute(controller, TransactionSourceType.Game,
                         token, ApplicationState.Game);
                 }
 

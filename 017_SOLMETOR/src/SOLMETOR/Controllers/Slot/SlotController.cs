@@ -196,7 +196,7 @@ namespace SOLMETOR.Controllers.Slot
             _foregroundView.Id = "SlotController.ContestView";
             // Contest and top-most layers, and the tournament controller, exist only with the
             // TournaMania feature; later code checks the controller for null.
-            if (_gameSession.IsFeatureEnabled(GameFeature.Tournamania))
+            if (_gameSession.IsFeatureEnabled(GameFeature.TournaMania))
             {
                 _contestView = CreateCanvasAndAddToHierarchy(CanvasType.Contest, true);
                 _contestView.Id = "SlotController.ContestView";
@@ -483,7 +483,7 @@ namespace SOLMETOR.Controllers.Slot
                 _machinesEventAggregator.EnableBottomPanel.OnNext(Unit.Nothing);
                 _appEventAggregator.EnableRightSidePanel.OnNext(new Tuple<bool, bool>(false, false));
                 _appEventAggregator.RoomPanelShow.OnNext(false);
-                if (popupResult.IsCompleted && popupResult.Result == BalanceCheckResult.Continue)
+                if (popupResult.IsCompleted && popupResult.Result == BalanceCheckResult.Ok)
                 {
                     _gameStateMachine.DoSpin();
                 }

@@ -24,7 +24,7 @@ namespace SOLMETOR.Core.Extensions
             // must check for null before stopping it.
             if (condition)
             {
-                var timer = new GameTimer((float)duration, GameTimer.TimerMode.OnlyOnce);
+                var timer = new GameTimer((float)duration, GameTimer.TimerMode.OneTime);
                 timer.Elapsed += async () =>
                 {
                     // Sharing counts as confirmed only if it is selected (or there is no shareable

@@ -80,7 +80,7 @@ namespace SOLMETOR.Slots.Core
             // The user choice is forwarded unchanged; this game always sends 0, since the server
             // picks the sector.
             var result = await Exec
-                .AsyncBlock(() => _gameApi.BonusChoose(gameId, userChoice, bonusUniqueId, BonusCheat.None, addInfo).AsOperationResult())
+                .AsyncBlock(() => _gameApi.BonusChoose(gameId, userChoice, bonusUniqueId, BonusCheat.NoCheating, addInfo).AsOperationResult())
                 .With(x => _executionStrategies.RetryIfNoInternetWithPopup(x, viewContext, new OperationResult<CommonResponse>(), cancellationToken))
                 .With(x => _machinesExecutionStrategies.ShowErrorOnBonusResponseException(x, viewContext, new OperationResult<CommonResponse>(default(CommonResponse)), cancellationToken))
                 .With(x => _machinesExecutionStrategies.ShowErrorOnBonusAlreadyPlayedResponseException(x, viewContext, new OperationResult<CommonResponse>(default(CommonResponse)), cancellationToken))

@@ -117,7 +117,7 @@ namespace SOLMETOR.Slots.Game1009
         /// </summary>
         public void SpinPressed()
         {
-            _timer = new GameTimer(TimeToBlink, SceneObject.Game.FramePulse, GameTimer.TimerMode.ResetOnComplete);
+            _timer = new GameTimer(TimeToBlink, SceneObject.Game.FramePulse, GameTimer.TimerMode.Forward);
             _timer.Elapsed += PlayBlinkAnimation;
         }
 

@@ -142,14 +142,14 @@ namespace SOLMETOR.Slots.Game1011
             await popup.WaitForAnimationComplete("disappearance");
             // The container is removed only when the round is not being stopped.
             if (!StopToken.IsCancellationRequested)
-                ViewContext.View.RemoveChild(container, ComponentRemoveMode.Dispose);
+                ViewContext.View.RemoveChild(container, ComponentRemoveMode.StopAndDispose);
         }
 
         protected override void OnStop()
         {
             // Removes the wheel from the canvas and disables the bottom panel before the base stop
             // runs.
-            Canvas.RemoveChild(_bonusUI.SceneObject, ComponentRemoveMode.Deinitialize);
+            Canvas.RemoveChild(_bonusUI.SceneObject, ComponentRemoveMode.TryStop);
             _eventAggregator.DisableBonusBottomPanel.OnNext(Unit.Nothing);
             base.OnStop();
         }

@@ -52,7 +52,7 @@ namespace SOLMETOR.Slots.Game1011
             };
 
             // Single shot after 2000 ms. It stops the shuffle and shows the final state.
-            _gtimer = new GameTimer(2000, popup.Game.FramePulse, GameTimer.TimerMode.OnlyOnce);
+            _gtimer = new GameTimer(2000, popup.Game.FramePulse, GameTimer.TimerMode.SINGLE_SHOT);
             _gtimer.Elapsed += () => {
                 ttimer.Stop();
                 sm.SendEvent(new ParamEvent<string>(States[winIndex]));

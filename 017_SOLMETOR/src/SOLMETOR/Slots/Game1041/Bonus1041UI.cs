@@ -199,7 +199,7 @@ namespace SOLMETOR.Slots.Game1041
 
             if (hasGlow)
             {
-                _glowTimer = new GameTimer(50, GameTimer.TimerMode.OnlyOnce);
+                _glowTimer = new GameTimer(50, GameTimer.TimerMode.Once);
                 _glowTimer.Elapsed += () => AnimateGlow(stopToken);
 
                 _glowTimer.Start();

@@ -194,7 +194,7 @@ namespace SOLMETOR.Slots.Game1041
             this._bonus1041UI.OnSelect -= ProcessSelection;
             this._bonus1041UI.OnFinish -= ProcessFinish;
 
-            Canvas.RemoveChild(this._bonus1041UI.SceneObject, ComponentRemoveMode.Deinitialize);
+            Canvas.RemoveChild(this._bonus1041UI.SceneObject, ComponentRemoveMode.Default);
             base.OnStop();
 
         }

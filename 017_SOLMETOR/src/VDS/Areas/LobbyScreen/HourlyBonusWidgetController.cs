@@ -100,7 +100,7 @@ namespace VDS.Areas.LobbyScreen
 
 		public void ShowTurboPromotion()
 		{
-			if (this._gameSession.Promotions.IsEnabled(GamePromotion.TurboSpecialBonus))
+			if (this._gameSession.Promotions.IsEnabled(GamePromotion.TurboSpins))
 			{
 				this.Lobby.HourlyBonusContainer_HourlyBonus_TurboBtn_Up();
 				return;
@@ -171,7 +171,7 @@ namespace VDS.Areas.LobbyScreen
 													{
 														await _specialBonusService.Collect(ViewContext, ShowError, ShowAlreadyCollectedPopup, ShowCollectedWithAnimation, StopToken);
 													}
-													else if(_gameSession.BonusModel.BonusType == BonusType.MegaBonus)
+													else if(_gameSession.BonusModel.BonusType == BonusType.Bonanza)
                                                     {
                                                         _appEventAggregator.SetLobbySoundVolume.OnNext(0f);
 														// The Bonanza controller gets this widget's
@@ -245,7 +245,7 @@ namespace VDS.Areas.LobbyScreen
 					{
 						Log.Error("Hourly Bonus exception occured", exception);
 						return true;
-					}, LoadingResult.UnknownError))
+					}, LoadingResult.UnexpectedError))
 				.Build();
 		}
 

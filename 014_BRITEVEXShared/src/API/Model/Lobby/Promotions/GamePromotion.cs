@@ -38,5 +38,17 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions
         MaxBetsOnLowBalance = 33,
         DailyMasterRushX2 = 34,
         MaxBetMultiplyExpBonus = 35,
+        xp = MultiplyXp,
+        smallMachines = LevelBlast,
+        maxBetKick = HigherMaxBet,
+        HigherBet = HigherMaxBet,
+        MaxBetPromo = MultiplySr,
+        TurboSpins = TurboSpecialBonus,
+        PiggyMoreCoinsPromo = PiggyMoreCoins,
+        MorePiggyCoins = PiggyMoreCoins,
+        PiggyAllIn = PiggyMoreCoins,
+        PiggySeedPromo = PiggySeed,
+        MorePiggySeedCoins = PiggySeed,
+        PiggyInSeed = PiggySeed,
     }
 }

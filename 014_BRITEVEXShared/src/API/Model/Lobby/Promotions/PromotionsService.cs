@@ -60,7 +60,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions
             // Drops any earlier timer first, so repeated calls leave only one timer running.
             StopTimer();
 
-            _watchTimer = new GameTimer(Period, GameTimer.TimerMode.ResetOnComplete);
+            _watchTimer = new GameTimer(Period, GameTimer.TimerMode.Repeat);
             _watchTimer.Elapsed += WatchTimerOnElapsed;
         }
 

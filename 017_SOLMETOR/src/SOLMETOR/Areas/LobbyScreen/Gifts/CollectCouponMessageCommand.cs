@@ -111,7 +111,7 @@ namespace SOLMETOR.Areas.LobbyScreen.Gifts
                     {
                         // "See more" shows the explanation popup first and connects only if that
                         // popup completes; any other completed choice connects at once.
-                        if (connectResult.Result == RegistrationInfoPopupResult.OpenDetails)
+                        if (connectResult.Result == RegistrationInfoPopupResult.SeeMore)
                         {
                             OperationResult<Unit> whyConnectResult = await _controller.CreateAndShowPopup(_overlayFactory, GetRegistrationInfoDetailsPopup);
                             if (whyConnectResult.IsCompleted)

@@ -51,13 +51,13 @@ namespace SOLMETOR.Areas.Machine.Components
             _machinesEventAggregator.EndAutoSpin.WeakSubscribe(this, (o, _) =>
 	        {
 	            o.StopAutospin(false);
-				o.LogAutospinEndedEvent(AutoSpinsFinishReason.UserDecision);
+				o.LogAutospinEndedEvent(AutoSpinsFinishReason.Interupted);
             });
 
             _machinesEventAggregator.OutOfCoins.WeakSubscribe(this, (o, _) =>
             {
                 o.StopAutospin(true);
-                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfMoney);
+                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
             });
 
             // A low balance ends autospins the same way as running out of coins and is logged with
@@ -65,7 +65,7 @@ namespace SOLMETOR.Areas.Machine.Components
             _machinesEventAggregator.BalanceToLow.WeakSubscribe(this, (o, _) =>
             {
                 o.StopAutospin(true);
-                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfMoney);
+                o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
             });
 
 			StateMachine.Idle.Entered += IdleOnEntered;
@@ -84,7 +84,7 @@ namespace SOLMETOR.Areas.Machine.Components
 	    {
 	        if (GameEnvironment.SlotState.IsAutospins)
 	        {
-				LogAutospinEndedEvent(AutoSpinsFinishReason.QuitTheMachine);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.MachineChanged);
 	        }
 	    }
 
@@ -120,7 +120,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			if (_spins >= AutospinCount.Value && !AutospinCount.SpinUntilBonus)
 			{
 				StopAutospin(true);
-				LogAutospinEndedEvent(AutoSpinsFinishReason.AutoSpinEnded);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.NoMoreSpins);
 			}
 		}
 
@@ -161,7 +161,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			if (AutospinCount.SpinUntilBonus)
 			{
 				StopAutospin(true);
-				LogAutospinEndedEvent(AutoSpinsFinishReason.Bonus);
+				LogAutospinEndedEvent(AutoSpinsFinishReason.BonusWon);
 			}
 		}
 

@@ -71,10 +71,10 @@ namespace SOLMETOR.Areas.Machine.Components {
         /// </summary>
         private void UpdateMaxBetKickStatus() {
             if (_gameSession.IsFeatureEnabled(GameFeature.Expbet23) 
-                && _gameSession.Promotions.IsEnabled(GamePromotion.MultiplySr) 
+                && _gameSession.Promotions.IsEnabled(GamePromotion.MaxBetPromo) 
                 && !_gameSession.Promotions.IsEnabled(GamePromotion.DailyMasterRushX2) 
                 && (_wasHigherMaxBetEnabledOnStart || !_gameSession.Promotions.IsEnabled(GamePromotion.MaxBetMultiplyExpBonus))) {
-                _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MultiplySr);
+                _maxBetKickPromotion = _gameSession.Promotions.GetData<MultiplySrData>(GamePromotion.MaxBetPromo);
             } else {
                 _maxBetKickPromotion = null;
             }

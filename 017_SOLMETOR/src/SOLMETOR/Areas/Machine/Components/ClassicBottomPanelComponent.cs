@@ -352,7 +352,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
         private void InitPromotion()
         {
-            if (_gameSession.Promotions.IsEnabled(GamePromotion.HigherMaxBet))
+            if (_gameSession.Promotions.IsEnabled(GamePromotion.HigherBet))
             {
                 BottomPanel.MaxBetBtn_Label_Higher();
             }

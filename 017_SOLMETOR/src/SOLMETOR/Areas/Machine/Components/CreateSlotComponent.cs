@@ -40,9 +40,9 @@ namespace SOLMETOR.Areas.Machine.Components
 
         protected override void OnDispose()
         {
-            // Removing the child with Dispose disposes the reel-area scene, which must
+            // Removing the child with DisposeComponent disposes the reel-area scene, which must
             // not be reused afterwards.
-            GameEnvironment.RootScene.RemoveChild(_so, ComponentRemoveMode.Dispose);
+            GameEnvironment.RootScene.RemoveChild(_so, ComponentRemoveMode.DisposeComponent);
             base.OnDispose();
         }
     }

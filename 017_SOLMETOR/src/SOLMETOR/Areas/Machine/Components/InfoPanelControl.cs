@@ -75,7 +75,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
             switch (message.State)
             {
-                case InfoPanelState.Tournament:
+                case InfoPanelState.Tournaments:
                     _bottomPanel.GameInfoPanel_Panel_Tournaments();
                     break;
                 default:
@@ -89,7 +89,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
         public void ResetPriorityToDefault()
         {
-            _messagePriority = InfoPanelPriority.Default;
+            _messagePriority = InfoPanelPriority.Low;
         }
 
         public void Show(string text)

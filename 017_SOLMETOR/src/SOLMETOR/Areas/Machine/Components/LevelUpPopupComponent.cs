@@ -264,7 +264,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
 			var getUserInfoRequest = Exec.AsyncBlock(() => this._lobbyApi.GetUserInfo().AsOperationResult()).With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, new OperationResult<GetUserInfoResponse>(), this.StopToken)).Build();
 
-			var request = Exec.AsyncBlock(() => _bonusApi.GetMegaBonus(BonusType.MegaBonus)).With(func => _executionStrategies.RetryIfNoInternetWithPopup<MegaBonusValuesResponse>(func, ViewContext, null, StopToken))
+			var request = Exec.AsyncBlock(() => _bonusApi.GetMegaBonus(BonusType.MEGA_COINS)).With(func => _executionStrategies.RetryIfNoInternetWithPopup<MegaBonusValuesResponse>(func, ViewContext, null, StopToken))
 			                  .With(func => _executionStrategies.IgnoreException<AppException, MegaBonusValuesResponse>(func, null, null))
 			                  .Build();
 
@@ -317,7 +317,7 @@ namespace SOLMETOR.Areas.Machine.Components
 				return;
 
 			using (_loadingOverlayFactory.Show (ViewContext)) {
-				await _personalOffersService.TriggerOffer (TriggerType.UserCloseLevelUpDialog);
+				await _personalOffersService.TriggerOffer (TriggerType.LEVEL_UP);
 			}
 
 			// The session user is replaced only after the popup and level-up offer, so anything
@@ -387,12 +387,12 @@ namespace SOLMETOR.Areas.Machine.Components
 				// Only the first unlocked game is used for navigation and sharing. If its bundle
 				// is neither downloaded nor embedded, the lobby scrolls to it instead of switching
 				// to it.
-				if (result.Result.Item1 == MachineUnlockedPopupDestination.PlayNow) {
+				if (result.Result.Item1 == MachineUnlockedPopupDestination.GoToGame) {
 					if (this._remoteResourceManager.IsDownloaded (gamesUnlocked [0].GameId) || gamesUnlocked [0].IsEmbedded) 
 						DispatchBubblingEvent (new SwitchGameEvent (gamesUnlocked [0]));
 					else 
 						DispatchBubblingEvent (new ScrollToGameEvent (gamesUnlocked [0]));
-				} else if (result.Result.Item1 == MachineUnlockedPopupDestination.BackToLobby) {
+				} else if (result.Result.Item1 == MachineUnlockedPopupDestination.GotoLobby) {
 					DispatchBubblingEvent (new BackToArenaEvent(ArenaDestination.Default));
 				}
 			}
@@ -406,7 +406,7 @@ namespace SOLMETOR.Areas.Machine.Components
 		{
 			if (this.StopToken.IsCancellationRequested || !this._gameSession.IsFeatureEnabled(GameFeature.PAYMENT_PAGE)) return;
 
-			var newPage = await this._paymentSystem.UpdatePaymentPage<string>(PaymentPageType.Coins, new KeyValuePair<string,string>[0], ViewContext, this.StopToken);
+			var newPage = await this._paymentSystem.UpdatePaymentPage<string>(PaymentPageType.VIP, new KeyValuePair<string,string>[0], ViewContext, this.StopToken);
 
 			// The badge is raised only when a previously stored page changes range. A first page
 			// is stored silently by the next check.

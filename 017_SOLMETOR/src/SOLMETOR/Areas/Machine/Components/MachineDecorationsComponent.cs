@@ -143,7 +143,7 @@ namespace SOLMETOR.Areas.Machine.Components
 		{
 			switch (winType)
 			{
-				case WinType.Normal:
+				case WinType.Regular:
 					return NormalState;
 				case WinType.BigWin:
 					return BigWinState;

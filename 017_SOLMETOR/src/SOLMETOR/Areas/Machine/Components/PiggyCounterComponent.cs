@@ -108,7 +108,7 @@ namespace SOLMETOR.Areas.Machine.Components
                 return;
             }
             // Opens the purchase offer tagged as triggered by spin count.
-            await _piggyTopPanelController.ProcessBuyPiggyBank(false, BRITEVEX.Shared.Payments.Model.TransactionSourceType.PiggyBankDialog, true);
+            await _piggyTopPanelController.ProcessBuyPiggyBank(false, BRITEVEX.Shared.Payments.Model.TransactionSourceType.SpinCountTrigger, true);
         }
 
         /// <summary>

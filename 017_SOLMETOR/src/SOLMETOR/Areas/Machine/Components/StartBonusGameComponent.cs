@@ -204,7 +204,7 @@ namespace SOLMETOR.Areas.Machine.Components
             }
             await _showGenericPopupCommand.Execute(ViewContext, StopToken, Title, Text, new GenericButtonResult<GenericPopupResult>[]
             {
-                new GenericButtonResult<GenericPopupResult>(Button, GenericPopupResult.FirstButton),
+                new GenericButtonResult<GenericPopupResult>(Button, GenericPopupResult.Accept),
             }, false, true);
             // Set after the popup, so the flag marks that the coming bonus resumes an interrupted
             // one.

@@ -144,7 +144,7 @@ namespace SOLMETOR.Areas.MachineScreen.Balance
 
             content.BuycoinsCommand = () =>
             {
-                contract.DoClose(OutOfCoinsResult.BuyCoins);
+                contract.DoClose(OutOfCoinsResult.GoToStore);
             };
 
             return contract;
@@ -158,7 +158,7 @@ namespace SOLMETOR.Areas.MachineScreen.Balance
 
             content.BuycoinsCommand = () =>
             {
-                contract.DoClose(OutOfCoinsResult.BuyCoins);
+                contract.DoClose(OutOfCoinsResult.GoToStore);
             };
 
             return contract;

@@ -146,7 +146,7 @@ namespace SOLMETOR.Areas.MachineScreen.Bonus
             var showWinPopupResult = await _showWinPopupCommand.ExecuteBonanzaWin(_viewContext, _cancellationToken, bonusResult, _slotState, !_freeSpins);
             // Sharing is only raised when the popup finished normally and the player chose Share,
             // not when it was cancelled.
-            if (showWinPopupResult.IsCompleted && showWinPopupResult.Result == MegaWinResult.CloseAndShare)
+            if (showWinPopupResult.IsCompleted && showWinPopupResult.Result == MegaWinResult.Share)
             {
                 _controller.DispatchBubblingEvent(new Areas.MachineScreen.UnlockGame.BubblingEvent(new GiftSharingEvent(new MegaWinSharing(bonusResult))));
             }

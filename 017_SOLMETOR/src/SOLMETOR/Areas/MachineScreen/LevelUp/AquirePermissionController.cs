@@ -81,7 +81,7 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
 
                 // Completing here yields Granted or Rejected before the fallback Rejected in
                 // OnStart runs.
-                Complete(granted ? AquireFrindPermissionResult.Accept : AquireFrindPermissionResult.Denied);
+                Complete(granted ? AquireFrindPermissionResult.Granted : AquireFrindPermissionResult.Rejected);
             };
 
             _popup = new PopupContract<Unit>(popup);
@@ -99,7 +99,7 @@ namespace SOLMETOR.Areas.MachineScreen.LevelUp
             }
 
             // Closing the popup without going through NextCommand counts as a rejection.
-            Complete(AquireFrindPermissionResult.Denied);
+            Complete(AquireFrindPermissionResult.Rejected);
         }
 
         protected override void OnStop()

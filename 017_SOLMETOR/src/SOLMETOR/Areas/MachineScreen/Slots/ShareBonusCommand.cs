@@ -89,7 +89,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
             icon?.DrawableIcons.Clear();
 
             // When no icon was found, icon is null, and this call still runs with null.
-            iconPlace.RemoveChild(icon, Evtero.Components.ComponentRemoveMode.Dispose);
+            iconPlace.RemoveChild(icon, Evtero.Components.ComponentRemoveMode.CascadeDispose);
 
             popup.Dispose();
             return res;

@@ -152,7 +152,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                             // This replaces any earlier cache entry.
                             if (isFreeSpins && unlockedGames.Length != 0)
                             {
-                                unlockCache = new UnlockCache(unlockedGames, _gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24), _gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24));
+                                unlockCache = new UnlockCache(unlockedGames, _gameSession.IsFeatureEnabled(GameFeature.UnlockRoom24), _gameSession.IsFeatureEnabled(GameFeature.UnlockGame24));
                                 return new OperationResult<NewRoomUnlockedPopupDestination>(new NewRoomUnlockedPopupDestination(NewRoomUnlockedPopupDestinationType.None));
                             }
                             
@@ -166,7 +166,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                             if (unlockedGames.Length != 0)
                             {
                                 // Room mode wins over machine mode when both features are enabled.
-                                if (_gameSession.IsFeatureEnabled(GameFeature.OpenCasinoRooms24) || unlockCache.IsUnlockedRoom)
+                                if (_gameSession.IsFeatureEnabled(GameFeature.UnlockRoom24) || unlockCache.IsUnlockedRoom)
                                 {
                                     var items = GetGameInfos(_gameSession.Games.All).ToList()
                                         .GroupBy(item => item.Room).OrderBy(item => item.Key).ToDictionary(item => item.Key, item => item);
@@ -204,7 +204,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                                         contextToLock: lockedContext, handleExceptions: true);
                                     return result;
                                 }
-                                else if (_gameSession.IsFeatureEnabled(GameFeature.OpenNextCasinoRoomGame24) || unlockCache.IsUnlockedGame)
+                                else if (_gameSession.IsFeatureEnabled(GameFeature.UnlockGame24) || unlockCache.IsUnlockedGame)
                                 {
                                     // Machine mode shows the unlocked game with the longest
                                     // remaining time.
@@ -242,7 +242,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
         /// </summary>
         public async Task<bool> UpdateUnlockFeatures()
         {
-            return await _updateFeaturesCommand.Execute(GameFeature.OpenCasinoRooms24, GameFeature.OpenNextCasinoRoomGame24);
+            return await _updateFeaturesCommand.Execute(GameFeature.UnlockRoom24, GameFeature.UnlockGame24);
         }
 
         /// <summary>

@@ -68,7 +68,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
             }
             else
             {
-                Complete(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.None, false));
+                Complete(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Close, false));
             }
 
         }
@@ -141,16 +141,16 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
 
                 content.PlayCommand = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.PlayNow, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Play, content.ShareBox.Down));
                 };
                 content.BackCommand = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.BackToLobby, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Back, content.ShareBox.Down));
                 };
 
                 popup.OnAccept = () =>
                 {
-                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.PlayNow, content.ShareBox.Down));
+                    popup.DoClose(new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Play, content.ShareBox.Down));
                 };
 
                 // When the first unlocked machine is the one being played, the play button becomes
@@ -169,7 +169,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                 // current sharing state into a Close result.
                 var autoCloseTimer = popup.StartAutoClose(slotState.IsAutospins || slotState.IsFreespins, (sharingStatus) =>
                 {
-                    return new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.None, sharingStatus);
+                    return new Tuple<MachineUnlockedPopupDestination, bool>(MachineUnlockedPopupDestination.Close, sharingStatus);
                 }, content, _gameSession, _socialNetwork, autoCloseTokenSource.Token);
 
                 var result = await viewContext.Show(popup, cancellationToken);
@@ -180,7 +180,7 @@ namespace SOLMETOR.Areas.MachineScreen.UnlockGame
                     result =
                         new OperationResult<Tuple<MachineUnlockedPopupDestination, bool>>(
                             new Tuple<MachineUnlockedPopupDestination, bool>(
-                                MachineUnlockedPopupDestination.None, content.ShareBox.Down));
+                                MachineUnlockedPopupDestination.Close, content.ShareBox.Down));
                 }
 
                 // The auto-close must stop before the popup is disposed so it cannot fire on a

@@ -199,12 +199,12 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
             _attempsCounter++;
             if (_attempsCounter >= FistAttempts)
             {
-                _watchTimer = new GameTimer(Period, GameTimer.TimerMode.ResetOnComplete);
+                _watchTimer = new GameTimer(Period, GameTimer.TimerMode.NonStop);
                 _watchTimer.Elapsed += UpdateTrsPromoWidget;
             }
             else
             {
-                _watchTimer = new GameTimer(InitPeriod, GameTimer.TimerMode.ResetOnComplete);
+                _watchTimer = new GameTimer(InitPeriod, GameTimer.TimerMode.NonStop);
                 _watchTimer.Elapsed += UpdateTrsPromoWidget;
             }
         }

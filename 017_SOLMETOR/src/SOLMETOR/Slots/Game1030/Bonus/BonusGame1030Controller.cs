@@ -144,7 +144,7 @@ namespace SOLMETOR.Slots.Game1030.Bonus
             if (StopToken.IsCancellationRequested) return;
             SetBonusData(res);
 
-            _timer = new GameTimer(2000f, GameTimer.TimerMode.ResetOnComplete);
+            _timer = new GameTimer(2000f, GameTimer.TimerMode.Repeat);
             // This one-shot handler releases WaitForStop.
             _timer.Elapsed += () =>
             {

@@ -29,8 +29,8 @@ using TriggerType = VDS.Core.Cooldown.TriggerType;
 namespace VDS.Areas.MachineScreen.Balance
 {
     /// <summary>
-    /// Runs once per spin attempt and completes with Continue only when the balance covers the
-    /// current total bet. Every other path completes with Close, so the spin does not go ahead
+    /// Runs once per spin attempt and completes with Success only when the balance covers the
+    /// current total bet. Every other path completes with Failure, so the spin does not go ahead
     /// even after a purchase or a bet change.
     /// </summary>
     public class ClassicBalanceCheckController : ControllerWithResultBase<BalanceCheckResult>
@@ -113,14 +113,14 @@ namespace VDS.Areas.MachineScreen.Balance
             // succeeds.
             if (_gameSession.Balance >= _betManager.TotalBet)
             {
-                Complete(BalanceCheckResult.Continue);
+                Complete(BalanceCheckResult.Success);
                 return;
             }
 
             // Checked before any UI or network call, so a stopped controller shows nothing.
             if (StopToken.IsCancellationRequested)
             {
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
                 return;
             }
 
@@ -136,12 +136,12 @@ namespace VDS.Areas.MachineScreen.Balance
                 // block also removes it if the request throws.
                 using (_loadingOverlayFactory.Show(ViewContext))
                 {
-                    offerTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.RunOutOfCoins);
+                    offerTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.OutOfCoins);
                 }
 
                 if (offerTriggered)
                 {
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
             }
@@ -153,41 +153,41 @@ namespace VDS.Areas.MachineScreen.Balance
                 // cooldown entry. When either call returns true, the check stops there.
                 if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowXMore))
                 {
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
                 bool lowBalanceOfferTriggered;
                 using (_loadingOverlayFactory.Show(ViewContext))
                 {
-                    lowBalanceOfferTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.RunOutOfMoney);
+                    lowBalanceOfferTriggered = await _personalOffersService.TriggerOffer(OfferTriggerType.NotEnoughCoins);
                 }
 
                 if (lowBalanceOfferTriggered)
                 {
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
                 // Checked again because the awaits above may outlast a stop request.
                 if (StopToken.IsCancellationRequested)
                 {
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
                 if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowDailySpecialOffer))
                 {
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
-                // When the coin store is enabled, the store opens and the result is Close
+                // When the coin store is enabled, the store opens and the result is Failure
                 // whether or not the player buys.
                 if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore))
                 {
-                    await BuyCoins(TransactionSourceType.NotEnoughMoneyDialog);
-                    Complete(BalanceCheckResult.Close);
+                    await BuyCoins(TransactionSourceType.SmallPopOutOfChips);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
@@ -204,16 +204,16 @@ namespace VDS.Areas.MachineScreen.Balance
                         _goToLobbyCommand.Execute();
                     }
 
-                    Complete(BalanceCheckResult.Close);
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
-                _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfMoney,
-                    ApplicationState.Game));
+                _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfChips,
+                    ApplicationState.Machine));
 
-                await BuyCoins(TransactionSourceType.NotEnoughMoneyDialog);
-                Complete(BalanceCheckResult.Close);
+                await BuyCoins(TransactionSourceType.SmallPopOutOfChips);
+                Complete(BalanceCheckResult.Failure);
                 return;
             }
 
@@ -221,20 +221,20 @@ namespace VDS.Areas.MachineScreen.Balance
             // TotalBet and no personal offer was triggered.
             if (StopToken.IsCancellationRequested)
             {
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
                 return;
             }
 
             if (await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowXMore))
             {
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
                 return;
             }
 
             bool ShowDailySpecialOfferCalled = await CooldownHelper.Call(_userSettingsProvider, TriggerType.NotEnoughFunds, _cooldownSettings[TriggerType.NotEnoughFunds], ShowDailySpecialOffer);
             if (ShowDailySpecialOfferCalled)
             {
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
                 return;
             }
 
@@ -242,15 +242,15 @@ namespace VDS.Areas.MachineScreen.Balance
             // the flag, so the next shortfall shows the popup. A purchase clears it.
             if (_gameSession.IsFeatureEnabled(GameFeature.CoinStore) && ShowNotEnoughCoinsPopup == false)
             {
-                if (await BuyCoins(TransactionSourceType.NotEnoughCoinsDialog))
+                if (await BuyCoins(TransactionSourceType.SmallPopNotEnoughChips))
                 {
                     ShowNotEnoughCoinsPopup = false;
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
                 ShowNotEnoughCoinsPopup = true;
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
             }
             else
             {
@@ -259,20 +259,20 @@ namespace VDS.Areas.MachineScreen.Balance
                 var notEnoughCoinsPopupsCommandResult = await _showOutOfCoinsPopupsCommand.ExecuteNotEnoughCoins(ViewContext, StopToken);
 
                 if (notEnoughCoinsPopupsCommandResult.IsCompleted &&
-                    notEnoughCoinsPopupsCommandResult.Result == OutOfCoinsResult.BuyCoins)
+                    notEnoughCoinsPopupsCommandResult.Result == OutOfCoinsResult.BuyMoreCoins)
                 {
-                    _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfMoney,
-                        ApplicationState.Game));
+                    _analytics.LogEvent(() => new UserBuyActionEvent(BuyActionSource.OutOfChips,
+                        ApplicationState.Machine));
 
-                    if (await BuyCoins(TransactionSourceType.NotEnoughCoinsDialog))
+                    if (await BuyCoins(TransactionSourceType.SmallPopNotEnoughChips))
                     {
                         ShowNotEnoughCoinsPopup = false;
-                        Complete(BalanceCheckResult.Close);
+                        Complete(BalanceCheckResult.Failure);
                         return;
                     }
 
                     ShowNotEnoughCoinsPopup = true;
-                    Complete(BalanceCheckResult.Close);
+                    Complete(BalanceCheckResult.Failure);
                     return;
                 }
 
@@ -281,7 +281,7 @@ namespace VDS.Areas.MachineScreen.Balance
                 // next spin attempt can then pass.
                 _betCalculator.AdjustTotalBetTo(_gameSession.Balance);
                 ShowNotEnoughCoinsPopup = false;
-                Complete(BalanceCheckResult.Close);
+                Complete(BalanceCheckResult.Failure);
             }
         }
 
@@ -294,7 +294,7 @@ namespace VDS.Areas.MachineScreen.Balance
             DispatchBubblingEvent(new LobbyTutorialEvent(false));
 
             return await _commandFactory.Get<OpenPaymentPageCommand>()
-               .Execute(this, transactionSourceType, StopToken, ApplicationState.Game);
+               .Execute(this, transactionSourceType, StopToken, ApplicationState.Machine);
         }
 
         private async Task<bool> BuyBreakPiggyBank()
@@ -304,7 +304,7 @@ namespace VDS.Areas.MachineScreen.Balance
                 return false;
             }
 
-            return await _commandFactory.Get<BuyBreakPiggyBankCommand>().Execute(this, ApplicationState.Game);
+            return await _commandFactory.Get<BuyBreakPiggyBankCommand>().Execute(this, ApplicationState.Machine);
         }
 
         /// <summary>

@@ -45,6 +45,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
 			SentCoins,
 			SentGiftEarlier,
 			RecievedFreeBonus,
+			Default = None,
 		}
 	}
 }

@@ -370,7 +370,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                 FirstName = friend.FirstName ?? score.first_name,
                 Level = score.level,
                 Balance = score.balance,
-                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.RecievedFreeBonus : FriendListItemModel.GiftState.None,
+                GiftStatus = hasAlreadyRecievedGift ? FriendListItemModel.GiftState.RecievedFreeBonus : FriendListItemModel.GiftState.Default,
                 IsMe = score.sn_id == this._session.SocialNetworkProfile.Id
             };
 

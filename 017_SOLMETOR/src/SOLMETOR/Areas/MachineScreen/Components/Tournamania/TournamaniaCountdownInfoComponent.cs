@@ -62,7 +62,7 @@ namespace SOLMETOR.Areas.MachineScreen.Components.Tournamania
             ResetTime();
             _waitingNext = false;
             _countdownTimer =
-                new Evtero.GameTimer(1000, GameViewContext.View.FramePulse, Evtero.GameTimer.TimerMode.ResetOnComplete);
+                new Evtero.GameTimer(1000, GameViewContext.View.FramePulse, Evtero.GameTimer.TimerMode.ForCount);
             _countdownTimer.Elapsed += UpdateContestCoundownInfoTimer;
         }
 

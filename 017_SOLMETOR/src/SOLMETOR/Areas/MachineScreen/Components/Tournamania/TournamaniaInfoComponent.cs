@@ -281,7 +281,7 @@ namespace SOLMETOR.Areas.MachineScreen.Components.Tournamania
         {
             triggers.Add(new FuncIntervalAction(() =>
             {
-                _machinesEventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(info, InfoPanelState.Default, InfoPanelPriority.Default));
+                _machinesEventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(info, InfoPanelState.Default, InfoPanelPriority.Low));
             }, true));
             triggers.Add(ReelsEngine.BaseGame.ActionPlans.Delay(TournamaniaInfoComponent.NextInfoPeriod));
         }

@@ -30,7 +30,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1003
 
 			if (Params.ScatterIcons.IndexOf(iconId) != -1)
 			{
-				current.WinType = WinType.Normal;
+				current.WinType = WinType.Regular;
 			}
 		}
 	}

@@ -114,7 +114,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1024
                 if (_respinExist)
                 {
                     string msg = _respinRestore ? "RESPIN RESTORED!" : "RESPIN AWARDED!";
-                    var infoMgs = ClassicActionPlans.InfoPanel.SetText(_eventAggregator, new InfoPanelMessage(msg, InfoPanelState.Default, InfoPanelPriority.High));
+                    var infoMgs = ClassicActionPlans.InfoPanel.SetText(_eventAggregator, new InfoPanelMessage(msg, InfoPanelState.Normal, InfoPanelPriority.High));
                     _respinRestore = false;
                     result = new SequenceInterval(infoMgs,
                         ActionPlans.Line.StartAnimationOnIcon(engine, _respinReel, _respinLine, "respin"));

@@ -311,7 +311,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1026
                         // finished, so a loop that is still playing is not cut off at each
                         // free-spin request. This path reads the sound without a null check,
                         // unlike the other places that fetch it.
-                        if (anticipatorSound.Player.State == PlayerState.Stopped)
+                        if (anticipatorSound.Player.State == PlayerState.Finished)
                         {
                             anticipatorSound.Stop();
                             anticipatorSound.Play();

@@ -217,7 +217,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 			_pulseChance = 10;
 			// Ticks once per second; each start builds a new timer and leaves the old one running,
 			// so StopBackPulseAnimation must run between starts.
-			_timer = new GameTimer(1000f, GameTimer.TimerMode.ResetOnComplete);
+			_timer = new GameTimer(1000f, GameTimer.TimerMode.Repeat);
 			_timer.Elapsed += OnTimerElapsed;
 			_timer.Start();
 		}

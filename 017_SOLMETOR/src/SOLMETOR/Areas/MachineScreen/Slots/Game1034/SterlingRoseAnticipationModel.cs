@@ -132,7 +132,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
                     SoundPlayerSceneObject backSound = soundModel.GetStartSpinSound();
                     if( reelSound != null && backSound != null )
                     {
-                        if( reelSound.Player.State == AudioPlayers.PlayerState.Playing || reelSound.Player.State == AudioPlayers.PlayerState.Initial )
+                        if( reelSound.Player.State == AudioPlayers.PlayerState.Play || reelSound.Player.State == AudioPlayers.PlayerState.PlayReady )
                         {
                             backSound.Player.Volume = 1f;
                             reelSound.Stop();

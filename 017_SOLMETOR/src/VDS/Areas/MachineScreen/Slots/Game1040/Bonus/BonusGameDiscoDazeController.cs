@@ -152,7 +152,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040.Bonus
         {
             SoundsLogic.StopAll();
             // Detaches the bonus scene without disposing it; disposal happens in OnDispose.
-            Canvas.RemoveChild(RootSceneObject, ComponentRemoveMode.Remove);
+            Canvas.RemoveChild(RootSceneObject, ComponentRemoveMode.None);
             base.OnStop();
         }
 
