@@ -16,8 +16,10 @@ using BRITEVEX.Arena.Arena.AgeGate;
 using BRITEVEX.Arena.Game;
 using BRITEVEX.Arena.Login.UI;
 using BRITEVEX.Shared;
+using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.LikeUs;
 using BRITEVEX.Shared.Payments.Controller;
 using BRITEVEX.Shared.Payments.Service;
 using SF.Common.Resources;
@@ -258,6 +260,52 @@ namespace Game.Tests.Arena
                 Assert.All(resolved, Assert.NotNull);
                 Assert.IsType<SOLMETORAgeGateController>(gate);
             }
+        }
+
+        /// <summary>
+        /// The like-us service of the signed-in scope once the load has the server's features: the
+        /// working one only where the server offers the like-us feature.
+        /// </summary>
+        private static ILikeUsService SignedInLikeUs(bool serverOffersLikeUs)
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                if (!serverOffersLikeUs)
+                {
+                    server.Features.Remove((int)GameFeature.LikeUsFacebook);
+                }
+                ILifetimeScope authScope = null;
+                ILikeUsService likeUs = null;
+                var watching = false;
+                RunApp(server.Start(0), (game, names) =>
+                {
+                    if (!watching && game.Bootstrapper.Container != null)
+                    {
+                        watching = true;
+                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
+                        {
+                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
+                            {
+                                authScope = e.LifetimeScope;
+                            }
+                        };
+                    }
+                    if (!names.Contains("LoadController") || authScope.Resolve<GameSession>().Features == null)
+                    {
+                        return false;
+                    }
+                    likeUs = authScope.Resolve<ILikeUsService>();
+                    return true;
+                });
+                return likeUs;
+            }
+        }
+
+        [Fact]
+        public void TheLikeUsPromptRunsOnlyWhereTheServerOffersItsFeature()
+        {
+            Assert.IsType<LikeUsService>(SignedInLikeUs(true));
+            Assert.IsType<LikeUsServiceStub>(SignedInLikeUs(false));
         }
 
         [Fact]
