@@ -213,7 +213,7 @@ namespace SOLMETOR.LobbyScreen
                     await _paymentPopups.ShowPaymentsRestrictedPopup(this);
                     break;
 
-                // A failed transaction start shows the generic failed popup and credits nothing here.
+                // A duplicate purchase shows the generic failed popup and credits nothing here.
                 case PaymentFlowStatus.Duplicate:
                     _fbEventLogger.PurchaseCancelled(PaymentOption.cost, "USD", "");
                     await _paymentPopups.ShowPurchaseFailedPopup(this);
