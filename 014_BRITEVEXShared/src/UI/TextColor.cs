@@ -10,6 +10,6 @@ namespace BRITEVEX.Shared.UI
         White,
         Yellow,
         Main,
-        Lightgreen
+        Lightgreen = Green
     }
 }
