@@ -15,5 +15,6 @@ namespace BRITEVEX.Machines.Networking.Model
 
 		Jackpot = 4,
 		Regular = Normal,
+		None = Normal,
 	}
 }

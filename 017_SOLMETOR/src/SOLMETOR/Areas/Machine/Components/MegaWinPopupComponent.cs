@@ -37,7 +37,7 @@ namespace SOLMETOR.Areas.Machine.Components
         private Task OnExtraWinEntered(SpinResponseEx current)
         {
             CheckWinType(current);
-            if (current.WinType == WinType.Normal)
+            if (current.WinType == WinType.None)
             {
                 return TaskUtils.CompletedTask;
             }
@@ -57,7 +57,7 @@ namespace SOLMETOR.Areas.Machine.Components
 
         public virtual Task ShowPopup(WinType winType, double winAmount, bool canShare)
         {
-            if (winType == WinType.Normal)
+            if (winType == WinType.None)
             {
                 return TaskUtils.CompletedTask;
             }
