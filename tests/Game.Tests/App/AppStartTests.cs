@@ -1,22 +1,15 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
-using System.IO.Compression;
 using System.Net;
 using System.Net.Sockets;
-using System.Threading;
 using System.Threading.Tasks;
 using Android.App;
 using Android.Content;
-using Android.Runtime;
 using Autofac;
 using Com.OneSignal;
 using Communicator.Core;
 using Core.Device.Sensors;
 using Core.Storage;
-using Evtero;
-using Evtero.Platform;
-using Evtero.Platform.Null;
 using BRITEVEX.Android;
 using BRITEVEX.Android.Common;
 using BRITEVEX.Android.Common.Notifications;
@@ -56,96 +49,30 @@ namespace Game.Tests.App
         {
             public GoogleMainActivity Activity;
             public Instrumentation Instrumentation;
-            public NullPlatform Platform;
             public TelraniaSlotsGame Game;
         }
 
         /// <summary>
-        /// Starts the app with the intent and runs frames, calling onFrame after each, until it
-        /// returns true or a limit is reached. The bundled package gets the Game/Common folder that
-        /// the root controller opens and the package lacks (the game's scenes are not bundled), and
-        /// its settings as editConfig makes them.
+        /// Starts the app as the launcher activity creates it, with its game server at a listener
+        /// that never answers and its settings as editConfig makes them, and runs frames, calling
+        /// onFrame after each, until it returns true or the time is up.
         /// </summary>
-        private static void RunApp(Intent intent, Func<RunningApp, bool> onFrame, Func<string, string> editConfig = null)
+        private static void RunApp(Func<RunningApp, bool> onFrame, Func<string, string> editConfig = null)
         {
-            var previous = SynchronizationContext.Current;
-            var looper = new ThreadSyncContext();
-            looper.AssignThread();
-            SynchronizationContext.SetSynchronizationContext(looper);
-            var root = Path.Combine(Path.GetTempPath(), "app-start-" + Guid.NewGuid().ToString("N"));
+            var server = new TcpListener(IPAddress.Loopback, 0);
+            server.Start();
             try
             {
-                var application = new GoogleApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-                application.OnCreate();
-                var bundled = Path.Combine(AppContext.BaseDirectory, "assets", "solmetor-package.zip");
-                var apk = Path.Combine(AppContext.BaseDirectory, application.PackageName + ".apk");
-                if (!File.Exists(apk))
+                var app = new RunningApp { Activity = new GoogleMainActivity(), Instrumentation = new Instrumentation() };
+                Arena.RootFlowTests.RunApp(((IPEndPoint)server.LocalEndpoint).Port, (game, names) =>
                 {
-                    using (var zip = ZipFile.Open(apk, ZipArchiveMode.Create))
-                    {
-                        zip.CreateEntryFromFile(bundled, "assets/solmetor-package.zip");
-                    }
-                }
-                if (Directory.Exists(application.FilesDir.AbsolutePath))
-                {
-                    Directory.Delete(application.FilesDir.AbsolutePath, true);
-                }
-
-                var package = Path.Combine(root, "assets", "solmetor-package.zip");
-                Directory.CreateDirectory(Path.GetDirectoryName(package));
-                File.Copy(bundled, package);
-                using (var zip = ZipFile.Open(package, ZipArchiveMode.Update))
-                {
-                    zip.CreateEntry("Game/Common/.keep");
-                    if (editConfig != null)
-                    {
-                        var config = zip.GetEntry("DynamicConfig/Prod.yml");
-                        string yaml;
-                        using (var reader = new StreamReader(config.Open()))
-                        {
-                            yaml = reader.ReadToEnd();
-                        }
-                        config.Delete();
-                        using (var writer = new StreamWriter(zip.CreateEntry("DynamicConfig/Prod.yml").Open()))
-                        {
-                            writer.Write(editConfig(yaml));
-                        }
-                    }
-                }
-
-                var app = new RunningApp { Activity = new GoogleMainActivity { Intent = intent }, Instrumentation = new Instrumentation() };
-                app.Instrumentation.CallActivityOnCreate(app.Activity, null);
-                app.Instrumentation.CallActivityOnStart(app.Activity);
-                app.Instrumentation.CallActivityOnResume(app.Activity);
-                using (app.Platform = new NullPlatform(app.Activity.CreatePlatformOptions(), root, new DisplayMode(1280, 720, ScreenOrientation.LandscapeLeft, 8)))
-                using (app.Game = (TelraniaSlotsGame)app.Activity.CreateGame(app.Platform))
-                {
-                    var frames = 0;
-                    var view = (NullGameView)app.Platform.GameView;
-                    view.EndFrame += () =>
-                    {
-                        looper.Process();
-                        if (onFrame(app) || ++frames == 600)
-                        {
-                            view.Exit();
-                        }
-                    };
-                    try
-                    {
-                        app.Game.Run();
-                    }
-                    finally
-                    {
-                        app.Instrumentation.CallActivityOnPause(app.Activity);
-                        app.Instrumentation.CallActivityOnStop(app.Activity);
-                        app.Instrumentation.CallActivityOnDestroy(app.Activity);
-                    }
-                }
+                    app.Game = game;
+                    return onFrame(app);
+                }, app.Activity, (platform, activity) => (TelraniaSlotsGame)activity.CreateGame(platform), editConfig: editConfig);
             }
             finally
             {
-                SynchronizationContext.SetSynchronizationContext(previous);
-                Directory.Delete(root, true);
+                server.Stop();
             }
         }
 
@@ -159,7 +86,7 @@ namespace Game.Tests.App
             global::Evtero.Game game = null;
             object[] resolved = null;
             string filesDir = null, settingsDir = null;
-            RunApp(new Intent(Intent.ActionMain), app =>
+            RunApp(app =>
             {
                 var container = app.Game.Bootstrapper.Container;
                 if (container == null)
@@ -195,7 +122,7 @@ namespace Game.Tests.App
             var subscribed = false;
             var launched = false;
             var added = 0;
-            RunApp(new Intent(Intent.ActionMain), app =>
+            RunApp(app =>
             {
                 if (app.Game.ControllerContext == null)
                 {
@@ -220,27 +147,16 @@ namespace Game.Tests.App
         }
 
         /// <summary>
-        /// Runs the app with its game server at a listener that never answers, and calls onFrame
-        /// from the frame where the login has set the notifications setting and waits for the
-        /// server, until it returns true.
+        /// Runs the app, and calls onFrame from the frame where the login has set the notifications
+        /// setting and waits for the server, until it returns true.
         /// </summary>
         private static void RunAppAtLogin(Func<RunningApp, bool> onFrame, Func<string, string> editConfig = null)
         {
-            var server = new TcpListener(IPAddress.Loopback, 0);
-            server.Start();
-            try
+            RunApp(app =>
             {
-                var address = "127.0.0.1:" + ((IPEndPoint)server.LocalEndpoint).Port;
-                RunApp(new Intent(Intent.ActionMain), app =>
-                {
-                    var container = app.Game.Bootstrapper.Container;
-                    return container != null && container.Resolve<AppSettings>().NotificationsEnabled.HasValue && onFrame(app);
-                }, config => (editConfig ?? (c => c))(config.Replace("127.0.0.1:17014", address)));
-            }
-            finally
-            {
-                server.Stop();
-            }
+                var container = app.Game.Bootstrapper.Container;
+                return container != null && container.Resolve<AppSettings>().NotificationsEnabled.HasValue && onFrame(app);
+            }, editConfig);
         }
 
         /// <summary>

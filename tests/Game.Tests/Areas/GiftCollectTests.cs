@@ -1,18 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
-using System.IO.Compression;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
 using System.Threading;
 using System.Threading.Tasks;
-using Android.App;
-using Android.Content;
-using Android.Runtime;
 using Autofac;
-using BRITEVEX.Android;
-using BRITEVEX.Android.Common;
 using BRITEVEX.Arena;
 using BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts;
 using BRITEVEX.Arena.Game;
@@ -28,18 +22,14 @@ using Core.Controllers.Infra;
 using Evtero;
 using Evtero.Content;
 using Evtero.Fsm;
-using Evtero.Platform;
-using Evtero.Platform.Null;
 using Evtero.Scene.V2;
 using Evtero.Scene.V2.Widgets;
-using Evtero.Src.Utils;
 using Newtonsoft.Json.Linq;
 using SF.Common.Resources;
 using SF.Common.UI;
 using SOLMETOR;
 using SOLMETOR.LobbyScreen.Gifts;
 using SOLMETOR.Modules;
-using XLog;
 using Xunit;
 
 namespace Game.Tests.Areas
@@ -54,38 +44,23 @@ namespace Game.Tests.Areas
     public class GiftCollectTests
     {
         /// <summary>
-        /// The game whose scenes the package lacks are stood in for: the loading screen never comes,
-        /// so the start waits in the load; overlays and gift popups are blank and note their names;
-        /// the interface factory finds the gifts popup's scene, built from the ids its view looks up.
+        /// Stands in for the scenes the package lacks: the loading screen never comes, so the start
+        /// waits in the load; overlays and gift popups are blank and note their names; the interface
+        /// factory finds the gifts popup's scene, built from the ids its view looks up.
         /// </summary>
-        private sealed class GiftsGame : ClassicVegasSlotsGame
+        private static void RegisterScenes(ContainerBuilder builder, List<string> popups)
         {
-            public readonly List<string> Popups = new List<string>();
-
-            public GiftsGame(IPlatform platform, GoogleMainActivity activity) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
-            {
-            }
-
-            public override void RegisterGameModules(ContainerBuilder builder)
-            {
-                base.RegisterGameModules(builder);
-                builder.RegisterInstance(new WaitingLoadingUI()).As<ILoadingUI>();
-                builder.RegisterInstance(new BlankOverlays()).As<IOverlayFactory>();
-                builder.RegisterInstance(new NamedPopups(this)).As<IGiftsPopupControllerUIFactory>();
-                builder.Register(c => new CVSUIFactory(c.Resolve<SF.Common.UI.SceneFactory>(), new GiftsScene(c.Resolve<IResourceManager>(), this),
-                    c.Resolve<SF.Common.Screen.ScreenSettings>(), c.Resolve<IComponentContext>())).As<UIFactory>().InstancePerLifetimeScope();
-            }
+            builder.RegisterInstance(new WaitingLoadingUI()).As<ILoadingUI>();
+            builder.RegisterType<Arena.RootFlowTests.BlankOverlays>().As<IOverlayFactory>();
+            builder.Register(c => new NamedPopups(c.Resolve<global::Evtero.Game>(), popups)).As<IGiftsPopupControllerUIFactory>();
+            builder.Register(c => new CVSUIFactory(c.Resolve<SF.Common.UI.SceneFactory>(), new GiftsScene(c.Resolve<IResourceManager>(), c.Resolve<global::Evtero.Game>()),
+                c.Resolve<SF.Common.Screen.ScreenSettings>(), c.Resolve<IComponentContext>())).As<UIFactory>().InstancePerLifetimeScope();
         }
 
         private sealed class WaitingLoadingUI : ILoadingUI
         {
             public Task<LoadingScreenContract> CreateAndInitializeLoadingScreen() => new TaskCompletionSource<LoadingScreenContract>().Task;
             public Popup<bool> CreateAndInitialize_RenvatraUpdateAvailablePopupAsMandatory() => throw new NotSupportedException();
-        }
-
-        private sealed class BlankOverlays : IOverlayFactory
-        {
-            public IDisposable Show(IViewContext viewContext) => new MemoryStream();
         }
 
         /// <summary>
@@ -102,17 +77,19 @@ namespace Game.Tests.Areas
 
         private sealed class NamedPopups : IGiftsPopupControllerUIFactory
         {
-            private readonly GiftsGame _game;
+            private readonly global::Evtero.Game _game;
+            private readonly List<string> _popups;
 
-            public NamedPopups(GiftsGame game)
+            public NamedPopups(global::Evtero.Game game, List<string> popups)
             {
                 _game = game;
+                _popups = popups;
             }
 
             private Popup<Unit> Named(string name)
             {
-                lock (_game.Popups)
-                    _game.Popups.Add(name);
+                lock (_popups)
+                    _popups.Add(name);
                 return new ClosingPopup(_game);
             }
 
@@ -278,7 +255,7 @@ namespace Game.Tests.Areas
         /// The gifts controller as the app's container builds it, started on a view context of its
         /// own; collect raises its popup's collect event.
         /// </summary>
-        private static async Task Scenario(global::GameServer.Server server, GiftsGame game, ILifetimeScope scope)
+        private static async Task Scenario(global::GameServer.Server server, global::Evtero.Game game, List<string> popups, ILifetimeScope scope)
         {
             var session = scope.Resolve<GameSession>();
             var lobby = scope.Resolve<LobbyApi>();
@@ -307,7 +284,7 @@ namespace Game.Tests.Areas
             // The same coupon again: the server has it as collected, the error popup tells so and
             // nothing is credited.
             collect(gift, GiftButtonRole.Collect, collected.Add);
-            await Until(() => game.Popups.Contains("GenericError"));
+            await Until(() => popups.Contains("GenericError"));
             Assert.Single(collected);
             Assert.Equal(balance + global::GameServer.Server.CoinGiftValue, session.Balance);
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
@@ -318,7 +295,7 @@ namespace Game.Tests.Areas
             var expired = (await lobby.GetGifts()).Data.Single();
             Assert.True(expired.IsExpired);
             collect(Row(expired), GiftButtonRole.Collect, collected.Add);
-            await Until(() => game.Popups.Contains("CouponExpired"));
+            await Until(() => popups.Contains("CouponExpired"));
             Assert.Single(collected);
             Assert.Equal(expired.couponId, (await lobby.GetGifts()).Data.Single().couponId);
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
@@ -348,110 +325,19 @@ namespace Game.Tests.Areas
         {
             using (var server = new global::GameServer.Server())
             {
-                var port = server.Start(0);
-                var root = Path.Combine(Path.GetTempPath(), "gifts-" + Guid.NewGuid().ToString("N"));
-                Directory.CreateDirectory(Path.Combine(root, "assets"));
-                var package = Path.Combine(root, "assets", "solmetor-package.zip");
-                ZipFile.CreateFromDirectory(Path.Combine(Arena.ArenaKit.RepoRoot, "010_BRITEVEX/Assets/solmetor-package"), package);
-                using (var zip = ZipFile.Open(package, ZipArchiveMode.Update))
-                {
-                    var entry = zip.GetEntry("DynamicConfig/Prod.yml");
-                    string yml;
-                    using (var reader = new StreamReader(entry.Open()))
-                        yml = reader.ReadToEnd().Replace("127.0.0.1:17014", "127.0.0.1:" + port);
-                    entry.Delete();
-                    using (var writer = new StreamWriter(zip.CreateEntry("DynamicConfig/Prod.yml").Open()))
-                        writer.Write(yml);
-                }
-
-                var previous = SynchronizationContext.Current;
-                var looper = new ThreadSyncContext();
-                looper.AssignThread();
-                SynchronizationContext.SetSynchronizationContext(looper);
+                var popups = new List<string>();
+                ILifetimeScope authScope = null;
                 Task scenario = null;
-                var loads = new LoadStart();
-                try
+                Arena.RootFlowTests.RunApp(server.Start(0), (game, names) =>
                 {
-                    var application = new GoogleApplication(IntPtr.Zero, JniHandleOwnership.DoNotTransfer);
-                    application.OnCreate();
-                    LogManager.Default.Config.AddTarget(LogLevel.Trace, LogLevel.Fatal, loads);
-                    var apk = Path.Combine(AppContext.BaseDirectory, application.PackageName + ".apk");
-                    if (!File.Exists(apk))
-                    {
-                        using (var zip = ZipFile.Open(apk, ZipArchiveMode.Create))
-                            zip.CreateEntryFromFile(package, "assets/solmetor-package.zip");
-                    }
-                    if (Directory.Exists(application.FilesDir.AbsolutePath))
-                        Directory.Delete(application.FilesDir.AbsolutePath, true);
-
-                    var activity = new GoogleMainActivity { Intent = new Intent(Intent.ActionMain) };
-                    var instrumentation = new Instrumentation();
-                    instrumentation.CallActivityOnCreate(activity, null);
-                    instrumentation.CallActivityOnStart(activity);
-                    instrumentation.CallActivityOnResume(activity);
-                    using (var platform = new NullPlatform(activity.CreatePlatformOptions(), root, new DisplayMode(1280, 720, ScreenOrientation.LandscapeLeft, 8)))
-                    using (var game = new GiftsGame(platform, activity))
-                    {
-                        Guard.Initialize(platform.GameThreadEnvironment);
-                        var started = DateTime.Now;
-                        ILifetimeScope authScope = null;
-                        var watching = false;
-                        var view = (NullGameView)platform.GameView;
-                        view.EndFrame += () =>
-                        {
-                            looper.Process();
-                            if (!watching && game.Bootstrapper.Container != null)
-                            {
-                                watching = true;
-                                game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
-                                {
-                                    if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
-                                        authScope = e.LifetimeScope;
-                                };
-                            }
-                            // The load starts once the guest is signed in; it then waits for its screen.
-                            if (scenario == null && authScope != null && loads.Started)
-                                scenario = Scenario(server, game, authScope);
-                            if ((scenario != null && scenario.IsCompleted) || DateTime.Now - started > TimeSpan.FromSeconds(60))
-                                view.Exit();
-                        };
-                        game.Run();
-                        instrumentation.CallActivityOnPause(activity);
-                        instrumentation.CallActivityOnStop(activity);
-                        instrumentation.CallActivityOnDestroy(activity);
-                    }
-                }
-                finally
-                {
-                    Guard.Initialize(null);
-                    SynchronizationContext.SetSynchronizationContext(previous);
-                    Directory.Delete(root, true);
-                }
+                    // The load starts once the guest is signed in; it then waits for its screen.
+                    if (scenario == null && authScope != null && names.Contains("LoadController"))
+                        scenario = Scenario(server, game, popups, authScope);
+                    return scenario != null && scenario.IsCompleted;
+                }, register: builder => RegisterScenes(builder, popups), signedIn: scope => authScope = scope);
 
                 Assert.NotNull(scenario);
                 scenario.GetAwaiter().GetResult();
-            }
-        }
-
-        /// <summary>
-        /// Notes the container creating the load controller.
-        /// </summary>
-        private sealed class LoadStart : Target
-        {
-            public volatile bool Started;
-
-            public LoadStart() : base(null)
-            {
-            }
-
-            public override void Write(Entry entry, IFormatter formatter)
-            {
-                if (entry.Tag == "ControllerFactory" && entry.Message != null && entry.Message.StartsWith("Creating 'LoadController'"))
-                    Started = true;
-            }
-
-            public override void Write(string content)
-            {
             }
         }
     }

@@ -19,6 +19,7 @@ using BRITEVEX.Shared;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.Lobby.Promotions;
 using BRITEVEX.Shared.Common.Model;
+using BRITEVEX.Shared.Common.Views.Overlays;
 using BRITEVEX.Shared.LikeUs;
 using BRITEVEX.Shared.Payments.Controller;
 using BRITEVEX.Shared.Payments.Service;
@@ -52,11 +53,11 @@ namespace Game.Tests.Arena
         /// <summary>
         /// The game with a blank loading screen in place of the scene the package lacks.
         /// </summary>
-        internal class FlowGame : ClassicVegasSlotsGame
+        private sealed class FlowGame : ClassicVegasSlotsGame
         {
             private readonly Action<ContainerBuilder> _register;
 
-            public FlowGame(IPlatform platform, GoogleMainActivity activity, Action<ContainerBuilder> register = null) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
+            public FlowGame(IPlatform platform, GoogleMainActivity activity, Action<ContainerBuilder> register) : base(platform, new AndroidApplicationExit(activity), new GoogleBootstrapper(activity))
             {
                 _register = register;
             }
@@ -104,6 +105,15 @@ namespace Game.Tests.Arena
             }
         }
 
+        /// <summary>
+        /// The loading overlay without its scene: nothing is shown.
+        /// </summary>
+        internal sealed class BlankOverlays : IOverlayFactory, IDisposable
+        {
+            public IDisposable Show(IViewContext viewContext) => this;
+            public void Dispose() { }
+        }
+
         private sealed class CreatedControllers : Target
         {
             public readonly List<string> Names = new List<string>();
@@ -135,11 +145,13 @@ namespace Game.Tests.Arena
         /// <summary>
         /// Runs the app (the launcher activity given, and the game createGame makes) until onFrame
         /// answers true or the time is up, and gives the controllers created on the way in their
-        /// order. register adds to the game's registrations, and addAssets to the assets folder.
+        /// order. register adds to the game's registrations, addAssets to the assets folder and
+        /// editConfig to the package's settings; signedIn is handed each signed-in scope as it begins.
         /// </summary>
         internal static List<string> RunApp(int serverPort, Func<TelraniaSlotsGame, List<string>, bool> onFrame,
-            GoogleMainActivity activity = null, Func<IPlatform, GoogleMainActivity, FlowGame> createGame = null,
-            Action<ContainerBuilder> register = null, Action<string> addAssets = null)
+            GoogleMainActivity activity = null, Func<IPlatform, GoogleMainActivity, TelraniaSlotsGame> createGame = null,
+            Action<ContainerBuilder> register = null, Action<string> addAssets = null, Action<ILifetimeScope> signedIn = null,
+            Func<string, string> editConfig = null)
         {
             var root = Path.Combine(Path.GetTempPath(), "rootflow-" + Guid.NewGuid().ToString("N"));
             Directory.CreateDirectory(Path.Combine(root, "assets"));
@@ -151,7 +163,7 @@ namespace Game.Tests.Arena
                 string yml;
                 using (var reader = new StreamReader(entry.Open()))
                 {
-                    yml = reader.ReadToEnd().Replace("127.0.0.1:17014", "127.0.0.1:" + serverPort);
+                    yml = (editConfig ?? (c => c))(reader.ReadToEnd().Replace("127.0.0.1:17014", "127.0.0.1:" + serverPort));
                 }
                 entry.Delete();
                 using (var writer = new StreamWriter(zip.CreateEntry("DynamicConfig/Prod.yml").Open()))
@@ -196,9 +208,21 @@ namespace Game.Tests.Arena
                     Guard.Initialize(platform.GameThreadEnvironment);
                     var started = DateTime.Now;
                     var view = (NullGameView)platform.GameView;
+                    var watching = false;
                     view.EndFrame += () =>
                     {
                         looper.Process();
+                        if (signedIn != null && !watching && game.Bootstrapper.Container != null)
+                        {
+                            watching = true;
+                            game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
+                            {
+                                if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
+                                {
+                                    signedIn(e.LifetimeScope);
+                                }
+                            };
+                        }
                         lock (created.Names)
                         {
                             if (onFrame(game, created.Names) || DateTime.Now - started > TimeSpan.FromSeconds(60))
@@ -230,20 +254,8 @@ namespace Game.Tests.Arena
                 ILifetimeScope authScope = null;
                 object[] resolved = null;
                 AgeGateControllerBase gate = null;
-                var watching = false;
                 RunApp(server.Start(0), (game, names) =>
                 {
-                    if (!watching && game.Bootstrapper.Container != null)
-                    {
-                        watching = true;
-                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
-                        {
-                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
-                            {
-                                authScope = e.LifetimeScope;
-                            }
-                        };
-                    }
                     if (!names.Contains("LoadController"))
                     {
                         return false;
@@ -255,7 +267,7 @@ namespace Game.Tests.Arena
                     }.Select(authScope.Resolve).ToArray();
                     gate = authScope.Resolve<AgeGateControllerBase>();
                     return true;
-                });
+                }, signedIn: scope => authScope = scope);
 
                 Assert.All(resolved, Assert.NotNull);
                 Assert.IsType<SOLMETORAgeGateController>(gate);
@@ -276,27 +288,15 @@ namespace Game.Tests.Arena
                 }
                 ILifetimeScope authScope = null;
                 ILikeUsService likeUs = null;
-                var watching = false;
                 RunApp(server.Start(0), (game, names) =>
                 {
-                    if (!watching && game.Bootstrapper.Container != null)
-                    {
-                        watching = true;
-                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
-                        {
-                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
-                            {
-                                authScope = e.LifetimeScope;
-                            }
-                        };
-                    }
                     if (!names.Contains("LoadController") || authScope.Resolve<GameSession>().Features == null)
                     {
                         return false;
                     }
                     likeUs = authScope.Resolve<ILikeUsService>();
                     return true;
-                });
+                }, signedIn: scope => authScope = scope);
                 return likeUs;
             }
         }
@@ -337,7 +337,6 @@ namespace Game.Tests.Arena
             using (var server = new global::GameServer.Server())
             {
                 ILifetimeScope authScope = null;
-                var watching = false;
                 var stops = new Dictionary<string, Exception>();
                 Action<string, Action> run = (name, step) =>
                 {
@@ -353,17 +352,6 @@ namespace Game.Tests.Arena
                 };
                 RunApp(server.Start(0), (game, names) =>
                 {
-                    if (!watching && game.Bootstrapper.Container != null)
-                    {
-                        watching = true;
-                        game.Bootstrapper.Container.ChildLifetimeScopeBeginning += (s, e) =>
-                        {
-                            if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
-                            {
-                                authScope = e.LifetimeScope;
-                            }
-                        };
-                    }
                     if (!names.Contains("LoadController"))
                     {
                         return false;
@@ -378,7 +366,7 @@ namespace Game.Tests.Arena
                     run("promotions", () => authScope.Resolve<PromotionService>().WatchPromotions());
                     run("banners", () => authScope.Resolve<BannerFactory>().Create());
                     return true;
-                });
+                }, signedIn: scope => authScope = scope);
 
                 Assert.All(new[] { "lobby", "top panel", "scroll", "in-app messages", "promotions" }, name => Assert.Null(stops[name]));
                 Assert.Contains("sceneSettings", Assert.IsType<ResourceException>(stops["settings"]).Message);

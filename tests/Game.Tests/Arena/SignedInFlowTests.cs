@@ -6,7 +6,6 @@ using Android.App;
 using Android.Content;
 using Autofac;
 using BRITEVEX.Android;
-using BRITEVEX.Arena;
 using BRITEVEX.Arena.Login;
 using BRITEVEX.Arena.Login.UI;
 using BRITEVEX.Shared;
@@ -20,7 +19,6 @@ using BRITEVEX.Shared.Settings;
 using Com.Android.Vending.Billing;
 using Communicator.Core;
 using Evtero;
-using Evtero.Platform;
 using Evtero.Scene.V2;
 using InAppPurchases;
 using InAppPurchases.GooglePlay;
@@ -81,31 +79,6 @@ namespace Game.Tests.Arena
         }
 
         /// <summary>
-        /// The loading overlay without its scene: nothing is shown.
-        /// </summary>
-        private sealed class BlankOverlays : IOverlayFactory, IDisposable
-        {
-            public IDisposable Show(IViewContext viewContext) => this;
-            public void Dispose() { }
-        }
-
-        private sealed class LoginScreenGame : RootFlowTests.FlowGame
-        {
-            public readonly List<BlankLoginScreen> Screens = new List<BlankLoginScreen>();
-
-            public LoginScreenGame(IPlatform platform, GoogleMainActivity activity) : base(platform, activity)
-            {
-            }
-
-            public override void RegisterGameModules(ContainerBuilder builder)
-            {
-                base.RegisterGameModules(builder);
-                builder.Register(c => new BlankLoginUI(c.Resolve<global::Evtero.Game>(), Screens)).As<ILoginControllerUI>();
-                builder.RegisterType<BlankOverlays>().As<IOverlayFactory>();
-            }
-        }
-
-        /// <summary>
         /// A device whose Play Store binds: its billing service is the stand-in, and its purchase
         /// screen answers at once.
         /// </summary>
@@ -134,38 +107,18 @@ namespace Game.Tests.Arena
             }
         }
 
-        private static void WatchSignedInScope(global::Evtero.Game game, ref bool watching, Action<ILifetimeScope> begun)
-        {
-            var container = ((TelraniaSlotsGame)game).Bootstrapper.Container;
-            if (watching || container == null)
-            {
-                return;
-            }
-            watching = true;
-            container.ChildLifetimeScopeBeginning += (s, e) =>
-            {
-                if (GameScope.Authenticated.Equals(e.LifetimeScope.Tag))
-                {
-                    begun(e.LifetimeScope);
-                }
-            };
-        }
-
         [Fact]
         public void ACancelledFacebookLoginReturnsToTheLoginScreenWithTheGameRunning()
         {
             using (var server = new global::GameServer.Server())
             {
-                var watching = false;
+                var screens = new List<BlankLoginScreen>();
                 BlankLoginScreen screen = null;
                 var framesAfter = 0;
                 try
                 {
                     var steps = RootFlowTests.RunApp(server.Start(0), (game, names) =>
                     {
-                        // A player who has not chosen a login yet is shown the login screen.
-                        WatchSignedInScope(game, ref watching, scope => scope.Resolve<AppSettings>().LastLoginType.Value = LoginMode.None);
-                        var screens = ((LoginScreenGame)game).Screens;
                         if (screen == null && screens.Count > 0)
                         {
                             screen = screens[0];
@@ -173,7 +126,13 @@ namespace Game.Tests.Arena
                             screen.PressFacebook();
                         }
                         return screen != null && screen.Completed > 0 && ++framesAfter == 30;
-                    }, null, (platform, activity) => new LoginScreenGame(platform, activity));
+                    }, register: builder =>
+                    {
+                        builder.Register(c => new BlankLoginUI(c.Resolve<global::Evtero.Game>(), screens)).As<ILoginControllerUI>();
+                        builder.RegisterType<RootFlowTests.BlankOverlays>().As<IOverlayFactory>();
+                    },
+                    // A player who has not chosen a login yet is shown the login screen.
+                    signedIn: scope => scope.Resolve<AppSettings>().LastLoginType.Value = LoginMode.None);
 
                     Assert.Equal(30, framesAfter);
                     Assert.Contains("SocialNetworkLoginController", steps);
@@ -193,18 +152,16 @@ namespace Game.Tests.Arena
             using (var server = new global::GameServer.Server())
             {
                 var activity = new PlayStoreActivity();
-                var watching = false;
                 ILifetimeScope signedIn = null;
                 Task<double[]> buy = null;
                 RootFlowTests.RunApp(server.Start(0), (game, names) =>
                 {
-                    WatchSignedInScope(game, ref watching, scope => signedIn = scope);
                     if (buy == null && names.Contains("LoadController"))
                     {
                         buy = BuyCoins(signedIn, activity.Store);
                     }
                     return buy != null && buy.IsCompleted;
-                }, activity);
+                }, activity, signedIn: scope => signedIn = scope);
 
                 Assert.NotNull(buy);
                 var balances = buy.Result;
