@@ -246,66 +246,88 @@ namespace Game.Tests.Arena
             return created.Names;
         }
 
+        /// <summary>
+        /// Runs the app until the load has the server's features, and hands the signed-in scope to
+        /// atTheLoad.
+        /// </summary>
+        private static void RunToTheLoad(global::GameServer.Server server, Action<ILifetimeScope> atTheLoad)
+        {
+            ILifetimeScope authScope = null;
+            RunApp(server.Start(0), (game, names) =>
+            {
+                if (!names.Contains("LoadController") || authScope.Resolve<GameSession>().Features == null)
+                {
+                    return false;
+                }
+                atTheLoad(authScope);
+                return true;
+            }, signedIn: scope => authScope = scope);
+        }
+
         [Fact]
-        public void TheGamesAgeGateAndTheLobbyAndPaymentServicesResolveInTheSignedInScope()
+        public void TheSignedInScopeResolvesTheGamesServicesAndTheLobbysControllersWhichStopOnlyAtTheirOwnScenes()
         {
             using (var server = new global::GameServer.Server())
             {
-                ILifetimeScope authScope = null;
                 object[] resolved = null;
                 AgeGateControllerBase gate = null;
-                RunApp(server.Start(0), (game, names) =>
+                ILikeUsService likeUs = null;
+                var stops = new Dictionary<string, Exception>();
+                RunToTheLoad(server, authScope =>
                 {
-                    if (!names.Contains("LoadController"))
-                    {
-                        return false;
-                    }
                     resolved = new[]
                     {
                         typeof(PaymentFlow), typeof(PaymentPopups), typeof(BannerFactory), typeof(FeatureWidget),
                         typeof(PiggyTopPanelController), typeof(TooltipNotificationController), typeof(ICustomSoundModel<LobbySound>)
                     }.Select(authScope.Resolve).ToArray();
                     gate = authScope.Resolve<AgeGateControllerBase>();
-                    return true;
-                }, signedIn: scope => authScope = scope);
+                    likeUs = authScope.Resolve<ILikeUsService>();
+
+                    var factory = authScope.Resolve<ControllerFactory>();
+                    Action<string, Action> run = (name, step) =>
+                    {
+                        stops[name] = null;
+                        try
+                        {
+                            step();
+                        }
+                        catch (Exception e)
+                        {
+                            stops[name] = e;
+                        }
+                    };
+                    run("lobby", () => factory.CreateEx<LobbyController>(authScope));
+                    run("top panel", () => factory.CreateEx<TopPanelController>(authScope));
+                    run("scroll", () => factory.CreateEx<LobbyScrollController>(authScope));
+                    run("in-app messages", () => factory.CreateEx<InAppMessageController>(authScope).Build());
+                    run("settings", () => factory.CreateEx<SettingsPopupController>(authScope).Build());
+                    run("about", () => factory.CreateEx<AboutPopupController>(authScope).Build());
+                    run("promotions", () => authScope.Resolve<PromotionService>().WatchPromotions());
+                    run("banners", () => authScope.Resolve<BannerFactory>().Create());
+                });
 
                 Assert.All(resolved, Assert.NotNull);
                 Assert.IsType<SOLMETORAgeGateController>(gate);
-            }
-        }
-
-        /// <summary>
-        /// The like-us service of the signed-in scope once the load has the server's features: the
-        /// working one only where the server offers the like-us feature.
-        /// </summary>
-        private static ILikeUsService SignedInLikeUs(bool serverOffersLikeUs)
-        {
-            using (var server = new global::GameServer.Server())
-            {
-                if (!serverOffersLikeUs)
-                {
-                    server.Features.Remove((int)GameFeature.LikeUsFacebook);
-                }
-                ILifetimeScope authScope = null;
-                ILikeUsService likeUs = null;
-                RunApp(server.Start(0), (game, names) =>
-                {
-                    if (!names.Contains("LoadController") || authScope.Resolve<GameSession>().Features == null)
-                    {
-                        return false;
-                    }
-                    likeUs = authScope.Resolve<ILikeUsService>();
-                    return true;
-                }, signedIn: scope => authScope = scope);
-                return likeUs;
+                // The stand-in offers the like-us feature: the working prompt.
+                Assert.IsType<LikeUsService>(likeUs);
+                Assert.All(new[] { "lobby", "top panel", "scroll", "in-app messages", "promotions" }, name => Assert.Null(stops[name]));
+                Assert.Contains("sceneSettings", Assert.IsType<ResourceException>(stops["settings"]).Message);
+                Assert.Contains("sceneAbout", Assert.IsType<ResourceException>(stops["about"]).Message);
+                Assert.Contains("UI/Lobby", Assert.IsType<ResourceException>(stops["banners"]).Message);
             }
         }
 
         [Fact]
-        public void TheLikeUsPromptRunsOnlyWhereTheServerOffersItsFeature()
+        public void WithoutTheServersLikeUsFeatureTheLikeUsPromptIsTheStub()
         {
-            Assert.IsType<LikeUsService>(SignedInLikeUs(true));
-            Assert.IsType<LikeUsServiceStub>(SignedInLikeUs(false));
+            using (var server = new global::GameServer.Server())
+            {
+                server.Features.Remove((int)GameFeature.LikeUsFacebook);
+                ILikeUsService likeUs = null;
+                RunToTheLoad(server, authScope => likeUs = authScope.Resolve<ILikeUsService>());
+
+                Assert.IsType<LikeUsServiceStub>(likeUs);
+            }
         }
 
         [Fact]
@@ -328,50 +350,6 @@ namespace Game.Tests.Arena
                     "RemoteResourcesConfigurationController", "RemoteAssetsConfigurationController", "AgeGateControllerBase",
                     "LoginController", "LoadController", "LoadController result ConnectionError", "LoginController"
                 }, steps);
-            }
-        }
-
-        [Fact]
-        public void TheLobbysControllersAreCreatedInTheSignedInScopeAndStopOnlyAtTheirOwnScenes()
-        {
-            using (var server = new global::GameServer.Server())
-            {
-                ILifetimeScope authScope = null;
-                var stops = new Dictionary<string, Exception>();
-                Action<string, Action> run = (name, step) =>
-                {
-                    stops[name] = null;
-                    try
-                    {
-                        step();
-                    }
-                    catch (Exception e)
-                    {
-                        stops[name] = e;
-                    }
-                };
-                RunApp(server.Start(0), (game, names) =>
-                {
-                    if (!names.Contains("LoadController"))
-                    {
-                        return false;
-                    }
-                    var factory = authScope.Resolve<ControllerFactory>();
-                    run("lobby", () => factory.CreateEx<LobbyController>(authScope));
-                    run("top panel", () => factory.CreateEx<TopPanelController>(authScope));
-                    run("scroll", () => factory.CreateEx<LobbyScrollController>(authScope));
-                    run("in-app messages", () => factory.CreateEx<InAppMessageController>(authScope).Build());
-                    run("settings", () => factory.CreateEx<SettingsPopupController>(authScope).Build());
-                    run("about", () => factory.CreateEx<AboutPopupController>(authScope).Build());
-                    run("promotions", () => authScope.Resolve<PromotionService>().WatchPromotions());
-                    run("banners", () => authScope.Resolve<BannerFactory>().Create());
-                    return true;
-                }, signedIn: scope => authScope = scope);
-
-                Assert.All(new[] { "lobby", "top panel", "scroll", "in-app messages", "promotions" }, name => Assert.Null(stops[name]));
-                Assert.Contains("sceneSettings", Assert.IsType<ResourceException>(stops["settings"]).Message);
-                Assert.Contains("sceneAbout", Assert.IsType<ResourceException>(stops["about"]).Message);
-                Assert.Contains("UI/Lobby", Assert.IsType<ResourceException>(stops["banners"]).Message);
             }
         }
     }
