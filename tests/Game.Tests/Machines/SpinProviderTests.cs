@@ -35,6 +35,12 @@ namespace Game.Tests.Machines
             Assert.Equal(500, spin.Bet.BetValue);
             Assert.Equal(9700, spin.UserStatus.Balance);
             Assert.False(spin.FreeSpins.IsBegin);
+
+            // A scatter that is no gift spin begins the free spins it gives.
+            var scatter = provider.ConvertObject(Read<OreSpinResponse>("{'user_bet':{'bet':{'id':2,'value':500},'lines_count':20," +
+                "'view_reels':{'0':[1,2,3]},'is_scatter':true,'current_free_spin':10,'score_info':{'balance':9700}}}"));
+            Assert.True(scatter.FreeSpins.IsBegin);
+            Assert.Equal(10, scatter.FreeSpins.Count);
         }
 
         [Fact]
