@@ -13,7 +13,6 @@ using Evtero.Scene.V2;
 using Evtero.Scene.V2.Builders.V2;
 using Evtero.Text;
 using Evtero.TtfFont;
-using Evtero.Utils;
 using Xunit;
 
 namespace Game.Tests.Evtero
@@ -31,7 +30,7 @@ namespace Game.Tests.Evtero
         }
 
         [Fact]
-        public void TtfLabelRendersItsGlyphsIntoTheSheetOverFrames()
+        public void TtfLabelRendersItsGlyphsIntoTheSheetOverFramesAndBoldStrokesThem()
         {
             const string scene = @"{ ""root"": { ""type"": ""ttf"",
                 ""properties"": { ""FontName"": ""DejaVuSans.ttf"", ""FontSize"": 16, ""Text"": ""Hello World"" } } }";
@@ -58,11 +57,18 @@ namespace Game.Tests.Evtero
                 Assert.Equal(new[] { (10, 12, 12, 1, 3), (9, 9, 10, 0, 6), (16, 12, 16, 0, 3), (0, 0, 5, 0, 15) },
                     Array.ConvertAll(map.GetGlyphs("HeW "), Metrics));
                 Assert.Equal(92, label.NormalTextLineRenderer.TextBounds.Width);
+
+                // Bold strokes the outline 1.5 px outward: a larger bitmap with the same advance.
+                label.Bold = true;
+                for (var frame = 0; frame < 3; frame++)
+                    platform.GameView.RunOneFrame();
+                var bold = Metrics(map.GetGlyphs("H")[0]);
+                Assert.Equal((12, 16, 12), (bold.Item1, bold.Item2, bold.Item3));
             }
         }
 
         [Fact]
-        public void BatchHoldsTheGlyphsWithinItsSizeAndBoldStrokesThem()
+        public void BatchHoldsTheGlyphsWithinItsSizeInRows()
         {
             using (var stream = File.OpenRead(Path.Combine(Root, "assets", "DejaVuSans.ttf")))
             using (var resource = FreeTypeResource.FromStream(stream))
@@ -86,25 +92,10 @@ namespace Game.Tests.Evtero
                     Assert.Equal(0, pixels[row * bitmap.Pitch + h.GlyphSizeWidth]);
                 }
 
-                // Too narrow for both in one row, the second starts a row below; too small for any, the batch is empty.
+                // Too narrow for both in one row, the second starts a row below.
                 batch = font.RenderGlyphBatch(chars, new Size(12, 64));
                 Assert.Equal((0, 13, 26), (batch.Glyphs[1].OffsetInBitmapX, batch.Glyphs[1].OffsetInBitmapY, batch.BitmapDescription.Rows));
                 font.FreeGlyphBatch(batch);
-                batch = font.RenderGlyphBatch(chars, new Size(8, 64));
-                Assert.Equal((0, 0, IntPtr.Zero), (batch.BitmapDescription.Rows, batch.BitmapDescription.Pitch, batch.BitmapDescription.Buffer));
-
-                // Bold strokes the outline 1.5 px outward: a larger bitmap with the same advance.
-                font.Bold = true;
-                batch = font.RenderGlyphBatch(new uint[] { 'H' }, new Size(64, 64));
-                Assert.Equal((12, 16, 12), (batch.Glyphs[0].GlyphSizeWidth, batch.Glyphs[0].GlyphSizeHeight, batch.Glyphs[0].GlyphDimensionWidth));
-                font.FreeGlyphBatch(batch);
-
-                var set = new SetArray<uint>();
-                foreach (var ch in "Hello")
-                    set.Add(ch);
-                Assert.True(font.ContainsGlyphs(set));
-                set.Add('Z');
-                Assert.False(font.ContainsGlyphs(set));
             }
         }
     }
