@@ -770,9 +770,7 @@ namespace UI.Common
             await SwitchContext.To(Game);
             foreach (var result in results)
             {
-                _eventAggregator.UISound.OnNext(result.Item1 == CouponType.Spins5 || result.Item1 == CouponType.Spins10
-                    ? SheduledSoundIdRef.CollectFreespins
-                    : GlobalSoundIdRef.CollectGift);
+                PlayCollectSound(result.Item1);
             }
 
             if (isLastCoupon && processRole != GiftButtonRole.Reject)
@@ -793,10 +791,15 @@ namespace UI.Common
                 return;
             }
 
+            PlayCollectSound(type);
+            SubstractGiftsNumber(1);
+        }
+
+        private void PlayCollectSound(CouponType type)
+        {
             _eventAggregator.UISound.OnNext(type == CouponType.Spins5 || type == CouponType.Spins10
                 ? SheduledSoundIdRef.CollectFreespins
                 : GlobalSoundIdRef.CollectGift);
-            SubstractGiftsNumber(1);
         }
 
         public void SubstractGiftsNumber(int count)
