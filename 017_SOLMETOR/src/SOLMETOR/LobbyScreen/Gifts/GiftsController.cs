@@ -117,18 +117,19 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		/// What the friends screen's gift actions (ProcessGift) work with: the screens, the
 		/// double-or-nothing game, sending and collecting coupons, sounds, and the inputs of the
 		/// like-us rules (user settings, social network, rate-us state, session, configuration).
+		/// Those the controller already holds are its own, under the names these actions use.
 		/// </summary>
 		private readonly ScreensManager _screensManager;
 		private readonly DoubleOrNothingProcedure _doubleOrNothingProcedure;
-		private readonly GiftManager _freinds;
-		private readonly LobbyApi _api;
 		private readonly SoundController _soundController;
-		private readonly SoundController _reelController;
 		private readonly UserSettingsProvider _global;
-		private readonly ISocialNetwork _subscriptions;
 		private readonly IRateUsService _serverTime;
-		private readonly GameSession _generalDataModelProvider;
 		private readonly IDynamicConfig _serversConfigs;
+		private GiftManager _freinds => _giftManager;
+		private LobbyApi _api => _lobbyApi;
+		private SoundController _reelController => _soundController;
+		private ISocialNetwork _subscriptions => _socialNetwork;
+		private GameSession _generalDataModelProvider => _gameSession;
 
 		public GiftPageType PageType;
 
@@ -210,14 +211,9 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 			_screensManager = screensManager;
 			_doubleOrNothingProcedure = doubleOrNothingProcedure;
-			_freinds = giftManager;
-			_api = lobbyApi;
 			_soundController = soundController;
-			_reelController = soundController;
 			_global = provider;
-			_subscriptions = socialNetwork;
 			_serverTime = rateUsService;
-			_generalDataModelProvider = gameSession;
 			_serversConfigs = dynamicConfig;
 		}
 
