@@ -123,11 +123,9 @@ namespace BRITEVEX.Shared.Common
         /// <summary>
         /// The same retry as a strategy for Exec's builder.
         /// </summary>
-        public Func<Func<Task<T>>, Task<T>> RetryIfNoInternetWithPopup<T>(IViewContext viewContext,
-            T valueOnCancel = default(T),
-            CancellationToken stopToken = default(CancellationToken))
+        public Func<Func<Task<T>>, Task<T>> RetryIfNoInternetWithPopup<T>(IViewContext viewContext)
         {
-            return funcOfTask => RetryIfNoInternetWithPopup(funcOfTask, viewContext, valueOnCancel, stopToken);
+            return funcOfTask => RetryIfNoInternetWithPopup(funcOfTask, viewContext);
         }
 
         public async Task ShowErrorPopupOnRecoverableException(
