@@ -33,7 +33,8 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         /// </summary>
         public static Task<FriendGiftSendState> SendGiftDelegate(this ISocialNetwork socialNetwork, string friendId, string couponId)
         {
-            return Manager(socialNetwork).SendState(() => Manager(socialNetwork).GiftBack(CouponType.Coins, friendId));
+            var giftManager = Manager(socialNetwork);
+            return GiftManagerActions.SendState(() => giftManager.GiftBack(CouponType.Coins, friendId));
         }
 
         /// <summary>
@@ -78,10 +79,10 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Gifts
         /// </summary>
         public static Task<FriendGiftSendState> SendCoupon(this GiftManager giftManager, string friendId)
         {
-            return giftManager.SendState(() => giftManager.SendGift(CouponType.Coins, friendId));
+            return SendState(() => giftManager.SendGift(CouponType.Coins, friendId));
         }
 
-        internal static async Task<FriendGiftSendState> SendState(this GiftManager giftManager, System.Func<Task> send)
+        internal static async Task<FriendGiftSendState> SendState(System.Func<Task> send)
         {
             try
             {
