@@ -71,9 +71,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Views
 
         public Task<bool> RunGame()
         {
-            var screen = _screensManager.Current as Screen<LobbyFriendsScreenController, LobbyFriendsScreenView>
-                ?? _screensManager.Show<LobbyFriendsScreenController, LobbyFriendsScreenView>(false);
-            return screen.ViewInstance.PlayDoubleOrNothing();
+            return ((Screen<LobbyFriendsScreenController, LobbyFriendsScreenView>)_screensManager.Current).ViewInstance.PlayDoubleOrNothing();
         }
     }
 }
