@@ -18,7 +18,7 @@ namespace GameServer
 
         private object StartBonusGame(User user, Dictionary<string, string> f)
         {
-            var bonus = PendingBonus(user, f).Bonus;
+            var bonus = PendingBonus(user, GameMachine(f), BonusPlayed).Bonus;
             return new
             {
                 bonus_uid = bonus.Uid,
@@ -35,7 +35,7 @@ namespace GameServer
 
         private object NextBonusLevel(User user, Dictionary<string, string> f)
         {
-            var play = PendingBonus(user, f);
+            var play = PendingBonus(user, GameMachine(f), BonusPlayed);
             if (play.Bonus.Uid != LongField(f, "bonus_uid"))
                 throw new ServerError(BonusError, "not this bonus game");
             play.Bonus.Pick(_random);
@@ -44,18 +44,24 @@ namespace GameServer
 
         private object IgnoreBonus(User user, Dictionary<string, string> f)
         {
-            var play = PendingBonus(user, f);
+            return PlayOut(user, PendingBonus(user, GameMachine(f), BonusPlayed));
+        }
+
+        /// <summary>The user's play on the machine with its pending bonus game; none answers noBonusCode.</summary>
+        private static Machine.Play PendingBonus(User user, Machine machine, long noBonusCode)
+        {
+            var play = user.Play(machine);
+            if (play.Bonus == null)
+                throw new ServerError(noBonusCode, "no bonus game");
+            return play;
+        }
+
+        /// <summary>Plays the bonus game's picks left, then credits and closes it.</summary>
+        private object PlayOut(User user, Machine.Play play)
+        {
             while (play.Bonus.PicksLeft > 0)
                 play.Bonus.Pick(_random);
             return CloseIfPlayed(user, play);
-        }
-
-        private Machine.Play PendingBonus(User user, Dictionary<string, string> f)
-        {
-            var play = user.Play(GameMachine(f));
-            if (play.Bonus == null)
-                throw new ServerError(BonusPlayed, "no bonus game");
-            return play;
         }
 
         private static object CloseIfPlayed(User user, Machine.Play play)

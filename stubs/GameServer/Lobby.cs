@@ -240,13 +240,5 @@ namespace GameServer
         {
             return new { token = string.Format(CultureInfo.InvariantCulture, "piggy-{0}-{1}", user.Id, (long) user.PiggyBalance) };
         }
-
-        private Machine GameMachine(Dictionary<string, string> f, string field)
-        {
-            Machine machine;
-            if (!_machines.TryGetValue(IntField(f, field), out machine))
-                throw new ServerError(GenericError, "unknown game");
-            return machine;
-        }
     }
 }

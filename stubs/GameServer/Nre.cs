@@ -18,7 +18,7 @@ namespace GameServer
 
         private object NreStartGame(User user, Dictionary<string, string> f)
         {
-            var machine = NreMachine(NreRequestOf(f));
+            var machine = GameMachine(NreRequestOf(f).gameSubTypeId);
             var play = user.Play(machine);
             return new
             {
@@ -45,18 +45,14 @@ namespace GameServer
                 case "SPIN":
                     return NreSpin(user, request);
                 case "START_BONUS_GAME":
-                    return NreBonusAnswer(user, NrePendingBonus(user, request).Bonus, false);
+                    return NreBonusAnswer(user, PendingBonus(user, GameMachine(request.gameSubTypeId), BonusAlreadyPlayed).Bonus, false);
                 case "BONUS_ACTION_PROCESS":
                     return ChooseNreBonus(user, request);
                 case "BONUS_GAME_RESTORE_IGNORED":
-                    var play = user.Play(NreMachine(request));
+                    var play = user.Play(GameMachine(request.gameSubTypeId));
                     var ignored = play.Bonus;
                     if (ignored != null)
-                    {
-                        while (ignored.PicksLeft > 0)
-                            ignored.Pick(_random);
-                        CloseIfPlayed(user, play);
-                    }
+                        PlayOut(user, play);
                     return NreBonusAnswer(user, ignored, true);
                 default:
                     throw new ServerError(GenericError, "unknown action");
@@ -69,13 +65,10 @@ namespace GameServer
         /// </summary>
         private object NreSpin(User user, NreRequest request)
         {
-            var machine = NreMachine(request);
+            var machine = GameMachine(request.gameSubTypeId);
             if (request.betMultiplierId != MultiplierId)
                 throw new ServerError(GenericError, "bad bet");
-            if (user.Play(machine).Bonus != null)
-                throw new ServerError(BonusPending, "bonus game pending");
-            var spin = user.Spin(machine, request.betId, request.linesCount, _random);
-            RecordContestScore(user, spin);
+            var spin = PlaySpin(user, machine, request.betId, request.linesCount);
             return new
             {
                 spinResult = NreSpinResult(spin.Play, spin.BetId, spin.Lines, spin.View, spin.Wins, spin.Win, spin.FreeSpinsWon),
@@ -88,7 +81,7 @@ namespace GameServer
         /// <summary>A pick of the pending bonus game's wheel; the last pick credits its total and closes it.</summary>
         private object ChooseNreBonus(User user, NreRequest request)
         {
-            var play = NrePendingBonus(user, request);
+            var play = PendingBonus(user, GameMachine(request.gameSubTypeId), BonusAlreadyPlayed);
             var bonus = play.Bonus;
             if (bonus.Uid != request.bonusUniqueId)
                 throw new ServerError(BonusAlreadyPlayed, "no such bonus game");
@@ -101,14 +94,6 @@ namespace GameServer
         {
             GameMachine(f);
             return NreBonusAnswer(user, null, true);
-        }
-
-        private Machine.Play NrePendingBonus(User user, NreRequest request)
-        {
-            var play = user.Play(NreMachine(request));
-            if (play.Bonus == null)
-                throw new ServerError(BonusAlreadyPlayed, "no bonus game");
-            return play;
         }
 
         /// <summary>The bonus game's wheel (icons: the sectors' multiples, values: their prizes), the last sector stopped on and the picks so far.</summary>
@@ -163,14 +148,6 @@ namespace GameServer
         private static object NreUserLevel(User user)
         {
             return new { level = user.Level, nextLevelExperience = user.NextLevelExperience, prevLevelExperience = user.PrevLevelExperience };
-        }
-
-        private Machine NreMachine(NreRequest request)
-        {
-            Machine machine;
-            if (!_machines.TryGetValue(request.gameSubTypeId, out machine))
-                throw new ServerError(GenericError, "unknown game");
-            return machine;
         }
 
         private static NreRequest NreRequestOf(Dictionary<string, string> f)

@@ -124,6 +124,16 @@ namespace GameServer
             }
         }
 
+        /// <summary>A spin by the machine's rules (User.Spin) once no bonus game is pending; its win counts in the running tournament.</summary>
+        private SpinResult PlaySpin(User user, Machine machine, int betId, int lines)
+        {
+            if (user.Play(machine).Bonus != null)
+                throw new ServerError(BonusPending, "bonus game pending");
+            var spin = user.Spin(machine, betId, lines, _random);
+            RecordContestScore(user, spin);
+            return spin;
+        }
+
         private class SpinResult
         {
             public Machine.Play Play;

@@ -265,7 +265,8 @@ namespace GameServer
                     break;
                 case "getGameProgressiveJackpots.do":
                     SessionUser(f);
-                    result = new { gameId = GameMachine(f, "gameId").GameId, jackpots = new[] { GameMachine(f, "gameId").JackpotDto() } };
+                    var jackpotMachine = GameMachine(f, "gameId");
+                    result = new { gameId = jackpotMachine.GameId, jackpots = new[] { jackpotMachine.JackpotDto() } };
                     break;
                 case "GET_USER_MESSAGES":
                     result = UserMessages(SessionUser(f));
@@ -515,11 +516,7 @@ namespace GameServer
         /// </summary>
         private object Spin(User user, Dictionary<string, string> f)
         {
-            var machine = GameMachine(f);
-            if (user.Play(machine).Bonus != null)
-                throw new ServerError(BonusPending, "bonus game pending");
-            var spin = user.Spin(machine, IntField(f, "bet_id"), IntField(f, "lines_count"), _random);
-            RecordContestScore(user, spin);
+            var spin = PlaySpin(user, GameMachine(f), IntField(f, "bet_id"), IntField(f, "lines_count"));
             return new { app_msg = false, is_developer_mode = false, is_maintenance = false, user_bet = UserBet(user, spin.BetId, spin.Lines, spin.View, spin.Wins, spin.Play, spin.FreeSpinsWon) };
         }
 
@@ -553,10 +550,15 @@ namespace GameServer
             };
         }
 
-        private Machine GameMachine(Dictionary<string, string> f)
+        private Machine GameMachine(Dictionary<string, string> f, string field = "game_id")
+        {
+            return GameMachine(IntField(f, field));
+        }
+
+        private Machine GameMachine(int gameId)
         {
             Machine machine;
-            if (!_machines.TryGetValue(IntField(f, "game_id"), out machine))
+            if (!_machines.TryGetValue(gameId, out machine))
                 throw new ServerError(GenericError, "unknown game");
             return machine;
         }
