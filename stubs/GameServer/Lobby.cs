@@ -149,7 +149,7 @@ namespace GameServer
         }
 
         /// <summary>The friends' (and the user's own) standing, keyed by social id.</summary>
-        private object Highscores(User user, Dictionary<string, string> f)
+        private object Highscores(Dictionary<string, string> f)
         {
             User friend;
             return (Field(f, "friend_ids") ?? string.Empty).Split(',').Where(id => _usersBySn.TryGetValue(id, out friend)).Distinct()

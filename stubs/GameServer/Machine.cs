@@ -186,12 +186,11 @@ namespace GameServer
                 get { return Picks - Sectors.Count; }
             }
 
-            public double Pick(Random random)
+            public void Pick(Random random)
             {
                 var sector = random.Next(BonusWheel.Length);
                 Sectors.Add(sector);
                 Win += TotalBet * BonusWheel[sector];
-                return TotalBet * BonusWheel[sector];
             }
         }
 

@@ -279,7 +279,8 @@ namespace GameServer
                     result = UpdateUser(SessionUser(f), call, f);
                     break;
                 case "GET_HIGH_SCORES":
-                    result = Highscores(SessionUser(f), f);
+                    SessionUser(f);
+                    result = Highscores(f);
                     break;
                 case "LOGIN_REGISTER":
                     return JsonConvert.SerializeObject(SocialLogin(f));
