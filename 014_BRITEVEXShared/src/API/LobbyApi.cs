@@ -657,13 +657,8 @@ namespace BRITEVEX.Shared.API
         /// </summary>
         public async Task<Profile> Get(string userId)
         {
-            var response = await MakeRequest<GetUserInfoResponse>(CommonRpc, () => new GetUserInfoRequest
-            {
-                user_id = userId,
-                session_id = _gameSession.Session.SessionId,
-                app_version = _deviceInfo.ApplicationVersion,
-                platform = (int)_deviceInfo.ServerPlatformType
-            }, true).ConfigureAwait(false);
+            var session = ServerSession.CreateStandalone(userId, _gameSession.Session.SessionId, _gameSession.Session.ClientType);
+            var response = await GetUserInfo(session).ConfigureAwait(false);
 
             return new Profile { CouponMultiplier = response.coupon_multiplier };
         }
