@@ -149,7 +149,7 @@ namespace GameServer
         }
 
         /// <summary>The friends' (and the user's own) standing, keyed by social id.</summary>
-        private object Highscores(User user, Dictionary<string, string> f)
+        private object Highscores(Dictionary<string, string> f)
         {
             User friend;
             return (Field(f, "friend_ids") ?? string.Empty).Split(',').Where(id => _usersBySn.TryGetValue(id, out friend)).Distinct()
@@ -239,14 +239,6 @@ namespace GameServer
         private static object PiggyBankPaymentToken(User user)
         {
             return new { token = string.Format(CultureInfo.InvariantCulture, "piggy-{0}-{1}", user.Id, (long) user.PiggyBalance) };
-        }
-
-        private Machine GameMachine(Dictionary<string, string> f, string field)
-        {
-            Machine machine;
-            if (!_machines.TryGetValue(IntField(f, field), out machine))
-                throw new ServerError(GenericError, "unknown game");
-            return machine;
         }
     }
 }
