@@ -39,6 +39,8 @@ namespace Evtero.Renderers
     ProportionalSize = Fit,
     Stretch = Fill,
     Uniform = Fit,
+    Keep = None,
+    AlignBoth = None,
   }
 
   public enum StretchDirection

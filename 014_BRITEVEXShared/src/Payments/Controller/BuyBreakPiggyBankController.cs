@@ -98,7 +98,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 			{
 				// The payment page is loaded under the overlay and bound to StopToken, so stopping
 				// the controller abandons the request.
-				paymentPage = await _paymentSystem.GetPaymentPage<object>(PaymentPageType.BreakPiggyBank, new[] { new KeyValuePair<string, string>("token", token) }, ViewContext, StopToken, true);					
+				paymentPage = await _paymentSystem.GetPaymentPage<object>(PaymentPageType.BreakPiggyBank, new KeyValuePair<string, string>("token", token), ViewContext, StopToken, true);					
 			}
 			
 			// Only the first option is ever offered; an empty page is treated like a failed
@@ -202,7 +202,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 				// and when to call it.
 				Func<Task<CreateTransactionResult>> tokenFunc = () => _paymentSystem.CreateTransaction(
 					PaymentType.BreakPiggyBank, option.mobileProductName, option.cost, paymentPage.pageId, 
-					option.optionId, TransactionSourceType.PiggyBankDialog, new[] { new KeyValuePair<string, string>("token", token) });
+					option.optionId, TransactionSourceType.PiggyBankDialog, new KeyValuePair<string, string>("token", token));
 				res = await _paymentFlow.Buy(PaymentType.BreakPiggyBank, option.mobileProductName, option.cost, tokenFunc);
 			}
 

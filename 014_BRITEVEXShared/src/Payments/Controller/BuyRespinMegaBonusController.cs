@@ -2,7 +2,6 @@ namespace BRITEVEX.Shared.Payments.Controller
 {
 	using Evtero;
 	using System;
-	using System.Collections.Generic;
 	using Common.Views.Overlays;
 	using Analytics;
 	using Analytics.EventStreaming.Events;
@@ -65,14 +64,14 @@ namespace BRITEVEX.Shared.Payments.Controller
 			using (_overlayFactory.Show(ViewContext))
 			{
 				Task<PaymentPage<object>> respinPaymentPageTask = _paymentSystem.GetPaymentPage<object>(PaymentPageType.ReSpinMegaBonus,
-					new KeyValuePair<string, string>[0], ViewContext,
-					StopToken);
+					ViewContext: ViewContext,
+					StopToken: StopToken);
 
 				// When golden spin is not requested, both variables share the respin task, so the
 				// null/empty check below and the golden-spin fields fall back to the respin page
 				// and option.
 				Task<PaymentPage<object>> goldenSpinPaymentPageTask = RequestGoldenSpin
-					? _paymentSystem.GetPaymentPage<object>(PaymentPageType.GoldenSpin, new KeyValuePair<string, string>[0], ViewContext, StopToken)
+					? _paymentSystem.GetPaymentPage<object>(PaymentPageType.GoldenSpin, ViewContext: ViewContext, StopToken: StopToken)
 					: respinPaymentPageTask;
 
 				respinPaymentPage = await respinPaymentPageTask;
@@ -243,8 +242,7 @@ namespace BRITEVEX.Shared.Payments.Controller
 						option.cost,
 						paymentPage.pageId,
 						option.optionId,
-						transactionSourceType,
-						new KeyValuePair<string, string>[0]);
+						transactionSourceType);
 
 				res = await _paymentFlow.Buy(paymentType, option.mobileProductName, option.cost, CreateTransaction);
 			}
@@ -318,8 +316,8 @@ namespace BRITEVEX.Shared.Payments.Controller
 				.CreateAndInitialize<PaymentResultPopup>()
 				.AsMediumOops(
 					title: "   OOPS...",
-					message: "You've already played this bonus on another device.",
-					button: "OK"));
+					text: "You've already played this bonus on another device.",
+					ok: "OK"));
 		}
 	}
 }

@@ -126,6 +126,21 @@ namespace BRITEVEX.Shared.Payments.Service
 			return null;
 		}
 
+		public Task<PaymentPage<TSkuData>> GetPaymentPage<TSkuData>(PaymentPageType paymentPageType, IViewContext ViewContext, CancellationToken StopToken)
+		{
+			return GetPaymentPage<TSkuData>(paymentPageType, new KeyValuePair<string, string>[0], ViewContext, StopToken);
+		}
+
+		public Task<PaymentPage<TSkuData>> GetPaymentPage<TSkuData>(PaymentPageType paymentPageType, KeyValuePair<string, string> additionalParameter, IViewContext viewContext, CancellationToken stopToken, bool retryNoInternet = true)
+		{
+			return GetPaymentPage<TSkuData>(paymentPageType, new[] { additionalParameter }, viewContext, stopToken, retryNoInternet);
+		}
+
+		public Task<CreateTransactionResult> CreateTransaction(PaymentType paymentType, string mobileProductName, double cost, int paymentPageId, int paymentOptionId, TransactionSourceType transactionSourceType = TransactionSourceType.Unknown, params KeyValuePair<string, string>[] additionalParams)
+		{
+			return CreateTransaction(paymentType, mobileProductName, cost, paymentPageId, paymentOptionId, transactionSourceType, (IList<KeyValuePair<string, string>>) additionalParams);
+		}
+
 		/// <summary>
 		/// Never returns null: failure is reported through Error, which holds a reason string.
 		/// </summary>

@@ -1,6 +1,7 @@
 using System;
 using Core.UI;
 using Evtero;
+using Evtero.Components;
 using Evtero.Ext.Scene;
 using Evtero.Scene.V2.Builders.V2;
 using Evtero.Src.Utils;
@@ -71,7 +72,7 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 					// thread.
 					_game.Platform.GameThreadEnvironment.Marshal(() =>
 					{
-						viewContext.View.RemoveChild(touchHook, Evtero.Components.ComponentRemoveMode.Remove);
+						viewContext.View.RemoveChild(touchHook, ComponentRemoveMode.DelayRemove);
 						animator.Dispose();
 						_navigationStack.Unregister(cancelHandler);
 					});

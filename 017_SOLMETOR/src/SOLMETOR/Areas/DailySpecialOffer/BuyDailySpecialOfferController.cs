@@ -85,7 +85,7 @@ namespace SOLMETOR.Areas.DailySpecialOffer
                         _paymentSystem.CreateTransaction(
                             PaymentType.Store, option.mobileProductName, option.cost,
                             PaymentPage.pageId,
-                            option.optionId, TransactionSourceType.DailySpecialOffer, new System.Collections.Generic.KeyValuePair<string, string>[0]));
+                            option.optionId));
             }
             finally
             {

@@ -131,7 +131,7 @@ namespace SOLMETOR.Areas.Machine.Components
                 foreach (var spriteSceneObject in spriteSceneObjects)
                 {
                     spriteSceneObject.Size = iconPlace.Size;
-                    spriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Fit;
+                    spriteSceneObject.NormalSpriteRenderer.StretchMode = StretchMode.Keep | StretchMode.AlignBoth;
                     spriteSceneObject.TransformModel.Position = new Vector2D(0, 0);
                     spriteSceneObject.NormalSpriteRenderer.VerticalAlignment = VAlignment.Center;
                     spriteSceneObject.NormalSpriteRenderer.HorizontalAlignment = HAlignment.Center;
