@@ -157,6 +157,8 @@ namespace Game.Tests.Areas
 
             public T Load<T>(string name) where T : class
             {
+                if (name.Contains("sceneFriendsPicker"))
+                    return FriendsPicker() as T;
                 return name.Contains("sceneSendCollectGifts") ? SendCollectGifts() as T : _package?.Load<T>(name);
             }
 
@@ -173,6 +175,15 @@ namespace Game.Tests.Areas
             private SceneObject Text(string id) => Node(new BitmapTextSceneObject(_game, null), id);
             private SceneObject Button(string id) => Node(new Button(_game), id);
             private SceneObject CheckBox(string id) => Node(new CheckBox(_game), id);
+
+            private SceneObject FriendsPicker()
+            {
+                return Plain("sceneFriendsPicker", Button("CloseBtn"),
+                    Plain("Pages",
+                        Node(new SpriteSceneObject(_game, null), "Loader"), Plain("PlaceItems"), Node(new TtfTextEdit(_game, null), "FindName"),
+                        Node(new ProgressBar(_game), "ScrollBarContainer"), Node(new NinePatchSceneObject(_game, null), "TitleBg"),
+                        Text("LevelText"), Text("Line0"), Text("Line1"), CheckBox("PlayingFriendsChb"), Button("GiftAllBtn"), Button("DeleteBtn"), Text("TitleText")));
+            }
 
             private SceneObject SendCollectGifts()
             {
@@ -318,6 +329,62 @@ namespace Game.Tests.Areas
             var page = (Delegate)popup.GetType().GetField("_collectTabModeSwitcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
             Assert.Equal("Pages_NoFriends", page.Method.Name);
             Assert.False(controller.Result.IsCompleted);
+        }
+
+        /// <summary>
+        /// A Facebook player without the friends permission: the house gift collected through the
+        /// handler its popup item runs, then the invite friends controller started.
+        /// </summary>
+        private static async Task FacebookScenario(global::Evtero.Game game, ILifetimeScope scope)
+        {
+            var session = scope.Resolve<GameSession>();
+            session.SetUser(await scope.Resolve<LobbyApi>().GetUserInfo(session.Session));
+            var controllers = scope.Resolve<ControllerFactory>();
+            var viewContexts = scope.Resolve<SF.Common.UI.ViewContext.ViewContext.Factory>();
+            var gifts = controllers.CreateEx<GiftsController>().WithContext(viewContexts(new SceneObject(game), "gifts")).Build();
+            var popup = typeof(GiftsController).GetField("_popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gifts);
+            var houseGift = (Action<LucyGiftModel, Action>)popup.GetType().GetField("LucyGiftProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+            var balance = session.Balance;
+            var collected = false;
+            houseGift(new LucyGiftModel { AmountInCoins = global::GameServer.Server.LucyGiftAmount }, () => collected = true);
+            await Until(() => collected);
+            Assert.Equal(balance + global::GameServer.Server.LucyGiftAmount, session.Balance);
+
+            // The friends can't be read: the picker takes the way of a load that failed, an empty
+            // list that closes it, and the game goes on.
+            var invite = controllers.CreateEx<InviteFriendsController>().WithContext(viewContexts(new SceneObject(game), "invite")).Build();
+            invite.Start();
+            await Until(() => invite.Result.IsCompleted);
+            Assert.Null(invite.Result.Result);
+        }
+
+        [Fact]
+        public void AFacebookPlayerWithoutTheFriendsPermissionGetsTheHouseGiftAndAnEmptyInviteList()
+        {
+            var token = Xamarin.Facebook.AccessToken.CurrentAccessToken;
+            Xamarin.Facebook.AccessToken.CurrentAccessToken = new Xamarin.Facebook.AccessToken("invite", new[] { "public_profile" }, new string[0],
+                new Java.Util.Date(DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds()));
+            try
+            {
+                using (var server = new global::GameServer.Server())
+                {
+                    ILifetimeScope authScope = null;
+                    Task scenario = null;
+                    Arena.RootFlowTests.RunApp(server.Start(0), (game, names) =>
+                    {
+                        if (scenario == null && authScope != null && names.Contains("LoadController"))
+                            scenario = FacebookScenario(game, authScope);
+                        return scenario != null && scenario.IsCompleted;
+                    }, register: builder => RegisterScenes(builder, new List<string>()), signedIn: scope => authScope = scope);
+
+                    Assert.NotNull(scenario);
+                    scenario.GetAwaiter().GetResult();
+                }
+            }
+            finally
+            {
+                Xamarin.Facebook.AccessToken.CurrentAccessToken = token;
+            }
         }
 
         [Fact]

@@ -279,9 +279,11 @@ namespace BRITEVEX.Shared.Gifts.Facade
             }
         }
 
-        public Task<LucyGiftCollectResponse> CollectLucyGift()
+        public async Task<LucyGiftCollectResponse> CollectLucyGift()
         {
-            return _giftApi.CollectLucyGift();
+            var response = await _giftApi.CollectLucyGift();
+            _gameSession.Balance = response.balance;
+            return response;
         }
 
         static readonly Logger Log = LogManager.Default.GetLogger(nameof(GiftManager));

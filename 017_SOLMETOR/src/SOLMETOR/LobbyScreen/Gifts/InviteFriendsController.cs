@@ -110,6 +110,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
                 var state = await Exec.AsyncBlock<Tuple<FriendsPickerListModel[], int>>(LoadFriends)
                     .With(func => _executionStrategies.RetryIfNoInternetWithPopup(func, ViewContext, default(Tuple<FriendsPickerListModel[], int>), StopToken))
                     .With(func => _executionStrategies.ReturnOnRecoverableException(func, default(Tuple<FriendsPickerListModel[], int>)))
+                    .With(func => _executionStrategies.IgnoreException(func, default(Tuple<FriendsPickerListModel[], int>), (SocialNetworkException ex) => ex.ErrorType == SocialErrorType.PermissionNotGranted))
                     .Build().ConfigureAwait(false);
                 // The load continues off the game thread because of ConfigureAwait(false), so the
                 // popup must only be touched after switching back here.
