@@ -81,7 +81,7 @@ namespace GameServer
             public int rotation_time;
         }
 
-        /// <summary>A personal offer; its triggers are named as the client's trigger types.</summary>
+        /// <summary>A personal offer; its triggers are named as the client's trigger types, its filters by the client's filter type values.</summary>
         public class Offer
         {
             public long offerId;
@@ -91,6 +91,7 @@ namespace GameServer
             public double offerCoinsCost;
             public string mobileProductID;
             public List<Trigger> offerTriggersTypeId = new List<Trigger>();
+            public List<Filter> filters = new List<Filter>();
             public int maxTransactionNumber;
             public int currentTransactionCount;
         }
@@ -105,6 +106,13 @@ namespace GameServer
         public class TriggerType
         {
             public string triggerType;
+        }
+
+        public class Filter
+        {
+            public string offerFilterTypeId;
+            public double minValue;
+            public double maxValue;
         }
 
         private object AvailableFeatures(Dictionary<string, string> f)

@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.PersonalOffers;
@@ -82,6 +83,43 @@ namespace Game.Tests.Shared
 
                 service.CompletePurchaseOffer(true);
                 Assert.Null(service.ActiveOffer);
+            }
+        }
+
+        [Fact]
+        public async Task TheStandInsOfferWhoseLevelAndBalanceFiltersMatchIsTriggeredAndOneWhoseBalanceFilterFailsIsNot()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                foreach (var offer in new[] { new { id = 21, maxBalance = 100.0 }, new { id = 22, maxBalance = 10 * global::GameServer.Server.StartBalance } })
+                {
+                    server.Offers.Add(new global::GameServer.Server.Offer
+                    {
+                        offerId = offer.id,
+                        maxTransactionNumber = 1,
+                        offerTriggersTypeId = { new global::GameServer.Server.Trigger { triggerType = new global::GameServer.Server.TriggerType { triggerType = "RunOutOfMoney" } } },
+                        filters =
+                        {
+                            new global::GameServer.Server.Filter { offerFilterTypeId = "LEVEL", minValue = 1, maxValue = 5 },
+                            new global::GameServer.Server.Filter { offerFilterTypeId = "BALANCE", minValue = 1000, maxValue = offer.maxBalance }
+                        }
+                    });
+                }
+                var config = SharedKit.Config($"http://127.0.0.1:{server.Start(0)}/");
+                var requests = SharedKit.Requests(config);
+                var session = await SharedKit.Auth(config, SharedKit.AppSettings(), SharedKit.Events(config)).LoginWithStandalone();
+                var api = SharedKit.Lobby(requests, session);
+                var game = new GameApi(requests);
+                var start = await game.StartGame(1004, session.Session);
+                await game.Spin(1004, start.lines_count, 1, session.Session);
+                session.SetUser(await api.GetUserInfo());
+                session.SetFeatures(await api.GetFeatures(new[] { GameFeature.PersonalOffers }));
+                var service = new PersonalOffersService(new PersonalOffersServiceApiWrapper(api, Strategies()), new UserOfferFilter(session), session, null);
+
+                service.Initialize();
+                await service.CompleteInitialize();
+                Assert.True(await service.TriggerOffer(TriggerType.RunOutOfMoney));
+                Assert.Equal(22, service.ActiveOffer.Offer.offerId);
             }
         }
     }
