@@ -44,6 +44,7 @@ namespace Host
             looper.AssignThread();
             SynchronizationContext.SetSynchronizationContext(looper);
 
+            Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create);
             var app = Assembly.Load(new AssemblyName("BRITEVEX"));
             var applicationType = app.GetTypes().Single(t => t.GetCustomAttribute<ApplicationAttribute>() != null);
             var launcherType = app.GetTypes().Single(t => t.GetCustomAttribute<ActivityAttribute>()?.MainLauncher == true);

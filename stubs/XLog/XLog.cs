@@ -245,19 +245,24 @@ namespace XLog.Formatters
 namespace XLog.Targets
 {
     using System.IO;
+    using System.Linq;
 
     /// <summary>
-    /// Appends each formatted entry as a line to one file in the given folder.
+    /// Appends each formatted entry as a line to this run's log, a file of its own in the given folder.
     /// </summary>
     public class SimpleFileTarget : Target, IFileTarget
     {
         private readonly object _sync = new object();
+        private readonly string _directory;
+        private readonly string _name;
         private readonly string _path;
 
         public SimpleFileTarget(IFormatter formatter, string directory, string name) : base(formatter)
         {
             Directory.CreateDirectory(directory);
-            _path = Path.Combine(directory, name + ".txt");
+            _directory = directory;
+            _name = name;
+            _path = Path.Combine(directory, name + DateTime.UtcNow.ToString("-yyyyMMdd-HHmmss-fffffff", CultureInfo.InvariantCulture) + ".txt");
         }
 
         public override void Write(string content)
@@ -270,11 +275,9 @@ namespace XLog.Targets
         {
             lock (_sync)
             {
-                if (!File.Exists(_path))
-                    return new byte[0][];
-                var lines = File.ReadAllLines(_path);
-                var last = string.Join(Environment.NewLine, lines, Math.Max(0, lines.Length - count), Math.Min(count, lines.Length));
-                return new[] { Encoding.UTF8.GetBytes(last) };
+                var logs = Directory.GetFiles(_directory, _name + "-*.txt");
+                Array.Sort(logs, StringComparer.Ordinal);
+                return logs.Skip(Math.Max(0, logs.Length - count)).Select(File.ReadAllBytes).ToArray();
             }
         }
     }
