@@ -21,7 +21,29 @@ namespace SF.Common.Controllers.Infra
             set { base.Parent = value; }
         }
 
-        public bool IsDisposed => State == Core.Controllers.Infra.ControllerState.Disposed;
+        /// <summary>
+        /// Core's stages as this framework's controllers read them: Starting and Running are both
+        /// Active, so a check made inside OnStart holds until the controller is stopped.
+        /// </summary>
+        public enum ControllerState
+        {
+            Created,
+            Initialized,
+            Active,
+            Stopped,
+            Disposed,
+        }
+
+        public new ControllerState State => base.State switch
+        {
+            Core.Controllers.Infra.ControllerState.Created => ControllerState.Created,
+            Core.Controllers.Infra.ControllerState.Initialized => ControllerState.Initialized,
+            Core.Controllers.Infra.ControllerState.Stopped => ControllerState.Stopped,
+            Core.Controllers.Infra.ControllerState.Disposed => ControllerState.Disposed,
+            _ => ControllerState.Active,
+        };
+
+        public bool IsDisposed => State == ControllerState.Disposed;
 
         /// <summary>
         /// The root of the controller tree this controller is in.
@@ -31,7 +53,7 @@ namespace SF.Common.Controllers.Infra
         /// <summary>
         /// The innermost running controller under this one, or this one.
         /// </summary>
-        public ControllerBase CurrentController => Childs.OfType<ControllerBase>().LastOrDefault(c => c.State == Core.Controllers.Infra.ControllerState.Running)?.CurrentController ?? this;
+        public ControllerBase CurrentController => Childs.OfType<ControllerBase>().LastOrDefault(c => c.State == ControllerState.Active)?.CurrentController ?? this;
 
         /// <summary>
         /// A controller's hook for when its view is shown; empty by default.

@@ -357,7 +357,7 @@ namespace SOLMETOR.Controllers.Slot
             }
             // A component's Start can stop this controller, so the state machine starts only if
             // still active.
-            if (State == global::Core.Controllers.Infra.ControllerState.Running)
+            if (State == ControllerState.Active)
             {
                 _gameStateMachine.DoStart(Params.Response);
             }
