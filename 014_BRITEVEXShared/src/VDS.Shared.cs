@@ -286,7 +286,9 @@ namespace BRITEVEX.Shared
 
                 using (popup)
                 {
-                    OperationResult<T> operationResult = await lockedContext.ShowModal<T>(popup, thisController.StopToken, showingBehavior);
+                    Task<OperationResult<T>> shown = lockedContext.ShowModal<T>(popup, thisController.StopToken, showingBehavior);
+                    thisController.NotifyShown();
+                    OperationResult<T> operationResult = await shown;
                     return operationResult;
                 }
             }

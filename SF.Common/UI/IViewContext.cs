@@ -7,7 +7,8 @@ using Evtero.Scene.V2;
 namespace SF.Common.UI
 {
     /// <summary>
-    /// A place popups are shown in. Lock waits for sole use of the context; CreateChild shares it.
+    /// A place popups are shown in. Lock waits for sole use of the context, except on a context
+    /// that Lock or CreateChild gave, whose holder nests its locks; CreateChild shares it.
     /// </summary>
     public interface IViewContext : Core.UI.IViewContext<SceneObject>
     {

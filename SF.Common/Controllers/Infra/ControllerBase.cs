@@ -40,6 +40,14 @@ namespace SF.Common.Controllers.Infra
         {
         }
 
+        /// <summary>
+        /// Runs OnShow once the controller's view has been put on screen.
+        /// </summary>
+        public void NotifyShown()
+        {
+            OnShow();
+        }
+
         protected Task<IViewContext> ProvideViewContextAsync()
         {
             return Task.FromResult(ViewContext);

@@ -9,7 +9,9 @@ namespace SF.Common.UI.ViewContext
     /// <summary>
     /// Shows popups on a scene object. A shown popup is registered on the navigation stack, so the
     /// back key cancels it. The result is empty when the popup closes without a value or the token
-    /// fires.
+    /// fires. A context made by the constructor has one holder at a time; one that Lock or
+    /// CreateChild gave belongs to its holder, so its Lock does not wait and a popup raised while
+    /// another is open on it is shown over it.
     /// </summary>
     public class ViewContext : IViewContext
     {
@@ -18,18 +20,19 @@ namespace SF.Common.UI.ViewContext
         public delegate ViewContext Factory(SceneObject view, string name);
 
         private readonly NavigationStack _navigationStack;
-        private readonly SemaphoreSlim _lock = new SemaphoreSlim(1, 1);
+        private readonly SemaphoreSlim _lock;
         private readonly Action _onDispose;
         private readonly string _name;
         private int _shown;
 
         public ViewContext(SceneObject view, NavigationStack navigationStack, string name = "")
-            : this(view, navigationStack, name, null)
+            : this(view, navigationStack, name, null, new SemaphoreSlim(1, 1))
         {
         }
 
-        private ViewContext(SceneObject view, NavigationStack navigationStack, string name, Action onDispose)
+        private ViewContext(SceneObject view, NavigationStack navigationStack, string name, Action onDispose, SemaphoreSlim lockSemaphore = null)
         {
+            _lock = lockSemaphore;
             View = view;
             _navigationStack = navigationStack;
             _name = name;
@@ -84,6 +87,11 @@ namespace SF.Common.UI.ViewContext
 
         public async Task<IViewContext> Lock(CancellationToken cancellationToken = new CancellationToken())
         {
+            if (_lock == null)
+            {
+                cancellationToken.ThrowIfCancellationRequested();
+                return new ViewContext(View, _navigationStack, _name, null);
+            }
             await _lock.WaitAsync(cancellationToken);
             return new ViewContext(View, _navigationStack, _name, () => _lock.Release());
         }

@@ -4,7 +4,6 @@ using System.IO;
 using System.Linq;
 using System.Net.Http;
 using System.Reflection;
-using System.Threading;
 using System.Threading.Tasks;
 using Autofac;
 using BRITEVEX.Arena;
@@ -17,8 +16,9 @@ using BRITEVEX.Shared.API.Model.Gifts;
 using BRITEVEX.Shared.Common;
 using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.Common.Views.Overlays;
+using BRITEVEX.Shared.Settings;
 using BRITEVEX.Shared.UI;
-using Core.Controllers.Infra;
+using Communicator.Core;
 using Evtero;
 using Evtero.Content;
 using Evtero.Fsm;
@@ -28,6 +28,7 @@ using Newtonsoft.Json.Linq;
 using SF.Common.Resources;
 using SF.Common.UI;
 using SOLMETOR;
+using SOLMETOR.Areas.LobbyScreen.Gifts;
 using SOLMETOR.LobbyScreen.Gifts;
 using SOLMETOR.Modules;
 using Xunit;
@@ -35,10 +36,10 @@ using Xunit;
 namespace Game.Tests.Areas
 {
     /// <summary>
-    /// The gifts controller's collect path in the program: the app signed in as a guest against the
-    /// game server stand-in, the controller built by the app's container, a friend's gift collected
-    /// through the handler the popup's collect event runs; then the gift list loaded without the
-    /// friends permission.
+    /// The gifts page in the program: the app signed in against the game server stand-in, the page
+    /// opened by the lobby's command through the app's container; a guest's list loaded without the
+    /// friends permission and its Facebook connect, then a Facebook player's friend's gift listed
+    /// and collected through the handler the popup's collect event runs.
     /// </summary>
     [Collection("App start")]
     public class GiftCollectTests
@@ -252,28 +253,49 @@ namespace Game.Tests.Areas
         }
 
         /// <summary>
-        /// The gifts controller as the app's container builds it, started on a view context of its
-        /// own; collect raises its popup's collect event.
+        /// The gifts page as the lobby opens it, through its command over the app's root controller,
+        /// on the user and features the load would have read; answers the gifts controller once its
+        /// popup is on screen.
         /// </summary>
-        private static async Task Scenario(global::GameServer.Server server, global::Evtero.Game game, List<string> popups, ILifetimeScope scope)
+        private static async Task<GiftsController> OpenGiftPage(TelraniaSlotsGame game, ILifetimeScope scope)
+        {
+            var session = scope.Resolve<GameSession>();
+            var lobby = scope.Resolve<LobbyApi>();
+            session.SetUser(await lobby.GetUserInfo(session.Session));
+            session.SetFeatures(await lobby.GetFeatures(SF.Common.Utils.EnumExt.EnumToArray<BRITEVEX.Shared.API.Model.Lobby.GameFeature>()));
+            // The house gift intro, whose scene the package lacks, is behind this player.
+            scope.Resolve<GamerSettings>().IsGiftCollected.Value = true;
+            var root = (SF.Common.Controllers.Infra.ControllerBase)typeof(ClassicVegasSlotsGame).GetField("_rootController", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(game);
+            var opened = scope.Resolve<CommandFactory>().Get<OpenGiftPageCommand>().Execute(root);
+            await Until(() => opened.IsFaulted || (root.CurrentController is GiftsController gifts && ((SceneObject)Field(gifts, "_popup")).Parent != null));
+            Assert.False(opened.IsFaulted);
+            return (GiftsController)root.CurrentController;
+        }
+
+        private static object Field(object owner, string name)
+        {
+            return owner.GetType().GetField(name, BindingFlags.NonPublic | BindingFlags.Instance).GetValue(owner);
+        }
+
+        /// <summary>
+        /// A Facebook player opens the gifts page: the friend's gift is listed and collected once, a
+        /// second collect's popup comes over the open page, and an expired gift is only reported.
+        /// </summary>
+        private static async Task Scenario(global::GameServer.Server server, TelraniaSlotsGame game, List<string> popups, ILifetimeScope scope)
         {
             var session = scope.Resolve<GameSession>();
             var lobby = scope.Resolve<LobbyApi>();
             var sender = new Sender(server.Port);
             await sender.Register();
-            await sender.SendCoins(session.Session.UserId);
-
-            var viewContext = scope.Resolve<SF.Common.UI.ViewContext.ViewContext.Factory>()(new SceneObject(game), "gifts");
-            var controller = scope.Resolve<ControllerFactory>().CreateEx<GiftsController>().WithContext(viewContext).Build();
-            typeof(BareControllerBase).GetField("_stopToken", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(controller, new CancellationTokenSource());
-            var popup = typeof(GiftsController).GetField("_popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(controller);
-            var collect = (Action<GiftListItemModel, GiftButtonRole, Action<GiftButtonRole>>)popup.GetType().GetField("CollectGift", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
-            var collected = new List<GiftButtonRole>();
-
-            var listed = (await lobby.GetGifts()).Data.Single(c => c.senderSnId == sender.Id);
-            var gift = Row(listed);
+            await sender.SendCoins(Xamarin.Facebook.StandInUser.Id);
+            var controller = await OpenGiftPage(game, scope);
             var balance = session.Balance;
             var serverBalance = (await lobby.GetUserInfo(session.Session)).balance;
+            var collect = (Action<GiftListItemModel, GiftButtonRole, Action<GiftButtonRole>>)Field(Field(controller, "_popup"), "CollectGift");
+            var collected = new List<GiftButtonRole>();
+            Func<GiftListItemModel> listed = () => ((GiftListItemModel[])Field(controller, "_giftsModel"))?.SingleOrDefault(g => g.SenderId == sender.Id);
+            await Until(() => listed() != null);
+            var gift = listed();
 
             collect(gift, GiftButtonRole.Collect, collected.Add);
             await Until(() => collected.Count == 1);
@@ -281,16 +303,17 @@ namespace Game.Tests.Areas
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
             Assert.Empty((await lobby.GetGifts()).Data);
 
-            // The same coupon again: the server has it as collected, the error popup tells so and
-            // nothing is credited.
+            // The same coupon again: the server has it as collected, the error popup tells so over
+            // the open gifts page and nothing is credited.
             collect(gift, GiftButtonRole.Collect, collected.Add);
             await Until(() => popups.Contains("GenericError"));
+            Assert.NotNull(((SceneObject)Field(controller, "_popup")).Parent);
             Assert.Single(collected);
             Assert.Equal(balance + global::GameServer.Server.CoinGiftValue, session.Balance);
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
 
             // A week later a new gift is listed as expired: it is not collected, only reported.
-            await sender.SendCoins(session.Session.UserId);
+            await sender.SendCoins(Xamarin.Facebook.StandInUser.Id);
             server.GiftClock = () => DateTimeOffset.UtcNow.AddDays(8);
             var expired = (await lobby.GetGifts()).Data.Single();
             Assert.True(expired.IsExpired);
@@ -299,25 +322,61 @@ namespace Game.Tests.Areas
             Assert.Single(collected);
             Assert.Equal(expired.couponId, (await lobby.GetGifts()).Data.Single().couponId);
             Assert.Equal(serverBalance + global::GameServer.Server.CoinGiftValue, (await lobby.GetUserInfo(session.Session)).balance);
+        }
 
-            // A Facebook token without the friends permission: the list's load takes the
-            // no-permission way, the system gifts alone on the popup's no-friends page, and the
-            // controller goes on, on the user the load would have read.
-            session.SetUser(await lobby.GetUserInfo(session.Session));
+        /// <summary>
+        /// A guest with a Facebook token that lacks the friends permission: the list's load takes
+        /// the no-permission way, the system gifts alone on the popup's no-friends page, and the
+        /// page stays; connecting Facebook from it starts the social login over the open page.
+        /// </summary>
+        private static async Task GuestScenario(TelraniaSlotsGame game, List<string> names, ILifetimeScope scope)
+        {
+            var controller = await OpenGiftPage(game, scope);
+            var popup = Field(controller, "_popup");
+            await (Task)typeof(GiftsController).GetMethod("LoadAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { null });
+            Assert.Equal("Pages_NoFriends", ((Delegate)Field(popup, "_collectTabModeSwitcher")).Method.Name);
+
+            ((Action)Field(popup, "ConnectToFacebookClicked"))();
+            await Until(() =>
+            {
+                lock (names)
+                    return names.Contains("SocialNetworkLoginController");
+            });
+            Assert.False(controller.Result.IsCompleted);
+        }
+
+        /// <summary>
+        /// Runs the app with the player signed in the way given, holding a Facebook token with the
+        /// permissions given (none: no token), and runs the scenario once the load waits for its
+        /// screen.
+        /// </summary>
+        private static void Run(int port, LoginMode login, string[] facebookPermissions, List<string> popups, Func<TelraniaSlotsGame, List<string>, ILifetimeScope, Task> run)
+        {
             var token = Xamarin.Facebook.AccessToken.CurrentAccessToken;
-            Xamarin.Facebook.AccessToken.CurrentAccessToken = new Xamarin.Facebook.AccessToken("gifts", new[] { "public_profile" }, new string[0],
+            Xamarin.Facebook.AccessToken.CurrentAccessToken = facebookPermissions == null ? null : new Xamarin.Facebook.AccessToken("gifts", facebookPermissions, new string[0],
                 new Java.Util.Date(DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds()));
             try
             {
-                await (Task)typeof(GiftsController).GetMethod("LoadAsync", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(controller, new object[] { null });
+                ILifetimeScope authScope = null;
+                Task scenario = null;
+                Arena.RootFlowTests.RunApp(port, (game, names) =>
+                {
+                    if (scenario == null && authScope != null && names.Contains("LoadController"))
+                        scenario = run(game, names, authScope);
+                    return scenario != null && scenario.IsCompleted;
+                }, register: builder => RegisterScenes(builder, popups), signedIn: scope =>
+                {
+                    authScope = scope;
+                    scope.Resolve<AppSettings>().LastLoginType.Value = login;
+                });
+
+                Assert.NotNull(scenario);
+                scenario.GetAwaiter().GetResult();
             }
             finally
             {
                 Xamarin.Facebook.AccessToken.CurrentAccessToken = token;
             }
-            var page = (Delegate)popup.GetType().GetField("_collectTabModeSwitcher", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
-            Assert.Equal("Pages_NoFriends", page.Method.Name);
-            Assert.False(controller.Result.IsCompleted);
         }
 
         [Fact]
@@ -325,19 +384,11 @@ namespace Game.Tests.Areas
         {
             using (var server = new global::GameServer.Server())
             {
+                var port = server.Start(0);
                 var popups = new List<string>();
-                ILifetimeScope authScope = null;
-                Task scenario = null;
-                Arena.RootFlowTests.RunApp(server.Start(0), (game, names) =>
-                {
-                    // The load starts once the guest is signed in; it then waits for its screen.
-                    if (scenario == null && authScope != null && names.Contains("LoadController"))
-                        scenario = Scenario(server, game, popups, authScope);
-                    return scenario != null && scenario.IsCompleted;
-                }, register: builder => RegisterScenes(builder, popups), signedIn: scope => authScope = scope);
-
-                Assert.NotNull(scenario);
-                scenario.GetAwaiter().GetResult();
+                Run(port, LoginMode.Standalone, new[] { "public_profile" }, popups, (game, names, scope) => GuestScenario(game, names, scope));
+                // A Facebook player who has given the game the friends permission before.
+                Run(port, LoginMode.Facebook, new[] { "public_profile", "user_friends" }, popups, (game, names, scope) => Scenario(server, game, popups, scope));
             }
         }
     }

@@ -77,6 +77,10 @@ namespace SOLMETOR.LobbyScreen.Gifts
 
 		protected override async void OnShow()
 		{
+			if (_session.LoginMode != Communicator.Core.LoginMode.Facebook || !await _socialNetwork.HasPermission(SocialNetworkPermission.Friends))
+			{
+				return;
+			}
 			_analytics.TrackUI("/GCP/FB-20-Popup/next-button/");
 			// The view context stays locked and the overlay stays up until the send tab is open;
 			// both are released when the using blocks end, including on the early return.
