@@ -1,19 +1,25 @@
 using System.Collections.Generic;
 using System.Linq;
 using System.Threading.Tasks;
+using Autofac;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Model;
 using BRITEVEX.Shared.API.Model.Lobby;
 using BRITEVEX.Shared.API.Model.PersonalOffers;
 using BRITEVEX.Shared.Common;
+using BRITEVEX.Shared.Common.Model;
 using BRITEVEX.Shared.PersonalOffers.Service;
 using BRITEVEX.Shared.PiggyBank.Service;
+using BRITEVEX.Shared.Server.Model;
 using BRITEVEX.Shared.Settings;
+using Core.Utils.TasksGraph;
+using Game.Tests.Arena;
 using SF.Common;
 using Xunit;
 
 namespace Game.Tests.Shared
 {
+    [Collection("App start")]
     public class OfferTests
     {
         private static ExecutionStrategies Strategies()
@@ -86,8 +92,35 @@ namespace Game.Tests.Shared
             }
         }
 
+        /// <summary>
+        /// A step the load's graph takes in, which lasts until the test is done in that load.
+        /// </summary>
+        private sealed class HeldLoad : IGraphBuilderExtender
+        {
+            public TaskCompletionSource<bool> Step;
+
+            public void Register(TasksGraphBuilder graphBuilder)
+            {
+                var step = Step = new TaskCompletionSource<bool>();
+                graphBuilder.Node("Test step").Result(() => (Task)step.Task);
+            }
+        }
+
+        private static async Task Spin(GameApi game, ServerSession session, TaskCompletionSource<bool> load)
+        {
+            var start = await game.StartGame(1004, session);
+            await game.Spin(1004, start.lines_count, 1, session);
+            load.SetResult(true);
+        }
+
+        private static async Task<bool> Trigger(PersonalOffersService service)
+        {
+            await service.CompleteInitialize();
+            return await service.TriggerOffer(TriggerType.RunOutOfMoney);
+        }
+
         [Fact]
-        public async Task TheStandInsOfferWhoseLevelAndBalanceFiltersMatchIsTriggeredAndOneWhoseBalanceFilterFailsIsNot()
+        public void TheStandInsOfferWhoseLevelAndBalanceFiltersMatchIsTriggeredAndOneWhoseBalanceFilterFailsIsNot()
         {
             using (var server = new global::GameServer.Server())
             {
@@ -105,20 +138,30 @@ namespace Game.Tests.Shared
                         }
                     });
                 }
-                var config = SharedKit.Config($"http://127.0.0.1:{server.Start(0)}/");
-                var requests = SharedKit.Requests(config);
-                var session = await SharedKit.Auth(config, SharedKit.AppSettings(), SharedKit.Events(config)).LoginWithStandalone();
-                var api = SharedKit.Lobby(requests, session);
-                var game = new GameApi(requests);
-                var start = await game.StartGame(1004, session.Session);
-                await game.Spin(1004, start.lines_count, 1, session.Session);
-                session.SetUser(await api.GetUserInfo());
-                session.SetFeatures(await api.GetFeatures(new[] { GameFeature.PersonalOffers }));
-                var service = new PersonalOffersService(new PersonalOffersServiceApiWrapper(api, Strategies()), new UserOfferFilter(session), session, null);
+                var load = new HeldLoad();
+                ILifetimeScope authScope = null;
+                Task spin = null;
+                PersonalOffersService service = null;
+                Task<bool> triggered = null;
+                RootFlowTests.RunApp(server.Start(0), (game, names) =>
+                {
+                    // In the first load the player spins once; a later load reads the experience and
+                    // the offers, and the trigger is pulled.
+                    var step = load.Step;
+                    if (triggered == null && step != null && !step.Task.IsCompleted)
+                    {
+                        var session = authScope.Resolve<GameSession>();
+                        var offers = authScope.Resolve<PersonalOffersService>();
+                        if (spin == null)
+                            spin = Spin(authScope.Resolve<GameApi>(), session.Session, step);
+                        else if (spin.IsCompleted && session.Experience > 0 && offers.GeTrigger(TriggerType.RunOutOfMoney) != null)
+                            triggered = Trigger(service = offers);
+                    }
+                    return triggered != null && triggered.IsCompleted;
+                }, register: builder => builder.RegisterInstance(load).As<IGraphBuilderExtender>(), signedIn: scope => authScope = scope);
 
-                service.Initialize();
-                await service.CompleteInitialize();
-                Assert.True(await service.TriggerOffer(TriggerType.RunOutOfMoney));
+                Assert.NotNull(triggered);
+                Assert.True(triggered.GetAwaiter().GetResult());
                 Assert.Equal(22, service.ActiveOffer.Offer.offerId);
             }
         }
