@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using System.Linq;
+using System.Threading;
 using System.Threading.Tasks;
 using Evtero.Fsm;
 using ReelsEngine;
@@ -20,6 +21,18 @@ namespace Game.Tests.ReelsEngine
             {
                 return Task.FromResult(Next);
             }
+        }
+
+        /// <summary>
+        /// Runs a task on the calling thread, so a reply's continuation queued from a frame run
+        /// under it reaches the game thread by the next frame instead of whenever the thread pool
+        /// gets to it.
+        /// </summary>
+        private sealed class InlineScheduler : TaskScheduler
+        {
+            protected override void QueueTask(Task task) => TryExecuteTask(task);
+            protected override bool TryExecuteTaskInline(Task task, bool taskWasPreviouslyQueued) => TryExecuteTask(task);
+            protected override IEnumerable<Task> GetScheduledTasks() => new Task[0];
         }
 
         private static SpinResponse Response(List<List<int>> view, params Line[] wins)
@@ -62,7 +75,7 @@ namespace Game.Tests.ReelsEngine
 
                 machine.DoSpin();
 
-                Assert.True(reels.RunUntil(() => reels.Lines.DrawableLines.Contains(reels.LineModel.GetLine(0))));
+                Assert.True(Task.Factory.StartNew(() => reels.RunUntil(() => reels.Lines.DrawableLines.Contains(reels.LineModel.GetLine(0))), CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Result);
                 Assert.Equal(new[] { "BeginMakeRequest", "MakeRequest", "Stop", "RegularSpin", "Idle" }, entering);
                 Assert.Equal(new[] { new[] { 1, 2, 3 }, new[] { 2, 3, 4 }, new[] { 3, 4, 5 } }, shownAtStop);
             }
