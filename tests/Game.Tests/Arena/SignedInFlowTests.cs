@@ -18,6 +18,7 @@ using BRITEVEX.Shared.Payments.Service;
 using BRITEVEX.Shared.Settings;
 using Com.Android.Vending.Billing;
 using Communicator.Core;
+using Core.Utils.TasksGraph;
 using Evtero;
 using Evtero.Scene.V2;
 using InAppPurchases;
@@ -152,6 +153,7 @@ namespace Game.Tests.Arena
             using (var server = new global::GameServer.Server())
             {
                 var activity = new PlayStoreActivity();
+                var load = new Shared.OfferTests.HeldLoad();
                 ILifetimeScope signedIn = null;
                 Task<double[]> buy = null;
                 RootFlowTests.RunApp(server.Start(0), (game, names) =>
@@ -161,7 +163,7 @@ namespace Game.Tests.Arena
                         buy = BuyCoins(signedIn, activity.Store);
                     }
                     return buy != null && buy.IsCompleted;
-                }, activity, signedIn: scope => signedIn = scope);
+                }, activity, register: builder => builder.RegisterInstance(load).As<IGraphBuilderExtender>(), signedIn: scope => signedIn = scope);
 
                 Assert.NotNull(buy);
                 var balances = buy.Result;
@@ -174,8 +176,8 @@ namespace Game.Tests.Arena
         /// <summary>
         /// Buys the second coin pack as the buy-coins popup does and verifies the purchase once
         /// more; gives the pack's coins, the server's balance after the buy, the app's balance
-        /// and the server's balance after the second verification. The services are taken at
-        /// once, as the load that runs meanwhile ends the signed-in scope.
+        /// and the server's balance after the second verification. The load is held meanwhile: its
+        /// end ends the signed-in scope and cancels the scope's requests.
         /// </summary>
         private static async Task<double[]> BuyCoins(ILifetimeScope scope, InAppBillingService store)
         {

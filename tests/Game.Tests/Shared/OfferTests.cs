@@ -95,7 +95,7 @@ namespace Game.Tests.Shared
         /// <summary>
         /// A step the load's graph takes in, which lasts until the test is done in that load.
         /// </summary>
-        private sealed class HeldLoad : IGraphBuilderExtender
+        internal sealed class HeldLoad : IGraphBuilderExtender
         {
             public TaskCompletionSource<bool> Step;
 
