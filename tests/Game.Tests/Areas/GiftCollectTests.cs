@@ -401,8 +401,7 @@ namespace Game.Tests.Areas
             var controllers = scope.Resolve<ControllerFactory>();
             var viewContexts = scope.Resolve<SF.Common.UI.ViewContext.ViewContext.Factory>();
             var gifts = controllers.CreateEx<GiftsController>().WithContext(viewContexts(new SceneObject(game), "gifts")).Build();
-            var popup = typeof(GiftsController).GetField("_popup", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(gifts);
-            var houseGift = (Action<LucyGiftModel, Action>)popup.GetType().GetField("LucyGiftProcess", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(popup);
+            var houseGift = (Action<LucyGiftModel, Action>)Field(Field(gifts, "_popup"), "LucyGiftProcess");
             var balance = session.Balance;
             var collected = false;
             houseGift(new LucyGiftModel { AmountInCoins = global::GameServer.Server.LucyGiftAmount }, () => collected = true);
@@ -420,29 +419,9 @@ namespace Game.Tests.Areas
         [Fact]
         public void AFacebookPlayerWithoutTheFriendsPermissionGetsTheHouseGiftAndAnEmptyInviteList()
         {
-            var token = Xamarin.Facebook.AccessToken.CurrentAccessToken;
-            Xamarin.Facebook.AccessToken.CurrentAccessToken = new Xamarin.Facebook.AccessToken("invite", new[] { "public_profile" }, new string[0],
-                new Java.Util.Date(DateTimeOffset.UtcNow.AddDays(1).ToUnixTimeMilliseconds()));
-            try
+            using (var server = new global::GameServer.Server())
             {
-                using (var server = new global::GameServer.Server())
-                {
-                    ILifetimeScope authScope = null;
-                    Task scenario = null;
-                    Arena.RootFlowTests.RunApp(server.Start(0), (game, names) =>
-                    {
-                        if (scenario == null && authScope != null && names.Contains("LoadController"))
-                            scenario = FacebookScenario(game, authScope);
-                        return scenario != null && scenario.IsCompleted;
-                    }, register: builder => RegisterScenes(builder, new List<string>()), signedIn: scope => authScope = scope);
-
-                    Assert.NotNull(scenario);
-                    scenario.GetAwaiter().GetResult();
-                }
-            }
-            finally
-            {
-                Xamarin.Facebook.AccessToken.CurrentAccessToken = token;
+                Run(server.Start(0), LoginMode.Standalone, new[] { "public_profile" }, new List<string>(), (game, names, scope) => FacebookScenario(game, scope));
             }
         }
 
