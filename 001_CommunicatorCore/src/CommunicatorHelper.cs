@@ -175,8 +175,8 @@ namespace Communicator.Core
 
         /// <summary>
         /// Builds the path bottom-up: each level pushes its child index, and the stack yields them
-        /// root-first. Steps are bytes, so an index above 255 cannot be represented by the loop
-        /// counter. Returns null if the object is not a SceneObject or cannot be found under its
+        /// root-first. Steps are bytes, so an object at an index above 255 yields null. Returns
+        /// null if the object is not a SceneObject or cannot be found under its
         /// parent or the game.
         /// </summary>
         public static NodePath GetPath(this GameComponent gameComponent)
@@ -198,11 +198,15 @@ namespace Communicator.Core
                     int count = game.Children.Count;
                     // With count 0 the loop body never runs, so nothing is pushed and the walk
                     // still ends successfully.
-                    for(byte i=0;i<count;i++)
+                    for(int i=0;i<count;i++)
                     {
                         if (game.Children[i] == sceneObject)
                         {
-                            pathStack.Push(i);
+                            if (i > byte.MaxValue)
+                            {
+                                return null;
+                            }
+                            pathStack.Push((byte)i);
                             break;
                         }
                         else
@@ -219,11 +223,15 @@ namespace Communicator.Core
                 else
                 {
                     int count = parent.Children.Count;
-                    for (byte i = 0; i < count; i++)
+                    for (int i = 0; i < count; i++)
                     {
                         if (parent.Children[i] == sceneObject)
                         {
-                            pathStack.Push(i);
+                            if (i > byte.MaxValue)
+                            {
+                                return null;
+                            }
+                            pathStack.Push((byte)i);
                             break;
                         }
                         else
