@@ -49,13 +49,14 @@ namespace Communicator.Core.Selectors.Predicates
         }
 
         /// <summary>
-        /// Joins the operands with OR. All constants are dropped. If only false constants are
-        /// given, the result is ConstFalse. ConstTrue is not treated as absorbing. For example,
-        /// Or(ConstTrue, x) gives x alone, wrapped in a disjunction.
+        /// Joins the operands with OR. False constants are dropped. If only false constants are
+        /// given, the result is ConstFalse. Any constant true makes the whole result ConstTrue.
+        /// For example, Or(ConstTrue, x) gives ConstTrue.
         /// </summary>
         public static NodePredicate Or(this NodePredicate left, params NodePredicate[] right)
         {
             var allFalse = true;
+            var anyTrue = false;
             var predicates =
                 new[] { left }
                     .Concat(right)
@@ -66,7 +67,10 @@ namespace Communicator.Core.Selectors.Predicates
                                 if (constPred != null)
                                 {
                                     if (constPred.Value)
+                                    {
                                         allFalse = false;
+                                        anyTrue = true;
+                                    }
                                     return Enumerable.Empty<NodePredicate>();
                                 }
 
@@ -77,6 +81,9 @@ namespace Communicator.Core.Selectors.Predicates
                                 return new[] { predicate };
                             })
                     .ToArray();
+
+            if (anyTrue)
+                return NodePredicateConst.ConstTrue;
 
             if (allFalse)
                 return NodePredicateConst.ConstFalse;
