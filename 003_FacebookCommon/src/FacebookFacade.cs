@@ -265,8 +265,9 @@ namespace Facebook.Common
                 if (_pendingAuthentication)
                     throw new FacebookUserChangedException("Authenticate should be called before any other call");
 
-                // Loops while re-login keeps succeeding; it ends when func returns or a non-retry
+                // Retries once after a successful re-login; it ends when func returns or an
                 // exception escapes.
+                bool relogged = false;
                 while (true)
                 {
                     try
@@ -276,10 +277,13 @@ namespace Facebook.Common
                     }
                     catch (FacebookUnauthorizedCallException)
                     {
+                        if (relogged)
+                            throw;
                         // re-login
                     }
 
                     Log.Info("User unauthorized. Trying to relogin.");
+                    relogged = true;
 
                     try
                     {
