@@ -25,9 +25,9 @@ namespace Facebook.Common
                 _query = url.Substring(indexOf + 1, endIndex - indexOf - 1);
             }
 
-            // Fails when the URL has neither '?' nor '#', since _query stays null; pairs need '='
+            // Gives an empty map when the URL has neither '?' nor '#', since _query stays null; pairs need '='
             // as in QueryParser.
-            _map = _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split('=')[1]));
+            _map = _query == null ? new Dictionary<string, string>() : _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split('=')[1]));
         }
 
         public Dictionary<string, string> Pairs
