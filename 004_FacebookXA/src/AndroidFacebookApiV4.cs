@@ -208,7 +208,8 @@ namespace Facebook.XA
 
             // Checks only the expiry date of the SDK's current token and makes no network call;
             // the passed access token is not used.
-            return Task.FromResult(AccessToken.CurrentAccessToken.Expires.After(new Java.Util.Date()));
+            var current = AccessToken.CurrentAccessToken;
+            return Task.FromResult(current != null && current.Expires.After(new Java.Util.Date()));
         }
 
         /// <summary>
