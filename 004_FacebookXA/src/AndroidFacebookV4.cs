@@ -37,6 +37,7 @@ namespace Facebook.XA
 
 			FacebookSdk.ApplicationId = _settings.AppId;
 
+#if DEBUG
 			FacebookSdk.IsDebugEnabled = true;
 			FacebookSdk.AddLoggingBehavior(LoggingBehavior.AppEvents);
 			FacebookSdk.AddLoggingBehavior(LoggingBehavior.Cache);
@@ -46,6 +47,7 @@ namespace Facebook.XA
 			FacebookSdk.AddLoggingBehavior(LoggingBehavior.IncludeAccessTokens);
 			FacebookSdk.AddLoggingBehavior(LoggingBehavior.IncludeRawResponses);
 			FacebookSdk.AddLoggingBehavior(LoggingBehavior.Requests);
+#endif
 
 			// All login, share and invite callbacks share this one manager. OnActivityResult
 			// forwards results to it.
@@ -274,7 +276,7 @@ namespace Facebook.XA
 		{
 			var shareDialog = new ShareDialog(_activity);
            
-			var linkContent = new ShareLinkContent.Builder().SetContentTitle(caption).SetContentDescription(description).SetImageUrl(Android.Net.Uri.Parse(imageUrl)).SetContentUrl(Android.Net.Uri.Parse(objectUrl)).JavaCast<ShareLinkContent.Builder>().Build();
+			var linkContent = new ShareLinkContent.Builder().SetContentTitle(title).SetContentDescription(description).SetImageUrl(Android.Net.Uri.Parse(imageUrl)).SetContentUrl(Android.Net.Uri.Parse(objectUrl)).JavaCast<ShareLinkContent.Builder>().Build();
 			var result = await OpenDialog(() => AsyncUtil.Asynchronize<FacebookCallback<SharerResult>, SharerResult>(new FacebookCallback<SharerResult>(), (FacebookCallback<SharerResult> clb) => {
 				shareDialog.RegisterCallback(_callbackManager, clb);
 				shareDialog.Show(linkContent);
