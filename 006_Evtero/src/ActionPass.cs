@@ -6,6 +6,7 @@ namespace Evtero
 	public class ActionPass : AbstractPass
 	{
 		private List<Action> _list1, _list2;
+		private readonly object _lock = new object ();
 
 		public ActionPass (int capacity)
 		{
@@ -15,14 +16,14 @@ namespace Evtero
 
 		public void Add (Action action)
 		{
-			lock (_list1) {
+			lock (_lock) {
 				_list1.Add (action);
 			}
 		}
 
 		public void Remove (Action action)
 		{
-			lock (_list1) {
+			lock (_lock) {
 				_list1.Remove (action);
 			}
 		}
@@ -31,7 +32,7 @@ namespace Evtero
 		{
 			// Swap under the lock so the actions run outside it; actions added meanwhile wait for
 			// the next pass.
-			lock (_list1) {
+			lock (_lock) {
 				List<Action> l = _list1;
 				_list1 = _list2;
 				_list2 = l;
