@@ -53,27 +53,30 @@ namespace Evtero.Audio.NullAudio
                             // buffers round down to 0.
                             int bufferPlayTime = ((NullAudioBuffer)audioBuffer).PcmDataSize * 1000 / (Format.SampleRate * (Format.Bits / 8) * Format.Channels);
 
-                            // Milliseconds since midnight UTC, so the timing goes wrong across
-                            // midnight.
-                            double ticks = (int)DateTime.UtcNow.TimeOfDay.TotalMilliseconds;
+                            // Milliseconds taken from the full UTC tick count, so the timing
+                            // holds across midnight.
+                            double ticks = DateTime.UtcNow.Ticks / (double)TimeSpan.TicksPerMillisecond;
+                            double last = ticks;
                             while (true)
                             {
                                 if (token.IsCancellationRequested)
                                 {
                                     return;
                                 }
-                                int diff = (int)(DateTime.UtcNow.TimeOfDay.TotalMilliseconds - ticks);
+                                double now = DateTime.UtcNow.Ticks / (double)TimeSpan.TicksPerMillisecond;
+                                int diff = (int)(now - ticks);
                                 if (State == SourceVoiceState.Paused)
                                 {
                                     // While paused, the start time is pushed forward by the
-                                    // elapsed time, so the pause does not count toward the
+                                    // time spent paused, so the pause does not count toward the
                                     // buffer's length.
-                                    ticks += diff;
+                                    ticks += now - last;
                                 }
                                 else if (diff >= bufferPlayTime)
                                 {
                                     break;
                                 }
+                                last = now;
 
                                 Thread.Sleep(1);
                             }
