@@ -110,8 +110,8 @@ namespace Evtero.Audio
         }
 
         /// <summary>
-        /// Only drops the voice from the managed list; a disposed voice still sitting in a format
-        /// queue can be handed out again.
+        /// Drops the voice from the managed list and from any format queue, so a disposed voice
+        /// is not handed out again.
         /// </summary>
         private void OnVoiceDisposed(SourceVoice voice)
         {
@@ -119,6 +119,16 @@ namespace Evtero.Audio
             lock (_lockObject)
             {
                 _managedVoices.Remove(voice);
+                foreach (Queue<SourceVoice> queue in _audioVoicesMap.Values)
+                {
+                    int count = queue.Count;
+                    for (int i = 0; i < count; i++)
+                    {
+                        SourceVoice queued = queue.Dequeue();
+                        if (queued != voice)
+                            queue.Enqueue(queued);
+                    }
+                }
             }
         }
 
