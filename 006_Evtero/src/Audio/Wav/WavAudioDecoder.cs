@@ -80,6 +80,8 @@ namespace Evtero.Audio.Wav
                     header.DataOffset = st.Position;
                     break;
                 }
+                // Chunk bodies of odd size are followed by a pad byte.
+                size += size & 1u;
             }
 
             return header;
