@@ -108,11 +108,13 @@ namespace Evtero
 
 			_threadEnvironment.AssignThread ();
 
-			if (ThreadStartedCallback != null)
-				ThreadStartedCallback ();
-
-			// Acknowledge thread start completed.
-			ev.Set ();
+			try {
+				if (ThreadStartedCallback != null)
+					ThreadStartedCallback ();
+			} finally {
+				// Acknowledge thread start completed.
+				ev.Set ();
+			}
 
 			while (!token.IsCancellationRequested) {
 				_syncContext.Wait ();
