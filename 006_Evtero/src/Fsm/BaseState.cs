@@ -53,7 +53,13 @@ namespace Evtero.Fsm
 
         public T FindTransitionById<T>(string id) where T : class
         {
-            return FindTransitionById(id) as T;
+            List<AbstractTransition> list = FindTransitionById(id);
+            for (int i = 0; i < list.Count; ++i)
+            {
+                if (list[i] is T)
+                    return list[i] as T;
+            }
+            return null;
         }
 
         public List<T> FindAllTransitionsById<T>(string id) where T : class
