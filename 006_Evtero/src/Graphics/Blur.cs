@@ -113,7 +113,7 @@ namespace Evtero.Graphics
 			Blur blur = other as Blur;
 			if (blur != null)
 			{
-				return blur.Radius == this.Radius && blur.Mode == this.Mode && blur.Function == this.Function && blur.Color.Equals(this.Color) && blur.AlphaMultiplier == this.AlphaMultiplier;
+				return blur.Radius == this.Radius && blur.RadiusMultiplier == this.RadiusMultiplier && blur.Mode == this.Mode && blur.Function == this.Function && blur.Color.Equals(this.Color) && blur.AlphaMultiplier == this.AlphaMultiplier;
 			}
 			return false;
 		}
