@@ -31,7 +31,7 @@ namespace Evtero.Graphics.Buffers
             _start = ((bufferChunk.Start + _alignment) & ~_alignment);
             _capacity = bufferChunk.Capacity;
 
-            _pointer = (byte*)bufferChunk.Pointer + _stride * _start;
+            _pointer = (byte*)bufferChunk.Pointer + _stride * bufferChunk.Start;
             // The elements skipped by alignment count as already allocated. With start 5 aligned
             // to 8, this starts at 3.
             _allocatedElements = _start - bufferChunk.Start;
