@@ -97,13 +97,14 @@ namespace Evtero.Graphics
         }
 
         /// <summary>
-        /// MaskFlags does not take part in equality, so masks that differ only in their enable or
-        /// nearest flag compare equal.
+        /// MaskFlags takes part in equality, so masks that differ only in their enable or
+        /// nearest flag compare unequal.
         /// </summary>
         public override bool Equals(Effect other)
         {
             Mask effect = other as Mask;
             if (effect != null
+                && effect.MaskFlags == this.MaskFlags
                 && effect.Texture == this.Texture
                 && effect.Position.Equals(Position)
                 && effect.Origin.Equals(Origin)
