@@ -42,8 +42,7 @@ namespace Evtero.Graphics.Primitives
             float angleStep = (2 * 3.1415927f)/segments;
             float angle = 0;
 
-            // Both circles are scaled from the same (sin+1, cos+1) values, so they do not share a
-            // centre. The inner circle's centre lies at (-rIn, rIn), and x is negated, so the ring
+            // Both circles share the centre (-radius, radius), and x is negated, so the ring
             // lies at negative x.
             float rIn = radius - width;
             var index = 0;
@@ -53,8 +52,8 @@ namespace Evtero.Graphics.Primitives
                 float py = MathHelper.Cos(angle) + 1;
                 Vertices[index].X = -px*radius;
                 Vertices[index++].Y = py*radius;
-                Vertices[index].X = -px*rIn;
-                Vertices[index++].Y = py*rIn;
+                Vertices[index].X = -(px - 1)*rIn - radius;
+                Vertices[index++].Y = (py - 1)*rIn + radius;
                 angle += angleStep;
             }
         }
