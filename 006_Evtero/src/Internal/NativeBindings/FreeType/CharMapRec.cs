@@ -11,7 +11,7 @@ namespace Evtero.Internal.NativeBindings.FreeType
     {
         internal IntPtr face;
         internal Encoding encoding;
-        internal int platform_id;
+        internal ushort platform_id;
         internal ushort encoding_id;
     }
 }
