@@ -56,10 +56,10 @@ namespace Evtero.Internal.NativeBindings.FreeType
         internal IntPtr delta;
 
         /// <summary>
-        /// Sums the fields instead of asking the marshaller. With 8-byte pointers this is 8*4 + 4 +
-        /// 8 = 44; with 4-byte pointers it is 4*4 + 4 + 4 = 24.
+        /// Asks the marshaller, so layout padding is included. With 8-byte pointers this is 8*4 + 4 +
+        /// 4 padding + 8 = 48; with 4-byte pointers it is 4*4 + 4 + 4 = 24.
         /// </summary>
-        internal static int SizeInBytes { get { return IntPtr.Size * 4 + 4 + Marshal.SizeOf(typeof(IntPtr)); } }
+        internal static int SizeInBytes { get { return Marshal.SizeOf(typeof(OutlineFuncsRec)); } }
     }
 
     /// <summary>
