@@ -476,7 +476,11 @@ namespace Evtero.Internal.OpenGL
 		/// </summary>
 		private OpenGlShaderProgram ApplyDeviceState()
 		{
-			_curProgram = _currentProgram;
+			if (_curProgram != _currentProgram)
+			{
+				_curProgram = _currentProgram;
+				GL.UseProgram(_curProgram.Id);
+			}
 
 			_curProgram.ApplyProjection((OpenGlProjectionState)ProjectionState, _curTargetView.VerticalScale);
 
