@@ -60,10 +60,9 @@ namespace Evtero.Layouts
             offset.X /= -scale.X;
             offset.Y /= -scale.Y;
 
-            // The offset is added to the existing origin, not assigned, so it builds up each time
-            // the rect changes.
-            this.TransformModel.origin.X += offset.X;
-            this.TransformModel.origin.Y += offset.Y;
+            // The offset is assigned to the origin, so it does not build up when the rect changes.
+            this.TransformModel.origin.X = offset.X;
+            this.TransformModel.origin.Y = offset.Y;
 
             this.TransformModel.Position = this.Position;
             this.TransformModel.Scale = scale;
