@@ -234,6 +234,7 @@ namespace Evtero.Models
                         MathHelper.ToRadians(this.skew.Y),
                         out this.transform);
                     Matrix2D.Scale(ref this.transform, ref this.scale);
+                    this.WorldDirty |= DirtyFlags.General;
                 }
 
                 this.worldPosition = this.position;
