@@ -213,6 +213,7 @@ namespace Evtero.Particles.Emotion
 
 						colorF.R = colorMultiplier.R * particle.ColorR;
 						colorF.G = colorMultiplier.G * particle.ColorG;
+						colorF.B = colorMultiplier.B;
 						colorF.A = colorMultiplier.A * particle.ColorA;
 
 						// The quad is centred on the particle with the frame's own pixel size, one
