@@ -58,6 +58,8 @@ namespace Evtero.Particles.Emotion
                         // and ColorR 0.3 give 0.3.
                         sourcecolor.R = colorf.R * rpar.ColorR;
                         sourcecolor.G = colorf.G * rpar.ColorG;
+                        sourcecolor.B = colorf.B;
+                        sourcecolor.A = colorf.A;
                       
                         float sizeX = rpar.SizeX * sframe.InverseWidth;
                         // The height factor uses SizeX too.
