@@ -48,8 +48,9 @@ namespace Evtero.Particles.Emotion
                             // Frame is not read, so every particle uses frame 0 and the sheet must
                             // hold at least one frame.
                             var frame = frameSheet.FrameArray[0];
-                            // R keeps its ColorF.White value, so the layer red never reaches the
-                            // vertices.
+                            // R is the layer red, and G, B and A are the layer color times the
+                            // particle color.
+                            transientColor.R = colorF.R;
                             transientColor.G = colorF.G * particle.ColorG;
                             transientColor.B = colorF.B * particle.ColorB;
                             transientColor.A = colorF.A * particle.ColorA;
