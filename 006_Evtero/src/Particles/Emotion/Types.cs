@@ -738,6 +738,7 @@ protected unsafe void InitParticle (Random random, Layer layer, ref Vector2D pos
                     particle->Position.X += particle->Direction.X * timeInSeconds;
                     particle->Position.Y += particle->Direction.Y * timeInSeconds;
                     particle->ColorA += particle->DeltaColorA * timeInSeconds;
+                    particle->Rotate += particle->DeltaRotate * timeInSeconds;
                     particle->SizeX += particle->DeltaSizeX * timeInSeconds;
         // The frame position moves forward by FrameSpeed frames per second without limit.
         particle->Frame += timeInSeconds * particle->FrameSpeed;
