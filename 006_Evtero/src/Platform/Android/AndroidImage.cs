@@ -51,7 +51,7 @@ namespace Evtero.Platform.Android
 					st.Seek(0, SeekOrigin.Begin);
 					  
 				    var origin = BitmapFactory.DecodeStream(st, null, options);
-				    bitmap = Bitmap.CreateScaledBitmap(origin, option.OutWidth, option.OutHeight, false);
+				    bitmap = origin == null ? null : Bitmap.CreateScaledBitmap(origin, option.OutWidth, option.OutHeight, false);
 				    // CreateScaledBitmap can return the same bitmap when no resize is needed, so
 				    // the source is only released when it differs.
 				    if (bitmap != origin)
