@@ -19,10 +19,15 @@ namespace Evtero.Platform.Android
 
         public void Run()
         {
-            DoRun();
-            // Signals only after DoRun returns. An exception in DoRun skips the signal and leaves
-            // WaitOne blocked.
-            _autoResetEvent.Set();
+            try
+            {
+                DoRun();
+            }
+            finally
+            {
+                // Signals after DoRun ends, whether it returns or throws, so WaitOne is released.
+                _autoResetEvent.Set();
+            }
         }
 
         protected abstract void DoRun();
