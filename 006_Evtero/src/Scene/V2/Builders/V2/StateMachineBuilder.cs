@@ -26,7 +26,7 @@ namespace Evtero.Scene.V2.Builders.V2
         /// <summary>
         /// Remembers each (signal name, source object) pair already hooked up, so a second
         /// transition on the same signal does not subscribe the forwarding handler twice. It is
-        /// never cleared, so it lasts for the life of this builder.
+        /// cleared at the start of each build, so it covers one state machine.
         /// </summary>
         private readonly HashSet<EventKey> _eventHash;
 
@@ -150,6 +150,7 @@ namespace Evtero.Scene.V2.Builders.V2
             // These fields only hold context for this one call and are reset at the end, so one
             // builder must not run two builds at once.
             _rootScene = sc;
+            _eventHash.Clear();
 
             _statesWithTransitions = new List<AbstractStateResource>(100);
             _stateResources = new Dictionary<AbstractStateResource, AbstractState>();
