@@ -135,6 +135,7 @@ namespace Evtero.Scene.V2
 			if (_glyphMap != null)
 			{
 				_glyphMap.Dispose();
+				_glyphMap = null;
 			}
 		}
 	}
