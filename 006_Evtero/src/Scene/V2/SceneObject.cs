@@ -48,10 +48,9 @@ namespace Evtero.Scene.V2
 			StencilState = 1 << 3,
 			ProjectionState = 1 << 4,
 			/// <summary>
-			/// Effect shares the ProjectionState bit, so clearing either the effect or the
-			/// projection clears the flag while the other may still be set.
+			/// Effect has its own bit, independent of the ProjectionState bit.
 			/// </summary>
-			Effect = ProjectionState
+			Effect = 1 << 5
 		}
 
 		protected AbstractModel[] ProcessedCustomModels = EmptyModelCollection;
@@ -847,9 +846,9 @@ namespace Evtero.Scene.V2
 					_effect = value;
 
 					if (value != null) {
-						StatesFlags |= States.ProjectionState;
+						StatesFlags |= States.Effect;
 					} else {
-						StatesFlags &= ~States.ProjectionState;
+						StatesFlags &= ~States.Effect;
 					}
 					if (EffectChanged != null) {
 						EffectChanged (_effect);
