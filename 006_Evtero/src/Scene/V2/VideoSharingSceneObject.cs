@@ -28,6 +28,9 @@ namespace Evtero.Scene.V2
             map.Register<VideoSharingSceneObject, string>("VideoName",
                                                         (o, v) => o.VideoName = v,
                                                           o => o.VideoName);
+            map.Register<VideoSharingSceneObject, int>("Frame",
+                                                        (o, v) => o.Frame = v,
+                                                          o => o.Frame);
             return SceneObject.RegisterProperties(map);
         }
         #region lifecycle
