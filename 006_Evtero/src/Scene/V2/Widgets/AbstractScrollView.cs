@@ -174,9 +174,9 @@ namespace Evtero.Scene.V2.Widgets {
             LinkedListNode<ScrollItemContext> node = null;
             for (node = _currentList.First; node != null; node = node.Next) {
                 IScrollItem item = node.Value.ScrollItem;
-                // Throws if an entry has no scroll item, since item is dereferenced before
+                // Entries without a scroll item are skipped, since item is dereferenced when
                 // comparing.
-                if (item.Equals(so)) {
+                if (item != null && item.Equals(so)) {
                     BeginUpdateContent();
                     SetContentSize(size, node.Value.Index);
                     EndUpdateContent();
