@@ -18,6 +18,8 @@ namespace Evtero.Scene.V2.Widgets
         private readonly Section _columnsInfo = new Section();
 
         private bool _isContentChanged;
+        private readonly Dictionary<int, int> _contentWidths = new Dictionary<int, int>();
+        private readonly Dictionary<int, int> _contentHeights = new Dictionary<int, int>();
 
         public TableView(Game game) : this(game, default(IDataViewBinding)) {}
 
@@ -381,22 +383,22 @@ namespace Evtero.Scene.V2.Widgets
 
         /// <summary>
         /// Called per item during a content pass. Only Content-mode axes adopt the reported size,
-        /// and each call overwrites the last one, so the last size reported for a row or column is
-        /// kept.
+        /// and the largest size reported for a row or column in a pass is kept.
         /// </summary>
         protected override void SetContentSize(Size size, Index index)
         {
             var columnIndex = index.Column;
             var rowIndex = index.Row;
-            if (_columnsInfo.GetResizeMode(columnIndex) == ResizeMode.Content && _columnsInfo.GetSize(columnIndex) != size.Width)
+            int known;
+            if (_columnsInfo.GetResizeMode(columnIndex) == ResizeMode.Content &&
+                (!_contentWidths.TryGetValue(columnIndex, out known) || size.Width > known))
             {
-                _isContentChanged = true;
-                _columnsInfo.SetSize(columnIndex, size.Width);
+                _contentWidths[columnIndex] = size.Width;
             }
-            if (_rowsInfo.GetResizeMode(rowIndex) == ResizeMode.Content && _rowsInfo.GetSize(rowIndex) != size.Height)
+            if (_rowsInfo.GetResizeMode(rowIndex) == ResizeMode.Content &&
+                (!_contentHeights.TryGetValue(rowIndex, out known) || size.Height > known))
             {
-                _isContentChanged = true;
-                _rowsInfo.SetSize(rowIndex, size.Height);
+                _contentHeights[rowIndex] = size.Height;
             }
         }
 
@@ -407,6 +409,24 @@ namespace Evtero.Scene.V2.Widgets
 
         protected override void EndUpdateContent()
         {
+            foreach (var pair in _contentWidths)
+            {
+                if (_columnsInfo.GetSize(pair.Key) != pair.Value)
+                {
+                    _isContentChanged = true;
+                    _columnsInfo.SetSize(pair.Key, pair.Value);
+                }
+            }
+            foreach (var pair in _contentHeights)
+            {
+                if (_rowsInfo.GetSize(pair.Key) != pair.Value)
+                {
+                    _isContentChanged = true;
+                    _rowsInfo.SetSize(pair.Key, pair.Value);
+                }
+            }
+            _contentWidths.Clear();
+            _contentHeights.Clear();
             if (_isContentChanged)
             {
                 // Update starts a nested content pass, which ends once a pass reports no size
