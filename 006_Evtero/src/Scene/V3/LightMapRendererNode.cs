@@ -38,7 +38,7 @@ namespace Evtero.Scene.V3
             map.Register<LightMapRendererNode, ColorF> ("DiffuseColor",
                 (o, v) => o.LightMapRenderer.DiffuseColor = v, o => o.LightMapRenderer.DiffuseColor, default(ColorF));
             map.Register<LightMapRendererNode, ColorF> ("AmbientColor",
-                (o, v) => o.LightMapRenderer.AmbientColor = v, o => o.LightMapRenderer.DiffuseColor, default(ColorF));
+                (o, v) => o.LightMapRenderer.AmbientColor = v, o => o.LightMapRenderer.AmbientColor, default(ColorF));
             return AbstractNode.RegisterProperties (map);
         }
 
