@@ -12,9 +12,8 @@ namespace Evtero.Scene.V3
 		{
 			if (TextureReady != null)
 			{
-				// A null frame is passed on as is; FrameTexture is read without a null check, so
-				// handlers rely on frame being non-null.
-				TextureReady(frame.FrameTexture);
+				// A null frame is passed on as a null texture, so handlers may receive null.
+				TextureReady(frame != null ? frame.FrameTexture : null);
 			}
 		}
 	}
