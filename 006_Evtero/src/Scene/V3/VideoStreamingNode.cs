@@ -60,7 +60,7 @@ namespace Evtero.Scene.V3
 				_volume = value;
 				if (_frameSource != null)
 				{
-					_frameSource.SetVolume(_volume);
+					_frameSource.SetVolume(_paused ? 0 : _volume);
 				}
 			}
 		}
@@ -127,7 +127,7 @@ namespace Evtero.Scene.V3
 				if (decoder != null)
 				{
 					_frameSource = new AudioSyncedVideoDecoderFrameSource(GraphicsDevice, decoder);
-					_frameSource.SetVolume(_volume);
+					_frameSource.SetVolume(_paused ? 0 : _volume);
 
 					VideoDescription = decoder.Description;
 				}
@@ -141,6 +141,7 @@ namespace Evtero.Scene.V3
 			if (_frameSource != null)
 			{
 				_frameSource.Dispose();
+				_frameSource = null;
 			}
 		}
 
