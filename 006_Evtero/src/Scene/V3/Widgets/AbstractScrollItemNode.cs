@@ -291,7 +291,7 @@ namespace Evtero.Scene.V3.Widgets
 
 			while (node != null) {
 				var itemView = node.Value.ScrollItem;
-				if (itemView.Equals (so)) {
+				if (itemView != null && itemView.Equals (so)) {
 					BeginUpdateContent ();
 
 					SetContentSize (size, node.Value.Index);
