@@ -34,9 +34,9 @@ namespace Evtero.Text
                     }
 
                     var subLayersCount = _glyphMap != null ? _glyphMap.SubLayersCount : 0;
-                    // The sub-glyph buffers are rebuilt whenever the map's layer count differs,
-                    // including when a new map is set.
-                    if (_glyphs.SubGlyphs.GetLength(0) != subLayersCount)
+                    // The sub-glyph buffers are rebuilt whenever the map's layer count or the glyph
+                    // buffer width differs, including when a new map is set.
+                    if (_glyphs.SubGlyphs.GetLength(0) != subLayersCount || _glyphs.SubGlyphs.GetLength(1) != _glyphs.Glyphs.Length)
                     {
                         _glyphs.SubGlyphs = new SubGlyph[subLayersCount, _glyphs.Glyphs.Length];
                         _glyphLine.SubGlyphs = new SubGlyph[subLayersCount, _glyphs.Glyphs.Length];
