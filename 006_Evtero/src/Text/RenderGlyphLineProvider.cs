@@ -28,9 +28,10 @@ namespace Evtero.Text
                 if (glyphLine.Glyphs.Length > _renderGlyphLine.RenderGlyphs.Length)
                     _renderGlyphLine.RenderGlyphs = new Graphics.RenderQuad[glyphLine.Glyphs.Length];
 
-                // Rebuilt when the layer count differs. Its width follows the current glyph quad
+                // Rebuilt when the layer count or the glyph quad buffer width differs. Its width follows the current glyph quad
                 // buffer, not the glyph line.
-                if (glyphLine.SubGlyphs.GetLength(0) != _renderGlyphLine.RenderSubGlyphs.GetLength(0))
+                if (glyphLine.SubGlyphs.GetLength(0) != _renderGlyphLine.RenderSubGlyphs.GetLength(0)
+                    || _renderGlyphLine.RenderSubGlyphs.GetLength(1) != _renderGlyphLine.RenderGlyphs.Length)
                     _renderGlyphLine.RenderSubGlyphs = new Graphics.RenderQuad[glyphLine.SubGlyphs.GetLength(0), _renderGlyphLine.RenderGlyphs.Length];
 
                 TextUtils.GlyphLineToRenderGlyphLine(_glyphLineProvider.GlyphMap != null ? _glyphLineProvider.GlyphMap.Texture : null, ref glyphLine, ref _parameters, ref _renderGlyphLine);
