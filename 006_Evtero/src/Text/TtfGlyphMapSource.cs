@@ -64,8 +64,10 @@ namespace Evtero.Text
 		{
 			if (disposing)
 			{
-				_glyphSheets[0].Release();
-				_glyphSheets[1].Release();
+				if (_glyphSheets[0] != null)
+					_glyphSheets[0].Release();
+				if (_glyphSheets[1] != null)
+					_glyphSheets[1].Release();
 
 				_ttfResource.Release();
 			}
