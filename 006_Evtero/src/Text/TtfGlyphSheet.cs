@@ -187,7 +187,10 @@ namespace Evtero.Text
 
 				_texture = GraphicsDevice.CreateTexture<Texture2D>(format, width, height, premultAlpha, IntPtr.Zero);
 				_root = new KdTree(new Rectangle(0, 0, width, height));
-				_glyphs.Clear();
+				lock (_glyphs)
+				{
+					_glyphs.Clear();
+				}
 
 				if (Changed != null)
 				{
@@ -215,12 +218,14 @@ namespace Evtero.Text
 			// and retries in this case too.
 			if (bitmapDescription.Pitch == 0 || bitmapDescription.Rows == 0)
 			{
+				ttfFont.FreeGlyphBatch(glyphBatch);
 				return null;
 			}
 
 			Rectangle? frame = GetFreeFrame(new Size(bitmapDescription.Pitch, bitmapDescription.Rows));
 			if (!frame.HasValue)
 			{
+				ttfFont.FreeGlyphBatch(glyphBatch);
 				return null;
 			}
 
@@ -267,7 +272,10 @@ namespace Evtero.Text
 		{
 			// Cached rectangles point into the lost texture contents, so every glyph is dropped
 			// and packing restarts on an empty tree.
-			_glyphs.Clear();
+			lock (_glyphs)
+			{
+				_glyphs.Clear();
+			}
 			_root = new KdTree(new Rectangle(0, 0, _texture.Width, _texture.Height));
 
 			_texture.ContextReady();
