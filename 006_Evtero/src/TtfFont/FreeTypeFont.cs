@@ -29,7 +29,13 @@ namespace Evtero.TtfFont
             _freeTypeLib = freeTypeLib;
             _freeTypeLib.AddReference();
 
-            FT.FT_New_Memory_Face(freeTypeLib.Handle, fontData, fontDataLen, 0, out _pFace);
+            var error = FT.FT_New_Memory_Face(freeTypeLib.Handle, fontData, fontDataLen, 0, out _pFace);
+            if (error != 0 || _pFace == IntPtr.Zero)
+            {
+                _freeTypeLib.Release();
+                _freeTypeLib = null;
+                throw new ArgumentException("The font data could not be opened as a FreeType face.", "fontData");
+            }
             // Snapshot of the face record; its size field is a pointer, so metrics are re-read
             // through it whenever Size changes.
             _face = (FaceRec)Marshal.PtrToStructure(_pFace, typeof(FaceRec));
