@@ -27,9 +27,20 @@ namespace Evtero.Utils {
                 _marshaller.Marshal(() => {
                                         res = CreateResource(description);
                                         if(res != null) {
+                                            TResource duplicate = null;
                                             _readWriteLock.EnterWriteLock();
-                                            Resources.Add(description, res);
-                                            _readWriteLock.ExitWriteLock();
+                                            try {
+                                                TResource existing;
+                                                if(Resources.TryGetValue(description, out existing)) {
+                                                    duplicate = res;
+                                                    res = existing;
+                                                } else
+                                                    Resources.Add(description, res);
+                                            } finally {
+                                                _readWriteLock.ExitWriteLock();
+                                            }
+                                            if(duplicate != null)
+                                                duplicate.Dispose();
                                         }
                                     });
 
