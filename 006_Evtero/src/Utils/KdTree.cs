@@ -62,6 +62,7 @@ namespace Evtero.Utils {
             // Ties go to growing rightwards.
             if(willSquare2 > willSquare1) {
                 var newRoot = new KdNode(this, new Rectangle(0, 0, newW2, newH2));
+                RemoveFreeKdNode(newRoot);
                 var newNode = new KdNode(this, new Rectangle(0, _root.Frame.Height + 1, newW2, rect.Height));
                 newRoot.Child1St = _root;
                 newRoot.Child2Nd = newNode;
@@ -71,6 +72,7 @@ namespace Evtero.Utils {
 
             {
                 var newRoot = new KdNode(this, new Rectangle(0, 0, newW1, newH1));
+                RemoveFreeKdNode(newRoot);
                 var newNode = new KdNode(this, new Rectangle(_root.Frame.Width + 1, 0, rect.Width, newH1));
                 newRoot.Child1St = _root;
                 newRoot.Child2Nd = newNode;
