@@ -147,12 +147,12 @@ namespace Evtero.Utils {
         /// The thumb keeps a constant size. The position is scaled from the content range [0,
         /// ContentSize - PageSize] to the track range [0, VirtContentSize -
         /// MinDefaultVirtPageSize]. Example: content 1000, page 200, track 110, thumb 10 gives
-        /// factor 100/800, so position 400 maps to 50. If ContentSize equals PageSize, the division
-        /// yields infinity or NaN before the clamp.
+        /// factor 100/800, so position 400 maps to 50. If ContentSize equals PageSize, the factor
+        /// is 0 and the position maps to 0.
         /// </summary>
         public override void Calculate(ref BarParameters parameters, ref BarResult result) {
             float virtMaxPos = parameters.VirtContentSize - parameters.MinDefaultVirtPageSize;
-            float factor = virtMaxPos / (parameters.ContentSize - parameters.PageSize);
+            float factor = parameters.ContentSize != parameters.PageSize ? virtMaxPos / (parameters.ContentSize - parameters.PageSize) : 0;
 
             result.VirtPos = MathHelper.Clamp(parameters.Position * factor, 0, virtMaxPos);
             result.VirtPageSize = parameters.MinDefaultVirtPageSize;
