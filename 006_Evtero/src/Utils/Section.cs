@@ -26,8 +26,9 @@ namespace Evtero.Utils {
         }
 
         public void Clear() {
-            // Only the logical count is reset; stored entries stay until Count trims them.
+            // The logical count and the stored entries are both reset.
             _count = 0;
+            _elementsSizes.Clear();
         }
 
         public ResizeMode DefaultResizeMode { get; set; }
