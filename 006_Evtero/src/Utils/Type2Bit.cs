@@ -49,8 +49,12 @@ namespace Evtero.Utils {
             {
                 if (!this._dictionary.TryGetValue(type, out num))
                 {
-                    // The shift count of a ulong is taken mod 64, so the 65th type gets bit 0
-                    // again and shares it with the first.
+                    // The shift count of a ulong is taken mod 64, so a 65th type would get bit 0
+                    // again and share it with the first; registration stops at 64 types.
+                    if (this._currentBit >= 64)
+                    {
+                        throw new System.InvalidOperationException("no free bit type left");
+                    }
                     num = 1uL << this._currentBit;
                     this._dictionary.Add(type, num);
                     this._currentBit++;
