@@ -23,7 +23,7 @@ namespace Evtero.Xml
 
         public unsafe XmlNode(string name)
         {
-            // The name is passed as UTF-8 bytes without a terminating zero appended here.
+            // The name is passed as zero-terminated UTF-8 bytes kept pinned for the native node.
             _node = NativeMethods.ezxml_new(ConvertStringToByte(name));
         }
              
@@ -121,7 +121,7 @@ namespace Evtero.Xml
             }
             for (int i = 0; i < position; i++)
             {
-                totalLength += childrens[i]._node->off;
+                totalLength = childrens[i]._node->off;
             }
             NativeMethods.ezxml_insert(node._node, _node, totalLength);
         }
@@ -152,7 +152,10 @@ namespace Evtero.Xml
 
         private byte[] ConvertStringToByte(string data)
         {
-            return Encoding.UTF8.GetBytes(data);
+            var bytes = new byte[Encoding.UTF8.GetByteCount(data) + 1];
+            Encoding.UTF8.GetBytes(data, 0, data.Length, bytes, 0);
+            GCHandle.Alloc(bytes, GCHandleType.Pinned);
+            return bytes;
         }
 
     }
