@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.Linq;
 
 namespace Evtero.Xml
@@ -28,13 +29,13 @@ namespace Evtero.Xml
         }
 
         /// <summary>
-        /// Parsing uses the current culture, so the decimal separator depends on the device locale.
+        /// Parsing uses the invariant culture, so the decimal separator is a dot on every device.
         /// </summary>
         public static float ReadAttributeAsFloat(this XmlNode node, string name, float defaultValue = 0.0f)
         {
             string attr = node.Attribute(name);
             float res;
-            if (float.TryParse(attr, out res))
+            if (float.TryParse(attr, NumberStyles.Float | NumberStyles.AllowThousands, CultureInfo.InvariantCulture, out res))
             {
                 return res;
             }
