@@ -74,10 +74,6 @@ namespace Evtero.Zlib
 							_internalBufferPos = 0;
 							_zLib.InBuffer = new IntPtr (pinInternalBuffer);
 							_zLib.InAvailableBytes = _inStream.Read (_internalBuffer, 0, DefaultBufferSize);
-							if (_zLib.InAvailableBytes == 0)
-							{
-								break;
-							}
 						}
 
 						int lastAvailableInBytes = _zLib.InAvailableBytes;
@@ -87,6 +83,10 @@ namespace Evtero.Zlib
 						// Bytes returned equal the drop in free output space after each Inflate
 						// call.
 						totalReaded += lastAvailableOutBytes - _zLib.OutAvailableBytes;
+						if (lastAvailableInBytes == 0 && lastAvailableOutBytes == _zLib.OutAvailableBytes)
+						{
+							break;
+						}
 						// StreamEnd stops reading even if output space is left, so bytes past the
 						// compressed data are never decoded.
 						if (errorcode == ReturnCode.StreamEnd)
