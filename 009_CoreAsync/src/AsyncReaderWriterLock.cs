@@ -153,14 +153,20 @@ namespace Core.Async
             {
                 lock (_writerQueue)
                 {
-                    var tcs = _writerQueue[0];
-                    _writerQueue.RemoveAt(0);
-                    list.Add(tcs);
+                    if (_writerQueue.Count > 0)
+                    {
+                        var tcs = _writerQueue[0];
+                        _writerQueue.RemoveAt(0);
+                        list.Add(tcs);
+                    }
                 }
 
-                _locksHeld = -1;
+                if (list.Count > 0)
+                {
+                    _locksHeld = -1;
 
-                return new Tuple<List<TaskCompletionSource<IDisposable>>, Action>(list, ReleaseWriterLock);
+                    return new Tuple<List<TaskCompletionSource<IDisposable>>, Action>(list, ReleaseWriterLock);
+                }
             }
 
             // With no writer queued, every waiting reader is admitted at once and each is counted
@@ -169,6 +175,11 @@ namespace Core.Async
             {
                 lock (_readerQueue)
                 {
+                    if (_readerQueue.Count == 0)
+                    {
+                        break;
+                    }
+
                     var tcs = _readerQueue[0];
                     _readerQueue.RemoveAt(0);
                     list.Add(tcs);
