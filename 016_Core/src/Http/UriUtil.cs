@@ -76,7 +76,7 @@ namespace Core.Http
 			var dictionary = new Dictionary<string, string>();
 			foreach (var kv in queryString
 				.Split(new[] { '&' }, StringSplitOptions.RemoveEmptyEntries)
-				.Select(p => p.Split(new[] { '=' }, StringSplitOptions.RemoveEmptyEntries))
+				.Select(p => p.Split(new[] { '=' }, 2))
 				.Where(kv => kv.Length == 2 && !string.IsNullOrEmpty(kv[0]) && !string.IsNullOrEmpty(kv[1]))
 				.Select(kv => new KeyValuePair<string, string>(Decode(kv[0], isFormData).ToLowerInvariant(), Decode(kv[1], isFormData))))
 			{
