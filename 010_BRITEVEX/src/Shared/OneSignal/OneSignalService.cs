@@ -291,8 +291,8 @@ namespace BRITEVEX.Shared.OneSignal
 			var tcs = new TaskCompletionSource<string>();
 			_registrationTcs = tcs;
 			RegisterForPush();
-			// Nothing here completes this source, so the awaiting SetupPush waits until a later
-			// call cancels it.
+			// The IDs callback set up in RegisterForPush completes this source, unless a later
+			// call cancels it first.
 			return tcs.Task;
 		}
 
@@ -318,6 +318,7 @@ namespace BRITEVEX.Shared.OneSignal
 		{
 
 			Log.Info("RegisterForPush()");
+			var registrationTcs = _registrationTcs;
 			_factory.StartNew(() =>
 			{
 				try
@@ -352,6 +353,7 @@ namespace BRITEVEX.Shared.OneSignal
 					Com.OneSignal.OneSignal.IdsAvailableCallback idsAvailableCallback =
 						(playerId, pushToken) =>
 					{
+						registrationTcs?.TrySetResult(playerId);
 						OnRegisteredForPushNotifications?.Invoke();
 						// Once IDs arrive, the subscription is re-applied from the current
 						// setting, which may turn it off again.
