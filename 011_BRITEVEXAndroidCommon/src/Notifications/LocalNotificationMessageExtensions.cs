@@ -28,6 +28,7 @@ namespace BRITEVEX.Android.Common.Notifications
             bundle.PutString(Title, message.Title);
             bundle.PutString(Message, message.Message);
             bundle.PutInt(Id, message.Id);
+            bundle.PutInt("messagetype", message.MessageType);
 
             return bundle;
         }
