@@ -80,7 +80,7 @@ namespace BRITEVEX.Android.Common.Notifications
                 notification.Number = notificationNumber;
             }
 
-            var pendingIntent = PendingIntent.GetActivity(context, 0, intentNot, 0);
+            var pendingIntent = PendingIntent.GetActivity(context, 0, intentNot, PendingIntentFlags.UpdateCurrent);
             notification.SetLatestEventInfo(context, message.Title, message.Message, pendingIntent);
 
             var manager = (NotificationManager)context.GetSystemService(Context.NotificationService);
