@@ -104,7 +104,7 @@ namespace BRITEVEX.Arena.Dev.UI
 
 		/// <summary>
 		/// The getter returns the lowest multiplier whose box is down and 1 when none is. The
-		/// setter only sets one box down and never clears the others, and it raises no event.
+		/// setter clears every box and then sets one box down, and it raises no event.
 		/// </summary>
 		public int CurrentTimeMultiplicator
 		{
@@ -118,6 +118,7 @@ namespace BRITEVEX.Arena.Dev.UI
 			}
 			set
 			{
+				_speedCheckbox0.Down = _speedCheckbox1.Down = _speedCheckbox2.Down = _speedCheckbox3.Down = false;
 				switch (value)
 				{
 					case 8:
