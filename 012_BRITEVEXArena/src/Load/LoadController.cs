@@ -420,16 +420,18 @@ namespace BRITEVEX.Arena.Load
                 .Result((userInfo, features) =>
                 {
                     _gameSession.SetFeatures(features);
+                    return new FeaturesStoredResult();
                 });
 
             // Depends on the features node so that IsCasinoRoomsEnable sees the features already
-            // stored by "Init featuries list"... the dependency is on FeatureDto[], so it is
-            // ordered only after the features arrive.
+            // stored by "Init featuries list"; the FeaturesStoredResult dependency orders it after
+            // that node has run.
             loadingTasksGraph.Node("Get games task")
                 .DependsOn<GetUserInfoResponseResult>()
                 .DependsOn<AssetsRemoteResponse>()
                 .DependsOn<FeatureDto[]>()
-                .Result((userInfo, assets, features) =>
+                .DependsOn<FeaturesStoredResult>()
+                .Result((userInfo, assets, features, featuresStored) =>
                 {
                     return GetGamesTask(_gameSession.IsCasinoRoomsEnable());
                 });
@@ -974,6 +976,12 @@ namespace BRITEVEX.Arena.Load
         /// Marker type only, used as a graph dependency with no data.
         /// </summary>
         internal class RecoveryResult
+        { }
+
+        /// <summary>
+        /// Marker type only: features have been stored in the session.
+        /// </summary>
+        private class FeaturesStoredResult
         { }
 
         internal class FullGamesInformationResult
