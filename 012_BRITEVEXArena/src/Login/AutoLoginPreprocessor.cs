@@ -45,6 +45,8 @@ namespace BRITEVEX.Arena.Login
                 if (DateTime.Now.Ticks - lastProcessTimestamp > _timeout)
                 {
                     Log.Info("Making relogin due to timeout from last request expired.");
+                    try
+                    {
                     // Facebook sessions log in again with the stored profile token; all other
                     // modes use a guest login.
                     if (_gameSession.LoginMode == Communicator.Core.LoginMode.Facebook)
@@ -57,6 +59,12 @@ namespace BRITEVEX.Arena.Login
                     {
                         var loginResponse = await _authenticationApi.StandaloneLogin();
                         _gameSession.Session.SessionId = loginResponse.Data.session_id;
+                    }
+                    }
+                    catch
+                    {
+                        _processTimestamp = lastProcessTimestamp;
+                        throw;
                     }
                 }
             }
