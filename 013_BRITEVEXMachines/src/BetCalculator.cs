@@ -48,6 +48,7 @@ namespace BRITEVEX.Machines
 		{
 			if ((_betManager.SupportedFeatures & feature) == feature)
 			{
+				int start = index;
 				while (index > 0)
 				{
 					--index;
@@ -57,6 +58,7 @@ namespace BRITEVEX.Machines
 						return true;
 					}
 				}
+				index = start;
 			}
 			return false;
 		}
