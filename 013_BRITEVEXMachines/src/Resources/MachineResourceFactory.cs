@@ -46,11 +46,11 @@ namespace BRITEVEX.Machines.Resources
 			if (_cache.TryGetValue(root, out resourceManager))
 				return resourceManager;
 
-			// Keys are plain string prefixes, so root "a" also matches "ab"; the remainder is made
-			// relative by stripping root and leading slashes. An empty root selects every map
-			// entry.
+			// Keys match root only at a path boundary, so root "a" matches "a" and "a/b" but not
+			// "ab"; the remainder is made relative by stripping root and leading slashes. An empty
+			// root selects every map entry.
 			var managers = _map
-				.Where(kv => kv.Key.StartsWith(root))
+				.Where(kv => kv.Key.StartsWith(root) && (root.Length == 0 || root.EndsWith("/") || kv.Key.Length == root.Length || kv.Key[root.Length] == '/'))
 				.Select(kv => new KeyValuePair<string, IHierarchicContentManager>(kv.Key.Substring(root.Length).TrimStart('/'), kv.Value))
 				.ToDictionary(kv => kv.Key, kv => kv.Value);
 
