@@ -537,6 +537,9 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
                 .With(func => _executionStrategies.IgnoreException<Exception, ContestInfoResponse>(func, default(ContestInfoResponse)))
                 .Build();
 
+            if (StopToken.IsCancellationRequested)
+                return;
+
             // Null results from failed requests and finished contest ids are both dropped.
             if (!_finishedContests.Contains(contestId) && contestInfo != null)
             {
@@ -548,6 +551,8 @@ namespace BRITEVEX.Machines.Tournamania.Controllers
 
         protected override void OnStop()
         {
+            _refreshTimer.Stop();
+            _updateContestInfoTimer.Stop();
             UnsubscribeFromCurrentContest();
             _currentContest = null;
             _view.ShowRunningContest(_currentContest);
