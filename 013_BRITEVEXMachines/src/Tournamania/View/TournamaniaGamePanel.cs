@@ -302,7 +302,7 @@ namespace BRITEVEX.Machines.Tournamania.View
             /// </summary>
             public void Cancel()
             {
-                if (MenuMode != ContestMenuMode.Normal)
+                if (_isMenuOpen && MenuMode != ContestMenuMode.Normal)
                 {
                     CloseRedPanelMenu();
                 }
