@@ -40,12 +40,16 @@ namespace BRITEVEX.Machines.UI
         public async Task<OperationResult<T>> ShowModal<T>(
             Popup<T> popup, CancellationToken cancellationToken, IShowingBehavior showingBehavior = null)
         {
-            // Release runs only after ShowModal returns normally; an exception from the inner call
-            // leaves the hold in place.
+            // Release runs when the inner ShowModal completes, whether it returns or throws.
             _holdAction.Hold();
-            var result = await _viewContext.ShowModal(popup, cancellationToken, showingBehavior);
-            _holdAction.Release();
-            return result;
+            try
+            {
+                return await _viewContext.ShowModal(popup, cancellationToken, showingBehavior);
+            }
+            finally
+            {
+                _holdAction.Release();
+            }
         }
 
         public async Task<OperationResult<T>> Show<T>(
@@ -53,9 +57,14 @@ namespace BRITEVEX.Machines.UI
             IShowingBehavior showingBehavior = null)
         {
             _holdAction.Hold();
-            var result = await _viewContext.Show(popup, cancellationToken, showingBehavior);
-            _holdAction.Release();
-            return result;
+            try
+            {
+                return await _viewContext.Show(popup, cancellationToken, showingBehavior);
+            }
+            finally
+            {
+                _holdAction.Release();
+            }
         }
 
         public async Task<IViewContext> Lock(
