@@ -28,7 +28,7 @@ namespace BRITEVEX.Shared.API.Model.Lobby.Promotions.Converters
             // JSON.
             if (PromotionDataBase.PromotiosDataTypes.TryGetValue(promo.id, out promoDataType))
             {
-                promo.data = (PromotionDataBase) value.GetValue("data").ToObject(promoDataType);
+                promo.data = (PromotionDataBase) value.GetValue("data")?.ToObject(promoDataType);
 
                 // Data that reads as null marks the promotion inactive.
                 if (promo.data == null)
