@@ -155,7 +155,7 @@ namespace BRITEVEX.Shared.Analytics {
             // event stream as an error event. An exception thrown by that error report is not
             // caught here.
             try {
-                this._ga.LogEvent("Level\u00ADUp", string.Format("level-{0}", newLevel));
+                this._ga.LogEvent("LevelUp", string.Format("level-{0}", newLevel));
                 Log.Trace("Level = " + newLevel);
             }
             catch (Exception e) {
