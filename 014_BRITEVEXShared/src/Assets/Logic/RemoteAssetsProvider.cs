@@ -282,8 +282,8 @@ namespace BRITEVEX.Shared.Assets.Logic
                             throw new RemoteResourceException("Package Id is null!");
                         }
 
-                        // Packages already available locally are left out of every index, and any
-                        // group that refers to one will throw below.
+                        // Packages already available locally are left out of every index, and
+                        // groups below leave them out as well.
                         if (_resourceManager.ContentManagerExists(package.Id))
                         {
                             Log.Info($"Package[{package.Id}] exists locally, skipping");
@@ -311,7 +311,8 @@ namespace BRITEVEX.Shared.Assets.Logic
                     foreach (var group in assets.Groups)
                     {
                         var remoteAssetsPackages =
-                            group.Packages.Select(packageReference => _packages[packageReference.Ref]).ToList();
+                            group.Packages.Where(packageReference => !_resourceManager.ContentManagerExists(packageReference.Ref))
+                                 .Select(packageReference => _packages[packageReference.Ref]).ToList();
 
                         _groups[group.Id] = remoteAssetsPackages;
                     }
