@@ -86,7 +86,7 @@ namespace BRITEVEX.Arena.Arena.FriendsAndGifts.Friends
                 using (this._overlayFactory.Show(lockedContext)) {
                     bool success = await Exec.AsyncBlock(() =>
                             this._socialNetwork.AcquirePermission("friends", new[] { SocialNetworkPermission.Friends }))
-                        .With(func => this._executionStrategies.RetryIfNoInternetWithPopup(func, this.ViewContext, false, this.StopToken))
+                        .With(func => this._executionStrategies.RetryIfNoInternetWithPopup(func, lockedContext, false, this.StopToken))
                         .Build();
 
                     if (success) {
