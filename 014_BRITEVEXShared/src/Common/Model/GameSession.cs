@@ -239,9 +239,9 @@ namespace BRITEVEX.Shared.Common.Model
             get
             {
                 var snProfile = SocialNetworkProfile;
-                // Under social login the fixed default name is always used; otherwise the profile
-                // first name is used when present.
-                return LoginMode != LoginMode.LoginMode_FB && snProfile?.FirstName != null ? snProfile.FirstName : DefaultPlayerName;
+                // Under social login the profile first name is used when present; otherwise the
+                // fixed default name is used.
+                return LoginMode == LoginMode.LoginMode_FB && snProfile?.FirstName != null ? snProfile.FirstName : DefaultPlayerName;
             }
         }
 
