@@ -67,7 +67,15 @@ namespace BRITEVEX.Shared.Common.Model
 
 		public bool IsEnabled(GamePromotion promotion, string indicator)
 		{
-			return IsEnabled(promotion) && _promotions[promotion].data.HasIndicator(indicator);
+			if (!IsEnabled(promotion))
+				return false;
+
+			// Legacy HigherMaxBet can be enabled through the MultiplyXp data alone.
+			PromotionInfo info;
+			if (!_promotions.TryGetValue(promotion, out info))
+				info = _promotions[GamePromotion.MultiplyXp];
+
+			return info.data.HasIndicator(indicator);
 		}
 
 		private bool CheckLegacyMultiplyXp(GamePromotion promotion)
