@@ -73,7 +73,17 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 			T overlay;
 			Animator animator;
 
-			if (_disposeList.Count == 0)
+			OverlayItem reused = null;
+			lock (_disposeList)
+			{
+				if (_disposeList.Count != 0)
+				{
+					reused = _disposeList[0];
+					_disposeList.RemoveAt(0);
+				}
+			}
+
+			if (reused == null)
 			{
 				overlay = _pool.TakeOne();
 				overlay.Id = "SpinnerOverlay";
@@ -100,8 +110,7 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 			}
 			else
 			{
-				var item = _disposeList[0];
-				_disposeList.RemoveAt(0);
+				var item = reused;
 				touchHook = item.TouchHook;
 				overlay = item.Overlay;
 				animator = item.Animator;
@@ -111,18 +120,26 @@ namespace BRITEVEX.Shared.Common.Views.Overlays
 
 			return new DisposableSource(() =>
 			{
-				_disposeList.Add(new OverlayItem(viewContext, touchHook, overlay, animator));
+				lock (_disposeList)
+				{
+					_disposeList.Add(new OverlayItem(viewContext, touchHook, overlay, animator));
+				}
 
 				_game.Platform.GameThreadEnvironment.MarshalAsync(() =>
 				{
-					foreach (var item in _disposeList)
+					OverlayItem[] items;
+					lock (_disposeList)
+					{
+						items = _disposeList.ToArray();
+						_disposeList.Clear();
+					}
+					foreach (var item in items)
 					{
 						item.Animator?.Dispose();
 						item.ViewContext.View.RemoveChild(item.TouchHook, ComponentRemoveMode.DelayRemove);
 						_pool.Return(item.Overlay);
 						_navigationStack.Unregister(item.Overlay);
 					}
-					_disposeList.Clear();
 					Log.Trace("Hide overlay");
 				});
 			});
