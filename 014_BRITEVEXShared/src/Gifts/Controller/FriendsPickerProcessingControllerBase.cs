@@ -79,6 +79,7 @@ namespace BRITEVEX.Shared.Gifts.Controller
                         .With(func => _executionStrategies.ReturnOnRecoverableException(func, default(Tuple<FriendsPickerListModel[], int>)))
                         .Build()
                         .ConfigureAwait(false);
+                await SwitchContext.To(Popup.Game);
                 // A null tuple means loading failed or was abandoned: the recoverable-exception
                 // strategy returned the default value. Completing here with the empty set skips
                 // every popup.
