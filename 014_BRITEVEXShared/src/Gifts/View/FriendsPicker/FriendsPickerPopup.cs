@@ -171,15 +171,16 @@ namespace BRITEVEX.Shared.Gifts.View.FriendsPicker
             if (IsTextFilterExists)
             {
                 _searchTxt.Text = string.Empty;
+                ApplyFilter();
             }
         }
 
         private void OnSearchTextInput(KeyEvent keyEvent)
         {
             var data = _searchTxt.Text;
-            // Watermark or blank text leaves the current list as is; clearing back to the full
-            // list happens only through ApplyFilter from another path.
-            if (data == SEARCH_WATERMARK || string.IsNullOrWhiteSpace(data))
+            // Watermark text leaves the current list as is; blank text goes through ApplyFilter,
+            // which shows the full list.
+            if (data == SEARCH_WATERMARK)
             {
                 return;
             }
@@ -603,6 +604,11 @@ namespace BRITEVEX.Shared.Gifts.View.FriendsPicker
 
         protected override void Dispose(bool disposing)
         {
+            if (disposing)
+            {
+                _searchTxt.Game.Platform.Keyboard.KeyUp -= OnSearchTextInput;
+            }
+
             base.Dispose(disposing);
 
             if (disposing)
