@@ -92,7 +92,7 @@ namespace BRITEVEX.Shared.Login
                     }
 
                     // Cancellation is checked after a response; a cancelled request that throws is
-                    // swallowed by the catch and the loop continues.
+                    // caught and the loop exits.
                     if (StopToken.IsCancellationRequested)
                     {
                         return;
@@ -100,6 +100,10 @@ namespace BRITEVEX.Shared.Login
                 }
                 catch
                 {
+                    if (StopToken.IsCancellationRequested)
+                    {
+                        return;
+                    }
                 }
             }
         }
