@@ -77,6 +77,7 @@ public class RemoteResourceBundleInitializer : IRemoteResourceBundleInitializer<
 									// A newer icon version drops the local file and record and
 									// resets the offset, so the resource is fetched again.
 									ForceUpdateResource( existResource );
+									newResource.Offset = 0;
 								}
 							}
 						}
