@@ -220,6 +220,8 @@ namespace BRITEVEX.Shared.Payments.View
                     }
                 }
             }
+
+            await TrySetCustomBackground(backgroundUrl);
         }
 
         private async Task<bool> TrySetCustomBackground(string backgroundUrl )
