@@ -132,9 +132,9 @@ namespace BRITEVEX.Shared.PersonalOffers.View
             // thread.
             _sceneObject.Game.Platform.GameThreadEnvironment.MarshalAsync(() =>
             {
-                // The default item is removed from the popup root, so it must be a direct child
-                // there for the swap to work.
-                _sceneObject.RemoveChild(itemToRemove);
+                // The default item is removed from whichever object holds it, so it may sit at
+                // any depth under the popup.
+                itemToRemove.Parent?.RemoveChild(itemToRemove);
                 item.AddChild(itemToAdd);
             });
         }
