@@ -86,12 +86,12 @@ namespace BRITEVEX.Shared.Tournamania
 				// GetData is read only after DataUpdated fires, so Result here is expected to be
 				// ready and should not block.
 				_tournaments = _tournamentsPollingTask.GetData().Result;
-				TournamentsUpdated(_tournaments);
 			}
 			finally
 			{
 				_semaphore.Release();
 			}
+			TournamentsUpdated(_tournaments);
 		}
 
 		public async void ForcePollTasks()
@@ -231,9 +231,8 @@ namespace BRITEVEX.Shared.Tournamania
 		{
 			try
 			{
-				// Not awaited, so this does not wait for the semaphore. The finally block still
-				// calls Release.
-				_semaphore.WaitAsync();
+				// Blocks until the semaphore is held. The finally block releases it.
+				_semaphore.Wait();
 				if (_tournaments == null)
 				{
 					return -1;
