@@ -47,6 +47,7 @@ namespace BRITEVEX.Shared.Utils
 		    private readonly Dictionary<char, Node> _children;
 
 		    private T _data;
+		    private bool _hasData;
 
 		    public Node() : this(new Substring(), default(T)) { }
 
@@ -63,6 +64,7 @@ namespace BRITEVEX.Shared.Utils
 		    internal static void Add(Node node, Substring key, T data) {
 			    if (key.Length == 0) {
 				    node._data = data;
+				    node._hasData = true;
 				    return;
 			    }
 
@@ -94,6 +96,7 @@ namespace BRITEVEX.Shared.Utils
 			    }
 			    else {
 				    Node newChild = new Node(key, data);
+				    newChild._hasData = true;
 				    node._children.Add(key.String[key.Start], newChild);
 			    }
 		    }
@@ -127,9 +130,9 @@ namespace BRITEVEX.Shared.Utils
 		    }
 
 		    internal static IEnumerable<T> GetData(Node node) {
-			    // Null data marks nodes that hold no value, such as split nodes and the root. As a
-			    // result, null values are never returned.
-			    if (node._data != null)
+			    // Only nodes that were given a value return it; split nodes and the root hold none.
+			    // Null values are never returned.
+			    if (node._hasData && node._data != null)
 				    yield return node._data;
 
 			    foreach (var child in node._children) {
