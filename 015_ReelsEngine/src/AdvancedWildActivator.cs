@@ -58,6 +58,8 @@ namespace ReelsEngine
                     // nothing.
                     iconIndex++;
                     SceneObject icon = _wilds[parameters.ReelNumber][parameters.IconPosition].FindById<SceneObject>("icon_" + iconIndex);
+                    if (icon == null)
+                        return;
                     // Sending "default" first resets the child, so a running animation restarts.
                     icon.StateMachine.SendEvent(new ParamEvent<string>("default"));
                     icon.StateMachine.SendEvent(new ParamEvent<string>(animationName + "_" + iconIndex));
