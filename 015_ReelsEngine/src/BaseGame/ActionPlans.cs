@@ -573,12 +573,11 @@ namespace ReelsEngine.BaseGame
                                 }
                             }
 
-                            // The first animated icon that is not a wild chooses the sound and
-                            // ends the scan. Icons after it do not add to the duration.
+                            // The first animated icon that is not a wild chooses the sound. Icons
+                            // after it still add to the duration.
                             if (iconToSound == -1 && !wildIcons.Any(wildIcon => wildIcon == icon.DrawableIndex))
                             {
                                 iconToSound = icon.DrawableIndex;
-                                break;
                             }
                         }
                     }
@@ -781,7 +780,7 @@ namespace ReelsEngine.BaseGame
                     foreach (var icon in prev)
                     {
                         var drawable = icon.DrawableIndex;
-                        if (wildIcons.Contains(drawable))
+                        if (wildActivator != null && wildIcons.Contains(drawable))
                         {
                             int reel = icon.Reel;
                             var line = icon.Line;
@@ -794,7 +793,7 @@ namespace ReelsEngine.BaseGame
                     foreach (var icon in curr)
                     {
                         var drawable = icon.DrawableIndex;
-                        if (wildIcons.Contains(drawable))
+                        if (wildActivator != null && wildIcons.Contains(drawable))
                         {
                             int reel = icon.Reel;
                             var line = icon.Line;
