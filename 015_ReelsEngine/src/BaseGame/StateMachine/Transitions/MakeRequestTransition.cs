@@ -53,8 +53,10 @@ namespace ReelsEngine.BaseGame.StateMachine.Transitions
         /// </summary>
         private void ContinuationAction(Task<TResponse> task, object state)
         {
-            // Reading Result rethrows any fault from the request task on this background thread.
-            TResponse response = task.Result;
+            // A faulted or cancelled request is treated as a null response; reading Exception marks
+            // any fault as observed.
+            var error = task.Exception;
+            TResponse response = task.Status == TaskStatus.RanToCompletion ? task.Result : null;
             var waitAction = (WaitAction)state;
             // Switches to the game thread before touching the holder or state, so the state
             // machine never sees a half-updated pair.
