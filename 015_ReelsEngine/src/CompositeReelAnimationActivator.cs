@@ -42,15 +42,15 @@ namespace ReelsEngine
         }
 
         /// <summary>
-        /// Total duration is the sum of the parts, which treats the wrapped animations as running
-        /// one after another. With no wrapped activators it is 0.
+        /// Total duration is the longest of the parts, since the wrapped animations are started
+        /// together. With no wrapped activators it is 0.
         /// </summary>
         public int AnimationDuration(IReelActivatorParameters parameters)
         {
             int result = 0;
             foreach (var activator in _wrapedActivators)
             {
-                result += activator.AnimationDuration(parameters);
+                result = System.Math.Max(result, activator.AnimationDuration(parameters));
             }
             return result;
         }
