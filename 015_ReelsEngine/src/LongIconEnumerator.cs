@@ -182,7 +182,7 @@ namespace ReelsEngine
         private int GetNextInternal(int reelIndex, uint enumerationIndex)
         {
             // Before any spun reels are set, every cell yields 0.
-            if (spinedReels.Count > 0)
+            if (spinedReels != null && spinedReels.Count > 0)
             {
                 int icon;
                 // Lookup priority is win tape first, then stitched tall-icon map, then spun reel
@@ -247,7 +247,7 @@ namespace ReelsEngine
             {
                 var index = reelIndex;
                 int icon;
-                if (TryGetWinIcon(index, window[i].Key, out icon) == NonDrawableIconId)
+                if (TryGetWinIcon(index, window[window.Count - 1 - i].Key, out icon) == NonDrawableIconId)
                 {
                     var tmp = window[window.Count - 1 - i];
                     window[window.Count - 1 - i] = new KeyValuePair<uint, int>(tmp.Key, longIcon.Icon);
