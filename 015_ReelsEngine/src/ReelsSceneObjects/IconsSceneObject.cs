@@ -64,7 +64,7 @@ namespace ReelsEngine.ReelsSceneObjects
         {
             base.OnDeinitialize();
 
-            var count = DrawableIcons.Count;
+            var count = DrawableIcons == null ? 0 : DrawableIcons.Count;
             for(var i = 0; i < count; i++)
             {
                 var icon = DrawableIcons[i].Icon;
