@@ -171,7 +171,7 @@ namespace ReelsEngine.Systems
                         var drawAnimationSymbols = _drawAnimationSymbols.Array;
                         // Every symbol showing the finished action loses its DrawAnimation marker,
                         // since several symbols can share one action.
-                        for (int j = 0; j < _drawAnimationSymbols.Array.Length; j++)
+                        for (int j = 0; j < drawAnimationSymbols.Length; j++)
                         {
                             if (drawAnimationSymbols[j].Get<AbstractIntervalAction>(_drawAnimationIndex) == action)
                             {
