@@ -21,6 +21,7 @@ namespace ReelsEngine.Systems
 
         private Filter symbolsFilter;
         private IArrayHolder<Entity> symbols;
+        private IArrayHolder<Entity> reelSymbols;
 
         private IIconEnumerator iconEnumerator;
         private IReelsConfig config;
@@ -44,6 +45,7 @@ namespace ReelsEngine.Systems
             positionInReelIndex = entitiesEngine.GetComponentIndex(ComponentNames.PositionInReel);
             symbolsFilter = entitiesEngine.GetFilterByIndex(calculationReadyIndex);
             symbols = entitiesEngine.GetEntities(symbolsFilter);
+            reelSymbols = entitiesEngine.GetEntities(entitiesEngine.GetFilterByIndex(reelIndex));
         }
 
         public override void Update(GameTime time)
@@ -57,7 +59,7 @@ namespace ReelsEngine.Systems
                 if (++reelMask[reel] == config.LineCount)
                 {
                     reelMask[reel] = 0;
-                    UpdateDrawableIconsId(entities, reel);
+                    UpdateDrawableIconsId(reelSymbols.Array, reel);
                 }
 
                 // Removing the flag drops the entity from this filter, so each symbol is counted
