@@ -111,9 +111,8 @@ namespace ReelsEngine.Systems
                             sinOffset = -sinOffset;
                         }
                        
-                        // This adjusts only the local copy; the position passed on below is pos,
-                        // so the offset does not reach the draw list.
-                        drawablePosition.Y += sinOffset;
+                        // The offset is applied to pos, the position passed on to the draw list.
+                        pos.Y += sinOffset;
 
                         // Symbols with a running draw animation go to the animated list, the rest
                         // to the static one.
