@@ -7,7 +7,7 @@ namespace Core.Http
         private const int MinimumHttpTimeoutInSeconds = 10;
         private const int DefaultHttpTimeoutInSeconds = 60;
 
-        private TimeSpan _httpTimeout;
+        private TimeSpan _httpTimeout = TimeSpan.FromSeconds(DefaultHttpTimeoutInSeconds);
         public TimeSpan HttpTimeout
         {
             get { return _httpTimeout; }
