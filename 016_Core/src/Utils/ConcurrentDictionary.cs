@@ -68,7 +68,7 @@ namespace Core.Utils
                 ICollection<TKey> result;
                 lock (_syncRoot)
                 {
-                    result = _dictionary.Keys;
+                    result = _dictionary.Keys.ToArray();
                 }
                 return result;
             }
@@ -81,7 +81,7 @@ namespace Core.Utils
                 ICollection<TValue> result;
                 lock (_syncRoot)
                 {
-                    result = _dictionary.Values;
+                    result = _dictionary.Values.ToArray();
                 }
                 return result;
             }
