@@ -16,7 +16,7 @@ namespace Core.Utils
             // head.
             if (Interlocked.CompareExchange(ref _tail, newNode, null) == null)
             {
-                _head = _tail;
+                _head = newNode;
                 return;
             }
 
