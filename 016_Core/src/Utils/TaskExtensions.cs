@@ -36,7 +36,8 @@ namespace Core.Utils
             }
 
             CancellationTokenSource cancellationSource = new CancellationTokenSource();
-            CancellationToken waitToken = CancellationTokenSource.CreateLinkedTokenSource(cancellationSource.Token, token).Token;
+            CancellationTokenSource linkedSource = CancellationTokenSource.CreateLinkedTokenSource(cancellationSource.Token, token);
+            CancellationToken waitToken = linkedSource.Token;
 
             var delayTask = Task.Delay(timeout, waitToken);
 
@@ -46,6 +47,8 @@ namespace Core.Utils
             {
                 // Stops the delay once the task has won.
                 cancellationSource.Cancel();
+                linkedSource.Dispose();
+                cancellationSource.Dispose();
 
                 // Caller cancellation wins even over a finished task: default(T) is returned, e.g.
                 // null or 0.
@@ -56,6 +59,9 @@ namespace Core.Utils
 
                 return await task;
             }
+
+            linkedSource.Dispose();
+            cancellationSource.Dispose();
 
             if (token.IsCancellationRequested)
             {
