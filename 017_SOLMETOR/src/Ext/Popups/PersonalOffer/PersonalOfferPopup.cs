@@ -65,7 +65,7 @@ namespace Ext.Popups.PersonalOffer
 	                // be in local time too.
 	                return _po.EndTime - DateTime.Now;
 	            },
-	            t => { DataModel.Timer = string.Format("{0:hh\\:mm\\:ss}", t); },
+	            t => { DataModel.Timer = string.Format("{0:00}:{1:mm\\:ss}", (int)t.TotalHours, t); },
 	            () =>
 	            {
 	                // The timer text is cleared before PersonalOfferEnded runs, so a handler that
@@ -241,9 +241,8 @@ namespace Ext.Popups.PersonalOffer
 
 			if (_trsService.IsTrsAndLoyaltyEnabled)
 			{
-			    // This branch reads GameOffer without a null check, unlike the package count
-			    // above.
-			    DataModel.StatusPoints = _po.GameOffer.srPoints.ToCommaSeparatedString();
+			    // GameOffer may be missing, as in the package count above.
+			    DataModel.StatusPoints = _po.GameOffer?.srPoints.ToCommaSeparatedString() ?? string.Empty;
 				_tRSMode.PostTrsEvent(new ParamEvent<string>(TotalRewardsSocialStatusExtension.ToSolmetorState(_loyaltyService.SocialStatus)));
 				TRS_Trs();
 			}
