@@ -56,7 +56,7 @@ namespace SOLMETOR.Areas.Bonus
         private readonly ControllerFactory _controllerFactory;
         private readonly SF.Common.EventStreaming.IEventStreaming _eventStreaming;
 
-        private CancellationTokenSource _infoPanelAnimCancellation;
+        private CancellationTokenSource _infoPanelAnimCancellation = new CancellationTokenSource();
         private bool _housebonusInfo;
         private bool _friendsBonusInfo;
         private bool _canInfoBeClosed;
@@ -698,9 +698,9 @@ namespace SOLMETOR.Areas.Bonus
 
         private Task<MegaBonusResult> ReturnOnRecoverableException(Func<Task<MegaBonusResult>> func)
         {
-            // A recoverable error gives a null result, not an empty one. The spin handler reads
+            // A recoverable error gives an empty result, not a null one. The spin handler reads
             // result.Value from it.
-            return _executionStrategies.ReturnOnRecoverableException(func, default(MegaBonusResult));
+            return _executionStrategies.ReturnOnRecoverableException(func, new MegaBonusResult());
         }
 
         private async void OnInfoTouch(SceneObject sender, AbstractTouchEvent e)
