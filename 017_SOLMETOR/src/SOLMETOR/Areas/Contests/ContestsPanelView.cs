@@ -427,15 +427,15 @@ namespace SOLMETOR.Areas.Contests
         }
 
         /// <summary>
-        /// A null contest clears the current contest and sets the timer callback to null.
-        /// UpdateTimer would then throw until a contest is shown again.
+        /// A null contest clears the current contest and sets the timer callback to do nothing
+        /// until a contest is shown again.
         /// </summary>
         public void ShowRunningContest(ContestInfoModel currentContest)
         {
             if(currentContest == null)
             {
                 _currentContest = null;
-                OnUpdateTimer = null;
+                OnUpdateTimer = () => { };
                 return;
             }
 
@@ -476,11 +476,14 @@ namespace SOLMETOR.Areas.Contests
             _panel.DataModel.MinLevel = MathHelper.Clamp(currentContest.LevelFrom, 1, currentContest.LevelTo).ToString(CultureInfo.InvariantCulture);
             _panel.DataModel.MaxLevel = MathHelper.Clamp(currentContest.LevelTo, currentContest.LevelFrom, 999).ToString(CultureInfo.InvariantCulture);
 
-            // Expects the current player among Players at an index below PlayersOnPanelCount. A
-            // missing player gives index -1, and a player past the icon count goes out of bounds,
-            // so both throw.
-            var playerIcon = _icons[Array.FindIndex(currentContest.Players, pl => pl.IsMe)];
-            _playerIconRectangle = new Rectangle(playerIcon.TransformModel.WorldPosition, playerIcon.Size);
+            // The icon rectangle is updated only when the current player is among Players at an
+            // index below PlayersOnPanelCount.
+            var playerIndex = Array.FindIndex(currentContest.Players, pl => pl.IsMe);
+            if(playerIndex >= 0 && playerIndex < _icons.Length)
+            {
+                var playerIcon = _icons[playerIndex];
+                _playerIconRectangle = new Rectangle(playerIcon.TransformModel.WorldPosition, playerIcon.Size);
+            }
 
             UpdateTop3(currentContest.Top3);
 
