@@ -121,7 +121,7 @@ namespace SOLMETOR.Areas.LobbyScreen.GameIcon
             else if (prevState == ProgressState.InProgress)
             {
                 Hide(Part.InProgress);
-                Show(Part.Cancel);
+                Hide(Part.Cancel);
             }
             if (_currentState == ProgressState.InProgress)
             {
