@@ -26,8 +26,8 @@ namespace SOLMETOR.Areas.LobbyScreen.Room
 		}
 
 		/// <summary>
-		/// Flags are OR-ed in and never cleared here, so a recompute only adds labels; RemoveState
-		/// is the only way to drop one.
+		/// Flags are OR-ed in and never cleared here; Update clears them before a recompute, and
+		/// RemoveState drops a single one.
 		/// </summary>
 		public void SetState(LabelState value)
 		{
@@ -52,11 +52,12 @@ namespace SOLMETOR.Areas.LobbyScreen.Room
 		}
 
 		/// <summary>
-		/// Only marks the cache stale; flags set earlier stay set, because UpdateRoomStatuses does
-		/// not reset _state.
+		/// Marks the cache stale and clears the flags, so the next read of State recomputes them
+		/// from the current games.
 		/// </summary>
 		public void Update()
 		{
+			_state = LabelState.Empty;
 			_ready = false;
 		}
 
