@@ -50,22 +50,22 @@ namespace SOLMETOR.Areas.Machine.Components
             // spin finishes, and once the spin has stopped it ends at once.
             _machinesEventAggregator.EndAutoSpin.WeakSubscribe(this, (o, _) =>
 	        {
-	            o.StopAutospin(false);
 				o.LogAutospinEndedEvent(AutoSpinsFinishReason.Interupted);
+	            o.StopAutospin(false);
             });
 
             _machinesEventAggregator.OutOfCoins.WeakSubscribe(this, (o, _) =>
             {
-                o.StopAutospin(true);
                 o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
+                o.StopAutospin(true);
             });
 
             // A low balance ends autospins the same way as running out of coins and is logged with
             // the same reason.
             _machinesEventAggregator.BalanceToLow.WeakSubscribe(this, (o, _) =>
             {
-                o.StopAutospin(true);
                 o.LogAutospinEndedEvent(AutoSpinsFinishReason.OutOfCoins);
+                o.StopAutospin(true);
             });
 
 			StateMachine.Idle.Entered += IdleOnEntered;
@@ -99,8 +99,8 @@ namespace SOLMETOR.Areas.Machine.Components
 			{
 			    if (current.ScatterType == "MINI_GAME" || current.ScatterType == "PAYING")
 				{
-					StopAutospin(true);
 					LogAutospinEndedEvent(AutoSpinsFinishReason.MiniGameWon);
+					StopAutospin(true);
 				}
 			}
 		}
@@ -119,8 +119,8 @@ namespace SOLMETOR.Areas.Machine.Components
 			// external event.
 			if (_spins >= AutospinCount.Value && !AutospinCount.SpinUntilBonus)
 			{
-				StopAutospin(true);
 				LogAutospinEndedEvent(AutoSpinsFinishReason.NoMoreSpins);
+				StopAutospin(true);
 			}
 		}
 
@@ -160,8 +160,8 @@ namespace SOLMETOR.Areas.Machine.Components
 
 			if (AutospinCount.SpinUntilBonus)
 			{
-				StopAutospin(true);
 				LogAutospinEndedEvent(AutoSpinsFinishReason.BonusWon);
+				StopAutospin(true);
 			}
 		}
 
@@ -226,9 +226,10 @@ namespace SOLMETOR.Areas.Machine.Components
 
 		protected void LogAutospinEndedEvent(AutoSpinsFinishReason finishReason)
 		{
-			// _spins is read when the event is built, and StopAutospin has already reset it to
-			// zero at every call site.
-			_analytics.LogEvent(() => new AutoSpinEndedEvent(AutospinCount.SpinUntilBonus ? -1 : AutospinCount.Value, _spins, finishReason, GameId));
+			// _spins is captured here, and every call site logs before StopAutospin resets it to
+			// zero.
+			var spins = _spins;
+			_analytics.LogEvent(() => new AutoSpinEndedEvent(AutospinCount.SpinUntilBonus ? -1 : AutospinCount.Value, spins, finishReason, GameId));
 		}
 	}
 }
