@@ -250,8 +250,11 @@ namespace SOLMETOR.Areas.Machine.Components
 			// action blocks the idle or free-spin sequence until LevelUpTask finishes. On every
 			// early return it stays true and the sequence runs straight through.
 			this.levelUpPopupWaitAction.Skip = false;
-			await LevelUpTask(current);
-			this.levelUpPopupWaitAction.Skip = true;
+			try {
+				await LevelUpTask(current);
+			} finally {
+				this.levelUpPopupWaitAction.Skip = true;
+			}
 		}
 
 		private async Task LevelUpTask (SpinResponseEx current)
