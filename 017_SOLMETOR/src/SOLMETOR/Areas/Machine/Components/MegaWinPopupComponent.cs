@@ -4,6 +4,8 @@ using ReelsEngine.BaseGame.StateMachine.Transitions;
 using SOLMETOR.Core.Extensions;
 using Evtero;
 using Evtero.Actions;
+using Evtero.Actions.Interval;
+using ReelsEngine.BaseGame;
 using Evtero.Ext;
 using BRITEVEX.Machines.Networking.Model;
 using BRITEVEX.Shared;
@@ -30,8 +32,26 @@ namespace SOLMETOR.Areas.Machine.Components
         protected override void OnStart()
         {
             // 10 is the order slot within the transition's sequential animation.
-            StateMachine.BonusToIdle.SetLazyAnimationInOrder(r => new FuncIntervalAction(() => { OnExtraWinEntered(r); }, true), 10, ActionOrderType.Sequence);
-            StateMachine.RegularSpinToIdle.SetLazyAnimationInOrder(r => new FuncIntervalAction(() => { OnExtraWinEntered(r); }, true), 10, ActionOrderType.Sequence);
+            StateMachine.BonusToIdle.SetLazyAnimationInOrder(CreateExtraWinAnimation, 10, ActionOrderType.Sequence);
+            StateMachine.RegularSpinToIdle.SetLazyAnimationInOrder(CreateExtraWinAnimation, 10, ActionOrderType.Sequence);
+        }
+
+        private AbstractIntervalAction CreateExtraWinAnimation(SpinResponseEx r)
+        {
+            var popupWaitAction = new WaitAction();
+            return new SequenceInterval(
+                new FuncIntervalAction(async () =>
+                {
+                    try
+                    {
+                        await OnExtraWinEntered(r);
+                    }
+                    finally
+                    {
+                        popupWaitAction.Skip = true;
+                    }
+                }, true),
+                popupWaitAction);
         }
 
         private Task OnExtraWinEntered(SpinResponseEx current)
