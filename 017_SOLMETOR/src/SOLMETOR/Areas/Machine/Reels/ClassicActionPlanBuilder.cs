@@ -539,15 +539,16 @@ namespace SOLMETOR.Areas.Machine.Reels
 				// Counts how often each icon index occurs on the line and picks the most frequent
 				// one. On a tie the first one seen wins, because the comparison is strict. An
 				// empty line leaves the index at -1.
+				int iconId = GetIconIndex(viewReels, iconIndex);
 				int count = 0;
-				icons.TryGetValue(iconIndex, out count);
+				icons.TryGetValue(iconId, out count);
 				count++;
-				icons.Add(iconIndex, count);
+				icons[iconId] = count;
 
 				if (count > jokerCounter)
 				{
 					jokerCounter = count;
-					jokerIndex = iconIndex;
+					jokerIndex = iconId;
 				}
 			}
 
