@@ -95,8 +95,8 @@ namespace SOLMETOR.Areas.Machine.Reels
 
         protected virtual AbstractIntervalAction CreateScaleAction(SceneObject icon)
         {
-            // initialScale is read when the lazy action first runs, but scaleBackAction is built
-            // right away, so it captures the value Vector2D.One.
+            // initialScale is read when the lazy action first runs, and scaleBackAction is built
+            // lazily too, so it uses that value.
             var initialScale = Vector2D.One;
 
             var lazyScaleAction = new LazyAction(() =>
@@ -115,10 +115,15 @@ namespace SOLMETOR.Areas.Machine.Reels
                 return scaleAction;
             });
 
-            var scaleBackAction = new InterpolateIntervalAction<Vector2D>().WithParameters(200,
-                new Vector2D(1.1f, 1.1f), initialScale, LinearInterpolation);
+            var scaleBackAction = new LazyAction(() =>
+            {
+                var scaleBack = new InterpolateIntervalAction<Vector2D>().WithParameters(200,
+                    new Vector2D(1.1f, 1.1f), initialScale, LinearInterpolation);
 
-            scaleBackAction.ValueChange += v => icon.TransformModel.Scale = v;
+                scaleBack.ValueChange += v => icon.TransformModel.Scale = v;
+
+                return scaleBack;
+            }) { DurationInMilliseconds = 200 };
 
             icon.Effect = new Evtero.Graphics.VertexColor(icon.RenderSupport);
             var initialColor = icon.TransformModel.Color;
