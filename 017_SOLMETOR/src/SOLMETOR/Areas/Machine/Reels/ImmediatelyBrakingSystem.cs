@@ -17,9 +17,9 @@ namespace SOLMETOR.Areas.Machine.Reels
         {
             // The index lookups come before the filter is built, so both component names are
             // registered with the engine first.
-            engine.GetComponentIndex(ComponentNames.Velocity);
-            engine.GetComponentIndex(ComponentNames.BrakingInterpolate);
-            var filter = engine.GetFilterByIndex();
+            var velocityIndex = engine.GetComponentIndex(ComponentNames.Velocity);
+            var brakingIndex = engine.GetComponentIndex(ComponentNames.BrakingInterpolate);
+            var filter = engine.GetFilterByIndex(velocityIndex, brakingIndex);
             _interpolations = engine.GetEntities(filter);
         }
 
