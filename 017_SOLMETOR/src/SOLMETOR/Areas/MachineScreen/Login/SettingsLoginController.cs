@@ -144,20 +144,27 @@ namespace SOLMETOR.Areas.MachineScreen.Login
 
             // Permission counters advance only for social-network logins; each permission is
             // checked in turn and counted independently.
-            if (session.LoginMode == LoginMode.SocialNetwork)
+            try
             {
-                if (await _socialNetwork.HasPermission(SocialNetworkPermission.PublicProfile))
+                if (session.LoginMode == LoginMode.SocialNetwork)
                 {
-                    _gamerSettings.Value.LastLaunchWithFriendsPermission.Value++;
+                    if (await _socialNetwork.HasPermission(SocialNetworkPermission.PublicProfile))
+                    {
+                        _gamerSettings.Value.LastLaunchWithFriendsPermission.Value++;
+                    }
+                    if (await _socialNetwork.HasPermission(SocialNetworkPermission.Email))
+                    {
+                        _gamerSettings.Value.LastLaunchWithEmailPermission.Value++;
+                    }
+                    if (await _socialNetwork.HasPermission(SocialNetworkPermission.Publish))
+                    {
+                        _gamerSettings.Value.LastLaunchWithPublishPermission.Value++;
+                    }
                 }
-                if (await _socialNetwork.HasPermission(SocialNetworkPermission.Email))
-                {
-                    _gamerSettings.Value.LastLaunchWithEmailPermission.Value++;
-                }
-                if (await _socialNetwork.HasPermission(SocialNetworkPermission.Publish))
-                {
-                    _gamerSettings.Value.LastLaunchWithPublishPermission.Value++;
-                }
+            }
+            catch (Exception)
+            {
+                // Permission counters are best-effort; the login result is still published.
             }
 
             _settings.HasUserAlreadyLoggedIn = true;
