@@ -334,13 +334,15 @@ namespace SOLMETOR.Areas.MachineScreen.Reels
 								if (reel < viewReels.Count - 1 && !_wasImmediatelyStop)
 								{
 									// Spin sound is lowered while acceleration plays over it.
-									spinSound.Player.Volume = 0.8f;
+									if (spinSound != null)
+										spinSound.Player.Volume = 0.8f;
 									accelerateSound.Stop();
 									accelerateSound.Play();
 								}
 								else
 								{
-									spinSound.Player.Volume = 1f;
+									if (spinSound != null)
+										spinSound.Player.Volume = 1f;
 									accelerateSound.Stop();
 								}
 							}
@@ -415,6 +417,7 @@ namespace SOLMETOR.Areas.MachineScreen.Reels
 		protected void AddReelStopAction(int reel, System.Action action)
 		{
 			System.Action<int> onReelStoped = null;
+			System.Action onSlotsStoped = null;
 
 			onReelStoped = r =>
 			{
@@ -422,11 +425,18 @@ namespace SOLMETOR.Areas.MachineScreen.Reels
 				{
 					action.Invoke();
 					_engine.ReelStoped -= onReelStoped;
+					_engine.SlotsStoped -= onSlotsStoped;
 				}
 			};
 
+			onSlotsStoped = () =>
+			{
+				_engine.ReelStoped -= onReelStoped;
+				_engine.SlotsStoped -= onSlotsStoped;
+			};
+
 			_engine.ReelStoped += onReelStoped;
-			_engine.SlotsStoped += () => _engine.ReelStoped -= onReelStoped;
+			_engine.SlotsStoped += onSlotsStoped;
 		}
 
 		/// <summary>
