@@ -983,7 +983,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons
         }
 
         /// <summary>
-        /// Replays the recorded changes in order to return the tape to its current form after a
+        /// Undoes the recorded changes in reverse order to return the tape to its current form after a
         /// lookup; an entry with no deleted icon marks an insertion made by the rollback, which is
         /// removed again.
         /// </summary>
@@ -991,7 +991,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons
         {
             var spinedReel = _spinedReels[reel];
 
-            foreach (var correction in useCorrections)
+            foreach (var correction in Enumerable.Reverse(useCorrections))
             {
                 if (correction.DeletedIcon == -1)
                 {
