@@ -45,7 +45,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons {
                     }
                     // When the whole reel is one tall icon, lastLine becomes -1, which later skips
                     // the top-edge check.
-                    if (lastLine == 0 && lineIcon != null)
+                    if (lastLine == 0 && lineIcon != null && lineIcon.Index == longIcon.Index)
                         lastLine--;
                     lastIconIndex = lastLine;
 
