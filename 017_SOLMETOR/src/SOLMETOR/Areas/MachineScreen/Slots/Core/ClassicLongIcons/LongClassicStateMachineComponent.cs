@@ -45,7 +45,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Core.ClassicLongIcons {
                         lineIcon = FindLongIcon(viewReels[reelIndex][lastLine]);
                     }
 
-                    if (lastLine == 0 && lineIcon != null)
+                    if (lastLine == 0 && lineIcon != null && lineIcon.Index == longIcon.Index)
                         lastLine--;
 
                     lastIconIndex = lastLine;
