@@ -113,7 +113,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1017
                         if (t > 0.5f)
                             sinOffset = -sinOffset;
 
-                        pos.Y += sinOffset;
+                        scnPos.Y += sinOffset;
                         // With no running animation, the icon goes only to the static layer.
                         if (entities[i].Get<AbstractIntervalAction>(animationIndex) == null)
                         {
