@@ -183,11 +183,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
             {
                 // Within the same priority, the icon with the larger Y sorts later and is drawn
                 // over the one above it.
-                if (x.Position.Y < y.Position.Y)
+                if (x.Position.Y > y.Position.Y)
                 {
                     result = 1;
                 }
-                else if (x.Position.Y > y.Position.Y)
+                else if (x.Position.Y < y.Position.Y)
                 {
                     result = -1;
                 }
