@@ -204,7 +204,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034.Bonus
             // For example, with 5 sectors of height 100 and the bottom at Y=400, the top is at 0
             // and the height is 400+100-0 = 500.
             _reelHeight = (_reelBottomPosition.Y + _sectorSize.Height) - _reelTopPosition.Y;
-            _nextIcon = _sectorsArray.Count;
+            _nextIcon = (_sectorsArray.Count - _middleSector + _iconsCount) % _iconsCount;
 
             CorrectScaling();
             CorrectBluring();
