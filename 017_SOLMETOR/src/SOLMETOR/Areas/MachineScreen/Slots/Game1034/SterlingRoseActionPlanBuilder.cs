@@ -217,11 +217,12 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 
             // The duration is reset so the bonus pass is not timed by the paying lines.
             maxLineDuration = 0;
-            // This list is never cleared, so each bonus line replays the icon animations of the
-            // earlier bonus lines as well.
+            // This list is started afresh for each bonus line, so a line plays only its own icon
+            // animations.
             var slwcWinLineAnimations = new List<AbstractIntervalAction> { new EmptyIntervalAction() };
             foreach (var line in bonusLines)
             {
+                slwcWinLineAnimations = new List<AbstractIntervalAction> { new EmptyIntervalAction() };
                 var lineAnimations = new List<AbstractIntervalAction>();
                 foreach (var iconIndex in line.IconsIndexes)
                 {
