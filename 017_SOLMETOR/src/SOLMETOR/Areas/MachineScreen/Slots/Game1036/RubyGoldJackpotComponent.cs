@@ -87,10 +87,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
             base.OnBetChanged(newBet);
             var bonusIconId = DefaultBonusIcon;
 
-            // This needs InitializeBonusIconsBets to have run first, or _bonusIconsBets is null
-            // and the loop throws. The last entry in enumeration order whose minimum bet is
+            // Until InitializeBonusIconsBets has run, _bonusIconsBets is null and no tier is
+            // checked. The last entry in enumeration order whose minimum bet is
             // reached wins. If none is reached, icon 2 stays.
-            foreach (var minBetIconId in _bonusIconsBets.Keys)
+            foreach (var minBetIconId in _bonusIconsBets?.Keys ?? Enumerable.Empty<int>())
             {
                 var minBet = _bonusIconsBets[minBetIconId];
                 if (_betManager.TotalBet >= minBet)
