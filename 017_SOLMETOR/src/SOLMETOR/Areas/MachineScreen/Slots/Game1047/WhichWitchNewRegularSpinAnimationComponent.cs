@@ -173,7 +173,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1047
                 multipliers.Add(0);
             }
 
-            if (witchesPositions.IsNullOrEmpty() || isAllScatter)
+            if (witchesPositions.IsNullOrEmpty() || isAllScatter || multipliers.Count == 0)
             {
                 return new EmptyIntervalAction();
             }
