@@ -153,7 +153,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1054.Bonus
 
             var result = await StartBonus();
 
-            if (StopToken.IsCancellationRequested)
+            if (StopToken.IsCancellationRequested || result == null)
             {
                 Complete(-1);
                 return;
@@ -244,7 +244,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1054.Bonus
                 if (isException)
                 {
                     Complete(-1);
-                    return new Tuple<int, int>(0, 0);
+                    return null;
                 }
 
                 // icons[0] is where wheel 1 stops and icons[1] is where wheel 2 stops. The
