@@ -89,15 +89,15 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
             await viewContext.Show(popup, cancellationToken);
 
             // The icon is detached before its drawables are cleared and it is disposed.
-            // GetIconSprite can return null, and these later calls still run on iconSprite.
+            // GetIconSprite can return null, so these later calls skip a null iconSprite.
             iconContainer.RemoveChild(iconSprite);
 
             activator?.End();
             if (popup != null)
                 popup.Dispose();
 
-            iconSprite.DrawableIcons.Clear();
-            iconSprite.Dispose();
+            iconSprite?.DrawableIcons.Clear();
+            iconSprite?.Dispose();
         }
 
         protected IconsSceneObject GetIconSprite(GameEnvironment gameEnvironment, int iconId)
