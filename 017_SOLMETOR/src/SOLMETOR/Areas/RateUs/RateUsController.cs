@@ -200,8 +200,7 @@ namespace SOLMETOR.Areas.RateUs
 					                      : RateUsReason.None;
 
 				// The like prompt can run before the rate prompt. When it shows something,
-				// Complete(Close) is called here, but execution still carries on into the rate
-				// flow below.
+				// Complete(Close) is called here and the flow ends.
 				if (ForceLikeUs || reason == RateUsReason.None)
 				{
 					LikeUsReason likeUsReason = await _likeUsService.CanShowLikeUs();
@@ -211,12 +210,12 @@ namespace SOLMETOR.Areas.RateUs
 						if (likeUsResult != LikeUsResult.None)
 						{
 							Complete(RateUsResult.Close);
+							return;
 						}
 					}
 				}
 
-				// Without a rate reason the controller completes with None. This may come after an
-				// earlier Complete(Close) from the like prompt.
+				// Without a rate reason the controller completes with None.
 				if (reason == RateUsReason.None)
 				{
 					Complete(RateUsResult.None);
