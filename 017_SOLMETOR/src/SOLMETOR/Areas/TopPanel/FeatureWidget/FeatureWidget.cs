@@ -237,8 +237,8 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
         }
 
         /// <summary>
-        /// async void: exceptions must be caught here, and the finally always re-arms the timer,
-        /// even when not initialized or disabled.
+        /// async void: exceptions must be caught here, and the finally re-arms the timer unless
+        /// disposed, even when not initialized or disabled.
         /// </summary>
         public async void UpdateTrsPromoWidget()
         {
@@ -268,6 +268,11 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
             }
             catch (Exception ex)
             {
+                if (_cancellationTokenSource.IsCancellationRequested)
+                {
+                    return;
+                }
+
                 Log.WriteLine("OneReward widget Unhandled exception: {0}", ex.Message);
 
                 // On unexpected errors the widget is cleared rather than left showing stale
@@ -276,7 +281,8 @@ namespace SOLMETOR.Areas.TopPanel.FeatureWidget
             }
             finally
             {
-                StartWatchTimer();
+                if (!_cancellationTokenSource.IsCancellationRequested)
+                    StartWatchTimer();
             }
         }
 
