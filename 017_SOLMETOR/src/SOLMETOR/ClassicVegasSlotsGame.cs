@@ -66,11 +66,11 @@ namespace SOLMETOR
 
         private void KeyboardOnKeyDown(KeyEvent keyEvent)
         {
-            if (keyEvent.KeyCode == Keys.Space && _spaceKeyUp)
+            if (keyEvent.KeyCode == Keys.Space && _spaceKeyUp && _rootController != null)
             {
                 _spaceKeyUp = false;
                 // Dispatched down from the root controller; it is set in Start, so a key before
-                // Start would fail here.
+                // Start is ignored here.
                 _rootController.DispatchDivingEvent(new KeyDownEvent(keyEvent));
             }
         }
