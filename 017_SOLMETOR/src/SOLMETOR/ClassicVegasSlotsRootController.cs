@@ -539,6 +539,7 @@ namespace SOLMETOR
 
                     // Pending deeplinks can replace the chosen start: OpenMachine opens that game,
                     // and the scroll results force the lobby to show.
+                    _waitingForLobbyResult = false;
                     DeeplinkResult result1 = await ProcessDeeplinks(destination);
                     if (result1.Type != DeeplinkResultType.NoResult)
                     {
@@ -1270,7 +1271,7 @@ namespace SOLMETOR
 
                 RemoveController(controller);
                 
-                if (result.Session != null)
+                if (result?.Session != null)
                 {
                     _tournamania?.View?.ExtractedFromParent();
                     foreach (var child in Childs.ToArray())
