@@ -768,6 +768,7 @@ namespace SOLMETOR.Controllers.Game
       Log.Info($"ShowSlotInfoInternal for game: {this.GameId}, contains res: {this._machineResourceFactoryCache.MachineResourceHolders.ContainsKey(this.GameId)}");
       if (false == this._machineResourceFactoryCache.MachineResourceHolders.ContainsKey(this.GameId))
       {
+        this._slotController.GameView.Active = true;
         return false;
       }
 
@@ -827,15 +828,15 @@ namespace SOLMETOR.Controllers.Game
 
       this._touchHook = new TouchHook("Info", this._navigator, this._navigationStack, this._game.Platform.GameThreadEnvironment, toNotify.ToArray());
       this._swipeFilter = new RectangularSwipeFilter(RectangularTouchFilter.Mode.ObjectsOnly, toNotify.ToArray());
-      // The swipe filter is added to the navigator root and is removed only from the Canceled
-      // handler. Closing the table by pressing info again disposes the hook but does not remove
-      // the filter.
+      // The swipe filter is added to the navigator root and is removed from the Canceled handler
+      // or when the table is closed.
       this._navigator.Root.EventFilters.Add(this._swipeFilter);
       this._touchHook.Canceled += () =>
       {
         if (this._swipeFilter != null)
         {
           this._navigator.Root.EventFilters.Remove(this._swipeFilter);
+          this._swipeFilter = null;
         }
 
         this._appEventAggregator.UISound.OnNext("spin_click");
@@ -873,6 +874,11 @@ namespace SOLMETOR.Controllers.Game
       // only when the page was open.
       this._touchHook?.Dispose();
       this._touchHook = null;
+      if (this._swipeFilter != null)
+      {
+        this._navigator.Root.EventFilters.Remove(this._swipeFilter);
+        this._swipeFilter = null;
+      }
 
       if (_infoId)
         this._bottomPanel.InfoBtn_Up();
