@@ -44,10 +44,17 @@ namespace SOLMETOR.Controllers.Game {
                 // The returned manager is kept in ResourceManagers so Clear can unload it later.
                 var machineResourceManager = resourceFactory.Create( "slot" );
                 Log.Info( $"Prepare resources,  MachineResourceHolders.ContainsKey  = {MachineResourceHolders.ContainsKey( gameId )}" );
-                // The old holder is disposed only after the new one is built; its earlier factory
-                // and manager are overwritten without being disposed or unloaded.
+                // The old holder is disposed only after the new one is built; its earlier manager
+                // is unloaded and its earlier factory disposed before they are overwritten.
+                if ( ResourceManagers.ContainsKey( gameId ) ) {
+                    ResourceManagers[ gameId ].Unload( true );
+                }
                 if ( MachineResourceHolders.ContainsKey( gameId ) ) {
+                    _commonContentManager.RemoveChild( MachineResourceHolders[ gameId ].Root );
                     MachineResourceHolders[ gameId ].Dispose();
+                }
+                if ( MachineResourceFactories.ContainsKey( gameId ) ) {
+                    MachineResourceFactories[ gameId ].Dispose();
                 }
                 MachineResourceFactories[ gameId ] = resourceFactory;
                 MachineResourceHolders[ gameId ] = resourceHolder;
