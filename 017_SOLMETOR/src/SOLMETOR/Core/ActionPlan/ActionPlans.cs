@@ -82,6 +82,7 @@ namespace SOLMETOR.Core.ActionPlan
 				{
 					var closureReel = reelNumber;
 					int delayIndex = result.Count;
+					bool delayExtended = false;
 					result.Add(Delay(spinConfig.SpinStopDelay));
 					result.Add(new FuncIntervalAction(() => engine.Stop(closureReel, viewReels[closureReel])));
 
@@ -98,8 +99,9 @@ namespace SOLMETOR.Core.ActionPlan
 							// MinIconsForWin needs, this reel's normal stop delay is swapped for
 							// ContinueDurationAnticipating. The acceleration loop is inserted
 							// before that delay, so it starts while the reel is still spinning.
-							if (anticipationCount[closureAnticipator] >= config.MinIconsForWin[closureAnticipator] - 1)
+							if (!delayExtended && anticipationCount[closureAnticipator] >= config.MinIconsForWin[closureAnticipator] - 1)
 							{
+								delayExtended = true;
 								result[delayIndex] = ActionPlans.Delay(config.ContinueDurationAnticipating);
 								// Insert shifts the delay to delayIndex + 1. delayIndex is read
 								// again only on this pass, so the shift is harmless, but another
@@ -143,21 +145,21 @@ namespace SOLMETOR.Core.ActionPlan
 									if (anticipationCount[closureAnticipator] > 0)
 									{
 										// Reels showing this anticipator's icons are collected
-										// when the plan is built. Their anticipator sounds are
-										// stopped once this reel lands, if they belong to this
-										// anticipator's reels.
+										// when the plan is built. Every anticipator sound played
+										// so far, indexed by hit order, is stopped once this
+										// reel lands.
 										var affectedReels = viewReels.Select((r, i) => new { Reels = r, Index = i })
 											.Where(r => r.Reels.Contains(config.AnticipationIcons[anticipatorNum]) || (config.AdditionalAnticipationIcons != null && r.Reels.Any(reelIcon => config.AdditionalAnticipationIcons[anticipatorNum].Contains(reelIcon))))
 											.Select(r => r.Index).ToList();
 									
+										int playedSounds = anticipationCount[closureAnticipator];
 										result.Add(ActionPlans.Spin.WaitForStopReel(engine, closureReel));
 										result.Add(new FuncIntervalAction(() =>
 										{
-											foreach (var reelIndex in affectedReels)
+											for (int soundIndex = 0; soundIndex < playedSounds; soundIndex++)
 											{
-												if (Array.IndexOf(config.AnticipationReels[closureAnticipator], reelIndex) >= 0)
 												{
-													var sound = sounds.GetAnticipatorSound(reelIndex, closureAnticipator);
+													var sound = sounds.GetAnticipatorSound(soundIndex, closureAnticipator);
 													if (sound != null)
 													{
 														sound.Stop();
