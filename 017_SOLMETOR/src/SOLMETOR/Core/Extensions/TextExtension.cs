@@ -48,9 +48,9 @@ namespace SOLMETOR.Core.Extensions
                 return;
             }
 
-            // The angle is asin(height/width) in degrees, negated; for example, 40/300 gives about
-            // -7.7. A ratio above 1 makes Asin return NaN.
-            stripe.TransformModel.Angle = -180f * (float)(System.Math.Asin((textAbsHeight / textAbsWidth)) / System.Math.PI);
+            // The angle is atan(height/width) in degrees, negated; for example, 40/300 gives about
+            // -7.6. Any ratio gives an angle between 0 and -90.
+            stripe.TransformModel.Angle = -180f * (float)(System.Math.Atan((textAbsHeight / textAbsWidth)) / System.Math.PI);
         }
     }
 }
