@@ -188,7 +188,8 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				Id = f.Id,
 				FirstName = f.FirstName,
 				LastName = f.LastName,
-				MySelf = f.MySelf
+				MySelf = f.MySelf,
+				IsAlreadySent = todayRecievers.Contains(f.Id)
 			}).ToArray();
 
 			// The current user, appended last by LoadInGameFriends, is not counted: 5 entries with
