@@ -102,6 +102,12 @@ namespace SOLMETOR.LobbyScreen.Gifts
 				// Friends are loaded before the special gift and before Reload, so the send tab
 				// opens with both lists filled.
 				var t = await SetFriends();
+				if (!t.Item1)
+				{
+					return;
+				}
+				if (t.Item2 != null)
+					await t.Item2;
 				var lucy = GetLucyGift();
 				await LoadAsync(lucy);
 				
