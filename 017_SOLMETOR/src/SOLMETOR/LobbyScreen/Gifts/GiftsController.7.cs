@@ -122,8 +122,8 @@ namespace SOLMETOR.LobbyScreen.Gifts
 						.With(WrapInGUIExceptionHandler)
 						.With(result =>
 						{
-							// A response carrying an error is still returned non-null, so the
-							// collect bookkeeping below runs after the error popup.
+							// A response carrying an error is returned as null after the error
+							// popup, so the collect bookkeeping below is skipped.
 							if (result == null || result.error == null)
 								return result;
 
@@ -134,7 +134,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 									GenericPopupType.Ok)
 								.Do();
 
-							return result;
+							return null;
 						})
 						.Build();
 					
