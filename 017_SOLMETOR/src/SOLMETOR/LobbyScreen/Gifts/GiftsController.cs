@@ -308,11 +308,11 @@ namespace SOLMETOR.LobbyScreen.Gifts
 							_popup.InvalidateSroll();
 						}, ex => ServerErrorRegistry.IsCouponSendLimitExceeded(ex.ErrorCode)))
 				.With(func => _executionStrategies.IgnoreException<ApiResponseException, bool>(func,
-					true,
+					false,
 					ex =>
 					{
-						// The fallback value given to this handler is true, so an API error it
-						// absorbs still leaves isSended true and the friends are marked as sent
+						// The fallback value given to this handler is false, so an API error it
+						// absorbs leaves isSended false and no friend is marked as sent
 						// below.
 						ShowProcessApiErrorPopup(ViewContext, ex);
 						return true; // is valid
@@ -405,8 +405,8 @@ namespace SOLMETOR.LobbyScreen.Gifts
 		private async void OnProvidePermissionsClicked()
 		{
 			PlayBtnClickSound();
-			// With ConfigureAwait(false), the code after this await may run off the UI thread.
-			var result = await _socialNetwork.ProvideSocialPublishPermissions(ViewContext).ConfigureAwait(false);
+			// The code after this await resumes on the captured UI context.
+			var result = await _socialNetwork.ProvideSocialPublishPermissions(ViewContext);
 			if (result == ValueResponse.Valid)
 			{
 				OnInviteFriendsClicked();
@@ -773,7 +773,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 						async () => { await ShowCollectLimitPopup(ViewContext); },
 						ex => ServerErrorRegistry.IsCouponCollectLimitExceeded(ex.ErrorCode)))
 				.With(func => _executionStrategies.IgnoreException<ApiResponseException, bool>(func,
-					true,
+					false,
 					ex =>
 					{
 						ShowProcessApiErrorPopup(ViewContext, ex);
