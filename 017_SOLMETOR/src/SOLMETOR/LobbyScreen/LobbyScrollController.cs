@@ -481,7 +481,7 @@ namespace SOLMETOR.LobbyScreen
 				// overlap their transitions. With widths 800 and 900 and room starts 0, 1500 and
 				// 3000, room 1 runs from 700 to 3900.
 				_backgroundParallaxDataPrev[i] -= parallaxIndent;
-				_backgroundParallaxDataNext[i] += currWidth;
+				_backgroundParallaxDataNext[i + 1] += currWidth;
 				parallaxIndent = currWidth;
 
 				_bgs[i] = bg;
