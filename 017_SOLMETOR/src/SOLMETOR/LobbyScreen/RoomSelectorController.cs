@@ -369,13 +369,20 @@ namespace SOLMETOR.LobbyScreen
 
         private async Task<bool> LoadVideo(SceneObject container, UserMessage message)
         {
-            var videoStream = await _webImageLoader.Load(message.message_url);
-            var video = VideoSceneObjectHelper.CreateVideoSceneObjectFromBinkStream(_game, videoStream);
-            video.Size = container.Size;
-            video.TextureRenderer.StretchMode = StretchMode.Uniform;
-            video.TextureRenderer.HorizontalAlignment = HAlignment.Center;
-            container.AddChild(video);
-            return true;
+            try
+            {
+                var videoStream = await _webImageLoader.Load(message.message_url);
+                var video = VideoSceneObjectHelper.CreateVideoSceneObjectFromBinkStream(_game, videoStream);
+                video.Size = container.Size;
+                video.TextureRenderer.StretchMode = StretchMode.Uniform;
+                video.TextureRenderer.HorizontalAlignment = HAlignment.Center;
+                container.AddChild(video);
+                return true;
+            }
+            catch
+            {
+                return false;
+            }
         }
 
         private void RemovePreloader(SceneObject preloader, SceneObject container)
@@ -862,7 +869,17 @@ namespace SOLMETOR.LobbyScreen
                 }
                 catch { }
 
-                await _syncGamesInfoCommand.Execute(ViewContext, StopToken);
+                try
+                {
+                    await _syncGamesInfoCommand.Execute(ViewContext, StopToken);
+                }
+                catch
+                {
+                    DismissTutorial();
+                    _navigationStack.Unregister(cancelHandler);
+                    _isAnimating = false;
+                    throw;
+                }
 
                 GameModel[] lst = _gameSession.Games.FindTemporaryUnlocked();
 
