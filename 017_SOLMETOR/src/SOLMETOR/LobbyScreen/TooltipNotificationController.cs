@@ -144,29 +144,38 @@ namespace SOLMETOR.LobbyScreen
 
             // Pause is checked only after an item finishes, so the one being shown runs to its
             // end; a Pause taken mid-show holds the next item, not the current one.
-            while (_queue.Count > 0 && !StopToken.IsCancellationRequested)
+            try
             {
-                _taskContainer = _queue.Dequeue();
-                try
+                while (_queue.Count > 0 && !StopToken.IsCancellationRequested)
                 {
-                    await _taskContainer.Func();
-                }
-                finally
-                {
-                    // OnComplete runs whether Func finished, threw or was cancelled, so each
-                    // dequeued item is completed exactly once. Items removed by Clear are
-                    // completed there instead and never reach this line.
-                    _taskContainer.OnComplete();
-                    _taskContainer = null;
-                }
+                    _taskContainer = _queue.Dequeue();
+                    try
+                    {
+                        await _taskContainer.Func();
+                    }
+                    catch (OperationCanceledException)
+                    {
+                        // A cancelled item simply ends; the loop moves on to the next one.
+                    }
+                    finally
+                    {
+                        // OnComplete runs whether Func finished, threw or was cancelled, so each
+                        // dequeued item is completed exactly once. Items removed by Clear are
+                        // completed there instead and never reach this line.
+                        _taskContainer.OnComplete();
+                        _taskContainer = null;
+                    }
 
-                if (_pauseTokenSource != null)
-                {
-                    await _pauseTokenSource.Task;
+                    if (_pauseTokenSource != null)
+                    {
+                        await _pauseTokenSource.Task;
+                    }
                 }
             }
-
-            _isWorking = false;
+            finally
+            {
+                _isWorking = false;
+            }
         }
 
         protected override void OnStart()
