@@ -523,6 +523,7 @@ namespace SOLMETOR.LobbyScreen
                 if (_menuOpened)
                 {
                     _panel.Modes_Menu_HideMenu();
+                    DisposeTouchHook();
                 }
                 else
                 {
