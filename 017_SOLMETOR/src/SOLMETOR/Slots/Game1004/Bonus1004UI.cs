@@ -204,7 +204,7 @@ namespace SOLMETOR.Slots.Game1004
             switch(index)
             {
                 case 1:
-                    re = "up0";
+                    re = "up1";
                     break;
                 case 2:
                     re = "up2";
