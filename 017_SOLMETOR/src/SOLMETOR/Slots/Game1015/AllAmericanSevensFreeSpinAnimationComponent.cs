@@ -43,6 +43,7 @@ namespace SOLMETOR.Slots.Game1015
             // May be null when the sound model is another type; the volume changes below are then
             // skipped.
             var soundModel = GetRegularSoundModel() as SOLMETORReelSoundModel;
+            var winSoundModelVolume = 0f;
             var scatterAction = apb.BuildScatterLineAnimation(current.WinLines, current.ViewReels, GameEnvironment.GameConfig.FreeSpinConfig, GameEnvironment.GameConfig.AnticipationConfig, GetRegularSoundModel());
             var actions = new List<AbstractIntervalAction>();
             // When every free spin is still left, this is the initial trigger; otherwise it is a
@@ -76,6 +77,7 @@ namespace SOLMETOR.Slots.Game1015
                 if (soundModel != null)
                 {
                     soundModel.GetWinSound().Player.Volume = 1f;
+                    soundModel.GetWinSound().SoundModel.Volume = winSoundModelVolume;
                 }
             }));
 
@@ -91,6 +93,7 @@ namespace SOLMETOR.Slots.Game1015
                 {
                     if (soundModel != null)
                     {
+                        winSoundModelVolume = soundModel.GetWinSound().SoundModel.Volume;
                         soundModel.GetWinSound().SoundModel.Volume = 0f;
                         soundModel.GetWinSound().Player.Volume = 0f;
                     }
