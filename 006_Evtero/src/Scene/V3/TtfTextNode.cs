@@ -93,6 +93,7 @@ namespace Evtero.Scene.V3
             // with a disposed map.
             NormalTextLineRenderer.GlyphMap = null;
             if (_glyphMap != null) _glyphMap.Dispose();
+            _glyphMap = null;
 		}
     }
 }
