@@ -132,6 +132,7 @@ namespace Evtero.Scene.V3.Widgets
             if (_glyphMap != null)
             {
                 _glyphMap.Dispose();
+                _glyphMap = null;
             }
         }
     }
