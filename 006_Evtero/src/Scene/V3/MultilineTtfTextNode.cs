@@ -123,6 +123,7 @@ namespace Evtero.Scene.V3
 			if (_glyphMap != null)
 			{
 				_glyphMap.Dispose();
+				_glyphMap = null;
 			}
 		}
 	}
