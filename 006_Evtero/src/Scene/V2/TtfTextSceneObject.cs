@@ -123,11 +123,11 @@ namespace Evtero.Scene.V2
 			base.OnDeinitialize();
 
 			NormalTextLineRenderer.GlyphMap = null;
-			// The map is detached from the renderer before disposal, but _glyphMap keeps the
-			// disposed instance until the next OnInitialize replaces it.
+			// The map is detached from the renderer before disposal.
 			if (_glyphMap != null)
 			{
 				_glyphMap.Dispose();
+				_glyphMap = null;
 			}
 		}
 	}
