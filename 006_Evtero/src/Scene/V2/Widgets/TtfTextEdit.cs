@@ -139,6 +139,7 @@ namespace Evtero.Scene.V2.Widgets
             if (_glyphMap != null)
             {
                 _glyphMap.Dispose();
+                _glyphMap = null;
             }
         }
     }
