@@ -18,6 +18,8 @@ namespace Evtero.Scene.V3.Widgets {
         private readonly Section _columnsInfo = new Section();
 
         private bool _isContentChanged;
+        private readonly Dictionary<int, int> _contentWidths = new Dictionary<int, int>();
+        private readonly Dictionary<int, int> _contentHeights = new Dictionary<int, int>();
         public TableNode(Game game, IDataViewBinding binding) : base(game, binding) {
             DefaultColumnResizeMode = ResizeMode.Fixed;
             DefaultRowResizeMode = ResizeMode.Fixed;
@@ -309,19 +311,20 @@ namespace Evtero.Scene.V3.Widgets {
         }
 
         /// <summary>
-        /// Size changes reported while content is updated only mark the table dirty. The layout is
-        /// rebuilt once, in EndUpdateContent.
+        /// Size changes reported while content is updated are collected, keeping the largest per row
+        /// and column. The layout is rebuilt once, in EndUpdateContent.
         /// </summary>
         protected override void SetContentSize(Size size, Index index) {
             int column = index.Column;
             int row = index.Row;
-            if (_columnsInfo.GetResizeMode(column) == ResizeMode.Content && _columnsInfo.GetSize(column) != size.Width) {
-                _isContentChanged = true;
-                _columnsInfo.SetSize(column, size.Width);
+            int known;
+            if (_columnsInfo.GetResizeMode(column) == ResizeMode.Content &&
+                (!_contentWidths.TryGetValue(column, out known) || size.Width > known)) {
+                _contentWidths[column] = size.Width;
             }
-            if (_rowsInfo.GetResizeMode(row) == ResizeMode.Content && _rowsInfo.GetSize(row) != size.Height) {
-                _isContentChanged = true;
-                _rowsInfo.SetSize(row, size.Height);
+            if (_rowsInfo.GetResizeMode(row) == ResizeMode.Content &&
+                (!_contentHeights.TryGetValue(row, out known) || size.Height > known)) {
+                _contentHeights[row] = size.Height;
             }
         }
 
@@ -330,6 +333,20 @@ namespace Evtero.Scene.V3.Widgets {
         }
 
         protected override void EndUpdateContent() {
+            foreach (var pair in _contentWidths) {
+                if (_columnsInfo.GetSize(pair.Key) != pair.Value) {
+                    _isContentChanged = true;
+                    _columnsInfo.SetSize(pair.Key, pair.Value);
+                }
+            }
+            foreach (var pair in _contentHeights) {
+                if (_rowsInfo.GetSize(pair.Key) != pair.Value) {
+                    _isContentChanged = true;
+                    _rowsInfo.SetSize(pair.Key, pair.Value);
+                }
+            }
+            _contentWidths.Clear();
+            _contentHeights.Clear();
             if (_isContentChanged) {
                 Update();
             }
