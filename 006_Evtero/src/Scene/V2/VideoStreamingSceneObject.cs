@@ -58,10 +58,10 @@ namespace Evtero.Scene.V2
 			{
 				_volume = value;
 				// The volume is stored even with no frame source and applied when one is created;
-				// while paused, this call still overrides the muted output.
+				// while paused, the output stays muted.
 				if (_frameSource != null)
 				{
-					_frameSource.SetVolume(_volume);
+					_frameSource.SetVolume(_paused ? 0.0f : _volume);
 				}
 			}
 		}
@@ -130,7 +130,7 @@ namespace Evtero.Scene.V2
 				if (videoDecoder != null)
 				{
 					_frameSource = new AudioSyncedVideoDecoderFrameSource(GraphicsDevice, videoDecoder);
-					_frameSource.SetVolume(_volume);
+					_frameSource.SetVolume(_paused ? 0.0f : _volume);
 					// Setting VideoDescription composes the effect and sizes the source frame;
 					// IsDecoderInitialized depends on this.
 					VideoDescription = videoDecoder.Description;
@@ -144,6 +144,7 @@ namespace Evtero.Scene.V2
 			if (_frameSource != null)
 			{
 				_frameSource.Dispose();
+				_frameSource = null;
 			}
 		}
 
