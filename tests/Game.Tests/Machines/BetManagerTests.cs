@@ -25,5 +25,19 @@ namespace Game.Tests.Machines
             Assert.Equal(20 * 1000, bets.MaxTotalBet);
             Assert.Equal(20 * 500, bets.TotalBet);
         }
+
+        [Fact]
+        public void AStakeOnlyFewerLinesReachIsReachedByLinesAloneAndKeepsTheBet()
+        {
+            // 20 lines at 1000: the lowest bet still stakes 100 x 20 = 2000, above the 1500 asked,
+            // so only the lines can come down; the bet stays 1000.
+            var bets = SharedKit.Bets(SharedKit.Session(6), 20, 20000, (1, 1, 100, 100), (2, 1, 100, 500), (3, 1, 100, 1000));
+            Assert.Equal(20000, bets.TotalBet);
+
+            Assert.True(new BRITEVEX.Machines.BetCalculator(bets).AdjustTotalBetTo(1500));
+
+            Assert.Equal(1000, bets.CurrentBet.Value);
+            Assert.Equal(1000, bets.TotalBet);
+        }
     }
 }
