@@ -1,3 +1,4 @@
+using System.Linq;
 using System.Threading.Tasks;
 using BRITEVEX.Shared.API;
 using BRITEVEX.Shared.API.Infra;
@@ -54,6 +55,25 @@ namespace Game.Tests.Shared
 
                 answer = "{\"result\":null,\"resultCode\":0,\"code\":0}";
                 await Assert.ThrowsAsync<BadResponseException>(() => api.GetUserTierInfoSafe());
+            }
+        }
+
+        [Fact]
+        public async Task APromotionWithoutItsDataIsReadAsInactiveAndTheRestOfTheListStillArrives()
+        {
+            using (var server = new LocalServer((call, f) =>
+                "[{\"id\":1,\"type\":\"xp\",\"active\":true,\"due\":0}," +
+                "{\"id\":2,\"type\":\"blast\",\"active\":true,\"due\":0,\"data\":{\"promotionIndicators\":\"A,B\",\"level\":3}}]"))
+            {
+                var api = SharedKit.Lobby(SharedKit.Requests(SharedKit.Config(server)), SharedKit.Session());
+
+                var promotions = (await api.GetAllActivePromotions()).ToList();
+
+                Assert.Equal(2, promotions.Count);
+                Assert.Null(promotions[0].data);
+                Assert.False(promotions[0].active);
+                Assert.True(promotions[1].active);
+                Assert.Equal(new[] { "A", "B" }, promotions[1].data.Indicators);
             }
         }
     }
