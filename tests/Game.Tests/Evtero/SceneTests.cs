@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Text;
@@ -74,6 +75,60 @@ namespace Game.Tests.Evtero
                 platform.GameView.RunOneFrame();
                 Assert.Equal(new Color(255, 128, 0, 64), child.TransformModel.WorldColor);
             }
+        }
+
+        private class Lamp : SceneObject
+        {
+            public event Action Switched;
+            public Lamp(global::Evtero.Game game) : base(game) { }
+            public void Switch() { if (Switched != null) Switched(); }
+        }
+
+        [Fact]
+        public void OneBuilderWiresASignalToEveryMachineThatWaitsForIt()
+        {
+            var off = new StateResource { Id = "off" };
+            off.Transitions.Add(new ActionTransitionResource { ObjectId = "lamp", ActionName = "Switched", ActionParams = new object[0], TargetStateId = "on" });
+            var machine = new StateMachineResource { InitialState = "off" };
+            machine.States.Add("off", off);
+            machine.States.Add("on", new StateResource { Id = "on" });
+
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var root = new SceneObject(game);
+                var lamp = new Lamp(game) { Id = "lamp" };
+                var first = new SceneObject(game);
+                var second = new SceneObject(game);
+                root.AddChild(lamp);
+                root.AddChild(first);
+                root.AddChild(second);
+
+                // The scene builder builds every object's machine with one state machine builder.
+                var builder = new StateMachineBuilder(new ActionBuilder());
+                first.StateMachine = builder.BuildStateMachine(first, machine, root);
+                second.StateMachine = builder.BuildStateMachine(second, machine, root);
+                first.StateMachine.Start();
+                second.StateMachine.Start();
+
+                lamp.Switch();
+
+                Assert.Equal("on", first.StateMachine.GetActiveStates()[0].Id);
+                Assert.Equal("on", second.StateMachine.GetActiveStates()[0].Id);
+            }
+        }
+
+        [Fact]
+        public void AVideoFrameSourceWithNoFramePassesNoTexture()
+        {
+            var source = new global::Evtero.Scene.V3.VideoFrameTextureSource();
+            var textures = new List<global::Evtero.Graphics.Texture2D>();
+            source.TextureReady += t => textures.Add(t);
+
+            // What a frame source node without a video source does on every update.
+            source.SetFrame(null);
+
+            Assert.Equal(new global::Evtero.Graphics.Texture2D[] { null }, textures);
         }
     }
 }
