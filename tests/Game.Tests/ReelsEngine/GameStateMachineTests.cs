@@ -16,10 +16,11 @@ namespace Game.Tests.ReelsEngine
         private sealed class Requestor : ISpinRequestor<SpinResponse>
         {
             public SpinResponse Next;
+            public System.Exception Error;
 
             public Task<SpinResponse> DoRequest()
             {
-                return Task.FromResult(Next);
+                return Error != null ? Task.FromException<SpinResponse>(Error) : Task.FromResult(Next);
             }
         }
 
@@ -78,6 +79,23 @@ namespace Game.Tests.ReelsEngine
                 Assert.True(Task.Factory.StartNew(() => reels.RunUntil(() => reels.Lines.DrawableLines.Contains(reels.LineModel.GetLine(0))), CancellationToken.None, TaskCreationOptions.None, new InlineScheduler()).Result);
                 Assert.Equal(new[] { "BeginMakeRequest", "MakeRequest", "Stop", "RegularSpin", "Idle" }, entering);
                 Assert.Equal(new[] { new[] { 1, 2, 3 }, new[] { 2, 3, 4 }, new[] { 3, 4, 5 } }, shownAtStop);
+            }
+        }
+
+        [Fact]
+        public void AFailedSpinRequestEndsTheWaitWithoutAResponse()
+        {
+            using (var reels = new Reels())
+            {
+                var requestor = new Requestor();
+                var entering = new List<string>();
+                var machine = Machine(reels, requestor, entering);
+                requestor.Error = new System.Net.Http.HttpRequestException("no network");
+
+                machine.DoSpin();
+
+                Assert.True(reels.RunUntil(() => machine.MakeRequest.Status == StateStatus.Entered));
+                Assert.Equal(new[] { "BeginMakeRequest", "MakeRequest" }, entering);
             }
         }
 
