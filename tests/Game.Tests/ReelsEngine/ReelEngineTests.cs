@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 using Evtero;
 using Evtero.Actions;
+using ReelsEngine;
 using ReelsEngine.BaseGame;
 using Xunit;
 
@@ -30,6 +31,25 @@ namespace Game.Tests.ReelsEngine
                     Assert.True(stoppedAfter[reel] >= (reel + 1) * reels.SpinStopDelay, $"reel {reel} stopped after {stoppedAfter[reel]} ms");
                     Assert.Equal(view[reel], reels.Shown(reel));
                 }
+            }
+        }
+
+        [Fact]
+        public void LineAnimationsOverAWildRunToTheEndWithoutAWildActivator()
+        {
+            using (var reels = new Reels())
+            {
+                var summary = new AnimationLinesDataItem();
+                var line = new AnimationLinesDataItem();
+                line.LinesBatch.Add(reels.LineModel.GetLine(0));
+                line.IconsBatch.AddRange(new[] { new IconIndex(0, 1, 9, false), new IconIndex(1, 1, 8, false), new IconIndex(2, 1, 7, false) });
+                var view = new List<List<int>> { new List<int> { 7, 9, 8 }, new List<int> { 9, 8, 7 }, new List<int> { 8, 7, 9 } };
+                var plan = ActionPlans.Line.StartLineAnimations(reels.Engine, reels.Lines, new AnimationLinesData { summary, line }, "win",
+                    reels.BlinkDuration, reels.BlinkIterations, new List<int> { 9 }, new BaseWildEnumerator(1), view);
+
+                new ActionActivator(reels.Game.FramePulse, plan).Start();
+
+                Assert.True(reels.RunUntil(() => plan.IsDone));
             }
         }
     }
