@@ -27,7 +27,7 @@ namespace Facebook.Common
 
             // Gives an empty map when the URL has neither '?' nor '#', since _query stays null; pairs need '='
             // as in QueryParser.
-            _map = _query == null ? new Dictionary<string, string>() : _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split('=')[1]));
+            _map = _query == null ? new Dictionary<string, string>() : _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split(new[] { '=' }, 2)[1]));
         }
 
         public Dictionary<string, string> Pairs
