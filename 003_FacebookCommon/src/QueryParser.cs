@@ -17,7 +17,7 @@ namespace Facebook.Common
             _query = query;
             // Every part needs an '=', or indexing [1] throws; a repeated key throws on
             // ToDictionary.
-            _map = _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split('=')[1]));
+            _map = _query.Split('&').ToDictionary(s => Uri.UnescapeDataString(s.Split('=')[0]), s => Uri.UnescapeDataString(s.Split(new[] { '=' }, 2)[1]));
         }
 
         public Dictionary<string, string> Pairs
