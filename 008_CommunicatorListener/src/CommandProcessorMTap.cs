@@ -955,9 +955,7 @@ namespace Communicator.Listener
                
                 if (body == null && sceneObject != null)
                 {
-                    // A byte index wraps at 256, so a node with more than 255 children loops
-                    // forever.
-                    for (byte i = 0; i < sceneObject.Children.Count; i++)
+                    for (int i = 0; i < sceneObject.Children.Count; i++)
                     {
                         
                         body = GetObjectByProperty(sceneObject.Children[i], properties);
@@ -1035,7 +1033,7 @@ namespace Communicator.Listener
                 {
                     // The path of a match found below is built with WithStep on each level's own
                     // index.
-                    for (byte i = 0; i < sceneObject.Children.Count; i++)
+                    for (int i = 0; i < sceneObject.Children.Count; i++)
                     {
                         relativePath = GetObjectByProperty(sceneObject.Children[i], properties, path.WithStep(i), filter);
                         if (relativePath != null)
