@@ -15,6 +15,7 @@ namespace Game.Tests.FacebookCommon
             public readonly Queue<string> Logins = new Queue<string>();
             public int Logouts;
             public bool SessionLost;
+            public bool SessionGone;
 
             public Task<FacebookUser> Authenticate(string[] permissions = null, bool ignoreCachedToken = false)
             {
@@ -29,6 +30,8 @@ namespace Game.Tests.FacebookCommon
 
             public Task<FacebookUser> GetMe()
             {
+                if (SessionGone)
+                    throw new FacebookUnauthorizedCallException("session gone");
                 if (SessionLost)
                 {
                     SessionLost = false;
@@ -70,6 +73,23 @@ namespace Game.Tests.FacebookCommon
             Assert.Equal("me", (await facade.GetMe()).Id);
             Assert.Equal(1, facebook.Logouts);
             Assert.Empty(facebook.Logins);
+        }
+
+        [Fact]
+        public async Task ACallStillUnauthorizedAfterRenewalFailsAndTheFacadeServesTheNext()
+        {
+            var facebook = new FakeFacebook();
+            facebook.Logins.Enqueue("me");
+            facebook.Logins.Enqueue("me");
+            var facade = new FacebookFacade(facebook);
+            await facade.Authenticate();
+            facebook.SessionGone = true;
+
+            await Assert.ThrowsAsync<FacebookUnauthorizedCallException>(() => facade.GetMe());
+            facebook.SessionGone = false;
+
+            Assert.Equal("me", (await facade.GetMe()).Id);
+            Assert.Equal(1, facebook.Logouts);
         }
 
         [Fact]
