@@ -41,6 +41,15 @@ namespace Game.Tests.Core
         }
 
         [Fact]
+        public void AQueryValueKeepsItsEqualsSigns()
+        {
+            var pairs = UriUtil.ParseQueryString("app://open?coupon_token=YWJj==&sig=a=b");
+
+            Assert.Equal("YWJj==", pairs["coupon_token"]);
+            Assert.Equal("a=b", pairs["sig"]);
+        }
+
+        [Fact]
         public async Task ServiceSendsTheFormAndReportsTheServersAnswerOrItsFailure()
         {
             int port;
