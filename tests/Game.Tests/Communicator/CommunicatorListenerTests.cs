@@ -185,6 +185,21 @@ namespace Game.Tests.Communicator
         }
 
         [Fact]
+        public void ANodePastIndex255HasNoPathAndTheWalkEnds()
+        {
+            var parent = new SceneObject(_running.Root.Game);
+            for (var i = 0; i < 300; i++)
+                parent.AddChild(new SceneObject(_running.Root.Game));
+            var path = new NodePath();
+            var walk = new Thread(() => path = parent.Children[299].GetPath()) { IsBackground = true };
+
+            walk.Start();
+
+            Assert.True(walk.Join(5000));
+            Assert.Null(path);
+        }
+
+        [Fact]
         public void TheHttpFormAnswersWithARestResponse()
         {
             using (var http = new HttpClient())
