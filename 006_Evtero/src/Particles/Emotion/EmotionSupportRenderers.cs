@@ -428,7 +428,7 @@ namespace Evtero.Particles.Emotion
 
 	/// <summary>
 	/// Draws animated, sized particles whose alpha alone changes per particle; red, green and blue
-	/// stay at white.
+	/// stay at the layer colour.
 	/// </summary>
 	public class LayerRenderer5636168 : LayerRenderer
 	{
@@ -448,9 +448,9 @@ namespace Evtero.Particles.Emotion
 			int particlesCount = particleLayer.ParticlesCount;
 
 			ColorF colorMultiplier = new ColorF (color);
-			// Starting from white and changing only A keeps the quad's hue as the texture gives it
-			// while it fades.
-			ColorF colorF = ColorF.White;
+			// Starting from the layer colour and changing only A keeps the layer tint while it
+			// fades.
+			ColorF colorF = colorMultiplier;
 
 			IQuadRenderBuffer buffer = batchStateManager.UseQuadRenderBuffer (LayoutPosition2DColorFTexture.IntType);
 
