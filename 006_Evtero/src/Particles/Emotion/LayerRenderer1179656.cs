@@ -2,7 +2,7 @@ namespace Evtero.Particles.Emotion
 {
 	/// <summary>
 	/// Renders Particle1179656 particles as axis-aligned quads from the first frame, with
-	/// per-particle alpha over white.
+	/// per-particle alpha over the layer colour.
 	/// </summary>
 	public unsafe class LayerRenderer1179656 : LayerRenderer
 	{
@@ -14,9 +14,9 @@ namespace Evtero.Particles.Emotion
 				return;
 			var texture = spriteFrameSheet.Texture;
 			var particlesCount = particleLayer.ParticlesCount;
-			// The float colour is built once, since only its alpha is used per particle.
+			// The float colour is built once, since only its alpha is scaled per particle.
 			var colorF = new ColorF(color);
-			ColorF temp0 = ColorF.White;
+			ColorF temp0 = colorF;
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
 			// Pins the particle bytes for pointer access during all batches.
 			fixed (byte* particlesDataPtr = particleLayer.ParticlesData)
@@ -37,7 +37,7 @@ namespace Evtero.Particles.Emotion
 					{
 						Particle1179656 particle = particles[i];
 						Evtero.Graphics.SpriteFrame sprite = spriteFrameSheet.FrameArray[0];
-						// RGB stays white, so the quad shows texture colour. Alpha is layer alpha
+						// RGB is the layer colour. Alpha is layer alpha
 						// times particle alpha, for example 0.5 × 0.4 = 0.2.
 						ColorF particleColor = temp0;
 						particleColor.A = colorF.A * particle.ColorA;
