@@ -28,9 +28,9 @@ namespace Evtero.Particles.Emotion
             Texture2D texture = sframeSheet.Texture;
             int remainingParticles = particleLayer.ParticlesCount;
             // Built once per call. sourcecolor is reused for every particle, so R, G and B keep
-            // the ColorF.White values and only A is rewritten per particle.
+            // the layer colour's values and only A is rewritten per particle.
             ColorF colorf = new ColorF(color);
-            ColorF sourcecolor = ColorF.White;
+            ColorF sourcecolor = colorf;
             // The pointer cast after AllocBuffer assumes this layout, so the layout and
             // VertexPosition2DColorFTexture must change together.
             IQuadRenderBuffer buffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
