@@ -27,9 +27,9 @@ namespace Evtero.Particles.Emotion
 			int remainQuadCount = particleLayer.ParticlesCount;
 
 			var colorLayer = new ColorF ( color );
-			// Starts white and is reused for every particle. Only R and A are rewritten, so G and
-			// B stay at 1 and the layer's green and blue never apply.
-			var renderColor = ColorF.White;
+			// Starts as the layer colour and is reused for every particle. Only R and A are
+			// rewritten, so G and B keep the layer's green and blue.
+			var renderColor = colorLayer;
 
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
 
