@@ -27,9 +27,9 @@ namespace Evtero.Particles.Emotion
 			int remainQuadCount = particleLayer.ParticlesCount;
 
 			var colorLayer = new ColorF ( color );
-			// Starts white and is reused for every particle. R, G and A are rewritten, but B stays
-			// at 1, so the layer's blue never applies.
-			var renderColor = ColorF.White;
+			// Starts as the layer colour and is reused for every particle. R, G and A are
+			// rewritten, and B keeps the layer's blue.
+			var renderColor = colorLayer;
 
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
 
