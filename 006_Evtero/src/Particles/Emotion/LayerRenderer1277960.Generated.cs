@@ -22,7 +22,7 @@ namespace Evtero.Particles.Emotion
             var texture = frameSheet.Texture;
             var particlesCount = particleLayer.ParticlesCount;
             var colorF = new ColorF(color);
-            var transientColor = ColorF.White;
+            var transientColor = colorF;
             var buffer = batchStateManager.UseQuadRenderBuffer(VertexLayout.LayoutPosition2DColorFTexture.IntType);
             unsafe
             {
@@ -48,8 +48,8 @@ namespace Evtero.Particles.Emotion
                             // Frame is not read, so every particle uses frame 0 and the sheet must
                             // hold at least one frame.
                             var frame = frameSheet.FrameArray[0];
-                            // R keeps its ColorF.White value, so the layer red never reaches the
-                            // vertices.
+                            // R keeps the layer red, and G, B and A are scaled by the particle
+                            // colour.
                             transientColor.G = colorF.G * particle.ColorG;
                             transientColor.B = colorF.B * particle.ColorB;
                             transientColor.A = colorF.A * particle.ColorA;
