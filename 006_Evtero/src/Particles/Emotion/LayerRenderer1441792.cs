@@ -15,7 +15,7 @@ namespace Evtero.Particles.Emotion
 			var texture = spriteFrameSheet.Texture;
 			var particlesCount = particleLayer.ParticlesCount;
 			var colorF = new ColorF(color);
-			ColorF temp0 = ColorF.White;
+			ColorF temp0 = colorF;
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
 			// Pins particle data while struct pointers into it are used.
 			fixed (byte* particlesDataPtr = particleLayer.ParticlesData)
@@ -37,7 +37,7 @@ namespace Evtero.Particles.Emotion
 						Particle1441792 particle = particles[i];
 						Evtero.Graphics.SpriteFrame sprite = spriteFrameSheet.FrameArray[0];
 						ColorF particleColor = temp0;
-						// Only alpha varies: layer alpha times particle alpha, over white RGB.
+						// Only alpha varies: layer alpha times particle alpha, over the layer RGB.
 						particleColor.A = colorF.A * particle.ColorA;
 					  float invSXsizeX = particle.SizeX * sprite.InverseWidth;
 					  // Height is derived from SizeX as well.
