@@ -27,10 +27,10 @@ namespace Evtero.Particles.Emotion
             if (sframeSheet == null) return;
             Texture2D texture = sframeSheet.Texture;
             int remainingParticles = particleLayer.ParticlesCount;
-            // Converted once per call. sourcecolor is reused, so R, G and B stay at ColorF.White's
-            // values and only A changes per particle.
+            // Converted once per call. sourcecolor is reused, so R, G and B stay at the layer
+            // colour's values and only A changes per particle.
             ColorF colorf = new ColorF(color);
-            ColorF sourcecolor = ColorF.White;
+            ColorF sourcecolor = colorf;
             // The vertex pointer cast below assumes this layout; the layout and
             // VertexPosition2DColorFTexture change together.
             IQuadRenderBuffer buffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
