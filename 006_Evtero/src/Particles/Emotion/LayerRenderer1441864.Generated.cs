@@ -21,7 +21,7 @@ namespace Evtero.Particles.Emotion
             var texture = frameSheet.Texture;
             var particlesCount = particleLayer.ParticlesCount;
             var colorF = new ColorF(color);
-            var transientColor = ColorF.White;
+            var transientColor = colorF;
             var buffer = batchStateManager.UseQuadRenderBuffer(VertexLayout.LayoutPosition2DColorFTexture.IntType);
             unsafe
             {
@@ -47,8 +47,8 @@ namespace Evtero.Particles.Emotion
                             // Frame is not read, so every particle uses frame 0 and the sheet must
                             // hold at least one frame.
                             var frame = frameSheet.FrameArray[0];
-                            // R, G and B keep their ColorF.White values, so only the layer alpha
-                            // reaches the vertices.
+                            // R, G and B keep the layer colour, and the alpha is the layer alpha
+                            // scaled by ColorA.
                             transientColor.A = colorF.A * particle.ColorA;
                             // Both scales use SizeX, so the quad is square. SizeX 32, InverseWidth
                             // 1/64, Offset.X 8 and SourceWidth 48 give left -12 and right 12.
