@@ -27,9 +27,9 @@ namespace Evtero.Particles.Emotion
 			int remainQuadCount = particleLayer.ParticlesCount;
 
 			var colorLayer = new ColorF ( color );
-			// Starts white and is reused for every particle. G, B and A are rewritten, but R stays
-			// at 1, so the layer's red never applies.
-			var renderColor = ColorF.White;
+			// Starts as the layer colour and is reused for every particle. G, B and A are
+			// rewritten, and R keeps the layer's red.
+			var renderColor = colorLayer;
 
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
 
