@@ -27,9 +27,9 @@ namespace Evtero.Particles.Emotion
 			int remainQuadCount = particleLayer.ParticlesCount;
 
 			var colorLayer = new ColorF ( color );
-			// Starts white and only A is rewritten per particle. R, G and B stay at 1, so the
-			// layer colour contributes nothing but its alpha.
-			var renderColor = ColorF.White;
+			// Starts as the layer colour and only A is rewritten per particle, so R, G and B
+			// keep the layer's red, green and blue.
+			var renderColor = colorLayer;
 
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
 
