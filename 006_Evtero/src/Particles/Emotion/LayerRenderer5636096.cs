@@ -2,7 +2,7 @@ namespace Evtero.Particles.Emotion
 {
 	/// <summary>
 	/// Renders Particle5636096 particles as rotated, frame-animated quads with per-particle alpha
-	/// over white.
+	/// over the layer colour.
 	/// </summary>
 	public unsafe class LayerRenderer5636096 : LayerRenderer
 	{
@@ -14,9 +14,9 @@ namespace Evtero.Particles.Emotion
 				return;
 			var texture = spriteFrameSheet.Texture;
 			var particlesCount = particleLayer.ParticlesCount;
-			// Converted once, since only the layer alpha is used per particle.
+			// Converted once, since only the layer alpha is scaled per particle.
 			var colorF = new ColorF(color);
-			ColorF temp0 = ColorF.White;
+			ColorF temp0 = colorF;
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
 			// Pins particle data across all batches.
 			fixed (byte* particlesDataPtr = particleLayer.ParticlesData)
@@ -50,7 +50,7 @@ namespace Evtero.Particles.Emotion
 						}
 						Evtero.Graphics.SpriteFrame sprite = colorArray[frameIndex];
 						ColorF particleColor = temp0;
-						// RGB stays white, and alpha is layer alpha times particle alpha, for
+						// RGB is the layer's, and alpha is layer alpha times particle alpha, for
 						// example 1.0 × 0.25 = 0.25.
 						particleColor.A = colorF.A * particle.ColorA;
 					  float invSXsizeX = particle.SizeX * sprite.InverseWidth;
