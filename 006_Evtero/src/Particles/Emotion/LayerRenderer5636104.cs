@@ -28,9 +28,9 @@ namespace Evtero.Particles.Emotion
             Texture2D texture = sframeSheet.Texture;
             int remainingParticles = particleLayer.ParticlesCount;
             // Converted once. sourcecolor is reused, so only A changes per particle and R, G and B
-            // keep ColorF.White's values.
+            // keep the layer colour's values.
             ColorF colorf = new ColorF(color);
-            ColorF sourcecolor = ColorF.White;
+            ColorF sourcecolor = colorf;
             // The layout must match the VertexPosition2DColorFTexture cast after AllocBuffer.
             IQuadRenderBuffer buffer = batchStateManager.UseQuadRenderBuffer(Evtero.Graphics.VertexLayout.LayoutPosition2DColorFTexture.IntType);
             // Pinning keeps pointer reads valid. With zero particles no batch is prepared.
