@@ -27,9 +27,9 @@ namespace Evtero.Particles.Emotion
 			int remainQuadCount = particleLayer.ParticlesCount;
 
 			var colorLayer = new ColorF ( color );
-			// Starts white and is reused for every particle. Only B and A are rewritten, so R and
-			// G stay at 1 and the layer's red and green never apply.
-			var renderColor = ColorF.White;
+			// Starts as the layer colour and is reused for every particle. Only B and A are
+			// rewritten, so R and G keep the layer's red and green.
+			var renderColor = colorLayer;
 
 			var quadRenderBuffer = batchStateManager.UseQuadRenderBuffer ( VertexLayout.LayoutPosition2DColorFTexture.IntType );
 
