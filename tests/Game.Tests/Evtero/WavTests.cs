@@ -66,5 +66,23 @@ namespace Game.Tests.Evtero
             stream.GetBuffer()[20] = 3;
             Assert.False(WavAudioDecoder.IsCompatible(stream));
         }
+
+        [Fact]
+        public void OddSizedChunkBeforeTheDataKeepsItsPadByte()
+        {
+            var plain = Wave(1, 8000, 8, new byte[800], false).ToArray();
+            var stream = new MemoryStream();
+            stream.Write(plain, 0, 36);
+            stream.Write(Encoding.ASCII.GetBytes("junk"));
+            stream.Write(new byte[] { 3, 0, 0, 0, 1, 2, 3, 0 });
+            stream.Write(plain, 36, plain.Length - 36);
+            stream.Position = 0;
+
+            using (var decoder = new WavAudioDecoder(stream))
+            {
+                Assert.Equal(800, decoder.PcmLength);
+                Assert.Equal(0.1, decoder.Duration, 6);
+            }
+        }
     }
 }
