@@ -29,6 +29,21 @@ namespace Game.Tests.Evtero
         }
 
         [Fact]
+        public void ScalingOnlyTheRootMovesItsChildren()
+        {
+            var parent = new TransformModel { Position = new Vector2D(100, 50) };
+            parent.CalculateWorldParams();
+            var child = new TransformModel { Position = new Vector2D(10, 0) };
+            child.CalculateWorldParams(parent);
+            Assert.Equal(new Vector2D(110, 50), child.WorldPosition);
+
+            parent.Scale = new Vector2D(2, 2);
+            parent.CalculateWorldParams();
+            child.CalculateWorldParams(parent);
+            Assert.Equal(new Vector2D(120, 50), child.WorldPosition);
+        }
+
+        [Fact]
         public void VectorAndRectangleRules()
         {
             Vector2D normal;
