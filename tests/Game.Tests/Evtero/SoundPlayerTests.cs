@@ -1,5 +1,7 @@
 using System.IO;
 using System.Threading;
+using Evtero.Audio;
+using Evtero.Audio.NullAudio;
 using Evtero.Audio.Wav;
 using Evtero.AudioPlayers;
 using Evtero.Content;
@@ -38,6 +40,20 @@ namespace Game.Tests.Evtero
                 Assert.Equal((PlayerState.Stopped, 1), (player.State, finished));
                 Assert.False(player.Play());
                 Assert.Equal(PlayerState.Stopped, player.State);
+            }
+        }
+
+        [Fact]
+        public void DisposedPooledVoiceIsNotHandedOutAgain()
+        {
+            using (var device = new NullAudioDevice())
+            using (var manager = new VoiceManager(device, 4))
+            {
+                SourceVoice voice = manager.AllocateSourceVoice(PcmFormat.Mono16Bit44100);
+                manager.FreeAudioVoice(voice);
+                voice.Dispose();
+
+                Assert.NotSame(voice, manager.AllocateSourceVoice(PcmFormat.Mono16Bit44100));
             }
         }
     }
