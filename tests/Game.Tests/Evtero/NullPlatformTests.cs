@@ -1,5 +1,6 @@
 using System;
 using System.IO;
+using System.Threading.Tasks;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
@@ -62,6 +63,16 @@ namespace Game.Tests.Evtero
                 Assert.Equal(100f, width);
                 Assert.False(activator.Started);
             }
+        }
+
+        [Fact]
+        public void BackgroundWorkerStartReturnsWhenTheStartCallbackThrows()
+        {
+            var gameThread = new GameThreadEnvironment();
+            var worker = new BackgroundWorker(gameThread, new SecondGfxThreadEnvironment(gameThread));
+            worker.ThreadStartedCallback = () => throw new InvalidOperationException("start failed");
+
+            Assert.True(Task.Run(() => worker.Start()).Wait(TimeSpan.FromSeconds(10)));
         }
     }
 }
