@@ -224,11 +224,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
             };
             // Any exception while the buttons are built disposes the popup and returns without
             // showing it.
-            var minBets = _bonusIconsBets.Values.ToList();
-            minBets.Sort();
             List<Bet> availableBets = this._betManager.GetAvailableBets().ToList();
             try
             {
+                var minBets = _bonusIconsBets.Values.ToList();
+                minBets.Sort();
                 // Walks the tiers from highest to lowest. Thresholds are total bets, so they are
                 // divided by MaxLines to compare with per-line values. Example: 5000 over 50 lines
                 // is 100.
