@@ -174,7 +174,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052.Bonus
 
             var result = await StartBonus();
 
-            if (StopToken.IsCancellationRequested)
+            if (StopToken.IsCancellationRequested || result == null)
             {
                 Complete(-1);
                 return;
@@ -270,7 +270,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052.Bonus
         
         /// <summary>
         /// Spins the wheel while the choice request is in flight, then stops it on the server's
-        /// userSelection. On error or cancellation it returns (0, 0) after calling Complete(-1).
+        /// userSelection. On error it returns null, on cancellation (0, 0), after calling Complete(-1).
         /// </summary>
         private async Task<Tuple<int, double>> StartBonus()
         {
@@ -286,7 +286,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052.Bonus
                 if (await HandleException(result))
                 {
                     Complete(-1);
-                    return new Tuple<int, double>(0, 0);
+                    return null;
                 }
 
                 await _bonusUi.StopRotating(result.userSelection);
