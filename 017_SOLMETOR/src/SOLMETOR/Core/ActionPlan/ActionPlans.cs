@@ -378,12 +378,10 @@ namespace SOLMETOR.Core.ActionPlan
 								}
 							}
 							// The first animated icon that is not a wild picks the line's win
-							// sound. The break also stops any further animation-time checks for
-							// this batch.
+							// sound. Icons after it still add to the animation time.
 							if (nonWildIcon == -1 && !wildIcons.Any(wildIcon => wildIcon == index.DrawableIndex))
 							{
 								nonWildIcon = index.DrawableIndex;
-								break;
 							}
 						}
 					}
@@ -532,7 +530,7 @@ namespace SOLMETOR.Core.ActionPlan
 					foreach (var index in stopedCombination)
 					{
 						int iconIndex = index.DrawableIndex;
-						if (wildIcons.Contains(iconIndex))
+						if (wildActivator != null && wildIcons.Contains(iconIndex))
 						{
 							int closureReel = index.Reel;
 							int wildPosition = index.Line;
@@ -544,7 +542,7 @@ namespace SOLMETOR.Core.ActionPlan
 					foreach (var index in nextCombination)
 					{
 						int iconIndex = index.DrawableIndex;
-						if (wildIcons.Contains(iconIndex))
+						if (wildActivator != null && wildIcons.Contains(iconIndex))
 						{
 							int closureReel = index.Reel;
 							int wildPosition = index.Line;
