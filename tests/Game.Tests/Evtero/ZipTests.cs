@@ -60,5 +60,23 @@ namespace Game.Tests.Evtero
             var broken = new MemoryStream(bytes, 0, bytes.Length - 22);
             Assert.Throws<InvalidDataException>(() => new EngineZip(broken).ContainsEntry("assets/config.json"));
         }
+
+        [Fact]
+        public void ADeflatedStreamReadInSmallPiecesGivesAllItsBytes()
+        {
+            var compressed = new MemoryStream();
+            using (var deflate = new DeflateStream(compressed, CompressionLevel.Optimal, true))
+                deflate.Write(new byte[5000], 0, 5000);
+            compressed.Position = 0;
+
+            using (var inflate = new global::Evtero.Zlib.InflateStream(compressed, global::Evtero.Zlib.WindowBits.Deflate))
+            {
+                var piece = new byte[64];
+                int total = 0, read;
+                while ((read = inflate.Read(piece, 0, piece.Length)) > 0)
+                    total += read;
+                Assert.Equal(5000, total);
+            }
+        }
     }
 }
