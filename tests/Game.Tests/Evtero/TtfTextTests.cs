@@ -98,5 +98,26 @@ namespace Game.Tests.Evtero
                 font.FreeGlyphBatch(batch);
             }
         }
+
+        [Fact]
+        public void ALineThatOutgrowsItsBufferWithASubGlyphLayerBuildsAllItsQuads()
+        {
+            using (var platform = new NullPlatform(new PlatformOptions(), Root, new DisplayMode(800, 600, ScreenOrientation.LandscapeSensor, 8)))
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var texture = game.GraphicsDevice.CreateTexture<global::Evtero.Graphics.Texture2D>(global::Evtero.Graphics.SurfaceFormat.Rgba8888, 64, 64, false, IntPtr.Zero);
+                var glyph = new Glyph(65, new Rectangle(0, 0, 8, 8), new Point(0, 0), new Size(8, 8), 1 / 64f, 1 / 64f);
+                var shadow = new SubGlyph(new Rectangle(8, 0, 8, 8), new Point(0, 0), 1 / 64f, 1 / 64f);
+                using (var map = new BitmapGlyphMap(texture, new Dictionary<int, int> { { 65, 0 } }, new[] { glyph }, new[,] { { shadow } }, null, 8, 8))
+                {
+                    var line = new GlyphLineProvider { GlyphMap = map, Text = "AAAAA" };
+                    var quads = new RenderGlyphLineProvider(line);
+                    Assert.Equal(5, quads.GetRenderGlyphLine().Count);
+
+                    line.Text = new string('A', 15);
+                    Assert.Equal(15, quads.GetRenderGlyphLine().Count);
+                }
+            }
+        }
     }
 }
