@@ -382,7 +382,7 @@ namespace SOLMETOR.LobbyScreen.Gifts
 							_popup.InvalidateSroll();
 						}, ex => ServerErrorRegistry.IsCouponSendLimitExceeded(ex.ErrorCode)))
 				.With(func => _executionStrategies.IgnoreException<ApiResponseException, bool>(func,
-					true,
+					false,
 					ex =>
 					{
 						ShowProcessApiErrorPopup(ViewContext, ex);
