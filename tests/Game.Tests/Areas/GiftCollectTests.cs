@@ -336,6 +336,28 @@ namespace Game.Tests.Areas
         }
 
         /// <summary>
+        /// A Facebook player's friend's gift listed and left until it expires: its collect is refused
+        /// by the server, the error popup tells so, and the gift is not taken as collected.
+        /// </summary>
+        private static async Task ExpiringScenario(global::GameServer.Server server, TelraniaSlotsGame game, List<string> popups, ILifetimeScope scope)
+        {
+            var sender = new Sender(server.Port);
+            await sender.Register();
+            await sender.SendCoins(Xamarin.Facebook.StandInUser.Id);
+            var controller = await OpenGiftPage(game, scope);
+            var collect = (Action<GiftListItemModel, GiftButtonRole, Action<GiftButtonRole>>)Field(Field(controller, "_popup"), "CollectGift");
+            var collected = new List<GiftButtonRole>();
+            Func<GiftListItemModel> listed = () => ((GiftListItemModel[])Field(controller, "_giftsModel"))?.SingleOrDefault(g => g.SenderId == sender.Id);
+            await Until(() => listed() != null);
+
+            server.GiftClock = () => DateTimeOffset.UtcNow.AddDays(8);
+            collect(listed(), GiftButtonRole.Collect, collected.Add);
+            await Until(() => popups.Contains("GenericError"));
+            await Task.Delay(200);
+            Assert.Empty(collected);
+        }
+
+        /// <summary>
         /// A guest with a Facebook token that lacks the friends permission: the list's load takes
         /// the no-permission way, the system gifts alone on the popup's no-friends page, and the
         /// page stays; connecting Facebook from it starts the social login over the open page.
@@ -422,6 +444,16 @@ namespace Game.Tests.Areas
             using (var server = new global::GameServer.Server())
             {
                 Run(server.Start(0), LoginMode.Standalone, new[] { "public_profile" }, new List<string>(), (game, names, scope) => FacebookScenario(game, scope));
+            }
+        }
+
+        [Fact]
+        public void AGiftThatExpiresBeforeItsCollectIsNotTakenAsCollected()
+        {
+            using (var server = new global::GameServer.Server())
+            {
+                var popups = new List<string>();
+                Run(server.Start(0), LoginMode.Facebook, new[] { "public_profile", "user_friends" }, popups, (game, names, scope) => ExpiringScenario(server, game, popups, scope));
             }
         }
 
