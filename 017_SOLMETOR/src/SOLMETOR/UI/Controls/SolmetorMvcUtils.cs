@@ -62,11 +62,11 @@ namespace SOLMETOR.UI.Controls
 
         protected override void UpdateScrollBarParams(Size scrollSliderSize, Size contentSize, Size viewPortSize)
         {
-            // Always hidden; the progress bar shows the position instead.
-            base.Visible = false;
-
             // Scrollable extent is content minus viewport; e.g. 800 minus 500 gives 300.
             var csz = new Size(contentSize.Width - viewPortSize.Width, contentSize.Height - viewPortSize.Height);
+
+            // Visible only when content scrolls; the progress bar mirrors this and shows the position.
+            base.Visible = Direction == Direction.Horizontal ? csz.Width > 0 : csz.Height > 0;
 
             _contentSize = csz;
         }
