@@ -122,7 +122,7 @@ namespace UI.Common
 			_cancel = new CancellationTokenSource();
 			try
 			{
-				_task = Task.Run(clp, _cancel.Token);
+				_task = clp();
 				await _task;
 			}
 			catch (Exception)
