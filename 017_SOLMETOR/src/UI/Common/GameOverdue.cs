@@ -70,12 +70,12 @@ namespace UI.Common
 				_textLeft.TransformModel.Position = new Vector2D(_leftPosition.X - deltaPos, _leftPosition.Y);
 				_textCenter.TransformModel.Position = new Vector2D(_centerPosition.X - deltaPos, _centerPosition.Y);
 
-				// The gap between the right text's original position and the end of the left and
-				// centre parts, measured from the baseline widths.
-				float rightDistance = _rightPosition.X - _leftWidth - _centerWidth - _leftPosition.X;
+				// The gap between the right text's original position and the end of the centre
+				// part, measured from the baseline width.
+				float rightDistance = _rightPosition.X - _centerWidth - _centerPosition.X;
 				// The right text follows the moved centre block's current width, so it stays after
 				// the centre text however long that grows.
-				_textRight.TransformModel.Position = new Vector2D(_textCenter.TransformModel.Position.X + centerTextWidth + 0.5f * _textRight.TransformModel.Scale.X * rightDistance, _rightPosition.Y);
+				_textRight.TransformModel.Position = new Vector2D(_textCenter.TransformModel.Position.X + centerTextWidth + rightDistance, _rightPosition.Y);
 			}
 		}
 
