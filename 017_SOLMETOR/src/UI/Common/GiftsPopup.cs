@@ -278,9 +278,10 @@ namespace UI.Common
 
                 if (!showCollectTab)
                 {
-                    // Passing null for the lucy gift keeps the collected one from being shown
-                    // again.
-                    await ShowNoPermissionGift(_gifts, null);
+                    // The collected lucy gift leaves the count, and the no-permission page is
+                    // picked for the items still left to collect.
+                    _giftsToCollectCount--;
+                    _collectTabModeSwitcher = _giftsToCollectCount > 1 ? _view.Pages_MergedNoImage : _giftsToCollectCount > 0 ? (Action)_view.Pages_NoFriendsNextBg : _view.Pages_NoFriends;
                 }
             }
         }
