@@ -172,9 +172,8 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040.Bonus
             // history for a restored round.
             _startResponse = await _api.Start(GameId, IsRestored, BonusChoosenRoom, ViewContext, StopToken);
 
-            // Completes with -1 only when the start call failed and the round was also cancelled;
-            // a failure without cancellation carries on.
-            if (await HandleException(_startResponse) && StopToken.IsCancellationRequested)
+            // Completes with -1 when the start call failed or the round was cancelled.
+            if (await HandleException(_startResponse) || StopToken.IsCancellationRequested)
             {
                 Complete(-1);
                 return;
