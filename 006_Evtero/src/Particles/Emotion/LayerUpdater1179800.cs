@@ -21,18 +21,18 @@ namespace Evtero.Particles.Emotion
 		{
 			// frameTime is in milliseconds; all particle fields are advanced in seconds, so 16 ms
 			// becomes 0.016.
-			float num = frameTime * 0.001f;
-			fixed (byte* ptr = layer.ParticlesData)
+			float timeInSecond = frameTime * 0.001f;
+			fixed (byte* particles = layer.ParticlesData)
 			{
-				Particle1179656* ptr2 = (Particle1179656*)ptr;
+				Particle1179656* p = (Particle1179656*)particles;
 				for (int i = 0; i < layer.ParticlesCount; i++)
 				{
-					if (!this.StepParticle(layer.Emitter, &ptr2[i], num))
+					if (!this.StepParticle(layer.Emitter, &p[i], timeInSecond))
 					{
 						// Swap-remove: the last live particle is copied into slot i, so order is
 						// not kept but removal costs O(1).
 						layer.ParticlesCount--;
-						ptr2[i] = ptr2[layer.ParticlesCount];
+						p[i] = p[layer.ParticlesCount];
 						// Step back so the particle just moved into slot i is aged this frame as
 						// well.
 						i--;
@@ -40,48 +40,47 @@ namespace Evtero.Particles.Emotion
 				}
 				Emitter emitter = layer.Emitter;
 				EmitterContext[] emitterContexts = layer.EmitterContexts;
-				uint num2 = (uint)emitter.ParticleLimit;
+				uint maxParticles = (uint)emitter.ParticleLimit;
 				// Never emit past the buffer, even if the emitter asks for more particles than the
 				// layer holds.
-				if (num2 > layer.Capacity)
+				if (maxParticles > layer.Capacity)
 				{
-					num2 = layer.Capacity;
+					maxParticles = layer.Capacity;
 				}
 				float emissionRate = emitter.EmissionRate;
 				if (emissionRate > 0f)
 				{
 					for (int i = 0; i < layer.EmittersCount; i++)
 					{
-						float num3;
-						float num4 = num3 = emitterContexts[i].ElapsedTime + num;
-						emitterContexts[i].ElapsedTime = num3;
+						float elapsedTime = emitterContexts[i].ElapsedTime + timeInSecond;
+						emitterContexts[i].ElapsedTime = elapsedTime;
 						// A Duration of -1 means the emitter runs forever; otherwise emission
 						// stops once its elapsed time passes Duration.
-						if (emitter.Duration == -1f || num4 <= emitter.Duration)
+						if (emitter.Duration == -1f || elapsedTime <= emitter.Duration)
 						{
 							// EmitCount carries leftover time between frames; EmissionRate is the
 							// seconds between spawns, so 0.05 with 0.12 s gives two spawns and
 							// 0.02 s carried over.
-							float num5 = emitterContexts[i].EmitCount + num;
-							while (num5 >= emissionRate && (long)(ulong)num2 > layer.ParticlesCount)
+							float emitCounter = emitterContexts[i].EmitCount + timeInSecond;
+							while (emitCounter >= emissionRate && maxParticles > layer.ParticlesCount)
 							{
-								num5 -= emissionRate;
-								this.InitParticle(random, layer, ref emitterContexts[i].Position, ref origin, ref transform, &ptr2[layer.ParticlesCount]);
+								emitCounter -= emissionRate;
+								this.InitParticle(random, layer, ref emitterContexts[i].Position, ref origin, ref transform, &p[layer.ParticlesCount]);
 								// The new particle is aged by the leftover time so spawns within
 								// one frame are spread out; one that dies at once leaves its slot
 								// free for reuse.
-								if (this.StepParticle(emitter, &ptr2[layer.ParticlesCount], num5))
+								if (this.StepParticle(emitter, &p[layer.ParticlesCount], emitCounter))
 								{
 									layer.ParticlesCount++;
 								}
 							}
 							// Reached when the particle limit stopped the loop; the backlog is
 							// trimmed so a burst does not come later.
-							if (num5 >= emissionRate)
+							if (emitCounter >= emissionRate)
 							{
-								num5 %= emissionRate;
+								emitCounter %= emissionRate;
 							}
-							emitterContexts[i].EmitCount = num5;
+							emitterContexts[i].EmitCount = emitCounter;
 						}
 					}
 				}
@@ -92,17 +91,16 @@ namespace Evtero.Particles.Emotion
 		/// </summary>
 		protected unsafe bool StepParticle(Emitter description, Particle1179656* particle, float timeInSeconds)
 		{
-			Particle1179656* ptr = particle;
-			ptr->LifeTime -= timeInSeconds;
-			if (ptr->LifeTime >= 0f)
+			particle->LifeTime -= timeInSeconds;
+			if (particle->LifeTime >= 0f)
 			{
-				Vector2D zero = Vector2D.Zero;
-				zero.X += description.Gravity.X;
-				zero.Y += description.Gravity.Y;
+				Vector2D acceleration = Vector2D.Zero;
+				acceleration.X += description.Gravity.X;
+				acceleration.Y += description.Gravity.Y;
 				// Explicit Euler: velocity takes the acceleration first, then position moves with
 				// the new velocity.
-				particle->Direction.X += zero.X * timeInSeconds;
-				particle->Direction.Y += zero.Y * timeInSeconds;
+				particle->Direction.X += acceleration.X * timeInSeconds;
+				particle->Direction.Y += acceleration.Y * timeInSeconds;
 				particle->Position.X += particle->Direction.X * timeInSeconds;
 				particle->Position.Y += particle->Direction.Y * timeInSeconds;
 				particle->ColorA += particle->DeltaColorA * timeInSeconds;
@@ -120,38 +118,38 @@ namespace Evtero.Particles.Emotion
 			particle->EmitPosition.X = position.X;
 			particle->EmitPosition.Y = position.Y;
 			Emitter emitter = layer.Emitter;
-			float num = (float)random.NextDouble();
-			float num2 = emitter.PositionVariance.X * (num * 2f - 1f);
+			float random1 = (float)random.NextDouble();
+			float offsetX = emitter.PositionVariance.X * (random1 * 2f - 1f);
 			// Position is taken relative to origin and then put through the 2x2 transform, with no
 			// translation.
-			float num3 = num2 + emitter.EmitterPosition.X - origin.X;
-			float num4 = (float)random.NextDouble();
-			float num5 = emitter.PositionVariance.Y * (num4 * 2f - 1f);
-			float num6 = num5 + emitter.EmitterPosition.Y - origin.Y;
-			particle->Position.X = transform.A * num3 + transform.B * num6;
-			particle->Position.Y = transform.C * num3 + transform.D * num6;
-			num6 = (1f - (float)random.NextDouble() * 2f);
-			float num7 = MathHelper.ToRadians(emitter.Angle + emitter.AngleVariance * num6);
-			float num8 = MathHelper.Cos(num7);
-			float num9 = MathHelper.Sin(num7);
+			float newPositionX = offsetX + emitter.EmitterPosition.X - origin.X;
+			float random2 = (float)random.NextDouble();
+			float offsetY = emitter.PositionVariance.Y * (random2 * 2f - 1f);
+			float newPositionY = offsetY + emitter.EmitterPosition.Y - origin.Y;
+			particle->Position.X = transform.A * newPositionX + transform.B * newPositionY;
+			particle->Position.Y = transform.C * newPositionX + transform.D * newPositionY;
+			random2 = (1f - (float)random.NextDouble() * 2f);
+			float angle = MathHelper.ToRadians(emitter.Angle + emitter.AngleVariance * random2);
+			float cos = MathHelper.Cos(angle);
+			float sin = MathHelper.Sin(angle);
 			// The unit direction is rotated by the same transform; this variant gives it no speed
 			// factor, so speed is 1.
-			particle->Direction.X = transform.A * num8 + transform.B * num9;
-			particle->Direction.Y = transform.C * num8 + transform.D * num9;
+			particle->Direction.X = transform.A * cos + transform.B * sin;
+			particle->Direction.Y = transform.C * cos + transform.D * sin;
 			particle->LifeTime = emitter.LifeTime + emitter.LifeTimeVariance * (float)random.NextDouble();
 			// Inverse lifetime turns the start-to-end difference into a per-second rate; a zero
 			// lifetime gives an infinite rate.
-			float num10 = 1f / particle->LifeTime;
+			float oneOverLifeTime = 1f / particle->LifeTime;
 			ColorF startColor = emitter.StartColor;
 			ColorF endColor = emitter.EndColor;
-			num6 = (1f - (float)random.NextDouble() * 2f);
-			particle->ColorA = startColor.A + emitter.StartColorVariance.A * num6;
-			num6 = (1f - (float)random.NextDouble() * 2f);
-			particle->DeltaColorA = (endColor.A + emitter.EndColorVariance.A * num6 - particle->ColorA) * num10;
-			num6 = (1f - (float)random.NextDouble() * 2f);
-			particle->SizeX = emitter.StartSize.X + emitter.StartSizeVariance.X * num6;
-			num6 = (1f - (float)random.NextDouble() * 2f);
-			particle->DeltaSizeX = (emitter.EndSize.X + emitter.EndSizeVariance.X * num6 - particle->SizeX) * num10;
+			random2 = (1f - (float)random.NextDouble() * 2f);
+			particle->ColorA = startColor.A + emitter.StartColorVariance.A * random2;
+			random2 = (1f - (float)random.NextDouble() * 2f);
+			particle->DeltaColorA = (endColor.A + emitter.EndColorVariance.A * random2 - particle->ColorA) * oneOverLifeTime;
+			random2 = (1f - (float)random.NextDouble() * 2f);
+			particle->SizeX = emitter.StartSize.X + emitter.StartSizeVariance.X * random2;
+			random2 = (1f - (float)random.NextDouble() * 2f);
+			particle->DeltaSizeX = (emitter.EndSize.X + emitter.EndSizeVariance.X * random2 - particle->SizeX) * oneOverLifeTime;
 		}
 	}
 }
