@@ -44,10 +44,10 @@ namespace Evtero.Utils {
 
         public ulong RegisterType(System.Type type)
         {
-            ulong num;
+            ulong bit;
             lock (this._dictionary)
             {
-                if (!this._dictionary.TryGetValue(type, out num))
+                if (!this._dictionary.TryGetValue(type, out bit))
                 {
                     // The shift count of a ulong is taken mod 64, so a 65th type would get bit 0
                     // again and share it with the first; registration stops at 64 types.
@@ -55,12 +55,12 @@ namespace Evtero.Utils {
                     {
                         throw new System.InvalidOperationException("no free bit type left");
                     }
-                    num = 1uL << this._currentBit;
-                    this._dictionary.Add(type, num);
+                    bit = 1uL << this._currentBit;
+                    this._dictionary.Add(type, bit);
                     this._currentBit++;
                 }
             }
-            return num;
+            return bit;
         }
     }
 }

@@ -44,18 +44,18 @@ namespace Evtero.Utils {
 
         public int RegisterType(System.Type type)
         {
-            int num;
+            int id;
             lock (this._dictionary)
             {
                 // Registering again returns the existing id, so calls are idempotent.
-                if (!this._dictionary.TryGetValue(type, out num))
+                if (!this._dictionary.TryGetValue(type, out id))
                 {
-                    num = this._lastFreeId;
-                    this._dictionary.Add(type, num);
+                    id = this._lastFreeId;
+                    this._dictionary.Add(type, id);
                     this._lastFreeId++;
                 }
             }
-            return num;
+            return id;
         }
     }
 }
