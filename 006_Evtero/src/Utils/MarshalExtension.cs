@@ -8,21 +8,21 @@ namespace Evtero.Utils {
         {
             // Word access through int pointers assumes the platform tolerates the alignment of
             // both pointers.
-            int* s = (int*)source;
-            int* s2 = (int*)destination;
-            int num = length & 3;
+            int* sourceWords = (int*)source;
+            int* destinationWords = (int*)destination;
+            int tailLength = length & 3;
             length >>= 2;
             // Copies forward, so overlapping ranges with destination after source are overwritten
             // before they are read.
             while (length-- > 0)
             {
-                *(s2++) = *(s++);
+                *(destinationWords++) = *(sourceWords++);
             }
-            byte* s3 = (byte*)s;
-            byte* s4 = (byte*)s2;
-            while (num-- > 0)
+            byte* sourceBytes = (byte*)sourceWords;
+            byte* destinationBytes = (byte*)destinationWords;
+            while (tailLength-- > 0)
             {
-                *(s4++) = *(s3++);
+                *(destinationBytes++) = *(sourceBytes++);
             }
         }
 
@@ -37,17 +37,17 @@ namespace Evtero.Utils {
         /// </summary>
         public static unsafe void MemZero(void* pointer, int length)
         {
-            int* p = (int*)pointer;
-            int num = length & 3;
+            int* words = (int*)pointer;
+            int tailLength = length & 3;
             length >>= 2;
             while (length-- > 0)
             {
-                *(p++) = 0;
+                *(words++) = 0;
             }
-            byte* p2 = (byte*)p;
-            while (num-- > 0)
+            byte* bytes = (byte*)words;
+            while (tailLength-- > 0)
             {
-                *(p2++) = 0;
+                *(bytes++) = 0;
             }
         }
 
