@@ -70,18 +70,18 @@ namespace Evtero.Scene.V3
 				// The step is Sensitivity times elapsed seconds. For example, 1 at 60 frames per
 				// second gives about 0.017 per update, so the point follows slowly. Slot 0 is both
 				// the curve start and the result.
-				Vector2D.CubicBezieInterpolation(ref _currentValues[0], ref _currentValues[1], ref _currentValues[2], ref _currentValues[3], (float)((double)Sensitivity * time.ElapsedTime.TotalSeconds), out _currentValues[0]);
+				Vector2D.CubicBezieInterpolation(ref _currentValues[0], ref _currentValues[1], ref _currentValues[2], ref _currentValues[3], (float)(Sensitivity * time.ElapsedTime.TotalSeconds), out _currentValues[0]);
 				_currentValues[1] = _currentValues[2];
 				_currentValues[2] = _currentValues[3];
-				float num = MathHelper.Sin(_currentValues[0].X);
-				float num2 = MathHelper.Sin(_currentValues[0].Y);
+				float offsetX = MathHelper.Sin(_currentValues[0].X);
+				float offsetY = MathHelper.Sin(_currentValues[0].Y);
 				// The sine of the tilt is scaled by MinOffset for negative values and MaxOffset
 				// for positive ones. For example, sin = -0.5 with MinOffset.X = 20 gives -10. Only
 				// the multiplier changes with the sign, so MinOffset should be positive for the
 				// offset to stay negative.
-				num *= ((num < 0f) ? MinOffset.X : MaxOffset.X);
-				num2 *= ((num2 < 0f) ? MinOffset.Y : MaxOffset.Y);
-				TransformModel.Position = new Vector2D(Center.X + num, Center.Y + num2);
+				offsetX *= ((offsetX < 0f) ? MinOffset.X : MaxOffset.X);
+				offsetY *= ((offsetY < 0f) ? MinOffset.Y : MaxOffset.Y);
+				TransformModel.Position = new Vector2D(Center.X + offsetX, Center.Y + offsetY);
 			}
 			// The base update runs after the position is set, so children see this frame's offset.
 			base.Update(time, transformModel, customModels);
