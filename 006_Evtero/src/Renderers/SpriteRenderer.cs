@@ -129,8 +129,8 @@ namespace Evtero.Renderers
 							origin.Y -= Size.Height - (int) (frame.Height*ys2);
 							break;
 					}
-					origin.X = (float)origin.X / xs2;
-					origin.Y = (float)origin.Y / ys2;
+					origin.X = origin.X / xs2;
+					origin.Y = origin.Y / ys2;
 					Matrix2D.Scale(ref transform, xs2, ys2);
 					break;
 			}

@@ -164,8 +164,8 @@ namespace Evtero.Renderers
 					}
 					// Divides the origin by each axis scale to undo the scaling the transform
 					// applies.
-					origin.X = (float)origin.X / xs2;
-					origin.Y = (float)origin.Y / ys2;
+					origin.X = origin.X / xs2;
+					origin.Y = origin.Y / ys2;
 					Matrix2D.Scale(ref transform, xs2, ys2);
 					break;
 			}
