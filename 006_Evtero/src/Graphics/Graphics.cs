@@ -861,8 +861,8 @@ namespace Evtero.Graphics
 
         public static SpriteFrameSheet Create(Texture2D texture)
         {
-            SpriteFrame[] array = new SpriteFrame[] { SpriteFrame.Create(texture.Width, texture.Height) };
-            return new SpriteFrameSheet(texture, array);
+            SpriteFrame[] frameArray = new SpriteFrame[] { SpriteFrame.Create(texture.Width, texture.Height) };
+            return new SpriteFrameSheet(texture, frameArray);
         }
 
         public SpriteFrameSheet(Texture2D texture, SpriteFrame[] frameArray)
