@@ -134,7 +134,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).LifeTime = emitDesc.LifeTime + emitDesc.LifeTimeVariance * (float)random.NextDouble ();
 			// Deltas are per second, so start plus delta times life lands on the end value.
 			// Lifetime 2 s, size 10 to 30 gives 10 per second.
-			float remind = 1F / (*particle).LifeTime;
+			float oneOverLifeTime = 1F / (*particle).LifeTime;
 
 			//
 			// Size X
@@ -143,7 +143,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).SizeX = emitDesc.StartSize.X + emitDesc.StartSizeVariance.X * random_2;
 
 			float random_3 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaSizeX = (emitDesc.EndSize.X + emitDesc.EndSizeVariance.X * random_3 - (*particle).SizeX) * remind;
+			(*particle).DeltaSizeX = (emitDesc.EndSize.X + emitDesc.EndSizeVariance.X * random_3 - (*particle).SizeX) * oneOverLifeTime;
 
 			//Sprite Frame
 			float random_7 = 1F - (float)random.NextDouble () * 2F;
@@ -322,7 +322,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).TangentialAccel = emitDesc.TangentialAccel + emitDesc.TangentialAccelVariance * random_6;
 
 			(*particle).LifeTime = emitDesc.LifeTime + emitDesc.LifeTimeVariance * (float)random.NextDouble ();
-			float remind = 1F / (*particle).LifeTime;
+			float oneOverLifeTime = 1F / (*particle).LifeTime;
 
 			ColorF startColor = emitDesc.StartColor;
 			ColorF endColor = emitDesc.EndColor;
@@ -334,7 +334,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).ColorR = startColor.R + emitDesc.StartColorVariance.R * random_9;
 
 			float random_10 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaColorR = (endColor.R + emitDesc.EndColorVariance.R * random_10 - (*particle).ColorR) * remind;
+			(*particle).DeltaColorR = (endColor.R + emitDesc.EndColorVariance.R * random_10 - (*particle).ColorR) * oneOverLifeTime;
 
 			//
 			// Color G
@@ -343,7 +343,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).ColorG = startColor.G + emitDesc.StartColorVariance.G * random_11;
 
 			float random_12 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaColorG = (endColor.G + emitDesc.EndColorVariance.G * random_12 - (*particle).ColorG) * remind;
+			(*particle).DeltaColorG = (endColor.G + emitDesc.EndColorVariance.G * random_12 - (*particle).ColorG) * oneOverLifeTime;
 
 			//
 			// Color B
@@ -352,7 +352,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).ColorB = startColor.B + emitDesc.StartColorVariance.B * random_13;
 
 			float random_14 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaColorB = (endColor.B + emitDesc.EndColorVariance.B * random_14 - (*particle).ColorB) * remind;
+			(*particle).DeltaColorB = (endColor.B + emitDesc.EndColorVariance.B * random_14 - (*particle).ColorB) * oneOverLifeTime;
 
 			//
 			// Color A
@@ -361,7 +361,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).ColorA = startColor.A + emitDesc.StartColorVariance.A * random_15;
 
 			float random_16 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaColorA = (endColor.A + emitDesc.EndColorVariance.A * random_16 - (*particle).ColorA) * remind;
+			(*particle).DeltaColorA = (endColor.A + emitDesc.EndColorVariance.A * random_16 - (*particle).ColorA) * oneOverLifeTime;
 
 			//
 			// Size X
@@ -370,7 +370,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).SizeX = emitDesc.StartSize.X + emitDesc.StartSizeVariance.X * random_17;
 
 			float random_18 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaSizeX = (emitDesc.EndSize.X + emitDesc.EndSizeVariance.X * random_18 - (*particle).SizeX) * remind;
+			(*particle).DeltaSizeX = (emitDesc.EndSize.X + emitDesc.EndSizeVariance.X * random_18 - (*particle).SizeX) * oneOverLifeTime;
 
 			//
 			// Size Y
@@ -379,7 +379,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).SizeY = emitDesc.StartSize.Y + emitDesc.StartSizeVariance.Y * random_19;
 
 			float random_20 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaSizeY = (emitDesc.EndSize.Y + emitDesc.EndSizeVariance.Y * random_20 - (*particle).SizeY) * remind;
+			(*particle).DeltaSizeY = (emitDesc.EndSize.Y + emitDesc.EndSizeVariance.Y * random_20 - (*particle).SizeY) * oneOverLifeTime;
 
 			//
 			// Rotate
@@ -388,7 +388,7 @@ namespace Evtero.Particles.Emotion
 			(*particle).Rotate = emitDesc.StartRotate + emitDesc.StartRotateVariance * random_21;
 
 			float random_22 = 1F - (float)random.NextDouble () * 2F;
-			(*particle).DeltaRotate = (emitDesc.EndRotate + emitDesc.EndRotateVariance * random_22 - (*particle).Rotate) * remind;
+			(*particle).DeltaRotate = (emitDesc.EndRotate + emitDesc.EndRotateVariance * random_22 - (*particle).Rotate) * oneOverLifeTime;
 
 			//
 			// Sprite Frame
