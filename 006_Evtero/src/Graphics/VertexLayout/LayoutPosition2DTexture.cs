@@ -9,12 +9,12 @@ namespace Evtero.Graphics.VertexLayout
     {
         public static LayoutDescription CreateDescription(int intType)
         {
-            int sizeof2 = Marshal.SizeOf(typeof (Vector2D));
+            int sizeofPosition = Marshal.SizeOf(typeof (Vector2D));
             return new LayoutDescription(
                 intType,
-                new[] { sizeof2 * 2 },
+                new[] { sizeofPosition * 2 },
                 new VertexElement(0, VertexFormat.Vector2D, VertexUsage.Position),
-                new VertexElement(sizeof2, VertexFormat.Vector2D, VertexUsage.TextureCoordinate)
+                new VertexElement(sizeofPosition, VertexFormat.Vector2D, VertexUsage.TextureCoordinate)
                 );
         }
 
