@@ -340,12 +340,12 @@ namespace Facebook.XA
 
 			// At most the first 50 ids are sent, joined by commas, and any beyond that are dropped
 			// silently.
-			var params1 = new GameRequestContent.Builder().SetTitle(title).SetMessage(message).SetTo(string.Join(",", facebookIds.Take(50))).Build().JavaCast<GameRequestContent>();
+			var requestContent = new GameRequestContent.Builder().SetTitle(title).SetMessage(message).SetTo(string.Join(",", facebookIds.Take(50))).Build().JavaCast<GameRequestContent>();
 			var shareDialog = new GameRequestDialog(_activity);
 
 			var result = await OpenDialog(() => AsyncUtil.Asynchronize<FacebookCallback<GameRequestDialog.Result>, GameRequestDialog.Result>(new FacebookCallback<GameRequestDialog.Result>(), (FacebookCallback<GameRequestDialog.Result> clb) => {
 				shareDialog.RegisterCallback(_callbackManager, clb);
-				shareDialog.Show(params1);
+				shareDialog.Show(requestContent);
 			}));
 
 			// Returns the number of recipients the dialog reports, or 0 when it reports none.
