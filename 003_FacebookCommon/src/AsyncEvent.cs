@@ -53,7 +53,7 @@ namespace Facebook.Common
         {
             // Works on a snapshot of the current delegate, so handlers added or removed during
             // Fire do not affect this run.
-            IEnumerable<Func<Task>> invocationList = ((Delegate) _fired).GetInvocationList ().Cast<Func<Task>> ();
+            IEnumerable<Func<Task>> invocationList = _fired.GetInvocationList ().Cast<Func<Task>> ();
 
 	        foreach (Func<Task> task in invocationList)
 	        {

@@ -596,7 +596,7 @@ namespace Communicator.Listener
                 filter.Is(IncludeFilter.AllProperties) ?
                 (c =>
                     c.GetPropertyMap().PropertyList
-                    .ToDictionary(k => k, k => (object)CommunicatorHelper.ConvertFromEvteroType(c.GetPropertyMap().GetPropertyHolder(k).GetObject(c)))
+                    .ToDictionary(k => k, k => CommunicatorHelper.ConvertFromEvteroType(c.GetPropertyMap().GetPropertyHolder(k).GetObject(c)))
                 ) :
                 (c =>
                     FilterPropertiesByUiBasic(c)
@@ -691,7 +691,7 @@ namespace Communicator.Listener
                 {
                     // The first step indexes the game's children and later steps index SceneObject
                     // children. Out-of-range steps throw and are caught below, returning null.
-                    GameComponent body = _game.Children[(int)path.Steps[0]];
+                    GameComponent body = _game.Children[path.Steps[0]];
                     for (int i = 1; i < path.Steps.Length; i++)
                     {
                         // Visibility is checked on each ancestor before descending. The final
@@ -706,7 +706,7 @@ namespace Communicator.Listener
                                 
                         var control = body as SceneObject;
                         if (control != null)
-                            body = control.Children[(int)path.Steps[i]];
+                            body = control.Children[path.Steps[i]];
                         else
                         {
                             return null;

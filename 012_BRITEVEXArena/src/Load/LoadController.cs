@@ -346,7 +346,7 @@ namespace BRITEVEX.Arena.Load
             _progressCounter = new ProgressCounter();
             _progressCounter.ProgressReported += (value) =>
             {
-                _loadingScreen.SetProgress(true, (int) value);
+                _loadingScreen.SetProgress(true, value);
             };
 
             TasksGraphBuilder loadingTasksGraph = new TasksGraphBuilder();

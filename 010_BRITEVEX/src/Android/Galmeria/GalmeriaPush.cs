@@ -120,7 +120,7 @@ namespace BRITEVEX.Android.Galmeria
 			if (extras.ContainsKey("push_description"))
 			{
 				notification.Description = extras.GetString("push_description");
-				notification.Description = Galmeria.Utils.GalmeriaUtils.CheckForDynamicText((System.String)notification.Description);
+				notification.Description = Galmeria.Utils.GalmeriaUtils.CheckForDynamicText(notification.Description);
 			}
 
 			if (extras.ContainsKey("collapse_key") && extras.GetString("collapse_key").Equals("do_not_collapse", System.StringComparison.OrdinalIgnoreCase))
@@ -196,14 +196,14 @@ namespace BRITEVEX.Android.Galmeria
 			{
 				// On JellyBean and newer a custom notification is tried, with "_white" added on
 				// Lollipop and newer; if building fails the regular notification is sent instead.
-				if ((int)global::Android.OS.Build.VERSION.SdkInt >= (int)BuildVersionCodes.JellyBean)
+				if (global::Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.JellyBean)
 				{
 					Galmeria.Utils.GalmeriaUtils.Debug("Android Version JELLY_BEAN or Above , but below Lollipop");
 					try
 					{
 						notificationIntent.PutExtra("apx_rp", CreateJsonMessage(Galmeria.GalmeriaManager.AppName, notification.Description));
 
-						var typeface = (int)global::Android.OS.Build.VERSION.SdkInt >= (int)BuildVersionCodes.Lollipop ? "_white" : string.Empty;
+						var typeface = global::Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.Lollipop ? "_white" : string.Empty;
 						NotificationBuilder.SendCustomNotification(notification.MessageId, notification.Title, notification.Description, notification.Alert, notification.Sound, notificationIntent, typeface);
 					}
 					catch (System.Exception ex)

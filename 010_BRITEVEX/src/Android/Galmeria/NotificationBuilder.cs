@@ -148,7 +148,7 @@ namespace BRITEVEX.Android.Galmeria
 					notificationmanager.Notify ((int)id, ntf);
 				} else if (Notificationqueue.NotificationQueue.Size () == 1) {
 					
-					if (((Number)(Long)Notificationqueue.NotificationQueue.Peek ()).LongValue () < id) 
+					if (((Long)Notificationqueue.NotificationQueue.Peek ()).LongValue () < id) 
                     {
 						Notificationqueue.RemoveBottomOfQueue (notificationmanager);
 						Notificationqueue.AddNotificationToQueue (Java.Lang.Long.ValueOf (id));
