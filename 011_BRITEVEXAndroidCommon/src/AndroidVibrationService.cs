@@ -34,7 +34,7 @@ namespace BRITEVEX.Android.Common
             {
                 // Below API level 11 HasVibrator is not checked, and the device is assumed to have
                 // a vibrator.
-                if ((int)Build.VERSION.SdkInt < 11 ||
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Honeycomb ||
                     _vibrator.HasVibrator)
                 {
                     // Sub-millisecond parts of the duration are truncated by the cast.
@@ -47,7 +47,7 @@ namespace BRITEVEX.Android.Common
         {
             _threadEnvironment.Marshal(() =>
             {
-                if ((int)Build.VERSION.SdkInt < 11 ||
+                if (Build.VERSION.SdkInt < BuildVersionCodes.Honeycomb ||
                     _vibrator.HasVibrator)
                 {
                     _vibrator.Cancel();

@@ -129,7 +129,7 @@ namespace BRITEVEX.Android.Common
         {
             // Below API 14 there are no application lifecycle callbacks, so each activity resume
             // and pause stands in for app foreground and background.
-            if ((int) Build.VERSION.SdkInt < 14)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.IceCreamSandwich)
             {
                 OnApplicationResumed();
             }
@@ -143,7 +143,7 @@ namespace BRITEVEX.Android.Common
 
         protected override void OnPause()
         {
-            if ((int)Build.VERSION.SdkInt < 14)
+            if (Build.VERSION.SdkInt < BuildVersionCodes.IceCreamSandwich)
             {
                 OnApplicationPaused();
             }

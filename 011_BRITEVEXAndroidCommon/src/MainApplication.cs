@@ -51,7 +51,7 @@ namespace BRITEVEX.Android.Common
 
             // Lifecycle callbacks need API 14; older versions get pause and resume from each
             // activity.
-            if ((int)Build.VERSION.SdkInt >= 14)
+            if (Build.VERSION.SdkInt >= BuildVersionCodes.IceCreamSandwich)
             {
                 RegisterActivityLifecycleCallbacks(new ActivityLifecycleCallbacks(this));
             }
