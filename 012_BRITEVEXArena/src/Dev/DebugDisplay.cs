@@ -116,7 +116,7 @@ namespace BRITEVEX.Arena.Dev
                         var isLocalDynConf = _appSettings.IsLocalDynamicConfig.Value;
                         // Appends " LOCAL" only when the flag has a value and that value is true;
                         // null counts as false.
-                        if (isLocalDynConf.GetValueOrDefault() == true && isLocalDynConf.HasValue)
+                        if (isLocalDynConf == true)
                         {
                             suffix += " LOCAL";
                         }
