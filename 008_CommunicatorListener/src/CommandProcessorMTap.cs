@@ -836,13 +836,13 @@ namespace Communicator.Listener
 
         private static Vector2D ConvertLocalToWorld(SceneObject control, Vector2D localPos)
         {
-            Vector2D vector2D2 = Vector2D.Subtract(localPos, control.TransformModel.Origin);
+            Vector2D offset = Vector2D.Subtract(localPos, control.TransformModel.Origin);
             Matrix2D worldTransform = control.TransformModel.WorldTransform;
             // A singular world matrix is skipped, leaving the offset from origin untransformed
             // instead of collapsing it.
-            if ((double)worldTransform.Determinant() != 0.0)
-                Matrix2D.Multiply(ref worldTransform, ref vector2D2, out vector2D2);
-            return Vector2D.Add(vector2D2, control.TransformModel.WorldPosition);
+            if (worldTransform.Determinant() != 0.0)
+                Matrix2D.Multiply(ref worldTransform, ref offset, out offset);
+            return Vector2D.Add(offset, control.TransformModel.WorldPosition);
         }
 
         private static Rectangle GetLocalTouchableArea(SceneObject control)
