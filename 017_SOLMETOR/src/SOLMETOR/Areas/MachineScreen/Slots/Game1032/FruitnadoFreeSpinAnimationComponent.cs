@@ -267,8 +267,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 				{
 					// Current spin number, counted from 1. For example, with 10 total and 10 left
 					// this gives 1.
-					int num = sm.FreeSpin.CurrentResponse.TotalFreeSpins - sm.FreeSpin.CurrentResponse.FreeSpins.Count + 1;
-					string message = $"FREE SPIN: {num}";
+					int spinNumber = sm.FreeSpin.CurrentResponse.TotalFreeSpins - sm.FreeSpin.CurrentResponse.FreeSpins.Count + 1;
+					string message = $"FREE SPIN: {spinNumber}";
 					EventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(message));
 				}
 			}));
@@ -290,10 +290,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 				{
 					// The count of spins already played. It is shown only when positive, so it
 					// never shows 0.
-					int num = response.TotalFreeSpins - response.FreeSpins.Count;
-					if (response.TotalFreeSpins > 0 && num > 0)
+					int spinsPlayed = response.TotalFreeSpins - response.FreeSpins.Count;
+					if (response.TotalFreeSpins > 0 && spinsPlayed > 0)
 					{
-						string message = $"FREE SPIN: {num}";
+						string message = $"FREE SPIN: {spinsPlayed}";
 						EventAggregator.ShowInfoPanel.OnNext(new InfoPanelMessage(message));
 					}
 				}), new DelayAction(GameEnvironment.GameConfig.FreeSpinConfig.NoWinDelay));
@@ -381,9 +381,9 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 			if (_thirdReelAnticipationIndex >= _thirdReelAnticipationTypes.Count)
 			{
 				_thirdReelAnticipationIndex = 0;
-				int num = _thirdReelAnticipationTypes[_thirdReelAnticipationTypes.Count - 1];
+				int previousLastType = _thirdReelAnticipationTypes[_thirdReelAnticipationTypes.Count - 1];
 				_thirdReelAnticipationTypes.Shuffle();
-				while (num == _thirdReelAnticipationTypes[0])
+				while (previousLastType == _thirdReelAnticipationTypes[0])
 				{
 					_thirdReelAnticipationTypes.Shuffle();
 				}
