@@ -102,7 +102,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 		{
 			_gameContentProvider = gameContentProvider;
 			_screenSettings = screenSettings;
-			_shakeChance = 70;
+			_shakeChance = DefaultShakeChance;
 		}
 
 		protected override void OnInitialize()
@@ -190,7 +190,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 			{
 				HideFreeSpinBack();
 				StopBackPulseAnimation();
-				_shakeChance = 70;
+				_shakeChance = DefaultShakeChance;
 				_engine.SetStartBrakingVelocityMultiplier(DefaultBrakingVelocityMultiplier);
 			}), plan);
 		}
@@ -400,7 +400,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 				if (new Random().Next(0, 100) <= _shakeChance)
 				{
 					_engine.AddShakingAfterReelsStop();
-					_shakeChance = 70;
+					_shakeChance = DefaultShakeChance;
 				}
 				else
 				{
