@@ -247,12 +247,12 @@ namespace SOLMETOR.Slots.Game1009
             SetMultiplyer(multiplyer);
         }
 
-        private void SetArrow(int ind, int num)
+        private void SetArrow(int ind, int filledInRound)
         {
             _ind = ind;
             if (_ind < Rounds)
             {
-                _arrow[_ind].StateMachine.SendEvent(new ParamEvent<string>("s" + num));
+                _arrow[_ind].StateMachine.SendEvent(new ParamEvent<string>("s" + filledInRound));
             }
 
             // Pins the previous round's arrow at its final state once play has moved past it.
@@ -271,12 +271,12 @@ namespace SOLMETOR.Slots.Game1009
             }
         }
 
-        private void SetProgress(int num)
+        private void SetProgress(int collectedIcons)
         {
-            _curProgress = num;
+            _curProgress = collectedIcons;
             // Fraction of CollectCount icons collected, for example 3 gives 0.75; it is not
             // clamped above 1.
-            var value = num / (float)CollectCount;
+            var value = collectedIcons / (float)CollectCount;
 
             for (var i = 0; i < Rounds; i++)
             {
