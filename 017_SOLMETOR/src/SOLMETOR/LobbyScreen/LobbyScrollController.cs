@@ -340,15 +340,15 @@ namespace SOLMETOR.LobbyScreen
 
 			for (int i = 0; i < count; i++)
 			{
-				var list5 = GenerateSlotMachines(_casinos[i]).ToList();
+				var roomIcons = GenerateSlotMachines(_casinos[i]).ToList();
 
 				_slotData[i] = new List<float>();
 
 				_casinoData[i] = left;
 
-				for (int j = 0; j < list5.Count; j++)
+				for (int j = 0; j < roomIcons.Count; j++)
 				{
-					var item = list5[j];
+					var item = roomIcons[j];
 
 					if (i == 0 && j == 0)
 					{
@@ -421,7 +421,7 @@ namespace SOLMETOR.LobbyScreen
 				// placing the next room's first machine.
 				_separatorOffset = separatorBtn.TouchableArea.Size.Width + 200;
 
-				_gameIconViews.AddRange(list5);
+				_gameIconViews.AddRange(roomIcons);
 			}
 
 			_casinoData[count] = left;
