@@ -60,7 +60,7 @@ namespace SOLMETOR.Core.ActionPlan
 				int playCounter = 0;
 				// Every reel stop replays the same stop sound from the start. Calling Stop first
 				// restarts it when stops overlap.
-				Action<int> playstop = obj =>
+				Action<int> playstop = reel =>
 				{
 					playCounter += 1;
 					var stopSound = sounds.GetStopReelSound(0);

@@ -51,13 +51,13 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1009 {
         /// Runs on each reel stop with the index of the reel that stopped, and reads that reel's
         /// column from the current spin response.
         /// </summary>
-        void PlayStopSound(int obj) {
+        void PlayStopSound(int reel) {
             // The "icon_2" stream is silenced on every reel stop, before the wild and bonus
             // checks.
             GameEnvironment.Sounds.FindById<StreamingSceneObject>("icon_2").StreamingPlayer.Volume = 0;
             // The wild sound plays at most once per spin: the first reel showing the first wild
             // icon sets the flag, and later reels skip it.
-            if (!_isPlayed && _sound != null && _currentResponse != null && Params.WildIcons.Count > 0 && _currentResponse.ViewReels[obj].IndexOf(Params.WildIcons[0]) != -1) {
+            if (!_isPlayed && _sound != null && _currentResponse != null && Params.WildIcons.Count > 0 && _currentResponse.ViewReels[reel].IndexOf(Params.WildIcons[0]) != -1) {
                 // Set before playing so a later reel in the same spin cannot start the sound
                 // again.
                 _isPlayed = true;
@@ -65,7 +65,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1009 {
             }
             // The bonus event has no once-per-spin flag, so it is sent for every stopped reel that
             // shows the first bonus icon.
-            if (_sound != null && _currentResponse != null && Params.BonusIcons.Count > 0 && _currentResponse.ViewReels[obj].IndexOf(Params.BonusIcons[0]) != -1) {
+            if (_sound != null && _currentResponse != null && Params.BonusIcons.Count > 0 && _currentResponse.ViewReels[reel].IndexOf(Params.BonusIcons[0]) != -1) {
                 _sound.StateMachine.SendEvent(new ParamEvent<string>("bonus"));
             }
         }
