@@ -540,16 +540,16 @@ namespace SOLMETOR
                     // Pending deeplinks can replace the chosen start: OpenMachine opens that game,
                     // and the scroll results force the lobby to show.
                     _waitingForLobbyResult = false;
-                    DeeplinkResult result1 = await ProcessDeeplinks(destination);
-                    if (result1.Type != DeeplinkResultType.NoResult)
+                    DeeplinkResult deeplinkResult = await ProcessDeeplinks(destination);
+                    if (deeplinkResult.Type != DeeplinkResultType.NoResult)
                     {
                         selectedRoomId = -1;
-                        if (result1.Type == DeeplinkResultType.OpenMachine)
+                        if (deeplinkResult.Type == DeeplinkResultType.OpenMachine)
                         {
-                            gameIdToStart = result1.Value;
+                            gameIdToStart = deeplinkResult.Value;
                         }
-                        else if (result1.Type == DeeplinkResultType.ScrollToCasino ||
-                                 result1.Type == DeeplinkResultType.ScrollToMachine)
+                        else if (deeplinkResult.Type == DeeplinkResultType.ScrollToCasino ||
+                                 deeplinkResult.Type == DeeplinkResultType.ScrollToMachine)
                         {
                             gameIdToStart = -1;
                         }

@@ -305,8 +305,8 @@ namespace UI.Common
 
                 while ((lastIndex = str.IndexOf(' ', lastIndex + 1)) > -1)
                 {
-                    string str2 = str.Substring(lastIndex + 1);
-                    tree.Insert(str2, item);
+                    string suffix = str.Substring(lastIndex + 1);
+                    tree.Insert(suffix, item);
                 }
             }
 

@@ -37,10 +37,10 @@ namespace SOLMETOR.Resources.Core
                     break;
                 }
 
-                var result1 = line.Substring(firstStart, index - firstStart + 1);
-                if (!result.Contains(result1))
+                var token = line.Substring(firstStart, index - firstStart + 1);
+                if (!result.Contains(token))
                 {
-                    result.Add(result1);
+                    result.Add(token);
                 }
             }
 

@@ -170,13 +170,13 @@ namespace SOLMETOR.Slots.Game1003
 
                 // A wild advances every row by one. When a wild fills the third star of several
                 // rows at once, GetMaxMode picks among them.
-                foreach (var item2 in tableItems)
+                foreach (var row in tableItems)
                 {
                     // The post-increment returns the star index to fill now and moves the count
                     // on. The three items per row only stay in range if picks stop once IsComplete
                     // is set.
-                    var freeIndex = counts[item2.Key]++;
-                    var val = item2.Value[freeIndex];
+                    var freeIndex = counts[row.Key]++;
+                    var val = row.Value[freeIndex];
                     val.StarSceneObject.StateMachine.SendEvent(new ParamEvent<string>("show_wild"));
                     val.SelectedItem = btn;
                     if (freeIndex == MaxCount - 1)
