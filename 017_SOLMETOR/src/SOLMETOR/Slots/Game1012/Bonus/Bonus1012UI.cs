@@ -232,8 +232,7 @@ namespace SOLMETOR.Slots.Game1012.Bonus
                 TakeofferCommand += () => { stopTimer.Cancel(); };
                 CloseAfterDelay(3000, tokenSource, stopTimer.Token);
             }
-            var result2 = await tokenSource.Task;
-            return result2;
+            return await tokenSource.Task;
         }
 
         private void SetRetryButtonCaption(int offersLeft)
