@@ -163,7 +163,7 @@ namespace VDS.Areas.LobbyScreen
 													// first-collect event go out once per session state.
 													if (!_gameSession.IsFirstCollectBonus)
 													{
-														_eventStreaming.SendEvent(new FirstTimeCollectBonusEvent((object)DateTime.Now.ToUnixTimeTotalMilliseconds()));
+														_eventStreaming.SendEvent(new FirstTimeCollectBonusEvent(DateTime.Now.ToUnixTimeTotalMilliseconds()));
 														_gameSession.IsFirstCollectBonus = true;
 													}
 
