@@ -18,7 +18,6 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
     {
         /// <summary>
         /// The mode values 2, 3 and 4 select the wheel look in SetOuterWheelMode and SetInnerWheel.
-        /// Those methods compare against literals, so these constants must stay in step with them.
         /// </summary>
         private const int BonusOneWheelId = 2;
         private const int BonusTwoWheelsId = 3;
@@ -80,7 +79,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
 
             // Mode 2 has only the outer wheel, so the multiplier part of the spins container is
             // switched off.
-            if (mode == 2) // Only outer wheel is possible, disable multiplier
+            if (mode == BonusOneWheelId) // Only outer wheel is possible, disable multiplier
                 await _spinsContainer.PostStateMachineEventAsync("disable_multiplier");
         }
 
@@ -99,13 +98,13 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
             string wheelEvent = "";
             switch (mode)
             {
-                case 2:
+                case BonusOneWheelId:
                     wheelEvent = jackpotsEnabled ? "betlevel_1" : "betlevel_1_disabled";
                     break;
-                case 3:
+                case BonusTwoWheelsId:
                     wheelEvent = jackpotsEnabled ? "betlevel_2" : "betlevel_2_disabled";
                     break;
-                case 4:
+                case BonusFullId:
                     wheelEvent = "betlevel_3";
                     break;
             }
@@ -125,7 +124,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036.bonus
         {
             SceneObject innerWheelSO = _mode.FindById<SceneObject>("WheelCenter");
             _innerSectorsCount = values != null ? values.Length : 11;
-            innerWheelSO.PostStateMachineEvent(mode == 4 ? "major" : "minor");
+            innerWheelSO.PostStateMachineEvent(mode == BonusFullId ? "major" : "minor");
         }
 
         public void ShowJackpotFields(bool isShow)
