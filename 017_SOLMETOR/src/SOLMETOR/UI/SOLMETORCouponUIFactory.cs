@@ -56,10 +56,10 @@ namespace SOLMETOR.UI
             // again on each enumeration.
             var generics = text.Break().Select(x =>
             {
-                var generic1 = _uiFactory.CreateAndInitialize<GenericLine>();
-                generic1.Mode_Green();
-                generic1.DataModel.Line = x;
-                return generic1;
+                var lineView = _uiFactory.CreateAndInitialize<GenericLine>();
+                lineView.Mode_Green();
+                lineView.DataModel.Line = x;
+                return lineView;
             });
 
             // The close action passed in cancels the contract, the same as the OK button.

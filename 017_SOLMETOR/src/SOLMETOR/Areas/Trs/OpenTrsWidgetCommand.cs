@@ -50,16 +50,16 @@ namespace SOLMETOR.Areas.Trs
             _appEventAggregator.ShowingTRS.OnNext(true);
 
             // An explicit view context takes precedence over the controller's own.
-            var viewContext2 = context ?? controller.ViewContext;
+            var viewContext = context ?? controller.ViewContext;
             var stopToken = controller.StopToken;
 
             // Wait 10 frames for a valid SceneObject
             try
             {
-                await GameTimer.Wait(10, viewContext2.View.FramePulse, stopToken);
+                await GameTimer.Wait(10, viewContext.View.FramePulse, stopToken);
 
                 // Switch to main thread
-                await SwitchContext.To(viewContext2.View.Game);
+                await SwitchContext.To(viewContext.View.Game);
             }
             catch (OperationCanceledException) { }
 
@@ -74,12 +74,12 @@ namespace SOLMETOR.Areas.Trs
                         underMaitenance.OkCommand = () => popup.DoClose(Unit.Nothing);
                         // The popup is disposed only after Show returns; if Show is cancelled, the
                         // catch below logs it and the popup is not disposed.
-                        await viewContext2.Show(popup, stopToken);
+                        await viewContext.Show(popup, stopToken);
                         popup.Dispose();
                     }
                     else
                     {
-                        await _openOneRewardWidgetCommand.Execute(controller, viewContext2, uri);
+                        await _openOneRewardWidgetCommand.Execute(controller, viewContext, uri);
                     }
                 }
                 catch (OperationCanceledException e)

@@ -192,9 +192,9 @@ namespace SOLMETOR.Slots.Game1003
 				}
 				else
 				{
-					var staris1 = _popup.FindById<SceneObject>("Item0");
-					staris1.StateMachine.SendEvent(new ParamEvent<string>("show_star"));
-					staris1.StateMachine.SendEvent(new ParamEvent<string>(_winPopupStates[id]));
+					var star = _popup.FindById<SceneObject>("Item0");
+					star.StateMachine.SendEvent(new ParamEvent<string>("show_star"));
+					star.StateMachine.SendEvent(new ParamEvent<string>(_winPopupStates[id]));
 
 					var text = _popup.FindById<SceneObject>("Item2");
 					text.StateMachine.SendEvent(new ParamEvent<string>("hide_text"));

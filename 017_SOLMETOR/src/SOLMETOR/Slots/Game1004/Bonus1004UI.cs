@@ -72,10 +72,10 @@ namespace SOLMETOR.Slots.Game1004
             _reelItems = new SceneObject[ItemsCount];
             for(var i = 0; i < ItemsCount; i++)
             {
-                var sceneObject0 = _reel.FindById<SceneObject>("Item" + i);
-                if (sceneObject0 != null)
+                var item = _reel.FindById<SceneObject>("Item" + i);
+                if (item != null)
                 {
-                    _reelItems[i] = sceneObject0.FindById<SceneObject>("Mode");
+                    _reelItems[i] = item.FindById<SceneObject>("Mode");
                 }
             }
 

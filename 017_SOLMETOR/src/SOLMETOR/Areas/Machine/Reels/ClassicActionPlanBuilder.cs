@@ -191,15 +191,15 @@ namespace SOLMETOR.Areas.Machine.Reels
 				new FuncIntervalAction(() => _eventAggregator.DisableBottomPanel.OnNext(Unit.Nothing), true)
 			};
 
-			var config2 = engine.ReelConfig;
+			var reelConfig = engine.ReelConfig;
 
 			var winLinesList = winLines.Cast<ClassicLine>().ToList();
 			// The first pass plays all paying lines together. Bonus lines are then replayed one at
 			// a time below, each with its own "BONUS!" message.
-			var winLinesList2 = winLinesList.Where(wl => wl.WinAmount > 0).ToList();
+			var payingLines = winLinesList.Where(wl => wl.WinAmount > 0).ToList();
 			int maxDelay = 0;
 
-			foreach (var line in winLinesList2)
+			foreach (var line in payingLines)
 			{
 				var icons = new List<AbstractIntervalAction>();
 
@@ -207,8 +207,8 @@ namespace SOLMETOR.Areas.Machine.Reels
 				{
 					// Icon indexes are row-major across the visible window: reel = index %
 					// ReelCount, row = index / ReelCount. With 5 reels, index 7 is reel 2, row 1.
-					int reelNumber = iconIndex % config2.ReelCount;
-					int lineNumber = iconIndex / config2.ReelCount;
+					int reelNumber = iconIndex % reelConfig.ReelCount;
+					int lineNumber = iconIndex / reelConfig.ReelCount;
 					int viewIndex = viewReels[reelNumber][lineNumber];
 					// A gap cell has no icon to animate. It still holds the line for at least 1500
 					// ms so the highlight stays visible.
@@ -232,9 +232,9 @@ namespace SOLMETOR.Areas.Machine.Reels
 				animations.Add(new ParallelInterval(icons));
 			}
 
-			if (winLinesList2.Count > 0)
+			if (payingLines.Count > 0)
 			{
-				var comboWin = winLinesList2.Sum(wl => wl.WinAmount);
+				var comboWin = payingLines.Sum(wl => wl.WinAmount);
 				if (comboWin > 0)
 				{
 					animations.Add(ClassicActionPlans.InfoPanel.SpinWin(_eventAggregator, comboWin));
@@ -259,8 +259,8 @@ namespace SOLMETOR.Areas.Machine.Reels
 
 				foreach (var iconIndex in line.IconsIndexes)
 				{
-					int reelNumber = iconIndex % config2.ReelCount;
-					int lineNumber = iconIndex / config2.ReelCount;
+					int reelNumber = iconIndex % reelConfig.ReelCount;
+					int lineNumber = iconIndex / reelConfig.ReelCount;
 					int viewIndex = viewReels[reelNumber][lineNumber];
 
 					if (viewIndex == _gapIndex)
