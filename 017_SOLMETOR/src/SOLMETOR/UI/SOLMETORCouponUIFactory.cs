@@ -63,7 +63,7 @@ namespace SOLMETOR.UI
             });
 
             // The close action passed in cancels the contract, the same as the OK button.
-            generic.WithData(new GenericPopupConstructionParemeterInfo(caption, generics, new SceneObject[] { okButton }, (Action) contract.Cancel));
+            generic.WithData(new GenericPopupConstructionParemeterInfo(caption, generics, new SceneObject[] { okButton }, contract.Cancel));
 
             return contract;
         }
