@@ -261,18 +261,18 @@ namespace SOLMETOR.Slots.Game1041
 
             // Tally of picked non-wild codes per code. Wilds are kept out so they can't become the
             // leading code.
-            var selectedItems2 = new int[MaxCode];
+            var picksPerCode = new int[MaxCode];
 
             foreach (var item in selectedItems)
             {
                 if (item.Code < MaxCode)
-                    selectedItems2[item.Code]++;
+                    picksPerCode[item.Code]++;
             }
 
             // IndexOf gives the lowest code on a tie. With no non-wild picks, max is 0 and
             // maxIndex is 0.
-            var max = selectedItems2.Max();
-            var maxIndex = Array.IndexOf(selectedItems2, max);
+            var max = picksPerCode.Max();
+            var maxIndex = Array.IndexOf(picksPerCode, max);
 
             var completedCount = 0;
             // Highlight the leading code plus the wilds, and dim every other pick. For example,
@@ -295,7 +295,7 @@ namespace SOLMETOR.Slots.Game1041
 
             // Exactly three. The count is only checked after each pick, so a round that jumps
             // straight past three never completes.
-            if (completedCount == 3)
+            if (completedCount == MaxCount)
             {
                 IsComplete = true;
                 _showWinAnim(GetMaxMode(counts), _wilds);
