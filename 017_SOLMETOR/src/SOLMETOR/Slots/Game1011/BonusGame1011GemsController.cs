@@ -83,7 +83,7 @@ namespace SOLMETOR.Slots.Game1011
         {
             base.OnStart();
 
-            CommonResponse spin = await _api.Start(GameId, IsRestored, 8, ViewContext, StopToken);
+            CommonResponse spin = await _api.Start(GameId, IsRestored, BonusGameId, ViewContext, StopToken);
 
             if (await HandleException(spin))
                 return;

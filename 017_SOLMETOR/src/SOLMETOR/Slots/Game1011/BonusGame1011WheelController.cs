@@ -111,7 +111,7 @@ namespace SOLMETOR.Slots.Game1011
             base.OnStart();
             // The bonus unique id from this response is needed by Choose in SpinClicked, so it has
             // to be stored before the bottom panel enables spinning.
-            var startResp = await _api.Start(GameId, IsRestored, 7, ViewContext, StopToken);
+            var startResp = await _api.Start(GameId, IsRestored, BonusGameId, ViewContext, StopToken);
             if (await HandleException(startResp)) return;
             _bonusUniqueId = startResp.bonusUniqueId;
             Canvas.AddChild(_bonusUI.SceneObject);
@@ -260,7 +260,7 @@ namespace SOLMETOR.Slots.Game1011
                     cur++;
             }
 
-            val = val/5;
+            val = val/BonusGame1011WheelController.BonusMultiplyer;
 
             // map count
             cur = Math.Min(Map.Count(it => it == val), cur);
