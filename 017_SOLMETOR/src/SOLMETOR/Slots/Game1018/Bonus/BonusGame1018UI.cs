@@ -123,7 +123,7 @@ namespace SOLMETOR.Slots.Game1018.Bonus
         {
             var list = new List<int>();
             var result = new List<int>();
-            for (int i = 0; i < 4; i++)
+            for (int i = 0; i < MaxSpinsCount; i++)
             {
                 list.Add(i);
             }

@@ -80,8 +80,8 @@ namespace SOLMETOR.Slots.Game1030.Bonus
       _spinsContainer = SceneObject.FindById<SceneObject>("SpinsContainer");
                 _wheelCenter = SceneObject.FindById<SceneObject>("WheelCenter");
 
-            _spinsCountItems = new SceneObject[4];
-      for (var index = 0; index < 4; index++) {
+            _spinsCountItems = new SceneObject[MaxSpinsCount];
+      for (var index = 0; index < MaxSpinsCount; index++) {
         _spinsCountItems[index] = _spinsContainer.FindById<SceneObject>($"s{index + 1}");
       }
 
