@@ -134,7 +134,7 @@ namespace SOLMETOR.Slots.Game1018.Bonus
             var length = list.Count;
             for (int i = 0; i < length; i++)
             {
-                var ind = (int)(Random.Next() % list.Count);
+                var ind = Random.Next() % list.Count;
                 var itm = list.ElementAt(ind);
                 list.Remove(itm);
                 result.Add(itm);
@@ -144,7 +144,7 @@ namespace SOLMETOR.Slots.Game1018.Bonus
             {
                 // result has three items here, so insertInd is 1 or 2, never 0. For example, with
                 // a previous index of 2, the result could be {0, 2, 3, 1}.
-                var insertInd = 1 + (int)(Random.Next() % (result.Count - 1));
+                var insertInd = 1 + Random.Next() % (result.Count - 1);
                 result.Insert(insertInd, prevBlinkIndex);
             }
 

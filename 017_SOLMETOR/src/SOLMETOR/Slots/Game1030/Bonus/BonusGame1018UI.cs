@@ -160,7 +160,7 @@ namespace SOLMETOR.Slots.Game1030.Bonus
     public void Stop(CommonResponse choose, int[] map) {
       // Adding SectorsCount before the modulo keeps delta in 0..21 when the target is behind the
       // current sector. Example: target 3, current 20 gives (3 - 20 + 22) % 22 = 5.
-      var delta = (Unmap(map.Select(item => item / choose.multiplayer).ToArray(), (int) choose.userSelection) - _prevRes % SectorsCount + SectorsCount) % SectorsCount;
+      var delta = (Unmap(map.Select(item => item / choose.multiplayer).ToArray(), choose.userSelection) - _prevRes % SectorsCount + SectorsCount) % SectorsCount;
       _prevRes += delta;    
       _rotating.Stop(delta);
     }
