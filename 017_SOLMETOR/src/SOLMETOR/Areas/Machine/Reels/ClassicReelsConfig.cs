@@ -91,7 +91,7 @@ namespace SOLMETOR.Areas.Machine.Reels
 			
 			// With a set to 1 and a period of 0.1, this gives 0 at t of 0 and approaches 1 with
 			// decaying oscillation.
-			float elasticOut = (float)((double)a * Math.Pow(2, -10.0f * t) * Math.Sin((t - period / Pi2 * Math.Asin((double)(1 / a))) * Pi2 / period) + 1);
+			float elasticOut = (float)(a * Math.Pow(2, -10.0f * t) * Math.Sin((t - period / Pi2 * Math.Asin(1 / a)) * Pi2 / period) + 1);
 
 			return elasticOut;
 		}

@@ -81,13 +81,13 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
                 Point rumbleInfo = entities[i].Get<Point>(rumbleIconInfo);
                 // Symbol row the reel lands on, for example Position.Y 250 with symbol height 100
                 // gives row 2. Negative positions floor downward.
-                int finalPositionInReel = (int)Math.Floor((double)(calculationInfo.Position.Y / config.SymbolSize.Y));
+                int finalPositionInReel = (int)Math.Floor(calculationInfo.Position.Y / config.SymbolSize.Y);
                 if (integratedTime[reel] == 0)
                 {
                     float y = calculationInfo.Position.Y;
                     // Offset is the part of a symbol not yet scrolled past plus the reel offset.
                     // The shift below then covers one slot and one symbol, minus that part.
-                    float offset = (y - ((float)Math.Floor((double)(y / config.SymbolSize.Y)))
+                    float offset = (y - ((float)Math.Floor(y / config.SymbolSize.Y))
                                     * config.SymbolSize.Y) + calculationInfo.Offset.Y;
                     int slotIndex = 0;
                     float shift = config.SlotSize.Y + config.SymbolSize.Y - offset;

@@ -109,7 +109,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 				uint finalEnumeration = entities[k].Get<uint>(enumerationIndex) + (uint)(config.LineCount * Math.Sign(brakingInfo.Velocity.Y));
 				if (positionInReel >= 0)
 				{
-					iconEnumerator.SetMappedWinIndex(reelNumber, positionInReel, (uint)((long)finalEnumeration + corrections[reelNumber]));
+					iconEnumerator.SetMappedWinIndex(reelNumber, positionInReel, (uint)(finalEnumeration + corrections[reelNumber]));
 				}
 				entities[k].AddComponent(ComponentNames.PositionInReel, positionInReel);
 				entities[k].AddComponent(ComponentNames.CalculationReadyFlag, true);
@@ -117,7 +117,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 				entities[k].AddComponent(ComponentNames.FinalPosition, new Vector2D(brakingInfo.Position.X, (float)positionInReel * config.SymbolSize.Y - brakingInfo.Offset.Y));
 				// Adds the correction to the enumeration, keeping the mapped win index consistent
 				// with the extra symbol of travel.
-				entities[k].AddComponent(ComponentNames.FinalEnumerationIndex, (uint)((long)finalEnumeration + corrections[reelNumber]));
+				entities[k].AddComponent(ComponentNames.FinalEnumerationIndex, (uint)(finalEnumeration + corrections[reelNumber]));
 				entities[k].RemoveComponent(ComponentNames.BrakingCalculationInfo);
 			}
 			// Reset only after a pass that handled entities, so the next stop starts its time
