@@ -111,19 +111,19 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1047
                     if (ScatterIcons.Contains(iconIndex) && !isAllScatter)
                     {
                         var entity = engine.GetStopedEntity(reel, icon);
-                        var index1 = engine.EntitiesEngine.GetComponentIndex(ComponentNames.DrawableIndex);
-                        var oldValue = entity.Get<int>(index1); 
-                        iconAnimations.Add(new FuncIntervalAction(() => entity.Set(index1,iconIndex)));
-                        hideAnimation.Add(new FuncIntervalAction(() => entity.Set(index1, oldValue)));
+                        var drawableIndex = engine.EntitiesEngine.GetComponentIndex(ComponentNames.DrawableIndex);
+                        var oldValue = entity.Get<int>(drawableIndex); 
+                        iconAnimations.Add(new FuncIntervalAction(() => entity.Set(drawableIndex,iconIndex)));
+                        hideAnimation.Add(new FuncIntervalAction(() => entity.Set(drawableIndex, oldValue)));
 
                     }
                     else if (isAllScatter)
                     {
                         var entity = engine.GetStopedEntity(reel, icon);
-                        var index1 = engine.EntitiesEngine.GetComponentIndex(ComponentNames.DrawableIndex);
-                        var oldValue = entity.Get<int>(index1);
-                        iconAnimations.Add(new FuncIntervalAction(() => entity.Set(index1, 10)));
-                        hideAnimation.Add(new FuncIntervalAction(() => entity.Set(index1, oldValue)));
+                        var drawableIndex = engine.EntitiesEngine.GetComponentIndex(ComponentNames.DrawableIndex);
+                        var oldValue = entity.Get<int>(drawableIndex);
+                        iconAnimations.Add(new FuncIntervalAction(() => entity.Set(drawableIndex, 10)));
+                        hideAnimation.Add(new FuncIntervalAction(() => entity.Set(drawableIndex, oldValue)));
                     }
 
                     var animationName = GetAnimationName(iconIndex, reel, icon, line);

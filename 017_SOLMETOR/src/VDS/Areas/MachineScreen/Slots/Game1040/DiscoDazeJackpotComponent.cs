@@ -281,8 +281,8 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040
                                          popup.DoClose(Unit.Nothing); });
                     // Available bets are treated as ascending, so the qualifying bets are the tail
                     // of the list and are cut off, leaving lower bets for the next button.
-                    var index1 = bets.Count - filteredBetsByJackpotIndex.Count;
-                    bets.RemoveRange(index1, filteredBetsByJackpotIndex.Count);
+                    var qualifyingStart = bets.Count - filteredBetsByJackpotIndex.Count;
+                    bets.RemoveRange(qualifyingStart, filteredBetsByJackpotIndex.Count);
                 }
                 catch
                 {
