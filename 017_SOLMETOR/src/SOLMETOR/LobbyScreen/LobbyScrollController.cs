@@ -462,7 +462,7 @@ namespace SOLMETOR.LobbyScreen
 				bg.TransformModel.Position = new Vector2D(bgLeft, 0);
 
 				var roomBg = bg.FindById<SceneObject>("RoomParallax");
-				if (_casinos[i].All(item1 => item1.IsLocked || item1.IsComingSoon))
+				if (_casinos[i].All(game => game.IsLocked || game.IsComingSoon))
 				{
 					var dark = 0.3f;
 					roomBg.TransformModel.Color = new Color(new ColorF(dark, dark, dark, 1));
