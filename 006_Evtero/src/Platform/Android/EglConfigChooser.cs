@@ -37,7 +37,7 @@ namespace Evtero.Platform.Android
         public EGLConfig ChooseConfig(IEGL10 egl, EGLDisplay display)
         {
             // An SDK above 17 is Android 4.3 or later, where ES 3 configs are tried first.
-            if ((int)Build.VERSION.SdkInt > 17) // Android 4.3+
+            if (Build.VERSION.SdkInt > BuildVersionCodes.JellyBeanMr1) // Android 4.3+
             {
                 _configAttributes[1] = EglOpenglEs3BitKhr;
                 egl.EglChooseConfig(display, _configAttributes, null, 0, _numConfigs);
