@@ -230,12 +230,12 @@ namespace ReelsEngine.Lines
         public static bool Intersection(Vector2D startA, Vector2D endA, Vector2D startB, Vector2D endB, out Vector2D intersec)
         {
             float denominator = (startA.X - endA.X) * (endB.Y - startB.Y) - (startA.Y - endA.Y) * (endB.X - startB.X);
-            float num1 = (startA.X - startB.X) * (endB.Y - startB.Y) - (startA.Y - startB.Y) * (endB.X - startB.X);
-            float num2 = (startA.X - endA.X) * (startA.Y - startB.Y) - (startA.Y - endA.Y) * (startA.X - startB.X);
+            float uaNumerator = (startA.X - startB.X) * (endB.Y - startB.Y) - (startA.Y - startB.Y) * (endB.X - startB.X);
+            float ubNumerator = (startA.X - endA.X) * (startA.Y - startB.Y) - (startA.Y - endA.Y) * (startA.X - startB.X);
             // Parallel segments give a zero denominator; the resulting infinity or NaN fails the
             // range test, so false is returned.
-            float ua = num1 / denominator;
-            float ub = num2 / denominator;
+            float ua = uaNumerator / denominator;
+            float ub = ubNumerator / denominator;
 
             intersec = default(Vector2D);
 
