@@ -40,8 +40,8 @@ namespace ReelsEngine.ReelsSceneObjects
                 DrawableIcons.Sort(IconDrawOrderComparer);
             }
 
-            int num = DrawableIcons.Count;
-            for (int i = 0; i < num; i++)
+            int iconCount = DrawableIcons.Count;
+            for (int i = 0; i < iconCount; i++)
             {
                 SceneObject sceneObj = DrawableIcons[i].Icon;
 
