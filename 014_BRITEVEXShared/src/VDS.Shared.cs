@@ -478,10 +478,10 @@ namespace BRITEVEX.Shared
 			// builder is only valid until 10 more Get calls have happened; the 11th call, from any
 			// thread, gets the same builder back and wipes it. Callers must finish with ToString
 			// before that.
-			int num = System.Threading.Interlocked.Increment(ref StringBuilderPool._index);
+			int callIndex = System.Threading.Interlocked.Increment(ref StringBuilderPool._index);
 			// The counter keeps growing, so after int.MaxValue calls Increment wraps to a negative
-			// number and num % 10 gives a negative index.
-			StringBuilder stringBuilder = StringBuilderPool.Builders[num % 10];
+			// number and callIndex % 10 gives a negative index.
+			StringBuilder stringBuilder = StringBuilderPool.Builders[callIndex % 10];
 			stringBuilder.Clear();
 			return stringBuilder;
 		}
@@ -507,13 +507,13 @@ namespace BRITEVEX.Shared
 
         public T CreateAndInitialize<T>()
         {
-            string text = GetControlResourcePath<T>();
-            IHierarchicContentManager hierarchicContentManager = _resMgr.GetContentManager(PathUtils.GetFolderPath(text));
-            string[] array = ResolveAllPaths(text);
-            SceneObject sceneObject = _sceneFactory.CreateAndInitialize(hierarchicContentManager, array);
+            string resourcePath = GetControlResourcePath<T>();
+            IHierarchicContentManager hierarchicContentManager = _resMgr.GetContentManager(PathUtils.GetFolderPath(resourcePath));
+            string[] paths = ResolveAllPaths(resourcePath);
+            SceneObject sceneObject = _sceneFactory.CreateAndInitialize(hierarchicContentManager, paths);
             if (sceneObject == null)
             {
-                throw new ResourceException("Couldn't load " + array[0]);
+                throw new ResourceException("Couldn't load " + paths[0]);
             }
 
             // The loaded scene object is passed as the first constructor argument, and the content
@@ -525,11 +525,11 @@ namespace BRITEVEX.Shared
         public SceneObject GetSceneObjectByPath(string resPath)
         {
             IHierarchicContentManager hierarchicContentManager = _resMgr.GetContentManager(PathUtils.GetFolderPath(resPath));
-            string[] array = ResolveAllPaths(resPath);
-            SceneObject sceneObject = _sceneFactory.CreateAndInitialize(hierarchicContentManager, array);
+            string[] paths = ResolveAllPaths(resPath);
+            SceneObject sceneObject = _sceneFactory.CreateAndInitialize(hierarchicContentManager, paths);
             if (sceneObject == null)
             {
-                throw new ResourceException("Couldn't load " + array[0]);
+                throw new ResourceException("Couldn't load " + paths[0]);
             }
 
             return sceneObject;
@@ -537,15 +537,15 @@ namespace BRITEVEX.Shared
 
         public T Create<T>()
         {
-            string text = GetControlResourcePath<T>();
-            IHierarchicContentManager hierarchicContentManager = _resMgr.GetContentManager(PathUtils.GetFolderPath(text));
-            string[] array = ResolveAllPaths(text);
+            string resourcePath = GetControlResourcePath<T>();
+            IHierarchicContentManager hierarchicContentManager = _resMgr.GetContentManager(PathUtils.GetFolderPath(resourcePath));
+            string[] paths = ResolveAllPaths(resourcePath);
             // Unlike CreateAndInitialize, this uses the scene factory's Create, so the scene
             // object comes back without the initialize step.
-            SceneObject sceneObject = _sceneFactory.Create(hierarchicContentManager, array);
+            SceneObject sceneObject = _sceneFactory.Create(hierarchicContentManager, paths);
             if (sceneObject == null)
             {
-                throw new ResourceException("Couldn't load " + array[0]);
+                throw new ResourceException("Couldn't load " + paths[0]);
             }
 
             return _serviceLocator.Resolve<T>(new PositionalParameter(0, sceneObject), new TypedParameter(typeof(IHierarchicContentManager), hierarchicContentManager));
@@ -669,11 +669,11 @@ namespace BRITEVEX.Shared
 
 		public string ResolveSplashBgPath(int resolution = 720)
 		{
-			int num = _dynamicConfig.Get<int>("preloader:preloader_image_cid_720");
+			int imageId = _dynamicConfig.Get<int>("preloader:preloader_image_cid_720");
 			// The combined config path is a format string where {0} is the 720 image id and {1} is
 			// the requested resolution. The id always comes from the 720 key, whatever resolution
 			// is passed in.
-			return string.Format(_dynamicConfig.Get<string>("stage_data:path") + _dynamicConfig.Get<string>("preloader:path"), num, resolution);
+			return string.Format(_dynamicConfig.Get<string>("stage_data:path") + _dynamicConfig.Get<string>("preloader:path"), imageId, resolution);
 		}
 
 		public string ResolveBannerIconPath(string icon)
