@@ -20,8 +20,8 @@ namespace Core.Utils
                 do
                 {
                     comparand = _fired;
-                    var value2 = (Func<T, Task>)Delegate.Combine(comparand, value);
-                    var initialDelegateInstance = global::System.Threading.Interlocked.CompareExchange(ref _fired, value2, comparand);
+                    var updated = (Func<T, Task>)Delegate.Combine(comparand, value);
+                    var initialDelegateInstance = global::System.Threading.Interlocked.CompareExchange(ref _fired, updated, comparand);
                     if (initialDelegateInstance == comparand)
                         break;
                 }
@@ -33,8 +33,8 @@ namespace Core.Utils
                 do
                 {
                     comparand = _fired;
-                    var value2 = (Func<T, Task>)Delegate.Remove(comparand, value);
-                    var initialDelegateInstance = global::System.Threading.Interlocked.CompareExchange(ref _fired, value2, comparand);
+                    var updated = (Func<T, Task>)Delegate.Remove(comparand, value);
+                    var initialDelegateInstance = global::System.Threading.Interlocked.CompareExchange(ref _fired, updated, comparand);
                     if (initialDelegateInstance == comparand)
                         break;
                 }
