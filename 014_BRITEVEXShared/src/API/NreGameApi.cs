@@ -69,7 +69,7 @@ namespace BRITEVEX.Shared.API
                 contestInstanceID = -1,
                 choose = choose,
                 bonusUniqueId = null,
-                additionalParams = (string)null
+                additionalParams = null
             };
 
             return await MakeRequest<NreSpinMiniGameWinResponse>(ProcessBetRpc, () => new ProcessBetActionRequest
