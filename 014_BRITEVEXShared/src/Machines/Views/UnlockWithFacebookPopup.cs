@@ -71,7 +71,7 @@ namespace BRITEVEX.Shared.Machines.Views
         // Uses the first frame's size to centre the origin, e.g. a 200x150 frame gives origin
         // (100, 75) so the icon is centred in its container.
         var size = sprite.FrameArray[0].Dimension;
-        _iconWebImageSceneObject.TransformModel.Origin = new Vector2D((float)(size.Width >> 1), (float)(size.Height >> 1));
+        _iconWebImageSceneObject.TransformModel.Origin = new Vector2D(size.Width >> 1, size.Height >> 1);
       }
     }
 
