@@ -91,7 +91,7 @@ public class InAppPopup : Popup<InAppPopupResult>
 
 			_imageObject.Size = new Size((int) (textureSize.Width*scaleKoeff), (int) (textureSize.Height*scaleKoeff));
 
-			_imageObject.TransformModel.Origin = new Vector2D(_imageObject.Size.Width/2f, (float) (_imageObject.Size.Height/2f));
+			_imageObject.TransformModel.Origin = new Vector2D(_imageObject.Size.Width/2f, _imageObject.Size.Height/2f);
 			_imageObject.TransformModel.Position = new Vector2D(_coordinateSystem.Left + (_coordinateSystem.Width/2f),
 				_coordinateSystem.Top + (_coordinateSystem.Height/2f));
 
