@@ -182,7 +182,7 @@ namespace Core.Http
                 }
                 catch (Exception e)
                 {
-                    Log.Error(string.Format("HTTP request <?#{0} ?>@{1} failed after <?{2}?>ms", (object)currentRequestNumber, request.Uri, requestStopwatch.ElapsedMilliseconds), e);
+                    Log.Error(string.Format("HTTP request <?#{0} ?>@{1} failed after <?{2}?>ms", currentRequestNumber, request.Uri, requestStopwatch.ElapsedMilliseconds), e);
                     return new HttpResponse<T>(request, e, requestStopwatch.ElapsedMilliseconds);
                 }
                 try
