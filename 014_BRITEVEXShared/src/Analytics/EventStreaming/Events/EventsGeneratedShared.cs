@@ -47,12 +47,12 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events {
         /// </summary>
         public PoImpressionSuccessEvent(BRITEVEX.Shared.API.Model.PersonalOffers.UserOffer offer, bool isEnableCrossOut) : 
                 this(
-                    (object)offer.offerCoinsCost.ToString(),
-                    (object)offer.mobileProductID,
-                    (object)((long)offer.offerCoinsAmount).ToString(),
-                    (object) isEnableCrossOut.ToString(),
-                    (object) offer.offerId.ToString(),
-                    (object) offer.imageUrl) {
+                    offer.offerCoinsCost.ToString(),
+                    offer.mobileProductID,
+                    ((long)offer.offerCoinsAmount).ToString(),
+                    isEnableCrossOut.ToString(),
+                    offer.offerId.ToString(),
+                    offer.imageUrl) {
         }
     }
     
@@ -90,12 +90,12 @@ namespace BRITEVEX.Shared.Analytics.EventStreaming.Events {
         /// </summary>
         public PoImpressionUserActionEvent(string userAction, BRITEVEX.Shared.API.Model.PersonalOffers.UserOffer offer, CrossoutPo crossOut) : 
                 this(
-                    (object)userAction,
-                    (object) offer.mobileProductID,
-                    (object)((long)offer.offerCoinsAmount).ToString(),
-                    (object)((int)crossOut).ToString(),
-                    (object)offer.offerId.ToString(),
-                    (object)offer.imageUrl) {
+                    userAction,
+                    offer.mobileProductID,
+                    ((long)offer.offerCoinsAmount).ToString(),
+                    ((int)crossOut).ToString(),
+                    offer.offerId.ToString(),
+                    offer.imageUrl) {
         }
     }
     
