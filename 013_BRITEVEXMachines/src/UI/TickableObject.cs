@@ -21,11 +21,11 @@ namespace BRITEVEX.Machines.UI
             Active = false;
         }
 
-        private void PulserUpdate(float obj)
+        private void PulserUpdate(float frameDelta)
         {
             // Clamps the frame delta to 0 through 2,000,000,000 ms so TimeSpan.FromMilliseconds
             // never gets a negative value or overflows.
-            var milliseconds = MathHelper.Clamp((double)obj, 0, 2000000000);
+            var milliseconds = MathHelper.Clamp((double)frameDelta, 0, 2000000000);
             Update(new Evtero.GameTime(TimeSpan.Zero, TimeSpan.FromMilliseconds(milliseconds)));
         }
 
