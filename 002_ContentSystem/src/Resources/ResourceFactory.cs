@@ -65,13 +65,13 @@ namespace ContentSystem.Resources
 		{
 			var contentNode = GetContentNode(path);
 			// A null result releases the use here, so a failed load never leaves a node pinned.
-			var obj = contentNode.ContentManager.Load(typeof(T), Path.GetFileName(path));
-			if (obj == null)
+			var content = contentNode.ContentManager.Load(typeof(T), Path.GetFileName(path));
+			if (content == null)
 			{
 				contentNode.Free();
 				return null;
 			}
-			return new Resource<T>((T)obj, contentNode);
+			return new Resource<T>((T)content, contentNode);
 		}
 
 		protected virtual ContentNode GetContentNode(string path)
