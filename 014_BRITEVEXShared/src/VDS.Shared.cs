@@ -570,17 +570,17 @@ namespace BRITEVEX.Shared
         private string[] ResolveAllPaths(string resourceName)
         {
             // The paths are ordered from the aspect ratio closest to the screen to the farthest,
-            // so array[0] is the preferred variant. That is why it is the one named when loading
+            // so paths[0] is the preferred variant. That is why it is the one named when loading
             // fails.
             AspectType[] supportedAspectTypesByProximity = _screenSettings.SupportedAspectTypesByProximity;
-            string[] array = new string[supportedAspectTypesByProximity.Length];
+            string[] paths = new string[supportedAspectTypesByProximity.Length];
             for (int i = 0; i < supportedAspectTypesByProximity.Length; i++)
             {
                 AspectType ratio = supportedAspectTypesByProximity[i];
-                array[i] = ResolvePath(resourceName, ratio);
+                paths[i] = ResolvePath(resourceName, ratio);
             }
 
-            return array;
+            return paths;
         }
 
         private string ResolvePath(string resourceName, AspectType ratio)
