@@ -50,35 +50,33 @@ namespace BRITEVEX.Shared
                     return new OperationResult<TResult>();
                 }
 
-                IViewContext viewContext2 = viewContext ?? thisController.ViewContext;
-                IViewContext viewContext3;
+                IViewContext targetContext = viewContext ?? thisController.ViewContext;
+                IViewContext acquiredContext;
                 if (useLockedContext)
                 {
                     // With useLockedContext set, the call waits for exclusive use of the context.
                     // Otherwise a child context is created and the parent stays usable while the
                     // controller runs.
-                    IViewContext viewContext4 = await viewContext2.Lock(stopToken);
-                    viewContext3 = viewContext4;
+                    acquiredContext = await targetContext.Lock(stopToken);
                 }
                 else
                 {
-                    IViewContext viewContext5 = viewContext2.CreateChild(stopToken);
-                    viewContext3 = viewContext5;
+                    acquiredContext = targetContext.CreateChild(stopToken);
                 }
-                using (IViewContext lockedContext = viewContext3)
+                using (IViewContext lockedContext = acquiredContext)
                 {
                     if (stopToken.IsCancellationRequested)
                     {
                         return new OperationResult<TResult>();
                     }
 
-                    IDisposable disposable = null;
+                    IDisposable overlay = null;
                     T controller;
                     try
                     {
                         if (overlayFactory != null && showLoadingOverlay)
                         {
-                            disposable = overlayFactory.Show(lockedContext);
+                            overlay = overlayFactory.Show(lockedContext);
                         }
 
                         try
@@ -109,7 +107,7 @@ namespace BRITEVEX.Shared
                     {
                         // The overlay is hidden as soon as the build finishes or fails, before the
                         // controller is added or run, so it never covers the running controller.
-                        disposable?.Dispose();
+                        overlay?.Dispose();
                     }
 
                     // A stop that comes in during an async build leaves a built controller that no
@@ -194,13 +192,11 @@ namespace BRITEVEX.Shared
             OperationResult<T> operationResult;
             if (lockContext)
             {
-                OperationResult<T> operationResult2 = await thisController.ShowPopup<T>(popup, viewContext, showingBehavior);
-                operationResult = operationResult2;
+                operationResult = await thisController.ShowPopup<T>(popup, viewContext, showingBehavior);
             }
             else
             {
-                OperationResult<T> operationResult3 = await (viewContext ?? thisController.ViewContext).Show<T>(popup, thisController.StopToken, showingBehavior);
-                operationResult = operationResult3;
+                operationResult = await (viewContext ?? thisController.ViewContext).Show<T>(popup, thisController.StopToken, showingBehavior);
             }
             return operationResult;
         }
@@ -213,13 +209,12 @@ namespace BRITEVEX.Shared
                 return new OperationResult<T>();
             }
 
-            IViewContext viewContext2 = viewContext ?? thisController.ViewContext;
+            IViewContext targetContext = viewContext ?? thisController.ViewContext;
             // Lock is awaited with no token, so a caller already inside a lock is not left holding
             // a half-acquired context when the stop token fires. Cancellation is checked again
             // once the lock is held.
             stopToken = default(CancellationToken);
-            IViewContext viewContext3 = await viewContext2.Lock(stopToken);
-            using (IViewContext lockedContext = viewContext3)
+            using (IViewContext lockedContext = await targetContext.Lock(stopToken))
             {
                 stopToken = thisController.StopToken;
                 if (stopToken.IsCancellationRequested)
@@ -232,12 +227,11 @@ namespace BRITEVEX.Shared
                 {
                     try
                     {
-                        Func<Popup<T>> function = func;
                         stopToken = default(CancellationToken);
                         // The factory runs without a token, so it always finishes. If it throws
                         // after the controller was stopped, the error is treated as a cancellation
                         // and an empty result is returned.
-                        popup = await TaskUtils.Run<Popup<T>>(function, stopToken);
+                        popup = await TaskUtils.Run<Popup<T>>(func, stopToken);
                     }
                     catch (Exception)
                     {
@@ -254,8 +248,7 @@ namespace BRITEVEX.Shared
                 // is left.
                 using (popup)
                 {
-                    OperationResult<T> operationResult = await lockedContext.ShowModal<T>(popup, thisController.StopToken, showingBehavior);
-                    return operationResult;
+                    return await lockedContext.ShowModal<T>(popup, thisController.StopToken, showingBehavior);
                 }
             }
         }
@@ -273,10 +266,9 @@ namespace BRITEVEX.Shared
                 return new OperationResult<T>();
             }
 
-            IViewContext viewContext2 = viewContext ?? thisController.ViewContext;
+            IViewContext targetContext = viewContext ?? thisController.ViewContext;
             stopToken = default(CancellationToken);
-            IViewContext viewContext3 = await viewContext2.Lock(stopToken);
-            using (IViewContext lockedContext = viewContext3)
+            using (IViewContext lockedContext = await targetContext.Lock(stopToken))
             {
                 stopToken = thisController.StopToken;
                 if (stopToken.IsCancellationRequested)
@@ -288,8 +280,7 @@ namespace BRITEVEX.Shared
                 {
                     Task<OperationResult<T>> shown = lockedContext.ShowModal<T>(popup, thisController.StopToken, showingBehavior);
                     thisController.NotifyShown();
-                    OperationResult<T> operationResult = await shown;
-                    return operationResult;
+                    return await shown;
                 }
             }
         }
@@ -306,10 +297,9 @@ namespace BRITEVEX.Shared
                 return new OperationResult<T>();
             }
 
-            IViewContext viewContext2 = viewContext ?? thisController.ViewContext;
+            IViewContext targetContext = viewContext ?? thisController.ViewContext;
             stopToken = default(CancellationToken);
-            IViewContext viewContext3 = await viewContext2.Lock(stopToken);
-            using (IViewContext lockedContext = viewContext3)
+            using (IViewContext lockedContext = await targetContext.Lock(stopToken))
             {
                 stopToken = thisController.StopToken;
                 if (stopToken.IsCancellationRequested)
@@ -322,9 +312,8 @@ namespace BRITEVEX.Shared
                 {
                     try
                     {
-                        Func<T> function = func;
                         stopToken = default(CancellationToken);
-                        creation = await TaskUtils.Run<T>(function, stopToken);
+                        creation = await TaskUtils.Run<T>(func, stopToken);
                     }
                     catch (Exception)
                     {
