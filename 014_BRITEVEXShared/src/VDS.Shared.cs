@@ -418,8 +418,8 @@ namespace BRITEVEX.Shared
 
 		static NumberStrings()
 		{
-			Numbers = new string[100];
-			for (int i = 0; i < 100; i++)
+			Numbers = new string[NumbersCount];
+			for (int i = 0; i < NumbersCount; i++)
 			{
 				Numbers[i] = i.ToString();
 			}
@@ -430,7 +430,7 @@ namespace BRITEVEX.Shared
 			// Numbers from 0 to 99 come from the table built once, so logging the thread id does
 			// not allocate a new string for each line. Larger numbers are formatted fresh each
 			// time. A negative number is not handled here and would index outside the table.
-			if (number >= 100)
+			if (number >= NumbersCount)
 			{
 				return number.ToString();
 			}
@@ -454,10 +454,10 @@ namespace BRITEVEX.Shared
 		static StringBuilderPool()
 		{
 			StringBuilderPool._index = -1;
-			StringBuilderPool.Builders = new StringBuilder[10];
-			for (int i = 0; i < 10; i++)
+			StringBuilderPool.Builders = new StringBuilder[BuildersCount];
+			for (int i = 0; i < BuildersCount; i++)
 			{
-				StringBuilderPool.Builders[i] = new StringBuilder(1000);
+				StringBuilderPool.Builders[i] = new StringBuilder(BuilderLength);
 			}
 		}
 
@@ -470,7 +470,7 @@ namespace BRITEVEX.Shared
 			int callIndex = System.Threading.Interlocked.Increment(ref StringBuilderPool._index);
 			// The counter keeps growing, so after int.MaxValue calls Increment wraps to a negative
 			// number and callIndex % 10 gives a negative index.
-			StringBuilder stringBuilder = StringBuilderPool.Builders[callIndex % 10];
+			StringBuilder stringBuilder = StringBuilderPool.Builders[callIndex % BuildersCount];
 			stringBuilder.Clear();
 			return stringBuilder;
 		}
