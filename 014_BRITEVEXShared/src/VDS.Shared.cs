@@ -388,22 +388,22 @@ namespace BRITEVEX.Shared
 		{
 			// The builder is shared through the pool, so the line must be turned into a string
 			// before ten more pool calls reuse this builder.
-			StringBuilder stringBuilderPool = StringBuilderPool.Get();
-			stringBuilderPool.Append(entry.TimeStamp.ToString("HH:mm:ss:fff"));
-			stringBuilderPool.Append("|");
-			stringBuilderPool.Append(entry.LevelStr);
-			stringBuilderPool.Append("|");
-			stringBuilderPool.Append(NumberStrings.Get(System.Environment.CurrentManagedThreadId));
-			stringBuilderPool.Append("|");
-			stringBuilderPool.Append(entry.Tag);
-			stringBuilderPool.Append("|");
-			stringBuilderPool.Append(LogFormatter.Unescape(entry.Message));
+			StringBuilder builder = StringBuilderPool.Get();
+			builder.Append(entry.TimeStamp.ToString("HH:mm:ss:fff"));
+			builder.Append("|");
+			builder.Append(entry.LevelStr);
+			builder.Append("|");
+			builder.Append(NumberStrings.Get(System.Environment.CurrentManagedThreadId));
+			builder.Append("|");
+			builder.Append(entry.Tag);
+			builder.Append("|");
+			builder.Append(LogFormatter.Unescape(entry.Message));
 			if (entry.Exception != null)
 			{
-				stringBuilderPool.Append(" --> ");
-				stringBuilderPool.Append(entry.Exception);
+				builder.Append(" --> ");
+				builder.Append(entry.Exception);
 			}
-			return stringBuilderPool.ToString();
+			return builder.ToString();
 		}
 	}
 }
