@@ -753,7 +753,7 @@ namespace BRITEVEX.Shared.Utils
                 // Subscribing in the constructor means a source that emits right away can call
                 // back before the subscription field is assigned. Disposing at that point would
                 // touch a null field.
-                subscription = observable.Subscribe((IObserver<T>)this);
+                subscription = observable.Subscribe(this);
             }
 
             void IObserver<T>.OnCompleted()
