@@ -222,11 +222,10 @@ namespace BRITEVEX.Shared.PersonalOffers.Service
                     GameOfferResponse newGameOffer = await _api.CheckActiveOffer();
                     if (newGameOffer != null)
                     {
-                        var newGameOffer1 = newGameOffer;
-                        var offer1 = _userOffers.Find(o => o.offerId == newGameOffer1.offerId);
-                        if (offer1 != null)
+                        var matchingOffer = _userOffers.Find(o => o.offerId == newGameOffer.offerId);
+                        if (matchingOffer != null)
                         {
-                            UpdateActiveGameOffer(newGameOffer, offer1, true);
+                            UpdateActiveGameOffer(newGameOffer, matchingOffer, true);
                             return;
                         }
                     }
@@ -281,8 +280,7 @@ namespace BRITEVEX.Shared.PersonalOffers.Service
             GameOfferResponse newGameOffer = await _api.CheckActiveOffer();
             if (newGameOffer != null)
             {
-                var newGameOffer1 = newGameOffer;
-                var offer = _userOffers.Find(o => o.offerId == newGameOffer1.offerId);
+                var offer = _userOffers.Find(o => o.offerId == newGameOffer.offerId);
                 if (offer != null)
                 {
                     await UpdateActiveGameOfferAsync(newGameOffer, offer, true);
@@ -311,8 +309,7 @@ namespace BRITEVEX.Shared.PersonalOffers.Service
             GameOfferResponse newGameOffer = await _api.CheckActiveOffer();
             if (newGameOffer != null)
             {
-                var newGameOffer1 = newGameOffer;
-                var offer = _userOffers.Find(o => o.offerId == newGameOffer1.offerId);
+                var offer = _userOffers.Find(o => o.offerId == newGameOffer.offerId);
                 if (offer != null)
                 {
                     UpdateActiveGameOffer(newGameOffer, offer, true);
