@@ -58,9 +58,9 @@ namespace Core.Cache
 				{
 					try
 					{
-						var file1 = _cacheDirectory.File(file.Path);
-						if (currentTime - file1.LastWriteTime > CacheRemoveTime)
-							file1.Delete();
+						var cacheFile = _cacheDirectory.File(file.Path);
+						if (currentTime - cacheFile.LastWriteTime > CacheRemoveTime)
+							cacheFile.Delete();
 					}
 					catch (IOException ex)
 					{
@@ -505,9 +505,8 @@ namespace Core.Cache
 			try
 			{
 				Log.Debug(string.Format("Loading content from {0} and storing to cache", request.RequestUri));
-				var httpResponse = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
+				var message = await base.SendAsync(request, cancellationToken).ConfigureAwait(false);
 
-				var message = httpResponse;
 			    // A non-success status throws, so error bodies are not cached and waiters receive
 			    // the exception.
 			    message.EnsureSuccessStatusCode();
