@@ -54,8 +54,8 @@ namespace ReelsEngine.Systems
             var filter = engine.GetFilterByIndex(_processAnimationIndex);
             this._processAnimationEntities = engine.GetEntities(filter);
 
-            var filter2 = engine.GetFilterByIndex(_drawAnimationIndex);
-            this._drawAnimationSymbols = engine.GetEntities(filter2);
+            var drawAnimationFilter = engine.GetFilterByIndex(_drawAnimationIndex);
+            this._drawAnimationSymbols = engine.GetEntities(drawAnimationFilter);
         }
 
         #endregion
