@@ -175,11 +175,11 @@ namespace BRITEVEX.Shared.PersonalOffers.Controller
                 // Closing the popup through ClosePopup or RefreshOffer cancels this source; the
                 // linked token also ends the show when the controller stops.
                 this._closePopupCts = new CancellationTokenSource();
-                CancellationTokenSource cts2 =
+                CancellationTokenSource linkedCts =
                     CancellationTokenSource.CreateLinkedTokenSource(this.StopToken, this._closePopupCts.Token);
                 await SwitchContext.To(_game);
 
-                OperationResult<Unit> showResult = await ViewContext.Show<Unit>(this._popup.GetPopup(), cts2.Token);
+                OperationResult<Unit> showResult = await ViewContext.Show<Unit>(this._popup.GetPopup(), linkedCts.Token);
 
                 // A completed show means the user closed the popup without buying.
                 if (showResult.IsCompleted)
