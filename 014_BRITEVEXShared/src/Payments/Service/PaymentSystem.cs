@@ -66,8 +66,7 @@ namespace BRITEVEX.Shared.Payments.Service
 			// are returned as they are, and may be null.
 			if (result != null && result.paymentPage != null && result.paymentPage.options.Count > 0)
 			{
-				PaymentPageType paymentPageType2 = paymentPageType;
-				if (PaymentPageType.Coins == paymentPageType2)
+				if (PaymentPageType.Coins == paymentPageType)
 				{
 					this.CheckDiscount<TSkuData>(result.paymentPage.options);
 				}
