@@ -382,8 +382,7 @@ namespace BRITEVEX.Shared.Machines.Views.GameIcon
         {
             foreach (SceneObject sceneObject in Views)
             {
-                var go = sceneObject;
-                go.Active = go.Visible = false;
+                sceneObject.Active = sceneObject.Visible = false;
             }
 
             if (_lockOverlay != null)
