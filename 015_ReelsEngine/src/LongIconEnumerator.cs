@@ -245,9 +245,8 @@ namespace ReelsEngine
             var result = window.Last().Value == longIcon.Icon;
             for (int i = 0; i < longIcon.Length && result; ++i)
             {
-                var index = reelIndex;
                 int icon;
-                if (TryGetWinIcon(index, window[window.Count - 1 - i].Key, out icon) == NonDrawableIconId)
+                if (TryGetWinIcon(reelIndex, window[window.Count - 1 - i].Key, out icon) == NonDrawableIconId)
                 {
                     var tmp = window[window.Count - 1 - i];
                     window[window.Count - 1 - i] = new KeyValuePair<uint, int>(tmp.Key, longIcon.Icon);
