@@ -59,8 +59,7 @@ namespace Core.Http
           CancellationToken token = new CancellationToken(),
           Action<HttpClient> action = null)
         {
-            // The cast picks the generic overload explicitly for the lambda.
-            return this.GetResponse<string>(request, (Func<HttpResponseMessage, Task<string>>)(r => r.Content.ReadAsStringAsync()), token, action);
+            return this.GetResponse<string>(request, r => r.Content.ReadAsStringAsync(), token, action);
         }
 
         public Task<HttpResponse<byte[]>> GetByteArrayResponse(
@@ -79,7 +78,7 @@ namespace Core.Http
           CancellationToken token = new CancellationToken(),
           Action<HttpClient> configureClient = null)
         {
-            return this.GetResponse<byte[]>(request, (Func<HttpResponseMessage, Task<byte[]>>)(r => r.Content.ReadAsByteArrayAsync()), token, configureClient);
+            return this.GetResponse<byte[]>(request, r => r.Content.ReadAsByteArrayAsync(), token, configureClient);
         }
 
         public Task<HttpResponse<Stream>> GetStreamResponse(
@@ -100,7 +99,7 @@ namespace Core.Http
         {
             // The stream is read from a response message that is never disposed here; the caller
             // owns the returned stream.
-            return this.GetResponse<Stream>(request, (Func<HttpResponseMessage, Task<Stream>>)(r => r.Content.ReadAsStreamAsync()), token, configureClient);
+            return this.GetResponse<Stream>(request, r => r.Content.ReadAsStreamAsync(), token, configureClient);
         }
 
         private async Task<HttpResponse<T>> GetResponse<T>(
@@ -119,11 +118,11 @@ namespace Core.Http
                     // Each branch awaits so the linked token source stays alive until the request
                     // finishes.
                     case HttpMethod.Get:
-                        return await this.Execute<T>(request, (Func<HttpRequest, Task<HttpResponseMessage>>)(r => this.SendAsync(request, (Func<HttpClient, HttpContent, Task<HttpResponseMessage>>)((c, content) => c.GetAsync(request.Uri, cts.Token)), configureClient)), read);
+                        return await this.Execute<T>(request, r => this.SendAsync(request, (c, content) => c.GetAsync(request.Uri, cts.Token), configureClient), read);
                     case HttpMethod.Post:
-                        return await this.Execute<T>(request, (Func<HttpRequest, Task<HttpResponseMessage>>)(r => this.SendAsync(request, (Func<HttpClient, HttpContent, Task<HttpResponseMessage>>)((c, content) => c.PostAsync(request.Uri, content, cts.Token)), configureClient)), read);
+                        return await this.Execute<T>(request, r => this.SendAsync(request, (c, content) => c.PostAsync(request.Uri, content, cts.Token), configureClient), read);
                     case HttpMethod.Put:
-                        return await this.Execute<T>(request, (Func<HttpRequest, Task<HttpResponseMessage>>)(r => this.SendAsync(request, (Func<HttpClient, HttpContent, Task<HttpResponseMessage>>)((c, content) => c.PutAsync(request.Uri, content, cts.Token)), configureClient)), read);
+                        return await this.Execute<T>(request, r => this.SendAsync(request, (c, content) => c.PutAsync(request.Uri, content, cts.Token), configureClient), read);
                     default:
                         // Only GET, POST and PUT are supported; any other method throws before
                         // anything is sent.
