@@ -139,14 +139,14 @@ namespace BRITEVEX.Shared.Common.Model
 		}
 
 		/// <summary>
-		/// Unknown ids report size 0; the value is truncated to int.
+		/// Unknown ids report size 0.
 		/// </summary>
 		public int GetSize(int gameId)
 		{
 			GameModel g = this[gameId];
 			if (g != null)
 			{
-				return (int)g.WrongFileSize;
+				return g.WrongFileSize;
 			}
 			return 0;
 		}
