@@ -3,7 +3,7 @@ namespace BRITEVEX.Shared.Common
     /// <summary>
     /// Reports whether a slot for the given game id can be built.
     /// </summary>
-    public interface IPririTix
+    public interface IMachineTable
     {
         bool IsSupported(int gameId);
     }

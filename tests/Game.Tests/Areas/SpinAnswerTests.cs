@@ -86,7 +86,7 @@ namespace Game.Tests.Areas
             using (var container = commands.Build())
             using (var platform = Game.Tests.Evtero.NullPlatformTests.Platform())
             using (var game = new Game.Tests.Evtero.NullPlatformTests.TestGame(platform))
-            using (var table = new PririTix(new ComponentFactory(container)))
+            using (var table = new MachineTable(new ComponentFactory(container)))
             {
                 var classic = new ClassicExecutionStrategies(null, null, null, new CommandFactory(container), null, null, null, null);
                 var machine = new Machine(game, api, bets, classic) { GameId = 1001, Params = table.GetSlotData(1001).SlotParameters };

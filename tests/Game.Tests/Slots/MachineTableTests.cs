@@ -17,7 +17,7 @@ namespace Game.Tests.Slots
         public void EveryListedMachineBuildsItsComponentsAndAnUnlistedOneIsRefused()
         {
             using (var container = new ContainerBuilder().Build())
-            using (var table = new PririTix(new ComponentFactory(container)))
+            using (var table = new MachineTable(new ComponentFactory(container)))
             {
                 foreach (var id in table.SupportedGames())
                     Assert.NotEmpty(table.GetSlotData(id).ComponentsTypes);

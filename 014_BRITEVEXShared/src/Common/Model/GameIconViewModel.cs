@@ -57,7 +57,7 @@ namespace BRITEVEX.Shared.Common.Model
         private readonly LoyaltyService _loyaltyService;
         private readonly UriResolver _uriResolver;
         private readonly IDeviceInfo _deviceInfo;
-        private readonly IPririTix _pririTix;
+        private readonly IMachineTable _machineTable;
 
         private readonly Dictionary<int, string> _facebookUnlockGames;
 
@@ -70,13 +70,13 @@ namespace BRITEVEX.Shared.Common.Model
                                         UriResolver uriResolver,
                                         IDynamicConfig dynamicConfig,
                                         IDeviceInfo deviceInfo,
-                                        IPririTix pririTix)
+                                        IMachineTable machineTable)
         {
             _gameSession = gameSession;
             _loyaltyService = loyaltyService;
             _uriResolver = uriResolver;
             _deviceInfo = deviceInfo;
-            _pririTix = pririTix;
+            _machineTable = machineTable;
 
             _facebookUnlockGames = new Dictionary<int, string>();
             List<object> igm;
@@ -100,7 +100,7 @@ namespace BRITEVEX.Shared.Common.Model
             string fbUnlockDesc;
             _facebookUnlockGames.TryGetValue(dto.generic_game_type_id, out fbUnlockDesc);
             
-            return GameModel.Create(dto, _deviceInfo.ApplicationVersion, _pririTix.IsSupported(dto.generic_game_type_id), _gameSession, _loyaltyService.SocialStatus, _uriResolver, _facebookUnlockGames.ContainsKey(dto.generic_game_type_id) && _gameSession.LoginMode == Communicator.Core.LoginMode.LoginMode_FB, fbUnlockDesc);
+            return GameModel.Create(dto, _deviceInfo.ApplicationVersion, _machineTable.IsSupported(dto.generic_game_type_id), _gameSession, _loyaltyService.SocialStatus, _uriResolver, _facebookUnlockGames.ContainsKey(dto.generic_game_type_id) && _gameSession.LoginMode == Communicator.Core.LoginMode.LoginMode_FB, fbUnlockDesc);
         }
 
 

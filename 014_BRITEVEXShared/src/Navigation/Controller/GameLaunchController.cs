@@ -42,7 +42,7 @@ namespace BRITEVEX.Shared.Navigation.Controller
         private readonly LoyaltyService _loyaltyService;
         private readonly ITournamaniaService _tournamaniaService;
         private readonly ControllerFactory _controllerContext;
-        private readonly IPririTix _pririTix;
+        private readonly IMachineTable _machineTable;
         private readonly IDeviceInfo _deviceInfo;
         private readonly IGenericPopupControllerUIFactory _controllerUIFactory;
         private readonly IUnderMaintanancePopupControllerUIFactory _underMaintanancePopupControllerUIFactory;
@@ -71,7 +71,7 @@ namespace BRITEVEX.Shared.Navigation.Controller
             LoyaltyService loyaltyService,
             ITournamaniaService tournamaniaService,
             ControllerFactory controllerContext,
-            IPririTix pririTix,
+            IMachineTable machineTable,
             IDeviceInfo deviceInfo,
             IGenericPopupControllerUIFactory controllerUIFactory,
             IUnderMaintanancePopupControllerUIFactory underMaintanancePopupControllerUIFactory,
@@ -90,7 +90,7 @@ namespace BRITEVEX.Shared.Navigation.Controller
             _loyaltyService = loyaltyService;
             _tournamaniaService = tournamaniaService;
             _controllerContext = controllerContext;
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             _deviceInfo = deviceInfo;
             _controllerUIFactory = controllerUIFactory;
             _underMaintanancePopupControllerUIFactory = underMaintanancePopupControllerUIFactory;

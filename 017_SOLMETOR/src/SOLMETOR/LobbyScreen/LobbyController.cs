@@ -131,7 +131,7 @@ namespace SOLMETOR.LobbyScreen
         private readonly HourlyBonusWidgetController _hourlyBonusWidgetController;
         private readonly AuthAliveController _authAliveController;
         private readonly FeatureWidget _featureWidget;
-        private readonly PririTix _pririTix;
+        private readonly MachineTable _machineTable;
         private readonly IUpdatePopupControllerUIFactory _updatePopupControllerUIFactory;
         private readonly IApplicationMarketplace _applicationMarketplace;
         private readonly InvisibleOverlayFactory _invisibleOverlayFactory;
@@ -229,7 +229,7 @@ namespace SOLMETOR.LobbyScreen
             HourlyBonusWidgetController hourlyBonusWidgetController,
             AuthAliveController authAliveController,
             FeatureWidget featureWidget,
-            PririTix pririTix,
+            MachineTable machineTable,
             IUpdatePopupControllerUIFactory updatePopupControllerUIFactory,
             IApplicationMarketplace applicationMarketplace,
             InvisibleOverlayFactory invisibleOverlayFactory,
@@ -277,7 +277,7 @@ namespace SOLMETOR.LobbyScreen
             _hourlyBonusWidgetController = hourlyBonusWidgetController;
             _authAliveController = authAliveController;
             _featureWidget = featureWidget;
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             _updatePopupControllerUIFactory = updatePopupControllerUIFactory;
             _applicationMarketplace = applicationMarketplace;
             _invisibleOverlayFactory = invisibleOverlayFactory;
@@ -464,9 +464,9 @@ namespace SOLMETOR.LobbyScreen
 
             game.GameSelectionTokenSource = _gameSelected;
 
-            // A game id this build's priritix cannot run opens the update popup and never
+            // A game id this build's machine table cannot run opens the update popup and never
             // launches.
-            if (!_pririTix.IsSupported(game.GameId)) // Show soft update popup for new games
+            if (!_machineTable.IsSupported(game.GameId)) // Show soft update popup for new games
             {
                 var result = await
                     this.CreateAndShowPopup<bool>(_overlayFactory,

@@ -56,7 +56,7 @@ namespace SOLMETOR.LobbyScreen
 		private readonly RemoteResourceTypeResolver _remoteResourceTypeResolver;
 		private readonly IEventStreaming _eventStreaming;
 		private readonly RoomSettingsRepository _roomSettingsRepository;
-		private readonly VDS.Areas.MachineScreen.PririTix _pririTix;
+		private readonly VDS.Areas.MachineScreen.MachineTable _machineTable;
 		private readonly IOverlayFactory _overlayFactory;
 		private readonly IUpdatePopupControllerUIFactory _updatePopupControllerUIFactory;
 		private readonly IApplicationMarketplace _applicationMarketplace;
@@ -117,7 +117,7 @@ namespace SOLMETOR.LobbyScreen
 			RemoteResourceTypeResolver remoteResourceTypeResolver,
 			IEventStreaming eventStreaming,
 			RoomSettingsRepository roomSettingsRepository,
-			VDS.Areas.MachineScreen.PririTix pririTix,
+			VDS.Areas.MachineScreen.MachineTable machineTable,
 			IOverlayFactory overlayFactory,
 			IUpdatePopupControllerUIFactory updatePopupControllerUIFactory,
 			IApplicationMarketplace applicationMarketplace,
@@ -137,7 +137,7 @@ namespace SOLMETOR.LobbyScreen
 			_remoteResourceTypeResolver = remoteResourceTypeResolver;
 			_eventStreaming = eventStreaming;
 			_roomSettingsRepository = roomSettingsRepository;
-			_pririTix = pririTix;
+			_machineTable = machineTable;
 			_overlayFactory = overlayFactory;
 			_updatePopupControllerUIFactory = updatePopupControllerUIFactory;
 			_applicationMarketplace = applicationMarketplace;
@@ -525,7 +525,7 @@ namespace SOLMETOR.LobbyScreen
 				return;
 			}
 
-			if (_pririTix.IsSupported(game.GameId) == false)
+			if (_machineTable.IsSupported(game.GameId) == false)
 			{
 				var op = await this.CreateAndShowPopup(_overlayFactory, () => _updatePopupControllerUIFactory.CreateForceAppUpdatePopup(game));
 				OpenUpdatePage(op);

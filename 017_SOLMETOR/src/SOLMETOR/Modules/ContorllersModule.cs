@@ -54,11 +54,11 @@ namespace SOLMETOR.Modules
 
             builder.RegisterType<SOLMETOR.Areas.Machine.Components.ComponentFactory>();
 
-            // Registered both as itself and as the shared priritix interface, and both resolve
+            // Registered both as itself and as the shared machine table interface, and both resolve
             // to the same instance within one lifetime scope.
-            builder.RegisterType<VDS.Areas.MachineScreen.PririTix>()
+            builder.RegisterType<VDS.Areas.MachineScreen.MachineTable>()
                 .AsSelf()
-                .As<BRITEVEX.Shared.Common.IPririTix>()
+                .As<BRITEVEX.Shared.Common.IMachineTable>()
                 .InstancePerLifetimeScope();
 
             builder.RegisterType<SOLMETOR.Controllers.Slot.SlotPreloaderStrategy>();

@@ -155,7 +155,7 @@ namespace SOLMETOR.Controllers.Game
     private readonly CommandFactory _commandFactory;
     private readonly IComponentContext _componentContext;
     private readonly Evtero.Game _game;
-    private readonly PririTix _pririTix;
+    private readonly MachineTable _machineTable;
     private readonly IOverlayFactory _loadingOverlayFactory;
     private readonly InvisibleOverlayFactory _invisibleOverlayFactory;
     private readonly ControllerFactory _controllerContext;
@@ -209,7 +209,7 @@ namespace SOLMETOR.Controllers.Game
       CommandFactory commandFactory,
       IComponentContext componentContext,
       Evtero.Game game,
-      PririTix pririTix,
+      MachineTable machineTable,
       IOverlayFactory loadingOverlayFactory,
       InvisibleOverlayFactory invisibleOverlayFactory,
       IGameContentProvider gameContentProvider,
@@ -241,7 +241,7 @@ namespace SOLMETOR.Controllers.Game
       this._commandFactory = commandFactory;
       this._componentContext = componentContext;
       this._game = game;
-      this._pririTix = pririTix;
+      this._machineTable = machineTable;
       this._loadingOverlayFactory = loadingOverlayFactory;
       this._invisibleOverlayFactory = invisibleOverlayFactory;
       this._controllerContext = controllerContext;
@@ -1032,10 +1032,10 @@ namespace SOLMETOR.Controllers.Game
     {
       // For Prev, only the "up" state counts as active. For Next, "up" or "up_legacy" counts.
       bool isRoomSelectorActive = this._roomSelector.Prev.StateMachine.GetActiveStates().Any(s => s.Id == "up");
-      // Switching needs at least two playable games: supported by the priritix, unlocked,
+      // Switching needs at least two playable games: supported by the machine table, unlocked,
       // released, not in maintenance and supported by code. Otherwise a machine-locked notice is
       // shown.
-      if (this._gameSession.Games.All.Count(g => this._pririTix.IsSupported(g.GameId) && !g.IsLocked && !g.IsComingSoon && !g.IsMaintenance && g.IsSupportedByCode) <= 1)
+      if (this._gameSession.Games.All.Count(g => this._machineTable.IsSupported(g.GameId) && !g.IsLocked && !g.IsComingSoon && !g.IsMaintenance && g.IsSupportedByCode) <= 1)
       {
         this._notificationCommand.ExecuteMachineLocked(this.Canvas, this.StopToken);
       }
@@ -1050,7 +1050,7 @@ namespace SOLMETOR.Controllers.Game
       bool isRoomSelectorActive = this._roomSelector.Next.StateMachine.GetActiveStates()
                                     .Any(s => s.Id == "up" ||
                                               s.Id == "up_legacy");
-      if (this._gameSession.Games.All.Count(g => this._pririTix.IsSupported(g.GameId) && !g.IsLocked && !g.IsComingSoon && !g.IsMaintenance && g.IsSupportedByCode) <= 1)
+      if (this._gameSession.Games.All.Count(g => this._machineTable.IsSupported(g.GameId) && !g.IsLocked && !g.IsComingSoon && !g.IsMaintenance && g.IsSupportedByCode) <= 1)
       {
         this._notificationCommand.ExecuteMachineLocked(this.Canvas, this.StopToken);
       }
@@ -1131,7 +1131,7 @@ namespace SOLMETOR.Controllers.Game
       builder.RegisterType<MachinesEventAggregator>()
         .InstancePerLifetimeScope();
 
-      var components = this._pririTix.GetSlotData(this.GameId).ComponentsTypes;
+      var components = this._machineTable.GetSlotData(this.GameId).ComponentsTypes;
       this.RegisterSlotComponents(builder, components);
       this.RegisterMiniGames(builder);
 

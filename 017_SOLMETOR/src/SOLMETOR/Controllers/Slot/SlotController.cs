@@ -49,7 +49,7 @@ namespace SOLMETOR.Controllers.Slot
         public event Action<bool> HanldeVisibilityUnderPaytableEvent = _ => { };
         private readonly ScreenManager _screenManager;
         private readonly Game _game;
-        private readonly PririTix _pririTix;
+        private readonly MachineTable _machineTable;
         private readonly ControllerFactory _controllerContext;
         private readonly IOverlayFactory _loadingOverlayFactory;
         private readonly BetManager _betManager;
@@ -134,7 +134,7 @@ namespace SOLMETOR.Controllers.Slot
         public SlotController(
             ScreenManager screenManager,
             Game game,
-            PririTix pririTix,
+            MachineTable machineTable,
             ControllerFactory controllerContext,
             IOverlayFactory loadingOverlayFactory,
             BetManager betManager,
@@ -149,7 +149,7 @@ namespace SOLMETOR.Controllers.Slot
         {
             _screenManager = screenManager;
             _game = game;
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             _controllerContext = controllerContext;
             _loadingOverlayFactory = loadingOverlayFactory;
             _betManager = betManager;
@@ -173,7 +173,7 @@ namespace SOLMETOR.Controllers.Slot
             // view can be ordered against the whole game view.
             _intermediateView.AddChild(_gameView);
             Params.GameEnvironment.TickableObject = new TickableObject(_game);
-            PririTix.SlotData slotData = _pririTix.GetSlotData(GameId);
+            MachineTable.SlotData slotData = _machineTable.GetSlotData(GameId);
             var slotComponents = slotData.SlotComponents;
             _isWideSlot = slotData.SlotParameters.Wide;
             _slotScenes.ReelSceneContainer = CreateCanvasAndAddToHierarchy(CanvasType.ReelContainer);

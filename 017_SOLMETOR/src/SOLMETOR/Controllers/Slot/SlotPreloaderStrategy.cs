@@ -81,7 +81,7 @@ namespace SOLMETOR.Controllers.Slot
 
         public SlotPreloaderStrategy(int gameId,
             long contestId,
-            PririTix pririTix,
+            MachineTable machineTable,
             Evtero.Game game,
             IContestApi contestApi,
             ExecutionStrategies executionStrategies,
@@ -103,7 +103,7 @@ namespace SOLMETOR.Controllers.Slot
             _screenSettings = screenSettings;
             _appSettings = appSettings;
             _betManager = betManager;
-            _components = pririTix.GetSlotData(_gameId).SlotComponents;
+            _components = machineTable.GetSlotData(_gameId).SlotComponents;
         }
 
         public string ContentDirectory { get { return "slot"; } }

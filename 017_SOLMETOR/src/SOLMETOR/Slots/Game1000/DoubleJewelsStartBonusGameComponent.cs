@@ -21,10 +21,10 @@ namespace SOLMETOR.Slots.Game1000
 
 		public DoubleJewelsStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory,
 			IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies,
-			CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator,
+			CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator,
 			SF.Common.AppEventAggregator appEventAggregator, BetManager betManager)
 			: base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory,
-				pririTix, eventAggregator, appEventAggregator, betManager)
+				machineTable, eventAggregator, appEventAggregator, betManager)
 		{
 			_controllerContext = controllerContext;
 			_loadingOverlayFactory = loadingOverlayFactory;

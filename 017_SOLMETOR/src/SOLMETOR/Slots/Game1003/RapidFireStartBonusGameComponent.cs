@@ -23,8 +23,8 @@ namespace SOLMETOR.Slots.Game1003
 		private readonly ControllerFactory _controllerContext;
 		private readonly IOverlayFactory _loadingOverlayFactory;
 
-		public RapidFireStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator, AppEventAggregator appEventAggregator, BetManager betManager)
-			: base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+		public RapidFireStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator, AppEventAggregator appEventAggregator, BetManager betManager)
+			: base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
 		{
 			_controllerContext = controllerContext;
 			_loadingOverlayFactory = loadingOverlayFactory;

@@ -22,9 +22,9 @@ namespace SOLMETOR.Slots.Game1004
         private readonly IOverlayFactory _loadingOverlayFactory;
 
         public HeistStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, 
-            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator, 
+            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator, 
             AppEventAggregator appEventAggregator, BetManager betManager) : 
-            base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             _controllerContext = controllerContext;
             _loadingOverlayFactory = loadingOverlayFactory;

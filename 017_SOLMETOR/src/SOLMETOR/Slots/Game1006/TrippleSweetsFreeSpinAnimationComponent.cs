@@ -33,8 +33,8 @@ namespace SOLMETOR.Slots.Game1006
     private ResourceHierarchyHolder _cmp;
     private static readonly Random Random = new Random();
 
-    public TrippleSweetsFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, VDS.Areas.MachineScreen.PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
-      : base(pririTix, eventAggregator, uiFactory, commandFactory)
+    public TrippleSweetsFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, VDS.Areas.MachineScreen.MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
+      : base(machineTable, eventAggregator, uiFactory, commandFactory)
     {
       _gameContentProvider = gameContentProvider;
       _screenSettings = screenSettings;

@@ -59,9 +59,9 @@ namespace SOLMETOR.Slots.Game1011
         #region Constructors
 
         public SuperDoubleMisteryJewelsFreeSpinAnimationComponent(IGameContentProvider gameContentProvider,
-                                                                  ScreenSettings screenSettings, PririTix pririTix,
+                                                                  ScreenSettings screenSettings, MachineTable machineTable,
                                                                   MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
-            : base(pririTix, eventAggregator, uiFactory, commandFactory)
+            : base(machineTable, eventAggregator, uiFactory, commandFactory)
         {
             _gameContentProvider = gameContentProvider;
             _screenSettings = screenSettings;

@@ -34,11 +34,11 @@ namespace SOLMETOR.Slots.Game1012
             IGameApi gameApi,
             ExecutionStrategies executionStrategies,
             CommandFactory commandFactory,
-            PririTix pririTix,
+            MachineTable machineTable,
             MachinesEventAggregator eventAggregator,
             SF.Common.AppEventAggregator appEventAggregator,
             BetManager betManager)
-            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             _controllerContext = controllerContext;
             _loadingOverlayFactory = loadingOverlayFactory;

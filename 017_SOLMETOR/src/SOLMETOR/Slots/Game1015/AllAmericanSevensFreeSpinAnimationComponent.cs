@@ -26,8 +26,8 @@ namespace SOLMETOR.Slots.Game1015
     class AllAmericanSevensFreeSpinAnimationComponent : TrippleSweetsFreeSpinAnimationComponent
     {
         private SceneObject _pMusic;
-        public AllAmericanSevensFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
-            : base(gameContentProvider, screenSettings, pririTix, eventAggregator, uiFactory, commandFactory)
+        public AllAmericanSevensFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
+            : base(gameContentProvider, screenSettings, machineTable, eventAggregator, uiFactory, commandFactory)
         {
         }
 

@@ -20,10 +20,10 @@ namespace SOLMETOR.Slots.Game1018 {
         private readonly IOverlayFactory _loadingOverlayFactory;
 
         public ElvisStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, 
-            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, 
+            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable, 
             BRITEVEX.Machines.MachinesEventAggregator eventAggregator, AppEventAggregator appEventAggregator, 
             BRITEVEX.Machines.BetManager betManager) : 
-            base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             this._controllerContext = controllerContext;
             this._loadingOverlayFactory = loadingOverlayFactory;

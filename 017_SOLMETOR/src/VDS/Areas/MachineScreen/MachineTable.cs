@@ -61,14 +61,14 @@ namespace VDS.Areas.MachineScreen
 	/// machine. Entries are registered up front but each machine is only built when it is first
 	/// requested.
 	/// </summary>
-	public class PririTix : IPririTix, IDisposable
+	public class MachineTable : IMachineTable, IDisposable
 	{
 		readonly ComponentFactory _controllerContext;
 
 		Dictionary<int, Lazy<SlotData>> _slots;
 		SlotData _standSlot;
 
-		public PririTix(ComponentFactory controllerContext)
+		public MachineTable(ComponentFactory controllerContext)
 		{
 		    _controllerContext = controllerContext;
 

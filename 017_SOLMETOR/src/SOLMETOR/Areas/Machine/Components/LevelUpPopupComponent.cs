@@ -63,7 +63,7 @@ namespace SOLMETOR.Areas.Machine.Components
 		private readonly BRITEVEX.Shared.RegistrationReminders.RegistrationReminderService _registrationReminderService;
 		private readonly UIFactory _uiFactory;
 		private readonly IRemoteResourceManager<int, RemoteResource> _remoteResourceManager;
-		private readonly VDS.Areas.MachineScreen.PririTix _pririTix;
+		private readonly VDS.Areas.MachineScreen.MachineTable _machineTable;
 		private readonly PersonalOffersService _personalOffersService;
 		private readonly TooltipNotificationController _tooltipNotificationController;
 		private readonly SOLMETOR.Areas.TopPanel.FeatureWidget.FeatureWidget _featureWidget;
@@ -100,7 +100,7 @@ namespace SOLMETOR.Areas.Machine.Components
 				UIFactory uiFactory,
 				IRemoteResourceManager<int, RemoteResource> remoteResourceManager,
 				CommandFactory commandFactory,
-				VDS.Areas.MachineScreen.PririTix pririTix,
+				VDS.Areas.MachineScreen.MachineTable machineTable,
 				PersonalOffersService personalOffersService,
 				TooltipNotificationController tooltipNotificationController,
 				SOLMETOR.Areas.TopPanel.FeatureWidget.FeatureWidget featureWidget,
@@ -123,7 +123,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			_loyaltyService = loyaltyService;
 			_uiFactory = uiFactory;
 			_remoteResourceManager = remoteResourceManager;
-			_pririTix = pririTix;
+			_machineTable = machineTable;
 			_personalOffersService = personalOffersService;
 			_tooltipNotificationController = tooltipNotificationController;
 			_featureWidget = featureWidget;
@@ -439,14 +439,14 @@ namespace SOLMETOR.Areas.Machine.Components
 			var gamesInNewSpan = this._gameSession.Games.All.Where(g => g.IsAvailable && !g.IsEmbedded && !g.IsUnlocked(userLevel, loyaltyStatus)).ToList();
 			var lockedGameIds = gamesInNewSpan.Select(r => r.GameId).ToList();
 
-			var gameToDownload = this._gameSession.Games.FindSupportedByPosition(minUnlockedGamePosition, _pririTix.SupportedGames()).FirstOrDefault(g => !g.IsEmbedded && !this._remoteResourceManager.IsDownloaded(g.GameId) && !g.AppUpdateRequired);
+			var gameToDownload = this._gameSession.Games.FindSupportedByPosition(minUnlockedGamePosition, _machineTable.SupportedGames()).FirstOrDefault(g => !g.IsEmbedded && !this._remoteResourceManager.IsDownloaded(g.GameId) && !g.AppUpdateRequired);
 			if (gameToDownload != null) {
 				this._remoteResourceManager.ProcessNewUnlockedBundles(lockedGameIds, gameToDownload != null, gameToDownload != null ? gameToDownload.GameId : 0);
 			}
 
 			// The next locked, supported game after the unlocked position is passed for prefetch.
 			// When there is none, false and 0 are passed.
-			var game = this._gameSession.Games.FindNextSupportedByPosition(minUnlockedGamePosition + 1, _pririTix.SupportedGames()).FirstOrDefault(g => lockedGameIds.Contains(g.GameId) && !g.AppUpdateRequired);
+			var game = this._gameSession.Games.FindNextSupportedByPosition(minUnlockedGamePosition + 1, _machineTable.SupportedGames()).FirstOrDefault(g => lockedGameIds.Contains(g.GameId) && !g.AppUpdateRequired);
 			this._remoteResourceManager.ProcessNewUnlockedBundles(lockedGameIds, game != null, game != null ? game.GameId : 0);
 		}
 
@@ -527,10 +527,10 @@ namespace SOLMETOR.Areas.Machine.Components
 			})).AsInterval ();
 		}
 		private bool IsTheSameOsSupport (GameModel g) {
-			return _pririTix.IsSupported(g.GameId) && !g.AppUpdateRequired;
+			return _machineTable.IsSupported(g.GameId) && !g.AppUpdateRequired;
 		}
 		private bool IsPotentialTheSameOsSupport (GameModel g) {
-			return _pririTix.IsSupported(g.GameId) && !g.AppUpdateRequired;
+			return _machineTable.IsSupported(g.GameId) && !g.AppUpdateRequired;
 		}
 	}
 }

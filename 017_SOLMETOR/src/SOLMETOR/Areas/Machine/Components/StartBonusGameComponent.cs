@@ -46,7 +46,7 @@ namespace SOLMETOR.Areas.Machine.Components
         readonly IGameApi _gameApi;
         readonly ExecutionStrategies _executionStrategies;
         private readonly CommandFactory _commandFactory;
-        private readonly PririTix _pririTix;
+        private readonly MachineTable _machineTable;
         private readonly MachinesEventAggregator _eventAggregator;
         private readonly AppEventAggregator _appEventAggregator;
         private readonly BetManager _betManager;
@@ -61,7 +61,7 @@ namespace SOLMETOR.Areas.Machine.Components
         }
 
         public StartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory,
-            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix,
+            IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable,
             MachinesEventAggregator eventAggregator, AppEventAggregator appEventAggregator, BetManager betManager)
         {
              _controllerContext = controllerContext;     
@@ -71,7 +71,7 @@ namespace SOLMETOR.Areas.Machine.Components
              _gameApi = gameApi;
              _executionStrategies = executionStrategies;
             _commandFactory = commandFactory;
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             _eventAggregator = eventAggregator;
             _appEventAggregator = appEventAggregator;
             _betManager = betManager;

@@ -36,7 +36,7 @@ namespace SOLMETOR.Areas.MachineScreen.Bonus
     /// </summary>
     public class EndBonusCommand : CommandBase
     {
-        private readonly PririTix _pririTix;
+        private readonly MachineTable _machineTable;
         private readonly BetManager _betManager;
         private readonly IDynamicConfig _dynamicConfig;
         private readonly CommandFactory _commandFactory;
@@ -57,11 +57,11 @@ namespace SOLMETOR.Areas.MachineScreen.Bonus
         private bool _freeSpins;
         private static readonly Logger Log = LogManager.Default.GetLogger("EndBonusCommand");
 
-        public EndBonusCommand(PririTix pririTix, BetManager betManager, IDynamicConfig dynamicConfig, 
+        public EndBonusCommand(MachineTable machineTable, BetManager betManager, IDynamicConfig dynamicConfig, 
             CommandFactory commandFactory, IRateUsService rateUsService, ControllerFactory controllerFactory,
             IOverlayFactory overlayFactory, GameSession gameSession)
         {
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             _betManager = betManager;
             _dynamicConfig = dynamicConfig;
             _commandFactory = commandFactory;
@@ -185,7 +185,7 @@ namespace SOLMETOR.Areas.MachineScreen.Bonus
             }
 
             PlayWinSound(bonusResult);
-            var shareBonusResult = await _shareBonusCommand.Execute(_viewContext, _cancellationToken, _gameEnvironment, _pririTix, gameId);
+            var shareBonusResult = await _shareBonusCommand.Execute(_viewContext, _cancellationToken, _gameEnvironment, _machineTable, gameId);
             if (shareBonusResult.IsCompleted && shareBonusResult.Result)
                 _controller.DispatchBubblingEvent(new GiftSharingEvent(new BonusGameSharing(gameName, bonusResult, gameId)));
         }

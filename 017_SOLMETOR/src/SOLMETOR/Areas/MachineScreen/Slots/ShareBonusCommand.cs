@@ -37,13 +37,13 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
         /// Shows the share-bonus popup and returns whether Share was accepted. A token already
         /// cancelled on entry returns a default result without creating UI.
         /// </summary>
-        public async Task<OperationResult<bool>> Execute(IViewContext viewContext, CancellationToken cancellationToken, GameEnvironment gameEnvironment, PririTix pririTix, int gameId)
+        public async Task<OperationResult<bool>> Execute(IViewContext viewContext, CancellationToken cancellationToken, GameEnvironment gameEnvironment, MachineTable machineTable, int gameId)
         {
             if (cancellationToken.IsCancellationRequested)
                 return new OperationResult<bool>();
 
             var pop = _uiFactory.CreateAndInitialize<BonusShare>();
-            var icon = GetIconSprite(gameEnvironment, pririTix.GetSlotData(gameId));
+            var icon = GetIconSprite(gameEnvironment, machineTable.GetSlotData(gameId));
             var iconPlace = pop.FindById<SceneObject>("IconPlace");
             iconPlace.AddChild(icon);
 
@@ -99,7 +99,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots
         /// Builds an icon for the slot's first bonus icon. Returns null if the icon model has no
         /// such icon, and First() throws if BonusIcons is empty.
         /// </summary>
-        protected virtual IconsSceneObject GetIconSprite(GameEnvironment gameEnvironment, PririTix.SlotData slotData)
+        protected virtual IconsSceneObject GetIconSprite(GameEnvironment gameEnvironment, MachineTable.SlotData slotData)
         {
             var icon0 = gameEnvironment.IconModel.Icon(0, slotData.SlotParameters.BonusIcons.First());
 

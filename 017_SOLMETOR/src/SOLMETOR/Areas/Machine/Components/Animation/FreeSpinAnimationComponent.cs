@@ -33,17 +33,17 @@ namespace SOLMETOR.Areas.Machine.Components.Animation
 {
     internal abstract class FreeSpinAnimationComponent : AnimationComponentBase
     {
-        private readonly PririTix _pririTix;
+        private readonly MachineTable _machineTable;
         protected readonly MachinesEventAggregator EventAggregator;
         private readonly UIFactory _uiFactory;
         private readonly ShareBonusCommand _shareBonusCommand;
         protected readonly ShowUnplayedFreeSpinsCommand _showUnplayedFreeSpinsCommand;
         private readonly EndBonusCommand _endBonusCommand;
 
-        public FreeSpinAnimationComponent(PririTix pririTix,
+        public FreeSpinAnimationComponent(MachineTable machineTable,
             MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory)
         {
-            _pririTix = pririTix;
+            _machineTable = machineTable;
             EventAggregator = eventAggregator;
             _uiFactory = uiFactory;
             _endBonusCommand = commandFactory.Get<EndBonusCommand>();

@@ -25,7 +25,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1002
 			IGameApi gameApi,
 			ExecutionStrategies executionStrategies,
 			CommandFactory commandFactory,
-			VDS.Areas.MachineScreen.PririTix pririTix,
+			VDS.Areas.MachineScreen.MachineTable machineTable,
 			MachinesEventAggregator eventAggregator,
 			AppEventAggregator appEventAggregator,
 			BetManager betManager) :
@@ -35,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1002
 				gameApi,
 				executionStrategies,
 				commandFactory,
-				pririTix,
+				machineTable,
 				eventAggregator,
 				appEventAggregator,
 				betManager)

@@ -22,7 +22,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1003
 		private readonly ScreenSettings _screenSettings;
 		protected ResourceHierarchyHolder _contentManager;
 
-		public RapidFireFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, VDS.Areas.MachineScreen.PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory) : base(pririTix, eventAggregator, uiFactory, commandFactory)
+		public RapidFireFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, VDS.Areas.MachineScreen.MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory) : base(machineTable, eventAggregator, uiFactory, commandFactory)
 		{
 			_gameContentProvider = gameContentProvider;
 			_screenSettings = screenSettings;

@@ -18,9 +18,9 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1007 {
 		private readonly IOverlayFactory _loadingOverlayFactory;
 
 		public ReigningDiamondsStartBonusGameComponent( ControllerFactory controllerContext, UIFactory uiFactory,
-			IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager
+			IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager
 			)
-			: base( controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager ){
+			: base( controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager ){
 			_controllerContext = controllerContext;
 			_loadingOverlayFactory = loadingOverlayFactory;
         }

@@ -65,14 +65,14 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1026
         private ResourceHierarchyHolder _cmp;
 
         public CrazyCloverFreeSpinAnimationComponent(
-            PririTix pririTix,
+            MachineTable machineTable,
             MachinesEventAggregator eventAggregator,
             UIFactory uiFactory,
             CommandFactory commandFactory,
             IGameContentProvider gameContentProvider,
             ScreenSettings screenSettings
             )
-            : base(pririTix, eventAggregator, uiFactory, commandFactory)
+            : base(machineTable, eventAggregator, uiFactory, commandFactory)
         {
             _gameContentProvider = gameContentProvider;
             _screenSettings = screenSettings;

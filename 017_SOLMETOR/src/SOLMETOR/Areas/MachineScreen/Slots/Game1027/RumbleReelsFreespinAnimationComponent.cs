@@ -35,11 +35,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1027
         /// </summary>
         private int _activeRumbleReelsCount;
 
-        public RumbleReelsFreespinAnimationComponent(VDS.Areas.MachineScreen.PririTix pririTix,
+        public RumbleReelsFreespinAnimationComponent(VDS.Areas.MachineScreen.MachineTable machineTable,
             BRITEVEX.Machines.MachinesEventAggregator eventAggregator, UIFactory uiFactory,
             CommandFactory commandFactory, IGameContentProvider gameContentProvider,
             SF.Common.Screen.ScreenSettings screenSettings)
-            : base(pririTix, eventAggregator, uiFactory, commandFactory)
+            : base(machineTable, eventAggregator, uiFactory, commandFactory)
         {
             _gameContentProvider = gameContentProvider;
             _screenSettings = screenSettings;

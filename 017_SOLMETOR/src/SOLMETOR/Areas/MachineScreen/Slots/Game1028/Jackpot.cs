@@ -532,7 +532,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
             BRITEVEX.Shared.Common.ExecutionStrategies executionStrategies, BRITEVEX.Shared.TotalRewardsSocial.Service.TrsService trsService,
             BRITEVEX.Shared.RegistrationReminders.RegistrationReminderService registrationReminderService, BRITEVEX.Shared.UIFactory uiFactory,
             RemoteResources.IRemoteResourceManager<int, BRITEVEX.Shared.Machines.Logic.RemoteResource> remoteResourceManager,
-            BRITEVEX.Shared.CommandFactory commandFactory, VDS.Areas.MachineScreen.PririTix pririTix,
+            BRITEVEX.Shared.CommandFactory commandFactory, VDS.Areas.MachineScreen.MachineTable machineTable,
             BRITEVEX.Shared.PersonalOffers.Service.PersonalOffersService personalOffersService, SOLMETOR.LobbyScreen.TooltipNotificationController tooltipNotificationController,
             SOLMETOR.Areas.TopPanel.FeatureWidget.FeatureWidget featureWidget, BRITEVEX.Shared.Analytics.FbEvent.IFbEventLogger fbEventLogger,
             BRITEVEX.Shared.Payments.Service.PaymentSystem paymentSystem, BRITEVEX.Shared.Settings.GamerSettings gamerSettings,
@@ -540,7 +540,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1028
             : base(
                 eventAggregator, machinesEventAggregator, renvatraAnalytics, controllerContext, loadingOverlayFactory,
                 gameSession, loyaltyService, lobbyApi, executionStrategies, trsService, registrationReminderService,
-                uiFactory, remoteResourceManager, commandFactory, pririTix, personalOffersService, tooltipNotificationController,
+                uiFactory, remoteResourceManager, commandFactory, machineTable, personalOffersService, tooltipNotificationController,
                 featureWidget, fbEventLogger, paymentSystem, gamerSettings, bonusApi)
         {
             _machinesEventAggregator = machinesEventAggregator;

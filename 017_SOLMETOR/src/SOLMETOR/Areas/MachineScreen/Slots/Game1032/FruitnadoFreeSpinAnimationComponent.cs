@@ -97,8 +97,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1032
 
 		private int _pulseChance;
 
-		public FruitnadoFreeSpinAnimationComponent(PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory, IGameContentProvider gameContentProvider, ScreenSettings screenSettings)
-			: base(pririTix, eventAggregator, uiFactory, commandFactory)
+		public FruitnadoFreeSpinAnimationComponent(MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory, IGameContentProvider gameContentProvider, ScreenSettings screenSettings)
+			: base(machineTable, eventAggregator, uiFactory, commandFactory)
 		{
 			_gameContentProvider = gameContentProvider;
 			_screenSettings = screenSettings;

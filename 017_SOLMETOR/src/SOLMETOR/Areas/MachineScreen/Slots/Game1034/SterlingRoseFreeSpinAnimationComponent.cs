@@ -35,7 +35,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
 		private readonly IGameContentProvider _gameContentProvider;
 		private readonly ScreenSettings _screenSettings;
 
-		public SterlingRoseFreeSpinAnimationComponent(PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory, IGameContentProvider gameContentProvider, ScreenSettings screenSettings) : base(pririTix, eventAggregator, uiFactory, commandFactory)
+		public SterlingRoseFreeSpinAnimationComponent(MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory, IGameContentProvider gameContentProvider, ScreenSettings screenSettings) : base(machineTable, eventAggregator, uiFactory, commandFactory)
 		{
 			_gameContentProvider = gameContentProvider;
 			_screenSettings = screenSettings;

@@ -29,11 +29,11 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1034
             IGameApi gameApi,
             ExecutionStrategies executionStrategies,
             CommandFactory commandFactory,
-            PririTix pririTix,
+            MachineTable machineTable,
             MachinesEventAggregator eventAggregator,
             AppEventAggregator appEventAggregator,
             BetManager betManager)
-            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             _controllerContext = controllerContext;
             _loadingOverlayFactory = loadingOverlayFactory;

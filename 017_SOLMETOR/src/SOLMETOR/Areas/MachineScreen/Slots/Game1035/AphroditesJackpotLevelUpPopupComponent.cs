@@ -54,7 +54,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
             UIFactory uiFactory,
             IRemoteResourceManager<int, RemoteResource> remoteResourceManager,
             CommandFactory commandFactory,
-            PririTix pririTix,
+            MachineTable machineTable,
             PersonalOffersService personalOffersService,
             SOLMETOR.LobbyScreen.TooltipNotificationController tooltipNotificationController,
             SOLMETOR.Areas.TopPanel.FeatureWidget.FeatureWidget featureWidget,
@@ -64,7 +64,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
             BRITEVEX.Shared.API.Bonus.BonusApi bonusApi)
             : base(eventAggregator, machinesEventAggregator, renvatraAnalytics, controllerContext, loadingOverlayFactory,
                 gameSession, loyaltyService, lobbyApi, executionStrategies, trsService, registrationReminderService, uiFactory,
-                remoteResourceManager, commandFactory, pririTix, personalOffersService, tooltipNotificationController, featureWidget, fbEventLogger, paymentSystem, gamerSettings, bonusApi)
+                remoteResourceManager, commandFactory, machineTable, personalOffersService, tooltipNotificationController, featureWidget, fbEventLogger, paymentSystem, gamerSettings, bonusApi)
         {
             _machinesEventAggregator = machinesEventAggregator;
             _gameSession = gameSession;

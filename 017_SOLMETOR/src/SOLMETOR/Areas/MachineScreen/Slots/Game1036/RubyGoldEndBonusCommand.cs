@@ -24,7 +24,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
     {
         private readonly RubyGoldJackpotComponent _jackpotComponent;
         public RubyGoldEndBonusCommand(
-            PririTix pririTix,
+            MachineTable machineTable,
             BetManager betManager,
             IDynamicConfig dynamicConfig,
             CommandFactory commandFactory,
@@ -32,7 +32,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
             ControllerFactory controllerFactory,
             IOverlayFactory overlayFactory,
             RubyGoldJackpotComponent jackpotComponent,
-            GameSession gameSession) : base(pririTix, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
+            GameSession gameSession) : base(machineTable, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
         {
             _jackpotComponent = jackpotComponent;
         }

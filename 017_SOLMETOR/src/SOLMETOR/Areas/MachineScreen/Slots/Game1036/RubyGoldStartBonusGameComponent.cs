@@ -27,10 +27,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1036
             IGameApi gameApi,
             ExecutionStrategies executionStrategies,
             CommandFactory commandFactory,
-            PririTix pririTix,
+            MachineTable machineTable,
             MachinesEventAggregator eventAggregator,
             AppEventAggregator appEventAggregator,
-            BetManager betManager) : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            BetManager betManager) : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             // Uses the end-bonus command that skips the base end-of-bonus flow after a jackpot
             // win.

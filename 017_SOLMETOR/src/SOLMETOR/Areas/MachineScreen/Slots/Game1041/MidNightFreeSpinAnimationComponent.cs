@@ -21,7 +21,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
         private readonly ScreenSettings _screenSettings;
         private readonly ShowPopupCommand _showPopupCommand;
 
-        public MidNightFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory) : base(gameContentProvider, screenSettings, pririTix, eventAggregator, uiFactory, commandFactory)
+        public MidNightFreeSpinAnimationComponent(IGameContentProvider gameContentProvider, ScreenSettings screenSettings, MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory) : base(gameContentProvider, screenSettings, machineTable, eventAggregator, uiFactory, commandFactory)
         {
             _screenSettings = screenSettings;
             _showPopupCommand = commandFactory.Get<ShowPopupCommand>();

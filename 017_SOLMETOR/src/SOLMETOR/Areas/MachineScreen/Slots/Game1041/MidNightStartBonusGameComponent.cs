@@ -23,7 +23,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1041
         private readonly ControllerFactory _controllerContext;
         private readonly IOverlayFactory _loadingOverlayFactory;
 
-        public MidNightStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager) : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+        public MidNightStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory, IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager) : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             _controllerContext = controllerContext;
             _loadingOverlayFactory = loadingOverlayFactory;

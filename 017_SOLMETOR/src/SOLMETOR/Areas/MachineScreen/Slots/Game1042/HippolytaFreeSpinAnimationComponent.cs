@@ -32,9 +32,9 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1042
 
         ResourceHierarchyHolder _contentManager;
 
-        public HippolytaFreeSpinAnimationComponent(PririTix pririTix, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory,
+        public HippolytaFreeSpinAnimationComponent(MachineTable machineTable, MachinesEventAggregator eventAggregator, UIFactory uiFactory, CommandFactory commandFactory,
             IGameContentProvider gameContentProvider, ScreenSettings screenSettings)
-            : base(pririTix, eventAggregator, uiFactory, commandFactory)
+            : base(machineTable, eventAggregator, uiFactory, commandFactory)
         {
             _gameContentProvider = gameContentProvider;
             _screenSettings = screenSettings;

@@ -22,10 +22,10 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052
     {
         private readonly SuperTripleJewelsDeluxeJackpotComponent _jackpotComponent;
 
-        public SuperTripleJewelsDeluxeEndBonusCommand(PririTix pririTix, BetManager betManager,
+        public SuperTripleJewelsDeluxeEndBonusCommand(MachineTable machineTable, BetManager betManager,
             IDynamicConfig dynamicConfig, CommandFactory commandFactory, IRateUsService rateUsService, ControllerFactory controllerFactory, IOverlayFactory overlayFactory,
             GameSession gameSession, SuperTripleJewelsDeluxeJackpotComponent jackpotComponent)
-            : base(pririTix, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
+            : base(machineTable, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
         {
             _jackpotComponent = jackpotComponent;
         }

@@ -19,8 +19,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1052
         private readonly IOverlayFactory _loadingOverlayFactory;
         public SuperTripleJewelsDeluxeStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory,
             IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies, CommandFactory commandFactory,
-            PririTix pririTix, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager)
-            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, pririTix, eventAggregator, appEventAggregator, betManager)
+            MachineTable machineTable, MachinesEventAggregator eventAggregator, SF.Common.AppEventAggregator appEventAggregator, BetManager betManager)
+            : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory, machineTable, eventAggregator, appEventAggregator, betManager)
         {
             // Replaces the base end-of-bonus command with this variant's command.
             _endBonusCommand = commandFactory.Get<SuperTripleJewelsDeluxeEndBonusCommand>();

@@ -18,7 +18,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1039
     {
         private readonly RockabillyBucksJackpotComponent _jackpotComponent;
 
-        public RockabillyBucksEndBonusCommand(PririTix pririTix, 
+        public RockabillyBucksEndBonusCommand(MachineTable machineTable, 
             BetManager betManager, 
             DynamicConfig.IDynamicConfig dynamicConfig, 
             CommandFactory commandFactory, 
@@ -27,7 +27,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1039
             IOverlayFactory overlayFactory, 
             GameSession gameSession,
             RockabillyBucksJackpotComponent jackpotComponent)
-            : base(pririTix, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
+            : base(machineTable, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
         {
             _jackpotComponent = jackpotComponent;
         }

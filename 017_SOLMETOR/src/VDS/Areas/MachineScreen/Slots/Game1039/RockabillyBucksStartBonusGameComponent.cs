@@ -22,10 +22,10 @@ namespace VDS.Areas.MachineScreen.Slots.Game1039
 
         public RockabillyBucksStartBonusGameComponent(ControllerFactory controllerContext, UIFactory uiFactory,
             IOverlayFactory loadingOverlayFactory, IGameApi gameApi, ExecutionStrategies executionStrategies,
-            CommandFactory commandFactory, PririTix pririTix, MachinesEventAggregator eventAggregator,
+            CommandFactory commandFactory, MachineTable machineTable, MachinesEventAggregator eventAggregator,
             AppEventAggregator appEventAggregator, BetManager betManager)
             : base(controllerContext, uiFactory, loadingOverlayFactory, gameApi, executionStrategies, commandFactory,
-                pririTix, eventAggregator, appEventAggregator, betManager)
+                machineTable, eventAggregator, appEventAggregator, betManager)
         {
             // Overrides the end-bonus command chosen by the base constructor.
             _endBonusCommand = commandFactory.Get<RockabillyBucksEndBonusCommand>();

@@ -23,8 +23,8 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040
     {
         private readonly DiscoDazeJackpotComponent _jackpotComponent;
 
-        public DiscoDazeEndBonusCommand(PririTix pririTix, BetManager betManager, IDynamicConfig dynamicConfig, CommandFactory commandFactory, IRateUsService rateUsService, ControllerFactory controllerFactory, IOverlayFactory overlayFactory, GameSession gameSession, DiscoDazeJackpotComponent jackpotComponent)
-            : base(pririTix, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
+        public DiscoDazeEndBonusCommand(MachineTable machineTable, BetManager betManager, IDynamicConfig dynamicConfig, CommandFactory commandFactory, IRateUsService rateUsService, ControllerFactory controllerFactory, IOverlayFactory overlayFactory, GameSession gameSession, DiscoDazeJackpotComponent jackpotComponent)
+            : base(machineTable, betManager, dynamicConfig, commandFactory, rateUsService, controllerFactory, overlayFactory, gameSession)
         {
             _jackpotComponent = jackpotComponent;
         }

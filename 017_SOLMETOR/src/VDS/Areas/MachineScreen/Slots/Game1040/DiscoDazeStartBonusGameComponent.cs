@@ -26,7 +26,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040
                                           IGameApi gameApi,
                                           ExecutionStrategies executionStrategies,
                                           CommandFactory commandFactory,
-                                          PririTix pririTix,
+                                          MachineTable machineTable,
                                           MachinesEventAggregator eventAggregator,
                                           SF.Common.AppEventAggregator appEventAggregator,
                                           BetManager betManager)
@@ -36,7 +36,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1040
                    gameApi,
                    executionStrategies,
                    commandFactory,
-                   pririTix,
+                   machineTable,
                    eventAggregator,
                    appEventAggregator,
                    betManager)

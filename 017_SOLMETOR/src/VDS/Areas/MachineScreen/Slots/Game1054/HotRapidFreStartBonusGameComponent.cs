@@ -48,7 +48,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1054
 		/// <param name="gameApi">The game API.</param>
 		/// <param name="executionStrategies">The execution strategies.</param>
 		/// <param name="commandFactory">The command execution factory</param>
-		/// <param name="pririTix">The priritix.</param>
+		/// <param name="machineTable">The machine table.</param>
 		/// <param name="eventAggregator">The event aggregator.</param>
 		/// <param name="appEventAggregator">Application event aggregator.</param>
 		/// <param name="betManager">The bet manager</param>
@@ -59,7 +59,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1054
 			IGameApi gameApi,
 			ExecutionStrategies executionStrategies,
 			CommandFactory commandFactory,
-			PririTix pririTix,
+			MachineTable machineTable,
 			MachinesEventAggregator eventAggregator,
 			AppEventAggregator appEventAggregator,
             BetManager betManager)
@@ -71,7 +71,7 @@ namespace VDS.Areas.MachineScreen.Slots.Game1054
 				gameApi,
 				executionStrategies,
 				commandFactory,
-				pririTix,
+				machineTable,
 				eventAggregator,
 				appEventAggregator,
                 betManager
