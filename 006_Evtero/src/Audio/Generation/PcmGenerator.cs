@@ -93,13 +93,13 @@ namespace Evtero.Audio.Generation
         unsafe private static void Generate16BitMono(IntPtr data, int size, SoundDescription description)
         {
             var left = description.LeftMonoChannel;
-            // Signed 16-bit samples are stored through a ushort pointer; the cast keeps the
-            // two's-complement bit pattern.
+            // Signed 16-bit samples are stored through a ushort pointer; the cast through short
+            // keeps the two's-complement bit pattern of a negative sample.
             float k = description.Amplitude * 32767f;
             var ptr = (ushort*)data;
             for (int i = 0; i < (size >> 1); i++)
             {
-                *ptr++ = (ushort)(left.ReadSample(i)*k);
+                *ptr++ = (ushort)(short)(left.ReadSample(i)*k);
             }
         }
 
@@ -112,8 +112,8 @@ namespace Evtero.Audio.Generation
             // One stereo frame per 4 bytes, left sample first.
             for (int i = 0; i < (size >> 2); i++)
             {
-                *ptr++ = (ushort)(left.ReadSample(i) * k);
-                *ptr++ = (ushort)(right.ReadSample(i) * k);
+                *ptr++ = (ushort)(short)(left.ReadSample(i) * k);
+                *ptr++ = (ushort)(short)(right.ReadSample(i) * k);
             }
         }
     }
