@@ -57,13 +57,13 @@ namespace Evtero.Internal.Audio.OpenSL
         {
             // When the queue is empty the player is idle, so the buffer is submitted at once;
             // otherwise the poller submits it when the current one finishes.
-            if (_buffers.Count == 0)
-            {
-                var openSLBuffer = (OpenSlAudioBuffer)buffer;
-                ((OpenSlPullingAudioDevice)AudioDevice).SetBuffer(Player, openSLBuffer.Data, openSLBuffer.DataSize);
-            }
             lock (_buffers)
             {
+                if (_buffers.Count == 0)
+                {
+                    var openSLBuffer = (OpenSlAudioBuffer)buffer;
+                    ((OpenSlPullingAudioDevice)AudioDevice).SetBuffer(Player, openSLBuffer.Data, openSLBuffer.DataSize);
+                }
                 _buffers.Enqueue((OpenSlAudioBuffer)buffer);
             }
         }
