@@ -289,13 +289,13 @@ namespace Evtero.Platform.Android
 			switch (o)
 			{
 				case SurfaceOrientation.Rotation90:
-					orientation = ScreenOrientation.LandscapeRight;
+					orientation = ScreenOrientation.LandscapeLeft;
 					break;
 				case SurfaceOrientation.Rotation0:
 					orientation = ScreenOrientation.PortraitUp;
 					break;
 				case SurfaceOrientation.Rotation270:
-					orientation = ScreenOrientation.LandscapeLeft;
+					orientation = ScreenOrientation.LandscapeRight;
 					break;
 				case SurfaceOrientation.Rotation180:
 					orientation = ScreenOrientation.PortraitDown;
@@ -566,7 +566,8 @@ namespace Evtero.Platform.Android
 
 		public void DisposeInRenderThread(System.IDisposable disposable)
 		{           
-			if (disposable != null)
+			// After disposal QueueEvent drops the runnable, so nothing is queued or waited for.
+			if (disposable != null && !_disposed)
 			{
 				// Blocks until the render thread has disposed the object, so this must not be
 				// called from the render thread itself.
