@@ -2,6 +2,9 @@ using System.Collections.Generic;
 using Evtero;
 using Evtero.Actions;
 using Evtero.Actions.Interval;
+using Evtero.Resource.Scene.V2;
+using Evtero.Scene.V2;
+using Evtero.Scene.V2.Builders.V2;
 using Evtero.Utils;
 using Xunit;
 
@@ -37,6 +40,23 @@ namespace Game.Tests.Evtero
             Assert.True(sequence.IsDone);
             Assert.Equal(0f, fades[fades.Count - 1]);
             Assert.False(activator.Started);
+        }
+
+        [Fact]
+        public void MultActionsOnASizeMultiplyItsSides()
+        {
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var sceneObject = new SceneObject(game) { Size = new Size(10, 20) };
+                var builder = new ActionBuilder();
+                builder.BuildAction(new DiscreteActionResource { PropertyName = "Size", Operation = Operation.Mult, Value = new Size(2, 3) }, sceneObject, new ActionsResource()).Begin();
+                Assert.Equal(new Size(20, 60), sceneObject.Size);
+
+                var frames = new[] { new ActionFrameResource { Time = 0, Value = new Size(2, 1) }, new ActionFrameResource { Time = 1, Value = new Size(4, 1) } };
+                builder.BuildAction(new InterpolateActionResource { PropertyName = "Size", Operation = Operation.Mult, Frames = frames }, sceneObject, new ActionsResource()).Begin();
+                Assert.Equal(new Size(40, 60), sceneObject.Size);
+            }
         }
     }
 }

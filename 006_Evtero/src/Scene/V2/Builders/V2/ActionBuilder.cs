@@ -317,8 +317,7 @@ namespace Evtero.Scene.V2.Builders.V2
         }
 
         /// <summary>
-        /// Size supports only Add. With Mult, operationFunc stays null and is still called on every
-        /// value change.
+        /// Size has no multiplication operator, so Mult multiplies width and height one by one.
         /// </summary>
         protected static AbstractIntervalAction BuildDiscreteSizeAction(DiscreteActionResource res, IPropertyHolder funcHolder, SceneObject sceneObject)
         {
@@ -327,6 +326,10 @@ namespace Evtero.Scene.V2.Builders.V2
             if (res.Operation == Operation.Add)
             {
                 operationFunc = (initV, v) => initV + v;
+            }
+            else if (res.Operation == Operation.Mult)
+            {
+                operationFunc = (initV, v) => new Size(initV.Width * v.Width, initV.Height * v.Height);
             }
             BuildTypedDiscreteAction(action, res.Duration, res.Value, res.Operation, funcHolder, sceneObject, operationFunc);
 
@@ -572,6 +575,10 @@ namespace Evtero.Scene.V2.Builders.V2
             if (res.Operation == Operation.Add)
             {
                 operationFunc = (initV, v) => initV + v;
+            }
+            else if (res.Operation == Operation.Mult)
+            {
+                operationFunc = (initV, v) => new Size(initV.Width * v.Width, initV.Height * v.Height);
             }
             Size initialValue = Size.Empty;
             return BuildTypedInterpolateAction(res,
