@@ -50,7 +50,8 @@ namespace Evtero.ezXml
 
     /// <summary>
     /// P/Invoke entry points into the native ezxml library; pointers returned refer to native
-    /// memory that stays valid only until ezxml_free on the root.
+    /// memory that stays valid only until ezxml_free on the root. ezxml keeps the name, text and
+    /// attribute pointers it is given, so they are passed as bytes that the caller keeps pinned.
     /// </summary>
     public class NativeMethods
     {
@@ -84,10 +85,10 @@ namespace Evtero.ezXml
         public static extern unsafe ezxml* ezxml_new([MarshalAs(UnmanagedType.LPArray), In] byte[] name);
         
         [DllImport(libPath, CallingConvention = CallingConvention.Cdecl)]
-        public static extern unsafe ezxml* ezxml_add_child(ezxml* xml, [MarshalAs(UnmanagedType.LPStr), In] string name, UInt32 off);
+        public static extern unsafe ezxml* ezxml_add_child(ezxml* xml, [MarshalAs(UnmanagedType.LPArray), In] byte[] name, UInt32 off);
         
         [DllImport(libPath, CallingConvention = CallingConvention.Cdecl)]
-        public static extern unsafe ezxml* ezxml_set_txt(ezxml* xml, [MarshalAs(UnmanagedType.LPStr), In] string txt);
+        public static extern unsafe ezxml* ezxml_set_txt(ezxml* xml, [MarshalAs(UnmanagedType.LPArray), In] byte[] txt);
         
         [DllImport(libPath, CallingConvention = CallingConvention.Cdecl)]
         public static extern unsafe ezxml* ezxml_set_attr(ezxml* xml, [MarshalAs(UnmanagedType.LPArray), In] byte[] name, [MarshalAs(UnmanagedType.LPArray), In] byte[] value);
@@ -109,7 +110,7 @@ namespace Evtero.ezXml
         public static extern unsafe ezxml* ezxml_parse_str(IntPtr s, IntPtr len);
 
         [DllImport(libPath, CallingConvention = CallingConvention.Cdecl)]
-        public static extern unsafe ezxml* ezxml_add_child(ezxml* xml, [MarshalAs(UnmanagedType.LPStr), In] string name, IntPtr off);
+        public static extern unsafe ezxml* ezxml_add_child(ezxml* xml, [MarshalAs(UnmanagedType.LPArray), In] byte[] name, IntPtr off);
 
         [DllImport(libPath, CallingConvention = CallingConvention.Cdecl)]
         public static extern unsafe ezxml* ezxml_insert(ezxml* xml, ezxml* dest, IntPtr off);
