@@ -21,7 +21,7 @@ namespace Communicator.Listener
         public CommunicatorListener(CommandProcessor processor)
         {
             _processor = processor;
-            _binaryFormatter = new SharpSerializer(true);
+            _binaryFormatter = CommandTypeNameConverter.CreateSerializer();
         }
 
         private const int RetryCount = 10;

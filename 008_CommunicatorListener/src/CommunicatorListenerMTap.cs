@@ -31,7 +31,7 @@ namespace Communicator.Listener
         public CommunicatorListenerMTap(CommandProcessor processor)
         {
             _processor = processor;
-            _binaryFormatter = new SharpSerializer(true);
+            _binaryFormatter = CommandTypeNameConverter.CreateSerializer();
         }
         
         public void StartHttpService()
@@ -61,7 +61,7 @@ namespace Communicator.Listener
                     _socketListener.Bind(new IPEndPoint(IPAddress.Any, Networking.TcpPort));
                     _socketListener.Blocking = true;
 
-                    _binaryFormatter = new SharpSerializer(true);
+                    _binaryFormatter = CommandTypeNameConverter.CreateSerializer();
                     _tokenSource = new CancellationTokenSource();
 
                     CancellationToken ct = _tokenSource.Token;

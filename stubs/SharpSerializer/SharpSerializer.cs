@@ -10,6 +10,8 @@ using System.Linq;
 using System.Reflection;
 using System.Runtime.CompilerServices;
 using System.Text;
+using Polenter.Serialization.Advanced;
+using Polenter.Serialization.Advanced.Serializing;
 
 namespace Polenter.Serialization
 {
@@ -21,11 +23,22 @@ namespace Polenter.Serialization
 
         private const BindingFlags Instance = BindingFlags.Instance | BindingFlags.Public;
 
+        private readonly ITypeNameConverter _typeNameConverter;
+
         /// <summary>
         /// The stand-in has one layout, binary, whichever the flag asks for.
         /// </summary>
         public SharpSerializer(bool binarySerialization)
+            : this(new SharpSerializerBinarySettings())
         {
+        }
+
+        /// <summary>
+        /// The settings' type name converter names the types written and finds the types read.
+        /// </summary>
+        public SharpSerializer(SharpSerializerBinarySettings settings)
+        {
+            _typeNameConverter = settings.AdvancedSettings.TypeNameConverter ?? new TypeNameConverter();
         }
 
         public void Serialize(object data, Stream stream)
@@ -57,7 +70,7 @@ namespace Polenter.Serialization
                 .Where(p => p != null && p.CanRead && p.GetSetMethod(true) != null);
         }
 
-        private static void Write(BinaryWriter writer, object value, Dictionary<object, int> written)
+        private void Write(BinaryWriter writer, object value, Dictionary<object, int> written)
         {
             if (value == null)
             {
@@ -79,7 +92,7 @@ namespace Polenter.Serialization
             }
 
             writer.Write(ValueTag);
-            writer.Write(type.AssemblyQualifiedName);
+            writer.Write(_typeNameConverter.ConvertToTypeName(type));
 
             if (type.IsEnum)
             {
@@ -150,7 +163,7 @@ namespace Polenter.Serialization
             }
         }
 
-        private static object Read(BinaryReader reader, List<object> read)
+        private object Read(BinaryReader reader, List<object> read)
         {
             var tag = reader.ReadByte();
             if (tag == NullTag)
@@ -166,7 +179,7 @@ namespace Polenter.Serialization
                 throw new InvalidDataException("Unknown tag " + tag);
             }
 
-            var type = Type.GetType(reader.ReadString(), true);
+            var type = _typeNameConverter.ConvertToType(reader.ReadString());
 
             if (type.IsEnum)
             {
