@@ -76,6 +76,7 @@ namespace Core.Async
             TaskCompletionSource<object> tcs = null;
 
             lock (_mutex)
+            lock (_tcsList)
             {
                 // A release goes straight to the oldest waiter when one exists, and _count rises
                 // only when nobody is waiting.
@@ -85,11 +86,8 @@ namespace Core.Async
                 }
                 else
                 {
-                    lock (_tcsList)
-                    {
-                        tcs = _tcsList[0];
-                        _tcsList.RemoveAt(0);
-                    }
+                    tcs = _tcsList[0];
+                    _tcsList.RemoveAt(0);
                 }
             }
 
