@@ -302,13 +302,12 @@ namespace BRITEVEX.Machines.Tournamania.View
                         }
                         break;
                 }
-                // Without a rank the label keeps its old text, yet the prefix is still added
-                // below.
+                // Without a rank the label keeps its old text, prefix included.
                 if (player.HasRank)
                 {
                     _nameplateRankTxt.Text = _getRank(player);
+                    DisplayRankAspect43();
                 }
-                DisplayRankAspect43();
             }
             else
             {
@@ -349,8 +348,8 @@ namespace BRITEVEX.Machines.Tournamania.View
                 {
                     // Writes the small label as well, so it stays current while the badge is open.
                     _nameplateRankTxt.Text = _nameplateBigRankTxt.Text = _getRank(player);
+                    DisplayRankAspect43();
                 }
-                DisplayRankAspect43();
             }
             else
             {
