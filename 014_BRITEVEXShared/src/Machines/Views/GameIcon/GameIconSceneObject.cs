@@ -78,14 +78,15 @@ namespace BRITEVEX.Shared.Machines.Views.GameIcon
                 _view.SetData(new GameIconDataLoading(data), 0);
 
                 _cancellationTokenSource = new CancellationTokenSource();
+                var token = _cancellationTokenSource.Token;
 
-                var loadingTask = _gameIconProvider.Get(data.GameModel, _cancellationTokenSource.Token);
+                var loadingTask = _gameIconProvider.Get(data.GameModel, token);
 
                 var result = await loadingTask;
                 
-                // A null result leaves the loading state in place; an earlier request that
-                // completes late can still overwrite data set by a newer call.
-                if (result != null)
+                // A null result leaves the loading state in place; a request cancelled by a newer
+                // call or by Dispose is dropped when it completes late.
+                if (result != null && !token.IsCancellationRequested)
                 {
                     _view.SetData(new GameIconDataLoaded(data, result), 0);
                 }
