@@ -111,7 +111,7 @@ namespace BRITEVEX.Shared.PiggyBank.View
             /* wczytanie dźwięku */
             ContentManager.Load<SoundResource>("pig - shake 1.ogg"); /* swego rodzaju cache */
             // Five players rotated by OnShake so quick shakes can overlap. Only the array is
-            // created here; its slots stay null unless filled elsewhere.
+            // created here; OnShake fills a slot with a new player of the cached sound.
             _shakeSoundEffectInstances = new SoundPlayer[5];
             /* benefit tooltip */
             _benefitsTooltip = uiFactory.Create<BenefitsTooltip>();
@@ -219,6 +219,9 @@ namespace BRITEVEX.Shared.PiggyBank.View
             // are marshalled onto it.
             _pigRoot.Game.Platform.GameThreadEnvironment.Marshal(() =>
             {
+                // A player plays once, so the slot's earlier player is disposed and replaced.
+                _shakeSoundEffectInstances[_nextShakeSoundIndex]?.Dispose();
+                _shakeSoundEffectInstances[_nextShakeSoundIndex] = new SoundPlayer(_pigRoot.Game.AudioSupport, _pigRoot.Game.Platform.GameThreadEnvironment) { SoundResource = ContentManager.Load<SoundResource>("pig - shake 1.ogg") };
                 _shakeSoundEffectInstances[_nextShakeSoundIndex].Play();
                 // Wraps around the five players: 4 becomes 0.
                 _nextShakeSoundIndex = (_nextShakeSoundIndex + 1) % _shakeSoundEffectInstances.Length;
