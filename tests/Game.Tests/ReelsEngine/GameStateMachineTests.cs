@@ -99,6 +99,26 @@ namespace Game.Tests.ReelsEngine
             }
         }
 
+        [Fact]
+        public void AStartOnASavedScatterThatIsAlsoABonusRecoversTheBonus()
+        {
+            using (var reels = new Reels())
+            {
+                var machine = new GameStateMachine<SpinResponse>(reels.Game, reels.Game.FramePulse, new Requestor());
+                var entering = new List<string>();
+                foreach (var state in new[] { machine.BonusRecovery, machine.Scatter })
+                    state.ParamedEntering += (current, previous) => entering.Add(state.Id);
+                var saved = Response(new List<List<int>>());
+                saved.IsBonus = true;
+                saved.IsScatter = true;
+
+                machine.DoStart(saved);
+
+                Assert.True(reels.RunUntil(() => entering.Count > 0));
+                Assert.Equal(new[] { "BonusRecovery" }, entering);
+            }
+        }
+
         [Theory]
         [InlineData(false, "BeginFreeSpins")]
         [InlineData(true, "Bonus")]

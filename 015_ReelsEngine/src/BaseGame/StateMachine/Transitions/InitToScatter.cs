@@ -19,12 +19,11 @@ namespace ReelsEngine.BaseGame.StateMachine.Transitions
         }
 
         /// <summary>
-        /// Scatter is not checked against bonus here, so both flags set can match this and
-        /// InitToBonusRecovery.
+        /// A response that is also a bonus is left to InitToBonusRecovery, which takes priority.
         /// </summary>
         protected override bool ResponseEventTest(ResponseEvent<TResponse> re)
         {
-            return re.Response.IsScatter;
+            return !re.Response.IsBonus && re.Response.IsScatter;
         }
     }
 }
