@@ -72,6 +72,7 @@ namespace SOLMETOR.Areas.Machine.Components
 			StateMachine.MakeRequest.Entering += MakeRequestOnEntering;
 			StateMachine.MakeRequest.Entered += MakeRequestOnEntered;
 			StateMachine.Stop.Exited += StopOnExited;
+			StateMachine.Bonus.Entered += BonusOnEntered;
 			StateMachine.Scatter.ParamedEntered += ScatterOnParamedEntered;
 
 		    // When the slot state asks autospins to stop, the cheat area disabled at the start of
