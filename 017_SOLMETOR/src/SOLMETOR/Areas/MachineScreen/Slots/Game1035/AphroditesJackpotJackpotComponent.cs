@@ -49,7 +49,7 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
 
         private IDisposable _machinesEventAggregatorSubscriber;
 
-        private bool _isJackpotEnabled;
+        private bool _isJackpotEnabled = true;
 
         private string _jackpotWelcomePopupHideAnimation;
         private string _jackpotWinPopupHideAnimation;
@@ -201,21 +201,21 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
             if (jackpotInfo.maxTotalBet/_betManager.MaxLines <= _betManager.CurrentBet.Value)
             {
                 EnableJackpot(JackpotPrizeId);
-                _isJackpotEnabled = false;
+                _isJackpotEnabled = true;
             }
             else
             {
                 DisableJackpot(JackpotPrizeId);
-                _isJackpotEnabled = true;
+                _isJackpotEnabled = false;
             }
 
-            // The tooltip is opened only when the flag changes from false to true. Every other
-            // transition posts a hide instead.
-            if (!prevIsJackpotEnabled && _isJackpotEnabled)
+            // The disabled tooltip is opened only when the jackpot changes from enabled to
+            // disabled. Every other transition posts a hide instead.
+            if (prevIsJackpotEnabled && !_isJackpotEnabled)
             {
                 ShowTooltip(JackpotPrizeId, true);
             }
-            else if (!prevIsJackpotEnabled || !_isJackpotEnabled)
+            else if (prevIsJackpotEnabled || _isJackpotEnabled)
             {
                 ShowTooltip(JackpotPrizeId, false);
             }
