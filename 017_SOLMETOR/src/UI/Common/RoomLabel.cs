@@ -64,9 +64,8 @@ namespace UI.Common
 					RunRoomTimer();
 					_roomTimer.Visible = true;
 				});
-			// Game-level states only apply when no casino-wide timer is running; the timer is
-			// hidden here and shown again only if OpenGameForTime is set and its callback does not
-			// hide it.
+			// Game-level states only apply when no casino-wide timer is running; the timer shows
+			// only while OpenGameForTime is set.
 			if (!_roomStatus.HasState(LabelState.OpenCasinoForTime))
 			{
 				SetState(_roomTimer, LabelState.OpenGameForTime, () =>
@@ -74,7 +73,7 @@ namespace UI.Common
 						_openRoomEndTime = roomStatus.GetStateTimeValue(LabelState.OpenGameForTime);
 						RunRoomTimer();
 					});
-				_roomTimer.Visible = false;
+				_roomTimer.Visible = _roomStatus.HasState(LabelState.OpenGameForTime);
 				// Repeated after the game timer so a featured casino badge wins over the
 				// game-timer badge.
 				SetState(_featured, LabelState.CasinoOpenToAll);
