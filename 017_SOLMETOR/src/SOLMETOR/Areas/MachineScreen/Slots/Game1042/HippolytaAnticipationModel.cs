@@ -83,8 +83,8 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1042
                         // newly anticipated reel.
                         accelerateSound.Play();
 
-                        // The event is numbered from 1, so reel index 0 stopping shows
-                        // "show_reel1" for the next reel.
+                        // The event is named by the next reel's index, so reel index 0 stopping
+                        // shows "show_reel1".
                         _anticipationBackContainer.PostStateMachineEvent("show_reel" + (reel + 1));
                     }
                     else
