@@ -7,6 +7,7 @@ using System.Reflection;
 using Communicator.Core;
 
 using Evtero.Events;
+using Evtero.Input;
 
 using Polenter.Serialization;
 using Polenter.Serialization.Advanced;
@@ -16,7 +17,8 @@ namespace Communicator.Listener
 {
     /// <summary>
     /// Reads only the types that commands are made of: the automation protocol's own types, the
-    /// engine's events and values, plain values, and arrays, lists and dictionaries of them.
+    /// engine's events with their touches and values, plain values, and arrays, lists and
+    /// dictionaries of them.
     /// </summary>
     internal sealed class CommandTypeNameConverter : ITypeNameConverter
     {
@@ -61,7 +63,8 @@ namespace Communicator.Listener
                    || type == typeof(decimal) || type == typeof(DateTime) || type == typeof(Guid)
                    || definition == typeof(List<>) || definition == typeof(Dictionary<,>)
                    || definition.Assembly == ProtocolAssembly
-                   || typeof(Event).IsAssignableFrom(type) || (type.IsValueType && type.Assembly == EngineAssembly);
+                   || typeof(Event).IsAssignableFrom(type) || type == typeof(Touch)
+                   || (type.IsValueType && type.Assembly == EngineAssembly);
         }
     }
 }
