@@ -25,22 +25,24 @@ namespace Communicator.Listener
         private static readonly Assembly ProtocolAssembly = typeof(NodePath).Assembly;
         private static readonly Assembly EngineAssembly = typeof(Event).Assembly;
 
+        private readonly TypeNameConverter _names = new TypeNameConverter();
+
         public static SharpSerializer CreateSerializer()
         {
             return new SharpSerializer(new SharpSerializerBinarySettings
             {
-                AdvancedSettings = new AdvancedSharpSerializerBinarySettings { TypeNameConverter = new CommandTypeNameConverter() }
+                AdvancedSettings = { TypeNameConverter = new CommandTypeNameConverter() }
             });
         }
 
         public string ConvertToTypeName(Type type)
         {
-            return type.AssemblyQualifiedName;
+            return _names.ConvertToTypeName(type);
         }
 
         public Type ConvertToType(string typeName)
         {
-            var type = Type.GetType(typeName, true);
+            var type = _names.ConvertToType(typeName);
             if (!IsCommandType(type))
             {
                 throw new InvalidDataException("Not a command type: " + typeName);
