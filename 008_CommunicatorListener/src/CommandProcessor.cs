@@ -311,6 +311,11 @@ namespace Communicator.Listener
 
             if (cmd.State == ObjectState.OnlyPath)
             {
+                for (int i = 0; i < count; i++)
+                {
+                    result[i] = new SceneNode { Path = CommunicatorHelper.GetPath(targets[i]) };
+                }
+
                 return Task.FromResult((object)result);
             }
 

@@ -94,22 +94,22 @@ namespace Communicator.Listener
                 var centerTouchArea = GetCenterOfTouchAreaScreenCoord(control);
 
 
-                DateTime time = DateTime.UtcNow;
-                Touch touchDown = new Touch(centerTouchArea, time.Ticks);
+                long time = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+                Touch touchDown = new Touch(centerTouchArea, time);
                 _game.Platform.TouchPanel.DoDown(touchDown);
                 //hold
                 for (int i = 1; i < cmd.Duration / 100; i++)
                 {
                     await GameTimer.Wait(100, _game.FramePulse);
-                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(centerTouchArea, time.Ticks + (i * 100)));
+                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(centerTouchArea, time + (i * 100)));
                 }
 
                 // The final wait is capped at 100 ms. A short tap therefore waits only its own
                 // duration.
                 await GameTimer.Wait(Math.Min(100, cmd.Duration), _game.FramePulse);
                 // A long press uses the real clock for touch-up time. A short tap uses down time
-                // plus Duration as ticks.
-                var touchUp = new Touch(centerTouchArea, cmd.Duration > 100 ? System.DateTime.UtcNow.Ticks : time.Ticks + cmd.Duration);
+                // plus Duration. Touch times are in milliseconds.
+                var touchUp = new Touch(centerTouchArea, cmd.Duration > 100 ? System.DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond : time + cmd.Duration);
                 _game.Platform.TouchPanel.DoUp(touchDown, touchUp);
                 return new AckResponse(0, "Success tap on element");
             }
@@ -131,8 +131,8 @@ namespace Communicator.Listener
             {
                 var pStart = GetCenterOfTouchAreaScreenCoord(sourceControl);
                 var pEnd = GetCenterOfTouchAreaScreenCoord(targetControl);
-                DateTime time = DateTime.UtcNow;
-                Touch touchDown = new Touch(pStart, time.Ticks);
+                long time = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+                Touch touchDown = new Touch(pStart, time);
                 _game.Platform.TouchPanel.DoDown(touchDown);
                 // Six moves interpolate Y toward the target, keeping the source X. The integer
                 // division truncates every step.
@@ -140,18 +140,18 @@ namespace Communicator.Listener
                 {
                     await GameTimer.Wait(100, _game.FramePulse);
                     Point curScreenPos = new Point(pStart.X, pStart.Y + i * (pEnd.Y - pStart.Y) / 7);
-                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(curScreenPos, time.Ticks + (i * 100)));
+                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(curScreenPos, time + (i * 100)));
                 }
 
                 // The clock is reset so the two holds at pEnd are stamped after the real elapsed
                 // time.
-                time = DateTime.UtcNow;
+                time = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
                 for (int i = 1; i < 3; i++)
                 {
                     await GameTimer.Wait(100, _game.FramePulse);
-                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(pEnd, time.Ticks + (i * 100)));
+                    _game.Platform.TouchPanel.DoMove(touchDown, new Touch(pEnd, time + (i * 100)));
                 }
-                var endTouch = new Touch(pEnd, System.DateTime.UtcNow.Ticks);
+                var endTouch = new Touch(pEnd, System.DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond);
                 _game.Platform.TouchPanel.DoUp(touchDown, endTouch);
                 return new AckResponse();
             }
@@ -258,11 +258,11 @@ namespace Communicator.Listener
             Log.Trace($"ScrollEventCommand point pTo={pToScreen.X},{pToScreen.Y}");
 
             //Down
-            var now = DateTime.UtcNow;
-            var touchDown = new Touch(pFromScreen, now.Ticks);
+            var now = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+            var touchDown = new Touch(pFromScreen, now);
             bool vertically = direction == Direction.Down || direction == Direction.Up;
             _game.Platform.TouchPanel.DoDown(touchDown);
-            var n = now.Ticks;
+            var n = now;
             //Move
             var pathLength = vertically ? (pToScreen.Y - pFromScreen.Y) : (pToScreen.X - pFromScreen.X);
             // Pixels per step: pathLength divided by the number of steps. Example: path 600,
@@ -280,8 +280,7 @@ namespace Communicator.Listener
                     ? new Point(pFromScreen.X, pFromScreen.Y + (int) (i*speed))
                     : new Point(pFromScreen.X + (int) (i*speed), pFromScreen.Y);
                 // Touch times advance by the nominal wait rather than by wall clock, so the panel
-                // sees even velocity. Ticks are 100 ns units, so each step adds 100 ns of touch
-                // time, not milliseconds.
+                // sees even velocity.
                 n += interval;
                 Log.Trace($"ScrollEventCommand point OnMove={curScreenPos.X},{curScreenPos.Y}");
                 _game.Platform.TouchPanel.DoMove(touchDown, new Touch(curScreenPos, n));
@@ -417,6 +416,13 @@ namespace Communicator.Listener
             NodePath foundRelativePath = null;
             var ui = cmd.Filter.Is(IncludeFilter.VisibleUiElements);
             Evtero.Components.GameComponent fromGc = null;
+            if (!string.IsNullOrEmpty(cmd.Type))
+            {
+                // Add mutates the command's own dictionary. It throws if Properties already has a
+                // Type key.
+                cmd.Properties = cmd.Properties ?? new Dictionary<string, object>();
+                cmd.Properties.Add("Type", cmd.Type);
+            }
             // A missing or empty From searches from the top-level children. The first child that
             // yields a match wins.
             if (cmd.From == null || cmd.From.Steps.Length == 0)
@@ -461,12 +467,6 @@ namespace Communicator.Listener
                 if (gFromPath == null)
                 {
                     return new AckResponse(-1, "Start element is not found");
-                }
-                if (!string.IsNullOrEmpty(cmd.Type))
-                {
-                    // Add mutates the command's own dictionary. It throws if Properties is null or
-                    // already has a Type key.
-                    cmd.Properties.Add("Type", cmd.Type);
                 }
                 foundRelativePath = GetObjectByProperty(gFromPath, cmd.Properties, cmd.From, cmd.Filter);
             }
@@ -782,8 +782,8 @@ namespace Communicator.Listener
 
             Log.Trace($"SwipeFromTo: duration={swipeDuraction}, path={typicalPath}, factor={acceleration}");
 
-            DateTime time = DateTime.UtcNow;
-            var touchDown = new Touch(pFrom, time.Ticks);
+            long time = DateTime.UtcNow.Ticks / TimeSpan.TicksPerMillisecond;
+            var touchDown = new Touch(pFrom, time);
 
             _game.Platform.TouchPanel.DoDown(touchDown);
 
@@ -804,17 +804,17 @@ namespace Communicator.Listener
                     : new Point(pFrom.X + velocity, pFrom.Y);
 
                 Log.Trace($"SwipeFromTo: point OnMove={curScreenPos.X},{curScreenPos.Y}");
-                _game.Platform.TouchPanel.DoMove(touchDown, new Touch(curScreenPos, time.Ticks + i * interval));
+                _game.Platform.TouchPanel.DoMove(touchDown, new Touch(curScreenPos, time + i * interval));
             }
 
             await GameTimer.Wait(20, _game.FramePulse);
             Log.Trace($"SwipeFromTo: point OnMove={pTo.X},{pTo.Y}");
             // The last move always lands on pTo, whatever the rounding or truncation of the
             // computed count.
-            _game.Platform.TouchPanel.DoMove(touchDown, new Touch(pTo, time.Ticks + count * interval));
+            _game.Platform.TouchPanel.DoMove(touchDown, new Touch(pTo, time + count * interval));
 
             await GameTimer.Wait(10, _game.FramePulse);
-            var touchUp = new Touch(pTo, time.Ticks + count * interval + 10);
+            var touchUp = new Touch(pTo, time + count * interval + 10);
             Log.Trace($"SwipeFromTo: point OnUp={touchUp}");
             _game.Platform.TouchPanel.DoUp(touchDown, touchUp);
         }

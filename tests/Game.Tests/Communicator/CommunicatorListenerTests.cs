@@ -150,6 +150,18 @@ namespace Game.Tests.Communicator
 
             Assert.True(response.IsOk);
             Assert.Equal(1, _running.ButtonPresses);
+            var recorder = new EventRecorder();
+            _running.Root.EventFilters.Add(recorder);
+            try
+            {
+                _running.Send(new TapEventCommand { Path = new NodePath { Steps = new byte[] { 0, 1 } }, Duration = 300 });
+            }
+            finally
+            {
+                _running.Root.EventFilters.Remove(recorder);
+            }
+            var held = recorder.Events.OfType<UpEvent>().Last().UpTouch.Time - recorder.Events.OfType<TouchEvent>().First().Touch.Time;
+            Assert.InRange(held, 200, 5000);
             Assert.False(Assert.IsType<AckResponse>(_running.Send(new TapEventCommand { Path = new NodePath { Steps = new byte[] { 0, 7 } } })).IsOk);
         }
 
@@ -182,6 +194,21 @@ namespace Game.Tests.Communicator
             found = Assert.IsType<SceneNode[]>(_running.Send(notLabel));
             Assert.Equal(new[] { "root", "button" }, found.Select(n => (string)n.Properties["Id"]));
             Assert.Equal(new byte[] { 0, 1 }, found[1].Path.Steps);
+            notLabel.State = ObjectState.OnlyPath;
+            found = Assert.IsType<SceneNode[]>(_running.Send(notLabel));
+            Assert.Equal(new byte[] { 0, 1 }, found[1].Path.Steps);
+        }
+
+        [Fact]
+        public void AFindByTypeSearchesWithAndWithoutAStart()
+        {
+            var anywhere = Assert.IsType<FindElementResponse>(_running.Send(new FindElementCommand { Type = "SceneObject", Properties = new Dictionary<string, object> { { "Id", "button" } } }));
+            var underRoot = Assert.IsType<FindElementResponse>(_running.Send(new FindElementCommand { Type = "SceneObject", From = new NodePath { Steps = new byte[] { 0 } } }));
+            var noSuchType = Assert.IsType<AckResponse>(_running.Send(new FindElementCommand { Type = "Label", Properties = new Dictionary<string, object> { { "Id", "button" } } }));
+
+            Assert.Equal(new byte[] { 0, 1 }, anywhere.Node.Path.Steps);
+            Assert.Equal(new byte[] { 0 }, underRoot.Node.Path.Steps);
+            Assert.False(noSuchType.IsOk);
         }
 
         [Fact]
