@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using Evtero;
 using Evtero.Actions;
@@ -56,6 +57,34 @@ namespace Game.Tests.Evtero
                 var frames = new[] { new ActionFrameResource { Time = 0, Value = new Size(2, 1) }, new ActionFrameResource { Time = 1, Value = new Size(4, 1) } };
                 builder.BuildAction(new InterpolateActionResource { PropertyName = "Size", Operation = Operation.Mult, Frames = frames }, sceneObject, new ActionsResource()).Begin();
                 Assert.Equal(new Size(40, 60), sceneObject.Size);
+            }
+        }
+
+        [Fact]
+        public void AddInterpolationsOffsetFromTheStartValueAndARectangleTakesOnlySet()
+        {
+            using (var platform = NullPlatformTests.Platform())
+            using (var game = new NullPlatformTests.TestGame(platform))
+            {
+                var sceneObject = new SceneObject(game);
+                sceneObject.TransformModel.Position = new Vector2D(5, 0);
+                var builder = new ActionBuilder();
+                var frames = new[]
+                {
+                    new ActionFrameResource { Time = 0, Value = new Vector2D(0, 0) },
+                    new ActionFrameResource { Time = 1, Value = new Vector2D(10, 0) },
+                    new ActionFrameResource { Time = 2, Value = new Vector2D(20, 0) }
+                };
+                var move = builder.BuildAction(new InterpolateActionResource { PropertyName = "Position", Operation = Operation.Add, Frames = frames }, sceneObject, new ActionsResource());
+
+                move.Begin();
+                move.Step(1500);
+                Assert.Equal(new Vector2D(20, 0), sceneObject.TransformModel.Position);
+                move.Step(600);
+                Assert.Equal(new Vector2D(25, 0), sceneObject.TransformModel.Position);
+
+                frames = new[] { new ActionFrameResource { Time = 0, Value = new Rectangle(0, 0, 1, 1) }, new ActionFrameResource { Time = 1, Value = new Rectangle(0, 0, 2, 2) } };
+                Assert.Throws<InvalidOperationException>(() => builder.BuildAction(new InterpolateActionResource { PropertyName = "WorldCullRect", Operation = Operation.Add, Frames = frames }, new CullingSceneObject(game), new ActionsResource()));
             }
         }
     }

@@ -482,7 +482,11 @@ namespace Evtero.Scene.V2.Builders.V2
         }
         protected static AbstractIntervalAction BuildInterpolateRectangleAction(InterpolateActionResource res, IPropertyHolder funcHolder, SceneObject sceneObject)
         {
-            // Rectangle has no operation. Only Set is meaningful for it.
+            // Rectangle has no operation. Only Set is accepted, as for its discrete action.
+            if (res.Operation != Operation.Set)
+            {
+                throw new InvalidOperationException();
+            }
             Func<Rectangle, Rectangle, Rectangle> operationFunc = null;
             Rectangle initialValue = Rectangle.Empty;
             var action = BuildTypedInterpolateAction(res,
@@ -711,14 +715,9 @@ namespace Evtero.Scene.V2.Builders.V2
                             else
                             {
                                 // initialValue is the method parameter, captured and shared by
-                                // every segment of this action. Each segment's Beginning
-                                // overwrites it with the current property value. A later segment
-                                // therefore combines with the value the earlier segment produced,
-                                // not with the value before the whole action.
-                                intAction.Beginning += () =>
-                                {
-                                    initialValue = funcHolder.Get(sceneObject);
-                                };
+                                // every segment of this action. It is read when the whole action
+                                // begins, so each segment combines with the value before the
+                                // action, not with the value the earlier segment produced.
                                 intAction.ValueChange += (v) =>
                                 {
                                     funcHolder.Set(sceneObject, operationFunc(initialValue, v));
@@ -737,6 +736,13 @@ namespace Evtero.Scene.V2.Builders.V2
                     else if (intervalActions.Length > 0)
                     {
                         action = intervalActions[0];
+                    }
+                    if (action != null && res.Operation != Operation.Set)
+                    {
+                        action.Beginning += () =>
+                        {
+                            initialValue = funcHolder.Get(sceneObject);
+                        };
                     }
                 }
             }
