@@ -9,8 +9,7 @@ namespace Core.Settings
     {
         public T Get<T>(string key, T defaultValue)
         {
-            // Returns default(T), not defaultValue.
-            return default(T);
+            return defaultValue;
         }
 
         public bool TryGet<T>(string key, out T value)

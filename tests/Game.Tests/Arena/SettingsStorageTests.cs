@@ -35,6 +35,7 @@ namespace Game.Tests.Arena
                 Assert.Contains("LaunchCount", storage.GetAllKeys());
                 storage.Clear();
                 Assert.Equal(0, Open(directory).LaunchCount.Value);
+                Assert.Equal(LoginMode.Facebook, new SecuredStorageStub().Get("LastLoginType", LoginMode.Facebook));
             }
             finally
             {
