@@ -135,8 +135,15 @@ namespace SOLMETOR.Areas.MachineScreen.Slots.Game1035
             // per-line minimum of 200.
             var minBet = JackpotObjects[JackpotPrizeId].JackpotInfo.maxTotalBet/_betManager.MaxLines;
             var enableBetsList = allowedBets.FindAll(bet => bet.Value >= minBet);
+            // If no available bet reaches the minimum, there is no bet to enable the jackpot
+            // with, so the popup is disposed without being shown.
+            if (enableBetsList.Count == 0)
+            {
+                popup.Dispose();
+                return;
+            }
             // allowedBets is sorted ascending, so this is the cheapest bet that qualifies for the
-            // jackpot. First() throws if no available bet reaches the minimum.
+            // jackpot.
             var enableBet = enableBetsList.First();
             // The button label shows the total bet (per-line value times MaxLines), matching how
             // the threshold is shown in the tooltip.
