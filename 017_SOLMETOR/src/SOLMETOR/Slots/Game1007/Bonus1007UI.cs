@@ -59,6 +59,11 @@ namespace SOLMETOR.Slots.Game1007
             _modes.StateMachine.SendEvent(new ParamEvent<string>($"reel{_count}_start"));
         }
 
+        public void StopSpin()
+        {
+            _timer.Stop();
+        }
+
         private void ChangeIcons()
         {
             var iconValues = new int[4];

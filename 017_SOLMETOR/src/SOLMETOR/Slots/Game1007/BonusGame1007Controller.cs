@@ -102,10 +102,11 @@ namespace SOLMETOR.Slots.Game1007
             _response = await _api.Choose(GameId, _bonusUniqueId, IsRestored, 0, null, ViewContext, StopToken);
 
 
-            // On a failed request the bottom panel gets false and the reel is left spinning,
-            // because CompleteSpin is never called.
+            // On a failed request the bottom panel gets false and the reel stops where it is,
+            // since CompleteSpin is never called.
             if (await HandleException(_response))
             {
+                _bonus1007UI.StopSpin();
                 _eventAggregator.BonusResponseRecieved.OnNext(false);
                 return;
             }
