@@ -113,8 +113,7 @@ namespace Com.Galmeria.Activities {
 		}
 
 		/// <summary>
-		/// No C# setter exists for MessageNull, so this callback cannot be registered until one is
-		/// added.
+		/// Java calls the MessageNull setter through here, on the existing C# wrapper.
 		/// </summary>
 		static void n_SetMessageNull_Z (IntPtr jnienv, IntPtr native__this, bool p0)
 		{
